@@ -1,0 +1,491 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using P2ADataLinq.Data;
+using P2ADataLinq.DataModel;
+using P2ADataLinq.Speech;
+using static P2ADataLinq.Data.DataMgr;
+using static P2ADataLinq.P2AEnums;
+using NLog;
+using static P2ADataLinq.Data.SpeechGenerator;
+
+namespace P2ADataLinq {
+    /// <summary>
+    /// Manages the global ATC state, including the assigned controller,
+    /// runways, squawk code, and more.
+    /// </summary>
+    public partial class ATCMgr : NotifyPropertyChangedBase
+    {
+        private static void Init()
+        {
+            OptionsMgr.Init("");
+        }
+
+        /// <summary>
+        /// Adds one entry per subject. Duplicate subjects are added again, not merged.
+        /// </summary>
+        private static void SetupControllerInteractionSubjects(ATCCtlrType ctlrType, SpeechInteractionType interactionType, IEnumerable<string> subjects)
+        {
+            foreach (string subject in subjects)
+            {
+                ControllerInteractionSubject controllerInteractionSubject = new ControllerInteractionSubject();
+                controllerInteractionSubject.CtlrType = ctlrType;
+                controllerInteractionSubject.InteractionType = interactionType;
+                controllerInteractionSubject.Subject = subject;
+                ControllerInteractionSubjects.Add(controllerInteractionSubject);
+            }
+        }
+
+        /// <summary>
+        /// Adds one entry per flight state. Duplicates are not filtered out.
+        /// </summary>
+        private static void SetupControllerFlightStates(ATCCtlrType ctlrType, IEnumerable<FlightState> flightStates)
+        {
+            foreach (FlightState item in flightStates)
+            {
+                ControllerFlightState controllerFlightState = new ControllerFlightState
+                {
+                    CtlrType = ctlrType,
+                    FltState = item
+                };
+                ControllerFlightStates.Add(controllerFlightState);
+            }
+        }
+
+        /// <summary>
+        /// Only active procedures that are set replace the assigned SID or STAR. A null SID or STAR
+        /// leaves the earlier assignment in place. Each change raises its event and refreshes its
+        /// name property.
+        /// </summary>
+        private static void OnFlightPlan(P2ADataLinq.Data.FltPlan.FltPlan fltPlan)
+        {
+            if (fltPlan != null)
+            {
+                if (fltPlan.ActiveSID != null)
+                {
+                    AssignedSID = fltPlan.ActiveSID;
+                    InvokeATCEvent(ATCEventType.AssignedSIDChanged, AssignedSID);
+                    NotifyPropertyChangedBase.NotifyGlobalPropertyChanged("AssignedSIDName");
+                }
+                if (fltPlan.ActiveSTAR != null)
+                {
+                    AssignedSTAR = fltPlan.ActiveSTAR;
+                    InvokeATCEvent(ATCEventType.AssignedSTARChanged, AssignedSTAR);
+                    NotifyPropertyChangedBase.NotifyGlobalPropertyChanged("AssignedSTARName");
+                }
+            }
+        }
+
+        /// <summary>
+        /// Spells out the current code phonetically. It should be called after the code has been
+        /// set.
+        /// </summary>
+        public static string SpokenAssignedSquawkCode => GeneratePhonetic(AssignedSquawkCode);
+
+        private static void GenerateAssignedSquawkCode()
+        {
+            // When ATC does not assign codes, the code the transponder is already set to is
+            // adopted as is. Without a radio stack, a random code is drawn.
+            if (!AppSettings.ATCAssignsSquawkCodes && P2ASIM.radioStack != null)
+            {
+                AssignedSquawkCode = P2ASIM.radioStack.XPDRCodeStr;
+                return;
+            }
+            StringBuilder stringBuilder = new StringBuilder();
+            // A new Random is created on every call. Two calls close together can produce the same
+            // sequence.
+            Random random = new Random();
+            // The upper bound of Random.Next is exclusive, so the first digit is 3 to 6.
+            int num = random.Next(3, 7);
+            stringBuilder.Append(num.ToString());
+            for (int i = 0; i <= 2; i++)
+            {
+                // The other three digits are 0 to 6, so every code uses digits below 8 and never
+                // starts with 0, 1, 2 or 7.
+                num = random.Next(0, 7);
+                stringBuilder.Append(num.ToString());
+            }
+            AssignedSquawkCode = stringBuilder.ToString();
+            // A code ending in "00" gets its last digit replaced by 1 to 6, so "4300" becomes,
+            // say, "4304". The third digit stays 0.
+            if (AssignedSquawkCode.EndsWith("00"))
+            {
+                AssignedSquawkCode = AssignedSquawkCode.Remove(3, 1) + random.Next(1, 7);
+            }
+        }
+
+        public static string SetAssignedSquawkCode(bool ForceNew = false)
+        {
+            // The VFR code applies only when all of these hold: not forced; no ATC plan, a VFR
+            // plan, a "No takeoff" intention, or a plan with neither airport; flight following is
+            // off; and the flight state name contains neither "departure" nor "arrival".
+            if (!ForceNew && (DataMgr.ATCFltPlan == null || DataMgr.ATCFltPlan.Type == FltPlanType.VFR || ComChannelMgr.ActiveChannel.controller.TakeoffIntention == "No takeoff" || (DataMgr.ATCFltPlan.DestinationAirport == null && DataMgr.ATCFltPlan.DepartureAirport == null)) && !DataMgr.userAcft.VFRFlightFollowingActivated && !Enum.GetName(typeof(FlightState), DataMgr.FltStateMgr.State).ToLower().Contains("departure") && !Enum.GetName(typeof(FlightState), DataMgr.FltStateMgr.State).ToLower().Contains("arrival"))
+            {
+                AssignedSquawkCode = VFRSquawkCode;
+            }
+            else if (string.IsNullOrEmpty(AssignedSquawkCode) || AssignedSquawkCode == VFRSquawkCode || ForceNew)
+            {
+                // A discrete code is drawn only when none is set yet, the VFR code is still in
+                // place, or ForceNew is passed, so an issued code stays stable across repeated
+                // calls.
+                GenerateAssignedSquawkCode();
+                // The flag is added at most once, so repeated assignments leave a single entry.
+                if (!DataMgr.FltStateMgr.ConditionFlags.Contains("assigned_squawk_code"))
+                {
+                    DataMgr.FltStateMgr.ConditionFlags.Add("assigned_squawk_code");
+                }
+            }
+            return AssignedSquawkCode;
+        }
+
+        public static int LastReportedAltitude
+        {
+            get
+            {
+                return c04caa1f87eb2a54419f424edc6fffce5;
+            }
+            set
+            {
+                c04caa1f87eb2a54419f424edc6fffce5 = value;
+            }
+        }
+
+        public static int LastReportedHeading
+        {
+            get
+            {
+                return c165b2ff9209753f5913bee7066dc25af;
+            }
+            set
+            {
+                c165b2ff9209753f5913bee7066dc25af = value;
+            }
+        }
+
+        /// <summary>
+        /// Resets the state of this ATC Manager
+        /// </summary>
+        public static void Clear()
+        {
+            AssignedApproach = null;
+            AssignedSTAR = null;
+            AssignedSID = null;
+            c1ee4ae4a963622860b1230beb6b5af78 = 0;
+            NewAssignedAltitude = 0;
+            AssignedController = null;
+            AssignedRunway = null;
+            AssignedArrivalRunway = null;
+            AssignedDepartureRunway = null;
+            AssignedHeading = 0;
+            AssignedSquawkCode = "";
+            PlannedApproach = null;
+            PlannedArrivalRunway = null;
+            PlannedSTAR = null;
+            DataMgr.fltPlanMgr.SetATCFltPlan(null);
+            DataMgr.FltStateMgr.AcceptedCues.Clear();
+        }
+
+        /// <summary>
+        /// Called when the aircraft is disconnected
+        /// </summary>
+        public static void Disconnect()
+        {
+            Clear();
+        }
+
+        public static bool IFRArrivalSetupComplete
+        {
+            get
+            {
+                return c53f3f6b53811b5128260eeb694e9a7a4;
+            }
+            set
+            {
+                c53f3f6b53811b5128260eeb694e9a7a4 = value;
+            }
+        }
+
+        public static string ApprovedDepartureDirection
+        {
+            get
+            {
+                return c9a1e342ee0aeff5b8fdcb08cded68af4;
+            }
+            set
+            {
+                c9a1e342ee0aeff5b8fdcb08cded68af4 = value;
+            }
+        }
+
+        public static string ApprovedTurnoutDirection
+        {
+            get
+            {
+                return ca1be54c0430d800f58c7e57e7ab731b2;
+            }
+            set
+            {
+                ca1be54c0430d800f58c7e57e7ab731b2 = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute]
+        public static Runway AssignedDepartureRunway
+        {
+            get
+            {
+                return c6708542ae878ca2a094b1b8bc1eae39f;
+            }
+            set
+            {
+                c6708542ae878ca2a094b1b8bc1eae39f = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute]
+        public static Runway AssignedArrivalRunway
+        {
+            get
+            {
+                return cd08e274320dba6fdf4935104ca662549;
+            }
+            set
+            {
+                cd08e274320dba6fdf4935104ca662549 = value;
+            }
+        }
+
+        /// <summary>
+        /// Gives "ICAO.runway", or an empty string when no runway is assigned.
+        /// </summary>
+        public static string AssignedAptRunwayName
+        {
+            get
+            {
+                if (AssignedRunway != null)
+                {
+                    return AssignedRunway._Airport.IcaoCode + "." + AssignedRunway.Name;
+                }
+                return "";
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute]
+        public static Runway AssignedRunway
+        {
+            get
+            {
+                return c90d47161a6d832f1066bd741d078c163;
+            }
+            // The event fires even for null, but a null runway is not logged.
+            set
+            {
+                c90d47161a6d832f1066bd741d078c163 = value;
+                c28b42f62963276699a9678461ddb501a?.Invoke(ATCEventType.AssignedRunwayChanged, value);
+                if (value != null)
+                {
+                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Assigned runway changed to " + value.Name + " ");
+                }
+            }
+        }
+
+        /// <summary>
+        /// Falls back to the approach's runway when no runway is assigned. Empty means neither is
+        /// known.
+        /// </summary>
+        public static string SpokenAssignedRunway
+        {
+            get
+            {
+                if (AssignedRunway != null)
+                {
+                    return AssignedRunway.SpokenName;
+                }
+                if (AssignedApproach != null)
+                {
+                    return AssignedApproach._Runway.SpokenName;
+                }
+                return "";
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute]
+        public static Runway RequestedRunway
+        {
+            get
+            {
+                return c29a42e1e0ed8a3696ff7edebbfc2e368;
+            }
+            set
+            {
+                c29a42e1e0ed8a3696ff7edebbfc2e368 = value;
+                c28b42f62963276699a9678461ddb501a?.Invoke(ATCEventType.RequestedRunwayChanged, value);
+            }
+        }
+
+        public static string SpokenRequestedRunway
+        {
+            get
+            {
+                if (RequestedRunway != null)
+                {
+                    return RequestedRunway.SpokenName;
+                }
+                return "";
+            }
+        }
+
+        public static string CrossRunwayName
+        {
+            get
+            {
+                return cab1d72e2add87c46e83a10fbb707055b;
+            }
+            set
+            {
+                cab1d72e2add87c46e83a10fbb707055b = value;
+            }
+        }
+
+        public static ATCController AssignedController
+        {
+            get
+            {
+                return cb30abbda33aacfcde15a494035e8059c;
+            }
+            set
+            {
+                // The time is stamped before the field changes, so event and property-change
+                // handlers see the new AssignFreqTime.
+                AssignFreqTime = DateTime.Now;
+                cb30abbda33aacfcde15a494035e8059c = value;
+                P2A_NotifyGlobalPropertyChanged("AssignedController", "AssignedController");
+                c28b42f62963276699a9678461ddb501a?.Invoke(ATCEventType.AssignedControllerChanged, value);
+                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Assigned controller changed to " + ((value == null) ? "(NONE)" : (value.Name + " " + value.FrequencyStr)));
+            }
+        }
+
+        public static ATCController TunedController
+        {
+            get
+            {
+                return c96cb9e4f1f338b01cffa7fc648cc418d;
+            }
+            set
+            {
+                c96cb9e4f1f338b01cffa7fc648cc418d = value;
+            }
+        }
+
+        /// <summary>
+        /// Returns false for a null airport, an empty purpose, or an unknown purpose. Purpose
+        /// matching is exact and case-sensitive.
+        /// </summary>
+        public static bool AssignControllerFor(Airport Apt, string Purpose, ATCController ATC = null)
+        {
+            if (Apt == null || string.IsNullOrEmpty(Purpose))
+            {
+                return false;
+            }
+            string text = Purpose;
+            // Clearance falls back from delivery to ground to tower. It returns false only when
+            // the airport has none of these.
+            if (text == "Clearance")
+            {
+                if (Apt.ClearanceDeliveryControllers.Count > 0)
+                {
+                    return AssignClearanceDeliveryController(Apt);
+                }
+                if (Apt.GroundControllers.Count > 0)
+                {
+                    return AssignGroundController(Apt);
+                }
+                if (Apt.TowerControllers.Count > 0)
+                {
+                    return AssignTowerController(Apt);
+                }
+                return false;
+            }
+            // Takeoff prefers ground over tower, since taxi comes before takeoff.
+            if (text == "Takeoff")
+            {
+                if (Apt.GroundControllers.Count > 0)
+                {
+                    return AssignGroundController(Apt);
+                }
+                if (Apt.TowerControllers.Count > 0)
+                {
+                    return AssignTowerController(Apt);
+                }
+                return false;
+            }
+            if (text == "Control")
+            {
+                // An explicit controller is taken only if it is center, approach or tower. Any
+                // other type falls through to the airport-based choice.
+                if (ATC != null && (ATC.IsCenter || ATC.IsApproach || ATC.IsTower))
+                {
+                    AssignedController = ATC;
+                    return true;
+                }
+                // An airborne-capable controller who is already assigned is kept, so the aircraft
+                // is not switched needlessly.
+                if (AssignedController != null && (AssignedController.IsTower || AssignedController.IsApproach || AssignedController.IsCenter))
+                {
+                    return true;
+                }
+                if (Apt.ApproachControllers.Count > 0)
+                {
+                    return AssignApproachController(Apt);
+                }
+                if (Apt.TowerControllers.Count > 0)
+                {
+                    return AssignTowerController(Apt);
+                }
+                // Center is the last resort, with no count check, so the result depends on
+                // AssignCenterController.
+                return AssignCenterController(Apt);
+            }
+            return false;
+        }
+
+        public static bool AssignController(ATCController ctlr)
+        {
+            // A controller of the same type at the same airport counts as already assigned. The
+            // setter is skipped, so AssignFreqTime and the change event are left alone. This check
+            // reads ctlr._Type, so ctlr must not be null whenever a controller is already
+            // assigned.
+            if (AssignedController == ctlr || (AssignedController != null && AssignedController._Type == ctlr._Type && AssignedController.Airport != null && AssignedController.Airport.Equals(ctlr.Airport)))
+            {
+                return true;
+            }
+            AssignedController = ctlr;
+            return true;
+        }
+
+        public static bool FreqValidForAcftProfile(ATCController ctlr, ComFreqType acftFreqType)
+        {
+            // Civil profiles accept 25 kHz and other civil channels. Military profiles check the
+            // frequency value instead of its type. Every other profile accepts 25 kHz channels
+            // only.
+            switch (acftFreqType)
+            {
+                case ComFreqType.Civil:
+                    if (ctlr.FreqType == ComFreqType.Civil || ctlr.FreqType == ComFreqType.Civil25kHz)
+                    {
+                        return true;
+                    }
+                    return false;
+                case ComFreqType.Military:
+                    return SIMHelpers.isValidMilitaryFrequency(ctlr.Freq);
+                default:
+                    if (ctlr.FreqType == ComFreqType.Civil25kHz)
+                    {
+                        return true;
+                    }
+                    return false;
+            }
+        }
+    }
+}

@@ -1,0 +1,353 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.VisualBasic.CompilerServices;
+using P2ADataLinq.Data;
+using P2ADataLinq.DataModel;
+using P2ADataLinq.Speech;
+using ATCCtlrType = P2ADataLinq.P2AEnums.ATCCtlrType;
+using FlightState = P2ADataLinq.P2AEnums.FlightState;
+using FltPlanType = P2ADataLinq.P2AEnums.FltPlanType;
+using FltPlanState = P2ADataLinq.P2AEnums.FltPlanState;
+
+namespace P2ADataLinq
+{
+	public partial class Controller : NotifyPropertyChangedBase
+	{
+		internal void DepartureIFRReadback(SpeechInteraction MatchedPhrase, ref SpeechExchange RTCExchange)
+		{
+			cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Departure IFR Readback");
+			if (MatchedPhrase != null)
+			{
+				if (ca216e2aa5d691e89dade1288042793d5 == null)
+				{
+					return;
+				}
+				bool flag = DataMgr.FltStateMgr.LongHandledTriggers.Remove("TowerFollowingRunway");
+				Dictionary<string, string> dictionary = new Dictionary<string, string>();
+				PhraseSubject subject = MatchedPhrase.GetSubject("Runway");
+				if (subject != null && !string.IsNullOrEmpty(subject.Value))
+				{
+					string text = SpeechGenerator.SpokenRunwayToRunwayName(subject.Value, true);
+					if (text == null)
+					{
+						text = "";
+					}
+					string text2 = ca216e2aa5d691e89dade1288042793d5.Name.ToUpper();
+					if (text2 == null)
+					{
+						text2 = "";
+					}
+					// Both sides default to "" when null, so a missing converted name and a
+					// missing runway name compare equal and raise no correction.
+					if (text != text2)
+					{
+						dictionary.Add("Runway", "Departure " + ca216e2aa5d691e89dade1288042793d5.SpokenName);
+						UpdateReadback("Runway", ca216e2aa5d691e89dade1288042793d5.SpokenName);
+					}
+				}
+				else if (cb11731dcc9f05d71826673cff2a4c58c.ContainsKey("Runway"))
+				{
+					dictionary.Add("Runway", "Departure " + ca216e2aa5d691e89dade1288042793d5.SpokenName);
+					UpdateReadback("Runway", ca216e2aa5d691e89dade1288042793d5.SpokenName);
+				}
+				// A zero heading means none was assigned, so the heading is never checked or
+				// corrected.
+				if (c529f7e4794ba14a73ace05cd59af30a3 != 0)
+				{
+					PhraseSubject subject2 = MatchedPhrase.GetSubject("NextHeading");
+					// "NextHeading" takes precedence; "Heading" is consulted only when the phrase
+					// has no NextHeading subject.
+					if (subject2 == null)
+					{
+						subject2 = MatchedPhrase.GetSubject("Heading");
+					}
+					if (subject2 != null && !string.IsNullOrEmpty(subject2.Value))
+					{
+						if (SpeechGenerator.SpokenHeadingToInteger(subject2.Value) != c529f7e4794ba14a73ace05cd59af30a3)
+						{
+							// A turn direction is spoken only when the assigned heading differs
+							// from the runway heading by more than 5 degrees, e.g. runway 090 and
+							// assigned 270 gives a difference of 180 and a turn word; 093 gives 3
+							// and none.
+							if (Math.Abs(Conversions.ToInteger(c529f7e4794ba14a73ace05cd59af30a3 - ca216e2aa5d691e89dade1288042793d5.RwyHeading)) > 5)
+							{
+								string turnDirection = Helper.GetTurnDirection(Conversions.ToInteger(ca216e2aa5d691e89dade1288042793d5.RwyHeading), c529f7e4794ba14a73ace05cd59af30a3);
+								dictionary.Add("Heading", "fly heading " + turnDirection + " " + SpeechGenerator.GenerateHeadingPhonetic(c529f7e4794ba14a73ace05cd59af30a3) + ".");
+							}
+							else
+							{
+								// The string has no space before the phonetic heading, unlike the
+								// turn-direction form.
+								dictionary.Add("Heading", "fly heading" + SpeechGenerator.GenerateHeadingPhonetic(c529f7e4794ba14a73ace05cd59af30a3) + ".");
+							}
+							UpdateReadback("Heading", c529f7e4794ba14a73ace05cd59af30a3.ToString());
+						}
+					}
+					else if (cb11731dcc9f05d71826673cff2a4c58c.ContainsKey("Heading"))
+					{
+						if (Math.Abs(Conversions.ToInteger(c529f7e4794ba14a73ace05cd59af30a3 - ca216e2aa5d691e89dade1288042793d5.RwyHeading)) > 5)
+						{
+							string turnDirection2 = Helper.GetTurnDirection(Conversions.ToInteger(ca216e2aa5d691e89dade1288042793d5.RwyHeading), c529f7e4794ba14a73ace05cd59af30a3);
+							dictionary.Add("Heading", "fly heading " + turnDirection2 + " " + SpeechGenerator.GenerateHeadingPhonetic(c529f7e4794ba14a73ace05cd59af30a3) + ".");
+						}
+						else
+						{
+							dictionary.Add("Heading", "fly heading" + SpeechGenerator.GenerateHeadingPhonetic(c529f7e4794ba14a73ace05cd59af30a3) + ".");
+						}
+						UpdateReadback("Heading", c529f7e4794ba14a73ace05cd59af30a3.ToString());
+					}
+				}
+				// Replaces the pending corrections with only those still wrong now; an item read
+				// back correctly this time is dropped, so the next call re-checks just the
+				// remaining ones.
+				cb11731dcc9f05d71826673cff2a4c58c = dictionary;
+			}
+			// With a null phrase the pending corrections from the previous call are reused
+			// unchanged, so a repeated request replays the same "Readback Incorrect" list.
+			if (cb11731dcc9f05d71826673cff2a4c58c.Count > 0)
+			{
+				RTCExchange.InitialPhrase += "Rodger, ";
+				RTCExchange.ResponsePhrase = "Readback Incorrect.";
+				RTCExchange.DisplayPhrase += "Rodger, ";
+				RTCExchange.DisplayResponsePhrase = "Readback Incorrect.";
+				// Every pending correction is appended to all four phrases in dictionary order,
+				// runway before heading.
+				foreach (KeyValuePair<string, string> current in cb11731dcc9f05d71826673cff2a4c58c)
+				{
+					SpeechExchange speechExchange = RTCExchange;
+					speechExchange.InitialPhrase += " " + current.Value;
+					SpeechExchange speechExchange2 = RTCExchange;
+					speechExchange2.ResponsePhrase += " " + current.Value;
+					SpeechExchange speechExchange3 = RTCExchange;
+					speechExchange3.DisplayPhrase += " " + current.Value;
+					SpeechExchange speechExchange4 = RTCExchange;
+					speechExchange4.DisplayResponsePhrase += " " + current.Value;
+				}
+			}
+			else
+			{
+				// Correct readback: pending readback state is cleared before the handoff so it
+				// cannot leak into the next exchange.
+				ClearReadbacks();
+				string spokenCallsign = SpeechGenerator.SpokenRandomSalutation(false);
+				if (ControllerIsTower())
+				{
+					if (DataMgr.ATCFltPlan.DepartureAirport.DepartureControllers.Count > 0)
+					{
+						RTCExchange.InitialPhrase = RTCExchange.InitialPhrase + "readback correct, contact Departure Controller, " + spokenCallsign + ".";
+						RTCExchange.DisplayPhrase = RTCExchange.DisplayPhrase + "readback correct, contact Departure Controller, " + spokenCallsign + ".";
+					}
+					else
+					{
+						// With no departure controllers at the airport, Center is assigned here
+						// and its readback items are added before the pilot is told to contact
+						// Center.
+						bool flag2 = ATCMgr.AssignController(ATCCtlrType.Center, Airport);
+						RTCExchange.InitialPhrase += "readback correct, no Departure Controllers are active.";
+						RTCExchange.DisplayPhrase += "readback correct, no Departure Controllers are active.";
+						UpdateRTCReadbacks(ATCMgr.AssignedController, ref RTCExchange, false, true);
+						RTCExchange.InitialPhrase = RTCExchange.InitialPhrase + " You may contact Center, " + spokenCallsign + ".";
+						RTCExchange.DisplayPhrase = RTCExchange.DisplayPhrase + " You may contact Center, " + spokenCallsign + ".";
+					}
+				}
+				else if (new ATCCtlrType[]
+				{
+					ATCCtlrType.Center,
+					ATCCtlrType.RadarControl,
+					ATCCtlrType.RadarDirector,
+					ATCCtlrType.Departure,
+					ATCCtlrType.App_Dep,
+					ATCCtlrType.Approach
+				}.Contains(ATC._Type))
+				{
+					RTCExchange.InitialPhrase += "readback correct.";
+					RTCExchange.DisplayPhrase += "readback correct.";
+				}
+				RTCExchange.ResponsePhrase = "Readback Correct.";
+				RTCExchange.DisplayResponsePhrase = "Readback Correct.";
+				// Marks the runway-following check as handled, complementing the
+				// "TowerFollowingRunway" trigger removed at the start.
+				DataMgr.FltStateMgr.LongHandledTriggers.Add("TowerDidntFollowRunway");
+				DataMgr.FltStateMgr.State = FlightState.TakeoffIFR;
+			}
+		}
+
+		/// <summary>
+		/// Handles a VFR departure request: on the ground a radar or center controller first hands
+		/// off to the most local controller available; otherwise the VFR plan, altitude, squawk and
+		/// runway are set up and delivered.
+		/// </summary>
+		private void DepartureVFRReadback(SpeechInteraction MatchedPhrase, ref SpeechExchange RTCExchange)
+		{
+			cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Departure VFR Readback");
+			if (ATCMgr.AssignedController == null)
+			{
+				ATCMgr.AssignedController = ATC;
+			}
+			Airport airport = ATC.Airport;
+			// Without an airport on the controller, the aircraft's nearest airport is used and
+			// also stored for later use.
+			if (airport == null)
+			{
+				airport = DataMgr.userAcft.NearestAirport;
+				ca81daeb0ccf5c9e2253aee0f4b3deb04 = airport;
+			}
+			if (DataMgr.userAcft.OnGround)
+			{
+				if (new ATCCtlrType[]
+				{
+					ATCCtlrType.Center,
+					ATCCtlrType.RadarControl,
+					ATCCtlrType.RadarDirector,
+					ATCCtlrType.Approach,
+					ATCCtlrType.Departure
+				}.Contains(ATC._Type))
+				{
+					ATCController atc = null;
+					// Tried from most local to least: clearance delivery, ground, tower,
+					// departure, then center; the first successful assignment wins.
+					if (ATCMgr.AssignClearanceDeliveryController(Airport))
+					{
+						atc = ATCMgr.AssignedController;
+					}
+					else if (ATCMgr.AssignGroundController(Airport))
+					{
+						atc = ATCMgr.AssignedController;
+					}
+					else if (ATCMgr.AssignTowerController(Airport))
+					{
+						atc = ATCMgr.AssignedController;
+					}
+					else if (ATCMgr.AssignDepartureController(Airport))
+					{
+						atc = ATCMgr.AssignedController;
+					}
+					else if (ATCMgr.AssignCenterController(Airport))
+					{
+						atc = ATCMgr.AssignedController;
+					}
+					// Hands off only when a different controller type was found; if the same type
+					// came back or none did, processing continues and this controller delivers the
+					// plan itself.
+					if (atc != null && atc._Type != ATC._Type)
+					{
+						SpeechExchange speechExchange = RTCExchange;
+						speechExchange.InitialPhrase = speechExchange.InitialPhrase + " " + StringExtensions.Replace(
+							StringExtensions.Replace(Resources.atcAssignATC, "{controller}", ATCMgr.SpokenAssignedController, StringComparison.CurrentCultureIgnoreCase),
+							"{frequency}", ATCMgr.SpokenAssignedFreq, StringComparison.CurrentCultureIgnoreCase) + Resources.clrForIFRClearance + ".";
+						speechExchange = RTCExchange;
+						speechExchange.DisplayPhrase = speechExchange.DisplayPhrase + " " + StringExtensions.Replace(
+							StringExtensions.Replace(Resources.atcAssignATC, "{controller}", ATCMgr.SpokenAssignedController, StringComparison.CurrentCultureIgnoreCase),
+							"{frequency}", ATCMgr.AssignedController.FrequencyStr, StringComparison.CurrentCultureIgnoreCase) + Resources.clrForIFRClearance + ".";
+						UpdateReadback("ContactController", ATCMgr.AssignedFreq.ToString());
+						RTCExchange.ResponsePhrase = "Clearance." + " " + StringExtensions.Replace(
+							StringExtensions.Replace(Resources.atcAssignATCReadback, "{controllertype}", ATCMgr.AssignedController.SpokenTypeName, StringComparison.CurrentCultureIgnoreCase),
+							"{frequency}", ATCMgr.SpokenAssignedFreq, StringComparison.CurrentCultureIgnoreCase) + ".";
+						RTCExchange.DisplayResponsePhrase = "Clearance." + " " + StringExtensions.Replace(
+							StringExtensions.Replace(Resources.atcAssignATCReadback, "{controllertype}", ATCMgr.AssignedController.SpokenTypeName, StringComparison.CurrentCultureIgnoreCase),
+							"{frequency}", ATCMgr.AssignedController.FrequencyStr, StringComparison.CurrentCultureIgnoreCase) + ".";
+						return;
+					}
+				}
+			}
+			PhraseSubject subject = MatchedPhrase.GetSubject("Departure");
+			if (subject == null)
+			{
+				subject = MatchedPhrase.GetSubject("Destination");
+			}
+			// Without an ATC plan destination a spoken departure or destination airport is
+			// required, otherwise the request is refused.
+			if (DataMgr.ATCFltPlan == null || DataMgr.ATCFltPlan.DestinationAirport == null)
+			{
+				if (subject == null || string.IsNullOrEmpty(subject.Value))
+				{
+					RTCExchange.InitialPhrase += " " + "Destination airport missing";
+					RTCExchange.DisplayPhrase += " " + "Destination airport missing";
+					return;
+				}
+			}
+			if (DataMgr.userAcft != null && DataMgr.GPSFltPlan.DestinationAirport != null)
+			{
+				// A new VFR plan is created only when none exists or its destination differs from
+				// the GPS plan's, so an existing matching plan keeps its settings.
+				if (DataMgr.ATCFltPlan == null || (DataMgr.ATCFltPlan.DestinationAirportICAO ?? "") != (DataMgr.GPSFltPlan.DestinationAirport.IcaoCode ?? ""))
+				{
+					DataMgr.CreateNewATCFltPlan();
+					DataMgr.ATCFltPlan.Type = FltPlanType.VFR;
+					DataMgr.ATCFltPlan.DepartureAirport = airport;
+					if (DataMgr.GPSFltPlan != null && DataMgr.GPSFltPlan.DestinationAirport != null)
+					{
+						DataMgr.ATCFltPlan.DestinationAirport = DataMgr.GPSFltPlan.DestinationAirport;
+					}
+					else
+					{
+						Airport airport2 = DataMgr.GetAirport(SpeechGenerator.SpokenICAOToLetters(subject.Value));
+						if (airport2 != null)
+						{
+							DataMgr.ATCFltPlan.DestinationAirport = airport2;
+						}
+					}
+				}
+				DataMgr.ATCFltPlan.Type = FltPlanType.VFR;
+				if (DataMgr.ATCFltPlan.CruiseAltitude == 0)
+				{
+					// Cruise altitude derives from the highest terrain between aircraft and
+					// destination plus the configured minimum AGL margin, then adjusted for the
+					// bearing to the destination.
+					DataMgr.ATCFltPlan.CruiseAltitude = Helper.CalculateBearingBasedAltitude(Geo.GetMaxElevation(DataMgr.userAcft.Position, DataMgr.ATCFltPlan.DestinationAirport.Position, 3f, 1000) + AppSettings.MinEnrouteAGLFt, (int)DataMgr.userAcft.GetBearingToGeoPoint(DataMgr.ATCFltPlan.DestinationAirport.Position), true, true);
+				}
+			}
+			if (ATCMgr.AssignedRunway == null)
+			{
+				// The airport picks its departure runway only when none is assigned yet; the VFR
+				// departure runway is taken either way.
+				bool flag = airport.SetUpForDeparture(DataMgr.ATCFltPlan, true, "", false);
+			}
+			ATCMgr.AssignedRunway = airport.VFRDepartureRunway;
+			subject = MatchedPhrase.GetSubject("Altitude");
+			if (subject != null && !string.IsNullOrEmpty(subject.Value))
+			{
+				DataMgr.ATCFltPlan.CruiseAltitude = SpeechGenerator.SpokenAltitudeToInteger(subject.Value);
+			}
+			else if (DataMgr.ATCFltPlan != null && DataMgr.ATCFltPlan.CruiseAltitude == 0)
+			{
+				if (DataMgr.ATCFltPlan.DepartureAirport != null && DataMgr.ATCFltPlan.DestinationAirport != null && DataMgr.ATCFltPlan.DisplayRoute.Count > 1)
+				{
+					DataMgr.ATCFltPlan.CruiseAltitude = Helper.CalculateBearingBasedAltitude(DataMgr.ATCFltPlan.MinimumSafeAltitude + 1000, Geo.GetMagneticCourseDegrees(DataMgr.ATCFltPlan.DisplayRoute.First<Wpt>().Position, DataMgr.ATCFltPlan.DisplayRoute.Last<Wpt>().Position, (double)DataMgr.ATCFltPlan.DestinationAirport.MagVariation), true, true);
+				}
+			}
+			else if (DataMgr.ATCFltPlan != null && DataMgr.ATCFltPlan.CruiseAltitude % 1000 == 0)
+			{
+				DataMgr.ATCFltPlan.CruiseAltitude += 500;
+			}
+			ATCMgr.AssignedAltitude = DataMgr.ATCFltPlan.CruiseAltitude;
+			if (!DataMgr.userAcft.OnGround)
+			{
+				Wpt nearestActiveWpt = DataMgr.ATCFltPlan.GetNearestActiveWpt(DataMgr.userAcft.Position);
+			}
+			// A squawk is generated when none is assigned or the assigned one is still the VFR
+			// code, so the flight gets a discrete code.
+			if (string.IsNullOrEmpty(ATCMgr.AssignedSquawkCode) || ATCMgr.AssignedSquawkCode == ATCMgr.VFRSquawkCode)
+			{
+				string text = ATCMgr.SetAssignedSquawkCode(true);
+			}
+			// The mis-tuned flag is added once; it stays set until cleared elsewhere.
+			if (DataMgr.userAcft.SquawkCode != ATCMgr.AssignedSquawkCode && !DataMgr.FltStateMgr.ConditionFlags.Contains("MisTunedTransponder"))
+			{
+				DataMgr.FltStateMgr.ConditionFlags.Add("MisTunedTransponder");
+			}
+			SpeechHelper.AddContactToResponse(ref RTCExchange, DataMgr.ATCFltPlan.DepartureAirport);
+			// The plan is marked delivered and flight following turned on only after runway,
+			// altitude and squawk are set.
+			DataMgr.FltStateMgr.State = FlightState.FlightPlanDelivered;
+			DataMgr.userAcft.VFRFlightFollowingActivated = true;
+			DataMgr.ATCFltPlan.State = FltPlanState.Delivered;
+			if (AppSettings.ExportClearedFltPln)
+			{
+				ExportClearedFlightPlan();
+			}
+			Data_NotifyPropertyChanged(null, "ClearedToProceed");
+		}
+	}
+}

@@ -1,0 +1,192 @@
+using System;
+using P2ADataLinq.Data;
+using P2ADataLinq.DataModel;
+using P2ADataLinq.Speech;
+using System.Runtime.CompilerServices;
+using FuzzySharp;
+using FuzzySharp.Extractor;
+using System.Windows;
+
+namespace P2ADataLinq
+{
+    public partial class Controller : NotifyPropertyChangedBase
+    {
+
+        private void ProcessSpeech(ref Speech.SpeechExchange exchange)
+        {
+            if (exchange == null)
+            {
+                return;
+            }
+
+            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Controller is processing speech");
+
+            // Without a traffic target, both phrases are left unchanged.
+            if (ceea63caf8ddc84b3243fd1df9db43c24 != null)
+            {
+                if (ceea63caf8ddc84b3243fd1df9db43c24.NoJoy == true)
+                {
+                    // Text is appended to whatever the exchange already holds, with no separator
+                    // added here.
+                    exchange.InitialPhrase += "no joy";
+                    exchange.DisplayPhrase += "no joy";
+                }
+                else
+                {
+                    exchange.InitialPhrase += "ident";
+                    exchange.DisplayPhrase += "ident";
+                }
+
+                // Math.Round uses banker's rounding by default, so an exact midpoint goes to the
+                // even hundred. For example, 3450 ft gives 34.5, which becomes 34, so the result
+                // is 3400.
+                double alt = Math.Round(ceea63caf8ddc84b3243fd1df9db43c24.Altitude / 100d, 0) * 100;
+                if (ceea63caf8ddc84b3243fd1df9db43c24.Altitude % 100 > 49)
+                {
+                    alt += 100;
+                }
+                // At or above the transition altitude the call is given to the nearest thousand.
+                // For example, with an 18000 transition altitude, 18400 is called as 18000.
+                if (alt >= TransitionAltitude)
+                {
+                    alt = Math.Round(alt / 1000, 0) * 1000;
+                }
+                // Distance is rounded to whole miles in both the spoken and the displayed form.
+                exchange.InitialPhrase += ceea63caf8ddc84b3243fd1df9db43c24.ClockBearingFromUserAcft() + " at " + SpeechGenerator.GenerateNumberPhonetic((int)Math.Round(ceea63caf8ddc84b3243fd1df9db43c24.Distance, 0)) + " miles, " +
+                    SpeechGenerator.GenerateAltitudePhonetic(Convert.ToInt32(alt), TransitionFlightLevelAltitude);
+                exchange.DisplayPhrase += ceea63caf8ddc84b3243fd1df9db43c24.ClockBearingFromUserAcft() + " at " + Math.Round(ceea63caf8ddc84b3243fd1df9db43c24.Distance, 0) + " miles, " +
+                    SpeechGenerator.AltitudeDisplay(Convert.ToInt32(alt), TransitionFlightLevelAltitude, true);
+            }
+
+        }
+
+        /// <summary>
+        /// The ATC flight plan wins over the GPS plan. The result is null when neither plan names
+        /// an airport.
+        /// </summary>
+        private Airport DepartureAirport
+        {
+            get
+            {
+                Airport apt = null;
+                if (DataMgr.ATCFltPlan != null)
+                {
+                    if (DataMgr.ATCFltPlan.DepartureAirport != null)
+                    {
+                        apt = DataMgr.ATCFltPlan.DepartureAirport;
+                        return apt;
+                    }
+                }
+
+                if (DataMgr.GPSFltPlan != null)
+                {
+                    if (DataMgr.GPSFltPlan.DepartureAirport != null)
+                    {
+                        apt = DataMgr.GPSFltPlan.DepartureAirport;
+                    }
+                }
+
+                return apt;
+            }
+        }
+        private Airport DestinationAirport
+        {
+            get
+            {
+                Airport apt = null;
+                if (DataMgr.ATCFltPlan != null)
+                {
+                    if (DataMgr.ATCFltPlan.DestinationAirport != null)
+                    {
+                        apt = DataMgr.ATCFltPlan.DestinationAirport;
+                        return apt;
+                    }
+                }
+
+                if (DataMgr.GPSFltPlan != null)
+                {
+                    if (DataMgr.GPSFltPlan.DestinationAirport != null)
+                    {
+                        apt = DataMgr.GPSFltPlan.DestinationAirport;
+                    }
+                }
+
+                return apt;
+            }
+        }
+
+
+        public int TransitionAltitude
+        {
+            get
+            {
+                // An airport value is used only when it is positive. Zero or a negative value
+                // means it is unset, and the nearest-airport lookup is used instead.
+                if (Airport != null)
+                {
+                    if (Airport.TransitionAltitude > 0)
+                    {
+                        return (int)Airport.TransitionAltitude;
+                    }
+                }
+
+                // Once an aircraft exists, the nearest-airport lookup always answers, so the
+                // country-based defaults below are reached only when there is no user aircraft.
+                if (DataMgr.userAcft != null)
+                {
+                    return DataMgr.GetNearestTransitionAltitude(DataMgr.userAcft.Position);
+                }
+
+                if (Airport != null)
+                {
+                    if (Airport.IsUSCanadaAirport == true)
+                    {
+                        return 18000;
+                    }
+                    // A non-US/Canada airport with a four-letter ICAO code defaults to 6000 ft.
+                    // Any other code length falls back to 18000.
+                    if (Airport.IcaoCode.Length == 4)
+                    {
+                        return 6000;
+                    }
+                    return 18000;
+                }
+
+                return 18000;
+            }
+        }
+
+
+        public int TransitionFlightLevelAltitude
+        {
+            get
+            {
+                // Zero means the airport gives no value, so the nearest airport is tried next,
+                // then the 18000 default.
+                if (Airport != null)
+                {
+                    if (Airport.TransitionFlightLevelAltitude != 0)
+                    {
+                        return Airport.TransitionFlightLevelAltitude;
+                    }
+                }
+
+                Airport apt = DataMgr.GetNearestAirport(DataMgr.userAcft.Position);
+                if (apt != null)
+                {
+                    if (apt.TransitionFlightLevelAltitude != 0)
+                    {
+                        return apt.TransitionFlightLevelAltitude;
+                    }
+                }
+
+                return 18000;
+            }
+        }
+
+
+    }
+
+
+
+}

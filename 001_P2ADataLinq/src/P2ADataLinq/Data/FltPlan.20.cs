@@ -1,0 +1,6 @@
+namespace P2ADataLinq.Data
+{
+    public partial class FltPlan : NotifyPropertyChangedBase
+    {
+    }
+}

@@ -1,0 +1,236 @@
+using P2ADataLinq.DataModel;
+using P2ADataLinq.P2AEnums;
+using P2ADataLinq.Speech;
+using P2ADataLinq.Utils;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+
+namespace P2ADataLinq.Data.FltPlan
+{
+    public partial class FltPlan : NotifyPropertyChangedBase
+    {
+        // Methods
+        public void ExportToXPlane11FMSFile(string FilePath)
+        {
+            string departureIcao;
+            string destinationIcao;
+            StringBuilder stringBuilder = new StringBuilder();
+            stringBuilder.AppendLine("A");
+            stringBuilder.AppendLine("1100 Version");
+            // The data cycle comes from the application settings, not from the plan.
+            stringBuilder.AppendLine("data cycle " + AppSettings.AIRACCycle);
+            List<Wpt> wpts = new List<Wpt>();
+            wpts.AddRange(this.Route.Wpts);
+            string[] items = new string[] { "LEMD", "LFPG", "LEBL", "LPPT", "LIMC", "LFMT", "LFSB", "LFLL", "LFMN", "LFML" };
+            // The "K" prefix is removed only when the code contains one of the listed codes; none
+            // of these starts with "K", so in practice the ICAO code is written as it stands.
+            if (Helper.StringContainsOneOf(this.DepartureAirportICAO, items.ToList()))
+            {
+                departureIcao = !this.DepartureAirportICAO.StartsWith("K") ? this.DepartureAirportICAO : this.DepartureAirportICAO.Remove(0, 1);
+            }
+            else
+            {
+                departureIcao = this.DepartureAirportICAO;
+            }
+            stringBuilder.AppendLine("ADEPREF " + departureIcao);
+            if (this.ActiveSID != null)
+            {
+                // No space follows the keyword, so the runway name is joined straight onto it.
+                stringBuilder.AppendLine("SIDRWY" + this.ActiveSID.ActiveRunwayName);
+                stringBuilder.AppendLine("SIDS " + this.ActiveSID.Name);
+                // The transition is written only when it names a fix in the procedure's enroute
+                // segments, so a stale transition name from another procedure is dropped.
+                if (!string.IsNullOrEmpty(this.ActiveSID.ActiveTransitionName) && this.ActiveSID.EnrouteSegs.Any(x => x.FixName == this.ActiveSID.ActiveTransitionName))
+                {
+                    stringBuilder.AppendLine("SIDTRANS " + this.ActiveSID.ActiveTransitionName);
+                }
+            }
+            else
+            {
+                // Without a SID this dereferences the IFR departure runway with no null check.
+                stringBuilder.AppendLine("SIDRWY" + this.DepartureAirport.IFRDepartureRunway.Name);
+            }
+            items = new string[] { "LEMD", "LFPG", "LEBL", "LPPT", "LIMC", "LFMT", "LFSB", "LFLL", "LFMN", "LFML" };
+            if (Helper.StringContainsOneOf(this.DestinationAirportICAO, items.ToList()))
+            {
+                destinationIcao = !this.DestinationAirportICAO.StartsWith("K") ? this.DestinationAirportICAO : this.DestinationAirportICAO.Remove(0, 1);
+            }
+            else
+            {
+                destinationIcao = this.DestinationAirportICAO;
+            }
+            stringBuilder.AppendLine("ADES " + destinationIcao);
+            if (this.ActiveApproach != null)
+            {
+                stringBuilder.AppendLine("STARRWY " + this.ActiveApproach.RunwayName);
+            }
+            else
+            {
+                // Setting up the arrival is tried only to pick a runway; if it still gives none,
+                // the STARRWY line is left out.
+                if (this.DestinationAirport.IFRArrivalRunway == null)
+                {
+                    bool flag = this.DestinationAirport.SetUpForArrival(this, false, "", false);
+                }
+                if (this.DestinationAirport.IFRArrivalRunway != null)
+                {
+                    stringBuilder.AppendLine("STARRWY " + this.DestinationAirport.IFRArrivalRunway.Name);
+                }
+            }
+            if (this.ActiveSTAR != null)
+            {
+                stringBuilder.AppendLine("STARS " + this.ActiveSTAR.Name);
+                if (!string.IsNullOrEmpty(this.ActiveSTAR.ActiveTransitionName) && this.ActiveSTAR.EnrouteSegs.Any(x => x.FixName == this.ActiveSTAR.ActiveTransitionName))
+                {
+                    stringBuilder.AppendLine("STARTRANS " + this.ActiveSTAR.ActiveTransitionName);
+                }
+            }
+            if (this.ActiveApproach != null)
+            {
+                stringBuilder.AppendLine("APP " + this.ActiveApproach.ApprName);
+                // A "LAND" transition is not written as an approach transition.
+                if (!string.IsNullOrEmpty(this.ActiveApproach.ActiveTransitionName) && !(this.ActiveApproach.ActiveTransitionName == "LAND"))
+                {
+                    stringBuilder.AppendLine("APPTRANS " + this.ActiveApproach.ActiveTransitionName);
+                }
+            }
+            // The count is two more than the route list because the departure and destination
+            // lines are written around it, yet merged repeats, "SKIP" legs and TOD points are
+            // never written, so the count can exceed the number of lines that follow.
+            stringBuilder.AppendLine("NUMENR " + (wpts.Count + 2).ToString());
+            stringBuilder.AppendLine("1 " + departureIcao + " ADEP " + this.DepartureAirport.Elevation.ToString() + " " + this.DepartureAirport.Position.Latitude.ToString() + " " + this.DepartureAirport.Position.Longitude.ToString());
+            for (int i = 0; i < wpts.Count; i++)
+            {
+                Wpt wpt = wpts[i];
+                // A fix repeating the one before it is merged: it takes the earlier leg's track,
+                // distance and time and is linked to the waypoint two back, so the pair appears
+                // once in the file. The check starts at the third entry, so a repeat at the second
+                // position is written twice.
+                if (i > 1 && wpt.Identifier == wpts[i - 1].Identifier)
+                {
+                    // These assignments change the shared route waypoints, not a copy, so the
+                    // merged links remain in the plan after the export.
+                    Wpt previousWpt = wpts[i - 2];
+                    wpt.Track = wpts[i - 1].Track;
+                    wpt.TrackDistance = wpts[i - 1].TrackDistance;
+                    wpt.TrackETE = wpts[i - 1].TrackETE;
+                    wpt.PreviousWaypoint = previousWpt;
+                    previousWpt.NextWaypoint = wpt;
+                    continue;
+                }
+                // Without an "H" in Via the altitude field stays "FL0"; with one, every "H" is
+                // removed and the rest is used, for example "H350" becomes "350".
+                string alt = "FL0";
+                if (wpt.Via.ToUpper().Contains("H"))
+                {
+                    alt = StringExtensions.Replace(wpt.Via, "H", "", StringComparison.OrdinalIgnoreCase);
+                }
+                // A Via of "H SKIP" with the "H" removed gives "SKIP", and such a leg is left out
+                // of the file.
+                if (alt == "SKIP")
+                {
+                    continue;
+                }
+                switch (wpt.Type)
+                {
+                    case WptType.Airport:
+                        stringBuilder.AppendLine("1 " + wpt.Identifier + " " + alt + " " + wpt.TargetAltitude.ToString() + " " + wpt.Position.Latitude.ToString() + " " + wpt.Position.Longitude.ToString());
+                        break;
+                    case WptType.NDB:
+                        stringBuilder.AppendLine("2 " + wpt.Identifier + " " + alt + " " + wpt.TargetAltitude.ToString() + " " + wpt.Position.Latitude.ToString() + " " + wpt.Position.Longitude.ToString());
+                        break;
+                    case WptType.VOR:
+                        stringBuilder.AppendLine("3 " + wpt.Identifier + " " + alt + " " + wpt.TargetAltitude.ToString() + " " + wpt.Position.Latitude.ToString() + " " + wpt.Position.Longitude.ToString());
+                        break;
+                    case WptType.Unknown:
+                    case WptType.UserDefined:
+                    {
+                        // Unknown and user-defined points have no navaid record, so they are
+                        // written under a coordinate-based name from ConvertToGPSCoord.
+                        string identifier = ConvertToGPSCoord(wpt);
+                        stringBuilder.AppendLine("11 " + identifier + " " + alt + " " + wpt.TargetAltitude.ToString() + " " + wpt.Position.Latitude.ToString() + " " + wpt.Position.Longitude.ToString());
+                        break;
+                    }
+                    case WptType.Waypoint:
+                    case WptType.Terminal_Waypoint:
+                    case WptType.Named:
+                    {
+                        // A named fix keeps its identifier only when a matching navaid lies near
+                        // its position; otherwise it falls back to the coordinate-based name.
+                        NavFix nearestNavFix = DataMgr.GetNearestNavFix(wpt.Identifier, wpt.Position);
+                        if (nearestNavFix != null)
+                        {
+                            stringBuilder.AppendLine("11 " + wpt.Identifier + " " + alt + " " + wpt.TargetAltitude.ToString() + " " + wpt.Position.Latitude.ToString() + " " + wpt.Position.Longitude.ToString());
+                        }
+                        else
+                        {
+                            string identifier = ConvertToGPSCoord(wpt);
+                            stringBuilder.AppendLine("11 " + identifier + " " + alt + " " + wpt.TargetAltitude.ToString() + " " + wpt.Position.Latitude.ToString() + " " + wpt.Position.Longitude.ToString());
+                        }
+                        break;
+                    }
+                    case WptType.Runway:
+                        stringBuilder.AppendLine("1 " + wpt.Identifier + " " + alt + " " + wpt.TargetAltitude.ToString() + " " + wpt.Position.Latitude.ToString() + " " + wpt.Position.Longitude.ToString());
+                        break;
+                    case WptType.TERPLeg:
+                    {
+                        string identifier;
+                        // A NavFix_Id of zero means the leg has no linked fix. TERP legs lines
+                        // have no altitude field, so they carry one field fewer than other
+                        // waypoint lines.
+                        if (wpt.NavFix_Id == 0L)
+                        {
+                            identifier = ConvertToGPSCoord(wpt);
+                            stringBuilder.AppendLine("11 " + identifier + " " + wpt.TargetAltitude.ToString() + " " + wpt.Position.Latitude.ToString() + " " + wpt.Position.Longitude.ToString());
+                        }
+                        else
+                        {
+                            NavFix nearestNavFix = DataMgr.GetNearestNavFix(wpt.Identifier, wpt.Position);
+                            if (nearestNavFix != null)
+                            {
+                                // The line type follows the navaid found in the database, not the
+                                // waypoint's own type.
+                                switch (nearestNavFix.Type)
+                                {
+                                    case NavFixType.Airport: stringBuilder.AppendLine("1 " + wpt.Identifier + " " + wpt.TargetAltitude.ToString() + " " + wpt.Position.Latitude.ToString() + " " + wpt.Position.Longitude.ToString()); break;
+                                    case NavFixType.NDB: stringBuilder.AppendLine("2 " + wpt.Identifier + " " + wpt.TargetAltitude.ToString() + " " + wpt.Position.Latitude.ToString() + " " + wpt.Position.Longitude.ToString()); break;
+                                    case NavFixType.VOR: stringBuilder.AppendLine("3 " + wpt.Identifier + " " + wpt.TargetAltitude.ToString() + " " + wpt.Position.Latitude.ToString() + " " + wpt.Position.Longitude.ToString()); break;
+                                    default: stringBuilder.AppendLine("11 " + wpt.Identifier + " " + wpt.TargetAltitude.ToString() + " " + wpt.Position.Latitude.ToString() + " " + wpt.Position.Longitude.ToString()); break;
+                                }
+                            }
+                            else
+                            {
+                                identifier = ConvertToGPSCoord(wpt);
+                                stringBuilder.AppendLine("11 " + identifier + " " + wpt.TargetAltitude.ToString() + " " + wpt.Position.Latitude.ToString() + " " + wpt.Position.Longitude.ToString());
+                            }
+                        }
+                        break;
+                    }
+                    default:
+                        // Top-of-descent is a computed point with no position to fly to, so it is
+                        // never written.
+                        if (wpt.Type != WptType.TOD)
+                        {
+                            string identifier = ConvertToGPSCoord(wpt);
+                            stringBuilder.AppendLine("11 " + identifier + " " + alt + " " + wpt.TargetAltitude.ToString() + " " + wpt.Position.Latitude.ToString() + " " + wpt.Position.Longitude.ToString());
+                        }
+                        break;
+                }
+            }
+            // The destination line puts "F" right before the elevation, with no separate altitude
+            // field as the departure line has.
+            stringBuilder.AppendLine("1 " + destinationIcao + " F" + this.DestinationAirport.Elevation.ToString() + " " + this.DestinationAirport.Position.Latitude.ToString() + " " + this.DestinationAirport.Position.Longitude.ToString());
+            // ISO-8859-1 is used so each character is one byte; characters outside that set cannot
+            // be stored as they are.
+            using (StreamWriter writer = new StreamWriter(FilePath, false, Encoding.GetEncoding("iso-8859-1")))
+            {
+                writer.Write(stringBuilder.ToString());
+                writer.Close();
+            }
+            SpeechExchangeMgr.PublishPhrase("The flight plan has been exported to X-Plane 11 CSV format and the FMC_FLIGHTPLAN from the var of the FMC, stored as " + Path.GetFileName(FilePath) + ".", "", SpeechExchangeEventType.PublishInfo);
+        }
+    }
+}

@@ -1,0 +1,248 @@
+using NLog;
+using P2ADataLinq.DataModel;
+using P2ADataLinq.P2AEnums;
+using P2ADataLinq.Speech;
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+
+namespace P2ADataLinq.Data.FltPlan
+{
+    public partial class FltPlan : NotifyPropertyChangedBase
+    {
+        /// <summary>
+        /// Writes the plan as a sectioned key=value text file and overwrites FilePath. The
+        /// departure airport is always the first route point and the destination the last, with the
+        /// route waypoints between them.
+        /// </summary>
+        public void ExportToP3DFile(string FilePath)
+        {
+            StringBuilder fplFile = new StringBuilder();
+            fplFile.AppendLine("[CoordinatFmt]");
+            StringBuilder addVersion = fplFile.AppendLine("");
+            fplFile.AppendLine("[Options]");
+            StringBuilder enNoVFR = fplFile.AppendLine("EN_VFRIDENT=0");
+            StringBuilder enNoMonitor = fplFile.AppendLine("EN_MONITOR=0");
+            StringBuilder addTitle = fplFile.AppendLine("TITLE=" + Helper.ScrubString(Name));
+            StringBuilder addPlanType = fplFile.AppendLine("PLAN_TYPE=" + System.Enum.GetName(typeof(P2ADataLinq.P2AEnums.FltPlanType), Type));
+            if (Type == P2ADataLinq.P2AEnums.FltPlanType.IFR)
+            {
+                StringBuilder addRouteType = fplFile.AppendLine("RouteType=" + Enum.GetName(typeof(P2ADataLinq.P2AEnums.FltPlanRouteType), RouteType));
+            }
+            StringBuilder addCruise = fplFile.AppendLine("CruisingAlt=" + CruiseAltitude.ToString() + " ft");
+            StringBuilder addICAO = fplFile.AppendLine("DEP_ICAO=" + DepartureAirportICAO);
+            // Each LLA value is latitude, longitude and elevation joined by commas. The "N" before
+            // the latitude is fixed text and is not chosen by the sign of the latitude.
+            StringBuilder addLLAlt = fplFile.AppendLine("DEP_LLA=N" + Geo.DecLatToDeg((double)DepartureAirport.Position.Latitude, true, true)
+                + "," + Geo.DecLonToDeg((double)DepartureAirport.Position.Longitude, true, true)
+                + "," + Helper.CreateExportAltitudeString((int)DepartureAirport.Elevation, 0, true));
+            StringBuilder addICAO2 = fplFile.AppendLine("ARR_ICAO=" + DestinationAirportICAO);
+            StringBuilder addLLAlt2 = fplFile.AppendLine("ARR_LLA=N" + Geo.DecLatToDeg((double)DestinationAirport.Position.Latitude, true, true)
+                + "," + Geo.DecLonToDeg((double)DestinationAirport.Position.Longitude, true, true)
+                + "," + Helper.CreateExportAltitudeString((int)DestinationAirport.Elevation, 0, true));
+            // The runway of the active SID takes precedence over the airport's active departure
+            // runway. When neither exists, no DEP_RUNWAY line is written. The "RW" prefix is
+            // removed and "L" is always appended, so "RW27" becomes "27L".
+            if (ActiveSID != null)
+                fplFile.AppendLine("DEP_RUNWAY=" + ActiveSID.ActiveRunwayName.Replace("RW", "") + "L");
+            else if (DepartureAirport.ActiveDepartureRunway(Type) != null)
+                fplFile.AppendLine("DEP_RUNWAY=" + DepartureAirport.ActiveDepartureRunway(Type).Name.Replace("RW", "") + "L");
+            StringBuilder addName = fplFile.AppendLine("DEP_NAME=" + Helper.ScrubString(DepartureAirport.Name));
+            StringBuilder addName2 = fplFile.AppendLine("ARR_NAME=" + Helper.ScrubString(DestinationAirport.Name));
+            fplFile.AppendLine("[Route]");
+            StringBuilder addUseSID = fplFile.AppendLine("USE_SID=0");
+            StringBuilder addUseSTAR = fplFile.AppendLine("USE_STAR=0");
+            fplFile.AppendLine("[CruisePoint]");
+            StringBuilder addDepWaypoint = fplFile.AppendLine("1=" + DepartureAirport.IcaoCode + ",0,2");
+            StringBuilder addDepFrom = fplFile.AppendLine("1-From=");
+            StringBuilder addDepLLA = fplFile.AppendLine("1-LLA=N" + Geo.DecLatToDeg((double)DepartureAirport.Position.Latitude, true, true)
+                + "," + Geo.DecLonToDeg((double)DepartureAirport.Position.Longitude, true, true)
+                + "," + Helper.CreateExportAltitudeString((int)DepartureAirport.Elevation, 0, true));
+            StringBuilder addDepVia = fplFile.AppendLine("1-Via=");
+            StringBuilder addDepIdent = fplFile.AppendLine("1-Ident=" + DepartureAirport.IcaoCode + "0");
+            StringBuilder addDepType = fplFile.AppendLine("1-Type=0");
+            StringBuilder addDepFlag = fplFile.AppendLine("1-Flags=");
+            // The ExportProcedures setting decides the source of the waypoints. When it is off,
+            // the plain route (Route.Wpts) is used. When it is on, DisplayRoute is used. In both
+            // cases only waypoints marked IsRouteElement are written.
+            if (!AppSettings.ExportProcedures)
+            {
+                foreach (Wpt enrouteWpt in Route.Wpts.Where(w => w.IsRouteElement))
+                {
+                    // The "SRW", "DRW" and "RW" prefixes are removed in that order so that "SRW"
+                    // and "DRW" are not reduced to a stray "S" or "D" by the shorter "RW"
+                    // replacement.
+                    StringBuilder addWptID = fplFile.AppendLine("1=" + enrouteWpt.Identifier.Replace("SRW", "").Replace("DRW", "").Replace("RW", "") + ",0,2");
+                    if (new WptType[] { WptType.Named, WptType.UnNamed, WptType.Unknown, WptType.ArcAnchor, WptType.Waypoint, WptType.TERPLeg, WptType.Terminal_Waypoint }.Contains(enrouteWpt.Type))
+                    {
+                        StringBuilder addType = fplFile.AppendLine("0");
+                    }
+                    else if (enrouteWpt.Type == WptType.Terminal_NDB)
+                    {
+                        StringBuilder addTypeNDB = fplFile.AppendLine("2");
+                    }
+                    else
+                    {
+                        StringBuilder addTypeDef = fplFile.AppendLine("-1-" + Enum.GetName(typeof(WptType), enrouteWpt.Type) + ",");
+                    }
+                    // Only airport waypoints get a real elevation, and only when DataMgr finds the
+                    // airport. Every other waypoint, and an airport that is not found, gets the
+                    // fixed altitude "+000000".
+                    if (enrouteWpt.Type == WptType.Airport)
+                    {
+                        P2ADataLinq.DataModel.Airport airport = DataMgr.GetAirport(enrouteWpt.Identifier);
+                        if (airport != null)
+                        {
+                            StringBuilder addWptLLAlt = fplFile.AppendLine("1-LLA=N" + Geo.DecLatToDeg((double)enrouteWpt.Position.Latitude, true, true) + "," + Geo.DecLonToDeg((double)enrouteWpt.Position.Longitude, true, true) + "," + Helper.CreateExportAltitudeString((int)airport.Elevation, 0, true));
+                        }
+                        else
+                        {
+                            StringBuilder addLLANoAlt = fplFile.AppendLine("1-LLA=N" + Geo.DecLatToDeg((double)enrouteWpt.Position.Latitude, true, true) + "," + Geo.DecLonToDeg((double)enrouteWpt.Position.Longitude, true, true) + ",+000000");
+                        }
+                    }
+                    else
+                    {
+                        StringBuilder addLLANoAlt = fplFile.AppendLine("1-LLA=N" + Geo.DecLatToDeg((double)enrouteWpt.Position.Latitude, true, true) + "," + Geo.DecLonToDeg((double)enrouteWpt.Position.Longitude, true, true) + ",+000000");
+                    }
+                    // An "-ATC=" line is written only when Via is set, Via is not contained in
+                    // cb33da2fc945ab454e702adc25cf6e707, and Via is shorter than 6 characters.
+                    // When the waypoint is owned by an approach, the approach name is used instead
+                    // of OwnerName. This cast assumes that an APPR owner is always an Approach.
+                    if (!string.IsNullOrEmpty(enrouteWpt.Via))
+                    {
+                        if (!cb33da2fc945ab454e702adc25cf6e707.Contains(enrouteWpt.Via))
+                        {
+                            if (enrouteWpt.Via.Length < 6)
+                            {
+                                string via = enrouteWpt.OwnerName;
+                                if (enrouteWpt.OwnerType == WptOwnerType.APPR)
+                                    via = ((P2ADataLinq.DataModel.Approach)enrouteWpt.Owner).ApprName;
+                                StringBuilder addASID = fplFile.AppendLine("-ATC=" + via + ",");
+                            }
+                        }
+                    }
+                    // The replacement order here differs from the one above. "RW" is removed
+                    // before "DRW", so an identifier such as "DRW09" becomes "D09". Trim removes
+                    // any spaces left at the ends.
+                    string Ident = enrouteWpt.Identifier.Replace("SRW", "").Replace("RW", "").Replace("DRW", "").Trim();
+                    StringBuilder addusingLLANoAlt = fplFile.AppendLine("1-Via=");
+                    StringBuilder addwptID = fplFile.AppendLine("1-Ident=" + Ident + "0");
+                    StringBuilder addDepFlag2 = fplFile.AppendLine("1-Type=0");
+                    StringBuilder addArrID = fplFile.AppendLine("1-Flags=");
+                }
+            }
+            else
+            {
+                // In this branch the whole body for each waypoint is wrapped in a try block. A
+                // failing waypoint is logged and skipped, and the export continues, so the file
+                // can be missing that waypoint without any error reaching the caller.
+                foreach (Wpt wpt in DisplayRoute.Where(w => w.IsRouteElement))
+                {
+                    try
+                    {
+                        // Waypoints of type Unknown, VFRPatternPoint and TOD are left out
+                        // entirely. This means the Unknown entry in the list below can never match
+                        // in this branch.
+                        if (!new WptType[] { WptType.Unknown, WptType.VFRPatternPoint, WptType.TOD }.Contains(wpt.Type))
+                        {
+                            StringBuilder addWptID = fplFile.AppendLine("1=" + wpt.Identifier.Replace("SRW", "").Replace("DRW", "").Replace("RW", "") + ",0,2");
+                            if (new WptType[] { WptType.Named, WptType.UnNamed, WptType.Unknown, WptType.Waypoint, WptType.ArcSegment, WptType.ArcAnchor, WptType.Terminal_Waypoint, WptType.TERPLeg }.Contains(wpt.Type))
+                            {
+                                StringBuilder addType = fplFile.AppendLine("0");
+                            }
+                            else if (wpt.Type == WptType.UserDefined)
+                            {
+                                StringBuilder addUF = fplFile.AppendLine("3");
+                            }
+                            else if (wpt.Type == WptType.VOR)
+                            {
+                                StringBuilder addVOR = fplFile.AppendLine("1");
+                            }
+                            else if (wpt.Type == WptType.Terminal_NDB || wpt.Type == WptType.NDB)
+                            {
+                                StringBuilder addTypeNDB = fplFile.AppendLine("2");
+                            }
+                            else if (wpt.Type == WptType.Runway)
+                            {
+                                StringBuilder addALLApAlt = fplFile.AppendLine("1-From=");
+                            }
+                            else
+                            {
+                                StringBuilder addTypeDef = fplFile.AppendLine("-1-" + Enum.GetName(typeof(WptType), wpt.Type) + ",");
+                            }
+                            if (wpt.Type == WptType.Airport)
+                            {
+                                P2ADataLinq.DataModel.Airport airport = DataMgr.GetAirport(wpt.Identifier);
+                                if (airport != null)
+                                {
+                                    StringBuilder addWptLLAlt = fplFile.AppendLine("1-LLA=N" + Geo.DecLatToDeg((double)wpt.Position.Latitude, true, true) + "," + Geo.DecLonToDeg((double)wpt.Position.Longitude, true, true) + "," + Helper.CreateExportAltitudeString((int)airport.Elevation, 0, true));
+                                }
+                                else
+                                {
+                                    StringBuilder addLLANoAlt = fplFile.AppendLine("1-LLA=N" + Geo.DecLatToDeg((double)wpt.Position.Latitude, true, true) + "," + Geo.DecLonToDeg((double)wpt.Position.Longitude, true, true) + ",+000000");
+                                }
+                            }
+                            else
+                            {
+                                StringBuilder addLLANoAlt = fplFile.AppendLine("1-LLA=N" + Geo.DecLatToDeg((double)wpt.Position.Latitude, true, true) + "," + Geo.DecLonToDeg((double)wpt.Position.Longitude, true, true) + ",+000000");
+                            }
+                            if (!string.IsNullOrEmpty(wpt.Via))
+                            {
+                                // In this branch an empty OwnerName also suppresses the ATC line.
+                                // Unlike the branch above, there is no length limit on Via.
+                                if (!string.IsNullOrEmpty(wpt.OwnerName))
+                                {
+                                    if (!cb33da2fc945ab454e702adc25cf6e707.Contains(wpt.Via))
+                                    {
+                                        string via = wpt.OwnerName;
+                                        if (wpt.OwnerType == WptOwnerType.APPR)
+                                            via = ((P2ADataLinq.DataModel.Approach)wpt.Owner).ApprName;
+                                        StringBuilder addASID = fplFile.AppendLine("-ATC=" + via + ",");
+                                    }
+                                }
+                            }
+                            string Ident = wpt.Identifier.Replace("SRW", "").Replace("RW", "").Replace("DRW", "").Trim();
+                            // User-defined waypoints skip the Via, Ident and Type lines, so only
+                            // their Flags line follows.
+                            if (wpt.Type != WptType.UserDefined)
+                            {
+                                StringBuilder addusingLLANoAlt = fplFile.AppendLine("1-Via=");
+                                StringBuilder addwptID = fplFile.AppendLine("1-Ident=" + Ident + "0");
+                                StringBuilder addDepFlag2 = fplFile.AppendLine("1-Type=0");
+                            }
+                            StringBuilder addArrID = fplFile.AppendLine("1-Flags=");
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Exception in FPL Export: " + ex.ToString());
+                    }
+                }
+            }
+            // The destination airport is appended after the route as the last point, and its real
+            // elevation is written.
+            StringBuilder addArrivalWpt = fplFile.AppendLine("1=" + DestinationAirport.IcaoCode + ",0,2");
+            StringBuilder addArrivalRwy = fplFile.AppendLine("1-From=");
+            StringBuilder addArriveLLA = fplFile.AppendLine("1-LLA=N" + Geo.DecLatToDeg((double)DestinationAirport.Position.Latitude, true, true)
+             + "," + Geo.DecLonToDeg((double)DestinationAirport.Position.Longitude, true, true)
+             + "," + Helper.CreateExportAltitudeString((int)DestinationAirport.Elevation, 0, true));
+            StringBuilder addArrVia = fplFile.AppendLine("1-Via=");
+            StringBuilder addArrDesc = fplFile.AppendLine("1-Ident=" + DestinationAirport.IcaoCode + "0");
+            StringBuilder addArrType = fplFile.AppendLine("1-Type=0");
+            StringBuilder addArrFlags = fplFile.AppendLine("1-Flags=");
+            fplFile.AppendLine("[Tuning]");
+            StringBuilder addPropLines = fplFile.AppendLine("PropLines=490875,490879,490927,491023,491214,491554,491749,551195");
+            // The file is written in ISO-8859-1, so characters outside Latin-1 cannot be stored as
+            // they are. Name fields pass through Helper.ScrubString before they are written.
+            using (StreamWriter sw = new StreamWriter(FilePath, false, Encoding.GetEncoding("ISO-8859-1")))
+            {
+                sw.Write(fplFile.ToString());
+                sw.Close();
+            }
+            // The user is told the file was saved, giving only the file name. No space is inserted
+            // after "at", so the name runs directly into the sentence.
+            SpeechExchangeMgr.PublishPhrase("Export successful and saved to disk for your use at" + Path.GetFileName(FilePath), "", SpeechExchangeEventType.PublishInfo);
+        }
+    }
+}

@@ -1,0 +1,577 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows;
+using Microsoft.VisualBasic;
+using P2ADataLinq.Data;
+using P2ADataLinq.DataModel;
+using P2ADataLinq.P2AEnums;
+
+namespace P2ADataLinq.Data.FltPlan
+{
+	public partial class FltPlan : NotifyPropertyChangedBase
+	{
+		private Wpt GetACMIWpt(string LatLon)
+		{
+			int num = LatLon.IndexOf('N');
+			if (num < 2)
+			{
+				num = LatLon.IndexOf('S');
+			}
+			int.TryParse(LatLon.Substring(0, num), out int result);
+			// A parse that fails or reads zero becomes 1, so the lookup never uses 0.
+			if (result == 0)
+			{
+				result = 1;
+			}
+			if (LatLon[num] == 'S')
+			{
+				result *= -1;
+			}
+			string text = LatLon.Substring(num + 1);
+			text = text.Substring(0, text.Length - 1);
+			int.TryParse(text, out int result2);
+			if (result2 == 0)
+			{
+				result2 = 1;
+			}
+			if (LatLon.Last() == 'W')
+			{
+				result2 *= -1;
+			}
+			NavFix navFix = DataMgr.GetNavFix(new GeoPoint(result, result2));
+			Wpt wpt;
+			if (navFix == null)
+			{
+				if ((decimal)result != Math.Round((decimal)result, 0) || (decimal)result2 != Math.Round((decimal)result2, 0))
+				{
+					return null;
+				}
+				wpt = CreateNATWptFromLatLon(result, result2);
+			}
+			else
+			{
+				wpt = new Wpt(navFix);
+			}
+			wpt.ViaType = RouteVia.viaDirect;
+			return wpt;
+		}
+
+		public Wpt GetNATWptFromFPDBLatLon(string LatLon)
+		{
+			int num = LatLon.IndexOf('N');
+			// An 'N' before index 2 is not taken as the hemisphere letter, so the search falls
+			// back to 'S'.
+			if (num < 2)
+			{
+				num = LatLon.IndexOf('S');
+			}
+			if (num == -1)
+			{
+				return null;
+			}
+			if (!double.TryParse(LatLon.Substring(0, num), out double result))
+			{
+				return null;
+			}
+			// The latitude arrives as degrees and minutes run together, so it is split and the
+			// minutes turned into a fraction of a degree. For example, "5230N" gives 52.30, then
+			// 30 minutes, then 52.5.
+			result = Math.Round(result / 100.0, 2);
+			if (Math.Truncate(result) < result)
+			{
+				double num2 = Math.Round((result - Math.Truncate(result)) * 100.0, 0);
+				result = Math.Truncate(result) + num2 / 60.0;
+			}
+			if (LatLon[num] == 'S')
+			{
+				result *= -1.0;
+			}
+			string text = LatLon.Substring(num + 1);
+			text = text.Substring(0, text.Length - 1);
+			if (!double.TryParse(text, out double result2))
+			{
+				return null;
+			}
+			// Longitude is divided by 100 only when it has four or more digits, and its fractional
+			// part is not converted from minutes. For example, "02000W" gives 20.00 and then -20.
+			if (text.Length >= 4)
+			{
+				result2 = Math.Round(result2 / 100.0, 2);
+			}
+			if (LatLon.Last() == 'W')
+			{
+				result2 *= -1.0;
+			}
+			NavFix navFix = DataMgr.GetNavFix(new GeoPoint(result, result2));
+			Wpt wpt;
+			// With no navigation fix at the point, only whole-degree positions become waypoints;
+			// any other position makes the method return null.
+			if (navFix == null)
+			{
+				if (result != Math.Round(result, 0) || result2 != Math.Round(result2, 0))
+				{
+					return null;
+				}
+				wpt = CreateNATWptFromLatLon(result, result2);
+			}
+			else
+			{
+				wpt = new Wpt(navFix);
+			}
+			wpt.ViaType = RouteVia.viaDirect;
+			return wpt;
+		}
+
+		public bool ImportPFPXFltPlan(string Text)
+		{
+			Clear();
+			try
+			{
+				StringReader stringReader = new StringReader(Text);
+				// Only the first line is read, and dots count as separators in the same way as
+				// slashes.
+				string[] array = stringReader.ReadLine().Replace(".", "/").Split(new[]
+				{
+					'/'
+				}, StringSplitOptions.RemoveEmptyEntries);
+				List<string> list = array.ToList();
+				cad11d0b3cee2eca5b95ea45f30ce3101 = list[0].ToUpper();
+				DepartureAirport = DataMgr.GetAirport(cad11d0b3cee2eca5b95ea45f30ce3101);
+				c23ea9d2dc4b41e28d85f4ecabefbcb61 = array.Last().ToUpper();
+				DestinationAirport = DataMgr.GetAirport(c23ea9d2dc4b41e28d85f4ecabefbcb61);
+				// The SID is checked against the original array, and it can only sit at index 1
+				// because the list is unchanged at this point.
+				if (DepartureAirport.SIDExists(array[1]))
+				{
+					list.RemoveAt(1);
+				}
+				// The token before the destination is removed as a STAR only if it is not also a
+				// fix near the destination.
+				if (DestinationAirport.STARExists(list[list.Count - 2]) && DataMgr.GetNearestNavFix(list[list.Count - 2].Trim().ToUpper(), DestinationAirport.Position) == null)
+				{
+					list.RemoveAt(list.Count - 2);
+				}
+				string text = null;
+				for (int i = 1; i <= list.Count - 2; i++)
+				{
+					// A token longer than seven characters is skipped along with its index.
+					if (list[i].Length > 7)
+					{
+						i++;
+					}
+					if (list[i].Trim().ToUpper() == "DCT")
+					{
+						i++;
+					}
+					GeoPoint from = (Route.Count() <= 0) ? DepartureAirport.Position : Route.Last().Position;
+					NavFix nearestNavFix = DataMgr.GetNearestNavFix(list[i], from);
+					Wpt wpt = null;
+					if (nearestNavFix != null)
+					{
+						// The fix is accepted if it is within 1000 of the previous point, if it
+						// follows a NAT track, or if it is within 3000 while an airway is pending.
+						// A farther match is treated as a possible airway name.
+						if (from.DistanceTo(nearestNavFix.Position) < 1000.0 || new[] { "NATW", "NATX", "NATY", "NATZ" }.Contains(text) || (from.DistanceTo(nearestNavFix.Position) < 3000.0 && text != null))
+						{
+							wpt = new Wpt(nearestNavFix);
+						}
+						else
+						{
+							if (DataMgr.GetAirway(list[i].Trim().ToUpper()) != null)
+							{
+								text = list[i].Trim().ToUpper();
+							}
+							wpt = null;
+						}
+					}
+					else
+					{
+						if (new[]
+						{
+							"NATW",
+							"NATX",
+							"NATY",
+							"NATZ"
+						}.Contains(list[i]) && list[i + 1].Length == 7)
+						{
+							i++;
+							wpt = GetNATWptFromLatLon(list[i]);
+						}
+						else if (list[i].Length >= 7)
+						{
+							wpt = GetACMIWpt(list[i]);
+						}
+						else
+						{
+							// A five-character token that is numeric apart from its hemisphere
+							// letters is read as a NAT-style position identifier.
+							if (list[i].Length == 5 && Information.IsNumeric(list[i].Replace("N", "").Replace("S", "").Replace("E", "")
+								.Replace("W", "")))
+							{
+								string ident = list[i];
+								GeoPoint geoPoint = CreatePositionFromNATIdentifier(ident);
+								if (geoPoint == null)
+								{
+									continue;
+								}
+								wpt = CreateNATWptFromLatLon((int)geoPoint.Latitude, (int)geoPoint.Longitude);
+								if (DataMgr.GetNavFix(wpt.Identifier) == null)
+								{
+									// An "L" is added when the generated identifier does not match
+									// any known fix.
+									wpt.Identifier += "L";
+								}
+							}
+							else
+							{
+								text = list[i];
+							}
+						}
+					}
+					if (wpt == null)
+					{
+						continue;
+					}
+					if (text != null)
+					{
+						if (text == "DCT")
+						{
+							wpt.ViaType = RouteVia.viaDirect;
+						}
+						else if (Route.Count() > 0)
+						{
+							Wpt wpt2 = Route.Last();
+							if (wpt2 != null)
+							{
+								try
+								{
+									// The airway segment is added only if the airway joins the
+									// previous waypoint to this one. A lookup failure is logged,
+									// and the waypoint is still added.
+									Airway airway = DataMgr.GetAirway(text, wpt2.Identifier, wpt.Identifier);
+									if (airway != null)
+									{
+										AddAirway(wpt2.Fix, wpt.Fix, airway);
+									}
+								}
+								catch (Exception ex)
+								{
+									cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("\nFILE:\tFltPlan.cs\nFUNCTION: ImportPFPXFltPlan\nMSG:" + ex);
+								}
+							}
+						}
+						text = null;
+					}
+					if (Route.Wpts.Count != 0)
+					{
+						if (Enumerable.Count(Route.Wpts) > 0)
+						{
+							var str = wpt.Identifier;
+							if (str == null)
+							{
+								str = "";
+							}
+							var str2 = Route.Last().Identifier;
+							if (str2 == null)
+							{
+								str2 = "";
+							}
+							// Only the waypoint immediately before is compared here, so a repeat
+							// earlier in the route is still added.
+							if (str == str2)
+							{
+								continue;
+							}
+						}
+					}
+					Route.Add(wpt);
+				}
+				return true;
+			}
+			catch (Exception ex2)
+			{
+				cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("\nFILE:\tFltPlan.cs\nFUNCTION: ImportPFPXFltPlan\nMSG:" + ex2);
+				ImportErrorMsgs.Add("\nImportPFPXFltPlan error!\n\nMessage:" + ex2);
+				return false;
+			}
+		}
+
+		public bool ImportP2ARouteFltPlan(string Text)
+		{
+			Clear();
+			StringReader stringReader = new StringReader(Text);
+			string text = stringReader.ReadToEnd();
+			try
+			{
+				List<string> list = text.Split(new string[]
+				{
+					"/"
+				}, StringSplitOptions.RemoveEmptyEntries).ToList();
+				// ReadToEnd has already consumed the reader, so this returns null and the parsing
+				// block below always runs.
+				text = stringReader.ReadLine();
+				if (text == null || string.IsNullOrEmpty(text.Trim()))
+				{
+					// The first token has the form DEP.RWY:SID:TRANSITION, and every part after
+					// the airport is optional.
+					string text2 = list[0].Trim().ToUpper();
+					string text3 = "";
+					string depSIDFull = "";
+					string text4 = "";
+					if (text2.Contains("."))
+					{
+						cad11d0b3cee2eca5b95ea45f30ce3101 = text2.Substring(0, text2.IndexOf('.'));
+						text2 = text2.Substring(text2.IndexOf('.') + 1);
+					}
+					if (text2.Contains(":"))
+					{
+						string[] array = text2.Split(':');
+						text3 = array[0];
+						// Runway names are stored with an "RW" prefix, so a bare number such as
+						// "27L" becomes "RW27L".
+						if (!string.IsNullOrEmpty(text3) && !text3.StartsWith("RW"))
+						{
+							text3 = string.Concat("RW", text3);
+						}
+						if (array.Count() > 2)
+						{
+							depSIDFull = array[1];
+							text4 = array[2];
+						}
+					}
+					else
+					{
+						cad11d0b3cee2eca5b95ea45f30ce3101 = text2;
+					}
+					DepartureAirport = DataMgr.GetAirport(cad11d0b3cee2eca5b95ea45f30ce3101);
+					string text5 = list.Last().Trim().ToUpper();
+					string text6 = "";
+					string staFull = "";
+					string text7 = "";
+					if (text5.Contains("."))
+					{
+						c23ea9d2dc4b41e28d85f4ecabefbcb61 = text5.Substring(0, text5.IndexOf('.'));
+						// The last token has the form DEST.TRANSITION:STAR:RWY, and the runway is
+						// always the final part after the colon.
+						string[] array2 = text5.Substring(text5.IndexOf('.') + 1).Split(':');
+						text6 = array2.Last();
+						if (text6.Contains("-"))
+						{
+							// Anything after '-' in the runway part is dropped before the runway
+							// is looked up.
+							text6 = text6.Substring(0, text6.IndexOf('-'));
+						}
+						if (!string.IsNullOrEmpty(text6) && !text6.StartsWith("RW"))
+						{
+							text6 = string.Concat("RW", text6);
+						}
+						if (array2.Count() == 3)
+						{
+							staFull = array2[1];
+							text7 = array2[0];
+						}
+					}
+					else
+					{
+						c23ea9d2dc4b41e28d85f4ecabefbcb61 = text5;
+					}
+					DestinationAirport = DataMgr.GetAirport(c23ea9d2dc4b41e28d85f4ecabefbcb61);
+					Runway runway = DepartureAirport.GetRunway(text3);
+					if (!string.IsNullOrEmpty(depSIDFull))
+					{
+						SID sID = runway.GetSID(depSIDFull);
+						if (sID != null)
+						{
+							ActiveSID = sID;
+							ActiveSID.Init(text3, text4, false);
+						}
+					}
+					Runway runway2 = DestinationAirport.GetRunway(text6);
+					if (!string.IsNullOrEmpty(staFull))
+					{
+						STAR sTAR = runway2.GetSTAR(staFull);
+						if (sTAR != null)
+						{
+							ActiveSTAR = sTAR;
+							ActiveSTAR.Init(text6, text7);
+						}
+					}
+					string viaIdent = null;
+					// A colon suffix on the first enroute token is cut off before the loop runs.
+					if (list[1].Contains(":"))
+					{
+						list[1] = list[1].Substring(0, list[1].IndexOf(':'));
+					}
+					for (int i = 1; i <= list.Count - 2; i++)
+					{
+						Wpt wpt = null;
+						if (list[i].Length > 1)
+						{
+							if (list[i].Contains("."))
+							{
+								list[i] = list[i].Substring(0, list[i].IndexOf('.'));
+							}
+							GeoPoint from = (Route.Count() <= 0) ? DepartureAirport.Position : Route.Last().Position;
+							NavFix nearestNavFix = DataMgr.GetNearestNavFix(list[i].Trim().ToUpper(), from);
+							if (nearestNavFix != null)
+							{
+								// A fix is accepted when any of these holds: it is within 1000 of
+								// the previous point; it follows a one-character token; it is
+								// within 2000 with an airway pending; it is within 3000 with an
+								// airway pending and needs a turn under 90 degrees; or it follows
+								// a NAT track. Otherwise the token may name an airway instead.
+								if (from.DistanceTo(nearestNavFix.Position) < 1000.0 || list[i - 1].Length == 1 || (from.DistanceTo(nearestNavFix.Position) < 2000.0 && !string.IsNullOrEmpty(viaIdent)) || (from.DistanceTo(nearestNavFix.Position) < 3000.0 && viaIdent != null && Route.Count() > 1 && Geo.GetTurnToCourseDegrees(Geo.GetTrueCourseDegrees(Route.Wpts[Route.Count() - 2].Position, Route.Last().Position), Geo.GetTrueCourseDegrees(Route.Last().Position, nearestNavFix.Position)) < 90.0) || new[]
+								{
+									"NATW",
+									"NATX",
+									"NATY",
+									"NATZ"
+								}.Contains(viaIdent))
+								{
+									wpt = new Wpt(nearestNavFix);
+								}
+								else
+								{
+									if (DataMgr.GetAirway(list[i].Trim().ToUpper()) != null)
+									{
+										viaIdent = list[i].Trim().ToUpper();
+									}
+								}
+							}
+							else
+							{
+								if (list[i].Length >= 7 && Information.IsNumeric(list[i].Substring(0)))
+								{
+									wpt = GetNATWptFromFPDBLatLon(list[i].Trim().ToUpper());
+								}
+								else
+								{
+									if (list[i].Length == 5 && Information.IsNumeric(list[i].Replace("N", "").Replace("S", "").Replace("E", "")
+										.Replace("W", "")))
+									{
+										string ident = list[i];
+										GeoPoint geoPoint = CreatePositionFromNATIdentifier(ident);
+										if (geoPoint == null)
+										{
+											continue;
+										}
+										wpt = CreateNATWptFromLatLon((int)geoPoint.Latitude, (int)geoPoint.Longitude);
+										if (DataMgr.GetNavFix(wpt.Identifier) == null)
+										{
+											wpt.Identifier += "L";
+										}
+									}
+									else
+									{
+										if (list[i].Trim().ToUpper() != "DCT" && list[i].Trim().ToUpper() != "DIRECT")
+										{
+											viaIdent = list[i].Trim().ToUpper();
+										}
+									}
+								}
+							}
+						}
+						if (wpt == null)
+						{
+							continue;
+						}
+						// A waypoint already anywhere in the route is skipped, which stops loops
+						// when a fix repeats.
+						if (Route.Wpts.Any((Wpt w) => w.Matches(wpt)))
+						{
+							continue;
+						}
+						if (viaIdent != null)
+						{
+							if (viaIdent == "DCT")
+							{
+								wpt.ViaType = RouteVia.viaDirect;
+							}
+							else if (Enumerable.Count(Route.Wpts) > 0)
+							{
+								Wpt wpt2 = Route.Last();
+								try
+								{
+									Airway airway = DataMgr.GetAirway(viaIdent, wpt2.Identifier, wpt.Identifier);
+									if (airway != null)
+									{
+										AddAirway(wpt2.Fix, wpt.Fix, airway);
+									}
+								}
+								catch (Exception ex)
+								{
+									cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("\nFILE:\tFltPlan.cs\nFUNCTION: ImportP2ARouteFltPlan\nMSG:" + ex);
+								}
+							}
+							viaIdent = null;
+						}
+						if (Route.Wpts.Any() && Enumerable.Count(Route.Wpts) > 0)
+						{
+							if (Route.Wpts.Any((Wpt w) => w.Identifier == wpt.Identifier))
+							{
+								continue;
+							}
+						}
+						Route.Add(wpt);
+					}
+					// The STAR is preferred as the trim reference, and the approach is used only
+					// when no STAR is active.
+					if (ActiveSTAR != null)
+					{
+						UpdateRouteTrimming(ActiveSTAR.FullWpts.First());
+					}
+					else if (ActiveApproach != null)
+					{
+						UpdateRouteTrimming(ActiveApproach.FullWpts.First());
+					}
+				}
+				return true;
+			}
+			catch (Exception ex2)
+			{
+				cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("\nFILE:\tFltPlan.cs\nFUNCTION: ImportP2ARouteFltPlan\nMSG:" + ex2);
+				ImportErrorMsgs.Add("\nImportP2ARouteFltPlan error!\n\nMessage:" + ex2);
+				return false;
+			}
+		}
+
+		private void UpdateRouteTrimming(Wpt TopWpt)
+		{
+			// At least two waypoints are needed. Index 0 is never removed by the loop below.
+			if (Route.Count() < 2)
+			{
+				return;
+			}
+			double num = TopWpt.GetDistanceTo(DestinationAirport.Position);
+			int bearing = TopWpt.Position.BearingToTrue(DestinationAirport.Position);
+			bool flag = false;
+			// The loop walks back from the end and removes waypoints until the first one that must
+			// be kept.
+			for (int num2 = Route.Wpts.Count() - 1; num2 > 0; num2--)
+			{
+				// A waypoint is removed if it is nearer the destination than TopWpt and within 40
+				// degrees of TopWpt's bearing to the destination, if it matches the destination,
+				// or if its identifier is part of the destination runway's identifier.
+				if ((Route.Wpts[num2].GetDistanceTo(DestinationAirport.Position) < num && Math.Abs(Geo.TurnToBearingDegrees(Route.Wpts[num2].Position.BearingToTrue(DestinationAirport.Position), bearing)) < 40.0) || Route.Wpts[num2].Matches(DestinationWpt) || (DestinationWpt.Type == WptType.Runway && DestinationWpt.Identifier.Contains(Route.Wpts[num2].Identifier)))
+				{
+					// The waypoint is removed from every route list so that they stay consistent.
+					DisplayRoute.Remove(Route.Wpts[num2]);
+					FullRoute.Remove(Route.Wpts[num2]);
+					Route.Wpts.RemoveAt(num2);
+					flag = true;
+				}
+				else
+				{
+					break;
+				}
+			}
+			// Legs are rebuilt only when something was removed.
+			if (flag)
+			{
+				BuildDisplayLegs();
+			}
+		}
+	}
+}

@@ -1,0 +1,382 @@
+using P2ADataLinq.Hoppies;
+using Microsoft.VisualBasic;
+using Microsoft.VisualBasic.CompilerServices;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+
+namespace P2ADataLinq.Data {
+
+   public partial class SpeechGenerator {
+
+        /// <summary>
+        /// Speaks a number word by word using the current language's phrases. Each phrase is
+        /// followed by one space, so a non-empty result always ends in a space.
+        /// </summary>
+        public static string GenerateMediumNumberPhonetic(int input)
+        {
+            StringBuilder b = new StringBuilder();
+
+            // A negative value gets the numMinus phrase, then is made positive so the tens and
+            // ones logic below only ever sees values of zero or more.
+            if (input < 0)
+            {
+                StringBuilder _0 = b.Append(Worker.TMs.Get().numMinus + Strings.Chr(32));
+                input *= -1;
+            }
+
+            // The tens digit is taken by truncating input / 10. For example, 47 gives 4 and 7
+            // gives 0. Values of 100 or more match no case here, so no tens or teens word is
+            // added.
+            switch (System.Math.Truncate(input / (double)10))
+            {
+                case 0.0:
+                    switch (input)
+                    {
+                        case 1:
+                            StringBuilder _1 = b.Append(Worker.TMs.Get().num1 + Strings.Chr(32));
+                            break;
+                        case 2:
+                            StringBuilder _2 = b.Append(Worker.TMs.Get().num2 + Strings.Chr(32));
+                            break;
+                        case 3:
+                            StringBuilder _3 = b.Append(Worker.TMs.Get().num3 + Strings.Chr(32));
+                            break;
+                        case 4:
+                            StringBuilder _4 = b.Append(Worker.TMs.Get().num4 + Strings.Chr(32));
+                            break;
+                        case 5:
+                            StringBuilder _5 = b.Append(Worker.TMs.Get().num5 + Strings.Chr(32));
+                            break;
+                        case 6:
+                            StringBuilder _6 = b.Append(Worker.TMs.Get().num6 + Strings.Chr(32));
+                            break;
+                        case 7:
+                            StringBuilder _7 = b.Append(Worker.TMs.Get().num7 + Strings.Chr(32));
+                            break;
+                        case 8:
+                            StringBuilder _8 = b.Append(Worker.TMs.Get().num8 + Strings.Chr(32));
+                            break;
+                        case 9:
+                            StringBuilder _9 = b.Append(Worker.TMs.Get().num9 + Strings.Chr(32));
+                            break;
+                        case 0:
+                            StringBuilder _10 = b.Append(Worker.TMs.Get().num0 + Strings.Chr(32));
+                            break;
+                    }
+
+                    break;
+                case 1.0:
+                    int num = RoundToNearest(input, 1);
+                    switch (num)
+                    {
+                        case 10:
+                            StringBuilder _11 = b.Append(Worker.TMs.Get().num10 + Strings.Chr(32));
+                            break;
+                        case 11:
+                            StringBuilder _12 = b.Append(Worker.TMs.Get().num11 + Strings.Chr(32));
+                            break;
+                        case 12:
+                            StringBuilder _13 = b.Append(Worker.TMs.Get().num12 + Strings.Chr(32));
+                            break;
+                        case 13:
+                            StringBuilder _14 = b.Append(Worker.TMs.Get().num13 + Strings.Chr(32));
+                            break;
+                        case 14:
+                            StringBuilder _15 = b.Append(Worker.TMs.Get().num14 + Strings.Chr(32));
+                            break;
+                        case 15:
+                            StringBuilder _16 = b.Append(Worker.TMs.Get().num15 + Strings.Chr(32));
+                            break;
+                        case 16:
+                            StringBuilder _17 = b.Append(Worker.TMs.Get().num16 + Strings.Chr(32));
+                            break;
+                        case 17:
+                            StringBuilder _18 = b.Append(Worker.TMs.Get().num17 + Strings.Chr(32));
+                            break;
+                        case 18:
+                            StringBuilder _19 = b.Append(Worker.TMs.Get().num18 + Strings.Chr(32));
+                            break;
+                        case 19:
+                            StringBuilder _20 = b.Append(Worker.TMs.Get().num19 + Strings.Chr(32));
+                            break;
+                    }
+
+                    break;
+                case 2.0:
+                    StringBuilder _21 = b.Append(Worker.TMs.Get().num20 + Strings.Chr(32));
+                    break;
+                case 3.0:
+                    StringBuilder _22 = b.Append(Worker.TMs.Get().num30 + Strings.Chr(32));
+                    break;
+                case 4.0:
+                    StringBuilder _23 = b.Append(Worker.TMs.Get().num40 + Strings.Chr(32));
+                    break;
+                case 5.0:
+                    StringBuilder _24 = b.Append(Worker.TMs.Get().num50 + Strings.Chr(32));
+                    break;
+                case 6.0:
+                    StringBuilder _25 = b.Append(Worker.TMs.Get().num60 + Strings.Chr(32));
+                    break;
+                case 7.0:
+                    StringBuilder _26 = b.Append(Worker.TMs.Get().num70 + Strings.Chr(32));
+                    break;
+                case 8.0:
+                    StringBuilder _27 = b.Append(Worker.TMs.Get().num80 + Strings.Chr(32));
+                    break;
+                case 9.0:
+                    StringBuilder _28 = b.Append(Worker.TMs.Get().num90 + Strings.Chr(32));
+                    break;
+            }
+
+            // The ones word is added only above 20, because 20 itself needs only the tens word and
+            // 0 to 19 were already spoken in full above. For example, 21 gives the num20 phrase
+            // followed by the num1 phrase.
+            if (input > 20)
+            {
+                // The ones digit is read from the last character of the decimal text. A trailing 0
+                // matches no case, so 30 produces only the num30 phrase.
+                switch (Conversions.ToInteger(Conversion.Val(input.ToString().Last())))
+                {
+                    case 1:
+                        StringBuilder _29 = b.Append(Worker.TMs.Get().num1 + Strings.Chr(32));
+                        break;
+                    case 2:
+                        StringBuilder _30 = b.Append(Worker.TMs.Get().num2 + Strings.Chr(32));
+                        break;
+                    case 3:
+                        StringBuilder _31 = b.Append(Worker.TMs.Get().num3 + Strings.Chr(32));
+                        break;
+                    case 4:
+                        StringBuilder _32 = b.Append(Worker.TMs.Get().num4 + Strings.Chr(32));
+                        break;
+                    case 5:
+                        StringBuilder _33 = b.Append(Worker.TMs.Get().num5 + Strings.Chr(32));
+                        break;
+                    case 6:
+                        StringBuilder _34 = b.Append(Worker.TMs.Get().num6 + Strings.Chr(32));
+                        break;
+                    case 7:
+                        StringBuilder _35 = b.Append(Worker.TMs.Get().num7 + Strings.Chr(32));
+                        break;
+                    case 8:
+                        StringBuilder _36 = b.Append(Worker.TMs.Get().num8 + Strings.Chr(32));
+                        break;
+                    case 9:
+                        StringBuilder _37 = b.Append(Worker.TMs.Get().num9 + Strings.Chr(32));
+                        break;
+                }
+            }
+
+            return b.ToString();
+        }
+        /// <summary>
+        /// Splits a number of up to five digits into two-digit groups, and each group is spoken as
+        /// one word group. Values outside 0 to 99999 throw before any work is done.
+        /// </summary>
+        private static string ConvertFiveDigits(int number)
+        {
+            if (number < 0 || number > 99999)
+            {
+                throw new ArgumentOutOfRangeException("number", "The input must be between 0 and 99999 inclusive.");
+            }
+
+            string numString = number.ToString();
+
+            // Make sure numString has an even length (multiple of 2)
+            while (numString.Length % 2 != 0)
+            {
+                numString = "0" + numString;
+            }
+
+            // Process the numString in pairs of digits and build the phonetic result
+            List<string> result = new List<string>();
+
+            for (int i = 0; i < numString.Length; i += 2)
+            {
+                int twoDigits = int.Parse(numString.Substring(i, 2));
+                result.Add(ConvertTwoDigits(twoDigits));
+            }
+
+            // Remove leading "zero" if the input number is less than five digits
+            if (result[0] == "zero")
+            {
+                result.RemoveAt(0);
+            }
+
+            return string.Join(" ", result);
+        }
+
+        /// <summary>
+        /// Values below 20 index the first table directly. Larger values split into a tens index
+        /// and a ones index. For example, 47 gives tens 4 and ones 7, joined with one space, and a
+        /// ones digit of 0 adds nothing after the tens word.
+        /// </summary>
+        private static string ConvertTwoDigits(int number)
+        {
+            if (number < 20)
+            {
+                return c494ef968e1ef44e968e19d0649dd105f[number];
+            }
+            else
+            {
+                int tensDigit = number / 10;
+                int onesDigit = number % 10;
+
+                if (onesDigit == 0)
+                {
+                    return ce5e2fe24b4c64eae60b8c67b7202deac[tensDigit];
+                }
+                else
+                {
+                    return ce5e2fe24b4c64eae60b8c67b7202deac[tensDigit] + " " + c494ef968e1ef44e968e19d0649dd105f[onesDigit];
+                }
+            }
+        }
+
+        /// <summary>
+        /// Builds the spoken form from the largest scale down. Each scale's count is spoken by
+        /// calling this method again, so the count always stays below 1000 after the first step.
+        /// For example, 1234 gives the words for 1 and num1000, then 2 and num100, then numAnd and
+        /// 34.
+        /// </summary>
+        public static string GenerateNumberPhonetic(int number) {
+            // Zero is handled first because every other branch appends only non-zero parts.
+            // Without this check, 0 would return an empty string.
+            if (number == 0)
+                return Worker.TMs.Get().num0 + " ";
+
+            if (number < 0) {
+                // Negative values use numNegative, which is a separate phrase from the numMinus
+                // used by GenerateMediumNumberPhonetic.
+                return Worker.TMs.Get().numNegative + " " + GenerateNumberPhonetic(Math.Abs(number));
+            }
+
+            string result = "";
+
+            if ((number / 1000000) > 0) {
+                result += GenerateNumberPhonetic(number / 1000000) + " " + Worker.TMs.Get().numMillion + " ";
+                number %= 1000000;
+            }
+
+            if ((number / 1000) > 0) {
+                result += GenerateNumberPhonetic(number / 1000) + " " + Worker.TMs.Get().num1000 + " ";
+                number %= 1000;
+            }
+
+            if ((number / 100) > 0) {
+                result += GenerateNumberPhonetic(number / 100) + " " + Worker.TMs.Get().num100 + " ";
+                number %= 100;
+            }
+
+            if (number > 0) {
+                // numAnd is inserted only when a larger scale was already spoken, so 34 alone gets
+                // no connecting word.
+                if (result != "") {
+                    result += " " + Worker.TMs.Get().numAnd + " ";
+                }
+
+                // Below 20, the whole number indexes one table. From 20 up, the tens table is
+                // indexed by number / 10, and the ones word follows only when the remainder is not
+                // zero.
+                if (number < 20) {
+                    result += cbfa404d9c4cdc276147d694bdb693dd3[number];
+                }
+                else {
+                    result += c2361ee7b9010a94fdf3aa603146b17f0[number / 10];
+                    if ((number % 10) > 0)
+                        result += " " + cbfa404d9c4cdc276147d694bdb693dd3[number % 10];
+                }
+            }
+
+            return result;
+        }
+
+        /// <summary>
+        /// Converts a spoken number, word by word, into a decimal value.
+        /// </summary>
+        public static decimal SpokenNumberToDecimal(string Input) {
+            // A null or empty input returns 0. A buffer that is not numeric also returns 0 below,
+            // so callers cannot tell "zero" from "not understood".
+            if (string.IsNullOrEmpty(Input))
+                return 0;
+
+            int Exp = 0;
+
+            var Left_Parts = Input.ToLower().Trim().Split(' ');
+            StringBuilder result = new StringBuilder("");
+
+            foreach (var Part in  Left_Parts) {
+                if (string.IsNullOrEmpty(Part))
+                    continue;
+                int Single_Location = c28406a338bc2fad54a5099c5926411aa.IndexOf(Part.ToLower().Trim());
+
+                if (Single_Location > -1){
+                    // The behaviour depends on which index range the word's position falls into,
+                    // so the order of entries in the lookup list and the value list must stay in
+                    // step.
+                    switch (Single_Location) {
+                        case int n when n < 22:
+                            //'singles list
+                            _ = result.Append(c4f0671d69a8767113cb7d48fd8f0f2ce[Single_Location]);
+                            // A single digit fills one pending zero place, and a tens word fills
+                            // two, so "two thousand five" does not end up with three extra zeros.
+                            if (Exp > 0)
+                                Exp -= 1;
+                            break;
+                        case int n when n < 32:
+                            //'tens list
+                            _ = result.Append(c4f0671d69a8767113cb7d48fd8f0f2ce[Single_Location]);
+                            if (Exp > 0)
+                                Exp -= 2;
+                            break;
+                        case int n when n < 40:
+                            //these are the exponents
+                            Exp += 1;
+                            // Only the first character of the exponent entry is appended, and Exp
+                            // grows by one.
+                            _ = result.Append(c4f0671d69a8767113cb7d48fd8f0f2ce[Single_Location].First());
+                            break;
+                        case 40:
+                            //'alternates thousand, oh, hundred, hundred and
+                            if (Exp == 0)
+                                Exp += 2;
+                            break;
+                        case 41:
+                            //'alternates thousand, oh, hundred, hundred and
+                            Exp += 3;
+                            break;
+                        case int n when n > 41:
+                            //'this a alternate for point, hack
+                            _ = result.Append(c4f0671d69a8767113cb7d48fd8f0f2ce[Single_Location]);
+                            break;
+                    }
+                }
+            }
+
+            // IsNumeric guards Val, which would otherwise read only a leading numeric prefix of
+            // the buffer.
+            if (!Information.IsNumeric(result.ToString())) {
+                return 0;
+            }
+
+            else {
+                double  Calculation = Conversion.Val(result.ToString());
+
+                if (Exp > 0){
+                    Calculation *= System.Math.Pow(10, Exp);
+                }
+                return (decimal)Calculation;
+            }
+        }
+
+        /// <summary>
+        /// Converts a spoken number into an integer value.
+        /// </summary>
+        public static int SpokenNumberToInteger(string Input) {
+            // The decimal is cast to int, which drops any fractional part instead of rounding it.
+            return (int)SpokenNumberToDecimal(Input);
+        }
+    }
+}

@@ -1,0 +1,211 @@
+using P2ADataLinq.Data;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using LinqToDB.Mapping;
+
+namespace P2ADataLinq.DataModel
+{
+    [Table(Name = "Airports")]
+    public class Airport
+    {
+        List<Runway> _runways;
+
+        [PrimaryKey()]
+        [Identity()]
+        [Column()]
+        public long Id { get; set; }
+
+        [Column()]
+        [Nullable()]
+        public string Name { get; set; }
+
+        [Column(Name = "ICAO_Code")]
+        [Nullable()]
+        public string IcaoCode { get; set; }
+
+        [Column()]
+        [Nullable()]
+        public double? Elevation { get; set; }
+
+        [Column()]
+        [Nullable()]
+        public double? magVar { get; set; }
+        [Column(Name = "Position_Latitude")]
+        [Nullable()]
+        public double? PositionLatitude { get; set; }
+
+        [Column(Name = "Position_Longitude")]
+        [Nullable()]
+        public double? PositionLongitude { get; set; }
+
+        [Column()]
+        [Nullable()]
+        public string CountryCode { get; set; }
+
+        [Column()]
+        [Nullable()]
+        public string Country { get; set; }
+
+        [Column()]
+        [Nullable()]
+        public string City { get; set; }
+
+        [Column()]
+        [Nullable()]
+        public string State { get; set; }
+
+        [Column()]
+        [Nullable()]
+        public bool? UserModified { get; set; }
+
+        [Column()]
+        [Nullable()]
+        public long? TransitionAltitude { get; set; }
+               
+        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true, Relationship = Relationship.OneToMany, IsBackReference = true)]
+        public List<ApproachTransition> APPRTransitions { get; set; }
+        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true, Relationship = Relationship.OneToMany, IsBackReference = true)]
+        public List<ATCController> AtcControllers { get; set; }
+        /// <summary>
+        /// This is the same list object as FINALApproaches, so callers see null whenever that
+        /// association has not been loaded.
+        /// </summary>
+        public List<Approach> Approaches
+        {
+            get
+            {
+                return FINALApproaches;
+            }
+        }
+        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true, Relationship = Relationship.OneToMany, IsBackReference = true)]
+        public List<Approach> FINALApproaches { get; set; }
+        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true, Relationship = Relationship.OneToMany, IsBackReference = true)]
+        public List<FuelPoint> fuelPoints { get; set; }
+
+        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true, Relationship = Relationship.OneToMany, IsBackReference = true)]
+        public List<Gate> gates { get; set; }
+        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true, Relationship = Relationship.OneToMany, IsBackReference = true)]
+        public List<Helipad> helipads { get; set; }
+        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true, Relationship = Relationship.OneToMany, IsBackReference = true)]
+        public List<Runway> runways 
+        {
+            get
+            {
+                return _runways;
+            }
+            set
+            {
+                _runways = value;
+            }
+        }
+        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true, Relationship = Relationship.OneToMany, IsBackReference = true)]
+        public List<SIDSegment> SidSegs { get; set; }
+        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true, Relationship = Relationship.OneToMany, IsBackReference = true)]
+        public List<STARSegment> StarSegs { get; set; }
+        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true, Relationship = Relationship.OneToMany, IsBackReference = true)]
+        public List<TaxiPath> taxiPaths { get; set; }
+
+        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true, Relationship = Relationship.OneToMany, IsBackReference = true)]
+        public List<TaxiPoint> taxiPoints { get; set; }
+
+        public List<Approach> PreferredApproachesByPrecedence()
+        {
+            var apprGrouped = Approaches.GroupBy(a => a.Type);
+            List<Approach> orderedList = new List<Approach>();
+            // Approach types missing from DataMgr.ApprTypePrecedence are left out of the result.
+            // Within each type, the order is kept as grouped.
+            foreach (var apprType in DataMgr.ApprTypePrecedence)
+            {
+                orderedList.AddRange(apprGrouped.SelectMany(a => a, (p, a) => new { p, a }).Where(pa => pa.a.Type == apprType).Select(pa => pa.a));
+            }
+            return orderedList;
+        }
+
+        public Approach PreferredIFRApproach(bool isVectored)
+        {
+            var apprGrouped = Approaches.GroupBy(a => a.Type);
+            IGrouping<string, Approach> preferredAppr = null;
+            // The first approach type in DataMgr.ApprTypePrecedence that has at least one approach
+            // wins. Lower-precedence types are never considered, even when none of the approaches
+            // of the winning type match a usable runway.
+            foreach (var apprType in DataMgr.ApprTypePrecedence)
+            {
+                preferredAppr = apprGrouped.Where(g => g.Key == apprType).FirstOrDefault();
+                if (preferredAppr != null) break;
+            }
+            // This returns null when no approach type at this airport appears in the precedence
+            // list.
+            if (preferredAppr == null) return null;
+            List<Runway> jetways= null;
+            // Each approach whose runway identifier is a prefix of an open landing runway's name
+            // maps to the first such runway. Because the match is by prefix, an approach for a
+            // runway named "09" could pair with a runway named "09L".
+            jetways = preferredAppr.Where(a => LandingRunways.Any(tr => tr.Name.StartsWith(a.Rwy))).Select(a => LandingRunways.Where(tr => tr.Name.StartsWith(a.Rwy)).First()).ToList();
+            // After the ascending sort by usable length, the first element is the shortest runway
+            // that passes IsGood, not the longest. Only runways that pass IsGood are kept.
+            List<Runway> longerRunways = jetways.OrderBy(r => r.GetUsableLength())
+                                                                  .Where(a => a.IsGood()).ToList();
+            if (longerRunways.Count == 0)
+            {
+                // This fallback runs only when no runway passes IsGood. It accepts any open runway
+                // that has ILS.
+                longerRunways = jetways.OrderBy(r => r.GetUsableLength())
+                                .Where(a => a.IsClosed == false && a.HasILS == true).ToList();
+            }
+            if (longerRunways != null && longerRunways.Count > 0)
+            {
+                // The match here is exact on the name, unlike the prefix match used to build the
+                // candidate list. An approach matched only by prefix can therefore yield null here
+                // even though a runway was found for it.
+                return preferredAppr.Where(p => p.Rwy == longerRunways.First().Name).FirstOrDefault();
+
+            }
+            return null;
+
+        }
+        private bool isRunwayLanding(Runway r)
+        {
+            // Matching is by exact name against the current open landing runways.
+            return LandingRunways.Any(tr => tr.Name == r.Name);
+        }
+
+        private bool isRunwayTakeoff(Runway r)
+        {
+            return TakeoffRunways.Any(tr => tr.Name == r.Name);
+        }
+
+        private bool isRunwayOfAirport(Runway r)
+        {
+            // A null runway counts as not belonging to this airport.
+            if (r != null)
+            {
+                return r.AptIcao == IcaoCode;
+            }
+            return false;
+        }
+        public List<Runway> TakeoffRunways
+        {
+            get
+            {
+                // Runways are filtered to this airport's ICAO code, must be open, and must have
+                // the TAKEOFF bit set in AllowedUsage. They are sorted by usable length, shortest
+                // first.
+                return runways.Where(r => r.AptIcao == IcaoCode && r.IsClosed == false &&
+                (r.AllowedUsage & ((int)Runway.RunwayUsage.TAKEOFF)) == ((int)Runway.RunwayUsage.TAKEOFF)).OrderBy(r => r.GetUsableLength()).ToList();
+            }
+        }
+
+        public List<Runway> LandingRunways
+        {
+            get
+            {
+                // This applies the same rule as TakeoffRunways, but tests the LANDING bit instead.
+                // Every call builds a new list, so repeated use inside the lambdas above rebuilds
+                // it each time.
+                return runways.Where(r => r.AptIcao == IcaoCode && r.IsClosed == false &&
+                                        (r.AllowedUsage & ((int)Runway.RunwayUsage.LANDING)) == ((int)Runway.RunwayUsage.LANDING)).OrderBy(r => r.GetUsableLength()).ToList();
+            }
+        }
+    }
+}
