@@ -1,5 +1,5 @@
-using CALRETECDataLinq;
-using CALRETECDataLinq.Data;
+using P2ADataLinq;
+using P2ADataLinq.Data;
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;

@@ -1,7 +1,7 @@
 using GMap.NET;
 using GMap.NET.WindowsForms;
-using CALRETECDataLinq;
-using CALRETECDataLinq.Data;
+using P2ADataLinq;
+using P2ADataLinq.Data;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -227,8 +227,8 @@ namespace WinFormMap
         public bool DrawTextBackground { get; set; }
         public Color BackColor { get; set; }
         public Point TextOffset { get; set; }
-        public CALRETECDataLinq.CALRETECEnums.HorizontalOffset HorizontalTextPosition { get; set; }
-        public CALRETECDataLinq.CALRETECEnums.VerticalOffset VerticalTextPosition { get; set; }
+        public P2ADataLinq.P2AEnums.HorizontalOffset HorizontalTextPosition { get; set; }
+        public P2ADataLinq.P2AEnums.VerticalOffset VerticalTextPosition { get; set; }
 
 
         public override void OnRender(Graphics g)
@@ -252,13 +252,13 @@ namespace WinFormMap
                     // top-left corner; Far ends the text at that point.
                     switch (this.HorizontalTextPosition)
                     {
-                        case CALRETECDataLinq.CALRETECEnums.HorizontalOffset.Right:
+                        case P2ADataLinq.P2AEnums.HorizontalOffset.Right:
                             sf.Alignment = StringAlignment.Far;
                             break;
-                        case CALRETECDataLinq.CALRETECEnums.HorizontalOffset.Center:
+                        case P2ADataLinq.P2AEnums.HorizontalOffset.Center:
                             sf.Alignment = StringAlignment.Center;
                             break;
-                        case CALRETECDataLinq.CALRETECEnums.HorizontalOffset.Left:
+                        case P2ADataLinq.P2AEnums.HorizontalOffset.Left:
                             sf.Alignment = StringAlignment.Near;
                             break;
                         // No position set: use TextOffset, or half the source width when
@@ -278,15 +278,15 @@ namespace WinFormMap
 
                     switch (this.VerticalTextPosition)
                     {
-                        case CALRETECDataLinq.CALRETECEnums.VerticalOffset.Above:
+                        case P2ADataLinq.P2AEnums.VerticalOffset.Above:
                             // Above and Below leave a 2 px gap from the drawn image's top or
                             // bottom edge.
                             pt.Offset(0, -sz.Height - 2);
                             break;
-                        case CALRETECDataLinq.CALRETECEnums.VerticalOffset.Center:
+                        case P2ADataLinq.P2AEnums.VerticalOffset.Center:
                             pt.Offset(0, (int)Math.Round(-sz.Height / 2d + _displayImage.Height / 2d));
                             break;
-                        case CALRETECDataLinq.CALRETECEnums.VerticalOffset.Below:
+                        case P2ADataLinq.P2AEnums.VerticalOffset.Below:
                             pt.Offset(0, _displayImage.Height + 2);
                             break;
                         default:

@@ -1,7 +1,7 @@
 using GMap.NET;
 using GMap.NET.WindowsForms;
-using CALRETECDataLinq;
-using CALRETECDataLinq.Data;
+using P2ADataLinq;
+using P2ADataLinq.Data;
 using System.Drawing;
 
 using System.Windows.Forms;

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ZalvaNix;
-using ZalvaNix.Data;
-using ZalvaNix.Data.FltPlan;
+using P2ADataLinq;
+using P2ADataLinq.Data;
+using P2ADataLinq.Data.FltPlan;
 
 namespace A
 {
@@ -138,7 +138,7 @@ namespace A
                         {
                             int bearing = enrouteEnd.Position.BearingToTrue(downwind.Position);
                             double maxTurn = c816090d085e254bda061e73ac44b4e01(
-                                CALRETECEnums.ESPAnchorType.TurnToBase,
+                                P2AEnums.ESPAnchorType.TurnToBase,
                                 context.Approach.Type);
                             // In the overfly case, the turn from the manual-termination course
                             // (truncated to whole degrees) decides which pattern points remain.
@@ -149,7 +149,7 @@ namespace A
                                 bool removedDownwind = result.Remove(downwind);
                                 bearing = enrouteEnd.Position.BearingToTrue(baseWpt.Position);
                                 maxTurn = c816090d085e254bda061e73ac44b4e01(
-                                    CALRETECEnums.ESPAnchorType.TurnToFinal,
+                                    P2AEnums.ESPAnchorType.TurnToFinal,
                                     context.Approach.Type);
                                 // Base is dropped too if the turn to it exceeds the turn-to-final
                                 // limit.
@@ -427,7 +427,7 @@ namespace A
 
             double maxInterceptAngle = c6f0136c8789205be8412c5c00a8c1767(context.Approach.Type);
             double maxDistance = context.VectorLegDistanceNm * 5d;
-            if (context.Approach.Type == CALRETECEnums.ApproachType.Visual)
+            if (context.Approach.Type == P2AEnums.ApproachType.Visual)
             {
                 // Visual approaches halve the search radius. A 5 nm vector leg gives 25 nm, or
                 // 12.5 nm for visual.
@@ -454,9 +454,9 @@ namespace A
                         if (context.IFPos.DistanceTo(candidate) < maxDistance)
                         {
                             bestAngle = angle;
-                            best = new Wpt("EnrLst", candidate, CALRETECEnums.WptType.Waypoint, "")
+                            best = new Wpt("EnrLst", candidate, P2AEnums.WptType.Waypoint, "")
                             {
-                                OwnerType = CALRETECEnums.WptOwnerType.Vector
+                                OwnerType = P2AEnums.WptOwnerType.Vector
                             };
                             // The first candidate that passes wins. bestAngle only guards the
                             // comparison, so the point nearest the leg's end is kept rather than
@@ -481,12 +481,12 @@ namespace A
 
         static TerminalAreaEngine.ESPResult c6419f8b225a01538da1862f5e261971c(
             FltPlan flightPlan, AircraftProfile aircraftProfile,
-            ESPContext context, CALRETECEnums.ApprTransitionMode transitionMode)
+            ESPContext context, P2AEnums.ApprTransitionMode transitionMode)
         {
             // Direct-to-IAF transitions never use a join point.
             if (context == null || context.FPRteLegs == null ||
                 context.FPRteLegs.Count == 0 || flightPlan.ActiveApproach == null ||
-                transitionMode == CALRETECEnums.ApprTransitionMode.DirectToIAF)
+                transitionMode == P2AEnums.ApprTransitionMode.DirectToIAF)
             {
                 return null;
             }

@@ -6,7 +6,7 @@ using P2ADataLinq.Data;
 using P2ADataLinq.DataModel;
 using P2ADataLinq.Speech;
 using static P2ADataLinq.Data.DataMgr;
-using static P2ADataLinq.P2AEnums;
+using P2ADataLinq.P2AEnums;
 using NLog;
 using static P2ADataLinq.Data.SpeechGenerator;
 

@@ -1,6 +1,4 @@
 using P2ADataLinq.Data;
-using P2ADataLinq.Data.Navigraph;
-using P2ADataLinq.Data.PilotTrack;
 using P2ADataLinq.DataModel;
 using P2ADataLinq.P2AEnums;
 using System;

@@ -4,8 +4,6 @@ using System.Speech.Synthesis;
 using NLog;
 using System.Windows;
 using P2ADataLinq.P2AEnums;
-using P2ADataLinq.P2AImageMapArea;
-using P2ADataLinq.SpeechCommand;
 using FuzzySharp;
 using FuzzySharp.PreProcess;
 

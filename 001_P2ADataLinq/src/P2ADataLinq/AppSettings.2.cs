@@ -10,7 +10,6 @@ using System.Runtime.CompilerServices;
 using System.Speech.Synthesis;
 using System.Windows.Interop;
 using P2ADataLinq.P2AEnums;
-using VSCommands;
 
 namespace P2ADataLinq
 {

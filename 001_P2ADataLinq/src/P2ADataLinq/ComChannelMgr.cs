@@ -6,7 +6,6 @@ using P2ADataLinq.Helpers;
 using P2ADataLinq.P2AEnums;
 
 using P2ADataLinq.Speech;
-using P2ADataLinq.Voice;
 
 using System;
 using System.Collections.Generic;

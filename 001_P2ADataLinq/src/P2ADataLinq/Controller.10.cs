@@ -6,8 +6,6 @@ using System.Xml.Schema;
 using P2ADataLinq.Data;
 using NLog;
 using P2ADataLinq.Speech;
-using SID = P2ADataLinq.Data.SID;
-using Wpt = P2ADataLinq.Data.Wpt;
 
 namespace P2ADataLinq
 {

@@ -7,13 +7,8 @@ namespace P2ADataLinq {
     using System.Collections.Generic;
     using System.Windows;
     using Newtonsoft.Json;
-    using Attributes;
     using System.Linq;
-    using P2ADataLinq.Models;
-    using Enums;
-    using FS_Data;
     using P2ADataLinq.Speech;
-    using static Helper;
 
 
     public partial class Controller : NotifyPropertyChangedBase {

@@ -4,7 +4,6 @@ using System.Linq;
 using P2ADataLinq;
 using P2ADataLinq.Data;
 using P2ADataLinq.DataModel;
-using P2ADataLinq.MainScreen;
 using P2ADataLinq.P2AEnums;
 using P2ADataLinq.Speech;
 using P2ADataLinq.Utilities;

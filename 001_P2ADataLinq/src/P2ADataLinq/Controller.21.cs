@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using P2ADataLinq.Data;
 using P2ADataLinq.DataModel;
-using P2ADataLinq.Messaging;
 using P2ADataLinq.P2AEnums;
 using P2ADataLinq.Speech;
 

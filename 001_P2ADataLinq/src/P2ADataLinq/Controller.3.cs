@@ -1,17 +1,9 @@
 using P2ADataLinq.Data;
-using P2ADataLinq.Planning;
-using P2ADataLinq.Planning.FSData;
-using P2ADataLinq.Planning.GPS;
 using P2ADataLinq.Utilities;
-using P2ADataLinq.Weather;
 using P2ADataLinq.Speech;
 using System;
 using System.Linq;
-using P2ADataLinq.Radio;
 using FuzzySharp;
-using P2ADataLinq.Planning.Chart;
-using P2ADataLinq.Metar;
-using P2ADataLinq.Planning.GPSProcedures;
 
 namespace P2ADataLinq
 {

@@ -6,7 +6,6 @@ using System;
 using System.Linq;
 using System.Windows.Automation;
 using Microsoft.VisualBasic.CompilerServices;
-using P2ADataLinq.Data.DataMgrLinq;
 
 namespace P2ADataLinq
 {

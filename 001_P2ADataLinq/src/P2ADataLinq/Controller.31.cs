@@ -4,7 +4,6 @@ using System;
 using System.Linq;
 using NLog;
 using xm = NAudio.Wave;
-using P2ADataLinq.Communications;
 using P2ADataLinq.Speech;
 using P2ADataLinq.P2AEnums;
 

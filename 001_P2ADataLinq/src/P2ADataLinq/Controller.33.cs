@@ -5,7 +5,6 @@ using P2ADataLinq.P2AEnums;
 using P2ADataLinq.Speech;
 using System;
 using System.Linq;
-using static A.ccfbe070562bdecd7818395637032dc40;
 
 namespace P2ADataLinq
 {

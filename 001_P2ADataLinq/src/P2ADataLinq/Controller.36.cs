@@ -9,7 +9,6 @@ using P2ADataLinq.DataModel;
 using P2ADataLinq.P2AEnums;
 using P2ADataLinq.Data;
 using P2ADataLinq.Speech;
-using P2ADataLinq.P2ASimConnect;
 
 namespace P2ADataLinq
 {

@@ -20,7 +20,7 @@ using FuzzySharp;
 using System.Xml.Linq;
 using System.Runtime.CompilerServices;
 using static P2ADataLinq.Data.DataMgr;
-using static P2ADataLinq.P2AEnums;
+using P2ADataLinq.P2AEnums;
 
 namespace P2ADataLinq
 {

@@ -1,17 +1,11 @@
 using P2ADataLinq.Data;
-using P2ADataLinq.Extensions;
 using P2ADataLinq.Speech;
-using P2ADataLinq.VoiceRec;
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
-using FSUIPCClient;
-using static P2ADataLinq.P2ASimProxy.P2AVarReqDefinitions;
-using static P2ADataLinq.P2AEnums;
-using static P2ADataLinq.SystMessages.SysMsgInfo;
+using P2ADataLinq.P2AEnums;
 using System.Windows.Threading;
 using System.Windows;
-using P2ADataLinq.Enav;
 
 namespace P2ADataLinq
 {

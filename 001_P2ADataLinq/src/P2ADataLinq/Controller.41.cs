@@ -4,11 +4,7 @@ using System.Linq;
 using System.Windows;
 using P2ADataLinq.Data;
 using P2ADataLinq.DataModel;
-using P2ADataLinq.Shared;
 using P2ADataLinq.Speech;
-using static P2ADataLinq.Data.Framework;
-using static P2ADataLinq.Data.MathHelpers;
-using static P2ADataLinq.Speech.SpeechProcessor;
 
 namespace P2ADataLinq {
     public partial class Controller : NotifyPropertyChangedBase {

@@ -8,7 +8,6 @@ using System.Linq;
 using NLog;
 using P2ADataLinq.P2AEnums;
 using System.Collections.Generic;
-using static P2ADataLinq.Data.ATCMgr;
 
 namespace P2ADataLinq
 {

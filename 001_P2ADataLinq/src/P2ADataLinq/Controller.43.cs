@@ -5,13 +5,7 @@ using Newtonsoft.Json;
 using NLog;
 using P2ADataLinq.Data;
 using P2ADataLinq.DataModel;
-using P2ADataLinq.FSUIPC;
-using P2ADataLinq.SimConnect;
 using P2ADataLinq.Speech;
-using P2ADataLinq.UserAccounts;
-using P2ADataLinq.Util;
-using P2ADataLinq.ViewModel;
-using SimConnectConnector.XPlane;
 using System;
 using System.Data.SqlClient;
 using System.Linq;
@@ -20,10 +14,7 @@ using System.Net.Http.Headers;
 using System.Runtime.Serialization.Json;
 using System.Web;
 using System.Web.UI.WebControls;
-using static P2ADataLinq.ControllerMixer;
-using static P2ADataLinq.P2AEnums;
-using static P2ADataLinq.SkyVector;
-using static P2ADataLinq.XPlaneWeather;
+using P2ADataLinq.P2AEnums;
 
 namespace P2ADataLinq
 {

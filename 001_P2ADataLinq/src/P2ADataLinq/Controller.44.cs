@@ -1,13 +1,11 @@
 using NLog;
 using P2ADataLinq.Data;
 using P2ADataLinq.DataModel;
-using P2ADataLinq.PopUPMemo;
-using P2ADataLinq.Sim;
 using P2ADataLinq.Speech;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static P2ADataLinq.P2AEnums;
+using P2ADataLinq.P2AEnums;
 
 namespace P2ADataLinq
 {

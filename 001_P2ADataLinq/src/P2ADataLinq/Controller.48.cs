@@ -1,6 +1,5 @@
 using Microsoft.VisualBasic.CompilerServices;
 using P2ADataLinq.Data;
-using P2ADataLinq.Data.Maps;
 using P2ADataLinq.DataModel;
 using P2ADataLinq.P2AEnums;
 using P2ADataLinq.Speech;

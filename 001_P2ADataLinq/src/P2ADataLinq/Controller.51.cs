@@ -5,11 +5,7 @@ using System.Threading.Tasks;
 using System.Runtime.CompilerServices;
 using P2ADataLinq.DataModel;
 using P2ADataLinq.Data;
-using AvionicsInterfaces;
-using P2AEvents;
 using P2ADataLinq.P2AEnums;
-using P2AGenericRules;
-using FSInterfaces;
 using System.Windows;
 using P2ADataLinq.Speech;
 using System.Web;
@@ -17,7 +13,6 @@ using AudioSwitcher.AudioApi.CoreAudio;
 using System.Runtime;
 using System.Net.Http;
 using P2ADataLinq.Data.FltPlan;
-using P2ADataLinq.Data.Lua;
 
 namespace P2ADataLinq
 {

@@ -1,15 +1,10 @@
 using FSUIPC;
 using Microsoft.VisualBasic.Devices;
 using NLog;
-using P2ADataLinq.Comms;
 using P2ADataLinq.Data;
 using P2ADataLinq.Data.FltPlan;
 using P2ADataLinq.DataModel;
-using P2ADataLinq.FileAppMgrs;
-using P2ADataLinq.FileAppMgrs.P2ADataLinq.FileAppMgrs;
-using P2ADataLinq.Output;
 using P2ADataLinq.P2AEnums;
-using P2ADataLinq.PMDG;
 using P2ADataLinq.Speech;
 using SharpDX.Multimedia;
 using System;

@@ -1,5 +1,4 @@
 using BeatlesBlog.SimConnect;
-using FSUIPCClient;
 using Microsoft.VisualBasic;
 using NLog;
 using P2ADataLinq.Data;

@@ -1,7 +1,5 @@
 using P2ADataLinq.Data;
 using P2ADataLinq.DataModel;
-using P2ADataLinq.P2AEvents;
-using P2ADataLinq.Parsers;
 using P2ADataLinq.Speech;
 using System;
 using System.Collections.Generic;

@@ -1,15 +1,10 @@
-using A = Xamasoft.JsonClassGenerator.IdentifierRenamer;
 using System;
 using System.Linq;
 using System.Speech.Recognition;
 using System.Windows;
 using P2ADataLinq.DataModel;
 using static P2ADataLinq.Data.SpeechGenerator;
-using static P2ADataLinq.Factory;
 using static P2ADataLinq.Helper;
-using static P2ADataLinq.Speech.SpeechGrammar;
-using static P2ASIM.ATCManager;
-using Settings = P2ADataLinq.Properties.Settings;
 
 namespace P2ADataLinq
 {

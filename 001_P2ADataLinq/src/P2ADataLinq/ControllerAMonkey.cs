@@ -1,9 +1,7 @@
 using System;
 using System.Windows;
 using System.Linq;
-using static P2ADataLinq.Callouts;
-using static P2ADataLinq.P2AEnums;
-using static P2ADataLinq.Input.JoystickIntegrator;
+using P2ADataLinq.P2AEnums;
 using System.Windows.Controls;
 using P2ADataLinq.Data;
 using P2ADataLinq.Data.FltPlan;

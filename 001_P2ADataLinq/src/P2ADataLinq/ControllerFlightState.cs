@@ -1,8 +1,6 @@
-using P2ADataLinq.Options;
-using P2ADataLinq.Phrasicon;
 using P2ADataLinq.Speech;
 using System.Collections.Generic;
-using static P2ADataLinq.P2AEnums;
+using P2ADataLinq.P2AEnums;
 
 namespace P2ADataLinq
 {

@@ -1,4 +1,4 @@
-using static P2ADataLinq.P2AEnums;
+using P2ADataLinq.P2AEnums;
 
 namespace P2ADataLinq
 {

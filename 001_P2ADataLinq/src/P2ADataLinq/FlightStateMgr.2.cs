@@ -1,16 +1,9 @@
 using NLog;
 using P2ADataLinq;
-using P2ADataLinq.ATCServicesDatabaseTableAdapters;
-using P2ADataLinq.DataStructures;
-using P2ADataLinq.MapStuff;
-using P2ADataLinq.SimConnectState;
 using System.Collections.Concurrent;
 using System.Linq;
 using P2ADataLinq.Properties;
-using P2ADataLinq.nsNavigraphData;
-using static P2ADataLinq.P2AEnums;
-using static P2ADataLinq.Helpers;
-using static P2ADataLinq.nsNavigraphData.CDACMDSLib;
+using P2ADataLinq.P2AEnums;
 using HtmlAgilityPack;
 using System.Web.UI.WebControls;
 using Newtonsoft.Json;

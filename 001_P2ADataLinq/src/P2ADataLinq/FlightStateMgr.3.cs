@@ -7,7 +7,7 @@ using System.Text;
 using System.Timers;
 using System.Xml.Serialization;
 using P2ADataLinq.Data;
-using static P2ADataLinq.P2AEnums;
+using P2ADataLinq.P2AEnums;
 
 
 namespace P2ADataLinq

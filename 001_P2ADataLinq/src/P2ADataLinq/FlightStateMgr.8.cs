@@ -1,4 +1,3 @@
-using FSimClientIF.Specialized_Classes.FSUIPC.Airports;
 using Newtonsoft.Json.Linq;
 using NLog;
 using P2ADataLinq.Data;
@@ -7,8 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using TickCalcTester;
-using static P2ADataLinq.P2AEnums;
+using P2ADataLinq.P2AEnums;
 
 namespace P2ADataLinq
 {

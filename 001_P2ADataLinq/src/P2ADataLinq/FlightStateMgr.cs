@@ -2,7 +2,7 @@ using NLog;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static P2ADataLinq.P2AEnums;
+using P2ADataLinq.P2AEnums;
 
 namespace P2ADataLinq
 {

@@ -1,6 +1,5 @@
 namespace P2ADataLinq
 {
-	using FS2024;
 	using System.Windows.Forms;
 
 	public class SIMMgr

@@ -5,8 +5,6 @@ using P2ADataLinq.Data;
 using P2ADataLinq.DataModel;
 using P2ADataLinq.Data.FltPlan;
 using P2ADataLinq.P2AEnums;
-using P2ADataLinq.DataManager;
-using P2ADataLinq.Data.ProcWpt;
 using System.ComponentModel.Design;
 using TerminalAreaEngine;
 

@@ -1,20 +1,20 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ZalvaNix.Data;
-using ZalvaNix.DataModel;
-using ZalvaNix.CALRETECEnums;
+using P2ADataLinq.Data;
+using P2ADataLinq.DataModel;
+using P2ADataLinq.P2AEnums;
 
-namespace ZalvaNix
+namespace P2ADataLinq
 {
     public partial class ATCMgr : NotifyPropertyChangedBase
     {
         #region Controller Assignment
-        public static bool AssignController(CALRETECEnums.ATCCtlrType CtlrType, Airport Apt)
+        public static bool AssignController(P2AEnums.ATCCtlrType CtlrType, Airport Apt)
         {
             // Center assignment does not depend on an airport, so it is handled before the null
             // airport check.
-            if (CtlrType == CALRETECEnums.ATCCtlrType.Center)
+            if (CtlrType == P2AEnums.ATCCtlrType.Center)
                 return SetATCCenter();
 
             if (Apt == null)
@@ -40,7 +40,7 @@ namespace ZalvaNix
 
             switch (CtlrType)
             {
-                case CALRETECEnums.ATCCtlrType.ClearanceDelivery:
+                case P2AEnums.ATCCtlrType.ClearanceDelivery:
                     // Roles with a single fixed choice simply take the first listed controller; an
                     // empty list returns false and leaves the current assignment untouched.
                     if (Apt.ClearanceDeliveryControllers.Count > 0)
@@ -49,7 +49,7 @@ namespace ZalvaNix
                         return true;
                     }
                     return false;
-                case CALRETECEnums.ATCCtlrType.Ground:
+                case P2AEnums.ATCCtlrType.Ground:
                     if (Apt.GroundControllers.Count == 1)
                     {
                         AssignedController = Apt.GroundControllers[0];
@@ -62,7 +62,7 @@ namespace ZalvaNix
                         // airport; otherwise the method returns false and the current one is kept.
                         // AssignedController.Airport is dereferenced here without a null check.
                         if (AssignedController == null ||
-                            !AssignedController.IsEquivalentType(CALRETECEnums.ATCCtlrType.Ground) || AssignedController.Airport.IcaoCode != Apt.IcaoCode)
+                            !AssignedController.IsEquivalentType(P2AEnums.ATCCtlrType.Ground) || AssignedController.Airport.IcaoCode != Apt.IcaoCode)
                         {
                             ATCController PrimaryGroundController = null;
                             // Combined clearance-and-ground positions are left out of the
@@ -108,7 +108,7 @@ namespace ZalvaNix
                         }
                     }
                     return false;
-                case CALRETECEnums.ATCCtlrType.Tower:
+                case P2AEnums.ATCCtlrType.Tower:
                 // A combined information-and-tower request is served from the airport's tower
                 // list.
                 case ATCCtlrType.Info_Twr:
@@ -123,7 +123,7 @@ namespace ZalvaNix
                         // is not tower-equivalent or is at another airport; a matching current
                         // tower makes the method return false.
                         if (AssignedController == null ||
-                            (!AssignedController.IsEquivalentType(CALRETECEnums.ATCCtlrType.Tower) || AssignedController.Airport.IcaoCode != Apt.IcaoCode))
+                            (!AssignedController.IsEquivalentType(P2AEnums.ATCCtlrType.Tower) || AssignedController.Airport.IcaoCode != Apt.IcaoCode))
                         {
                             ATCController primaryTower = null;
                             // A controller of plain Tower type wins outright, so the
@@ -171,7 +171,7 @@ namespace ZalvaNix
                         }
                     }
                     return false;
-                case CALRETECEnums.ATCCtlrType.Departure:
+                case P2AEnums.ATCCtlrType.Departure:
                     if (Apt.DepartureControllers.Count == 1)
                     {
                         AssignedController = Apt.DepartureControllers[0];
@@ -180,7 +180,7 @@ namespace ZalvaNix
                     else if (Apt.DepartureControllers.Count > 1)
                     {
                         if (AssignedController == null ||
-                            (!AssignedController.IsEquivalentType(CALRETECEnums.ATCCtlrType.Departure) || AssignedController.Airport.IcaoCode != Apt.IcaoCode))
+                            (!AssignedController.IsEquivalentType(P2AEnums.ATCCtlrType.Departure) || AssignedController.Airport.IcaoCode != Apt.IcaoCode))
                         {
                             ATCController primaryDepCtlr = null;
 
@@ -322,7 +322,7 @@ namespace ZalvaNix
                         return true;
                     }
                     return false;
-                case CALRETECEnums.ATCCtlrType.Approach:
+                case P2AEnums.ATCCtlrType.Approach:
                     if (Apt.ApproachControllers.Count == 1)
                     {
                         AssignedController = Apt.ApproachControllers[0];
@@ -430,14 +430,14 @@ namespace ZalvaNix
                         return true;
                     }
                     return false;
-                case CALRETECEnums.ATCCtlrType.CTAF:
+                case P2AEnums.ATCCtlrType.CTAF:
                     if (Apt.CTAFControllers.Count > 0)
                     {
                         AssignedController = Apt.CTAFControllers[0];
                         return true;
                     }
                     return false;
-                case CALRETECEnums.ATCCtlrType.FSS:
+                case P2AEnums.ATCCtlrType.FSS:
                 // A flight information request is served from the flight service list, so
                 // AssignCTAFController's Info_FIS step looks up FSS controllers.
                 case ATCCtlrType.Info_FIS:
@@ -447,21 +447,21 @@ namespace ZalvaNix
                         return true;
                     }
                     return false;
-                case CALRETECEnums.ATCCtlrType.UNICOM:
+                case P2AEnums.ATCCtlrType.UNICOM:
                     if (Apt.UnicomControllers.Count > 0)
                     {
                         AssignedController = Apt.UnicomControllers[0];
                         return true;
                     }
                     return false;
-                case CALRETECEnums.ATCCtlrType.MULTICOM:
+                case P2AEnums.ATCCtlrType.MULTICOM:
                     if (Apt.MulticomControllers.Count > 0)
                     {
                         AssignedController = Apt.MulticomControllers[0];
                         return true;
                     }
                     return false;
-                case CALRETECEnums.ATCCtlrType.ATIS:
+                case P2AEnums.ATCCtlrType.ATIS:
                     if (Apt.ATISControllers.Count > 0)
                     {
                         AssignedController = Apt.ATISControllers[0];
@@ -483,21 +483,21 @@ namespace ZalvaNix
             if (Apt == null)
                 return false;
 
-            return AssignController(CALRETECEnums.ATCCtlrType.Center, Apt);
+            return AssignController(P2AEnums.ATCCtlrType.Center, Apt);
         }
         public static bool AssignClearanceDeliveryController(Airport Apt)
         {
             if (Apt == null)
                 return false;
 
-            return AssignController(CALRETECEnums.ATCCtlrType.ClearanceDelivery, Apt);
+            return AssignController(P2AEnums.ATCCtlrType.ClearanceDelivery, Apt);
         }
         public static bool AssignGroundController(Airport Apt)
         {
             if (Apt == null)
                 return false;
 
-            return AssignController(CALRETECEnums.ATCCtlrType.Ground, Apt);
+            return AssignController(P2AEnums.ATCCtlrType.Ground, Apt);
         }
 
         public static bool AssignCTAFController(Airport Apt)
@@ -508,14 +508,14 @@ namespace ZalvaNix
             // The fallback order is CTAF, then UNICOM, then flight service, then MULTICOM; the
             // first role with any controller at the airport wins. Each step can also return false
             // because the current controller already matches, which moves on to the next role.
-            if (AssignController(CALRETECEnums.ATCCtlrType.CTAF, Apt))
+            if (AssignController(P2AEnums.ATCCtlrType.CTAF, Apt))
                 return true;
-            if (AssignController(CALRETECEnums.ATCCtlrType.UNICOM, Apt))
+            if (AssignController(P2AEnums.ATCCtlrType.UNICOM, Apt))
                 return true;
-            if (AssignController(CALRETECEnums.ATCCtlrType.Info_FIS, Apt))
+            if (AssignController(P2AEnums.ATCCtlrType.Info_FIS, Apt))
                 return true;
 
-            return AssignController(CALRETECEnums.ATCCtlrType.MULTICOM, Apt);
+            return AssignController(P2AEnums.ATCCtlrType.MULTICOM, Apt);
         }
 
         public static bool AssignTowerController(Airport Apt)
@@ -523,21 +523,21 @@ namespace ZalvaNix
             if (Apt == null)
                 return false;
 
-            return AssignController(CALRETECEnums.ATCCtlrType.Tower, Apt);
+            return AssignController(P2AEnums.ATCCtlrType.Tower, Apt);
         }
         public static bool AssignApproachController(Airport Apt)
         {
             if (Apt == null)
                 return false;
 
-            return AssignController(CALRETECEnums.ATCCtlrType.Approach, Apt);
+            return AssignController(P2AEnums.ATCCtlrType.Approach, Apt);
         }
         public static bool AssignDepartureController(Airport Apt)
         {
             if (Apt == null)
                 return false;
 
-            return AssignController(CALRETECEnums.ATCCtlrType.Departure, Apt);
+            return AssignController(P2AEnums.ATCCtlrType.Departure, Apt);
         }
         #endregion
 
@@ -669,75 +669,75 @@ namespace ZalvaNix
         /// Maps combined or alternative roles to the standard role used elsewhere; any type not
         /// listed maps to None. ctlr must not be null.
         /// </summary>
-        public static ZalvaNix.CALRETECEnums.ATCCtlrType GetStandardControllerType(ATCController ctlr)
+        public static P2ADataLinq.P2AEnums.ATCCtlrType GetStandardControllerType(ATCController ctlr)
         {
             switch (ctlr._Type)
             {
                 case ATCCtlrType.ClearanceDelivery:
-                case CALRETECEnums.ATCCtlrType.Clr_PreTaxi:
-                case CALRETECEnums.ATCCtlrType.Remote_ClrDel:
-                    return CALRETECEnums.ATCCtlrType.ClearanceDelivery;
-                case CALRETECEnums.ATCCtlrType.Ground:
-                case CALRETECEnums.ATCCtlrType.Clr_Gnd:
-                    return CALRETECEnums.ATCCtlrType.Ground;
-                case CALRETECEnums.ATCCtlrType.Tower:
-                case CALRETECEnums.ATCCtlrType.Clr_Gnd_Twr:
-                case CALRETECEnums.ATCCtlrType.Gnd_Twr:
-                case CALRETECEnums.ATCCtlrType.Twr_Uni:
-                case CALRETECEnums.ATCCtlrType.Clr_Twr:
-                case CALRETECEnums.ATCCtlrType.Info_Twr:
-                    return CALRETECEnums.ATCCtlrType.Tower;
-                case CALRETECEnums.ATCCtlrType.Information:
-                case CALRETECEnums.ATCCtlrType.Info_FIS:
-                    return CALRETECEnums.ATCCtlrType.Information;
-                case CALRETECEnums.ATCCtlrType.Approach:
-                    return CALRETECEnums.ATCCtlrType.Approach;
-                case CALRETECEnums.ATCCtlrType.Twr_Apr:
+                case P2AEnums.ATCCtlrType.Clr_PreTaxi:
+                case P2AEnums.ATCCtlrType.Remote_ClrDel:
+                    return P2AEnums.ATCCtlrType.ClearanceDelivery;
+                case P2AEnums.ATCCtlrType.Ground:
+                case P2AEnums.ATCCtlrType.Clr_Gnd:
+                    return P2AEnums.ATCCtlrType.Ground;
+                case P2AEnums.ATCCtlrType.Tower:
+                case P2AEnums.ATCCtlrType.Clr_Gnd_Twr:
+                case P2AEnums.ATCCtlrType.Gnd_Twr:
+                case P2AEnums.ATCCtlrType.Twr_Uni:
+                case P2AEnums.ATCCtlrType.Clr_Twr:
+                case P2AEnums.ATCCtlrType.Info_Twr:
+                    return P2AEnums.ATCCtlrType.Tower;
+                case P2AEnums.ATCCtlrType.Information:
+                case P2AEnums.ATCCtlrType.Info_FIS:
+                    return P2AEnums.ATCCtlrType.Information;
+                case P2AEnums.ATCCtlrType.Approach:
+                    return P2AEnums.ATCCtlrType.Approach;
+                case P2AEnums.ATCCtlrType.Twr_Apr:
                     // A combined tower-and-approach position acts as tower while the user aircraft
                     // is on the ground and as approach otherwise, including when there is no user
                     // aircraft.
                     if (DataMgr.userAcft != null)
                     {
                         if (DataMgr.userAcft.OnGround)
-                            return CALRETECEnums.ATCCtlrType.Tower;
+                            return P2AEnums.ATCCtlrType.Tower;
                     }
-                    return CALRETECEnums.ATCCtlrType.Approach;
-                case CALRETECEnums.ATCCtlrType.Twr_Dep:
+                    return P2AEnums.ATCCtlrType.Approach;
+                case P2AEnums.ATCCtlrType.Twr_Dep:
                     if (DataMgr.userAcft != null)
                     {
                         if (DataMgr.userAcft.OnGround)
-                            return CALRETECEnums.ATCCtlrType.Tower;
+                            return P2AEnums.ATCCtlrType.Tower;
                     }
-                    return CALRETECEnums.ATCCtlrType.Departure;
-                case CALRETECEnums.ATCCtlrType.Departure:
-                    return CALRETECEnums.ATCCtlrType.Departure;
-                case CALRETECEnums.ATCCtlrType.RadarDirector:
-                case CALRETECEnums.ATCCtlrType.RadarControl:
+                    return P2AEnums.ATCCtlrType.Departure;
+                case P2AEnums.ATCCtlrType.Departure:
+                    return P2AEnums.ATCCtlrType.Departure;
+                case P2AEnums.ATCCtlrType.RadarDirector:
+                case P2AEnums.ATCCtlrType.RadarControl:
                     // Radar positions are treated as departure at the flight plan's departure
                     // airport and approach at any other; with no flight plan they map to the
                     // combined App_Dep type. ctlr.Airport must be set when a flight plan exists.
                     if (DataMgr.GPSFltPlan != null)
                     {
                         if (ctlr.Airport.IcaoCode == DataMgr.GPSFltPlan.DepartureAirportICAO)
-                            return CALRETECEnums.ATCCtlrType.Departure;
+                            return P2AEnums.ATCCtlrType.Departure;
                         else
-                            return CALRETECEnums.ATCCtlrType.Approach;
+                            return P2AEnums.ATCCtlrType.Approach;
                     }
-                    return CALRETECEnums.ATCCtlrType.App_Dep;
-                case CALRETECEnums.ATCCtlrType.Center:
-                    return CALRETECEnums.ATCCtlrType.Center;
-                case CALRETECEnums.ATCCtlrType.MULTICOM:
-                case CALRETECEnums.ATCCtlrType.UNICOM:
-                case CALRETECEnums.ATCCtlrType.CTAF:
-                    return CALRETECEnums.ATCCtlrType.CTAF;
-                case CALRETECEnums.ATCCtlrType.FSS:
-                    return CALRETECEnums.ATCCtlrType.FSS;
-                case CALRETECEnums.ATCCtlrType.ATIS:
-                case CALRETECEnums.ATCCtlrType.AWOS:
-                case CALRETECEnums.ATCCtlrType.ASOS:
-                    return CALRETECEnums.ATCCtlrType.ATIS;
+                    return P2AEnums.ATCCtlrType.App_Dep;
+                case P2AEnums.ATCCtlrType.Center:
+                    return P2AEnums.ATCCtlrType.Center;
+                case P2AEnums.ATCCtlrType.MULTICOM:
+                case P2AEnums.ATCCtlrType.UNICOM:
+                case P2AEnums.ATCCtlrType.CTAF:
+                    return P2AEnums.ATCCtlrType.CTAF;
+                case P2AEnums.ATCCtlrType.FSS:
+                    return P2AEnums.ATCCtlrType.FSS;
+                case P2AEnums.ATCCtlrType.ATIS:
+                case P2AEnums.ATCCtlrType.AWOS:
+                case P2AEnums.ATCCtlrType.ASOS:
+                    return P2AEnums.ATCCtlrType.ATIS;
                 default:
-                    return CALRETECEnums.ATCCtlrType.None;
+                    return P2AEnums.ATCCtlrType.None;
             }
         }
 
@@ -745,9 +745,9 @@ namespace ZalvaNix
         /// Results are concatenated in input order and duplicates are kept; an empty input gives an
         /// empty list.
         /// </summary>
-        public static List<CALRETECEnums.ATCCtlrType> GetMultipleControllerEquivalentTypes(IEnumerable<CALRETECEnums.ATCCtlrType> CtlrTypes)
+        public static List<P2AEnums.ATCCtlrType> GetMultipleControllerEquivalentTypes(IEnumerable<P2AEnums.ATCCtlrType> CtlrTypes)
         {
-            var equivalentTypes = new List<CALRETECEnums.ATCCtlrType>();
+            var equivalentTypes = new List<P2AEnums.ATCCtlrType>();
 
             foreach (var t in CtlrTypes)
             {

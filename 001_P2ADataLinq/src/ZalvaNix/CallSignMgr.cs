@@ -4,11 +4,11 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Microsoft.VisualBasic.FileIO;
-using ZalvaNix.Data;
-using ZalvaNix.CALRETECEnums;
-using ZalvaNix.Speech;
+using P2ADataLinq.Data;
+using P2ADataLinq.P2AEnums;
+using P2ADataLinq.Speech;
 
-namespace ZalvaNix
+namespace P2ADataLinq
 {
     public class CallSignMgr
     {

@@ -1,11 +1,11 @@
 using System;
 using System.Linq;
-using ZalvaNix.Data;
-using ZalvaNix.Data.FltPlan;
-using ZalvaNix.DataModel;
-using ZalvaNix.Speech;
+using P2ADataLinq.Data;
+using P2ADataLinq.Data.FltPlan;
+using P2ADataLinq.DataModel;
+using P2ADataLinq.Speech;
 
-namespace ZalvaNix
+namespace P2ADataLinq
 {
     public partial class Controller : NotifyPropertyChangedBase
     {
@@ -59,19 +59,19 @@ namespace ZalvaNix
             // Marks the trigger as handled before the state switch so the clearance is not offered
             // again in STARDescent.
             DataMgr.FltStateMgr.LongHandledTriggers.Add("starclearance");
-            DataMgr.FltStateMgr.State = CALRETECEnums.FlightState.STARDescent;
+            DataMgr.FltStateMgr.State = P2AEnums.FlightState.STARDescent;
 
             //set the new cleared alt
             Wpt lastWpt = star.LastWpt;
-            var compareLastWptAltConstraint = new CALRETECEnums.AltitudeConstraint[] {
-                    CALRETECEnums.AltitudeConstraint.AboveAltitude,
-                    CALRETECEnums.AltitudeConstraint.ATC_AboveAltitude,
-                    CALRETECEnums.AltitudeConstraint.AtAltitude,
-                    CALRETECEnums.AltitudeConstraint.AtAltitude,
-                    CALRETECEnums.AltitudeConstraint.ATC_AtAltitude};
-            var compareToBottomAlt = new CALRETECEnums.AltitudeConstraint[] {
-                    CALRETECEnums.AltitudeConstraint.BetweenAlt1AndAlt2,
-                    CALRETECEnums.AltitudeConstraint.ATC_BetweenAlt1AndAlt2 };
+            var compareLastWptAltConstraint = new P2AEnums.AltitudeConstraint[] {
+                    P2AEnums.AltitudeConstraint.AboveAltitude,
+                    P2AEnums.AltitudeConstraint.ATC_AboveAltitude,
+                    P2AEnums.AltitudeConstraint.AtAltitude,
+                    P2AEnums.AltitudeConstraint.AtAltitude,
+                    P2AEnums.AltitudeConstraint.ATC_AtAltitude};
+            var compareToBottomAlt = new P2AEnums.AltitudeConstraint[] {
+                    P2AEnums.AltitudeConstraint.BetweenAlt1AndAlt2,
+                    P2AEnums.AltitudeConstraint.ATC_BetweenAlt1AndAlt2 };
 
             // The checks go in priority order. A top-altitude constraint comes first, then the
             // bottom of a between-altitudes window, then a plain target, and last the
@@ -173,7 +173,7 @@ namespace ZalvaNix
                     {
                         // At- and below-constraints drop "or below ". Any other constraint keeps
                         // it.
-                        msg = "Cross " + lastWpt.Identifier + " at " + (new CALRETECEnums.AltitudeConstraint[] { CALRETECEnums.AltitudeConstraint.AtAltitude, CALRETECEnums.AltitudeConstraint.ATC_AtAltitude, CALRETECEnums.AltitudeConstraint.BelowAltitude, CALRETECEnums.AltitudeConstraint.ATC_BelowAltitude }.Contains(lastWpt.AltitudeConstraint) ? "" : "or below ");
+                        msg = "Cross " + lastWpt.Identifier + " at " + (new P2AEnums.AltitudeConstraint[] { P2AEnums.AltitudeConstraint.AtAltitude, P2AEnums.AltitudeConstraint.ATC_AtAltitude, P2AEnums.AltitudeConstraint.BelowAltitude, P2AEnums.AltitudeConstraint.ATC_BelowAltitude }.Contains(lastWpt.AltitudeConstraint) ? "" : "or below ");
                     }
 
                     //descend via on an STAR with constraints.  Restate assigned altitude

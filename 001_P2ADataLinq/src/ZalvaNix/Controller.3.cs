@@ -1,13 +1,13 @@
 using System;
-using ZalvaNix.Data;
-using ZalvaNix.Speech;
-using ZalvaNix.DataModel;
+using P2ADataLinq.Data;
+using P2ADataLinq.Speech;
+using P2ADataLinq.DataModel;
 using NLog;
-using ZalvaNix.CALRETECEnums;
+using P2ADataLinq.P2AEnums;
 using System.Linq;
 using System.Collections.Generic;
 
-namespace ZalvaNix {
+namespace P2ADataLinq {
     public partial class Controller : NotifyPropertyChangedBase {
 
         private void OnApproachClearance(ref SpeechExchange info) {
@@ -418,7 +418,7 @@ namespace ZalvaNix {
             }
         }
 
-        private void GiveHoldingInstructions(ref ZalvaNix.Speech.SpeechExchange info) {
+        private void GiveHoldingInstructions(ref P2ADataLinq.Speech.SpeechExchange info) {
             cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Giving Holding Instructions");
 
             if (DataMgr.ATCFltPlan == null)
@@ -428,7 +428,7 @@ namespace ZalvaNix {
             DataMgr.FltStateMgr.LongHandledTriggers.Add("Maintain FL180 or below until quendalf, Expect further clearance in 90 mins.");
         }
 
-        private void EngageVerticalNav(ref ZalvaNix.Speech.SpeechExchange info) {
+        private void EngageVerticalNav(ref P2ADataLinq.Speech.SpeechExchange info) {
             cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Engaging Vertical Nav");
 
             // This flag is set only for the duration of the altitude check and is reset

@@ -1,17 +1,15 @@
 using Microsoft.VisualBasic;
-using ZalvaNix.Data;
-using ZalvaNix.DataModel;
-using ZalvaNix.Speech;
+using P2ADataLinq.Data;
+using P2ADataLinq.DataModel;
+using P2ADataLinq.Speech;
 using System;
 using System.Collections.Generic;
 using System.Data.Linq;
 using System.Linq;
-using static ZalvaNix.Data.DataMgr;
-using static ZalvaNix.CALRETECEnums;
-using SetupClasses = ZalvaNix.SetupClasses;
-using static ZalvaNix.Speech.SpeechHistory;
+using static P2ADataLinq.Data.DataMgr;
+using P2ADataLinq.P2AEnums;
 
-namespace ZalvaNix
+namespace P2ADataLinq
 {
     public partial class Controller : NotifyPropertyChangedBase
     {

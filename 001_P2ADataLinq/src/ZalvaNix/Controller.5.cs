@@ -2,22 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using FsInterface = ZalvaNix.Data.FsInterface;
-using DataMgr = ZalvaNix.Data.DataMgr;
-using ZalvaNix.DataModel;
-using ZalvaNix.Speech;
-using ZalvaNix.Data;
-using ZalvaNix.FlightDeck;
-using ZalvaNix.FlightDeck.HardwareMgmt;
-using ZalvaNix.Data.Radios;
-using ZalvaNix.Audio;
-using ZalvaNix.Data.FltPlan;
-using ZalvaNix.Data.Services;
-using ZalvaNix.CALRETECEnums;
+using DataMgr = P2ADataLinq.Data.DataMgr;
+using P2ADataLinq.DataModel;
+using P2ADataLinq.Speech;
+using P2ADataLinq.Data;
+using P2ADataLinq.Data.FltPlan;
+using P2ADataLinq.P2AEnums;
 using NLog;
-using ZalvaNix.Utilities;
+using P2ADataLinq.Utilities;
 
-namespace ZalvaNix
+namespace P2ADataLinq
 {
     #region Controller
 

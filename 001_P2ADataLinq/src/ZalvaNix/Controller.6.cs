@@ -3,30 +3,20 @@ using System;
 
 using System.Linq;
 using GMap.NET;
-using geo = CALRETECCore.Geo;
-using ZalvaNix.Bridge;
-using CALRETECCore;
-using ZalvaNix.Comm;
-using ZalvaNix.Services;
-using ZalvaNix.DataModel;
-using ZalvaNix.Data;
-using ZalvaNix.Data.FltPlan;
-using ZalvaNix.Data.Conditions;
-using ZalvaNix.Data.Commands;
-using ZalvaNix.Data.Evaluators;
-using ZalvaNix.CALRETECEnums;
-using ZalvaNix.Speech;
-using ZalvaNix.AppMgr;
-using ZalvaNix.Utilities;
+using P2ADataLinq.DataModel;
+using P2ADataLinq.Data;
+using P2ADataLinq.Data.FltPlan;
+using P2ADataLinq.P2AEnums;
+using P2ADataLinq.Speech;
+using P2ADataLinq.Utilities;
 using GMap.NET.MapProviders;
 using System.Windows.Controls;
 using System.Windows;
 using System.Resources;
 using System.Diagnostics.Eventing.Reader;
-using ZalvaNix.Data.Triggers;
 using System.Xml.Serialization;
 
-namespace ZalvaNix
+namespace P2ADataLinq
 {
     public partial class Controller : NotifyPropertyChangedBase
     {
@@ -95,7 +85,7 @@ namespace ZalvaNix
                 // With pilot runway selection forced, a VOR, VOR/DME or VORTAC approach the pilot
                 // already has active is kept. Every other case takes the airport's recommended
                 // approach for the current transition name.
-                if (ATCMgr.ForcePilotRunwaySelect && DataMgr.ATCFltPlan.ActiveApproach != null && DataMgr.ATCFltPlan.ActiveApproach.Type.In(CALRETECEnums.ApproachType.VOR, CALRETECEnums.ApproachType.VOR_DME, CALRETECEnums.ApproachType.VORTAC))
+                if (ATCMgr.ForcePilotRunwaySelect && DataMgr.ATCFltPlan.ActiveApproach != null && DataMgr.ATCFltPlan.ActiveApproach.Type.In(P2AEnums.ApproachType.VOR, P2AEnums.ApproachType.VOR_DME, P2AEnums.ApproachType.VORTAC))
                 {
                     ATCMgr.AssignedApproach = DataMgr.ATCFltPlan.ActiveApproach;
                 }
@@ -186,9 +176,9 @@ namespace ZalvaNix
 
                         // Only a flight in STARDescent moves to STARArrival. Any other state is
                         // left as it is.
-                        if(DataMgr.FltStateMgr.State == CALRETECEnums.FlightState.STARDescent)
+                        if(DataMgr.FltStateMgr.State == P2AEnums.FlightState.STARDescent)
                         {
-                            DataMgr.FltStateMgr.State = CALRETECEnums.FlightState.STARArrival;
+                            DataMgr.FltStateMgr.State = P2AEnums.FlightState.STARArrival;
                         }
                     }
                     else if(InitialCall)

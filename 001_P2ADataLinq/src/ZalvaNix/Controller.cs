@@ -4,13 +4,12 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Forms;
 using Microsoft.VisualBasic.CompilerServices;
-using ZalvaNix.Data;
-using ZalvaNix.Data.FltPlan;
-using ZalvaNix.CALRETECEnums;
-using ZalvaNix.Speech;
-using ZalvaNix.ViewModels;
+using P2ADataLinq.Data;
+using P2ADataLinq.Data.FltPlan;
+using P2ADataLinq.P2AEnums;
+using P2ADataLinq.Speech;
 
-namespace ZalvaNix
+namespace P2ADataLinq
 {
     public partial class Controller : NotifyPropertyChangedBase
     {

@@ -1,15 +1,14 @@
 using NLog;
-using ZalvaNix.Data;
-using ZalvaNix.DataModel;
-using ZalvaNix.Speech;
-using ZalvaNix.Utility;
+using P2ADataLinq.Data;
+using P2ADataLinq.DataModel;
+using P2ADataLinq.Speech;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using static ZalvaNix.Data.DataMgr;
-using static ZalvaNix.CALRETECEnums;
+using static P2ADataLinq.Data.DataMgr;
+using P2ADataLinq.P2AEnums;
 
-namespace ZalvaNix
+namespace P2ADataLinq
 {
     public partial class Controller : NotifyPropertyChangedBase
     {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace ZalvaNix
+namespace P2ADataLinq
 {
     using System.ComponentModel;
     [TypeConverterAttribute(typeof(ExpandableObjectConverter))]

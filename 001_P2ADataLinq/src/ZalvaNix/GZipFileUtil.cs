@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.IO.Compression;
 
-namespace ZalvaNix
+namespace P2ADataLinq
 {
     /// <summary>
     /// Wraps GZipStream to compress a file beside itself or to expand one to a chosen path.

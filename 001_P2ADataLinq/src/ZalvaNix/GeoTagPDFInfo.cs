@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Resources;
 using System.Data;
-using ZalvaNix.Data;
+using P2ADataLinq.Data;
 using System.Windows.Forms;
 using HtmlAgilityPack;
 using System.Drawing.Drawing2D;
@@ -11,7 +11,7 @@ using System.Drawing;
 using System.Text.RegularExpressions;
 using System.IO;
 
-namespace ZalvaNix
+namespace P2ADataLinq
 {
     /// <summary>
     /// Holds one chart's metadata, its corner polygon and the centre point computed from the

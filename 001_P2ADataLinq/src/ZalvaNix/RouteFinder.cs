@@ -2,15 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using ZalvaNix.DataModel;
+using P2ADataLinq.DataModel;
 
-namespace ZalvaNix
+namespace P2ADataLinq
 {
     public class RouteFinder
     {
         static string routeDbPath;
 
-        private static CALRETECEnums.AirwayType awyType;
+        private static P2AEnums.AirwayType awyType;
 
         static bool assignSid = false;
         public static bool AssignSID { get => assignSid; set => assignSid = value; }
@@ -65,7 +65,7 @@ namespace ZalvaNix
         /// first.
         /// </summary>
         public static List<RouteCandidate> FindRoutes(string depICAO, string destICAO, string depRwyName,
-            string destRwyName, CALRETECEnums.AirwayType AwyType, Approach appr = null,
+            string destRwyName, P2AEnums.AirwayType AwyType, Approach appr = null,
             bool AddSID = false, bool AddSTAR = false)
         {
             awyType = AwyType;
@@ -101,7 +101,7 @@ namespace ZalvaNix
                             newSegList.Add(fromSeg);
                             var newject = new Data.RouteSegment(fromSeg.LastFix.Identifier + "->" + toSeg.FirstFix.Identifier,
                                 null, fromSeg.LastFix, toSeg.FirstFix, fromSeg.LastFix.Position.DistanceTo(toSeg.FirstFix.Position),
-                                CALRETECEnums.ProcSegmentType.Direct, CALRETECEnums.AirwayType.Both, CALRETECEnums.AirwaySegmentDirection.Both);
+                                P2AEnums.ProcSegmentType.Direct, P2AEnums.AirwayType.Both, P2AEnums.AirwaySegmentDirection.Both);
                             // A direct leg's routing score is its raw distance, with no deviation
                             // weighting.
                             newject.RoutingScore = newject.Distance;
@@ -171,7 +171,7 @@ namespace ZalvaNix
         /// segments.
         /// </summary>
         public static string FindRoute(string depICAO, string destICAO, string depRwyName,
-        string destRwyName, CALRETECEnums.AirwayType AwyType)
+        string destRwyName, P2AEnums.AirwayType AwyType)
         {
             awyType = AwyType;
             Routes.Clear();
@@ -253,14 +253,14 @@ namespace ZalvaNix
         /// </summary>
         public static void LoadAirwaySegmentsAndFixes()
         {
-            List<ZalvaNix.DataModel.AirwaySegment> ls = new List<ZalvaNix.DataModel.AirwaySegment>();
-            if (awyType == CALRETECEnums.AirwayType.Victor)
+            List<P2ADataLinq.DataModel.AirwaySegment> ls = new List<P2ADataLinq.DataModel.AirwaySegment>();
+            if (awyType == P2AEnums.AirwayType.Victor)
             {
                 ls = Data.DataMgr.GetLoAirwaySegmentsAlongPath(depAirport.Position,
                             destAirport.Position,
                             Convert.ToInt32(Math.Floor(depAirport.Position.DistanceTo(destAirport.Position) / 2)));
             }
-            else if (awyType == CALRETECEnums.AirwayType.Jet)
+            else if (awyType == P2AEnums.AirwayType.Jet)
             {
                 ls = Data.DataMgr.GetHiAirwaySegmentsAlongPath(depAirport.Position,
                             destAirport.Position,
@@ -287,7 +287,7 @@ namespace ZalvaNix
                              new Data.RouteFix(s.Fix2Identifier, s.NavFix2.Position)  },
 
                          Distance = s.DistanceNM,
-                         type = CALRETECEnums.ProcSegmentType.Airway,
+                         type = P2AEnums.ProcSegmentType.Airway,
                          AwyType = awyType,
                          Direction = s.Direction
                      };
@@ -377,7 +377,7 @@ namespace ZalvaNix
                 var newSeg = new Data.RouteSegment(depRunway.Name + "_" + firstfix.Identifier, depAirport,
                     new Data.RouteFix(depAirport.IcaoCode + "_" + depRunway.Name, depRunway.Position), firstfix,
                     depRunway.Position.DistanceTo(firstfix.Position),
-                    CALRETECEnums.ProcSegmentType.RunwayTransition, CALRETECEnums.AirwayType.Terminal, CALRETECEnums.AirwaySegmentDirection.Both);
+                    P2AEnums.ProcSegmentType.RunwayTransition, P2AEnums.AirwayType.Terminal, P2AEnums.AirwaySegmentDirection.Both);
 
                 newSeg.Fixes.ForEach(x => x.RoutingScore = double.PositiveInfinity);
                 SIDProcConns.Add(newSeg);
@@ -451,7 +451,7 @@ namespace ZalvaNix
                 var newSeg = new Data.RouteSegment(StarStartPoint.Identifier + "_" + destRunway.Name, destAirport,
                     StarStartPoint, new Data.RouteFix(destAirport.IcaoCode + "_" + destRunway.Name, destRunway.Position),
                     destRunway.Position.DistanceTo(StarStartPoint.Position),
-                    CALRETECEnums.ProcSegmentType.RunwayTransition, CALRETECEnums.AirwayType.Terminal, CALRETECEnums.AirwaySegmentDirection.Both);
+                    P2AEnums.ProcSegmentType.RunwayTransition, P2AEnums.AirwayType.Terminal, P2AEnums.AirwaySegmentDirection.Both);
 
                 newSeg.Fixes.ForEach(x => x.RoutingScore = double.PositiveInfinity);
                 STARProcConns.Add(newSeg);
@@ -475,7 +475,7 @@ namespace ZalvaNix
 
                 var connSeg = new Data.RouteSegment(conn.FirstFix.Identifier + "_" + nearFix.Identifier, conn.Owner,
                     nearFix, conn.FirstFix, conn.FirstFix.Position.DistanceTo(nearFix.Position),
-                    CALRETECEnums.ProcSegmentType.Direct, CALRETECEnums.AirwayType.Both, CALRETECEnums.AirwaySegmentDirection.Both);
+                    P2AEnums.ProcSegmentType.Direct, P2AEnums.AirwayType.Both, P2AEnums.AirwaySegmentDirection.Both);
                 procSegments.Add(connSeg);
             }
         }
@@ -485,11 +485,11 @@ namespace ZalvaNix
         /// 25 and 100 NM for Jet or Both. At most ten airways are used, each joined at its fix
         /// nearest the runway.
         /// </summary>
-        public static void LoadDepartureAirwayConnectors(CALRETECEnums.AirwayType awyType)
+        public static void LoadDepartureAirwayConnectors(P2AEnums.AirwayType awyType)
         {
             int mindist = 10;
             int maxdist = 50;
-            if ((awyType == CALRETECEnums.AirwayType.Jet) || (awyType == CALRETECEnums.AirwayType.Both))
+            if ((awyType == P2AEnums.AirwayType.Jet) || (awyType == P2AEnums.AirwayType.Both))
             {
                 mindist = 25;
                 maxdist = 100;
@@ -517,9 +517,9 @@ namespace ZalvaNix
                             new Data.RouteFix(nearest.Identifier, nearest.Position)
                         },
                         Distance = depRunway.Position.DistanceTo(nearest.Position),
-                        type = CALRETECEnums.ProcSegmentType.Direct,
-                        AwyType = CALRETECEnums.AirwayType.Direct,
-                        Direction = CALRETECEnums.AirwaySegmentDirection.Both
+                        type = P2AEnums.ProcSegmentType.Direct,
+                        AwyType = P2AEnums.AirwayType.Direct,
+                        Direction = P2AEnums.AirwaySegmentDirection.Both
                     };
                 })
                 .DistinctBy(x => x.Identifier)
@@ -530,7 +530,7 @@ namespace ZalvaNix
             SIDProcConns.AddRange(trns);
         }
 
-        public static void LoadDestinationAirwayConnectors(CALRETECEnums.AirwayType awyType)
+        public static void LoadDestinationAirwayConnectors(P2AEnums.AirwayType awyType)
         {
             Data.RouteFix lastpoint = null;
 
@@ -571,7 +571,7 @@ namespace ZalvaNix
             // Zero-length leg from the last fix to the runway, so the runway itself adds nothing
             // to the distance.
             var newSeg = new Data.RouteSegment(destAirport.IcaoCode + "_" + lastpoint.Identifier, null, lastpoint, rw, 0,
-                CALRETECEnums.ProcSegmentType.Direct, CALRETECEnums.AirwayType.Both, CALRETECEnums.AirwaySegmentDirection.Both);
+                P2AEnums.ProcSegmentType.Direct, P2AEnums.AirwayType.Both, P2AEnums.AirwaySegmentDirection.Both);
 
             STARProcConns.Add(newSeg);
         }
@@ -584,7 +584,7 @@ namespace ZalvaNix
         static Data.RouteFix GetStartFix(Data.RouteSegment seg)
         {
             int maxdist = 50;
-            if (awyType == CALRETECEnums.AirwayType.Jet || awyType == CALRETECEnums.AirwayType.Both)
+            if (awyType == P2AEnums.AirwayType.Jet || awyType == P2AEnums.AirwayType.Both)
             {
                 maxdist = 150;
             }
@@ -622,7 +622,7 @@ namespace ZalvaNix
         static Data.RouteFix GetEndFix(Data.RouteSegment seg)
         {
             int maxdist = 50;
-            if (awyType == CALRETECEnums.AirwayType.Jet || awyType == CALRETECEnums.AirwayType.Both)
+            if (awyType == P2AEnums.AirwayType.Jet || awyType == P2AEnums.AirwayType.Both)
             {
                 maxdist = 150;
             }
@@ -639,7 +639,7 @@ namespace ZalvaNix
                     endfix = startfix1;
                     Data.RouteSegment ss = new Data.RouteSegment(endfix.Identifier + "_" + seg.FirstFix.Identifier, seg.Owner,
                         endfix, seg.FirstFix, endfix.Position.DistanceTo(seg.FirstFix.Position),
-                        CALRETECEnums.ProcSegmentType.Direct, CALRETECEnums.AirwayType.Both, CALRETECEnums.AirwaySegmentDirection.Both);
+                        P2AEnums.ProcSegmentType.Direct, P2AEnums.AirwayType.Both, P2AEnums.AirwaySegmentDirection.Both);
                     procSegments.Add(ss);
                 }
 
@@ -706,7 +706,7 @@ namespace ZalvaNix
                     Data.RouteSegment newSeg = new Data.RouteSegment(lastOfOpen.Identifier + "_" +
                         endRouteFix.Identifier, endSeg.Owner, lastOfOpen,
                         endRouteFix, lastOfOpen.Position.DistanceTo(endRouteFix.Position),
-                        CALRETECEnums.ProcSegmentType.Direct, CALRETECEnums.AirwayType.Both, CALRETECEnums.AirwaySegmentDirection.Both);
+                        P2AEnums.ProcSegmentType.Direct, P2AEnums.AirwayType.Both, P2AEnums.AirwaySegmentDirection.Both);
                     procSegments.Add(newSeg);
                 }
 
@@ -811,11 +811,11 @@ namespace ZalvaNix
                 .Where(x => (x.f.Identifier == lastOfOpen.Identifier || lastOfOpen.Identifier.StartsWith(x.f.Identifier))
                     && x.s.OtherFix(x.f).Position.IsAbeamSegment(lastOfOpen.Position, EndFix.Position)
                     && x.f.Position.DistanceTo(lastOfOpen.Position) < 1d
-                    && (x.s.Direction == CALRETECEnums.AirwaySegmentDirection.Both
-                        || (x.s.Direction == CALRETECEnums.AirwaySegmentDirection.Forward
+                    && (x.s.Direction == P2AEnums.AirwaySegmentDirection.Both
+                        || (x.s.Direction == P2AEnums.AirwaySegmentDirection.Forward
                             && x.f.Identifier == x.s.FirstFix.Identifier
                             && x.s.LastFix.Identifier == x.s.NearestFix(destRunway.Position).Identifier)
-                        || (x.s.Direction == CALRETECEnums.AirwaySegmentDirection.Backward
+                        || (x.s.Direction == P2AEnums.AirwaySegmentDirection.Backward
                             && x.f.Identifier == x.s.LastFix.Identifier
                             && x.s.FirstFix.Identifier == x.s.NearestFix(destRunway.Position).Identifier)))
                 .Select(x => x.s)

@@ -1,4 +1,4 @@
-namespace ZalvaNix {
+namespace P2ADataLinq {
     /// <summary>
     /// Every property is settable and defaults to false, null or zero.
     /// </summary>

@@ -3,10 +3,9 @@ using GMap.NET;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static ZalvaNix.Data.Geo;
-using static ZalvaNix.CALRETECEnums;
+using P2ADataLinq.P2AEnums;
 
-namespace ZalvaNix
+namespace P2ADataLinq
 {
     public class TrafficPattern
     {
@@ -106,7 +105,7 @@ namespace ZalvaNix
             // The final is the longer of 4 NM and 1.5 vector legs. A vector leg of 2 NM gives
             // max(4, 3) = 4 NM and a 3° drop of about 1274 ft, so FAF sits 4 NM out, FinalPoint
             // 2.7 NM out and IAF 1.3 NM out.
-            double patternFinalDistanceNm = Math.Max(4, ZalvaNix.Data.DataMgr.userAcft.acftProfile.VectorLegDistance * 1.5);
+            double patternFinalDistanceNm = Math.Max(4, P2ADataLinq.Data.DataMgr.userAcft.acftProfile.VectorLegDistance * 1.5);
             double totalDrop = CalculateDescentDropFt(3, patternFinalDistanceNm);
 
             double finalDistance = Math.Round(patternFinalDistanceNm * 0.67, 1);

@@ -1,4 +1,4 @@
-namespace ZalvaNix {
+namespace P2ADataLinq {
     /// <summary>
     /// Immutable after construction: setters are private, so the four identifiers stay as passed;
     /// null arguments are stored unchanged.

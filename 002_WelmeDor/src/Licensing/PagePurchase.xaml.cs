@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using P2ADataLinq;
-using WelmeDor.Class;
 using System;
 using System.Linq;
 using System.Net.Http;

@@ -10,7 +10,6 @@ using System.Windows.Controls.Primitives;
 using P2ADataLinq.DataModel;
 using P2ADataLinq.Data;
 using P2ADataLinq.P2AEnums;
-using P2ADataLinq.FileHandling;
 using System.Windows.Media;
 using WelmeDor.ViewModel;
 

@@ -5,7 +5,7 @@ using System.Windows.Media.Imaging;
 using NLog;
 using P2ADataLinq;
 using P2ADataLinq.Data;
-using static P2ADataLinq.P2AEnums;
+using P2ADataLinq.P2AEnums;
 using WelmeDor.Panels.FltPlanPanels;
 using System.Collections.ObjectModel;
 using System.Windows;

@@ -19,7 +19,6 @@ using WelmeDor.Map;
 using WelmeDor.Panels.AptInfo;
 using WelmeDor.Panels.Keyboards;
 using WelmeDor.Utilities;
-using VisualizationTest;
 
 namespace WelmeDor.ViewModel
 {

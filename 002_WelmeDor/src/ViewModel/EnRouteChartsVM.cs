@@ -9,7 +9,6 @@ using System.IO.Compression;
 using System.IO;
 using P2ADataLinq;
 using HtmlAgilityPack;
-using WelmeDor.Views;
 
 namespace WelmeDor.ViewModel
     {

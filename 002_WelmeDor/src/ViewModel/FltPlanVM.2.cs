@@ -8,10 +8,9 @@ using P2ADataLinq.DataModel;
 using P2ADataLinq.Data;
 using System.Windows.Media;
 using P2ADataLinq;
-using static P2ADataLinq.P2AEnums;
+using P2ADataLinq.P2AEnums;
 using WelmeDor.Panels.FltPlanPanels;
 using WelmeDor.Utilities;
-using P2ADataLinq.Utilities.NavData;
 using System.ServiceModel.Syndication;
 using WelmeDor.Map;
 

@@ -14,9 +14,7 @@ using WelmeDor.Panels.FltPlanPanels;
 using WelmeDor.Panels.Keyboards;
 using WelmeDor.Utilities;
 using NLog;
-using WelmeDor.AppBusinessLogic;
 using Microsoft.Win32;
-using WelmeDor.Panels.DataBrief;
 using P2ADataLinq.DataModel;
 using WelmeDor.Panels;
 

@@ -8,7 +8,6 @@ using NLog;
 using P2ADataLinq;
 using P2ADataLinq.Data;
 using P2ADataLinq.DataModel;
-using P2ADataLinq.FltPln;
 using P2ADataLinq.P2AEnums;
 using WelmeDor.Panels.AptInfo;
 using WelmeDor.Panels.FltPlanPanels;

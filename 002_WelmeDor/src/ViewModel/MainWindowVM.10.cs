@@ -16,7 +16,7 @@ using P2ADataLinq.Data;
 using P2ADataLinq.DataModel;
 using WelmeDor.Map;
 using WelmeDor.Panels;
-using static P2ADataLinq.P2AEnums;
+using P2ADataLinq.P2AEnums;
 using Colors = System.Windows.Media.Colors;
 
 namespace WelmeDor.ViewModel

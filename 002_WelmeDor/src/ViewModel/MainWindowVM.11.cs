@@ -6,7 +6,7 @@ using System.Linq;
 using System.Windows;
 using WelmeDor.Panels;
 using P2ADataLinq.Speech;
-using static P2ADataLinq.P2AEnums;
+using P2ADataLinq.P2AEnums;
 
 namespace WelmeDor.ViewModel
 {

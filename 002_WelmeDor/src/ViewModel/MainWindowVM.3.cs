@@ -1,5 +1,4 @@
 using P2ADataLinq;
-using BitMiracle.LibTiff.Classic;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,12 +8,10 @@ using System.Windows.Media;
 using System.Windows.Controls;
 using System.Threading.Tasks;
 using P2ADataLinq.Speech;
-using WelmeDor.GMaps;
 using WelmeDor.Panels.Controls;
 using WelmeDor.Utilities;
 using WelmeDor.UIControls;
 using WelmeDor.Panels;
-using WelmeDor.Map.MapControls;
 using P2ADataLinq.Data;
 using System.Printing;
 using System.Xml.Serialization;
@@ -22,7 +19,6 @@ using System.IO;
 using System.Net.Http;
 using System.Collections.ObjectModel;
 using System.IO.Compression;
-using P2ADataLinq.Weather;
 using System.Diagnostics;
 using System.Text;
 using System.Windows;
@@ -31,7 +27,6 @@ using P2ADataLinq.Licensing;
 using P2ADataLinq.Utilities;
 using System.Security.Cryptography.X509Certificates;
 using System.Speech.Synthesis;
-using P2ADataLinq.P2AEvents;
 using WelmeDor.Map;
 
 namespace WelmeDor.ViewModel

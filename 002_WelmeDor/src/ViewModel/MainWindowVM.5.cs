@@ -9,16 +9,10 @@ using P2ADataLinq.Data;
 using P2ADataLinq.Utilities;
 using NLog;
 using WelmeDor.Map;
-using P2ADataLinq.DataModel.Navdata;
 using P2ADataLinq.DataModel;
-using P2ADataLinq.Events;
 using P2ADataLinq;
-using P2ADataLinq.Logging;
-using P2ADataLinq.DataManager;
-using P2ADataLinq.Settings;
 using P2ADataLinq.Licensing;
-using P2ADataLinq.Databases;
-using static P2ADataLinq.P2AEnums;
+using P2ADataLinq.P2AEnums;
 
 namespace WelmeDor.ViewModel
 {

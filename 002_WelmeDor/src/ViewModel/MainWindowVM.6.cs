@@ -2,8 +2,6 @@ using GMap.NET.WindowsPresentation;
 using P2ADataLinq;
 using P2ADataLinq.Data;
 using P2ADataLinq.Licensing;
-using WelmeDor.C_Routines;
-using WelmeDor.C_Routines.AiracCycle;
 using WelmeDor.Map;
 using WelmeDor.Panels;
 using WelmeDor.Panels.Settings;

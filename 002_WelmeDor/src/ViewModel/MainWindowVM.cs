@@ -20,7 +20,6 @@ using WelmeDor.Panels.Controls;
 using WelmeDor.Panels.FltPlanPanels;
 using WelmeDor.Panels.Settings;
 using WelmeDor.Utilities;
-using WelmeDor.Windows;
 using NAudio.Utils;
 using NLog;
 using P2ADataLinq;

@@ -2,7 +2,6 @@ using P2ADataLinq;
 using P2ADataLinq.Data;
 using WelmeDor.Panels;
 using WelmeDor.Utilities;
-using WelmeDor.View;
 using System;
 using System.IO;
 using System.Linq;

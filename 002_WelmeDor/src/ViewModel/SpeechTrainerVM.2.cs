@@ -21,7 +21,6 @@ using P2ADataLinq.Data;
 using System.IO;
 using Keys = System.Windows.Forms.Keys;
 using P2ADataLinq.P2AEnums;
-using P2ADataLinq.SimSupport;
 using System.Diagnostics;
 
 

@@ -2,10 +2,6 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Runtime.CompilerServices;
-using TableDependency;
-using TableDependency.Enums;
-using TableDependency.EventArgs;
-using TableDependency.SqlClient;
 
 namespace ElementEditor.Classes
 {

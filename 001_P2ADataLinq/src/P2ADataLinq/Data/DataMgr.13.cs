@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using P2ADataLinq.DataModel;
-using P2ADataLinq.Util;
 using LinqToDB;
 using LinqToDB.Common;
 

@@ -1,4 +1,3 @@
-using ExtensionMethods;
 using FuzzySharp;
 using HtmlAgilityPack;
 using LinqToDB;
@@ -22,7 +21,6 @@ using System.Speech.Synthesis;
 using System.Threading.Tasks;
 using System.Web.Script.Serialization;
 using System.Windows;
-using joystick_test;
 
 namespace P2ADataLinq.Data
 {

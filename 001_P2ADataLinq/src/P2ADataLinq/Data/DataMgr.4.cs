@@ -8,9 +8,7 @@ using P2ADataLinq.DataModel;
 using LinqToDB;
 using P2ADataLinq.P2AEnums;
 using P2ADataLinq.Data.FltPlan;
-using P2ADataLinq.Data.SimPlugins.Events;
 using Newtonsoft.Json;
-using P2ADataLinq.Data.SimPlugins.Events.APIs;
 using System.Windows;
 using HtmlAgilityPack;
 

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using NLog;
-using P2ADataLinq.AcftMgmt;
-using P2ADataLinq.ATCMgmt;
 using P2ADataLinq.DataModel;
 using P2ADataLinq.P2AEnums;
 using LinqToDB;

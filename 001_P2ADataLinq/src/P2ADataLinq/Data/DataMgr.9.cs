@@ -8,8 +8,6 @@ using System.Windows.Forms;
 using LinqToDB;
 using LinqToDB.Data;
 using NLog;
-using POAModel;
-using P2ACore;
 using P2ADataLinq.DataModel;
 using DataTable = System.Data.DataTable;
 using static System.String;

@@ -1,7 +1,5 @@
 using P2ADataLinq.Data.FltPlan;
 using P2ADataLinq.DataModel;
-using P2ADataLinq.Devices.AITraffic;
-using P2ADataLinq.Devices.GPS;
 using P2ADataLinq.P2AEnums;
 using System;
 using System.Collections.Generic;

@@ -2,8 +2,7 @@ using P2ADataLinq.Data.FltPlan;
 using P2ADataLinq.DataModel;
 using System;
 using System.Linq;
-using _P2ADataLinq.Util;
-using static P2ADataLinq.P2AEnums;
+using P2ADataLinq.P2AEnums;
 
 namespace P2ADataLinq.Data
 {

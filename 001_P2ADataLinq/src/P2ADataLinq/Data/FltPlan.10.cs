@@ -2,7 +2,6 @@ using P2ADataLinq.DataModel;
 using P2ADataLinq.Navigraph;
 using P2ADataLinq.P2AEnums;
 using P2ADataLinq.Speech;
-using P2ADataLinq.Xplane;
 using System;
 using System.Collections.Generic;
 using System.IO;

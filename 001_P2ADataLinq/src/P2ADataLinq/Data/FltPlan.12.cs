@@ -11,13 +11,9 @@ using NLog;
 using P2ADataLinq.Speech;
 using System.Data.Common;
 using P2ADataLinq.DataModel;
-using P2ADataLinq.P2AInterfaces;
 
 using GMap.NET;
-using FlightGear;
 using System.Net.Http;
-using P2ADataLinq.SimInterface;
-using P2ADataLinq.UI;
 
 namespace P2ADataLinq.Data
 {

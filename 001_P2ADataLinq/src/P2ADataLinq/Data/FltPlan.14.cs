@@ -4,12 +4,9 @@ using System.Linq;
 using System.Text;
 using NLog;
 using System.Data.Entity;
-using P2ADataLinq.Data.AppData;
 using System.IO;
-using P2ADataLinq.AppServices;
 using P2ADataLinq.DataModel;
 using P2ADataLinq.Speech;
-using P2ADataLinq.Data.AircraftData;
 using P2ADataLinq.P2AEnums;
 using Microsoft.VisualBasic;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data.Entity.Spatial;
 using System.Linq;
 using System.Management;
 using System.Runtime.Serialization.Json;

@@ -5,13 +5,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml;
-using P2ADataLinq.ATC;
 using P2ADataLinq.DataModel;
-using P2ADataLinq.DataSources;
 using P2ADataLinq.P2AEnums;
-using P2ADataLinq.Utility;
-using SQLiteX;
-using Route = P2ADataLinq.DataModel.Route;
 
 namespace P2ADataLinq.Data
 {

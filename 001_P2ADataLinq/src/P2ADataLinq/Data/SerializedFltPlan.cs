@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using P2ADataLinq.Data.NAVToolbox.Code;
 
 namespace P2ADataLinq.Data
 {

@@ -1,4 +1,3 @@
-using P2ADataLinq.Hoppies;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using System;

@@ -6,7 +6,6 @@ using System.Text;
 using P2ADataLinq.DataModel;
 using System.Speech.Synthesis;
 using System.Security.AccessControl;
-using P2ADataLinq.Data.Utilities;
 using System.IO.Pipes;
 using NAudio.Wave;
 using NLog;

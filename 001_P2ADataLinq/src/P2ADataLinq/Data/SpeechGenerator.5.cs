@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using FuzzySharp;
 using P2ADataLinq.DataModel;
-using static P2ADataLinq.P2AEnums;
+using P2ADataLinq.P2AEnums;
 using Microsoft.VisualBasic;
 
 namespace P2ADataLinq.Data

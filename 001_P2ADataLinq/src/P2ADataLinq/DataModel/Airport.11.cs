@@ -4,9 +4,7 @@ using System.Linq;
 using System.Net.NetworkInformation;
 using System.Xml.XPath;
 using P2ADataLinq.Data;
-using P2ADataLinq.ExcelWriters;
 using P2ADataLinq.P2AEnums;
-using P2ADataLinq.Util;
 using LinqToDB.Mapping;
 using NLog;
 

@@ -4,10 +4,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Documents;
 using P2ADataLinq.Data;
-using P2ADataLinq.FlightPlan;
-using P2ADataLinq.ATC;
-using static P2ADataLinq.P2AEnums;
-using P2ADataLinq.Outbound.SimConnectMgr;
+using P2ADataLinq.P2AEnums;
 
 namespace P2ADataLinq.DataModel
 {

@@ -7,7 +7,6 @@ using LinqToDB;
 using LinqToDB.Mapping;
 using Newtonsoft.Json;
 using FSUIPC;
-using Converters;
 using P2ADataLinq.Data.FltPlan;
 
 namespace P2ADataLinq.DataModel

@@ -9,7 +9,6 @@ using LinqToDB.Mapping;
 using P2ADataLinq.Data;
 using P2ADataLinq.Data.FltPlan;
 using P2ADataLinq.P2AEnums;
-using static P2ADataLinq.AirspaceGeoJSON;
 using Point = System.Windows.Point;
 
 namespace P2ADataLinq.DataModel {

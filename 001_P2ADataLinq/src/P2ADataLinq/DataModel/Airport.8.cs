@@ -1,4 +1,3 @@
-using P2ADataLinq.Airports;
 using P2ADataLinq.Data;
 using GMap.NET;
 using GMap.NET.MapProviders;

@@ -2,7 +2,6 @@ using LinqToDB.Mapping;
 using P2ADataLinq;
 using P2ADataLinq.Data;
 using P2ADataLinq.P2AEnums;
-using P2ADataLinq.PathFinding.AStar;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,7 +2,7 @@ using P2ADataLinq.Data;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static P2ADataLinq.P2AEnums;
+using P2ADataLinq.P2AEnums;
 
 namespace P2ADataLinq.DataModel
 {

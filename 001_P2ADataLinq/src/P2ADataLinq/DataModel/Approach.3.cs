@@ -1,12 +1,7 @@
 using FuzzySharp;
 using GMap.NET.WindowsPresentation;
 using P2ADataLinq.Data;
-using P2ADataLinq.Data.AppData;
 using P2ADataLinq.Data.FltPlan;
-using P2ADataLinq.iCanFly;
-using P2ADataLinq.P2A.Data;
-using P2ADataLinq.P2AIVAOWrapper.Data.FlightPlan;
-using P2ADataLinq.utils;
 using SharpDX.Win32;
 using System;
 using System.Collections.Generic;
@@ -14,7 +9,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Xml.Schema;
-using static P2ADataLinq.P2AEnums;
+using P2ADataLinq.P2AEnums;
 
 namespace P2ADataLinq.DataModel
 {

@@ -1,12 +1,9 @@
 using P2ADataLinq.P2AEnums;
 using P2ADataLinq.Data;
-using P2ADataLinq.GPSOutCode;
-using P2ADataLinq.P2AUTILS;
 using LinqToDB;
 using LinqToDB.Mapping;
 using System.Collections.Generic;
 using System;
-using P2ADataLinq.P2AData;
 using System.Linq;
 using System.Text;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using LinqToDB.Mapping;
 using P2ADataLinq.Data;
 using P2ADataLinq.P2AEnums;
-using P2ADataLinq.Util;
 
 namespace P2ADataLinq.DataModel
 {

@@ -7,7 +7,6 @@ using LinqToDB.DataProvider.SqlServer;
 using LinqToDB.Mapping;
 using P2ADataLinq.Data;
 using P2ADataLinq.P2AEnums;
-using P2ADataLinq.Utils;
 
 namespace P2ADataLinq.DataModel
 {

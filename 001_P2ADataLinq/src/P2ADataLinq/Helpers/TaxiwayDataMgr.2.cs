@@ -10,7 +10,6 @@ using System.Windows.Media.Animation;
 using Microsoft.VisualBasic;
 
 using P2ADataLinq.P2AEnums;
-using P2ADataLinq.Raas;
 using P2ADataLinq.DataModel;
 using P2ADataLinq.Data;
 using System.Security.Policy;

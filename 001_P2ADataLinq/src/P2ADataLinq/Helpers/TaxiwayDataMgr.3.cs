@@ -1,6 +1,5 @@
 using P2ADataLinq.Data;
 using P2ADataLinq.DataModel;
-using P2ADataLinq.Import;
 using LinqToDB;
 using LinqToDB.Data;
 using System;

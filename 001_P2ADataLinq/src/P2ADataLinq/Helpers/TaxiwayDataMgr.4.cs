@@ -10,7 +10,7 @@ using LinqToDB.Data;
 using P2ADataLinq.Data;
 using P2ADataLinq.DataModel;
 using static P2ADataLinq.Data.DataMgr;
-using static P2ADataLinq.P2AEnums;
+using P2ADataLinq.P2AEnums;
 
 namespace P2ADataLinq.Helpers
 {

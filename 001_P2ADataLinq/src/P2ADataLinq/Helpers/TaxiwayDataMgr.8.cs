@@ -6,11 +6,7 @@ using P2ADataLinq.DataModel;
 using System.Text.RegularExpressions;
 using System.Data.OleDb;
 using System.Data.SQLite;
-using P2ADataLinq.DataModel.ElevationsDataModel;
 using LinqToDB;
-using DouglasPeucker;
-using P2ADataLinq.Helpers.PointsMapping;
-using P2ADataLinq.Helpers.SvgParser;
 
 
 

@@ -1,5 +1,4 @@
 using P2ADataLinq.DataModel;
-using P2ADataLinq.SpeechEngine;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,5 +1,4 @@
 using P2ADataLinq.DataModel;
-using P2ADataLinq.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;

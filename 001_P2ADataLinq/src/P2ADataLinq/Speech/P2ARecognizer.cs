@@ -1,7 +1,4 @@
 using P2ADataLinq.DataModel;
-using P2ADataLinq.Embedded;
-using P2ADataLinq.SimConnectMgr;
-using P2ADataLinq.Utils;
 using System;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
@@ -14,7 +11,6 @@ using System.Speech.Recognition;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Controls;
-using static P2ADataLinq.SimConnectMgr.SimConnectHelper;
 
 namespace P2ADataLinq.Speech
 {

@@ -3,13 +3,8 @@ using System.Linq;
 using System.Speech.Synthesis;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
-using P2ADataLinq.ATC;
-using P2ADataLinq.AWS;
 using System.Speech.Recognition;
-using P2ADataLinq.ATC.SpeechRecognition;
-using P2ADataLinq.ATC.SATC;
 using NAudio.Wave.SampleProviders;
-using P2ADataLinq.AXInterop;
 
 namespace P2ADataLinq.Speech
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using P2ADataLinq.DataModel;
-using P2A;
 using P2ADataLinq.Data;
 using NLog;
 

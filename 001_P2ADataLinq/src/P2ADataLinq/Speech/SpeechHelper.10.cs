@@ -3,11 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using FuzzySharp;
 using P2ADataLinq.DataModel;
-using P2ADataLinq.DataModel.P2AEvent;
 using P2ADataLinq.P2AEnums;
-using P2ADataLinq.Scripting;
-using P2ADataLinq.Speech.RecoProgram;
-using P2ADataLinq.Speech.RecoProgram.P2A_Reco;
 
 namespace P2ADataLinq.Speech
 {

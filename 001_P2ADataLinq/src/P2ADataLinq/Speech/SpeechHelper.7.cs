@@ -4,7 +4,6 @@ using System.Speech.Synthesis;
 using P2ADataLinq.DataModel;
 using System.Timers;
 using System.Speech.Recognition;
-using P2ADataLinq.P2AUtility;
 using P2ADataLinq.Data;
 
 namespace P2ADataLinq.Speech

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Speech.Synthesis;
 using P2ADataLinq.Data;
-using P2ADataLinq.Managers;
 
 namespace P2ADataLinq.Speech
 {

@@ -1,4 +1,4 @@
-namespace ZalvaNix.CALRETECElevSvc {
+namespace P2ADataLinq.CALRETECElevSvc {
     
     
     /// <summary>

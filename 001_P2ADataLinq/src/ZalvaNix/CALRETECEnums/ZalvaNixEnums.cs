@@ -1,4 +1,4 @@
-namespace ZalvaNix.CALRETECEnums
+namespace P2ADataLinq.P2AEnums
 {
 	public enum GearType
 	{

@@ -1,8 +1,8 @@
 using FuzzySharp;
 using Microsoft.VisualBasic;
-using ZalvaNix.Data;
-using ZalvaNix.DataModel;
-using ZalvaNix.CALRETECEnums;
+using P2ADataLinq.Data;
+using P2ADataLinq.DataModel;
+using P2ADataLinq.P2AEnums;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,7 +11,7 @@ using System.Net.Http;
 using System.Windows;
 using System.Xml;
 
-namespace ZalvaNix.Data
+namespace P2ADataLinq.Data
 {
     public partial class FltPlan: NotifyPropertyChangedBase
     {
@@ -113,13 +113,13 @@ namespace ZalvaNix.Data
                                     }
                                     continue;
                                 }
-                                ZalvaNix.DataModel.NavFix tempNAVFIX = DataMgr.GetNearestNavFix(iden, tempGPT);
+                                P2ADataLinq.DataModel.NavFix tempNAVFIX = DataMgr.GetNearestNavFix(iden, tempGPT);
                                 // A fix found more than 0.5 DistanceTo units from the file
                                 // position is replaced by a new named fix at the file coordinates,
                                 // with MagVar 0.
                                 if (tempNAVFIX == null || (tempNAVFIX != null && tempGPT.DistanceTo(tempNAVFIX.Position) > 0.5))
                                 {
-                                    tempNAVFIX = new ZalvaNix.DataModel.NavFix()
+                                    tempNAVFIX = new P2ADataLinq.DataModel.NavFix()
                                     {
                                         Identifier = parsedFields.ElementAtOrDefault(1),
                                         Type = NavFixType.Named,

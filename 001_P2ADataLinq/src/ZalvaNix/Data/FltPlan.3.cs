@@ -1,6 +1,6 @@
-using ZalvaNix.DataModel;
-using ZalvaNix.CALRETECEnums;
-using ZalvaNix.Speech;
+using P2ADataLinq.DataModel;
+using P2ADataLinq.P2AEnums;
+using P2ADataLinq.Speech;
 using System.Data.SqlTypes;
 using System.Linq;
 using System.Text;
@@ -9,7 +9,7 @@ using System.Windows.Threading;
 using Newtonsoft.Json;
 using System.IO;
 
-namespace ZalvaNix.Data
+namespace P2ADataLinq.Data
 {
     public partial class FltPlan : NotifyPropertyChangedBase
     {

@@ -1,4 +1,4 @@
-using ZalvaNix.DataModel;
+using P2ADataLinq.DataModel;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -6,11 +6,11 @@ using System.Linq;
 using System.Runtime.Serialization.Json;
 using System.Text;
 using System.Xml.Serialization;
-using ZalvaNix.Properties;
-using ZalvaNix;
-using static ZalvaNix.CALRETECEnums;
+using P2ADataLinq.Properties;
+using P2ADataLinq;
+using P2ADataLinq.P2AEnums;
 
-namespace ZalvaNix.Data
+namespace P2ADataLinq.Data
 {
     public partial class FltPlan : NotifyPropertyChangedBase
     {

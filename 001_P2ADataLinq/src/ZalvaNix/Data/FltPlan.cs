@@ -1,15 +1,14 @@
-using HelperLibrary;
 using Microsoft.VisualBasic;
-using ZalvaNix.DataModel;
-using ZalvaNix.Helpers;
-using ZalvaNix.CALRETECEnums;
+using P2ADataLinq.DataModel;
+using P2ADataLinq.Helpers;
+using P2ADataLinq.P2AEnums;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 
-namespace ZalvaNix.Data
+namespace P2ADataLinq.Data
 {
     public partial class FltPlan : NotifyPropertyChangedBase
     {

@@ -1,6 +1,6 @@
-using ZalvaNix.CALRETECEnums;
+using P2ADataLinq.P2AEnums;
 
-namespace ZalvaNix.Data
+namespace P2ADataLinq.Data
 {
     /// <summary>
     /// One segment of a route from startWpt to endWpt; course, radius, altitude and cross-track
@@ -44,22 +44,22 @@ namespace ZalvaNix.Data
             // types share the configured course variance.
             switch (Type)
             {
-                case CALRETECEnums.ARINC424LegType.RF_RadiusToFix:
+                case P2AEnums.ARINC424LegType.RF_RadiusToFix:
                     XtkToleranceNm = 0.1;
                     break;
-                case CALRETECEnums.ARINC424LegType.AF_ArcToFix_DMEArc:
+                case P2AEnums.ARINC424LegType.AF_ArcToFix_DMEArc:
                     XtkToleranceNm = 0.25;
                     break;
-                case CALRETECEnums.ARINC424LegType.PI_ProcedureTurnFollowedByCourseToFix:
+                case P2AEnums.ARINC424LegType.PI_ProcedureTurnFollowedByCourseToFix:
                     XtkToleranceNm = 0.4;
                     break;
-                case CALRETECEnums.ARINC424LegType.HF_HoldAtFixAfterOneFullCircuit:
-                case CALRETECEnums.ARINC424LegType.HA_HoldAtFixAfterReachAnAltitude:
-                case CALRETECEnums.ARINC424LegType.HM_HoldATFixToManualTermination:
+                case P2AEnums.ARINC424LegType.HF_HoldAtFixAfterOneFullCircuit:
+                case P2AEnums.ARINC424LegType.HA_HoldAtFixAfterReachAnAltitude:
+                case P2AEnums.ARINC424LegType.HM_HoldATFixToManualTermination:
                     XtkToleranceNm = 0.25;
                     break;
-                case CALRETECEnums.ARINC424LegType.CI_CourseToInterceptNextLeg:
-                case CALRETECEnums.ARINC424LegType.VI_HeadingToInterceptNextLeg:
+                case P2AEnums.ARINC424LegType.CI_CourseToInterceptNextLeg:
+                case P2AEnums.ARINC424LegType.VI_HeadingToInterceptNextLeg:
                     XtkToleranceNm = AppSettings.AllowedCourseVarianceNM;
                     break;
                 default:

@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using ZalvaNix.BaseClasses;
-using ZalvaNix.Data.FltPlan;
-using ZalvaNix.CALRETECEnums;
-using ZalvaNix.CALRETECSettings;
+using P2ADataLinq.Data.FltPlan;
+using P2ADataLinq.P2AEnums;
 
-namespace ZalvaNix.Data
+namespace P2ADataLinq.Data
 {
     /// <summary>
     /// Holds the route as a list plus a doubly linked chain; every add, insert and remove keeps

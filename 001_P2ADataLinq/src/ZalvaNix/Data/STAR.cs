@@ -6,11 +6,11 @@ using System.Threading.Tasks;
 using System.Windows.Media;
 using FuzzySharp;
 using Newtonsoft.Json;
-using ZalvaNix.Data.FltPlan;
-using ZalvaNix.DataModel;
-using ZalvaNix.CALRETECEnums;
+using P2ADataLinq.Data.FltPlan;
+using P2ADataLinq.DataModel;
+using P2ADataLinq.P2AEnums;
 
-namespace ZalvaNix.Data
+namespace P2ADataLinq.Data
 {
     public class STAR
     {

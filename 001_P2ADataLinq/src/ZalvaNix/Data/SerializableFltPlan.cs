@@ -1,9 +1,9 @@
-using ZalvaNix.CALRETECEnums;
+using P2ADataLinq.P2AEnums;
 
 using System.Collections.Generic;
 using System.Xml.Serialization;
 
-namespace ZalvaNix.Data
+namespace P2ADataLinq.Data
 {
     /// <summary>
     /// The XmlInclude attributes let XmlSerializer handle the SID, STAR and approach plan types.

@@ -1,8 +1,8 @@
-using ZalvaNix.CALRETECEnums;
+using P2ADataLinq.P2AEnums;
 using System;
 using System.Collections.Generic;
 
-namespace ZalvaNix.Data
+namespace P2ADataLinq.Data
 {
     /// <summary>
     /// Approach plan kept in saveable form; XmlSerializer needs the public parameterless

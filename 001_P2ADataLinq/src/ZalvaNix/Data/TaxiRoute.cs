@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using ZalvaNix.DataModel;
-using ZalvaNix.CALRETECEnums;
+using P2ADataLinq.DataModel;
+using P2ADataLinq.P2AEnums;
 using System.Xml.Serialization;
 using System.Xml;
 using System.Text;
@@ -10,7 +10,7 @@ using System.Linq;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 
-namespace ZalvaNix.Data
+namespace P2ADataLinq.Data
 {
     public class TaxiRoute
     {

@@ -3,10 +3,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
-using ZalvaNix.Data;
-using ZalvaNix.CALRETECEnums;
+using P2ADataLinq.Data;
+using P2ADataLinq.P2AEnums;
 
-namespace ZalvaNix.DataModel
+namespace P2ADataLinq.DataModel
 {
     public partial class Airport
     {

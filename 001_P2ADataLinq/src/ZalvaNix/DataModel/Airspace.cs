@@ -1,6 +1,6 @@
 using GMap.NET;
 using LinqToDB.Mapping;
-using ZalvaNix.Data;
+using P2ADataLinq.Data;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -8,15 +8,14 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Media.Effects;
 using System.Windows.Shapes;
-using util;
-using static ZalvaNix.CALRETECEnums;
+using P2ADataLinq.P2AEnums;
 using System.Windows.Media;
 using System.Windows;
 using PointF = System.Drawing.PointF;
 using Point = System.Windows.Point;
 using Brushes = System.Windows.Media.Brushes;
 
-namespace ZalvaNix.DataModel
+namespace P2ADataLinq.DataModel
 {
     [Table(Name = "Airspaces")]
     public class Airspace

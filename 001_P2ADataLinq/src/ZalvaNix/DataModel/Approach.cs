@@ -2,14 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using LinqToDB.Common;
-using ZalvaNix.Data;
-using static ZalvaNix.CALRETECEnums;
+using P2ADataLinq.Data;
+using P2ADataLinq.P2AEnums;
 using SharpDX.DirectInput;
 using System.Security.AccessControl;
 using LinqToDB.Mapping;
-using ZalvaNix.MSHelpers;
 
-namespace ZalvaNix.DataModel
+namespace P2ADataLinq.DataModel
 {
     [Table("FINALApproaches")]
     public partial class Approach
@@ -357,7 +356,7 @@ namespace ZalvaNix.DataModel
                 // GTN become GPS, so a GTN type ends up shown as GPS without being turned into
                 // RNAV.
                 return
-                    Enum.GetName(typeof(CALRETECEnums.ApproachType), this.apprType)
+                    Enum.GetName(typeof(P2AEnums.ApproachType), this.apprType)
                     .Replace("GPS", "RNAV", StringComparison.OrdinalIgnoreCase)
                     .Replace("GTN", "GPS", StringComparison.OrdinalIgnoreCase)
                     .Replace("_", " ", StringComparison.OrdinalIgnoreCase)
@@ -370,25 +369,25 @@ namespace ZalvaNix.DataModel
         /// Types in the same family match each other: the ILS, IGS, GLS and LDA family, the RNAV
         /// and GPS family, the VOR family, and the NDB family. Any other type matches only itself.
         /// </summary>
-        public bool isEquivalentType(CALRETECEnums.ApproachType type)
+        public bool isEquivalentType(P2AEnums.ApproachType type)
         {
             switch(type)
             {
-                case CALRETECEnums.ApproachType.IGS:
-                case CALRETECEnums.ApproachType.ILS:
-                case CALRETECEnums.ApproachType.GLS:
-                case CALRETECEnums.ApproachType.LDA:
-                    return((new CALRETECEnums.ApproachType[] { CALRETECEnums.ApproachType.ILS, CALRETECEnums.ApproachType.IGS, CALRETECEnums.ApproachType.LDA, CALRETECEnums.ApproachType.GLS }).Contains(this.Type));
-                case CALRETECEnums.ApproachType.GPS:
-                case CALRETECEnums.ApproachType.RNAV:
-                    return((new CALRETECEnums.ApproachType[] { CALRETECEnums.ApproachType.RNAV,  CALRETECEnums.ApproachType.GPS }).Contains(this.Type));
-                case CALRETECEnums.ApproachType.VOR_DME:
-                case CALRETECEnums.ApproachType.VORTAC:
-                case CALRETECEnums.ApproachType.VOR:
-                    return ((new CALRETECEnums.ApproachType[] { CALRETECEnums.ApproachType.VORTAC, CALRETECEnums.ApproachType.VOR_DME, CALRETECEnums.ApproachType.VOR }).Contains(this.Type));
-                case CALRETECEnums.ApproachType.NDB:
-                case CALRETECEnums.ApproachType.NDB_DME:
-                    return ((new CALRETECEnums.ApproachType[] { CALRETECEnums.ApproachType.NDB_DME, CALRETECEnums.ApproachType.NDB }).Contains(this.Type));
+                case P2AEnums.ApproachType.IGS:
+                case P2AEnums.ApproachType.ILS:
+                case P2AEnums.ApproachType.GLS:
+                case P2AEnums.ApproachType.LDA:
+                    return((new P2AEnums.ApproachType[] { P2AEnums.ApproachType.ILS, P2AEnums.ApproachType.IGS, P2AEnums.ApproachType.LDA, P2AEnums.ApproachType.GLS }).Contains(this.Type));
+                case P2AEnums.ApproachType.GPS:
+                case P2AEnums.ApproachType.RNAV:
+                    return((new P2AEnums.ApproachType[] { P2AEnums.ApproachType.RNAV,  P2AEnums.ApproachType.GPS }).Contains(this.Type));
+                case P2AEnums.ApproachType.VOR_DME:
+                case P2AEnums.ApproachType.VORTAC:
+                case P2AEnums.ApproachType.VOR:
+                    return ((new P2AEnums.ApproachType[] { P2AEnums.ApproachType.VORTAC, P2AEnums.ApproachType.VOR_DME, P2AEnums.ApproachType.VOR }).Contains(this.Type));
+                case P2AEnums.ApproachType.NDB:
+                case P2AEnums.ApproachType.NDB_DME:
+                    return ((new P2AEnums.ApproachType[] { P2AEnums.ApproachType.NDB_DME, P2AEnums.ApproachType.NDB }).Contains(this.Type));
                 default:
                     return type == this.Type;
             }
@@ -402,20 +401,20 @@ namespace ZalvaNix.DataModel
                 // as ILS-equivalent. Types outside these families give an empty string.
                 switch (Type)
                 {
-                    case CALRETECEnums.ApproachType.GLS:
-                    case CALRETECEnums.ApproachType.Localizer_Backcourse:
-                    case CALRETECEnums.ApproachType.IGS:
-                    case CALRETECEnums.ApproachType.ILS:
-                    case CALRETECEnums.ApproachType.LocalizerOnly:
-                    case CALRETECEnums.ApproachType.LDA:
+                    case P2AEnums.ApproachType.GLS:
+                    case P2AEnums.ApproachType.Localizer_Backcourse:
+                    case P2AEnums.ApproachType.IGS:
+                    case P2AEnums.ApproachType.ILS:
+                    case P2AEnums.ApproachType.LocalizerOnly:
+                    case P2AEnums.ApproachType.LDA:
                         return "ILS";
 
-                    case CALRETECEnums.ApproachType.VOR_DME:
-                    case CALRETECEnums.ApproachType.VORTAC:
-                    case CALRETECEnums.ApproachType.VOR:
+                    case P2AEnums.ApproachType.VOR_DME:
+                    case P2AEnums.ApproachType.VORTAC:
+                    case P2AEnums.ApproachType.VOR:
                         return "VOR";
-                    case CALRETECEnums.ApproachType.NDB:
-                    case CALRETECEnums.ApproachType.NDB_DME:
+                    case P2AEnums.ApproachType.NDB:
+                    case P2AEnums.ApproachType.NDB_DME:
                         return "NDB";
                     default:
                         return "";

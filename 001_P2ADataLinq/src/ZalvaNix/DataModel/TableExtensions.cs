@@ -10,13 +10,11 @@ using LinqToDB.DataProvider;
 using LinqToDB.Expressions;
 using LinqToDB.Extensions;
 using LinqToDB.Linq;
-using LinqToDB.Linq.Builder;
 using LinqToDB.Mapping;
 using LinqToDB.Metadata;
 using LinqToDB.Reflection;
-using LinqToDB.SqlProvider;
 
-namespace ZalvaNix.DataModel
+namespace P2ADataLinq.DataModel
 {
     /// <summary>
     /// Primary-key lookups, one per mapped table. Each builds a single query filtered on the key

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
 using System.Xml.Serialization;
-using ZalvaNix.Data;
+using P2ADataLinq.Data;
 
-namespace ZalvaNix.DataModel
+namespace P2ADataLinq.DataModel
 {
     [LinqToDB.Mapping.Table("TaxiPaths")]
     public class TaxiPath
@@ -92,10 +92,10 @@ namespace ZalvaNix.DataModel
             set => _score = value;
         }
 
-        public CALRETECEnums.TaxiPathType PathType
+        public P2AEnums.TaxiPathType PathType
         {
             // A null type reads as Taxi, but the null stored value itself is not changed.
-            get => type.HasValue ? (CALRETECEnums.TaxiPathType) type.Value : CALRETECEnums.TaxiPathType.Taxi;
+            get => type.HasValue ? (P2AEnums.TaxiPathType) type.Value : P2AEnums.TaxiPathType.Taxi;
             set => type = (long) value;
         }
 
@@ -106,7 +106,7 @@ namespace ZalvaNix.DataModel
             get { return TaxiPoints.SelectMany(x => x.TaxiPaths, (x, pth) => new {x, pth}).Where(A => A.pth != null && !A.pth.Equals(this)).Select(A => A.pth).ToList(); }
         }
 
-        public CALRETECEnums.surfaceType SurfaceTyp
+        public P2AEnums.surfaceType SurfaceTyp
         {
             get
             {
@@ -117,7 +117,7 @@ namespace ZalvaNix.DataModel
                     SurfaceType = 4;
                 }
 
-                return (CALRETECEnums.surfaceType) SurfaceType.GetValueOrDefault();
+                return (P2AEnums.surfaceType) SurfaceType.GetValueOrDefault();
             }
             set => SurfaceType = (long) value;
         }
@@ -145,12 +145,12 @@ namespace ZalvaNix.DataModel
             {
                 // Only the first two points are checked. If both are hold-short points, the first
                 // one wins.
-                if (new[] {CALRETECEnums.TaxiPointType.Hold_Short, CALRETECEnums.TaxiPointType.ILS_Hold_Short, CALRETECEnums.TaxiPointType.Hold_Short_No_Draw, CALRETECEnums.TaxiPointType.ILS_Hold_Short_No_Draw}.Contains(TaxiPoints[0].PtType))
+                if (new[] {P2AEnums.TaxiPointType.Hold_Short, P2AEnums.TaxiPointType.ILS_Hold_Short, P2AEnums.TaxiPointType.Hold_Short_No_Draw, P2AEnums.TaxiPointType.ILS_Hold_Short_No_Draw}.Contains(TaxiPoints[0].PtType))
                 {
                     return TaxiPoints[0];
                 }
 
-                if (new[] {CALRETECEnums.TaxiPointType.Hold_Short, CALRETECEnums.TaxiPointType.ILS_Hold_Short, CALRETECEnums.TaxiPointType.Hold_Short_No_Draw, CALRETECEnums.TaxiPointType.ILS_Hold_Short_No_Draw}.Contains(TaxiPoints[1].PtType))
+                if (new[] {P2AEnums.TaxiPointType.Hold_Short, P2AEnums.TaxiPointType.ILS_Hold_Short, P2AEnums.TaxiPointType.Hold_Short_No_Draw, P2AEnums.TaxiPointType.ILS_Hold_Short_No_Draw}.Contains(TaxiPoints[1].PtType))
                 {
                     return TaxiPoints[1];
                 }

@@ -1,4 +1,4 @@
-namespace ZalvaNix.LicenseSvc {
+namespace P2ADataLinq.LicenseSvc {
     using System.Runtime.Serialization;
     
     
@@ -68,7 +68,7 @@ namespace ZalvaNix.LicenseSvc {
     }
 }
 
-namespace ZalvaNix.Licensing {
+namespace P2ADataLinq.Licensing {
     /// <summary>
     /// Activation status.
     /// </summary>

@@ -1,4 +1,4 @@
-namespace ZalvaNix.LocalLicenseSvc {
+namespace P2ADataLinq.LocalLicenseSvc {
     using System.Runtime.Serialization;
     
     

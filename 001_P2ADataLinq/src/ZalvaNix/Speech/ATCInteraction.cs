@@ -1,6 +1,6 @@
-using ZalvaNix.Data;
+using P2ADataLinq.Data;
 
-namespace ZalvaNix.Speech
+namespace P2ADataLinq.Speech
 {
     /// <summary>
     /// Text, colour and icon for one exchange line. Every field starts as an empty string rather

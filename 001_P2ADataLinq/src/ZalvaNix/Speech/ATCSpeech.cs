@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using NAudio.Wave;
 
-namespace ZalvaNix.Speech
+namespace P2ADataLinq.Speech
 {    
     /// <summary>
     /// An exchange raised by a controller rather than the user, marked as AI and built without the

@@ -1,6 +1,6 @@
 using NAudio.Wave;
 
-namespace ZalvaNix.Speech
+namespace P2ADataLinq.Speech
 {
     /// <summary>
     /// Plays a wave stream and can rewind it at the end so it repeats without a gap.

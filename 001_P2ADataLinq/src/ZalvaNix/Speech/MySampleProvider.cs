@@ -3,10 +3,10 @@ using NAudio.Wave;
 using NAudio.Dsp;
 using NAudio.Wave.SampleProviders;
 using System.Windows.Media;
-using ZalvaNix.Speech;
-using ZalvaNix.Data;
+using P2ADataLinq.Speech;
+using P2ADataLinq.Data;
 
-namespace ZalvaNix.Speech
+namespace P2ADataLinq.Speech
 {
     /// <summary>
     /// Applies a per-channel peaking filter to the voice, with the filter bandwidth scaled by the

@@ -1,12 +1,12 @@
-using ZalvaNix.Data;
-using ZalvaNix.CALRETECEnums;
+using P2ADataLinq.Data;
+using P2ADataLinq.P2AEnums;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
 
-namespace ZalvaNix.Speech
+namespace P2ADataLinq.Speech
 {
     public static class OptionsMgr
     {

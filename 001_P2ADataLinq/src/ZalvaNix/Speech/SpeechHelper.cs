@@ -1,13 +1,13 @@
-using ZalvaNix;
-using ZalvaNix.Data;
-using ZalvaNix.Data.FltPlan;
-using ZalvaNix.DataModel;
-using ZalvaNix.CALRETECEnums;
+using P2ADataLinq;
+using P2ADataLinq.Data;
+using P2ADataLinq.Data.FltPlan;
+using P2ADataLinq.DataModel;
+using P2ADataLinq.P2AEnums;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace ZalvaNix.Speech {
+namespace P2ADataLinq.Speech {
     public partial class SpeechHelper {
         /// <summary>
         /// Fills the placeholders of option in place and returns the same instance. Returns null

@@ -4,9 +4,9 @@ using System.IO;
 using System.Linq;
 using System.Speech.Synthesis;
 using System.Xml.Serialization;
-using CALRETECEnums = ZalvaNix.CALRETECEnums;
+using P2AEnums = P2ADataLinq.P2AEnums;
 
-namespace ZalvaNix.Speech
+namespace P2ADataLinq.Speech
 {
     public class VoiceMgr
     {
@@ -246,9 +246,9 @@ namespace ZalvaNix.Speech
                 switch (ATC._Type)
                 {
                     // ATIS, ASOS and AWOS stations all share the single ATIS voice.
-                    case CALRETECEnums.ATCCtlrType.ATIS:
-                    case CALRETECEnums.ATCCtlrType.ASOS:
-                    case CALRETECEnums.ATCCtlrType.AWOS:
+                    case P2AEnums.ATCCtlrType.ATIS:
+                    case P2AEnums.ATCCtlrType.ASOS:
+                    case P2AEnums.ATCCtlrType.AWOS:
                         ATC.Voice = ATISVoice;
                         break;
                     default:

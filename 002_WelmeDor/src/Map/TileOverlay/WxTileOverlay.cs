@@ -10,7 +10,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Controls;
-using static WelmeDor.Pages.MapPage;
 
 namespace WelmeDor.Map.TileOverlay
 {

@@ -7,7 +7,6 @@ using System.Windows.Media;
 using P2ADataLinq;
 using P2ADataLinq.Data;
 using P2ADataLinq.DataModel;
-using P2ADataLinq.DataObjs;
 
 namespace WelmeDor.Panels.AptInfo
 {

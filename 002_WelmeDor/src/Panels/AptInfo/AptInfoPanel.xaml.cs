@@ -9,7 +9,6 @@ using System.Runtime.CompilerServices;
 using P2ADataLinq;
 using P2ADataLinq.Data;
 using P2ADataLinq.DataModel;
-using P2ADataLinq.DataObjs;
 using P2ADataLinq.P2AEnums;
 using WelmeDor.Map;
 using WelmeDor.Panels.Keyboards;

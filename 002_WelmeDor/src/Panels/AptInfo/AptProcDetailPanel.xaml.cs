@@ -13,7 +13,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using static P2ADataLinq.P2AEnums;
+using P2ADataLinq.P2AEnums;
 
 namespace WelmeDor.Panels.AptInfo
 {

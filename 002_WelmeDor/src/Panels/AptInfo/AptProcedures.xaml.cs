@@ -2,18 +2,14 @@ using GMap.NET.WindowsPresentation;
 using P2ADataLinq;
 using P2ADataLinq.Data;
 using P2ADataLinq.DataModel;
-using P2ADataLinq.Messages;
 using WelmeDor.Map;
 using WelmeDor.Panels.Keyboards;
-using WelmeDor.SimDataAccess;
 using WelmeDor.Utilities;
 using WelmeDor.ViewModel;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using static P2ADataLinq.P2AEnums;
-using WelmeDor.CaptainsLog;
-using P2ADataLinq.Plane;
+using P2ADataLinq.P2AEnums;
 using System.Timers;
 
 namespace WelmeDor.Panels.AptInfo

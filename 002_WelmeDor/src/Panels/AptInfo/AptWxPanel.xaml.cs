@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using P2ADataLinq.Data;
-using P2ADataLinq.Classes;
 using P2ADataLinq.DataModel;
 using System.Runtime.CompilerServices;
 using P2ADataLinq;

@@ -2,11 +2,10 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using P2ADataLinq;
-using P2ADataLinq.Managers;
 using P2ADataLinq.Data;
 
 using WelmeDor.ViewModel;
-using static P2ADataLinq.P2AEnums;
+using P2ADataLinq.P2AEnums;
 
 namespace WelmeDor.Panels.Controls
 {

@@ -1,4 +1,3 @@
-using WelmeDor.Properties;
 using System;
 using System.Collections.Generic;
 using System.Windows;

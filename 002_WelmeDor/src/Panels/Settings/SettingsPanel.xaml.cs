@@ -1,13 +1,9 @@
 using Microsoft.Win32;
 using NLog;
 using P2ADataLinq;
-using P2ADataLinq.Comm;
 using P2ADataLinq.Data;
-using P2ADataLinq.Data.Voice;
 using WelmeDor.Panels;
 using WelmeDor.Panels.Keyboards;
-using WelmeDor.Panels.Messages;
-using WelmeDor.SIM;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

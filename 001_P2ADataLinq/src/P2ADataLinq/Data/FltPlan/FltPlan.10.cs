@@ -1,15 +1,13 @@
 using System;
 using System.Linq;
 using System.IO;
-using P2ADataLinq.Utils;
 using Microsoft.VisualBasic.FileIO;
-using static P2ADataLinq.DataModel.DataManager;
 using Newtonsoft.Json;
 using System.Windows;
 using HtmlAgilityPack;
 using System.Windows.Forms;
 using NLog;
-using static P2ADataLinq.P2AEnums;
+using P2ADataLinq.P2AEnums;
 
 namespace P2ADataLinq.Data.FltPlan
 {

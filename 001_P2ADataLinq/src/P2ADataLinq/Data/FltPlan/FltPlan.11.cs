@@ -2,7 +2,6 @@ using Microsoft.VisualBasic;
 using P2ADataLinq;
 using P2ADataLinq.DataModel;
 using P2ADataLinq.P2AEnums;
-using P2ADataLinq.Spatial;
 using P2ADataLinq.Speech;
 using System;
 using System.Collections.Generic;

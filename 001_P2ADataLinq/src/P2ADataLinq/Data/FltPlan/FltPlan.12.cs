@@ -3,14 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 
-using P2ADataLinq.AppInfo;
 using P2ADataLinq.P2AEnums;
 using System.IO;
-using DataBridgeClient.Data.Request;
 using P2ADataLinq.Speech;
-using P2ADataLinq.Data.XPJournal;
-using P2ADataLinq.GPSout;
-using P2ADataLinq.Data.XPCar;
 using P2ADataLinq.DataModel;
 
 namespace P2ADataLinq.Data.FltPlan

@@ -1,7 +1,6 @@
 using P2ADataLinq.DataModel;
 using P2ADataLinq.P2AEnums;
 using P2ADataLinq.Speech;
-using P2ADataLinq.Utils;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
-using static P2ADataLinq.P2ADataLinq;
 using P2ADataLinq.Speech;
 using P2ADataLinq.P2AEnums;
 using P2ADataLinq.DataModel;

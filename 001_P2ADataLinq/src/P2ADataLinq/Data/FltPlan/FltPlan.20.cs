@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BeatlesBlog.Lib;
 using P2ADataLinq.P2AEnums;
-using P2ADataLinq.P2ACustomDXControls;
 using P2ADataLinq.Data.FltPlan.TerminalAreaEngine;
 using P2ADataLinq.DataModel;
 

@@ -1,6 +1,5 @@
 using FSUIPC;
 using P2ADataLinq.DataModel;
-using P2ADataLinq.Managers;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,10 +1,5 @@
-using P2ADataLinq.Data.Airports;
 using P2ADataLinq.DataModel;
-using P2ADataLinq.P2ABase;
-using P2ADataLinq.P2ACalc;
 using P2ADataLinq.P2AEnums;
-using P2ADataLinq.P2AHelper;
-using P2ADataLinq.Points;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;

@@ -4,10 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.VisualBasic;
-using P2ADataLinq.AircraftMgr;
-using P2ADataLinq.DataMgr;
 using P2ADataLinq.DataModel;
-using P2ADataLinq.Framework;
 using P2ADataLinq.P2AEnums;
 
 #endregion

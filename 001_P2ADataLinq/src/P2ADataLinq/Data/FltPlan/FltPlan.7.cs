@@ -8,7 +8,6 @@ using System.Windows;
 using NLog;
 using System.Windows.Forms;
 using P2ADataLinq.DataModel;
-using P2ADataLinq.DataModel.Mgr;
 using System.Windows.Controls;
 using System.ComponentModel.Design;
 using System.Security.Policy;

@@ -4,7 +4,6 @@ using System.IO;
 using P2ADataLinq.P2AEnums;
 using System.Linq;
 using Microsoft.VisualBasic.FileIO;
-using P2ADataLinq.Lib;
 using P2ADataLinq.DataModel;
 
 using Microsoft.VisualBasic;

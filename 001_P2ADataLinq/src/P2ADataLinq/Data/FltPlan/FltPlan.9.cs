@@ -6,9 +6,7 @@ using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using P2ADataLinq.DataModel;
 using P2ADataLinq.Helpers;
-using P2ADataLinq.Sim;
 using DistanceUnits = P2ADataLinq.P2AEnums.DistanceUnits;
-using EFBData;
 using Newtonsoft.Json;
 
 namespace P2ADataLinq.Data.FltPlan

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using P2ADataLinq;
 using P2ADataLinq.DataModel;
-using P2ADataLinq.Data.SimBase;
 using System.IO;
 using System.Xml.Serialization;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Threading;
-using P2ADataLinq.Data.Performance;
 using P2ADataLinq.P2AEnums;
 
 namespace P2ADataLinq.Data.FltPlan

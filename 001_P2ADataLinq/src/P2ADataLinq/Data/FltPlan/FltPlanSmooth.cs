@@ -7,13 +7,9 @@ using System.Windows.Controls;
 using System.Windows.Media;
 
 using P2ADataLinq.DataModel;
-using P2ADataLinq.Utils;
-using P2ADataLinq.Exceptions;
 using P2ADataLinq;
 using P2ADataLinq.P2AEnums;
 using P2ADataLinq.Data.FltPlan;
-using P2ADataLinq.ViewModel.FltPlan.Evaluate;
-using P2ALib;
 using GMap.NET;
 
 #endregion

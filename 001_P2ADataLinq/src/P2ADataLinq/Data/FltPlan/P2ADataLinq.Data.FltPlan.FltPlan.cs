@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using P2ADataLinq.P2AEnums;
-using FS_Lib;
 using System.Collections;
 using System.Xml;
 using System.IO;

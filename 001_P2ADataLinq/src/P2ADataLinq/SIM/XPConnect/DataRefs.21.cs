@@ -1,6 +1,5 @@
 // Generated code, do not modify directly!
 
-using P2ADataLinq.SIM.XPC;
 using System;
 
 namespace P2ADataLinq.SIM.XPConnect

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using P2ADataLinq.Interfaces;
 
 namespace P2ADataLinq.Speech.Recognition;
 /// <summary>

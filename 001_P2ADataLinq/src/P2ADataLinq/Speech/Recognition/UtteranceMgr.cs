@@ -15,10 +15,6 @@ using System.Net.Http;
 using System.Text;
 using NAudio.Wave;
 using Newtonsoft.Json;
-using P2ADataLinq.Audio;
-using P2ADataLinq.Audio.Playback.P2ADataLinq.Audio.Playback;
-using P2ADataLinq.Models;
-using static P2ADataLinq.Speech.Recognition.AppSettings;
 using static P2ADataLinq.Speech.Recognition.RecognizedIntent;
 
 namespace P2ADataLinq.Speech.Recognition;

@@ -1,8 +1,8 @@
-using ZalvaNix.DataModel;
-using ZalvaNix.CALRETECEnums;
+using P2ADataLinq.DataModel;
+using P2ADataLinq.P2AEnums;
 using System.Collections.Generic;
 
-namespace ZalvaNix.Data.FltPlan
+namespace P2ADataLinq.Data.FltPlan
 {
 	/// <summary>
 	/// Mutable state bag for one approach-path build; nothing here validates or links the fields,

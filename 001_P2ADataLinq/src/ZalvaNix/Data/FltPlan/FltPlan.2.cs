@@ -1,12 +1,12 @@
-using ZalvaNix.DataModel;
-using ZalvaNix.CALRETECEnums;
+using P2ADataLinq.DataModel;
+using P2ADataLinq.P2AEnums;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml;
 
-namespace ZalvaNix.Data.FltPlan
+namespace P2ADataLinq.Data.FltPlan
 {
     public partial class FltPlan : NotifyPropertyChangedBase
     {

@@ -1,8 +1,7 @@
 using Newtonsoft.Json;
 using NLog;
-using ZalvaNix.DataModel;
-using ZalvaNix.CALRETECEnums;
-using ZalvaNix.Repository;
+using P2ADataLinq.DataModel;
+using P2ADataLinq.P2AEnums;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,7 +9,7 @@ using System.Linq;
 using System.Xml.Serialization;
 using TerminalAreaEngine;
 
-namespace ZalvaNix.Data.FltPlan
+namespace P2ADataLinq.Data.FltPlan
 {
     public partial class FltPlan : NotifyPropertyChangedBase
     {
@@ -100,12 +99,12 @@ namespace ZalvaNix.Data.FltPlan
                     int affected = this.DisplayRoute.RemoveAll(x => x.Identifier == "ESP");
                     int affected2 = this.FullRoute.RemoveAll(x => x.Identifier == "ESP");
 
-                    DisplayRoute.RemoveAll(new ZalvaNix.CALRETECEnums.WptOwnerType[] { CALRETECEnums.WptOwnerType.SID,
-                        CALRETECEnums.WptOwnerType.SID_Trans,
+                    DisplayRoute.RemoveAll(new P2ADataLinq.P2AEnums.WptOwnerType[] { P2AEnums.WptOwnerType.SID,
+                        P2AEnums.WptOwnerType.SID_Trans,
                         WptOwnerType.SIDEnrouteTransition });
 
-                    int r = FullRoute.RemoveAll(new ZalvaNix.CALRETECEnums.WptOwnerType[] { CALRETECEnums.WptOwnerType.SID,
-                        CALRETECEnums.WptOwnerType.SID_Trans,
+                    int r = FullRoute.RemoveAll(new P2ADataLinq.P2AEnums.WptOwnerType[] { P2AEnums.WptOwnerType.SID,
+                        P2AEnums.WptOwnerType.SID_Trans,
                         WptOwnerType.SIDEnrouteTransition });
 
                     // ESP entries are removed from the approach before it may be inserted at index
@@ -122,17 +121,17 @@ namespace ZalvaNix.Data.FltPlan
 
                         if (isVectoredApproach)
                         {
-                            c365243701c606b7ca8d85ef66d091821.EspWpt.OwnerType = CALRETECEnums.WptOwnerType.Vector;
+                            c365243701c606b7ca8d85ef66d091821.EspWpt.OwnerType = P2AEnums.WptOwnerType.Vector;
                         }
                         else
                         {
                             if (ActiveApproach.ActiveTransition == null)
                             {
-                                c365243701c606b7ca8d85ef66d091821.EspWpt.OwnerType = CALRETECEnums.WptOwnerType.ApprTransition;
+                                c365243701c606b7ca8d85ef66d091821.EspWpt.OwnerType = P2AEnums.WptOwnerType.ApprTransition;
                             }
                             else
                             {
-                                c365243701c606b7ca8d85ef66d091821.EspWpt.OwnerType = CALRETECEnums.WptOwnerType.APPR;
+                                c365243701c606b7ca8d85ef66d091821.EspWpt.OwnerType = P2AEnums.WptOwnerType.APPR;
                             }
                         }
 

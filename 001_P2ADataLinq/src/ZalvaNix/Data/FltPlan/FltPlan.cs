@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static ZalvaNix.CALRETECEnums;
+using P2ADataLinq.P2AEnums;
 
-using ZalvaNix.DataModel;
+using P2ADataLinq.DataModel;
 
-namespace ZalvaNix.Data.FltPlan
+namespace P2ADataLinq.Data.FltPlan
 {
     public partial class FltPlan : NotifyPropertyChangedBase
     {
@@ -296,9 +296,9 @@ namespace ZalvaNix.Data.FltPlan
 
             // Vector and approach legs keep their own altitudes and are not back-filled.
             if (todPt.LegIndex > 0 &&
-                DisplayRoute[todLegIndex].OwnerType != CALRETECEnums.WptOwnerType.Vector &&
-                DisplayRoute[todLegIndex].OwnerType != CALRETECEnums.WptOwnerType.ApprTransition &&
-                DisplayRoute[todLegIndex].OwnerType != CALRETECEnums.WptOwnerType.APPR)
+                DisplayRoute[todLegIndex].OwnerType != P2AEnums.WptOwnerType.Vector &&
+                DisplayRoute[todLegIndex].OwnerType != P2AEnums.WptOwnerType.ApprTransition &&
+                DisplayRoute[todLegIndex].OwnerType != P2AEnums.WptOwnerType.APPR)
             {
                 // Walks backward so each fix builds on the altitude of the fix after it, adding
                 // the altitude lost over its own leg at the descent rate, capped at cruise.
@@ -309,9 +309,9 @@ namespace ZalvaNix.Data.FltPlan
                     if (wp == null) continue;
 
                     // Leave STAR/approach fixes that already have a target altitude
-                    if ((wp.OwnerType == CALRETECEnums.WptOwnerType.STAR ||
-                         wp.OwnerType == CALRETECEnums.WptOwnerType.APPR ||
-                         wp.OwnerType == CALRETECEnums.WptOwnerType.ApprTransition) &&
+                    if ((wp.OwnerType == P2AEnums.WptOwnerType.STAR ||
+                         wp.OwnerType == P2AEnums.WptOwnerType.APPR ||
+                         wp.OwnerType == P2AEnums.WptOwnerType.ApprTransition) &&
                         wp.TargetAltitude > 0)
                     {
                         continue;
@@ -442,13 +442,13 @@ namespace ZalvaNix.Data.FltPlan
             int todLegIndex = todPt.LegIndex + 1;
 
             if (todPt.LegIndex > 0 &&
-                DisplayRoute[todLegIndex].OwnerType != CALRETECEnums.WptOwnerType.Vector &&
-                DisplayRoute[todLegIndex].OwnerType != CALRETECEnums.WptOwnerType.ApprTransition &&
-                DisplayRoute[todLegIndex].OwnerType != CALRETECEnums.WptOwnerType.APPR)
+                DisplayRoute[todLegIndex].OwnerType != P2AEnums.WptOwnerType.Vector &&
+                DisplayRoute[todLegIndex].OwnerType != P2AEnums.WptOwnerType.ApprTransition &&
+                DisplayRoute[todLegIndex].OwnerType != P2AEnums.WptOwnerType.APPR)
             {
                 for (int j = todPoint; j >= todLegIndex; j--)
                 {
-                    if (new[] { CALRETECEnums.WptOwnerType.STAR, CALRETECEnums.WptOwnerType.APPR, CALRETECEnums.WptOwnerType.ApprTransition }.Contains(DisplayRoute[j].OwnerType) && DisplayRoute[j].TargetAltitude > 0)
+                    if (new[] { P2AEnums.WptOwnerType.STAR, P2AEnums.WptOwnerType.APPR, P2AEnums.WptOwnerType.ApprTransition }.Contains(DisplayRoute[j].OwnerType) && DisplayRoute[j].TargetAltitude > 0)
                         continue;
                     double dist = DisplayRoute[j].TrackDistance;
                     double ete = dist / PlanGS * 60;

@@ -1,4 +1,4 @@
-namespace ZalvaNix.SIM.XPConnect
+namespace P2ADataLinq.SIM.XPConnect
 {
   public sealed partial class DataRefs
   {

@@ -1,9 +1,9 @@
 using System.Linq;
 using System.Speech.Synthesis;
 using System.ComponentModel;
-using ZalvaNix.SIM.XPConnect;
+using P2ADataLinq.SIM.XPConnect;
 
-namespace ZalvaNix.SIM.XPConnect
+namespace P2ADataLinq.SIM.XPConnect
 {
     public sealed partial class DataRefs
     {

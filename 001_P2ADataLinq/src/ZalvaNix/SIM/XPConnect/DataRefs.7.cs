@@ -1,6 +1,6 @@
 using System.Linq;
 
-namespace ZalvaNix.SIM.XPConnect
+namespace P2ADataLinq.SIM.XPConnect
 {
     public sealed partial class DataRefs
     {

@@ -1,4 +1,3 @@
-using P2ADataLinq.Audio;
 using P2ADataLinq.Speech.Recognition.ValueParsers;
 using System;
 using System.Collections.Generic;

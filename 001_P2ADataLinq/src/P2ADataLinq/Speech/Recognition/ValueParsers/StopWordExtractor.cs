@@ -6,10 +6,6 @@ using System.Web;
 using System.Windows.Forms;
 using NAudio.Utils;
 using Newtonsoft.Json;
-using P2ADataLinq.Eto;
-using P2ADataLinq.Interfaces;
-using P2ADataLinq.ValueParsers;
-using static P2ADataLinq.Eto.EtoDataModel;
 
 namespace P2ADataLinq.Speech.Recognition.ValueParsers;
 using System;

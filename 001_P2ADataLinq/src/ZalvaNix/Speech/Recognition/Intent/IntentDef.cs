@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-namespace ZalvaNix.Speech.Recognition.Intent
+namespace P2ADataLinq.Speech.Recognition.Intent
 {
     public class IntentDef
     {
