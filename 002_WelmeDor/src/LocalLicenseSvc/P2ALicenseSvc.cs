@@ -1,4 +1,4 @@
-namespace WelmeDor.LocalLicenseSvc {
+namespace P2ADataLinq.LicenseSvc {
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
     [System.SerializableAttribute()]
@@ -28,10 +28,10 @@ namespace WelmeDor.LocalLicenseSvc {
         private string UserField;
         
         [System.Runtime.Serialization.OptionalFieldAttribute()]
-        private System.Nullable<WelmeDor.LocalLicenseSvc.DeactivationReason> deactivationReasonField;
+        private System.Nullable<P2ADataLinq.LicenseSvc.DeactivationReason> deactivationReasonField;
         
         [System.Runtime.Serialization.OptionalFieldAttribute()]
-        private System.Nullable<WelmeDor.LocalLicenseSvc.RegistrationStatus> registrationStatusField;
+        private System.Nullable<P2ADataLinq.LicenseSvc.RegistrationStatus> registrationStatusField;
         
         [global::System.ComponentModel.BrowsableAttribute(false)]
         public System.Runtime.Serialization.ExtensionDataObject ExtensionData {
@@ -125,7 +125,7 @@ namespace WelmeDor.LocalLicenseSvc {
         }
         
         [System.Runtime.Serialization.DataMemberAttribute()]
-        public System.Nullable<WelmeDor.LocalLicenseSvc.DeactivationReason> deactivationReason {
+        public System.Nullable<P2ADataLinq.LicenseSvc.DeactivationReason> deactivationReason {
             get {
                 return this.deactivationReasonField;
             }
@@ -138,7 +138,7 @@ namespace WelmeDor.LocalLicenseSvc {
         }
         
         [System.Runtime.Serialization.DataMemberAttribute()]
-        public System.Nullable<WelmeDor.LocalLicenseSvc.RegistrationStatus> registrationStatus {
+        public System.Nullable<P2ADataLinq.LicenseSvc.RegistrationStatus> registrationStatus {
             get {
                 return this.registrationStatusField;
             }
@@ -448,6 +448,7 @@ namespace WelmeDor.LocalLicenseSvc {
         }
     }
     
+#if false // Repeat of Activation in 001 P2ADataLinq/LicenseSvc/Reference.cs (same members); that copy is built.
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -639,4 +640,5 @@ namespace WelmeDor.LocalLicenseSvc {
             }
         }
     }
+#endif
 }

@@ -1,4 +1,4 @@
-namespace WelmeDor.LocalLicenseSvc {
+namespace P2ADataLinq.LicenseSvc {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]

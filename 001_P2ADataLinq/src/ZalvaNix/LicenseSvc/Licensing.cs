@@ -1,3 +1,4 @@
+#if false // Repeat of RegistrationStatus with 20 of its 22 values; the full copy is ZalvaNix/LocalLicenseSvc/RegistrationStatus.cs.
 namespace P2ADataLinq.LicenseSvc {
     using System.Runtime.Serialization;
     
@@ -67,6 +68,7 @@ namespace P2ADataLinq.LicenseSvc {
         TrialExpired = 19,
     }
 }
+#endif
 
 namespace P2ADataLinq.Licensing {
     /// <summary>

@@ -1,4 +1,4 @@
-namespace P2ADataLinq.LocalLicenseSvc {
+namespace P2ADataLinq.LicenseSvc {
 
 [System.SerializableAttribute()]
 [System.Runtime.Serialization.DataContractAttribute(Name="Order", Namespace="http://schemas.datacontract.org/2004/07/CALRETECLicMgr")]

@@ -1,4 +1,4 @@
-namespace P2ADataLinq.LocalLicenseSvc {
+namespace P2ADataLinq.LicenseSvc {
     using System.Runtime.Serialization;
     
     

@@ -1,0 +1,142 @@
+using System;
+using System.ServiceModel;
+using System.Threading.Tasks;
+
+namespace P2ADataLinq.LicenseSvc
+{
+    /// <summary>
+    /// The licence service's contract: the operations LicSvcClient calls on its channel, each
+    /// with its Task form. The endpoint (address and binding) comes from the program's config,
+    /// under this ConfigurationName.
+    /// </summary>
+    [ServiceContract(ConfigurationName = "LicenseSvc.ILicSvc")]
+    public interface ILicSvc
+    {
+        [OperationContract] DataOperationStatus ClearData(Guid guid, string encryptedToken);
+        [OperationContract] Task<DataOperationStatus> ClearDataAsync(Guid guid, string encryptedToken);
+        [OperationContract] DataOperationStatus ClearTable(Guid guid, string encryptedToken, string targetTableName);
+        [OperationContract] Task<DataOperationStatus> ClearTableAsync(Guid guid, string encryptedToken, string targetTableName);
+        [OperationContract] DataOperationStatus BulkCopy(Guid sessionId, string sessionToken, bool TruncateTables);
+        [OperationContract] Task<DataOperationStatus> BulkCopyAsync(Guid sessionId, string sessionToken, bool TruncateTables);
+        [OperationContract] DataOperationStatus DBBulkInsertAll(Guid sessionId, string sessionToken, string SourceFolder);
+        [OperationContract] Task<DataOperationStatus> DBBulkInsertAllAsync(Guid sessionId, string sessionToken, string SourceFolder);
+        [OperationContract] DataOperationStatus FixOrders(Guid sessionId, string encryptedToken);
+        [OperationContract] Task<DataOperationStatus> FixOrdersAsync(Guid sessionId, string encryptedToken);
+        [OperationContract] DataOperationStatus DBBulkInsert(Guid sessionId, string sessionToken, string sourcePath, string targetTableName);
+        [OperationContract] Task<DataOperationStatus> DBBulkInsertAsync(Guid sessionId, string sessionToken, string sourcePath, string targetTableName);
+        [OperationContract] string GetEncryptKey(Guid guid);
+        [OperationContract] Task<string> GetEncryptKeyAsync(Guid guid);
+        [OperationContract] bool InitiateSession(Guid guid, byte[] Key);
+        [OperationContract] Task<bool> InitiateSessionAsync(Guid guid, byte[] Key);
+        [OperationContract] string Login(Guid guid, byte[] EncryptedCredential);
+        [OperationContract] Task<string> LoginAsync(Guid guid, byte[] EncryptedCredential);
+        [OperationContract] bool LogOut(Guid sessionId, string Token);
+        [OperationContract] Task<bool> LogOutAsync(Guid sessionId, string Token);
+        [OperationContract] LicenseValidator GetEmptyValidator();
+        [OperationContract] Task<LicenseValidator> GetEmptyValidatorAsync();
+        [OperationContract] License GetEmptyLicense();
+        [OperationContract] Task<License> GetEmptyLicenseAsync();
+        [OperationContract] Customer GetEmptyCustomer();
+        [OperationContract] Task<Customer> GetEmptyCustomerAsync();
+        [OperationContract] Order GetEmptyOrder();
+        [OperationContract] Task<Order> GetEmptyOrderAsync();
+        [OperationContract] Event GetEmptyEvent();
+        [OperationContract] Task<Event> GetEmptyEventAsync();
+        [OperationContract] Product GetEmptyProduct();
+        [OperationContract] Task<Product> GetEmptyProductAsync();
+        [OperationContract] Credential GetEmptyCredential();
+        [OperationContract] Task<Credential> GetEmptyCredentialAsync();
+        [OperationContract] DataOperationStatus GetEmptyDataStatus();
+        [OperationContract] Task<DataOperationStatus> GetEmptyDataStatusAsync();
+        [OperationContract] RegistrationStatus GetEmptyRegistrationStatus();
+        [OperationContract] Task<RegistrationStatus> GetEmptyRegistrationStatusAsync();
+        [OperationContract] byte[] AdminDeactivateLicenseKey(Guid guid, string encryptedToken, byte[] EncryptedLicValidator);
+        [OperationContract] Task<byte[]> AdminDeactivateLicenseKeyAsync(Guid guid, string encryptedToken, byte[] EncryptedLicValidator);
+        [OperationContract] byte[] AdminBlockLicenseKey(Guid guid, string encryptedToken, byte[] EncryptedLicValidator);
+        [OperationContract] Task<byte[]> AdminBlockLicenseKeyAsync(Guid guid, string encryptedToken, byte[] EncryptedLicValidator);
+        [OperationContract] byte[] AdminUnBlockLicenseKey(Guid guid, string encryptedToken, byte[] EncryptedLicValidator);
+        [OperationContract] Task<byte[]> AdminUnBlockLicenseKeyAsync(Guid guid, string encryptedToken, byte[] EncryptedLicValidator);
+        [OperationContract] byte[][] GetLicenseKeysList(Guid guid, string encryptedToken, string searchTerm);
+        [OperationContract] Task<byte[][]> GetLicenseKeysListAsync(Guid guid, string encryptedToken, string searchTerm);
+        [OperationContract] byte[] AdminSaveLicenseChanges(Guid guid, string encryptedToken, byte[] EncryptedLicense);
+        [OperationContract] Task<byte[]> AdminSaveLicenseChangesAsync(Guid guid, string encryptedToken, byte[] EncryptedLicense);
+        [OperationContract] byte[][] GetActivationList(Guid guid, string encryptedToken, int LicKeyId);
+        [OperationContract] Task<byte[][]> GetActivationListAsync(Guid guid, string encryptedToken, int LicKeyId);
+        [OperationContract] byte[][] GetActivationsByDate(Guid guid, string encryptedToken, DateTime StartDate, DateTime EndDate);
+        [OperationContract] Task<byte[][]> GetActivationsByDateAsync(Guid guid, string encryptedToken, DateTime StartDate, DateTime EndDate);
+        [OperationContract] byte[][] SearchActivations(Guid guid, string encryptedToken, DateTime StartDate, DateTime EndDate, byte[] encryptedLicVal);
+        [OperationContract] Task<byte[][]> SearchActivationsAsync(Guid guid, string encryptedToken, DateTime StartDate, DateTime EndDate, byte[] encryptedLicVal);
+        [OperationContract] byte[][] GetLicenseList(Guid guid, string encryptedToken, DateTime StartDate, DateTime EndDate);
+        [OperationContract] Task<byte[][]> GetLicenseListAsync(Guid guid, string encryptedToken, DateTime StartDate, DateTime EndDate);
+        [OperationContract] byte[][] GetCustomerLicenseList(Guid guid, string encryptedToken, int CustId);
+        [OperationContract] Task<byte[][]> GetCustomerLicenseListAsync(Guid guid, string encryptedToken, int CustId);
+        [OperationContract] byte[][] GetOrderLicenseList(Guid guid, string encryptedToken, int OrderId);
+        [OperationContract] Task<byte[][]> GetOrderLicenseListAsync(Guid guid, string encryptedToken, int OrderId);
+        [OperationContract] byte[] GetLicenseKey(Guid guid, string encryptedToken, string searchKey);
+        [OperationContract] Task<byte[]> GetLicenseKeyAsync(Guid guid, string encryptedToken, string searchKey);
+        [OperationContract] int AddLicenseKey(Guid guid, string encryptedToken, byte[] encryptedLicenseKey);
+        [OperationContract] Task<int> AddLicenseKeyAsync(Guid guid, string encryptedToken, byte[] encryptedLicenseKey);
+        [OperationContract] byte[] AddNewLicenseKey(Guid guid, string encryptedToken, int CustId, int ProdId, int OrderId);
+        [OperationContract] Task<byte[]> AddNewLicenseKeyAsync(Guid guid, string encryptedToken, int CustId, int ProdId, int OrderId);
+        [OperationContract] int DeleteLicense(Guid guid, string encryptedToken, int LicId);
+        [OperationContract] Task<int> DeleteLicenseAsync(Guid guid, string encryptedToken, int LicId);
+        [OperationContract] byte[] AdminReactivateTrial(Guid guid, string encryptedToken, byte[] EncryptedLicValidator);
+        [OperationContract] Task<byte[]> AdminReactivateTrialAsync(Guid guid, string encryptedToken, byte[] EncryptedLicValidator);
+        [OperationContract] byte[] FindTrialActivation(Guid guid, string encryptedToken, byte[] EncryptedLicValidator);
+        [OperationContract] Task<byte[]> FindTrialActivationAsync(Guid guid, string encryptedToken, byte[] EncryptedLicValidator);
+        [OperationContract] byte[][] GetProductList(Guid guid, string encryptedToken);
+        [OperationContract] Task<byte[][]> GetProductListAsync(Guid guid, string encryptedToken);
+        [OperationContract] int AddProduct(Guid guid, string encryptedToken, byte[] EncryptedProduct);
+        [OperationContract] Task<int> AddProductAsync(Guid guid, string encryptedToken, byte[] EncryptedProduct);
+        [OperationContract] int SaveProduct(Guid guid, string encryptedToken, byte[] EncryptedProduct);
+        [OperationContract] Task<int> SaveProductAsync(Guid guid, string encryptedToken, byte[] EncryptedProduct);
+        [OperationContract] int DeleteProduct(Guid guid, string encryptedToken, int ProdId);
+        [OperationContract] Task<int> DeleteProductAsync(Guid guid, string encryptedToken, int ProdId);
+        [OperationContract] byte[] GetCustomer(Guid guid, string encryptedToken, int custId);
+        [OperationContract] Task<byte[]> GetCustomerAsync(Guid guid, string encryptedToken, int custId);
+        [OperationContract] byte[][] GetCustomerList(Guid guid, string encryptedToken, string searchTerm);
+        [OperationContract] Task<byte[][]> GetCustomerListAsync(Guid guid, string encryptedToken, string searchTerm);
+        [OperationContract] int AddCustomer(Guid guid, string encryptedToken, byte[] EncryptedCustomer);
+        [OperationContract] Task<int> AddCustomerAsync(Guid guid, string encryptedToken, byte[] EncryptedCustomer);
+        [OperationContract] int DeleteCustomer(Guid guid, string encryptedToken, int CustId);
+        [OperationContract] Task<int> DeleteCustomerAsync(Guid guid, string encryptedToken, int CustId);
+        [OperationContract] int AdminSaveCustomerChanges(Guid sessionId, string encryptedToken, byte[] EncryptedCust);
+        [OperationContract] Task<int> AdminSaveCustomerChangesAsync(Guid sessionId, string encryptedToken, byte[] EncryptedCust);
+        [OperationContract] byte[][] GetCustomerOrderList(Guid guid, string encryptedToken, int CustId);
+        [OperationContract] Task<byte[][]> GetCustomerOrderListAsync(Guid guid, string encryptedToken, int CustId);
+        [OperationContract] byte[] GetOrder(Guid guid, string encryptedToken, int OrderId);
+        [OperationContract] Task<byte[]> GetOrderAsync(Guid guid, string encryptedToken, int OrderId);
+        [OperationContract] byte[][] GetOrderList(Guid guid, string encryptedToken, string searchTerm);
+        [OperationContract] Task<byte[][]> GetOrderListAsync(Guid guid, string encryptedToken, string searchTerm);
+        [OperationContract] byte[] GetNewOrder(Guid sessionId, string encryptedToken, int? CustId, int? ProdId);
+        [OperationContract] Task<byte[]> GetNewOrderAsync(Guid sessionId, string encryptedToken, int? CustId, int? ProdId);
+        [OperationContract] int AdminSaveOrderChanges(Guid sessionId, string encryptedToken, byte[] EncryptedOrder);
+        [OperationContract] Task<int> AdminSaveOrderChangesAsync(Guid sessionId, string encryptedToken, byte[] EncryptedOrder);
+        [OperationContract] byte[][] GetOrderListByDate(Guid guid, string encryptedToken, DateTime StartDate, DateTime EndDate);
+        [OperationContract] Task<byte[][]> GetOrderListByDateAsync(Guid guid, string encryptedToken, DateTime StartDate, DateTime EndDate);
+        [OperationContract] int UpdateOrder(Guid sessionId, string encryptedToken, byte[] EncryptedOrder);
+        [OperationContract] Task<int> UpdateOrderAsync(Guid sessionId, string encryptedToken, byte[] EncryptedOrder);
+        [OperationContract] int AddOrder(Guid guid, string encryptedToken, byte[] EncryptedOrder);
+        [OperationContract] Task<int> AddOrderAsync(Guid guid, string encryptedToken, byte[] EncryptedOrder);
+        [OperationContract] int DeleteOrder(Guid guid, string encryptedToken, int CustId);
+        [OperationContract] Task<int> DeleteOrderAsync(Guid guid, string encryptedToken, int CustId);
+        [OperationContract] byte[] UserStartTrial(Guid guid, byte[] EncryptedLicValidator);
+        [OperationContract] Task<byte[]> UserStartTrialAsync(Guid guid, byte[] EncryptedLicValidator);
+        [OperationContract] byte[] UserGetTrialEndDate(Guid guid, byte[] EncryptedLicValidator);
+        [OperationContract] Task<byte[]> UserGetTrialEndDateAsync(Guid guid, byte[] EncryptedLicValidator);
+        [OperationContract] byte[] UserValidateLicense(Guid guid, byte[] EncryptedLicValidator);
+        [OperationContract] Task<byte[]> UserValidateLicenseAsync(Guid guid, byte[] EncryptedLicValidator);
+        [OperationContract] byte[] UserDeactivateLicenseKey(Guid guid, byte[] EncryptedLicValidator);
+        [OperationContract] Task<byte[]> UserDeactivateLicenseKeyAsync(Guid guid, byte[] EncryptedLicValidator);
+        [OperationContract] byte[] UserActivateLicenseKey(Guid guid, byte[] EncryptedLicValidator);
+        [OperationContract] Task<byte[]> UserActivateLicenseKeyAsync(Guid guid, byte[] EncryptedLicValidator);
+        [OperationContract] byte[][] GetEventsByDate(Guid sessionId, string encryptedToken, DateTime StartDate, DateTime EndDate);
+        [OperationContract] Task<byte[][]> GetEventsByDateAsync(Guid sessionId, string encryptedToken, DateTime StartDate, DateTime EndDate);
+        [OperationContract] byte[][] SearchEvents(Guid sessionId, string encryptedToken, DateTime StartDate, DateTime EndDate, byte[] encryptedLicVal);
+        [OperationContract] Task<byte[][]> SearchEventsAsync(Guid sessionId, string encryptedToken, DateTime StartDate, DateTime EndDate, byte[] encryptedLicVal);
+        [OperationContract] byte[][] SearchEventsByType(Guid sessionId, string encryptedToken, EventType type, DateTime StartDate, DateTime EndDate, byte[] encryptedLicVal);
+        [OperationContract] Task<byte[][]> SearchEventsByTypeAsync(Guid sessionId, string encryptedToken, EventType type, DateTime StartDate, DateTime EndDate, byte[] encryptedLicVal);
+        [OperationContract] Dashboard GetDashBoard(Guid sessionId, string encryptedToken, int ProdId);
+        [OperationContract] Task<Dashboard> GetDashBoardAsync(Guid sessionId, string encryptedToken, int ProdId);
+    }
+}

@@ -1,0 +1,27 @@
+// Built by Directory.Build.targets into test outputs under Mono only: Mono has no WPF, and its JIT
+// cannot compile a method that names WPF's MessageBox (P2ALicenseProvider.Init, for one) even when the
+// box is never shown. This stands for PresentationFramework's MessageBox with the same name, version
+// and public key: Show writes the message to the error output and answers None (no screen here).
+using System;
+using System.Reflection;
+[assembly: AssemblyVersion("4.0.0.0")]
+[assembly: AssemblyDelaySign(true)]
+
+namespace System.Windows
+{
+    public enum MessageBoxResult { None = 0 }
+    public enum MessageBoxButton { OK = 0 }
+    public enum MessageBoxImage { None = 0, Error = 16 }
+
+    public static class MessageBox
+    {
+        public static MessageBoxResult Show(string messageBoxText) =>
+            Show(messageBoxText, "", MessageBoxButton.OK, MessageBoxImage.None, MessageBoxResult.None);
+
+        public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon, MessageBoxResult defaultResult)
+        {
+            Console.Error.WriteLine(caption + ": " + messageBoxText);
+            return MessageBoxResult.None;
+        }
+    }
+}
