@@ -6,6 +6,7 @@ using System.Net.Http;
 using System.Web;
 using System.Windows;
 using System.Windows.Controls;
+using LicenseSvc = P2ADataLinq.LicenseSvc;
 
 namespace WelmeDor.Licensing
 {
