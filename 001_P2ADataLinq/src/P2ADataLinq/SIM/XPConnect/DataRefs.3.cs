@@ -6,7 +6,7 @@ namespace P2ADataLinq.SIM.XPConnect
     /// builds a new DataRefElement; changing one returned instance never alters what the next read
     /// returns.
     /// </summary>
-    public sealed class DataRefs
+    public sealed partial class DataRefs
     {
         #region Generated File
         /// <summary>
