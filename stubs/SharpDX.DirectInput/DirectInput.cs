@@ -1,14 +1,19 @@
 // Stand-in for SharpDX.DirectInput (not served by any registry here), the joystick device layer.
-// Plain: no device is ever found, so no joystick can be made. GetDevices and the Joystick
-// constructor are for the project's joystick wrappers (SIMMgr.JoyStickMgr, simJoystick).
+// Plain: no device is ever found, so no joystick can be made. GetDevices and the Joystick members
+// are for the project's joystick wrappers (JoystickMgr, simJoystick).
 using System;
 using System.Collections.Generic;
 
 namespace SharpDX.DirectInput
 {
+    public enum DeviceClass { GameControl = 4 }
+
+    [Flags]
+    public enum DeviceEnumerationFlags { AttachedOnly = 1 }
+
     public class DirectInput : IDisposable
     {
-        public IList<DeviceInstance> GetDevices() => new List<DeviceInstance>();
+        public IList<DeviceInstance> GetDevices(DeviceClass deviceClass, DeviceEnumerationFlags flags) => new List<DeviceInstance>();
 
         public void Dispose() { }
     }
@@ -19,7 +24,12 @@ namespace SharpDX.DirectInput
         public string InstanceName { get; }
     }
 
-    public class Joystick
+    public class JoystickState
+    {
+        public bool[] Buttons { get; } = new bool[128];
+    }
+
+    public class Joystick : IDisposable
     {
         public Joystick(DirectInput directInput, Guid deviceGuid)
         {
@@ -27,5 +37,15 @@ namespace SharpDX.DirectInput
         }
 
         public DeviceInstance Information { get; }
+
+        public void Acquire() { }
+
+        public void Poll() { }
+
+        public JoystickState GetCurrentState() => new JoystickState();
+
+        public void Unacquire() { }
+
+        public void Dispose() { }
     }
 }

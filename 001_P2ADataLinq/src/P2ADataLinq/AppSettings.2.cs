@@ -111,6 +111,16 @@ namespace P2ADataLinq
             set { c8543f6038d0efc7903b784c2868b1ba5 = value; }
         }
 
+        public static string AirspeedDisplayType { get { return _airspeedDisplayType; } set { _airspeedDisplayType = value; } }
+        public static string AltitudeDisplayType { get { return _altitudeDisplayType; } set { _altitudeDisplayType = value; } }
+        public static string AltimeterDisplayType { get { return _altimeterDisplayType; } set { _altimeterDisplayType = value; } }
+
+        // The voices chosen by ATISVoiceName and CopilotVoiceName, and the aircraft performance
+        // profile the runways are picked for.
+        public static Voice ATISVoice { get; set; }
+        public static Voice CopilotVoice { get; set; }
+        public static ACFTPRF PerfProfile { get; set; }
+
         public static string GrammarDirectory
         {
             get

@@ -77,51 +77,51 @@ namespace P2ADataLinq
             // Button numbers are read back as a boxed double and cast twice: unboxing straight to
             // int would throw, so the stored value must stay numeric and come back as double. -1
             // marks "no button assigned".
-            PTTBtnNum = (int)(double)AppDataMgr.GetValue("PTTBtnNum", -1d);
-            PTTJoyName = (string)AppDataMgr.GetValue("PTTJoyName", "");
-            PTTJoyGUIDStr = (string)AppDataMgr.GetValue("PTTJoyGUIDStr", "");
+            PTTBtnNum = (int)(double)AppDataMgr.GetValue("PTTSpeakBtnNum", -1d);
+            PTTJoyName = (string)AppDataMgr.GetValue("PTTSpeakJoyName", "");
+            PTTJoyGUIDStr = (string)AppDataMgr.GetValue("PTTSpeakJoyGUID", "");
 
             SIMConnectBtnNum = (int)(double)AppDataMgr.GetValue("SIMConnectBtnNum", -1d);
             SIMConnectJoyName = (string)AppDataMgr.GetValue("SIMConnectJoyName", "");
-            SIMConnectJoyGUIDStr = (string)AppDataMgr.GetValue("SIMConnectJoyGUIDStr", "");
+            SIMConnectJoyGUIDStr = (string)AppDataMgr.GetValue("SIMConnectJoyGUID", "");
 
             IdentBtnNum = (int)(double)AppDataMgr.GetValue("IdentBtnNum", -1d);
             IdentJoyName = (string)AppDataMgr.GetValue("IdentJoyName", "");
-            IdentJoyGUIDStr = (string)AppDataMgr.GetValue("IdentJoyGUIDStr", "");
+            IdentJoyGUIDStr = (string)AppDataMgr.GetValue("IdentJoyGUID", "");
 
             CopilotSpeakBtnNum = (int)(double)AppDataMgr.GetValue("CopilotSpeakBtnNum", -1d);
             CopilotSpeakJoyName = (string)AppDataMgr.GetValue("CopilotSpeakJoyName", "");
-            CopilotSpeakJoyGUIDStr = (string)AppDataMgr.GetValue("CopilotSpeakJoyGUIDStr", "");
+            CopilotSpeakJoyGUIDStr = (string)AppDataMgr.GetValue("CopilotSpeakJoyGUID", "");
 
-            PTTKeyCode = (string)AppDataMgr.GetValue("PTTKeyCode", "");
-            PTTKeyMods = (string)AppDataMgr.GetValue("PTTKeyMods", "");
+            PTTKeyCode = (string)AppDataMgr.GetValue("PTTSpeakHotKeyCode", "");
+            PTTKeyMods = (string)AppDataMgr.GetValue("PTTSpeakHotKeyMods", "");
 
-            IdentKeyCode = (string)AppDataMgr.GetValue("IdentKeyCode", "");
-            IdentKeyMods = (string)AppDataMgr.GetValue("IdentKeyMods", "");
+            IdentKeyCode = (string)AppDataMgr.GetValue("IdentHotKeyCode", "");
+            IdentKeyMods = (string)AppDataMgr.GetValue("IdentHotKeyMods", "");
 
             XPDRModeBtnNum = (int)(double)AppDataMgr.GetValue("XPDRModeBtnNum", -1d);
-            XPDRModeJoyGUIDStr = (string)AppDataMgr.GetValue("XPDRModeJoyGUIDStr", "");
+            XPDRModeJoyGUIDStr = (string)AppDataMgr.GetValue("XPDRModeJoyGUID", "");
 
-            SpeechOutputKeyCode = (string)AppDataMgr.GetValue("SpeechOutputKeyCode", "");
-            SpeechOutputKeyMods = (string)AppDataMgr.GetValue("SpeechOutputKeyMods", "");
+            SpeechOutputKeyCode = (string)AppDataMgr.GetValue("SpeechOutputHotKeyCode", "");
+            SpeechOutputKeyMods = (string)AppDataMgr.GetValue("SpeechOutputHotKeyMods", "");
 
-            CopilotSpeakKeyCode = (string)AppDataMgr.GetValue("CopilotSpeakKeyCode", "");
-            CopilotSpeakKeyMods = (string)AppDataMgr.GetValue("CopilotSpeakKeyMods", "");
+            CopilotSpeakKeyCode = (string)AppDataMgr.GetValue("CopilotSpeakHotKeyCode", "");
+            CopilotSpeakKeyMods = (string)AppDataMgr.GetValue("CopilotSpeakHotKeyMods", "");
 
             PlayChatterBtnNum = (int)(double)AppDataMgr.GetValue("PlayChatterBtnNum", -1d);
             PlayChatterJoyName = (string)AppDataMgr.GetValue("PlayChatterJoyName", "");
-            PlayChatterJoyGUIDStr = (string)AppDataMgr.GetValue("PlayChatterJoyGUIDStr", "");
-            PlayChatterKeyCode = (string)AppDataMgr.GetValue("PlayChatterKeyCode", "");
-            PlayChatterKeyMods = (string)AppDataMgr.GetValue("PlayChatterKeyMods", "");
+            PlayChatterJoyGUIDStr = (string)AppDataMgr.GetValue("PlayChatterJoyGUID", "");
+            PlayChatterKeyCode = (string)AppDataMgr.GetValue("PlayChatterHotKeyCode", "");
+            PlayChatterKeyMods = (string)AppDataMgr.GetValue("PlayChatterHotKeyMods", "");
 
             MinimizeBtnNum = (int)(double)AppDataMgr.GetValue("MinimizeBtnNum", -1d);
             MinimizeJoyName = (string)AppDataMgr.GetValue("MinimizeJoyName", "");
-            MinimizeJoyGUIDStr = (string)AppDataMgr.GetValue("MinimizeJoyGUIDStr", "");
-            MinimizeKeyCode = (string)AppDataMgr.GetValue("MinimizeKeyCode", "");
-            MinimizeKeyMods = (string)AppDataMgr.GetValue("MinimizeKeyMods", "");
+            MinimizeJoyGUIDStr = (string)AppDataMgr.GetValue("MinimizeJoyGUID", "");
+            MinimizeKeyCode = (string)AppDataMgr.GetValue("MinimizeHotKeyCode", "");
+            MinimizeKeyMods = (string)AppDataMgr.GetValue("MinimizeHotKeyMods", "");
 
-            XPDRModeKeyCode = (string)AppDataMgr.GetValue("XPDRModeKeyCode", "");
-            XPDRModeKeyMods = (string)AppDataMgr.GetValue("XPDRModeKeyMods", "");
+            XPDRModeKeyCode = (string)AppDataMgr.GetValue("XPDRModeHotKeyCode", "");
+            XPDRModeKeyMods = (string)AppDataMgr.GetValue("XPDRModeHotKeyMods", "");
 
             MiniJoyName = (string)AppDataMgr.GetValue("MiniJoyName", "");
             XPDRModeJoyName = (string)AppDataMgr.GetValue("XPDRModeJoyName", "");
@@ -134,8 +134,8 @@ namespace P2ADataLinq
             XPDRModeHotKeyEnabled = AppDataMgr.GetBooleanValue("XPDRModeHotKeyEnabled", false);
             XPDRModeJoystickBtnEnabled = AppDataMgr.GetBooleanValue("XPDRModeJoystickBtnEnabled", false);
 
-            CopilotSpeakHotKeyEnabled = AppDataMgr.GetBooleanValue("CopilotSpeakHotKeyEnabled", false);
-            CopilotSpeakJoystickBtnEnabled = AppDataMgr.GetBooleanValue("CopilotSpeakJoystickBtnEnabled", false);
+            CopilotSpeakHotKeyEnabled = AppDataMgr.GetBooleanValue("ImmediateSpeakHotKeyEnabled", false);
+            CopilotSpeakJoystickBtnEnabled = AppDataMgr.GetBooleanValue("ImmediateSpeakJoystickBtnEnabled", false);
 
             PlayChatterHotKeyEnabled = AppDataMgr.GetBooleanValue("PlayChatterHotKeyEnabled", false);
             PlayChatterJoystickBtnEnabled = AppDataMgr.GetBooleanValue("PlayChatterJoystickBtnEnabled", false);
@@ -248,8 +248,8 @@ namespace P2ADataLinq
         public static bool DisableProgramExitWarning { get; set; }
         public static bool DisplayNextATCWpt { get; set; }
         public static bool RequireFocusForHotKeys { get; set; }
-        public static int XPlaneUDPPort { get; set; }
-        public static string XPlaneIPAddress { get; set; }
+        public static int XPlaneUDPPort { get; set; } = 49000;
+        public static string XPlaneIPAddress { get; set; } = "127.0.0.1";
 
         public static bool XPRunOnRemote { get; set; }
 

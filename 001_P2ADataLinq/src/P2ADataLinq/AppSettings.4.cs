@@ -236,87 +236,6 @@ namespace P2ADataLinq {
 			AppDataMgr.SetValue("SoundOutputGuidStr", (AppSettings.SelectedActiveSoundOutputDevice != null ? AppSettings.SelectedActiveSoundOutputDevice.Id.ToString() : Guid.Empty.ToString()), false);
 		}
 
-		public static bool ShowJoystickGUID {
-			get {
-				return AppSettings.c9afed040af6f7df0bd50b3835a1e2c4e;
-			}
-			set {
-				AppSettings.c9afed040af6f7df0bd50b3835a1e2c4e = value;
-			}
-		}
-
-		public static bool HotKeysRequireFocus {
-			get {
-				return AppSettings.cf0f70c5ad7623279c96dd164b25d0227;
-			}
-			set {
-				AppSettings.cf0f70c5ad7623279c96dd164b25d0227 = value;
-			}
-		}
-
-		public static string MiniJoyName {
-			get {
-				return AppSettings.c4249de749169996701224de7153d7ae8;
-			}
-			set {
-				AppSettings.c4249de749169996701224de7153d7ae8 = value;
-			}
-		}
-
-		public static bool PTTHotKeyEnabled {
-			get {
-				return AppSettings.c8bb645578b8f847b230017bff3edc421;
-			}
-			set {
-				AppSettings.c8bb645578b8f847b230017bff3edc421 = value;
-			}
-		}
-
-		public static bool PTTJoystickBtnEnabled {
-			get {
-				return AppSettings.c259b8abb5aaa5f9bdfeedc686f551be6;
-			}
-			set {
-				AppSettings.c259b8abb5aaa5f9bdfeedc686f551be6 = value;
-			}
-		}
-
-		public static string PTTKeyCode {
-			get {
-				return AppSettings.c576ba0c172cc047948aa89011c22aa4d;
-			}
-			set {
-				AppSettings.c576ba0c172cc047948aa89011c22aa4d = value;
-			}
-		}
-
-		public static string PTTKeyMods {
-			get {
-				return AppSettings.cdb6e01bddc3407f69e3708f9960b507d;
-			}
-			set {
-				AppSettings.cdb6e01bddc3407f69e3708f9960b507d = value;
-			}
-		}
-
-		public static string PTTJoyName {
-			get {
-				return AppSettings.c6f84691a18b6d6951b995378d6e27248;
-			}
-			set {
-				AppSettings.c6f84691a18b6d6951b995378d6e27248 = value;
-			}
-		}
-
-		public static int PTTBtnNum {
-			get {
-				return AppSettings.c87959aaa671c343e281d972b8475be4b;
-			}
-			set {
-				AppSettings.c87959aaa671c343e281d972b8475be4b = value;
-			}
-		}
-
 		/// <summary>
 		/// The setter is private so that only the PTTJoyGUID setter writes this string. It is
 		/// therefore either empty or a GUID in the default "D" format.
@@ -352,24 +271,6 @@ namespace P2ADataLinq {
 			}
 		}
 
-		public static bool SIMConnectHotKeyEnabled {
-			get {
-				return AppSettings.c6df6e155816194ad1ac28a9c901910e9;
-			}
-			set {
-				AppSettings.c6df6e155816194ad1ac28a9c901910e9 = value;
-			}
-		}
-
-		public static bool SIMConnectJoystickBtnEnabled {
-			get {
-				return AppSettings.c7c144713cd87a8370855f4faa9fddb2d;
-			}
-			set {
-				AppSettings.c7c144713cd87a8370855f4faa9fddb2d = value;
-			}
-		}
-
 		public static string SIMConnectKeyCode {
 			get {
 				return AppSettings.ce2f2f90962bc703b2e7108c03363e5ad;
@@ -385,24 +286,6 @@ namespace P2ADataLinq {
 			}
 			set {
 				AppSettings.caff71753f170bc97f47dbbadb0a176c5 = value;
-			}
-		}
-
-		public static string SIMConnectJoyName {
-			get {
-				return AppSettings.c9563de8e76339dc32bb0419eb13fb457;
-			}
-			set {
-				AppSettings.c9563de8e76339dc32bb0419eb13fb457 = value;
-			}
-		}
-
-		public static int SIMConnectBtnNum {
-			get {
-				return AppSettings.cf64891043fc6110d17e00e6b06fec23d;
-			}
-			set {
-				AppSettings.cf64891043fc6110d17e00e6b06fec23d = value;
 			}
 		}
 
@@ -439,60 +322,6 @@ namespace P2ADataLinq {
 			}
 		}
 
-		public static bool IdentJoystickBtnEnabled {
-			get {
-				return AppSettings.c3d6b0c0a9388d68b0184dce15a9e60c2;
-			}
-			set {
-				AppSettings.c3d6b0c0a9388d68b0184dce15a9e60c2 = value;
-			}
-		}
-
-		public static bool IdentHotKeyEnabled {
-			get {
-				return AppSettings.c988bd35a946bef1633010c63b434b778;
-			}
-			set {
-				AppSettings.c988bd35a946bef1633010c63b434b778 = value;
-			}
-		}
-
-		public static string IdentKeyCode {
-			get {
-				return AppSettings.c69fc48b9256def6c8fe4de143886bff6;
-			}
-			set {
-				AppSettings.c69fc48b9256def6c8fe4de143886bff6 = value;
-			}
-		}
-
-		public static string IdentKeyMods {
-			get {
-				return AppSettings.c546a28094ec1558c7a21995e2412b3c8;
-			}
-			set {
-				AppSettings.c546a28094ec1558c7a21995e2412b3c8 = value;
-			}
-		}
-
-		public static string IdentJoyName {
-			get {
-				return AppSettings.c92df4f2a0e4f02a22077dbce122d7f10;
-			}
-			set {
-				AppSettings.c92df4f2a0e4f02a22077dbce122d7f10 = value;
-			}
-		}
-
-		public static int IdentBtnNum {
-			get {
-				return AppSettings.c5bc876a3e72385c133979b0064091313;
-			}
-			set {
-				AppSettings.c5bc876a3e72385c133979b0064091313 = value;
-			}
-		}
-
 		/// <summary>
 		/// The setter is private so that only the IdentJoyGUID setter writes this string, keeping
 		/// it either empty or in "D" format.
@@ -523,51 +352,6 @@ namespace P2ADataLinq {
 					return;
 				}
 				AppSettings.IdentJoyGUIDStr = value.ToString();
-			}
-		}
-
-		public static bool CopilotSpeakHotKeyEnabled {
-			get {
-				return AppSettings.cee6e678dbaabcc000e0473727b21c746;
-			}
-			set {
-				AppSettings.cee6e678dbaabcc000e0473727b21c746 = value;
-			}
-		}
-
-		public static bool CopilotSpeakJoystickBtnEnabled {
-			get {
-				return AppSettings.c952e6f904c6d824afb8669fa878659d4;
-			}
-			set {
-				AppSettings.c952e6f904c6d824afb8669fa878659d4 = value;
-			}
-		}
-
-		public static string CopilotSpeakKeyCode {
-			get {
-				return AppSettings.c4da6eb47269fc5796dee3902ecb359c8;
-			}
-			set {
-				AppSettings.c4da6eb47269fc5796dee3902ecb359c8 = value;
-			}
-		}
-
-		public static string CopilotSpeakKeyMods {
-			get {
-				return AppSettings.c550c382707e8c26c9bc19137efb68bca;
-			}
-			set {
-				AppSettings.c550c382707e8c26c9bc19137efb68bca = value;
-			}
-		}
-
-		public static int CopilotSpeakBtnNum {
-			get {
-				return AppSettings.c46759f51f111d7866a8b981bbce450c0;
-			}
-			set {
-				AppSettings.c46759f51f111d7866a8b981bbce450c0 = value;
 			}
 		}
 
@@ -604,60 +388,6 @@ namespace P2ADataLinq {
 			}
 		}
 
-		public static string CopilotSpeakJoyName {
-			get {
-				return AppSettings.c522b7db138466c7d9c1d71de5912bbc7;
-			}
-			set {
-				AppSettings.c522b7db138466c7d9c1d71de5912bbc7 = value;
-			}
-		}
-
-		public static bool XPDRModeHotKeyEnabled {
-			get {
-				return AppSettings.c91486ae588a234e3ee86e77ac97670f1;
-			}
-			set {
-				AppSettings.c91486ae588a234e3ee86e77ac97670f1 = value;
-			}
-		}
-
-		public static bool XPDRModeJoystickBtnEnabled {
-			get {
-				return AppSettings.c93a413c1dc0a7590ddb06be0740b018a;
-			}
-			set {
-				AppSettings.c93a413c1dc0a7590ddb06be0740b018a = value;
-			}
-		}
-
-		public static string XPDRModeKeyCode {
-			get {
-				return AppSettings.c6e44f2fdb28f699fed5a83566e9de407;
-			}
-			set {
-				AppSettings.c6e44f2fdb28f699fed5a83566e9de407 = value;
-			}
-		}
-
-		public static string XPDRModeKeyMods {
-			get {
-				return AppSettings.c88eb17139c7dfbbea3c8b46c6ec69e4d;
-			}
-			set {
-				AppSettings.c88eb17139c7dfbbea3c8b46c6ec69e4d = value;
-			}
-		}
-
-		public static int XPDRModeBtnNum {
-			get {
-				return AppSettings.ca95497fe5ec4201b71c1f96848720efa;
-			}
-			set {
-				AppSettings.ca95497fe5ec4201b71c1f96848720efa = value;
-			}
-		}
-
 		/// <summary>
 		/// The setter is private so that only the XPDRModeJoyGUID setter writes this string,
 		/// keeping it either empty or in "D" format.
@@ -691,69 +421,6 @@ namespace P2ADataLinq {
 			}
 		}
 
-		public static string XPDRModeJoyName {
-			get {
-				return AppSettings.c57b1baf09c63f19475fbb486cf3be956;
-			}
-			set {
-				AppSettings.c57b1baf09c63f19475fbb486cf3be956 = value;
-			}
-		}
-
-		public static bool PlayChatterHotKeyEnabled {
-			get {
-				return AppSettings.c82bf962f89997742e438c3a5cda35760;
-			}
-			set {
-				AppSettings.c82bf962f89997742e438c3a5cda35760 = value;
-			}
-		}
-
-		public static bool PlayChatterJoystickBtnEnabled {
-			get {
-				return AppSettings.cf430408d9a9076845d3994b84d7e17db;
-			}
-			set {
-				AppSettings.cf430408d9a9076845d3994b84d7e17db = value;
-			}
-		}
-
-		public static string PlayChatterKeyCode {
-			get {
-				return AppSettings.ccb6a1414999e7d1ee1a3e8b5e62e9aa0;
-			}
-			set {
-				AppSettings.ccb6a1414999e7d1ee1a3e8b5e62e9aa0 = value;
-			}
-		}
-
-		public static string PlayChatterKeyMods {
-			get {
-				return AppSettings.c6361cfcc9c1376e3ffb1f94ff866030b;
-			}
-			set {
-				AppSettings.c6361cfcc9c1376e3ffb1f94ff866030b = value;
-			}
-		}
-
-		public static string PlayChatterJoyName {
-			get {
-				return AppSettings.c323e3d926fcf3a84e624f6836914e15a;
-			}
-			set {
-				AppSettings.c323e3d926fcf3a84e624f6836914e15a = value;
-			}
-		}
-
-		public static int PlayChatterBtnNum {
-			get {
-				return AppSettings.c573aa98d5b74f10ab2ad7850cc72d927;
-			}
-			set {
-				AppSettings.c573aa98d5b74f10ab2ad7850cc72d927 = value;
-			}
-		}
-
 		/// <summary>
 		/// The setter is private so that only the PlayChatterJoyGUID setter writes this string,
 		/// keeping it either empty or in "D" format.
@@ -784,24 +451,6 @@ namespace P2ADataLinq {
 					return;
 				}
 				AppSettings.PlayChatterJoyGUIDStr = value.ToString();
-			}
-		}
-
-		public static bool MinimizeHotKeyEnabled {
-			get {
-				return AppSettings.ce3b8af3942c9a151f855eb5a203f15e5;
-			}
-			set {
-				AppSettings.ce3b8af3942c9a151f855eb5a203f15e5 = value;
-			}
-		}
-
-		public static bool MinimizeJoystickBtnEnabled {
-			get {
-				return AppSettings.c48454d3e7eb6207a7a35dd00e54a3e77;
-			}
-			set {
-				AppSettings.c48454d3e7eb6207a7a35dd00e54a3e77 = value;
 			}
 		}
 	}

@@ -1,0 +1,413 @@
+using AudioSwitcher.AudioApi.CoreAudio;
+using NLog;
+using P2ADataLinq.P2AEnums;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows;
+
+namespace P2ADataLinq
+{
+    /// <summary>
+    /// The settings the other parts use but declare nowhere, and the backing fields the other parts
+    /// name. Each settings group below is loaded and saved through AppDataMgr under the property
+    /// names; a key missing from the store leaves the property at its current value (the default
+    /// given here).
+    /// </summary>
+    public partial class AppSettings
+    {
+        private static readonly Logger cef5bf1aa2bfbcf4c8c2bb7930bdf68c2 = LogManager.GetCurrentClassLogger();
+
+        // Backing fields of AppSettings.2.
+        private static PropertyChangedEventHandler c3924ca03025a716bedfda55f0c46a495;
+        private static string c0862de18c62cefcb11cb3f09ec84c0c9;
+        private static bool c8543f6038d0efc7903b784c2868b1ba5;
+        private static string c5cce569a020c5d93dd4abdfe4903cc79;
+        private static string c9ff4116737f57ecbe1a2b753cab40e8b;
+        private static bool c74754f2f4305c280153709990589b647;
+        private static bool ce8c5f908f90ff39d1a505a809965cfa9;
+        private static string cf957f4056c8cae6eb5dd9ac94b326e66 = "Nautical Miles";
+
+        // Backing fields of AppSettings.4.
+        private static ObservableCollection<CoreAudioDevice> c14c91566e70a47722009ec36c6700713 = new ObservableCollection<CoreAudioDevice>();
+        private static string cb5166035a4eca6d2291e6c1a5aef9bc2;
+        private static string c2964144b1915d6f6e9ddb9598f9f3586, c36689a45b5eee62114a6bfe0600f5dae, cdd9c3ec19719f9b2fb22e9a5b5c131e2;
+        private static float c1647642540545a5a0a2cc054e315c408 = 100f, c3838411057544c3f5f4d1cc5428ee4dc = 100f, c5bf04b5ce68cff33cfa2541bebf4fc5d = 100f;
+        private static bool c7946abec5d13ec50166b2adee8b91a7e, c2f6b47110b2f12693c70d6a41ca3a1ff, c2378abf9e46129f85084295c4e61f6ed;
+        private static string ce2f2f90962bc703b2e7108c03363e5ad, caff71753f170bc97f47dbbadb0a176c5;
+        private static string c7b3d27c291148d87eed2869c1bdd765a = "", c9aee552479b6ad363a929c495aba4cab = "", c27b71c3ccbbd3dbb5e74483692fb2f76 = "",
+            c54b11ca9ce775581be89c971cffcea71 = "", c182ffe48aee03064eeb86aa733544e68 = "", c021db90511418c4171afdf172241b65b = "";
+        private static string minimizeJoyGUIDStr = "";
+
+        private static void Notify(string propertyName) => c3924ca03025a716bedfda55f0c46a495?.Invoke(null, new PropertyChangedEventArgs(propertyName));
+
+        #region Display and map (misc group)
+        public static string DistETEDisplayDisplayType { get => cf957f4056c8cae6eb5dd9ac94b326e66; set => cf957f4056c8cae6eb5dd9ac94b326e66 = value; }
+        public static string TimeDisplayType { get; set; } = "Zulu";
+        public static bool DisplayNonAIRACAirports { get; set; }
+        public static bool DisplayFltPlanOnStartup { get; set; }
+        public static bool OverwriteExistingExportFiles { get; set; } = true;
+        public static string MapProvider { get; set; } = "OpenStreetMap";
+        public static string SatMapProvider { get; set; } = "GoogleSatelliteMap";
+        public static string TopoMapProvider { get; set; } = "OpenTopoMap";
+        public static string AptProcMapProvider { get; set; } = "OpenStreetMap";
+        public static bool MapCenterOnAcft { get; set; }
+        public static bool MapTrackUp { get; set; }
+        public static bool APIsConfigured { get; set; }
+        private static bool zoomCentersMapOnMouse = true, showATCAssignments = true;
+        public static bool ZoomCentersMapOnMouse { get => zoomCentersMapOnMouse; set { zoomCentersMapOnMouse = value; Notify(nameof(ZoomCentersMapOnMouse)); } }
+        public static bool ShowATCAssignments { get => showATCAssignments; set { showATCAssignments = value; Notify(nameof(ShowATCAssignments)); } }
+        public static bool ConversationTextFileEnabled { get; set; }
+        public static string ConversationTextFileName { get; set; } = "";
+        public static bool ClearConversationTextFileOnStartup { get; set; }
+        public static bool HidePilotId { get; set; }
+        public static string SimBriefPilotId { get; set; } = "";
+        #endregion
+
+        #region Data (data-info and data-maintenance groups)
+        public static string AIRACCycle { get; set; } = "";
+        public static string LastAIRACCycle { get; set; } = "";
+        public static string NavigraphRefreshToken { get; set; } = "";
+        public static string DataConversionSQLLiteFilePath { get; set; } = "";
+        public static string DataConversionSQLLocalDBFilePath { get; set; } = "";
+        public static string DataMntMapSource { get; set; } = "OpenStreetMap";
+        public static bool ApplyToTaxiway { get; set; }
+        public static bool RenameFullTaxiWay { get; set; }
+        public static bool ImportAllAirports { get; set; }
+        public static bool OverwriteModifiedAirports { get; set; }
+        #endregion
+
+        #region Flight plans (flight-plan group)
+        public static bool ExportSIDSTARWaypoints { get; set; } = true;
+        public static bool ExportProcedures { get; set; } = true;
+        public static bool ExportClearedFlightPlans { get; set; }
+        public static bool ExportClearedFltPln { get; set; }
+        public static bool ExportToXPlane11Format { get; set; } = true;
+        public static bool LoadClearedFlightPlansToP3DFSX { get; set; }
+        public static bool AutoLoadRecommendedProcedures { get; set; } = true;
+        public static bool ImportSimBriefCallsign { get; set; } = true;
+        public static bool ImportSimBriefProcedures { get; set; } = true;
+        public static bool ImportSimBriefProfile { get; set; }
+        public static string ImportTextSource { get; set; } = "";
+        public static bool ProfilePopulatesFltPlanValues { get; set; } = true;
+        public static string FlightPlanSaveFolder { get; set; } = "";
+        public static bool IgnoreAirwayAltitudeRestrictions { get; set; }
+        public static bool EnforceMinimumSafeAltitude { get; set; } = true;
+        public static int MinEnrouteAGL { get; set; } = 1000;
+        public static int MinEnrouteAGLFt { get; set; } = 1000;
+        public static double MaxProcedureBloat { get; set; } = 50;
+        #endregion
+
+        #region ATC (ATC group)
+        public static bool ATCAssignsSIDs { get; set; } = true;
+        public static bool ATCAssignsSTARs { get; set; } = true;
+        public static bool ATCAssignsApproaches { get; set; } = true;
+        public static bool ATCAssignsSquawkCodes { get; set; } = true;
+        public static bool ATCIgnoresBearingBasedAltitudes { get; set; }
+        public static bool ATCIgnoresBelow10000FtSpeedLimit { get; set; }
+        public static bool ATCIgnoresProcedureSpeedLimits { get; set; }
+        public static bool ATCIgnoresSIDAltitudeRestrictions { get; set; }
+        public static bool ATCIgnoresSTARAltitudeRestrictions { get; set; }
+        public static bool ForceDepRwy { get; set; }
+        public static bool ForceArrRwy { get; set; }
+        public static bool ForcePilotRunwaySelection { get; set; }
+        public static bool MatchSIMRwy { get; set; } = true;
+        public static bool FSSActsAsTower { get; set; }
+        public static bool InfoActsAsTower { get; set; }
+        public static bool CopilotChangesFreq { get; set; }
+        public static bool CopilotChangesXPDR { get; set; }
+        public static bool CopilotRespondsToRadio { get; set; }
+        public static bool DisplayPilotSpeech { get; set; } = true;
+        public static bool DisplayPilotResponses { get; set; } = true;
+        private static bool enableXPDRIdent = true;
+        public static bool EnableXPDRIdent { get => enableXPDRIdent; set { enableXPDRIdent = value; Notify(nameof(EnableXPDRIdent)); } }
+        public static bool DestinationOnlyTaxiReadbacks { get; set; }
+        public static string VFRSquawkCode { get; set; } = "1200";
+        public static int AllowedAltVarianceFt { get; set; } = 200;
+        public static double AllowedCourseVarianceNM { get; set; } = 1.0;
+        public static double AllowedVectorVarianceNM { get; set; } = 2.0;
+        public static double AircraftHeadingMaxDeviation { get; set; } = 90;
+        public static int RunwayPerformanceGroup { get; set; } = -1;
+        public static int FreqChangeLeadTimeSec { get; set; } = 30;
+        public static int OffAltitudeWarningsSec { get; set; } = 60;
+        public static double MaxATCFreqDistance { get; set; } = 150;
+        public static int IFRPatternAGLFt { get; set; } = 1500;
+        public static int MinApproachAGL { get; set; } = 1500;
+        public static int MinApproachAGLFt { get; set; } = 1500;
+        public static int VFRPatternAGL { get; set; } = 1000;
+        public static float VFRPatterWidthNM { get; set; } = 1.0f;
+        public static int VFRPatternSizeAdjustment { get; set; } = 100;
+        #endregion
+
+        #region Taken from the aircraft profile (not stored)
+        public static double TowerRadiusNM { get; set; } = 5;
+        public static double DepartureRadiusNM { get; set; } = 30;
+        public static double ApproachRadiusNM { get; set; } = 30;
+        public static double TowerAltitudeFt { get; set; } = 2500;
+        public static double AppDepAltitudeFt { get; set; } = 10000;
+        public static double AltitudeChangeLeadTimeSec { get; set; } = 30;
+        #endregion
+
+        #region Flight-state trigger names (fixed)
+        public const string GiveUserATCTrigger = "Give_User_ATC";
+        public const string GiveCenterATCTrigger = "Give_Center_ATC";
+        public const string GiveSuggestedApproachATCsTrigger = "Give_Suggested_Approach_ATCs";
+
+        /// <summary>Names for the unit systems of UnitsOfMeasure.</summary>
+        public static class UoM
+        {
+            public const InternationalUnitValue Imperial = InternationalUnitValue.US;
+        }
+        #endregion
+
+        #region Weather (weather group)
+        public static string XPWxFolder { get; set; } = "";
+        public static string XPWxFile { get; set; } = "";
+        public static string ASNWxFolder { get; set; } = "";
+        public static string REXWxFolder { get; set; } = "";
+        public static string FSGWxFolder { get; set; } = "";
+        public static string OPUSWxFolder { get; set; } = "";
+        public static int WeatherRefreshIntervalMin { get; set; } = 15;
+        #endregion
+
+        #region Traffic (AI-traffic group)
+        public static bool TrafficAlertsEnabled { get; set; } = true;
+        public static double TCASAlertRange { get; set; } = 5;
+        public static int TrafficAlertStackingAltitude { get; set; } = 2000;
+        public static double TrafficNoJoyAlertDistanceInterval { get; set; } = 1;
+        public static int TrafficNoJoyAlertIntervalSeconds { get; set; } = 30;
+        #endregion
+
+        #region Chatter (chatter group)
+        private static bool chatterEnabled;
+        public static bool ChatterEnabled { get => chatterEnabled; set { chatterEnabled = value; Notify(nameof(ChatterEnabled)); } }
+        public static string ChatterFolderName { get; set; } = "";
+        public static string ChatterOption { get; set; } = "MyFacility";
+        public static int ChatterVolume { get; set; } = 50;
+        public static string DefaultChatterRegion { get; set; } = "";
+        public static bool PauseBetweenFilePlayback { get; set; } = true;
+        public static int MinChatterPause { get; set; } = 2;
+        public static int MaxChatterPause { get; set; } = 10;
+        public static List<string> DefaultChatterRegionSource { get; set; } = new List<string>();
+
+        /// <summary>The chatter regions are the sub-folders of ChatterFolderName.</summary>
+        public static void PopulateChatterRegions()
+        {
+            DefaultChatterRegionSource = Directory.Exists(ChatterFolderName)
+                ? Directory.GetDirectories(ChatterFolderName).Select(Path.GetFileName).OrderBy(n => n).ToList()
+                : new List<string>();
+        }
+        #endregion
+
+        #region Voices (voice group)
+        public static string ATISVoiceName { get; set; } = "";
+        public static string CopilotVoiceName { get; set; } = "";
+        public static int DefaultVoiceVolume { get; set; } = 100;
+        public static string AWSAccessKey { get; set; } = "";
+        public static string AWSSecretKey { get; set; } = "";
+        private static bool useAWSVoices, useStandardPollyVoices = true, useNeuralPollyVoices, useNonEnglishVoices;
+        public static bool UseAWSVoices { get => useAWSVoices; set { useAWSVoices = value; Notify(nameof(UseAWSVoices)); } }
+        public static bool UseStandardPollyVoices { get => useStandardPollyVoices; set { useStandardPollyVoices = value; Notify(nameof(UseStandardPollyVoices)); } }
+        public static bool UseNeuraldPollyVoices { get => useNeuralPollyVoices; set { useNeuralPollyVoices = value; Notify("UseNeuralPollyVoices"); } }
+        public static bool UseNonEnglishVoices { get => useNonEnglishVoices; set { useNonEnglishVoices = value; Notify(nameof(UseNonEnglishVoices)); } }
+        public static bool DisplayCurrentRandomVoiceName { get; set; }
+        public static bool EnableVoiceDistortion { get; set; }
+        public static bool EnableCopilotVoiceDistortion { get; set; }
+        public static float DistortionIntensity { get; set; } = 0.5f;
+        public static float CopilotDistortionIntensity { get; set; } = 0.3f;
+        public static int MaleVoiceDistortionFreq { get; set; } = 1200;
+        public static int FemaleVoiceDistortionFreq { get; set; } = 1600;
+        #endregion
+
+        #region Speech recognition (speech group)
+        public static string SelectedLanguage { get; set; } = "en-US";
+        public static int MinSpeechConfidence { get; set; } = 60;
+        public static int EndSilenceTimeout { get; set; }
+        public static int EndSilenceTimeoutAmbiguous { get; set; }
+        public static int InitialSilenceTimeout { get; set; }
+        public static bool UseAdvancedPilotInteractions { get; set; }
+        public static bool UseDecimalInsteadOfPoint { get; set; }
+
+        /// <summary>The user's own radio phrases (saved as CustomPhrase01..08); each starts as a placeholder to replace.</summary>
+        public class CustomRadioPhrases
+        {
+            public string CustomPhrase01 { get; set; } = "[custom phrase 1]";
+            public string CustomPhrase02 { get; set; } = "[custom phrase 2]";
+            public string CustomPhrase03 { get; set; } = "[custom phrase 3]";
+            public string CustomPhrase04 { get; set; } = "[custom phrase 4]";
+            public string CustomPhrase05 { get; set; } = "[custom phrase 5]";
+            public string CustomPhrase06 { get; set; } = "[custom phrase 6]";
+            public string CustomPhrase07 { get; set; } = "[custom phrase 7]";
+            public string CustomPhrase08 { get; set; } = "[custom phrase 8]";
+        }
+        public static CustomRadioPhrases CustomRadioPhrasesPage1 { get; } = new CustomRadioPhrases();
+        #endregion
+
+        #region Folders (folder group)
+        public static string P3DExportFolder { get; set; } = "";
+        public static string FSXExportFolder { get; set; } = "";
+        public static string MSFSExportFolder { get; set; } = "";
+        public static string XPExportFolder { get; set; } = "";
+        public static string FSXTaxiImportFolder { get; set; } = "";
+        public static string P3DTaxiImportFolder { get; set; } = "";
+        public static string MSFSTaxiImportFolder { get; set; } = "";
+        public static string XPlaneTaxiImportFolder { get; set; } = "";
+        public static string TaxiwayGateImportSource { get; set; } = "";
+        public static string TaxiwayGateSaveFolder { get; set; } = "";
+        #endregion
+
+        #region Sound devices and the minimize joystick
+        public static ObservableCollection<CoreAudioDevice> ActiveSoundInputDevices { get; } = new ObservableCollection<CoreAudioDevice>();
+        public static CoreAudioDevice SelectedActiveSoundInputDevice { get; set; }
+        public static CoreAudioDevice SelectedActiveSoundOutputDevice { get; set; }
+        public static string SoundInputGuidStr { get; set; }
+        public static int RadioBackgroundVolume { get; set; } = 75;
+        public static int RadioBackgroundFreq { get; set; } = 600;
+
+        /// <summary>Picks the input device of SoundInputGuidStr, else the first active one (none: no change).</summary>
+        public static void LoadSelectedActiveSoundInputDevice()
+        {
+            if (ActiveSoundInputDevices.Count == 0) ActiveSoundInputDevices.AddRange(Speech.SoundMgr.ActiveInputDevices);
+            if (ActiveSoundInputDevices.Count == 0) return;
+            Guid.TryParse(SoundInputGuidStr, out Guid id);
+            SelectedActiveSoundInputDevice = ActiveSoundInputDevices.FirstOrDefault(d => id != Guid.Empty && d.Id == id) ?? ActiveSoundInputDevices[0];
+        }
+
+        public static void RefreshSoundInputDevices()
+        {
+            try
+            {
+                Application.Current.Dispatcher.Invoke(LoadSelectedActiveSoundInputDevice);
+            }
+            catch (Exception ex)
+            {
+                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Error in RefreshSoundInputDevices() : " + ex);
+            }
+        }
+
+        public static string MinimizeJoyGUIDStr { get => minimizeJoyGUIDStr; private set => minimizeJoyGUIDStr = value; }
+
+        /// <summary>Like the other *JoyGUID settings: Guid.Empty is stored as an empty string.</summary>
+        public static Guid MinimizeJoyGUID
+        {
+            get => string.IsNullOrEmpty(MinimizeJoyGUIDStr) ? Guid.Empty : Guid.Parse(MinimizeJoyGUIDStr);
+            set => MinimizeJoyGUIDStr = value == Guid.Empty ? string.Empty : value.ToString();
+        }
+        #endregion
+
+        #region Load and save of the groups
+        private static readonly string[] MiscSettingNames = { nameof(TimeDisplayType), nameof(MapProvider), nameof(SatMapProvider),
+            nameof(TopoMapProvider), nameof(AptProcMapProvider), nameof(MapCenterOnAcft), nameof(MapTrackUp), nameof(APIsConfigured),
+            nameof(ShowATCAssignments), nameof(ConversationTextFileEnabled), nameof(ConversationTextFileName),
+            nameof(ClearConversationTextFileOnStartup), nameof(HidePilotId), nameof(SimBriefPilotId), nameof(UnitsOfMeasure),
+            nameof(IgnoreAvionicsSwitch), nameof(IgnoreBatterySwitch), nameof(ReverseComChannels), nameof(P2AProvidesATIS),
+            nameof(DisableProgramExitWarning), nameof(DisplayNextATCWpt), nameof(RequireFocusForHotKeys), nameof(XPlaneUDPPort),
+            nameof(XPlaneIPAddress), nameof(XPRunOnRemote) };
+        private static readonly string[] DataInfoNames = { nameof(AIRACCycle), nameof(LastAIRACCycle), nameof(NavigraphRefreshToken) };
+        private static readonly string[] DataMntSettingNames = { nameof(DataConversionSQLLiteFilePath), nameof(DataConversionSQLLocalDBFilePath),
+            nameof(DataMntMapSource), nameof(ApplyToTaxiway), nameof(RenameFullTaxiWay), nameof(ImportAllAirports), nameof(OverwriteModifiedAirports) };
+        private static readonly string[] FltPlanSettingNames = { nameof(ExportSIDSTARWaypoints), nameof(ExportProcedures),
+            nameof(ExportClearedFlightPlans), nameof(ExportClearedFltPln), nameof(ExportToXPlane11Format), nameof(LoadClearedFlightPlansToP3DFSX),
+            nameof(AutoLoadRecommendedProcedures), nameof(ImportSimBriefCallsign), nameof(ImportSimBriefProcedures), nameof(ImportSimBriefProfile),
+            nameof(ImportTextSource), nameof(ProfilePopulatesFltPlanValues), nameof(FlightPlanSaveFolder), nameof(IgnoreAirwayAltitudeRestrictions),
+            nameof(EnforceMinimumSafeAltitude), nameof(MinEnrouteAGL), nameof(MinEnrouteAGLFt), nameof(MaxProcedureBloat) };
+        private static readonly string[] ATCSettingNames = { nameof(ATCAssignsSIDs), nameof(ATCAssignsSTARs), nameof(ATCAssignsApproaches),
+            nameof(ATCAssignsSquawkCodes), nameof(ATCIgnoresBearingBasedAltitudes), nameof(ATCIgnoresBelow10000FtSpeedLimit),
+            nameof(ATCIgnoresProcedureSpeedLimits), nameof(ATCIgnoresSIDAltitudeRestrictions), nameof(ATCIgnoresSTARAltitudeRestrictions),
+            nameof(ForceDepRwy), nameof(ForceArrRwy), nameof(ForcePilotRunwaySelection), nameof(MatchSIMRwy), nameof(FSSActsAsTower),
+            nameof(InfoActsAsTower), nameof(CopilotChangesFreq), nameof(CopilotChangesXPDR), nameof(CopilotRespondsToRadio),
+            nameof(DisplayPilotSpeech), nameof(DisplayPilotResponses), nameof(EnableXPDRIdent), nameof(DestinationOnlyTaxiReadbacks),
+            nameof(VFRSquawkCode), nameof(AllowedAltVarianceFt), nameof(AllowedCourseVarianceNM), nameof(AllowedVectorVarianceNM),
+            nameof(AircraftHeadingMaxDeviation), nameof(RunwayPerformanceGroup), nameof(FreqChangeLeadTimeSec), nameof(OffAltitudeWarningsSec),
+            nameof(MaxATCFreqDistance), nameof(IFRPatternAGLFt), nameof(MinApproachAGL), nameof(MinApproachAGLFt), nameof(VFRPatternAGL),
+            nameof(VFRPatterWidthNM), nameof(VFRPatternSizeAdjustment) };
+        private static readonly string[] WxSettingNames = { nameof(XPWxFolder), nameof(XPWxFile), nameof(ASNWxFolder), nameof(REXWxFolder),
+            nameof(FSGWxFolder), nameof(OPUSWxFolder), nameof(WeatherRefreshIntervalMin) };
+        private static readonly string[] AITrafficSettingNames = { nameof(TrafficAlertsEnabled), nameof(TCASAlertRange),
+            nameof(TrafficAlertStackingAltitude), nameof(TrafficNoJoyAlertDistanceInterval), nameof(TrafficNoJoyAlertIntervalSeconds) };
+        private static readonly string[] ChatterSettingNames = { nameof(ChatterEnabled), nameof(ChatterFolderName), nameof(ChatterOption),
+            nameof(ChatterVolume), nameof(DefaultChatterRegion), nameof(PauseBetweenFilePlayback), nameof(MinChatterPause), nameof(MaxChatterPause) };
+        private static readonly string[] VoiceSettingNames = { nameof(ATISVoiceName), nameof(CopilotVoiceName), nameof(DefaultVoiceVolume),
+            nameof(AWSAccessKey), nameof(AWSSecretKey), nameof(UseAWSVoices), nameof(UseStandardPollyVoices), nameof(UseNeuraldPollyVoices),
+            nameof(UseNonEnglishVoices), nameof(DisplayCurrentRandomVoiceName), nameof(EnableVoiceDistortion), nameof(EnableCopilotVoiceDistortion),
+            nameof(DistortionIntensity), nameof(CopilotDistortionIntensity), nameof(MaleVoiceDistortionFreq), nameof(FemaleVoiceDistortionFreq) };
+        private static readonly string[] SpeechSettingNames = { nameof(SelectedLanguage), nameof(MinSpeechConfidence), nameof(EndSilenceTimeout),
+            nameof(EndSilenceTimeoutAmbiguous), nameof(InitialSilenceTimeout), nameof(UseAdvancedPilotInteractions), nameof(UseDecimalInsteadOfPoint) };
+        private static readonly string[] FolderSettingNames = { nameof(P3DExportFolder), nameof(FSXExportFolder), nameof(MSFSExportFolder),
+            nameof(XPExportFolder), nameof(FSXTaxiImportFolder), nameof(P3DTaxiImportFolder), nameof(MSFSTaxiImportFolder),
+            nameof(XPlaneTaxiImportFolder), nameof(TaxiwayGateImportSource), nameof(TaxiwayGateSaveFolder) };
+
+        /// <summary>Each named property takes its stored value; its current value is the default.</summary>
+        private static void LoadGroup(string[] names)
+        {
+            foreach (string name in names)
+            {
+                PropertyInfo p = typeof(AppSettings).GetProperty(name, BindingFlags.Public | BindingFlags.Static);
+                p.SetValue(null, AppDataMgr.GetValue(name, p.GetValue(null)));
+            }
+        }
+
+        private static void SaveGroup(string[] names)
+        {
+            foreach (string name in names)
+                AppDataMgr.SetValue(name, typeof(AppSettings).GetProperty(name, BindingFlags.Public | BindingFlags.Static).GetValue(null));
+        }
+
+        public static void LoadMiscSettings() => LoadGroup(MiscSettingNames);
+        public static void SaveMiscSettings() { SaveGroup(MiscSettingNames); SaveGroup(DataInfoNames); }
+        public static void LoadDataInfo() => LoadGroup(DataInfoNames);
+        public static void LoadSystemToneFileNames() => Speech.SoundMgr.AlertMsgFileName = (string)AppDataMgr.GetValue("AlertMsgFileName", Speech.SoundMgr.AlertMsgFileName);
+        public static void LoadChatterOptions() => LoadGroup(ChatterSettingNames);
+        public static void SaveChatterOptions() => SaveGroup(ChatterSettingNames);
+        public static void LoadWxSettings() => LoadGroup(WxSettingNames);
+        public static void SaveWxSettings() => SaveGroup(WxSettingNames);
+        public static void LoadAITrafficSettings() => LoadGroup(AITrafficSettingNames);
+        public static void SaveAITrafficSettings() => SaveGroup(AITrafficSettingNames);
+        public static void LoadFolderSettings() => LoadGroup(FolderSettingNames);
+
+        public static void SaveFolderSettings(bool CommitSave = false)
+        {
+            SaveGroup(FolderSettingNames);
+            if (CommitSave) AppDataMgr.SaveAppSettings();
+        }
+
+        // The groups below are also saved on their own when one of their settings changes, so
+        // each Save writes the store to disk.
+        public static void LoadFltPlanSettings() => LoadGroup(FltPlanSettingNames);
+        public static void SaveFltPlanSettings() { SaveGroup(FltPlanSettingNames); AppDataMgr.SaveAppSettings(); }
+        public static void LoadATCSettings() => LoadGroup(ATCSettingNames);
+        public static void SaveATCSettings() { SaveGroup(ATCSettingNames); AppDataMgr.SaveAppSettings(); }
+        public static void LoadVoiceSettings() => LoadGroup(VoiceSettingNames);
+        public static void SaveVoiceSettings() { SaveGroup(VoiceSettingNames); AppDataMgr.SaveAppSettings(); }
+        public static void LoadDataMntSettings() => LoadGroup(DataMntSettingNames);
+        public static void SaveDataMntSettings() { SaveGroup(DataMntSettingNames); AppDataMgr.SaveAppSettings(); }
+
+        public static void LoadSpeechSettings()
+        {
+            LoadGroup(SpeechSettingNames);
+            foreach (PropertyInfo p in typeof(CustomRadioPhrases).GetProperties())
+                p.SetValue(CustomRadioPhrasesPage1, AppDataMgr.GetValue(p.Name, p.GetValue(CustomRadioPhrasesPage1)));
+        }
+
+        public static void SaveSpeechSettings()
+        {
+            SaveGroup(SpeechSettingNames);
+            foreach (PropertyInfo p in typeof(CustomRadioPhrases).GetProperties())
+                AppDataMgr.SetValue(p.Name, p.GetValue(CustomRadioPhrasesPage1));
+            AppDataMgr.SaveAppSettings();
+        }
+        #endregion
+    }
+
+    internal static class ObservableCollectionExtensions
+    {
+        public static void AddRange<T>(this ObservableCollection<T> collection, IEnumerable<T> items)
+        {
+            foreach (T item in items) collection.Add(item);
+        }
+    }
+}
