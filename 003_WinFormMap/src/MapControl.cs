@@ -2566,7 +2566,7 @@ namespace WinFormMap
                             {   // There isn't a County controller, but we want to put something on the display, so make
                                 // one up - as this isn't represented in the DB.
                                 var aCtrl = new ATCController() { Name = "No Ctlr", Frequency = 0, Id = 0};
-                                aCtrl.type = (int)P2AEnums.ControllerType.ARTCC;
+                                aCtrl.type = (int)P2AEnums.ATCCtlrType.Center;
                                 bsARTCCCtlrs.Add(aCtrl);
                                 cMarker = new GMapTextRectangle(AS.CenterPoint.GMapPos, aCtrl.Name + "\r\n" + aCtrl.Frequency, SystemFonts.DialogFont, ARTCCTxtColor) { Tag = aCtrl  };
 

@@ -26,7 +26,7 @@ namespace A {
 			if (!string.IsNullOrEmpty(altimeter) && !(altimeter == ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(22573)))
 			{
 				string text = ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(10492);
-				if (P2ADataLinq.AppSettings.UnitsOfMeasure == P2ADataLinq.P2AEnums.AviationUnitOfMeasure.English)
+				if (P2ADataLinq.AppSettings.UnitsOfMeasure == P2ADataLinq.P2AEnums.InternationalUnitValue.English)
 				{
 					// Values of five or more characters are shown unchanged, as are short English
 					// values with no decimal point and a length other than two.

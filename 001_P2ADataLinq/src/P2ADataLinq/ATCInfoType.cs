@@ -17,6 +17,12 @@ namespace P2ADataLinq
         Taxiway,
         Waypoint,
         Weather,
+        CallSign,
+        Altimeter,
+        Squawk,
+        Navaid,
+        ATC,
+        Destination,
     }
 
 }

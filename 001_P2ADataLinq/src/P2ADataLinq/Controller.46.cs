@@ -211,7 +211,7 @@ namespace P2ADataLinq
                     // English units produce touch-and-go phrasing, and any other unit setting
                     // produces stop-and-go phrasing, whichever of the two intentions was
                     // requested.
-                    if (AppSettings.UnitsOfMeasure == P2AEnums.MeasurementUnits.English)
+                    if (AppSettings.UnitsOfMeasure == P2AEnums.InternationalUnitValue.English)
                     {
                         exchange.InitialPhrase += $"you are cleared for a touch and go landing runway {ATCMgr.AssignedRunway.SpokenName}.";
                         exchange.DisplayPhrase += $"you are cleared for a touch and go landing runway {ATCMgr.AssignedRunway.RwyName}.";
@@ -224,7 +224,7 @@ namespace P2ADataLinq
                     // The ClearToLand trigger is recorded in LongHandledTriggers for both
                     // touch-and-go and full-stop clearances.
                     DataMgr.FltStateMgr.LongHandledTriggers.Add("ClearToLand");
-                    if (AppSettings.UnitsOfMeasure == P2AEnums.MeasurementUnits.English)
+                    if (AppSettings.UnitsOfMeasure == P2AEnums.InternationalUnitValue.English)
                     {
                         exchange.ResponsePhrase = $"ok, cleared for a tough and go landing on runway {ATCMgr.AssignedRunway.SpokenName}";
                         exchange.DisplayResponsePhrase = $"ok, cleared for a touch and go landing on runway {ATCMgr.AssignedRunway.RwyName}";
@@ -242,7 +242,7 @@ namespace P2ADataLinq
                         exchange.InitialPhrase += $"{SpeechGenerator.SpokenWinds(Airport)}.";
                         exchange.DisplayPhrase += $"{SpeechGenerator.DisplayWinds(Airport)}.";
                     }
-                    if (AppSettings.UnitsOfMeasure == P2AEnums.MeasurementUnits.English)
+                    if (AppSettings.UnitsOfMeasure == P2AEnums.InternationalUnitValue.English)
                     {
                         exchange.InitialPhrase += $"luminarys are high and you are cleared for a full stop landing runway {ATCMgr.AssignedRunway.SpokenName}.";
                         exchange.DisplayPhrase += $"luminarys are high and you are cleared for a full stop landing runway {ATCMgr.AssignedRunway.RwyName}.";
@@ -253,7 +253,7 @@ namespace P2ADataLinq
                         exchange.DisplayPhrase += $"you are cleared to land runway {ATCMgr.AssignedRunway.RwyName}.";
                     }
                     DataMgr.FltStateMgr.LongHandledTriggers.Add("ClearToLand");
-                    if (AppSettings.UnitsOfMeasure == P2AEnums.MeasurementUnits.English)
+                    if (AppSettings.UnitsOfMeasure == P2AEnums.InternationalUnitValue.English)
                     {
                         exchange.ResponsePhrase = $"ok, cleared for a full stop on runway {ATCMgr.AssignedRunway.SpokenName} at your discretion";
                         exchange.DisplayResponsePhrase = $"ok, cleared for a full stop on runway {ATCMgr.AssignedRunway.RwyName} at your discretion";
@@ -277,7 +277,7 @@ namespace P2ADataLinq
                             exchange.InitialPhrase += $"{SpeechGenerator.SpokenWinds(Airport)}.";
                             exchange.DisplayPhrase += $"{SpeechGenerator.DisplayWinds(Airport)}.";
                         }
-                        if (AppSettings.UnitsOfMeasure == P2AEnums.MeasurementUnits.English)
+                        if (AppSettings.UnitsOfMeasure == P2AEnums.InternationalUnitValue.English)
                             SpeechHelper.InitiateClearToLand(ref exchange, Airport);
                         else
                         {

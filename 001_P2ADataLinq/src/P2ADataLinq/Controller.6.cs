@@ -315,7 +315,7 @@ namespace P2ADataLinq
                 }
                 else if (ControllerIsGround())
                 {
-                    if (DataMgr.GPSFltPlan != null && DataMgr.GPSFltPlan.Type == P2AEnums.FlightPlanType.IFR)
+                    if (DataMgr.GPSFltPlan != null && DataMgr.GPSFltPlan.Type == P2AEnums.FltPlanType.IFR)
                     {
                         var ctrAssigned = ATCMgr.AssignDepartureController(depApt);
                         // When no departure controller is available, a center controller is tried

@@ -356,7 +356,7 @@ namespace P2ADataLinq
                                     // airport.
                                     if (SI.GetSubject("informationRequested") == null
                                         || DataMgr.ATCFltPlan != null
-                                        && DataMgr.ATCFltPlan.State > P2AEnums.FlightPlanState.Closed
+                                        && DataMgr.ATCFltPlan.State > P2AEnums.FltPlanState.Closed
                                         && DataMgr.ATCFltPlan.DepartureAirport != null
                                         && ATC.Airport.IcaoCode != DataMgr.ATCFltPlan.DepartureAirport.IcaoCode
                                         && ATC.Airport.IcaoCode != DataMgr.ATCFltPlan.DestinationAirportICAO)

@@ -330,7 +330,7 @@ namespace P2ADataLinq
             // With an altitude constraint, the waypoint is reached by altitude; otherwise it is
             // reached by distance or by having passed it.
             if (_manualTerminationWpt.AltitudeConstraint !=
-                P2AEnums.themisAltitudeConstraints.NotPresent)
+                P2AEnums.AltitudeConstraint.None)
             {
                 if (Data.DataMgr.userAcft.IndicatedAltitude >=
                     _manualTerminationWpt.TargetAltitude)

@@ -62,6 +62,12 @@ namespace P2ADataLinq.P2AEnums
         Alt = 3,
         Test = 4,
         Ground = 5,
+        OFF = Off,
+        STBY = Standby,
+        ON = Active,
+        ALT = Alt,
+        TEST = Test,
+        GND = Ground,
     }
 
     /// <summary>
@@ -104,7 +110,10 @@ namespace P2ADataLinq.P2AEnums
         /// <summary>Radar</summary>
         Radar = 1,
         /// <summary>Satellite</summary>
-        Satellite
+        Satellite,
+        Nexrad,
+        NOWRAD,
+        NowCast,
     }
 
     /// <summary>WX display type</summary>
@@ -115,7 +124,12 @@ namespace P2ADataLinq.P2AEnums
         /// <summary>Static</summary>
         Static = 1,
         /// <summary>Sequence</summary>
-        Sequence
+        Sequence,
+        Chart,
+        MAP,
+        Visual,
+        SatelliteVis,
+        Dynamic,
     }
 
 }

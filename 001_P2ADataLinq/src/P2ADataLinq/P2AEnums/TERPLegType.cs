@@ -32,5 +32,6 @@ namespace P2ADataLinq.P2AEnums
         HF_HoldAtFixAfterOneFullCircuit = 20,
         HA_HoldAtFixAfterReachAnAltitude = 21,
         HM_HoldATFixToManualTermination = 22,
+        NonModelled,
     }
 }

@@ -35,7 +35,12 @@ namespace P2ADataLinq.Speech
         /// <summary>ATC publishes current information</summary>
         PublishInfo,
         /// <summary>ATC publishes a critical information</summary>
-        PublishCriticalInfo
+        PublishCriticalInfo,
+        AtcExchangeStarted,
+        PilotExchangeStarted,
+        PilotInfoExchangeStarted,
+        NextControllerMessage,
+        PhraseRejected,
     }
 
     /// <summary>
@@ -108,7 +113,8 @@ namespace P2ADataLinq.Speech
         /// <summary>SAPI voice</summary>
         SAPI = 0,
         /// <summary>Amazon Polly voice</summary>
-        Polly
+        Polly,
+        IBM,
     }
 
     /// <summary>

@@ -52,7 +52,11 @@ namespace P2ADataLinq.P2AEnums
         VFRPattern = 20,
         VFROverheadPattern = 21,
         Visual = 22,
-
+        VisualStraightIn,
+        LPV,
+        RNAVLPV,
+        None,
+        NotApplicable,
 	}
 
 
@@ -82,6 +86,16 @@ namespace P2ADataLinq.P2AEnums
 		viaAirway = 5,
 		viaVector = 6,
 		viaArcComplete = 7,
+		viaDct,
+		Direct,
+		DirectToFixFromFixToAlt,
+		Departure,
+		SID,
+		STAR,
+		Approach,
+		DCT,
+		Airway,
+		DME,
 	}
 
 	public enum RoutePhase
@@ -141,6 +155,27 @@ namespace P2ADataLinq.P2AEnums
         NavFix = 15,
         VFRPatternPoint = 16,
 		TOD = 17,
+		T_Bar_Start,
+		T_Bar_PT,
+		T_Bar_End,
+		iTOD,
+		FAWP,
+		TOC,
+		Parking,
+		StepDown_Fix,
+		Named_Fix,
+		MISC,
+		DirToFix,
+		RwyTransition,
+		SegmentBreak,
+		Turnpoint,
+		Anchor,
+		Candidate,
+		SID,
+		OutermarkerWithElevation,
+		FIX,
+		User,
+		PublishedHoldFix,
 	}
 
 	public enum ProcSegmentType
@@ -189,6 +224,8 @@ namespace P2ADataLinq.P2AEnums
 		Both = 0,
 		Forward = 1,
 		Backward = 2,
+		Unknown,
+		Any,
 	}
 
 	public enum AirwayType
@@ -199,6 +236,19 @@ namespace P2ADataLinq.P2AEnums
 		Both = 3,
 		Terminal = 4,
 		Direct = 5,
+		Area_Nav,
+		User,
+		HighRoute,
+		LowRoute,
+		High,
+		Low,
+		AirwayHigh,
+		AirwayLow,
+		Intersection,
+		Procedure,
+		HighAlt,
+		LowAlt,
+		All,
 	}
 
 	public enum RouteSegmentType
@@ -241,6 +291,8 @@ namespace P2ADataLinq.P2AEnums
 		HF_HoldAtFixAfterOneFullCircuit = 20,
 		HA_HoldAtFixAfterReachAnAltitude = 21,
 		HM_HoldATFixToManualTermination = 22,
+		F_CA,
+		FA_HeadingToAltitude,
 	}
 
 	/// <summary>
@@ -271,12 +323,27 @@ namespace P2ADataLinq.P2AEnums
 		InFlight = 5,
 		Closed = 6,
         ReadbackErrors = 7,
+        Unfiled,
+        orig,
+        Changed,
+        VALIDATED,
+        FILED,
+        UX_BUILD,
+        INVALID,
+        Active,
+        NA,
+        Unknown,
+        Planned,
+        NotLoadedChanged,
+        Modified,
     }
 
 	public enum FltPlanType
 	{
 		IFR = 0,
 		VFR = 1,
+		Ifr,
+		Airport2Airport,
 	}
 
     /// <summary>
@@ -340,6 +407,16 @@ namespace P2ADataLinq.P2AEnums
         Stopped,
 
         Any,
+        ClearedToStop,
+        Cruise,
+        Enroute,
+        InTraffic,
+        Taxi,
+        Parked,
+        AtGate,
+        Departed,
+        Unknown,
+        GroundParked,
     }
 
     public enum VFRPatternPosition
@@ -415,6 +492,23 @@ namespace P2ADataLinq.P2AEnums
 		DestinationAirport = 8,
 		Airway = 9,
 		Vector = 10,
+		Direct,
+		SID_Trans,
+		SIDEnrouteTransition,
+		STAR_Trans,
+		STAREnrouteTransition,
+		HOLD,
+		Origin,
+		DirectorOrVector,
+		ArrivalEntryPoint,
+		MainRoute,
+		SidOrStar,
+		ArrAirport,
+		DepAirport,
+		Enroute,
+		Approach,
+		DepTransition,
+		AirUnknown,
 	}
 
 	public enum AltitudeType
@@ -457,6 +551,14 @@ namespace P2ADataLinq.P2AEnums
 		ATC_AboveAltitude = 6,
 		ATC_BelowAltitude = 7,
 		ATC_BetweenAlt1AndAlt2 = 8,
+		None = 0,
+		none = 0,
+		at = 1,
+		atOrAbove = 2,
+		atOrBelow = 3,
+		between = 4,
+		unknown = 14,
+		computed = 15,
 	}
 
 	public enum SpeedConstraint
@@ -479,6 +581,8 @@ namespace P2ADataLinq.P2AEnums
 		Runway = 9,
 		Airport = 10,
 		Localizer = 11,
+		ConsolidatedNDB,
+		FAPt,
 	}
 
 	public enum NavAidType
@@ -500,6 +604,7 @@ namespace P2ADataLinq.P2AEnums
 		VOR = 2,
 		NDB = 3,
 		ADF = 4,
+		DME,
 	}
 
 	public enum VORType
@@ -540,6 +645,7 @@ namespace P2ADataLinq.P2AEnums
 		Shortest = 0,
 		Left = 1,
 		Right = 2,
+		Unknown,
 	}
 
 	public enum VectoringMode
@@ -577,6 +683,7 @@ namespace P2ADataLinq.P2AEnums
 		BKN = 4,
 		OVC = 5,
 		CAVOK = 6,
+		SKY_CLEAR,
 	}
 
     /// <summary>
@@ -635,7 +742,12 @@ namespace P2ADataLinq.P2AEnums
         Warning_Area = 62,
 
         ADIZ = 63,
-        ARTCC =64
+        ARTCC =64,
+        Unknown,
+        ClassB,
+        ClassC,
+        ClassD,
+        ClassE,
     }
 
 	public enum AircraftType
@@ -648,6 +760,7 @@ namespace P2ADataLinq.P2AEnums
         Commuter = 5,
 		Airliner = 6,
 		Helicopter = 7,
+		GA_Piston_FixedGear,
 	}
 
 	public enum EngineType
@@ -749,6 +862,9 @@ namespace P2ADataLinq.P2AEnums
 		Closed = 5,
 		Vehicle = 6,
 		Parking2 = 7,
+		PushBack,
+		Taxiway,
+		Normal,
 	}
 
 	public enum TaxiPointType
@@ -761,6 +877,27 @@ namespace P2ADataLinq.P2AEnums
 		Parking = 5,
 		Hold_Short_No_Draw = 6,
 		ILS_Hold_Short_No_Draw = 7,
+		RunwayHoldingExit,
+		Intersection,
+		RunwayHoldingShortOpen,
+		HoldingShort,
+		Runway,
+		Closed,
+		HoldShort,
+		ILSHoldShort,
+		HoldShortLine,
+		ILSHoldShortCritical,
+		HoldShortCritical,
+		MarkingHoldShortLine,
+		MarkingILSHoldShortLine,
+		ConcealedTaxiway,
+		HoldPoint,
+		RunwayExit,
+		RunwayHoldingPosition,
+		GateOrRampEdge,
+		Reverse,
+		ILS_Cat_III_Hold_Short,
+		FillerTaxiPoint,
 	}
 
 	public enum ParkingAreaType
@@ -804,6 +941,9 @@ namespace P2ADataLinq.P2AEnums
 		ExtFinal = 1,
 		TurnToFinal = 2,
 		TurnToBase = 3,
+		IAF,
+		WAF,
+		FAF,
 	}
 
 	public enum FuelAvailability
@@ -821,6 +961,14 @@ namespace P2ADataLinq.P2AEnums
 		Controlled = 2,
 		HardSurface = 3,
 		All = 4,
+		ILSAirports = 1,
+		ControlledAirports = 2,
+		HardAirports = 3,
+		SoftAirports = 4,
+		Class_B_C_or_D = 5,
+		Class_E,
+		Class_G,
+		Heliport,
 	}
 
 	public enum MapZIndex
@@ -844,6 +992,9 @@ namespace P2ADataLinq.P2AEnums
         Nav2 = 1,
         GPS1 = 2,
         GPS2 = 3,
+        NAV1 = 0,
+        NAV2 = 1,
+        GPS = 2,
     }
 
     public enum AutoPilotSource
@@ -867,7 +1018,17 @@ namespace P2ADataLinq.P2AEnums
         Top,
         Bottom,
         Left,
-        Right
+        Right,
+        BottomMiddle,
+        BottomToMiddle,
+        CENTER,
+        BottomLeft,
+        FromBottom,
+        FromTop,
+        RIGHT,
+        BOTTOM,
+        LEFT,
+        RightFixed,
     }
 
     /// <summary>
@@ -895,7 +1056,10 @@ namespace P2ADataLinq.P2AEnums
         None,
         GA,
         Airline,
-        Military
+        Military,
+        CommercialFlight,
+        GeneralAviation,
+        TailNumber,
     }
 
     /// <summary>
@@ -990,7 +1154,15 @@ namespace P2ADataLinq.P2AEnums
         StartedGoAround,
 
         CancelledIFR,
-        CancelledFlightFollowing
+        CancelledFlightFollowing,
+        WhileOffApproachHeading,
+        TakeOffEnRoute,
+        AircraftCrossedRunway,
+        HoldingShortOfRunway,
+        TouchAndGoEnRoute,
+        ReachedArrivalRadius,
+        ReachedLastClimbAltitude,
+        AircraftOnGroundArrivalAirport,
     }
 
     /// <summary>
@@ -1047,6 +1219,10 @@ namespace P2ADataLinq.P2AEnums
         US,
         MetricFt,
         Metric,
+        English,
+        USA,
+        MetricFeet,
+        International,
     }
 
     /// <summary>
@@ -1211,7 +1387,8 @@ namespace P2ADataLinq.P2AEnums
         Information,
         Readback,
         Report,
-        Request
+        Request,
+        VFRPositionReport,
     }
 
     /// <summary>
@@ -1322,7 +1499,29 @@ namespace P2ADataLinq.P2AEnums
         Info_FIS,
         Twr_FSS,
         Guard,
-        None
+        None,
+        Radar_App,
+        RCO,
+        CPT,
+        Delivery,
+        CD,
+        DEP,
+        DC,
+        TML,
+        TRACON,
+        APP,
+        Arrival,
+        Info,
+        Multicom,
+        FSSAndTower,
+        Radar,
+        RadarAndApproach,
+        RadarAndDeparture,
+        Combined,
+        ATCFacility,
+        NoController,
+        TWR,
+        Unicom,
     }
 
     public enum ATCEquivalentCtlrType
@@ -1387,5 +1586,6 @@ namespace P2ADataLinq.P2AEnums
         RequestedRunwayChanged,
         RequestedSTARChanged,
         RequestedApproachChanged,
+        ControllerChanged,
     }
 }

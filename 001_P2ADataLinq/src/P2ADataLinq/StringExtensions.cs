@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 
 namespace P2ADataLinq
 {
-  internal static class StringExtensions
+  public static class StringExtensions
   {
     /// <summary>
     /// Example: "NEW-york/city" gives "New York City"; hyphens and slashes become spaces and
@@ -400,6 +400,42 @@ namespace P2ADataLinq
         pos = s.IndexOf(oldValue, pos, stringComparison);
       }
       return s; // all occurrences are replaced or no occurrences found
+    }
+
+    /// <summary>Position of the first occurrence of any of the terms (case-insensitive), or -1.</summary>
+    public static int IndexOfAny(this string InputStr, List<string> SearchTerms)
+    {
+      string term = FirstMatch(InputStr, SearchTerms);
+      return term.Length == 0 ? -1 : InputStr.IndexOf(term, StringComparison.OrdinalIgnoreCase);
+    }
+
+    /// <summary>The term that occurs first in the string (case-insensitive), or "".</summary>
+    public static string FirstMatch(this string InputStr, List<string> SearchTerms)
+    {
+      if (string.IsNullOrEmpty(InputStr) || SearchTerms == null) return "";
+      return SearchTerms.Where(t => !string.IsNullOrEmpty(t) && InputStr.IndexOf(t, StringComparison.OrdinalIgnoreCase) > -1)
+        .OrderBy(t => InputStr.IndexOf(t, StringComparison.OrdinalIgnoreCase)).FirstOrDefault() ?? "";
+    }
+
+    /// <summary>
+    /// True when one of the words occurs in the string; with wholeWord only as a whole word,
+    /// so "ar" is found in "lake ar" but not in "harbor".
+    /// </summary>
+    public static bool ContainsWord(this string InputStr, List<string> Words, bool wholeWord = false)
+    {
+      if (string.IsNullOrEmpty(InputStr) || Words == null) return false;
+      return Words.Any(w => wholeWord
+        ? Regex.IsMatch(InputStr, @"\b" + Regex.Escape(w) + @"\b", RegexOptions.IgnoreCase)
+        : InputStr.IndexOf(w, StringComparison.OrdinalIgnoreCase) > -1);
+    }
+
+    /// <summary>Removes each of the words where it stands as a whole word, and the extra spaces.</summary>
+    public static string StripWords(this string InputStr, List<string> Words)
+    {
+      if (string.IsNullOrEmpty(InputStr) || Words == null) return InputStr;
+      foreach (string w in Words)
+        InputStr = Regex.Replace(InputStr, @"\b" + Regex.Escape(w) + @"\b", "", RegexOptions.IgnoreCase);
+      return InputStr.RemoveDuplicateSpaces();
     }
 
   }
