@@ -16,6 +16,8 @@ namespace FSUIPC
 
         public static void Open() => throw new IOException("No flight simulator is running to connect to.");
 
+        public static void Close() { }
+
         public static void Process(string dataGroupName) => throw NotOpen();
 
         internal static Exception NotOpen() => new InvalidOperationException("The connection to the simulator is not open.");

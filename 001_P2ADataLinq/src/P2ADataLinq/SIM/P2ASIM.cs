@@ -63,6 +63,7 @@ namespace P2ADataLinq
         public static async Task<bool> Connect()
         {
             if (IsConnected) return true;
+            xpConnect?.Dispose();
             try
             {
                 var xp = new XPlaneConnector(XPlaneIPAddress, XPlaneUDPPort);
@@ -103,6 +104,7 @@ namespace P2ADataLinq
             IsConnected = false;
             radioStack.Disconnect();
             xpConnect?.Dispose();
+            if (FSUIPCConnection.IsOpen) FSUIPCConnection.Close();
         }
 
         /// <summary>Connected while X-Plane answered within the last five seconds, or FSUIPC is open.</summary>
