@@ -25,8 +25,8 @@ public class SimConnectionTests : IDisposable
 
     public SimConnectionTests()
     {
-        P2ASIM.XPlaneIPAddress = "127.0.0.1";
-        P2ASIM.XPlaneUDPPort = xplane.Port;
+        AppSettings.XPlaneIPAddress = "127.0.0.1";
+        AppSettings.XPlaneUDPPort = xplane.Port;
     }
 
     public void Dispose()

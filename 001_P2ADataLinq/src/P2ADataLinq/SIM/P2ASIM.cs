@@ -14,13 +14,6 @@ namespace P2ADataLinq
     {
         private static readonly NLog.Logger logger = NLog.LogManager.GetCurrentClassLogger();
 
-        /// <summary>
-        /// Where X-Plane listens. Stands in for AppSettings.XPlaneIPAddress/XPlaneUDPPort until those
-        /// settings are in the build.
-        /// </summary>
-        public static string XPlaneIPAddress = "127.0.0.1";
-        public static int XPlaneUDPPort = 49000;
-
         /// <summary>The user aircraft's datarefs followed while connected to X-Plane.</summary>
         public static readonly string[] AcftDataRefs =
         {
@@ -66,7 +59,7 @@ namespace P2ADataLinq
             xpConnect?.Dispose();
             try
             {
-                var xp = new XPlaneConnector(XPlaneIPAddress, XPlaneUDPPort);
+                var xp = new XPlaneConnector(AppSettings.XPlaneIPAddress, AppSettings.XPlaneUDPPort);
                 xpConnect = xp;
                 foreach (var dr in AcftDataRefs)
                 {
@@ -86,7 +79,7 @@ namespace P2ADataLinq
                     IsConnected = true;
                     return true;
                 }
-                logger.Info("X-Plane does not answer at " + XPlaneIPAddress + ":" + XPlaneUDPPort);
+                logger.Info("X-Plane does not answer at " + AppSettings.XPlaneIPAddress + ":" + AppSettings.XPlaneUDPPort);
                 Disconnect();
 
                 FSUIPCConnection.Open();
