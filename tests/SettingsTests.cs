@@ -4,6 +4,7 @@ using P2ADataLinq;
 using P2ADataLinq.P2AEnums;
 using Xunit;
 
+[Collection("AppSettings")]   // shares the static AppSettings with other classes of this collection
 public class SettingsTests
 {
     [Fact]

@@ -8,7 +8,9 @@ using P2ADataLinq.P2AEnums;
 using P2ADataLinq.SIM.XPConnect;
 using Xunit;
 
-// P2ASIM is static: its tests stay in this one class, which xunit runs one at a time.
+// P2ASIM is static: its tests stay in this one class, which xunit runs one at a time; the
+// collection keeps other users of the static AppSettings from running alongside.
+[Collection("AppSettings")]
 public class SimConnectionTests : IDisposable
 {
     private const string Lat = "sim/flightmodel/position/latitude", Hdg = "sim/flightmodel/position/mag_psi",
