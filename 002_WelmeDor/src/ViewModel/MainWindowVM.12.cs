@@ -5,6 +5,7 @@ using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -18,155 +19,139 @@ namespace WelmeDor.ViewModel
   public partial class MainWindowVM : VMBase
   {
     private delegate void AddConversationTextInvoker(string txt, Color Color);
-    private partial struct cm : IAsyncStateMachine
+    /// <summary>
+    /// Start-up, run by MainWindow.LoadData on its worker thread once DataMgr is initialised.
+    /// </summary>
+    internal async Task Init(MainWindow window)
     {
-      void IAsyncStateMachine.MoveNext()
+      MainWindowVM vm = this;
+      try
       {
-        MainWindowVM vm = aie;
+        DataMgr.P2AVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString() + "_EarlyAccess" + "  0.2.7";
+        MainWindowVM.InitLogging();
+        MainWindowVM.Log.Info("Program Started Pilot 2 ATC (P2A) - version " + DataMgr.P2AVersion + "  " + DateTime.Now.ToString(), "Logger");
+        // The cycle file is found relative to the executable's folder, not the working
+        // directory.
+        string cycle = Helper.GetAIRACCycleFromJSONFile(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\Data\\" + "P2AV3cycle.json");
+        MainWindowVM.Log.Info("AIRAC Cycle: " + cycle);
+        MainWindow mainWindow = window;
+        MainWindowVM.mnWindow = mainWindow;
+        MainWindowVM.mainMap = window.MainMap;
         try
         {
-          try
+          // Invoke blocks until the delegate has run on the UI thread, so the weather overlays
+          // and the Topmost state are in place before the rest of startup goes on.
+          Application.Current.Dispatcher.Invoke(() =>
           {
-            DataMgr.P2AVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString() + "_EarlyAccess" + "  0.2.7";
-            MainWindowVM.InitLogging();
-            MainWindowVM.Log.Info("Program Started Pilot 2 ATC (P2A) - version " + DataMgr.P2AVersion + "  " + DateTime.Now.ToString(), "Logger");
-            // The cycle file is found relative to the executable's folder, not the working
-            // directory.
-            string cycle = Helper.GetAIRACCycleFromJSONFile(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\Data\\" + "P2AV3cycle.json");
-            MainWindowVM.Log.Info("AIRAC Cycle: " + cycle);
-            MainWindow mainWindow = window;
-            MainWindowVM.mnWindow = mainWindow;
-            MainWindowVM.mainMap = window.MainMap;
-            try
+            vm.InitWxOverlays();
+            if (AppSettings.MainWindowOnTop)
             {
-              // Invoke blocks until the delegate has run on the UI thread, so the weather overlays
-              // and the Topmost state are in place before the rest of startup goes on.
-              Application.Current.Dispatcher.Invoke(() =>
-              {
-                vm.InitWxOverlays();
-                if (AppSettings.MainWindowOnTop)
-                {
-                  MainWindowVM.mnWindow.Topmost = true;
-                }
-                else
-                {
-                  MainWindowVM.mnWindow.Topmost = false;
-                }
-                vm.DisplayStaticATCInfos(new List<ATCInfo>());
-              });
-              // The flight state panel stays hidden at startup.
-              Application.Current.Dispatcher.Invoke(() => { MainWindowVM.mnWindow.panelFltState.Visibility = Visibility.Hidden; });
-            }
-            catch (Exception ex)
-            {
-              ex.ToString();
-            }
-            Grid gridMain = window.gridMain;
-            vm.gridMain = gridMain;
-            AppSettings.PropertyChanged += vm.onAppSettingsPropertyChanged;
-            // The old conversation log is archived only when logging is enabled, a file name is
-            // set and clearing on startup is requested.
-            if (AppSettings.ConversationTextFileEnabled == true && !string.IsNullOrEmpty(AppSettings.ConversationTextFileName) && AppSettings.ClearConversationTextFileOnStartup == true)
-            {
-              if (File.Exists(AppSettings.ConversationTextFileName))
-              {
-                string path = Path.GetDirectoryName(AppSettings.ConversationTextFileName);
-                using (StreamReader sr = new StreamReader(AppSettings.ConversationTextFileName))
-                {
-                  // With append set to false, the archive is overwritten, so only the log from the
-                  // previous session is kept.
-                  using (StreamWriter sw = new StreamWriter(path + "\\" + "ConverastionTextPrev.txt", false))
-                  {
-                    sw.Write(sr.ReadToEnd());
-                  }//using sw
-                }//using sr
-                // The reader and writer are already closed at this point, so the delete does not
-                // run into a file that is still open.
-                File.Delete(AppSettings.ConversationTextFileName);
-                // The file is recreated with a separator banner so that new entries start after a
-                // visible marker.
-                StreamWriter file = File.AppendText(AppSettings.ConversationTextFileName);
-                file.WriteLine("**************************************************************");
-                file.WriteLine("**************************************************************");
-                file.WriteLine("**************************************************************");
-                file.WriteLine("");
-                file.Dispose();
-              }//file exists
-            }
-            vm.overlayUserAcft = new MapOverlay(MainWindowVM.mainMap, "overlayUserAcft");
-            vm.overlayFltPlanRoute = new MapOverlay(MainWindowVM.mainMap, "overlayFltPlanRoute");
-            vm.overlayActiveAppr = new MapOverlay(MainWindowVM.mainMap, "overlayActiveAppr");
-            vm.overlayTaxiRoute = new MapOverlay(MainWindowVM.mainMap, "overlayTaxiRoute");
-            vm.overlayAIAirborne = new MapOverlay(MainWindowVM.mainMap, "overlayAIAirborne");
-            vm.overlayAIGround = new MapOverlay(MainWindowVM.mainMap, "overlayAIGround");
-            vm.overlayApproach = new MapOverlay(MainWindowVM.mainMap, "overlayApproach");
-            vm.overlayVOR = new MapOverlay(MainWindowVM.mainMap, "overlayVOR");
-            vm.overlayNDB = new MapOverlay(MainWindowVM.mainMap, "overlayNDB");
-            vm.overlayNavFix = new MapOverlay(MainWindowVM.mainMap, "overlayNavFix");
-            vm.overlayApt = new MapOverlay(MainWindowVM.mainMap, "overlayApt");
-            vm.overlayAirspaces = new MapOverlay(MainWindowVM.mainMap, "overlayAirspaces");
-            vm.overlayHiAirways = new MapOverlay(MainWindowVM.mainMap, "overlayHiAirways");
-            vm.overlayLoAirways = new MapOverlay(MainWindowVM.mainMap, "overlayLoAirways");
-            DataMgr.AITrafficMgr.P2A_PropertyChanged += vm.OnAITrafficPropertyChanged;
-            // Keyboard hotkeys and joystick buttons share one connect handler.
-            SIMMgr.HotKeyMgr.SIMConnectKeyPressed += vm.onSIMConnectBtnPressed;
-            SIMMgr.JoyStickMgr.SIMConnectButtonPressed += vm.onSIMConnectBtnPressed;
-            MainWindowVM.Log.Info("Pilot2ATC® starting initialization.", "MainWindowVM");
-            if (CultureInfo.CurrentCulture != null)
-            {
-              MainWindowVM.Log.Info("NumberDecimalSeparator: ", CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+              MainWindowVM.mnWindow.Topmost = true;
             }
             else
             {
-              MainWindowVM.Log.Error("CultureInfo.CurrentCulture is null.");
+              MainWindowVM.mnWindow.Topmost = false;
             }
-            vm.radioStack = P2ASIM.radioStack;
-            DataMgr.WxMgr.Start();
-            FltPlanVM.map = MainWindowVM.mainMap;
-            // The flight plan view reuses the route and approach overlays, so they must already
-            // exist here.
-            FltPlanVM.overlayFltPlan = vm.overlayFltPlanRoute;
-            FltPlanVM.overlayAppr = vm.overlayActiveAppr;
-            FltPlanVM.routeZIndex = vm.routeZIndex;
-            FltPlanVM.defaultMissedApprColor = Colors.Red;
-            FltPlanVM.fltPlanPanel = MainWindowVM.mnWindow.fltPlanPanel;
-            FltPlanVM.mainWindowVM = vm;
-            // These notifications refresh bindings that were evaluated before setup had finished.
-            vm.RaisePropertyChanged("CurrentAcftProfile");
-            vm.RaisePropertyChanged("UserAcftImageName");
-            vm.RaisePropertyChanged("ConnectBtnText");
-            vm.RaisePropertyChanged("ConnectBtnImage");
-            vm.RaisePropertyChanged("ConnectBtnForecolor");
-            vm.RaisePropertyChanged("UseAdvancedPilotInteractions");
-            AppSettings.onAircraftProfileChanged(null);
-            DataMgr.userAcft.PropertyChanged += vm.onUserAcftPropertyChanged;
-            SoundMgr.Init();
-            ComChannelMgr.Init();
-            // The main grid is enabled last, so the user can act only after setup has finished; if
-            // anything above throws, the grid is never enabled here.
-            Application.Current.Dispatcher.Invoke(() => { MainWindowVM.mnWindow.gridMain.IsEnabled = true; });
-          }
-          catch (Exception ex)
-          {
-            // Errors in setup are shown and logged here, and the task still completes normally;
-            // the outer handler only sees exceptions thrown while reporting.
-            MessageBox.Show(ex.ToString(), "MainWindowVM.Init Error");
-            MainWindowVM.Log.Error("MainWindowVM.Init Error: \n" + ex.ToString());
-          }
+            vm.DisplayStaticATCInfos(new List<ATCInfo>());
+          });
+          // The flight state panel stays hidden at startup.
+          Application.Current.Dispatcher.Invoke(() => { MainWindowVM.mnWindow.panelFltState.Visibility = Visibility.Hidden; });
         }
-        catch (Exception exception)
+        catch (Exception ex)
         {
-          aic = -2;
-          aid.SetException(exception);
-          return;
+          ex.ToString();
         }
-        aic = -2;
-        aid.SetResult();
+        Grid gridMain = window.gridMain;
+        vm.gridMain = gridMain;
+        AppSettings.PropertyChanged += vm.onAppSettingsPropertyChanged;
+        // The old conversation log is archived only when logging is enabled, a file name is
+        // set and clearing on startup is requested.
+        if (AppSettings.ConversationTextFileEnabled == true && !string.IsNullOrEmpty(AppSettings.ConversationTextFileName) && AppSettings.ClearConversationTextFileOnStartup == true)
+        {
+          if (File.Exists(AppSettings.ConversationTextFileName))
+          {
+            string path = Path.GetDirectoryName(AppSettings.ConversationTextFileName);
+            using (StreamReader sr = new StreamReader(AppSettings.ConversationTextFileName))
+            {
+              // With append set to false, the archive is overwritten, so only the log from the
+              // previous session is kept.
+              using (StreamWriter sw = new StreamWriter(path + "\\" + "ConverastionTextPrev.txt", false))
+              {
+                sw.Write(sr.ReadToEnd());
+              }//using sw
+            }//using sr
+            // The reader and writer are already closed at this point, so the delete does not
+            // run into a file that is still open.
+            File.Delete(AppSettings.ConversationTextFileName);
+            // The file is recreated with a separator banner so that new entries start after a
+            // visible marker.
+            StreamWriter file = File.AppendText(AppSettings.ConversationTextFileName);
+            file.WriteLine("**************************************************************");
+            file.WriteLine("**************************************************************");
+            file.WriteLine("**************************************************************");
+            file.WriteLine("");
+            file.Dispose();
+          }//file exists
+        }
+        vm.overlayUserAcft = new MapOverlay(MainWindowVM.mainMap, "overlayUserAcft");
+        vm.overlayFltPlanRoute = new MapOverlay(MainWindowVM.mainMap, "overlayFltPlanRoute");
+        vm.overlayActiveAppr = new MapOverlay(MainWindowVM.mainMap, "overlayActiveAppr");
+        vm.overlayTaxiRoute = new MapOverlay(MainWindowVM.mainMap, "overlayTaxiRoute");
+        vm.overlayAIAirborne = new MapOverlay(MainWindowVM.mainMap, "overlayAIAirborne");
+        vm.overlayAIGround = new MapOverlay(MainWindowVM.mainMap, "overlayAIGround");
+        vm.overlayApproach = new MapOverlay(MainWindowVM.mainMap, "overlayApproach");
+        vm.overlayVOR = new MapOverlay(MainWindowVM.mainMap, "overlayVOR");
+        vm.overlayNDB = new MapOverlay(MainWindowVM.mainMap, "overlayNDB");
+        vm.overlayNavFix = new MapOverlay(MainWindowVM.mainMap, "overlayNavFix");
+        vm.overlayApt = new MapOverlay(MainWindowVM.mainMap, "overlayApt");
+        vm.overlayAirspaces = new MapOverlay(MainWindowVM.mainMap, "overlayAirspaces");
+        vm.overlayHiAirways = new MapOverlay(MainWindowVM.mainMap, "overlayHiAirways");
+        vm.overlayLoAirways = new MapOverlay(MainWindowVM.mainMap, "overlayLoAirways");
+        DataMgr.AITrafficMgr.P2A_PropertyChanged += vm.OnAITrafficPropertyChanged;
+        // Keyboard hotkeys and joystick buttons share one connect handler.
+        SIMMgr.HotKeyMgr.SIMConnectKeyPressed += vm.onSIMConnectBtnPressed;
+        SIMMgr.JoyStickMgr.SIMConnectButtonPressed += vm.onSIMConnectBtnPressed;
+        MainWindowVM.Log.Info("Pilot2ATC® starting initialization.", "MainWindowVM");
+        if (CultureInfo.CurrentCulture != null)
+        {
+          MainWindowVM.Log.Info("NumberDecimalSeparator: ", CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+        }
+        else
+        {
+          MainWindowVM.Log.Error("CultureInfo.CurrentCulture is null.");
+        }
+        vm.radioStack = P2ASIM.radioStack;
+        DataMgr.WxMgr.Start();
+        FltPlanVM.map = MainWindowVM.mainMap;
+        // The flight plan view reuses the route and approach overlays, so they must already
+        // exist here.
+        FltPlanVM.overlayFltPlan = vm.overlayFltPlanRoute;
+        FltPlanVM.overlayAppr = vm.overlayActiveAppr;
+        FltPlanVM.routeZIndex = vm.routeZIndex;
+        FltPlanVM.defaultMissedApprColor = Colors.Red;
+        FltPlanVM.fltPlanPanel = MainWindowVM.mnWindow.fltPlanPanel;
+        FltPlanVM.mainWindowVM = vm;
+        // These notifications refresh bindings that were evaluated before setup had finished.
+        vm.RaisePropertyChanged("CurrentAcftProfile");
+        vm.RaisePropertyChanged("UserAcftImageName");
+        vm.RaisePropertyChanged("ConnectBtnText");
+        vm.RaisePropertyChanged("ConnectBtnImage");
+        vm.RaisePropertyChanged("ConnectBtnForecolor");
+        vm.RaisePropertyChanged("UseAdvancedPilotInteractions");
+        AppSettings.onAircraftProfileChanged(null);
+        DataMgr.userAcft.PropertyChanged += vm.onUserAcftPropertyChanged;
+        SoundMgr.Init();
+        ComChannelMgr.Init();
+        // The main grid is enabled last, so the user can act only after setup has finished; if
+        // anything above throws, the grid is never enabled here.
+        Application.Current.Dispatcher.Invoke(() => { MainWindowVM.mnWindow.gridMain.IsEnabled = true; });
       }
-      [DebuggerHidden]
-      void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
+      catch (Exception ex)
       {
-        aid.SetStateMachine(stateMachine);
+        // Errors in setup are shown and logged here, and the task still completes normally;
+        // the outer handler only sees exceptions thrown while reporting.
+        MessageBox.Show(ex.ToString(), "MainWindowVM.Init Error");
+        MainWindowVM.Log.Error("MainWindowVM.Init Error: \n" + ex.ToString());
       }
     }
   }

@@ -210,6 +210,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("DisconnectingFromSIM");
             }
         }
+        bool _DisconnectingFromSIM;
         /// <summary>
         /// DisconnectingFromSIM is set before the synchronous dispatcher call and cleared after it.
         /// Any IsConnected notification raised during DisconnectFromSIM therefore returns here

@@ -276,7 +276,7 @@ namespace WelmeDor.ViewModel
         {
             get
             {
-                return yd;
+                return _ATCInteractions;
             }
             set
             {
@@ -288,7 +288,7 @@ namespace WelmeDor.ViewModel
                     return;
                 }
 
-                yd = value;
+                _ATCInteractions = value;
                 this.RaisePropertyChanged("ATCInteractions");
             }
         }
@@ -532,6 +532,7 @@ namespace WelmeDor.ViewModel
                 this.RaisePropertyChanged("CurrentATCInteraction");
             }
         }
+        private ATCInteraction ye;
         #endregion
 
         /// <summary>

@@ -160,9 +160,9 @@ namespace WelmeDor.ViewModel {
         }
 
         public VMCommandT PlayChatterBtnPressedCommand {
-            get { return yf; }
+            get { return _PlayChatterBtnPressedCommand; }
             // The setter returns on an unchanged value so no redundant change notice is raised.
-            set { if (Equals(yf, value)) { return; } yf = value; RaisePropertyChanged("PlayChatterBtnPressedCommand"); }
+            set { if (Equals(_PlayChatterBtnPressedCommand, value)) { return; } _PlayChatterBtnPressedCommand = value; RaisePropertyChanged("PlayChatterBtnPressedCommand"); }
         }
         private void PlayChatterBtnIsPressed(object param) {
         }
@@ -198,12 +198,12 @@ namespace WelmeDor.ViewModel {
             }
         }
         public VMCommandT XMTBtnPressedCommand {
-            get { return yg; }
-            set { if (Equals(yg, value)) { return; } yg = value; RaisePropertyChanged("XMTBtnPressedCommand"); }
+            get { return _XMTBtnPressedCommand; }
+            set { if (Equals(_XMTBtnPressedCommand, value)) { return; } _XMTBtnPressedCommand = value; RaisePropertyChanged("XMTBtnPressedCommand"); }
         }
         public System.Windows.Controls.ClickMode XMTBtnClickMode {
-            get { return yh; }
-            set { if (yh == value) { return; } yh = value; RaisePropertyChanged("XMTBtnClickMode"); }
+            get { return _XMTBtnClickMode; }
+            set { if (_XMTBtnClickMode == value) { return; } _XMTBtnClickMode = value; RaisePropertyChanged("XMTBtnClickMode"); }
         }
         /// <summary>
         /// param true means pressed. Switching ClickMode to Release makes letting go fire the
@@ -283,10 +283,11 @@ namespace WelmeDor.ViewModel {
             get { return yi; }
             set { if (yi == value) { return; } yi = value; RaisePropertyChanged("ComMonitorIsChecked"); }
         }
+        private bool yi;
 
         public VMCommandT MonitorBtnPressedCommand {
-            get { return yj; }
-            set { if (Equals(yj, value)) { return; } yj = value; RaisePropertyChanged("MonitorBtnPressedCommand"); }
+            get { return _MonitorBtnPressedCommand; }
+            set { if (Equals(_MonitorBtnPressedCommand, value)) { return; } _MonitorBtnPressedCommand = value; RaisePropertyChanged("MonitorBtnPressedCommand"); }
         }
         /// <summary>
         /// param is ignored and the state is taken from ComMonitorIsChecked. When enabling, the sim

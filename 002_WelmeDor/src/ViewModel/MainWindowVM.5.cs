@@ -303,13 +303,13 @@ namespace WelmeDor.ViewModel
         {
             get
             {
-                return yk;
+                return _CenterOnRouteCommand;
             }
             set
             {
                 // Setting the same command again raises no PropertyChanged.
-                if (Equals(yk, value)) return;
-                yk = value;
+                if (Equals(_CenterOnRouteCommand, value)) return;
+                _CenterOnRouteCommand = value;
                 RaisePropertyChanged("CenterOnRouteCommand");
             }
         }
@@ -330,12 +330,12 @@ namespace WelmeDor.ViewModel
         {
             get
             {
-                return yl;
+                return _CenterOnAcftCommand;
             }
             set
             {
-                if (Equals(yl, value)) return;
-                yl = value;
+                if (Equals(_CenterOnAcftCommand, value)) return;
+                _CenterOnAcftCommand = value;
                 RaisePropertyChanged("CenterOnAcftCommand");
             }
         }
@@ -386,12 +386,12 @@ namespace WelmeDor.ViewModel
         {
             get
             {
-                return ym;
+                return _MapTrackUpCommand;
             }
             set
             {
-                if (Equals(ym, value)) return;
-                ym = value;
+                if (Equals(_MapTrackUpCommand, value)) return;
+                _MapTrackUpCommand = value;
                 RaisePropertyChanged("MapTrackUpCommand");
             }
         }
@@ -491,12 +491,12 @@ namespace WelmeDor.ViewModel
         {
             get
             {
-                return yn;
+                return _AirSpdLabelClickedCommand;
             }
             set
             {
-                if (Equals(yn, value)) return;
-                yn = value;
+                if (Equals(_AirSpdLabelClickedCommand, value)) return;
+                _AirSpdLabelClickedCommand = value;
                 RaisePropertyChanged("AirSpdLabelClickedCommand");
             }
         }
@@ -583,12 +583,12 @@ namespace WelmeDor.ViewModel
         {
             get
             {
-                return yo;
+                return _AltLabelClickedCommand;
             }
             set
             {
-                if (Equals(yo, value)) return;
-                yo = value;
+                if (Equals(_AltLabelClickedCommand, value)) return;
+                _AltLabelClickedCommand = value;
                 RaisePropertyChanged("AltLabelClickedCommand");
             }
         }
@@ -669,12 +669,12 @@ namespace WelmeDor.ViewModel
         {
             get
             {
-                return yp;
+                return _TimeLabelClickedCommand;
             }
             set
             {
-                if (Equals(yp, value)) return;
-                yp = value;
+                if (Equals(_TimeLabelClickedCommand, value)) return;
+                _TimeLabelClickedCommand = value;
                 RaisePropertyChanged("TimeLabelClickedCommand");
             }
         }
@@ -752,12 +752,12 @@ namespace WelmeDor.ViewModel
         {
             get
             {
-                return yq;
+                return _AltimeterLeftClickCommand;
             }
             set
             {
-                if (Equals(yq, value)) return;
-                yq = value;
+                if (Equals(_AltimeterLeftClickCommand, value)) return;
+                _AltimeterLeftClickCommand = value;
                 RaisePropertyChanged("AltimeterLeftClickCommand");
             }
         }
@@ -793,12 +793,12 @@ namespace WelmeDor.ViewModel
         {
             get
             {
-                return yr;
+                return _AltimeterRightClickCommand;
             }
             set
             {
-                if (Equals(yr, value)) return;
-                yr = value;
+                if (Equals(_AltimeterRightClickCommand, value)) return;
+                _AltimeterRightClickCommand = value;
                 RaisePropertyChanged("AltimeterRightClickCommand");
             }
         }
@@ -864,12 +864,12 @@ namespace WelmeDor.ViewModel
         {
             get
             {
-                return ys;
+                return _DistETEDisplayBtnClickedCommand;
             }
             set
             {
-                if (Equals(ys, value)) return;
-                ys = value;
+                if (Equals(_DistETEDisplayBtnClickedCommand, value)) return;
+                _DistETEDisplayBtnClickedCommand = value;
                 RaisePropertyChanged("DistETEDisplayBtnClickedCommand");
             }
         }

@@ -128,11 +128,11 @@ namespace WelmeDor.ViewModel
         /// </summary>
         public VMCommand AIAirTrafficVisibleCommand
         {
-            get { return yt; }
+            get { return _AIAirTrafficVisibleCommand; }
             set
             {
-                if (Equals(yt, value)) return;
-                yt = value;
+                if (Equals(_AIAirTrafficVisibleCommand, value)) return;
+                _AIAirTrafficVisibleCommand = value;
                 RaisePropertyChanged("AIAirTrafficVisibleCommand");
             }
         }
@@ -162,11 +162,11 @@ namespace WelmeDor.ViewModel
 
         public VMCommand AIGndTrafficVisibleCommand
         {
-            get { return yu; }
+            get { return _AIGndTrafficVisibleCommand; }
             set
             {
-                if (Equals(yu, value)) return;
-                yu = value;
+                if (Equals(_AIGndTrafficVisibleCommand, value)) return;
+                _AIGndTrafficVisibleCommand = value;
                 RaisePropertyChanged("AIGndTrafficVisibleCommand");
             }
         }
@@ -286,21 +286,21 @@ namespace WelmeDor.ViewModel
         #region ChartsClickedBtnClick
         public VMCommand ChartsClickedCommand
         {
-            get { return yv; }
+            get { return _ChartsClickedCommand; }
             set
             {
-                if (Equals(yv, value)) return;
-                yv = value;
+                if (Equals(_ChartsClickedCommand, value)) return;
+                _ChartsClickedCommand = value;
                 RaisePropertyChanged("ChartsClickedCommand");
             }
         }
         public VMCommand ChartsRightClickedCommand
         {
-            get { return yw; }
+            get { return _ChartsRightClickedCommand; }
             set
             {
-                if (Equals(yw, value)) return;
-                yw = value;
+                if (Equals(_ChartsRightClickedCommand, value)) return;
+                _ChartsRightClickedCommand = value;
                 RaisePropertyChanged("ChartsRightClickedCommand");
             }
         }
@@ -403,11 +403,11 @@ namespace WelmeDor.ViewModel
         #region EnrouteChartsClickedBtnClick
         public VMCommand EnrouteChartsClickedCommand
         {
-            get { return yx; }
+            get { return _EnrouteChartsClickedCommand; }
             set
             {
-                if (Equals(yx, value)) return;
-                yx = value;
+                if (Equals(_EnrouteChartsClickedCommand, value)) return;
+                _EnrouteChartsClickedCommand = value;
                 RaisePropertyChanged("EnrouteChartsClickedCommand");
             }
         }
@@ -454,11 +454,11 @@ namespace WelmeDor.ViewModel
         #region AutoPilotClicked
         public VMCommand AutoPilotCommand
         {
-            get { return yy; }
+            get { return _AutoPilotCommand; }
             set
             {
-                if (Equals(yy, value)) return;
-                yy = value;
+                if (Equals(_AutoPilotCommand, value)) return;
+                _AutoPilotCommand = value;
                 RaisePropertyChanged("AutoPilotCommand");
             }
         }
@@ -487,11 +487,11 @@ namespace WelmeDor.ViewModel
         #region SettingsBtnClicked
         public VMCommand SettingsBtnClickCommand
         {
-            get { return yz; }
+            get { return _SettingsBtnClickCommand; }
             set
             {
-                if (Equals(yz, value)) return;
-                yz = value;
+                if (Equals(_SettingsBtnClickCommand, value)) return;
+                _SettingsBtnClickCommand = value;
                 RaisePropertyChanged("SettingsBtnClickCommand");
             }
         }
@@ -553,11 +553,11 @@ namespace WelmeDor.ViewModel
         #region InfoBtnClicked
         public VMCommand InfoBtnClickedCommand
         {
-            get { return za; }
+            get { return _InfoBtnClickedCommand; }
             set
             {
-                if (Equals(za, value)) return;
-                za = value;
+                if (Equals(_InfoBtnClickedCommand, value)) return;
+                _InfoBtnClickedCommand = value;
                 RaisePropertyChanged("InfoBtnClickedCommand");
             }
         }

@@ -206,16 +206,16 @@ namespace WelmeDor.ViewModel
 
         public VMCommand ClearReadbackBtnClickedCommand
         {
-            get => zb;
+            get => _ClearReadbackBtnClickedCommand;
 
             set
             {
                 // Setting the same command again does nothing and raises no change notification.
                 // The other property setters below work the same way.
-                if (Equals(zb, value))
+                if (Equals(_ClearReadbackBtnClickedCommand, value))
                     return;
 
-                zb = value;
+                _ClearReadbackBtnClickedCommand = value;
                 RaisePropertyChanged(nameof(ClearReadbackBtnClickedCommand));
             }
         }
@@ -239,14 +239,14 @@ namespace WelmeDor.ViewModel
 
         public VMCommand AircraftProfileBtnClickCommand
         {
-            get => zc;
+            get => _AircraftProfileBtnClickCommand;
 
             set
             {
-                if (Equals(zc, value))
+                if (Equals(_AircraftProfileBtnClickCommand, value))
                     return;
 
-                zc = value;
+                _AircraftProfileBtnClickCommand = value;
                 RaisePropertyChanged(nameof(AircraftProfileBtnClickCommand));
             }
         }
@@ -316,14 +316,14 @@ namespace WelmeDor.ViewModel
 
         public VMCommand ShowHideMapCommand
         {
-            get => zd;
+            get => _ShowHideMapCommand;
 
             set
             {
-                if (Equals(zd, value))
+                if (Equals(_ShowHideMapCommand, value))
                     return;
 
-                zd = value;
+                _ShowHideMapCommand = value;
                 RaisePropertyChanged(nameof(ShowHideMapCommand));
             }
         }
@@ -382,14 +382,14 @@ namespace WelmeDor.ViewModel
 
         public string ShowHideMapBtnText
         {
-            get => ze;
+            get => _ShowHideMapText;
 
             set
             {
-                if (string.Equals(ze, value, StringComparison.Ordinal))
+                if (string.Equals(_ShowHideMapText, value, StringComparison.Ordinal))
                     return;
 
-                ze = value;
+                _ShowHideMapText = value;
                 RaisePropertyChanged(nameof(ShowHideMapBtnText));
             }
         }
@@ -403,14 +403,14 @@ namespace WelmeDor.ViewModel
 
         public VMCommand VMShowHideCommInteractionAreaCommand
         {
-            get => zf;
+            get => _VMShowHideCommInteractionAreaCommand;
 
             set
             {
-                if (Equals(zf, value))
+                if (Equals(_VMShowHideCommInteractionAreaCommand, value))
                     return;
 
-                zf = value;
+                _VMShowHideCommInteractionAreaCommand = value;
                 RaisePropertyChanged(nameof(VMShowHideCommInteractionAreaCommand));
             }
         }
@@ -449,14 +449,14 @@ namespace WelmeDor.ViewModel
 
         public string ShowHideCommInteractionBtnText
         {
-            get => zg;
+            get => _ShowHideCommInteractionText;
 
             set
             {
-                if (string.Equals(zg, value, StringComparison.Ordinal))
+                if (string.Equals(_ShowHideCommInteractionText, value, StringComparison.Ordinal))
                     return;
 
-                zg = value;
+                _ShowHideCommInteractionText = value;
                 RaisePropertyChanged(nameof(ShowHideCommInteractionBtnText));
             }
         }
@@ -471,14 +471,14 @@ namespace WelmeDor.ViewModel
 
         public VMCommand ShowHideCommAreaCommand
         {
-            get => zh;
+            get => _ShowHideCommAreaCommand;
 
             set
             {
-                if (Equals(zh, value))
+                if (Equals(_ShowHideCommAreaCommand, value))
                     return;
 
-                zh = value;
+                _ShowHideCommAreaCommand = value;
                 RaisePropertyChanged(nameof(ShowHideCommAreaCommand));
             }
         }
@@ -535,14 +535,14 @@ namespace WelmeDor.ViewModel
 
         public string ShowHideComsBtnText
         {
-            get => zi;
+            get => _ShowHideCommAreaText;
 
             set
             {
-                if (string.Equals(zi, value, StringComparison.Ordinal))
+                if (string.Equals(_ShowHideCommAreaText, value, StringComparison.Ordinal))
                     return;
 
-                zi = value;
+                _ShowHideCommAreaText = value;
                 RaisePropertyChanged(nameof(ShowHideComsBtnText));
             }
         }
@@ -557,14 +557,14 @@ namespace WelmeDor.ViewModel
 
         public VMCommand FreqBtnClickedCommand
         {
-            get => zj;
+            get => _FreqBtnClickedCommand;
 
             set
             {
-                if (Equals(zj, value))
+                if (Equals(_FreqBtnClickedCommand, value))
                     return;
 
-                zj = value;
+                _FreqBtnClickedCommand = value;
                 RaisePropertyChanged(nameof(FreqBtnClickedCommand));
             }
         }
@@ -579,14 +579,14 @@ namespace WelmeDor.ViewModel
 
         public VMCommand FreqBtn2ClickedCommand
         {
-            get => zk;
+            get => _FreqBtn2ClickedCommand;
 
             set
             {
-                if (Equals(zk, value))
+                if (Equals(_FreqBtn2ClickedCommand, value))
                     return;
 
-                zk = value;
+                _FreqBtn2ClickedCommand = value;
                 RaisePropertyChanged(nameof(FreqBtn2ClickedCommand));
             }
         }
@@ -732,14 +732,14 @@ namespace WelmeDor.ViewModel
 
         public VMCommandT ComNavXPDRBtnsClickedCommand
         {
-            get => zl;
+            get => _ComNavXPDRBtnsClickedCommand;
 
             set
             {
-                if (Equals(zl, value))
+                if (Equals(_ComNavXPDRBtnsClickedCommand, value))
                     return;
 
-                zl = value;
+                _ComNavXPDRBtnsClickedCommand = value;
                 RaisePropertyChanged(nameof(ComNavXPDRBtnsClickedCommand));
             }
         }

@@ -192,23 +192,23 @@ namespace WelmeDor.ViewModel
         }
         public VMCommandT IdentBtnPressedCommand
         {
-            get { return zm; }
+            get { return _IdentBtnPressedCommand; }
             set
             {
-                if (Equals(zm, value))
+                if (Equals(_IdentBtnPressedCommand, value))
                     return;
-                zm = value;
+                _IdentBtnPressedCommand = value;
                 RaisePropertyChanged("IdentBtnPressedCommand");
             }
         }
         public ClickMode IdentBtnClickMode
         {
-            get { return zn; }
+            get { return _IdentBtnClickMode; }
             set
             {
-                if (zn == value)
+                if (_IdentBtnClickMode == value)
                     return;
-                zn = value;
+                _IdentBtnClickMode = value;
                 RaisePropertyChanged("IdentBtnClickMode");
             }
         }
@@ -283,6 +283,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("XPDRIdentBtnForeground");
             }
         }
+        private Brush zo;
         private async void SquawkIdent(object sender, EventArgs args)
         {
             // Ident is passed to the active controller only in ON or ALT. In any other mode the
@@ -341,12 +342,12 @@ namespace WelmeDor.ViewModel
         }
         public VMCommandT MapDisplayCommand
         {
-            get { return zp; }
+            get { return _MapDisplayCommand; }
             set
             {
-                if (Equals(zp, value))
+                if (Equals(_MapDisplayCommand, value))
                     return;
-                zp = value;
+                _MapDisplayCommand = value;
                 RaisePropertyChanged("MapDisplayCommand");
             }
         }
@@ -383,14 +384,15 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("RightMouseMapPos");
             }
         }
+        private GeoPoint zq;
         public VMCommand MapAddDepAptCommand
         {
-            get { return zr; }
+            get { return _MapAddDepAptCommand; }
             set
             {
-                if (Equals(zr, value))
+                if (Equals(_MapAddDepAptCommand, value))
                     return;
-                zr = value;
+                _MapAddDepAptCommand = value;
                 RaisePropertyChanged("MapAddDepAptCommand");
             }
         }
@@ -405,12 +407,12 @@ namespace WelmeDor.ViewModel
 
         public VMCommand MapAddDestAptCommand
         {
-            get { return zs; }
+            get { return _MapAddDestAptCommand; }
             set
             {
-                if (Equals(zs, value))
+                if (Equals(_MapAddDestAptCommand, value))
                     return;
-                zs = value;
+                _MapAddDestAptCommand = value;
                 RaisePropertyChanged("MapAddDestAptCommand");
             }
         }
@@ -424,12 +426,12 @@ namespace WelmeDor.ViewModel
 
         public VMCommand MapAddUserDefinedWptCommand
         {
-            get { return zt; }
+            get { return _MapAddUserDefinedWptCommand; }
             set
             {
-                if (Equals(zt, value))
+                if (Equals(_MapAddUserDefinedWptCommand, value))
                     return;
-                zt = value;
+                _MapAddUserDefinedWptCommand = value;
                 RaisePropertyChanged("MapAddUserDefinedWptCommand");
             }
         }
@@ -484,14 +486,15 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("IsInfoModeOn");
             }
         }
+        private bool zu;
         public VMCommand TaxiDisplayCommand
         {
-            get { return zv; }
+            get { return _TaxiDisplayCommand; }
             set
             {
-                if (Equals(zv, value))
+                if (Equals(_TaxiDisplayCommand, value))
                     return;
-                zv = value;
+                _TaxiDisplayCommand = value;
                 RaisePropertyChanged("TaxiDisplayCommand");
             }
         }
@@ -506,6 +509,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("TaxiBtnIsChecked");
             }
         }
+        private bool zw;
         private void TaxiDisplay()
         {
             if (mnWindow.btnTaxiRte.IsChecked == true)
@@ -569,12 +573,12 @@ namespace WelmeDor.ViewModel
         }
         public VMCommand AirspacesDisplayCommand
         {
-            get { return zx; }
+            get { return _AirspacesDisplayCommand; }
             set
             {
-                if (Equals(zx, value))
+                if (Equals(_AirspacesDisplayCommand, value))
                     return;
-                zx = value;
+                _AirspacesDisplayCommand = value;
                 RaisePropertyChanged("AirspacesDisplayCommand");
             }
         }
@@ -589,6 +593,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("AirspacesBtnIsChecked");
             }
         }
+        private bool zy;
         public bool AirspaceBtnRightClicked
         {
             get { return zz; }
@@ -600,6 +605,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("AirspaceBtnRightClicked");
             }
         }
+        private bool zz;
         internal void DisplayAirspaces()
         {
             List<Airport> airportsList = new List<Airport>();
@@ -711,12 +717,12 @@ namespace WelmeDor.ViewModel
 
         public VMCommand ApproachDisplayCommand
         {
-            get { return aaa; }
+            get { return _ApproachDisplayCommand; }
             set
             {
-                if (Equals(aaa, value))
+                if (Equals(_ApproachDisplayCommand, value))
                     return;
-                aaa = value;
+                _ApproachDisplayCommand = value;
                 RaisePropertyChanged("ApproachDisplayCommand");
             }
         }
@@ -731,5 +737,6 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("ApprBtnIsChecked");
             }
         }
+        private bool aab;
     }
 }

@@ -31,14 +31,15 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("ShowAirportsIsChecked");
             }
         }
+        private bool abj;
         public string ShowAirportsToolTip
         {
-            get => abk;
+            get => _AptDisplayToolTip;
             set
             {
-                if (string.Equals(abk, value, StringComparison.Ordinal))
+                if (string.Equals(_AptDisplayToolTip, value, StringComparison.Ordinal))
                     return;
-                abk = value;
+                _AptDisplayToolTip = value;
                 RaisePropertyChanged("ShowAirportsToolTip");
             }
         }
@@ -55,6 +56,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("btnAptsRightClicked");
             }
         }
+        private bool abl;
         internal void ShowAirports()
         {
             // Zoom 6 is the minimum for the airport layer. Raising the zoom first shrinks ViewArea
@@ -126,12 +128,12 @@ namespace WelmeDor.ViewModel
         }
         public string ShowVORsToolTip
         {
-            get => abm;
+            get => _VORDisplayToolTip;
             set
             {
-                if (string.Equals(abm, value, StringComparison.Ordinal))
+                if (string.Equals(_VORDisplayToolTip, value, StringComparison.Ordinal))
                     return;
-                abm = value;
+                _VORDisplayToolTip = value;
                 RaisePropertyChanged("ShowVORsToolTip");
             }
         }
@@ -179,12 +181,12 @@ namespace WelmeDor.ViewModel
         }
         public VMCommand VORsBtnRightClickedCommand  
         {
-            get => abn;
+            get => _VORsBtnRightClickedCommand;
             set
             {
-                if (Equals(abn, value))
+                if (Equals(_VORsBtnRightClickedCommand, value))
                     return;
-                abn = value;
+                _VORsBtnRightClickedCommand = value;
                 RaisePropertyChanged("VORsBtnRightClickedCommand");
             }
         }
@@ -211,6 +213,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("ShowNDBsToolTip");
             }
         }
+        private string abo;
         private void ShowNDBs()
         {
             // Whether the layer is shown is judged by the list count, not IsShowNDBsChecked. If
@@ -247,6 +250,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("ShowNavFixesToolTip");
             }
         }
+        private string abp;
         private void ShowNavFixes()
         {
             // Unlike airports and VORs, this layer does not raise the zoom. Below 6 it only erases
@@ -312,6 +316,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("ShowAirborneTrafficIsChecked");
             }
         }
+        private bool abq;
         public bool ShowGroundTrafficIsChecked
         {
             get => abr;
@@ -322,6 +327,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("ShowGroundTrafficIsChecked");
             }
         }
+        private bool abr;
         private void ShowAirborneTraffic()
         {
             // The visibility flag on the traffic manager is set before drawing, in both branches,
@@ -386,6 +392,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("wxDisplayType");
             }
         }
+        private WxDisplayType abs;
         /// <summary>
         /// This advances the radar mode and then applies it. ShowWxRadar applies the current mode
         /// without advancing, so it can be called again to restore the display.
@@ -459,6 +466,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("wxSatDisplayType");
             }
         }
+        private WxDisplayType abt;
         /// <summary>
         /// Unlike radar, every call advances the satellite mode. There is no separate method that
         /// reapplies the current mode.
@@ -715,6 +723,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("ShowLoAirwaysToolTip");
             }
         }
+        private string abu;
         private void ShowLoAirways()
         {
             // The overlay is always cleared first, so each call either redraws from scratch or
@@ -767,5 +776,6 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("ShowHiAirwaysToolTip");
             }
         }
+        private string abv;
     }
 }

@@ -80,12 +80,8 @@ namespace WelmeDor.ViewModel
         private MapOverlay overlayLoAirways;
         #endregion
 
-        private VMCommand _ConnectToSIMCommand;
         private bool _CanConnectToSIM;
-        private VMCommand _NewFlightCommand;
         private AcftMarker userAcftMapMarker;
-        private ObservableCollection<ATCInteractionOption> _PilotInteractionOptions;
-        private P2AEnums.FlightState _CurrentFltState;
         private int ptrState;
         private VMCommand _FltStateCommand1;
         private VMCommand _FltStateCommand2;
@@ -397,7 +393,6 @@ namespace WelmeDor.ViewModel
         List<P2AEnums.FlightState> PilotIDInteractionDisableStates = new List<P2AEnums.FlightState>();
 
         private bool IsConnecting = false;
-        bool _isConnectedToSIM;
 
         public string CurrentRandomVoice
         {

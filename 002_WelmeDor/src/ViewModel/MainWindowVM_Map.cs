@@ -205,12 +205,12 @@ namespace WelmeDor.ViewModel
         {
             // The backing field is assigned only through this setter, so a change to the command
             // raises PropertyChanged once.
-            get { return aac; }
+            get { return _FltPlanBtnClickedCommand; }
             set
             {
-                if (object.Equals(aac, value))
+                if (object.Equals(_FltPlanBtnClickedCommand, value))
                     return;
-                aac = value;
+                _FltPlanBtnClickedCommand = value;
                 RaisePropertyChanged("FltPlanBtnClickedCommand");
             }
         }
@@ -293,15 +293,16 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapPanelRefreshMapCommand");
             }
         }
+        private VMCommand aad;
 
         public VMCommand ShowMapPanelCommand
         {
-            get { return aae; }
+            get { return _ShowMapPanelCommand; }
             set
             {
-                if (object.Equals(aae, value))
+                if (object.Equals(_ShowMapPanelCommand, value))
                     return;
-                aae = value;
+                _ShowMapPanelCommand = value;
                 RaisePropertyChanged("ShowMapPanelCommand");
             }
         }
@@ -317,6 +318,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapPanelBackBtnCommand");
             }
         }
+        private VMCommand aaf;
 
         public VMCommand MapPanelShowAirportsCommand
         {
@@ -329,6 +331,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapPanelShowAirportsCommand");
             }
         }
+        private VMCommand aag;
 
         public VMCommand MapPanelShowVORsCommand
         {
@@ -341,6 +344,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapPanelShowVORsCommand");
             }
         }
+        private VMCommand aah;
 
         public VMCommand MapPanelShowNDBsCommand
         {
@@ -353,6 +357,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapPanelShowNDBsCommand");
             }
         }
+        private VMCommand aai;
 
         public VMCommand MapPanelShowNavFixesCommand
         {
@@ -365,6 +370,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapPanelShowNavFixesCommand");
             }
         }
+        private VMCommand aaj;
 
         public VMCommand MapPanelShowWxRadarCommand
         {
@@ -377,6 +383,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapPanelShowWxRadarCommand");
             }
         }
+        private VMCommand aak;
 
         public VMCommand MapPanelSHowWxSatelliteCommand
         {
@@ -389,6 +396,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapPanelSHowWxSatelliteCommand");
             }
         }
+        private VMCommand aal;
 
         public VMCommand MapPanelSatelliteMapCommand
         {
@@ -401,6 +409,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapPanelSatelliteMapCommand");
             }
         }
+        private VMCommand aam;
 
         public VMCommand MapPanelSectionalMapCommand
         {
@@ -413,6 +422,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapPanelSectionalMapCommand");
             }
         }
+        private VMCommand aan;
 
         public VMCommand MapPanelLoEnrouteMapCommand
         {
@@ -425,6 +435,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapPanelLoEnrouteMapCommand");
             }
         }
+        private VMCommand aao;
 
         public VMCommand MapPanelHiEnrouteMapCommand
         {
@@ -437,6 +448,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapPanelHiEnrouteMapCommand");
             }
         }
+        private VMCommand aap;
 
         public VMCommand MapPanelStreetMapCommand
         {
@@ -449,6 +461,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapPanelStreetMapCommand");
             }
         }
+        private VMCommand aaq;
 
         public VMCommand MapPanelTopoMapCommand
         {
@@ -461,6 +474,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapPanelTopoMapCommand");
             }
         }
+        private VMCommand aar;
 
         public VMCommand MapPanelShowAirborneTraffic
         {
@@ -473,6 +487,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapPanelShowAirborneTraffic");
             }
         }
+        private VMCommand aas;
 
         public VMCommand MapPanelShowGroundTraffic
         {
@@ -485,6 +500,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapPanelShowGroundTraffic");
             }
         }
+        private VMCommand aat;
 
         private void ShowMapPanelClick()
         {
@@ -602,14 +618,14 @@ namespace WelmeDor.ViewModel
         {
             get
             {
-                return aau;
+                return _MapTrackUpIsChecked;
             }
             set
             {
-                if (aau == value)
+                if (_MapTrackUpIsChecked == value)
                     return;
 
-                aau = value;
+                _MapTrackUpIsChecked = value;
 
                 RaisePropertyChanged("MapTrackUpIsChecked");
             }
@@ -679,6 +695,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("IsShowVORsChecked");
             }
         }
+        private bool aav;
 
         public bool IsShowNDBsChecked
         {
@@ -696,6 +713,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("IsShowNDBsChecked");
             }
         }
+        private bool aaw;
 
         public bool IsShowNavFixesChecked
         {
@@ -713,6 +731,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("IsShowNavFixesChecked");
             }
         }
+        private bool aax;
 
         public bool IsShowLoAirwaysChecked
         {
@@ -730,6 +749,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("IsShowLoAirwaysChecked");
             }
         }
+        private bool aay;
 
         public bool IsShowHiAirwaysChecked
         {
@@ -747,6 +767,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("IsShowHiAirwaysChecked");
             }
         }
+        private bool aaz;
 
         public bool IsShowWxRadarChecked
         {
@@ -764,6 +785,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("IsShowWxRadarChecked");
             }
         }
+        private bool aba;
 
         public bool IsShowWxSatChecked
         {
@@ -781,6 +803,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("IsShowWxSatChecked");
             }
         }
+        private bool abb;
 
         private void MapPanelBackBtn_Clicked()
         {
@@ -860,6 +883,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapModeSatelliteIsChecked");
             }
         }
+        private bool abc;
 
         public bool MapModeSectionalIsChecked
         {
@@ -877,6 +901,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapModeSectionalIsChecked");
             }
         }
+        private bool abd;
 
         public bool MapModeLoEnrouteIsChecked
         {
@@ -894,6 +919,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapModeLoEnrouteIsChecked");
             }
         }
+        private bool abe;
 
         public bool MapModeHiEnrouteIsChecked
         {
@@ -911,6 +937,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapModeHiEnrouteIsChecked");
             }
         }
+        private bool abf;
 
         public bool MapModeStreetIsChecked
         {
@@ -928,6 +955,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapModeStreetIsChecked");
             }
         }
+        private bool abg;
 
         public bool MapModeTopoIsChecked
         {
@@ -945,6 +973,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapModeTopoIsChecked");
             }
         }
+        private bool abh;
 
         public bool MapModeReliefIsChecked
         {
@@ -962,5 +991,6 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapModeReliefIsChecked");
             }
         }
+        private bool abi;
     }
 }
