@@ -1,6 +1,6 @@
 namespace P2ADataLinq.Data
 {
-  public class Airline
+  public partial class Airline
   {
     #region private Property
 

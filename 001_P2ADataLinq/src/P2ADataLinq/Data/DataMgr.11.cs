@@ -139,19 +139,19 @@ namespace P2ADataLinq.Data
             // station's own Range or the fixed search radius (200 nm airborne, 25 nm on the
             // ground). For example, an airborne aircraft 100 nm from a 35 nm VOR still matches,
             // because 100 < 200.
-            return NavFreqs.Where(n => (double)n.Frequency == Freq && (n.Position.DistanceTo(Pos).NauticalMiles < (double)n.Range || n.Position.DistanceTo(Pos).NauticalMiles < _Range)).OrderBy(n => Pos.DistanceTo(n.Position)).ToList();
+            return NavFreqs.Where(n => (double)n.Frequency == Freq && (n.Position.DistanceTo(Pos) < (double)n.Range || n.Position.DistanceTo(Pos) < _Range)).OrderBy(n => Pos.DistanceTo(n.Position)).ToList();
         }
 
         public static List<NavFreq> GetNearbyNavFreqs(GeoPoint Pos, long Range)
         {
-            return NavFreqs.Where(n => n.Position.DistanceTo(Pos).NauticalMiles < Range).OrderBy(n => Pos.DistanceTo(n.Position)).ToList();
+            return NavFreqs.Where(n => n.Position.DistanceTo(Pos) < Range).OrderBy(n => Pos.DistanceTo(n.Position)).ToList();
         }
 
         public static NavFreq GetNearestNavFreq(double Freq, GeoPoint Pos)
         {
             var _Range = 200;
             if (userAcft.OnGround) _Range = 25;
-            var nF = NavFreqs.Where(n => (double)n.Frequency == Freq && (n.Position.DistanceTo(Pos).NauticalMiles < (double)n.Range || n.Position.DistanceTo(Pos).NauticalMiles < _Range)).OrderBy(n => Pos.DistanceTo(n.Position)).FirstOrDefault();
+            var nF = NavFreqs.Where(n => (double)n.Frequency == Freq && (n.Position.DistanceTo(Pos) < (double)n.Range || n.Position.DistanceTo(Pos) < _Range)).OrderBy(n => Pos.DistanceTo(n.Position)).FirstOrDefault();
             // This never returns null. When nothing matches, the caller gets a placeholder that
             // carries only the requested Frequency.
             if (nF == null) nF = new NavFreq { Frequency = Freq };

@@ -2,7 +2,6 @@ using LinqToDB;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Data.Entity;
 using P2ADataLinq.DataModel;
 
 namespace P2ADataLinq.Data

@@ -8,7 +8,6 @@ namespace P2ADataLinq.Data
 {
     public partial class DataMgr
     {
-        public static string P2ABaseDBConnString;
 
         public static void SaveTaxiPaths_New(Airport airport)
         {

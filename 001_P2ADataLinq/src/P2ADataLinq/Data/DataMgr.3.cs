@@ -9,7 +9,6 @@ using P2ADataLinq.DataModel;
 using SharpDX.DirectInput;
 using System;
 using System.Collections.Generic;
-using System.Data.Entity;
 using System.Data.SQLite;
 using System.Data.SqlClient;
 using System.Linq;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using P2ADataLinq.DataModel;
 using LinqToDB;
-using System.Data.Entity;
 
 
 namespace P2ADataLinq.Data
@@ -20,7 +19,7 @@ namespace P2ADataLinq.Data
                 // range-tested in memory. Type 3 appears in both the low and high queries, so such
                 // airways can be returned by either.
                 return (from awyseg in DLDB.AirwaySegments.Where(x => x.type == 1 || x.type == 3).ToList()
-                        where GeoPos.IsSegmentInRange(awyseg, Pos, range)
+                        where Geo.IsSegmentInRange(awyseg, Pos, range)
                         select awyseg.Airway).Distinct().ToList();
             }
         }
@@ -34,7 +33,7 @@ namespace P2ADataLinq.Data
                 // Every segment row is loaded into memory before the type filter, so the whole
                 // table is read; IsSegmentInRange cannot be translated to SQL and must run client
                 // side.
-                return (from awyseg in DLDB.AirwaySegments.ToList().Where(x => x.type == 4 || x.type == 3).ToList().Where(x => GeoPos.IsSegmentInRange(x, Pos, range))
+                return (from awyseg in DLDB.AirwaySegments.ToList().Where(x => x.type == 4 || x.type == 3).ToList().Where(x => Geo.IsSegmentInRange(x, Pos, range))
                         select awyseg.Airway).Distinct().ToList();
             }
         }
@@ -192,7 +191,7 @@ namespace P2ADataLinq.Data
                 // Loads every airway segment and tests range in memory, so cost grows with the
                 // full table size, not with the range.
                 return (from awy in DLDB.AirwaySegments.ToList()
-                        where GeoPos.IsSegmentInRange(awy, Pos, RangeNM)
+                        where Geo.IsSegmentInRange(awy, Pos, RangeNM)
                         select awy).ToList();
             }
         }

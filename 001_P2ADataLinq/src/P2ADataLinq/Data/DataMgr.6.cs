@@ -189,7 +189,7 @@ namespace P2ADataLinq.Data
         /// new code needs adding above to get another category. A null type throws on the
         /// upper-casing.
         /// </summary>
-        public P2AEnums.ApproachCategory GetApproachCategory(string type)
+        public static P2AEnums.ApproachCategory GetApproachCategory(string type)
         {
             // Upper-cased once so every comparison below can use plain equality.
             type = type.ToUpperInvariant();

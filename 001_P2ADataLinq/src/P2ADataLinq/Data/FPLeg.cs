@@ -6,7 +6,7 @@ using P2ADataLinq.P2AEnums;
 
 namespace P2ADataLinq.Data
 {
-    public class FPLeg
+    public partial class FPLeg
     {
         private bool mPassed;
         private FPLeg nextLeg;

@@ -131,6 +131,10 @@ public class GeoPoint
 
     public double LonRad => Geo.Deg2Rad(Longitude);
 
+    public double Lat => Latitude;
+
+    public double Lon => Longitude;
+
     public double Longitude
     {
         get => m_lon;

@@ -8,7 +8,7 @@ namespace P2ADataLinq.Data
     /// Plain copy of a TaxiPath whose fields stay nullable, so a value the source lacks can still
     /// be told apart from a default.
     /// </summary>
-    public class SerializablePath
+    public partial class SerializablePath
     {
         private long _Id;
         private P2AEnums.TaxiPathType? _Type;

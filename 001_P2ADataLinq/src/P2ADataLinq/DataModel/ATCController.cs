@@ -15,7 +15,7 @@ namespace P2ADataLinq.DataModel
     /// Frequency, type or Name are not reflected in them.
     /// </summary>
     [Table(Name = "ATCControllers")]
-    public class ATCController : IATCController
+    public partial class ATCController : IATCController
     {
         #region *** properties ***
         [NullableAttribute]
@@ -1658,7 +1658,7 @@ namespace P2ADataLinq.DataModel
         public Nullable<Int64> Airport_Id { get; set; }
         #endregion
         #region *** associations ***
-        [Association(ThisKey = "Airport_Id", OtherKey = "Id", CanBeNull = true, Relationship = Relationship.ManyToOne, KeyName = "FK_ATCControllers_0_0", BackReferenceName = "ATCControllers")]
+        [Association(ThisKey = "Airport_Id", OtherKey = "Id", CanBeNull = true)]
         public Airport airport { get; set; }
         #endregion
     }

@@ -1,4 +1,5 @@
 using P2ADataLinq.Data;
+using P2ADataLinq.P2AEnums;
 using GMap.NET;
 using GMap.NET.MapProviders;
 using GMap.NET.WindowsPresentation;
@@ -339,7 +340,7 @@ namespace P2ADataLinq.DataModel
         {
             get
             {
-                if (AppSettings.UnitsOfMeasure == UnitsOfMeasure.Imperial)
+                if (AppSettings.UnitsOfMeasure == InternationalUnitValue.US)
                 {
                     // Imperial units use the altimeter setting. Any other setting uses QNH.
                     return "Altimeter " + SpeechGenerator.GenerateAltimeterPhonetic(CurrentAltimeter);
@@ -353,7 +354,7 @@ namespace P2ADataLinq.DataModel
         {
             get
             {
-                if (AppSettings.UnitsOfMeasure == UnitsOfMeasure.Imperial)
+                if (AppSettings.UnitsOfMeasure == InternationalUnitValue.US)
                 {
                     return "Altimeter " + CurrentAltimeter.ToString();
                 }

@@ -7,7 +7,7 @@ using LinqToDB.Mapping;
 namespace P2ADataLinq.DataModel
 {
     [Table(Name = "Airports")]
-    public class Airport
+    public partial class Airport
     {
         List<Runway> _runways;
 
@@ -63,9 +63,9 @@ namespace P2ADataLinq.DataModel
         [Nullable()]
         public long? TransitionAltitude { get; set; }
                
-        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true, Relationship = Relationship.OneToMany, IsBackReference = true)]
+        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true)]
         public List<ApproachTransition> APPRTransitions { get; set; }
-        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true, Relationship = Relationship.OneToMany, IsBackReference = true)]
+        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true)]
         public List<ATCController> AtcControllers { get; set; }
         /// <summary>
         /// This is the same list object as FINALApproaches, so callers see null whenever that
@@ -78,16 +78,16 @@ namespace P2ADataLinq.DataModel
                 return FINALApproaches;
             }
         }
-        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true, Relationship = Relationship.OneToMany, IsBackReference = true)]
+        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true)]
         public List<Approach> FINALApproaches { get; set; }
-        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true, Relationship = Relationship.OneToMany, IsBackReference = true)]
+        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true)]
         public List<FuelPoint> fuelPoints { get; set; }
 
-        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true, Relationship = Relationship.OneToMany, IsBackReference = true)]
+        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true)]
         public List<Gate> gates { get; set; }
-        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true, Relationship = Relationship.OneToMany, IsBackReference = true)]
+        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true)]
         public List<Helipad> helipads { get; set; }
-        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true, Relationship = Relationship.OneToMany, IsBackReference = true)]
+        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true)]
         public List<Runway> runways 
         {
             get
@@ -99,14 +99,14 @@ namespace P2ADataLinq.DataModel
                 _runways = value;
             }
         }
-        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true, Relationship = Relationship.OneToMany, IsBackReference = true)]
+        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true)]
         public List<SIDSegment> SidSegs { get; set; }
-        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true, Relationship = Relationship.OneToMany, IsBackReference = true)]
+        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true)]
         public List<STARSegment> StarSegs { get; set; }
-        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true, Relationship = Relationship.OneToMany, IsBackReference = true)]
+        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true)]
         public List<TaxiPath> taxiPaths { get; set; }
 
-        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true, Relationship = Relationship.OneToMany, IsBackReference = true)]
+        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true)]
         public List<TaxiPoint> taxiPoints { get; set; }
 
         public List<Approach> PreferredApproachesByPrecedence()
@@ -183,29 +183,6 @@ namespace P2ADataLinq.DataModel
                 return r.AptIcao == IcaoCode;
             }
             return false;
-        }
-        public List<Runway> TakeoffRunways
-        {
-            get
-            {
-                // Runways are filtered to this airport's ICAO code, must be open, and must have
-                // the TAKEOFF bit set in AllowedUsage. They are sorted by usable length, shortest
-                // first.
-                return runways.Where(r => r.AptIcao == IcaoCode && r.IsClosed == false &&
-                (r.AllowedUsage & ((int)Runway.RunwayUsage.TAKEOFF)) == ((int)Runway.RunwayUsage.TAKEOFF)).OrderBy(r => r.GetUsableLength()).ToList();
-            }
-        }
-
-        public List<Runway> LandingRunways
-        {
-            get
-            {
-                // This applies the same rule as TakeoffRunways, but tests the LANDING bit instead.
-                // Every call builds a new list, so repeated use inside the lambdas above rebuilds
-                // it each time.
-                return runways.Where(r => r.AptIcao == IcaoCode && r.IsClosed == false &&
-                                        (r.AllowedUsage & ((int)Runway.RunwayUsage.LANDING)) == ((int)Runway.RunwayUsage.LANDING)).OrderBy(r => r.GetUsableLength()).ToList();
-            }
         }
     }
 }

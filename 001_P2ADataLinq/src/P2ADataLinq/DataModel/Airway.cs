@@ -8,7 +8,7 @@ using P2ADataLinq.Data;
 namespace P2ADataLinq.DataModel
 {
     [Table("Airways")]
-    public class Airway
+    public partial class Airway
     {
         private List<AirwaySegment> _segments;
 
@@ -22,7 +22,7 @@ namespace P2ADataLinq.DataModel
         /// source are not seen. An airway with no segments caches an empty list, so it is not
         /// queried again.
         /// </summary>
-        public List<AirwaySegment> Segments => _segments ?? (_segments = DataMgr.AirwaySegments.Where(s => s.AirwayId == Id).ToList()); 
+        public List<AirwaySegment> Segments { get => _segments ?? (_segments = DataMgr.AirwaySegments.Where(s => s.AirwayId == Id).ToList()); set => _segments = value; }
 
         [PrimaryKey, Identity]
         public Int64 Id { get; set; }
@@ -36,7 +36,7 @@ namespace P2ADataLinq.DataModel
         /// <summary>
         /// Mapping-only association filled by linq2db when requested; Segments does not use it.
         /// </summary>
-        [Association(ThisKey = "Id", OtherKey = "AirwayId", CanBeNull = true, Relationship = Relationship.OneToMany, IsBackReference = true)]
+        [Association(ThisKey = "Id", OtherKey = "AirwayId", CanBeNull = true)]
         public List<AirwaySegment> airwaySegments { get; set; } 
     }
 }

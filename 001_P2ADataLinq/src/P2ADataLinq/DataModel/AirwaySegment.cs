@@ -8,7 +8,7 @@ using P2ADataLinq.Data;
 namespace P2ADataLinq.DataModel
 {
     [Table("AirwaySegments")]
-    public class AirwaySegment
+    public partial class AirwaySegment
     {
         private Airway _airway;
         private GeoPoint _center;
@@ -130,13 +130,13 @@ namespace P2ADataLinq.DataModel
         [Column, Nullable]
         public Int64? direction { get; set; }
 
-        [Association(ThisKey = "AirwayId", OtherKey = "Id", CanBeNull = true, Relationship = Relationship.ManyToOne, KeyName = "FK_AirwaySegments_2_0", BackReferenceName = "AirwaySegments")]
+        [Association(ThisKey = "AirwayId", OtherKey = "Id", CanBeNull = true)]
         public Airway airway { get; set; } 
 
-        [Association(ThisKey = "NavFix1Id", OtherKey = "Id", CanBeNull = true, Relationship = Relationship.ManyToOne, KeyName = "FK_AirwaySegments_1_0", BackReferenceName = "FkAirwaySegments10BackReferences")]
+        [Association(ThisKey = "NavFix1Id", OtherKey = "Id", CanBeNull = true)]
         public NavFix navFix1 { get; set; }
 
-        [Association(ThisKey = "NavFix2Id", OtherKey = "Id", CanBeNull = true, Relationship = Relationship.ManyToOne, KeyName = "FK_AirwaySegments_0_0", BackReferenceName = "AirwaySegments")]
+        [Association(ThisKey = "NavFix2Id", OtherKey = "Id", CanBeNull = true)]
         public NavFix navFix2 { get; set; }
     }
 

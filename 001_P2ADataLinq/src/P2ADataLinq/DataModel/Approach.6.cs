@@ -483,16 +483,16 @@ public partial class Approach
     internal void ClearMAWpts() => cc74d6c0263025922b8c2e64b45388c99.Clear();
     internal void ClearNamedWpts() => c584fc149d41d5d8e61379945dafb880e.Clear();
 
-    [Association(ThisKey = "Airport_Id", OtherKey = "Id", CanBeNull = false, Relationship = Relationship.ManyToOne, KeyName = "FK_FINALApproaches_0_0", BackReferenceName = "FINALApproaches")]
+    [Association(ThisKey = "Airport_Id", OtherKey = "Id", CanBeNull = false)]
     public Airport airport { get => cf6b828f7b867d38ad2a8077ccf13e0af; set => cf6b828f7b867d38ad2a8077ccf13e0af = value; }
 
-    [Association(ThisKey = "Id", OtherKey = "FINALApproachId", CanBeNull = true, Relationship = Relationship.OneToMany, IsBackReference = true)]
+    [Association(ThisKey = "Id", OtherKey = "FINALApproachId", CanBeNull = true)]
     public List<ApproachTransition> APPRTransitions { get => c18c8f0ab3523fa174427efa9edfab6d0; set => c18c8f0ab3523fa174427efa9edfab6d0 = value; }
 
-    [Association(ThisKey = "RunwayId", OtherKey = "Id", CanBeNull = false, Relationship = Relationship.ManyToOne, KeyName = "FK_FINALApproaches_1_0", BackReferenceName = "FINALApproaches")]
+    [Association(ThisKey = "RunwayId", OtherKey = "Id", CanBeNull = false)]
     public Runway runway { get => c2dee95e4b11d7fab1a9e17a684d1fb67; set => c2dee95e4b11d7fab1a9e17a684d1fb67 = value; }
 
-    [Association(ThisKey = "Id", OtherKey = "FINALApproachId", CanBeNull = true, Relationship = Relationship.OneToMany, IsBackReference = true)]
+    [Association(ThisKey = "Id", OtherKey = "FINALApproachId", CanBeNull = true)]
     public List<TERPLeg> TERPLegs { get => cb8fa274843d01ebec8ac0ae8aa2b34ba; set => cb8fa274843d01ebec8ac0ae8aa2b34ba = value; }
 
     private bool runwayFilterFind(Runway x)

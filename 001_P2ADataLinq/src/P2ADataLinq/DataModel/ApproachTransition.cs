@@ -9,7 +9,7 @@ using P2ADataLinq.P2AEnums;
 namespace P2ADataLinq.DataModel
 {
     [Table(Name = "APPRTransitions")]
-    public class ApproachTransition
+    public partial class ApproachTransition
     {
         private Airport m_Airport;
         private Approach m_FinalAppr;
@@ -324,13 +324,13 @@ namespace P2ADataLinq.DataModel
         [Column()]
         public Int64 Airport_Id { get; set; }
 
-        [LinqToDB.Mapping.Association(ThisKey = "Airport_Id", OtherKey = "Id", CanBeNull = false, Relationship = LinqToDB.Mapping.Relationship.ManyToOne, KeyName = "FK_APPRTransitions_0_0", BackReferenceName = "APPRTransitions")]
+        [LinqToDB.Mapping.Association(ThisKey = "Airport_Id", OtherKey = "Id", CanBeNull = false)]
         public Airport airport { get; set; } // FK_APPRTransitions_0_0
 
-        [LinqToDB.Mapping.Association(ThisKey = "FINALApproachId", OtherKey = "Id", CanBeNull = false, Relationship = LinqToDB.Mapping.Relationship.ManyToOne, KeyName = "FK_APPRTransitions_1_0", BackReferenceName = "APPRTransitions")]
+        [LinqToDB.Mapping.Association(ThisKey = "FINALApproachId", OtherKey = "Id", CanBeNull = false)]
         public Approach FINALApproach { get; set; } // FK_APPRTransitions_1_0
 
-        [LinqToDB.Mapping.Association(ThisKey = "Id", OtherKey = "APPRTransitionId", CanBeNull = true, Relationship = LinqToDB.Mapping.Relationship.OneToMany, IsBackReference = true)]
+        [LinqToDB.Mapping.Association(ThisKey = "Id", OtherKey = "APPRTransitionId", CanBeNull = true)]
         public List<TERPLeg> TERPLegs { get; set; }
 
         #endregion

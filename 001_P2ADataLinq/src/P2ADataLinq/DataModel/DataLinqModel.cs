@@ -100,7 +100,7 @@ namespace P2ADataLinq.DataModel
 
 		#region Backreferences
 
-		[Association(ThisKey="AirspaceId", OtherKey="Id", CanBeNull=true, Relationship=Relationship.ManyToOne, KeyName="FK_BoundaryPoints_0_0", BackReferenceName="BoundaryPoints")]
+		[Association(ThisKey="AirspaceId", OtherKey="Id", CanBeNull=true)]
 		public Airspace airspace { get; set; }
 
 		#endregion
@@ -158,10 +158,10 @@ namespace P2ADataLinq.DataModel
 
 		#region Backreferences
 
-		[ Association(ThisKey="IlsId", OtherKey="Id", CanBeNull=true, Relationship=Relationship.ManyToOne, KeyName="FK_DMEs_1_0", BackReferenceName="DMEs")]
+		[ Association(ThisKey="IlsId", OtherKey="Id", CanBeNull=true)]
 		public ILS ils { get; set; }
 
-		[ Association(ThisKey="VorId", OtherKey="Id", CanBeNull=true, Relationship=Relationship.ManyToOne, KeyName="FK_DMEs_0_0", BackReferenceName="DMEs")]
+		[ Association(ThisKey="VorId", OtherKey="Id", CanBeNull=true)]
 		public VOR vor { get; set; }
 
 		#endregion
@@ -193,7 +193,7 @@ namespace P2ADataLinq.DataModel
 
 		#region Backreferences
 
-		[Association(ThisKey="FuelPointId", OtherKey="Id", CanBeNull=false, Relationship=Relationship.ManyToOne, KeyName="FK_Fuels_0_0", BackReferenceName="Fuels")]
+		[Association(ThisKey="FuelPointId", OtherKey="Id", CanBeNull=false)]
 		public FuelPoint fuelPoint { get; set; }
 
 		#endregion
@@ -281,10 +281,10 @@ namespace P2ADataLinq.DataModel
 		/// ThisKey names the column "Airport_Id", while the other associations use the property
 		/// name, here AirportId.
 		/// </summary>
-		[ Association(ThisKey="Airport_Id", OtherKey="Id", CanBeNull=false, Relationship=Relationship.ManyToOne, KeyName="FK_FuelPoints_0_0", BackReferenceName="FuelPoints")]
+		[ Association(ThisKey="Airport_Id", OtherKey="Id", CanBeNull=false)]
 		public Airport airport { get; set; }
 
-		[ Association(ThisKey="Id", OtherKey="FuelPointId", CanBeNull=true, Relationship=Relationship.OneToMany, IsBackReference=true)]
+		[ Association(ThisKey="Id", OtherKey="FuelPointId", CanBeNull=true)]
 		public List<Fuel> fuels { get; set; }
 
 		#endregion

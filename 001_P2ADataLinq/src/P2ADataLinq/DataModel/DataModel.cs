@@ -199,7 +199,7 @@ namespace P2ADataLinq.DataModel
         /// The back-reference is filled by linq2db only when loaded through the association,
         /// matching DME.VorId to Id.
         /// </summary>
-        [Association(ThisKey = "Id", OtherKey = "VorId", CanBeNull = true, Relationship = Relationship.OneToMany, IsBackReference = true)]
+        [Association(ThisKey = "Id", OtherKey = "VorId", CanBeNull = true)]
         public System.Collections.Generic.List<DME> dmes
 
         {
@@ -228,7 +228,18 @@ namespace P2ADataLinq.DataModel
         /// </summary>
         public P2ADataDB() {}
         public P2ADataDB(string configuration)
-            : base(configuration) {}
+            : base(new DataOptions().UseSQLite(InDataFolder(configuration))) {}
+
+        /// <summary>A relative "Data Source" file is taken from the data folder (DataMgr.DataPath).</summary>
+        private static string InDataFolder(string connectionString)
+        {
+            var csb = new System.Data.SQLite.SQLiteConnectionStringBuilder(connectionString);
+            if (!string.IsNullOrEmpty(DataMgr.DataPath) && !System.IO.Path.IsPathRooted(csb.DataSource))
+                csb.DataSource = System.IO.Path.Combine(DataMgr.DataPath, csb.DataSource);
+            return csb.ConnectionString;
+        }
+
+        private ITable<T> GetTable<T>() where T : class => DataExtensions.GetTable<T>(this);
         public ITable<Airport> Airports { get { return GetTable<Airport>(); } }
         public ITable<Airspace> Airspaces { get { return GetTable<Airspace>(); } }
         public ITable<AirspaceATCController> AirspaceATCControllers { get { return GetTable<AirspaceATCController>(); } }
@@ -345,7 +356,7 @@ namespace P2ADataLinq.DataModel
         /// <summary>
         /// Filled only when loaded through linq2db; setting it does not change TaxiPathsId.
         /// </summary>
-        [Association(ThisKey = "TaxiPathsId", OtherKey = "Id", CanBeNull = false, Relationship = Relationship.ManyToOne, KeyName = "FK_TaxiPathTaxiPoint_1_0", BackReferenceName = "TaxiPathTaxiPoints")]
+        [Association(ThisKey = "TaxiPathsId", OtherKey = "Id", CanBeNull = false)]
         public TaxiPath TaxiPath
         {
             get
@@ -361,7 +372,7 @@ namespace P2ADataLinq.DataModel
         /// <summary>
         /// Filled only when loaded through linq2db; setting it does not change TaxiPointsId.
         /// </summary>
-        [Association(ThisKey = "TaxiPointsId", OtherKey = "Id", CanBeNull = false, Relationship = Relationship.ManyToOne, KeyName = "FK_TaxiPathTaxiPoint_0_0", BackReferenceName = "TaxiPathTaxiPoints")]
+        [Association(ThisKey = "TaxiPointsId", OtherKey = "Id", CanBeNull = false)]
         public TaxiPoint TaxiPoint
         {
             get

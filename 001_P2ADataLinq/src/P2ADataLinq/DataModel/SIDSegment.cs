@@ -379,13 +379,13 @@ namespace P2ADataLinq.DataModel
         /// <summary>
         /// FK_SIDs_0_0
         /// </summary>
-        [LinqToDB.Mapping.Association(ThisKey = "Airport_Id", OtherKey = "Id", CanBeNull = false, Relationship = LinqToDB.Mapping.Relationship.ManyToOne, KeyName = "FK_SIDs_0_0", BackReferenceName = "SIDs")]
+        [LinqToDB.Mapping.Association(ThisKey = "Airport_Id", OtherKey = "Id", CanBeNull = false)]
         public Airport airport { get; set; }
 
         /// <summary>
         /// Back reference to:<see cref="P2ADataLinq.DataModel.TERPLeg.sids"/>
         /// </summary>
-        [LinqToDB.Mapping.Association(ThisKey = "Id", OtherKey = "SidId", CanBeNull = true, Relationship = LinqToDB.Mapping.Relationship.OneToMany, IsBackReference = true)]
+        [LinqToDB.Mapping.Association(ThisKey = "Id", OtherKey = "SidId", CanBeNull = true)]
         public List<TERPLeg> TerpLegs { get; set; }
         #endregion
 

@@ -11,7 +11,7 @@ using P2ADataLinq.P2AEnums;
 namespace P2ADataLinq.DataModel
 {
     [Table("TaxiPoints")]
-    public class TaxiPoint
+    public partial class TaxiPoint
     {
         public TaxiPoint()
         {
@@ -301,9 +301,9 @@ namespace P2ADataLinq.DataModel
         /// <summary>
         /// FK_TaxiPoints_0_0
         /// </summary>
-        [Association(ThisKey="Airport_Id", OtherKey="Id", CanBeNull=false, Relationship=Relationship.ManyToOne, KeyName="FK_TaxiPoints_0_0", BackReferenceName="TaxiPoints")]
+        [Association(ThisKey="Airport_Id", OtherKey="Id", CanBeNull=false)]
         public Airport airport { get; set; }
-        [Association(ThisKey = "Id", OtherKey = "TaxiPointsId", CanBeNull = true, Relationship = Relationship.OneToMany,IsBackReference =true)]
+        [Association(ThisKey = "Id", OtherKey = "TaxiPointsId", CanBeNull = true)]
         public List<TaxiPathTaxiPoint> taxiPathTaxiPoints { get; set; }
 
         #endregion

@@ -11,7 +11,7 @@ namespace P2ADataLinq.DataModel {
     /// transition through the nullable foreign keys below.
     /// </summary>
     [Table("TERP_Legs")]
-    public class TERPLeg
+    public partial class TERPLeg
     {
         /// <summary>
         /// Internal, so code in this assembly can set the position directly without going through
@@ -232,25 +232,25 @@ namespace P2ADataLinq.DataModel {
         /// <summary>
         /// FK_TERP_Legs_3_0 (many-to-one)
         /// </summary>
-        [Association(ThisKey="APPRTransitionId", OtherKey="Id", CanBeNull=true, Relationship=Relationship.ManyToOne, KeyName="FK_TERP_Legs_3_0", BackReferenceName="TERPLegs")]
+        [Association(ThisKey="APPRTransitionId", OtherKey="Id", CanBeNull=true)]
         public ApproachTransition APPRTransition { get; set; }
 
         /// <summary>
         /// FK_TERP_Legs_1_0 (many-to-one)
         /// </summary>
-        [Association(ThisKey="FINALApproachId", OtherKey="Id", CanBeNull=true, Relationship=Relationship.ManyToOne, KeyName="FK_TERP_Legs_1_0", BackReferenceName="TERPLegs")]
+        [Association(ThisKey="FINALApproachId", OtherKey="Id", CanBeNull=true)]
         public Approach FINALApproach { get; set; }
 
         /// <summary>
         /// FK_TERP_Legs_0_0 (many-to-one)
         /// </summary>
-        [Association(ThisKey="SidId", OtherKey="Id", CanBeNull=true, Relationship=Relationship.ManyToOne, KeyName="FK_TERP_Legs_0_0", BackReferenceName="TERPLegs")]
+        [Association(ThisKey="SidId", OtherKey="Id", CanBeNull=true)]
         public SIDSegment SidSeg { get; set; }
 
         /// <summary>
         /// FK_TERP_Legs_2_0 (many-to-one)
         /// </summary>
-        [Association(ThisKey="StarId", OtherKey="Id", CanBeNull=true, Relationship=Relationship.ManyToOne, KeyName="FK_TERP_Legs_2_0", BackReferenceName="TERPLegs")]
+        [Association(ThisKey="StarId", OtherKey="Id", CanBeNull=true)]
         public STARSegment StarSeg { get; set; }
 
         #endregion

@@ -14,7 +14,7 @@ using P2ADataLinq.P2AEnums;
 
 namespace P2ADataLinq.Helpers
 {
-    public class TaxiwayDataMgr
+    public partial class TaxiwayDataMgr
     {
         static long _taxiPathIdCnt = 0;
         static long _taxiPointIdCnt = 0;

@@ -34,7 +34,7 @@ namespace P2ADataLinq.Helpers
             _ = InjectSceneryItems(ref aptLines);
 
             if (apt.Position == null || apt.Position.IsEmpty)
-                _ = GetXPAptInfo(ref apt, aptLines);
+                GetXPAptInfo(ref apt, aptLines);
 
             var taxWayPts = GetApttaxiPoints(apt, aptLines);
             if (taxWayPts.Count == 0)
@@ -249,7 +249,7 @@ namespace P2ADataLinq.Helpers
                     return false;
 
                 if (baseApt.Position == null || baseApt.Position.IsEmpty)
-                    _ = GetXPAptInfo(ref baseApt, aptLines);
+                    GetXPAptInfo(ref baseApt, aptLines);
 
                 taxiPoints = GetApttaxiPoints(baseApt, aptLines);
                 taxiPoints.ForEach(x => x.MaxRwyClassification = CalcPathClassification(x.Type));
@@ -357,19 +357,19 @@ namespace P2ADataLinq.Helpers
 
                 // Points are copied first, then paths, then the join rows. KeepIdentity keeps the
                 // ids assigned here so that the join rows match them.
-                DataConnectionExtensions.BulkCopy(dbc,new BulkCopyOptions()
+                DataContextExtensions.BulkCopy(dbc,new BulkCopyOptions()
                 {
                     KeepIdentity = true,
                     KeepNulls = true
                 }, taxiPoints);
 
-                var rowsCopied = DataConnectionExtensions.BulkCopy(dbc, new BulkCopyOptions()
+                var rowsCopied = DataContextExtensions.BulkCopy(dbc, new BulkCopyOptions()
                 {
                     KeepIdentity = true,
                     KeepNulls = true
                 }, taxiPaths);
 
-                rowsCopied = DataConnectionExtensions.BulkCopy(dbc, new BulkCopyOptions()
+                rowsCopied = DataContextExtensions.BulkCopy(dbc, new BulkCopyOptions()
                 {
                     KeepIdentity = true,
                     KeepNulls = true

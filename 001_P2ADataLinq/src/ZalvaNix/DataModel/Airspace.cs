@@ -18,7 +18,7 @@ using Brushes = System.Windows.Media.Brushes;
 namespace P2ADataLinq.DataModel
 {
     [Table(Name = "Airspaces")]
-    public class Airspace
+    public partial class Airspace
     {
         public Airspace()
         {
@@ -848,7 +848,7 @@ namespace P2ADataLinq.DataModel
         /// Mapped one-to-many on AirspaceId; BoundingPoints loads through DataMgr instead and does
         /// not read this list.
         /// </summary>
-        [LinqToDB.Mapping.Association(ThisKey = "Id", OtherKey = "AirspaceId", CanBeNull = true, Relationship = LinqToDB.Mapping.Relationship.OneToMany, IsBackReference = true)]
+        [LinqToDB.Mapping.Association(ThisKey = "Id", OtherKey = "AirspaceId", CanBeNull = true)]
         public System.Collections.Generic.List<BoundaryPoint> boundaryPoints
         {
             get

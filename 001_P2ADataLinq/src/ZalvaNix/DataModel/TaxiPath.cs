@@ -8,7 +8,7 @@ using P2ADataLinq.Data;
 namespace P2ADataLinq.DataModel
 {
     [LinqToDB.Mapping.Table("TaxiPaths")]
-    public class TaxiPath
+    public partial class TaxiPath
     {
         private double _score;
         private Airport _airport;
@@ -437,10 +437,10 @@ namespace P2ADataLinq.DataModel
         [LinqToDB.Mapping.NotNull, LinqToDB.Mapping.Column("Airport_Id")]
         public long AirportId { get; set; }
 
-        [LinqToDB.Mapping.Association(ThisKey = "Airport_Id", OtherKey = "Id", CanBeNull = false, Relationship = LinqToDB.Mapping.Relationship.ManyToOne, KeyName = "FK_TaxiPaths_0_0", BackReferenceName = "TaxiPaths")]
+        [LinqToDB.Mapping.Association(ThisKey = "Airport_Id", OtherKey = "Id", CanBeNull = false)]
         public Airport airport { get; set; }
 
-        [LinqToDB.Mapping.Association(ThisKey = "Id", OtherKey = "TaxiPathsId", CanBeNull = true, Relationship = LinqToDB.Mapping.Relationship.OneToMany, IsBackReference = true)]
+        [LinqToDB.Mapping.Association(ThisKey = "Id", OtherKey = "TaxiPathsId", CanBeNull = true)]
         public List<TaxiPathTaxiPoint> taxiPathTaxiPoints { get; set; }
     }
 }

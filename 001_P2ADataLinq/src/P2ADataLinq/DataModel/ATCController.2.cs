@@ -1,0 +1,54 @@
+using System;
+using System.Linq;
+using P2ADataLinq.Data;
+using P2ADataLinq.P2AEnums;
+
+namespace P2ADataLinq.DataModel
+{
+    /// <summary>ATCController: the names the lookups use, and whether it can be heard from a position.</summary>
+    public partial class ATCController
+    {
+        public ATCCtlrType Type
+        {
+            get => _Type;
+            set => _Type = value;
+        }
+
+        public GeoPoint Pos => Position;
+
+        public long AirportId => Airport_Id ?? 0;
+
+        public string AirportICAO => IcaoCode;
+
+        /// <summary>The radio the controller is heard on.</summary>
+        public ComType ComType { get; set; } = ComType.COM1;
+
+        /// <summary>Stands for a group of controllers sharing a frequency.</summary>
+        public bool IsGroup { get; set; }
+
+        /// <summary>Read from the base database for the airspace voice alerts.</summary>
+        public bool IsUsedForVoiceAlerts { get; set; }
+
+        public ATCInfo ToATCInfo() => new ATCInfo(TypeName, FrequencyStr, ATCInfoType.Controller);
+
+        public bool IsInRange(GeoPoint pos, double rangeNM) => pos != null && Position != null && Geo.DistanceNM(Position, pos) <= rangeNM;
+
+        /// <summary>
+        /// Within range and within radio line of sight of an aircraft (1.23 x the square root of
+        /// its height in feet, at least 20 NM); distanceNM is the distance to the controller.
+        /// </summary>
+        public bool InConnectRange(AircraftProfile profile, UserAcft acft, GeoPoint pos, double rangeNM, string simName, out int distanceNM)
+        {
+            distanceNM = pos == null || Position == null ? int.MaxValue : (int)Geo.DistanceNM(Position, pos);
+            double horizon = Math.Max(20, 1.23 * Math.Sqrt(Math.Max(0, acft?.AGLAltitude ?? 0)));
+            return distanceNM <= Math.Min(rangeNM, horizon) || (Airspaces?.Any(a => a.Contains(pos)) ?? false);
+        }
+
+        /// <summary>Within offNM of the path from p1 to p2, between its ends.</summary>
+        public bool IsAlongPath(GeoPoint p1, GeoPoint p2, double offNM) =>
+            Position != null && Geo.PositionAbeamTrack(Position, p1, p2, 0) && Math.Abs(Geo.GetDistanceOffCourseNM(p1, p2, Position)) <= offNM;
+
+        /// <summary>The first airspace the controller serves (its area of coverage).</summary>
+        public Airspace Coverage => Airspaces?.FirstOrDefault();
+    }
+}

@@ -1,0 +1,292 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Data;
+using GMap.NET.WindowsPresentation;
+using NLog;
+using P2ADataLinq.Data;
+using P2ADataLinq.P2AEnums;
+
+namespace P2ADataLinq.DataModel
+{
+    /// <summary>
+    /// Airport: the fields the other parts keep their cached choices in, the names the callers
+    /// use for its columns, its place, current surface wind, parking, taxi network and the
+    /// runway-direction helpers.
+    /// </summary>
+    public partial class Airport : NotifyPropertyChangedBase
+    {
+        private static readonly Logger cef5bf1aa2bfbcf4c8c2bb7930bdf68c2 = LogManager.GetCurrentClassLogger();
+        private static readonly Logger Logger = cef5bf1aa2bfbcf4c8c2bb7930bdf68c2;
+        private static readonly Logger log = cef5bf1aa2bfbcf4c8c2bb7930bdf68c2;
+
+        #region Cached runway choices (cleared by ClearRunwaySelections)
+        private Runway cc15e31615768c59ee098b2e43ec3a6ff;   // IFR arrival runway
+        private Runway cc7cd745e2eaa3552856532f30030e5b8;   // IFR departure runway
+        private Runway c8ac169111e383cf59a2e25d866798f88;   // VFR departure runway
+        private Runway c919a1167590522c3a764fffa1a0e59a0;   // VFR arrival runway
+        private Runway ca21b27a1ea27c0f9f07748611ffce860;   // departure runway the pilot chose
+        private Runway cac1fb8a9b7a38b559732b5f2b8587573;   // arrival runway the pilot chose
+        private List<Runway> c7099a4ca65c0fd891bf58d83a4722ce3;   // arrival runways
+        private List<Runway> ccf81ff8cfdbb0e3f80d0724425ccc360;   // departure runways
+        private List<Runway> c151f9631927c70172277de86d0145ba9;   // land departure runways by length
+        private List<Runway> cc9d186b2979bca7b14e9d892a85828e1;   // IFR arrival runways
+        private List<Runway> c6641fed8ca0d7ea999549902c9b63d15;   // takeoff runways
+        private List<Runway> c0b3be847925f7200f5d98910c60d454b;   // landing runways
+        private bool c253121d88c7c63308608a3e77aec4fc2;            // use the ILS runway
+        private Approach c68a1f5e0bb834c5e8b72832b5c64f4fb;        // recommended approach
+        #endregion
+
+        #region Other caches
+        private string c2a5091b0dd0b0baeda6c80587d185138;          // spoken name
+        private List<ATCController> c2f42301511aaeab432f665e74bec9969;   // controllers
+        private ATCController c2b3d22c3fa16352eb8da30d65126960b;   // nearest center
+        private List<GMapRoute> c3d75cc9ea650512cb6a6e0b92f4b575d; // airspace outlines
+        private bool? c1bdea381499597297c3d049309ce3a5b;           // mountainous
+        private CollectionViewSource c7c914d46758492d3851fc1b1d44b60d2;  // gate view
+        private List<ATCController> _thisAirportsControllers;
+        private List<string> _runwayNames;
+        private List<Runway> fRunways;
+        private List<Runway> landRwys;
+        private List<Airspace> fAirspaces;
+        private AirspaceType fAirspaceType;
+        private List<Gate> fGates;
+        private List<TaxiPath> fTaxiPaths;
+        private List<TaxiPoint> fTaxiPts;
+        #endregion
+
+        #region Taxi route search state
+        private bool cb5e84ad417d6b37a4f282a5bd19ce3c6;            // pushback paths allowed
+        private List<TaxiPoint> cac90d1bfba1f55b15b13d0c0d8467d9d = new List<TaxiPoint>();  // open points
+        private Dictionary<long, TaxiPath> cc4aa9aea4013d9ed321918b2031f8530 = new Dictionary<long, TaxiPath>();  // path to point
+        private Dictionary<long, TaxiPoint> c9e8dc6efe848700465e2682fc2aa9191 = new Dictionary<long, TaxiPoint>(); // point before
+        private bool fCalculatingTaxiRoutes;
+        private bool ovride;
+        private List<TaxiPath> fTaxiPathsList = new List<TaxiPath>();
+        private List<TaxiPoint> fTaxiPtsList = new List<TaxiPoint>();
+        private readonly List<TaxiPoint> startPointsWithGate = new List<TaxiPoint>();
+        private readonly Dictionary<long, TaxiPath> previousTaxiRoutes = new Dictionary<long, TaxiPath>();
+        private readonly Dictionary<long, TaxiPoint> previouTaxiPtRoutes = new Dictionary<long, TaxiPoint>();
+        private readonly List<TaxiPoint> tpts = new List<TaxiPoint>();
+        private readonly List<TaxiPoint> alreadyScored = new List<TaxiPoint>();
+        #endregion
+
+        #region Names of the columns
+
+        public string ICAO => IcaoCode;
+        public string Icao => IcaoCode;
+        public string icao => IcaoCode;
+        public string AptIcao => IcaoCode;
+        public string P2A_Code => IcaoCode;
+        public string FAA_Code => IcaoCode != null && IcaoCode.Length == 4 && IcaoCode.StartsWith("K") ? IcaoCode.Substring(1) : IcaoCode;
+        public long AptId => Id;
+        public string AirportName => Name ?? "";
+        public string DisplayName => IcaoCode + " " + Name;
+
+        /// <summary>True for airports that are not in the AIRAC navigation data (no procedures).</summary>
+        public bool NonAIRAC => UserModified == true;
+
+        /// <summary>Read from the base (not the state) database.</summary>
+        public bool IsFromBaseDB { get; set; }
+
+        /// <summary>7 for a heliport (all pads, no runway), 0 otherwise.</summary>
+        public int TypeCode => _Runways.Count == 0 && helipads?.Count > 0 ? 7 : 0;
+
+        #endregion
+
+        #region Place
+
+        public GeoPoint Position => new GeoPoint(PositionLatitude ?? 0, PositionLongitude ?? 0);
+
+        public GeoPoint Location => Position;
+
+        /// <summary>Magnetic variation, degrees east.</summary>
+        public float MagVariation => (float)(magVar ?? 0);
+
+        public float MagVar => MagVariation;
+
+        public GeoRegion Region
+        {
+            get
+            {
+                string c = (IcaoCode ?? "").ToUpperInvariant();
+                if (c.Length == 0) return GeoRegion.None;
+                if (c.StartsWith("RJ") || c.StartsWith("RK") || c.StartsWith("RC") || c.StartsWith("RP")) return GeoRegion.Japan_Koreas_Taiwan_Philipines;
+                switch (c[0])
+                {
+                    case 'K': case 'P': return GeoRegion.US;
+                    case 'C': return GeoRegion.Canada;
+                    case 'M': return GeoRegion.Mexico;
+                    case 'S': return GeoRegion.SouthAmerica;
+                    case 'E': case 'L': case 'B': return GeoRegion.Europe;
+                    case 'Y': return GeoRegion.Australia;
+                    case 'O': return GeoRegion.MiddleEast;
+                    case 'D': case 'F': case 'G': case 'H': return GeoRegion.Africa;
+                    case 'U': return GeoRegion.Russia;
+                    case 'Z': return GeoRegion.China;
+                    case 'V': return GeoRegion.SouthAsia;
+                    case 'N': case 'A': return GeoRegion.Oceana;
+                    default: return GeoRegion.None;
+                }
+            }
+        }
+
+        public bool IsEuropeAirport => Region == GeoRegion.Europe;
+
+        public bool IsUSCanadaAirport => Region == GeoRegion.US || Region == GeoRegion.Canada;
+
+        /// <summary>The transition altitude, or 18000 ft in the US and Canada and 5000 ft elsewhere.</summary>
+        public int TransitionFlightLevelAltitude => (int)(TransitionAltitude ?? (IsUSCanadaAirport ? 18000 : 5000));
+
+        /// <summary>Minimum safe altitude: 1000 ft over the highest ground known within 25 NM, in hundreds.</summary>
+        public int MSA => (int)Math.Ceiling((Math.Max(Elevation ?? 0, Geo.GetMaxElevationAroundPos(Position, 25, 5)) + 1000) / 100.0) * 100;
+
+        public int EstimatdeMSA => MSA;
+
+        #endregion
+
+        #region Weather
+
+        /// <summary>Current surface wind, true degrees and knots.</summary>
+        public int WindDirection { get; set; }
+
+        public int WindSpeedKts { get; set; }
+
+        #endregion
+
+        #region Runways
+
+        public List<Runway> Runways => _Runways;
+
+        public bool HasHardSurface => _Runways.Any(r => r.RwySurfaceType == surfaceType.Asphalt || r.RwySurfaceType == surfaceType.Concrete
+            || r.RwySurfaceType == surfaceType.Bituminous || r.RwySurfaceType == surfaceType.Tarmac || r.RwySurfaceType == surfaceType.Macadam);
+
+        public bool HasILS => _Runways.Any(r => r.HasILS);
+
+        /// <summary>The airport itself carries the facility flags (HasILS) the lookups ask for.</summary>
+        public Airport AirportInfo => this;
+
+        /// <summary>Name shown in the ATC panel: the airport and its active runways.</summary>
+        public string ATCMgrDisplay => IcaoCode + " " + (cc15e31615768c59ee098b2e43ec3a6ff?.Name ?? c919a1167590522c3a764fffa1a0e59a0?.Name ?? "");
+
+        /// <summary>Set once the arrival runway, STAR and approach have been chosen.</summary>
+        public bool ArrivalSetupComplete { get; set; }
+
+        /// <summary>Runways of the same direction as the given one (it first, then its parallels).</summary>
+        private List<Runway> cb293314259879ba31aa6365969af870a(Runway rwy) => GetRunwaysByActiveDirection(rwy);
+
+        /// <summary>The best runway followed by the other runways of the list that point the same way.</summary>
+        private List<Runway> c21fd7829b283fabccb0fe50b168f7913(List<Runway> runways, Runway best) => GetRunwaysByActiveDirection(runways, best);
+
+        public List<Runway> GetRunwaysByActiveDirection(Runway rwy) => GetRunwaysByActiveDirection(_Runways, rwy);
+
+        public List<Runway> GetRunwaysByActiveDirection(List<Runway> runways, Runway rwy)
+        {
+            var list = new List<Runway> { rwy };
+            list.AddRange(runways.Where(r => r != rwy && Geo.AngleDiff(r.TrueHeading, rwy.TrueHeading) < 30));
+            return list;
+        }
+
+        /// <summary>The runway and its parallels, for when no runway suits the wind.</summary>
+        private List<Runway> GetExpandedRunways(Runway rwy) => GetRunwaysByActiveDirection(LandingRunways, rwy);
+
+        private bool IsUsableTakeoffRunway(Runway rwy) =>
+            rwy.IsActive && rwy.IsLandplaneRunway && rwy.DistAvailTO >= (AircraftProfileMgr.CurrentAcftProfile?.MinTakeoffRunwayLength ?? 0);
+
+        /// <summary>How far (degrees) the runway heading is from the aircraft's heading.</summary>
+        private double AcftHdgDeviation(Runway rwy) => Geo.AngleDiff(rwy.TrueHeading, DataMgr.userAcft?.TrueHeading ?? rwy.TrueHeading);
+
+        /// <summary>Distance (NM) from the aircraft to the runway threshold.</summary>
+        private double DistFrom(RunwayDestination destination, Runway rwy) =>
+            DataMgr.userAcft == null ? 0 : Geo.DistanceNM(DataMgr.userAcft.Position, rwy.Position);
+
+        /// <summary>Open landing runways, the best for the wind first.</summary>
+        public List<Runway> GetActiveArrivalRunways() =>
+            LandingRunways.Where(r => r.IsLandplaneRunway).OrderBy(r => r.MaxWind).ThenByDescending(r => r.DistAvailTO).ToList();
+
+        /// <summary>Open takeoff runways, the best for the wind first.</summary>
+        public List<Runway> GetActiveDepartureRunways() =>
+            TakeoffRunways.Where(r => r.IsLandplaneRunway && r.Takeoff).OrderBy(r => r.MaxWind).ThenByDescending(r => r.DistAvailTO).ToList();
+
+        /// <summary>The runways in use together with the given one (same direction), each with its opposite end.</summary>
+        public List<Runway> GetActiveRunwayPairs(List<Runway> runways, Runway rwy)
+        {
+            var active = GetRunwaysByActiveDirection(runways, rwy);
+            return active.Concat(active.Select(r => r.OppositeRunway).Where(r => r != null)).Distinct().ToList();
+        }
+
+        #endregion
+
+        #region Parking and taxi network
+
+        public List<Gate> _Gates
+        {
+            get => fGates ?? (fGates = IcaoCode == null ? new List<Gate>() : DataMgr.GetGates(IcaoCode));
+            set => fGates = value;
+        }
+
+        public List<Gate> GateList => _Gates;
+
+        public List<TaxiPath> _TaxiPaths
+        {
+            get => fTaxiPaths ?? (fTaxiPaths = IcaoCode == null ? new List<TaxiPath>() : DataMgr.GetTaxiPaths(IcaoCode));
+            set => fTaxiPaths = value;
+        }
+
+        public List<TaxiPath> TaxiPathList => _TaxiPaths;
+
+        public List<TaxiPoint> TaxiPts
+        {
+            get => fTaxiPts ?? (fTaxiPts = IcaoCode == null ? new List<TaxiPoint>() : DataMgr.GetTaxiPoints(IcaoCode));
+            set => fTaxiPts = value;
+        }
+
+        /// <summary>Distance used to order the ends of a path while routing (NM from the route's start).</summary>
+        private double Distance3D(TaxiPoint pt) => pt.RoutingScore;
+
+        /// <summary>The open point with the lowest score (removed from the open list).</summary>
+        private TaxiPoint FindMinF()
+        {
+            var node = tpts.OrderBy(p => p.RoutingScore).FirstOrDefault();
+            if (node != null) tpts.Remove(node);
+            return node;
+        }
+
+        /// <summary>Scores the points reached from a point through each usable path (runways cost 16 times their length).</summary>
+        private void FindNextRoute(TaxiPoint node, TaxiPoint endPoint)
+        {
+            foreach (var path in node.TaxiPaths.Where(p => fTaxiPathsList.Contains(p)))
+            {
+                double cost = path.PathType == TaxiPathType.Runway ? 16 * path.LengthNM : path.LengthNM;
+                foreach (var next in path.TaxiPoints.Where(p => p != node && !alreadyScored.Contains(p)))
+                {
+                    double score = node.RoutingScore + cost;
+                    if (score < next.RoutingScore)
+                    {
+                        next.RoutingScore = score;
+                        previousTaxiRoutes[next.Id] = path;
+                        previouTaxiPtRoutes[next.Id] = node;
+                        if (!tpts.Contains(next)) tpts.Add(next);
+                    }
+                }
+            }
+        }
+
+        #endregion
+
+        #region Procedures
+
+        public List<SIDSegment> SIDSegments => SidSegs ?? (SidSegs = DataMgr.GetSIDSegments(Id, IsFromBaseDB));
+
+        public List<STARSegment> STARSegments => StarSegs ?? (StarSegs = DataMgr.GetSTARSegments(Id, IsFromBaseDB));
+
+        public bool HasSIDs => SIDSegments.Count > 0;
+
+        /// <summary>The airport's SIDs, one for each SID name.</summary>
+        public List<SID> SIDs => SIDSegments.Select(s => s.Name).Distinct().Select(n => new SID(this, n)).ToList();
+
+        public List<ApproachTransition> ApproachTransitions => APPRTransitions ?? (APPRTransitions = DataMgr.GetApproachTransitions(Id, IsFromBaseDB));
+
+        #endregion
+    }
+}

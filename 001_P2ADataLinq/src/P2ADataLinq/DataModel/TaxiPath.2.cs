@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+using System.Linq;
+using P2ADataLinq.Data;
+using P2ADataLinq.P2AEnums;
+
+namespace P2ADataLinq.DataModel
+{
+    /// <summary>TaxiPath: the names the taxi-route code uses for its end point and links.</summary>
+    public partial class TaxiPath
+    {
+        public long TaxiPathId => Id;
+
+        public GeoPoint Position => MidPoint;
+
+        /// <summary>Type of the path's last point (where it leads).</summary>
+        public TaxiPointType PtType => TaxiPoints.LastOrDefault()?.PtType ?? TaxiPointType.None;
+
+        public string PtName => Name;
+
+        /// <summary>The paths this one connects to.</summary>
+        public List<TaxiPath> Connections => AdjacentPaths;
+    }
+}

@@ -1,0 +1,29 @@
+using P2ADataLinq.Data;
+using P2ADataLinq.P2AEnums;
+
+namespace P2ADataLinq.DataModel
+{
+    /// <summary>TaxiPoint: the names the importers and hold-short searches use.</summary>
+    public partial class TaxiPoint
+    {
+        public long TaxiPointId => Id;
+
+        public GeoPoint GeoPoint => Position;
+
+        public TaxiPointType PointType => PtType;
+
+        public TaxiPointType Type => PtType;
+
+        /// <summary>The runway a hold-short or runway point belongs to (its name).</summary>
+        public string RunwayName => Name ?? "";
+
+        /// <summary>True heading of that runway.</summary>
+        public double? RunwayHeadingTrue => Heading;
+
+        /// <summary>Node id in the X-Plane apt.dat taxi network it was imported from.</summary>
+        public string PointId { get; set; }
+
+        /// <summary>Largest runway class (by the path classification) that may use the point.</summary>
+        public int MaxRwyClassification { get; set; }
+    }
+}
