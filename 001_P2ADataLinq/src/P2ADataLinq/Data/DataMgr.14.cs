@@ -176,13 +176,13 @@ namespace P2ADataLinq.Data
                 {
                     // Path ids are read before anything is deleted, because removing the paths
                     // first would leave no way to find their link rows.
-                    var tpIds = context.TaxiPaths.Where(p => p.AirportId == aptId && p.type != GeoMath.WAYPOINT_TYPE_GATE).Select(p => p.Id).Distinct().ToList();
+                    var tpIds = context.TaxiPaths.Where(p => p.AirportId == aptId && p.type != (long)P2AEnums.TaxiPathType.Parking).Select(p => p.Id).Distinct().ToList();
                     // Delete TaxiPathTaxiPoints and TaxiPoints, TaxiPaths where the Airport ID or FromAirport ID match.
                     var tptps = context.TaxiPathTaxiPoints.Where(tp => tpIds.Contains(tp.TaxiPathsId)).Delete();
                     // Rows of the gate waypoint type are kept, so an airport's gate data outlives
                     // this removal.
-                    var tps = context.TaxiPoints.Where(p => p.AirportId == aptId && p.type != GeoMath.WAYPOINT_TYPE_GATE).Delete();
-                    var tp = context.TaxiPaths.Where(p => p.AirportId == aptId && p.type != GeoMath.WAYPOINT_TYPE_GATE).Delete();
+                    var tps = context.TaxiPoints.Where(p => p.AirportId == aptId && p.type != (long)P2AEnums.TaxiPointType.Parking).Delete();
+                    var tp = context.TaxiPaths.Where(p => p.AirportId == aptId && p.type != (long)P2AEnums.TaxiPathType.Parking).Delete();
                     context.Close();
                     context.Dispose();
                     return true;

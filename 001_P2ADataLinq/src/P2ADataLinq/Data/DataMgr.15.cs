@@ -6,6 +6,7 @@ using LinqToDB.Mapping;
 using SR = System.Reflection;
 using System.ComponentModel.DataAnnotations;
 using P2ADataLinq;
+using P2ADataLinq.P2AEnums;
 
 
 

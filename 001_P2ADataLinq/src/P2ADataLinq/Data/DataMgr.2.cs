@@ -7,6 +7,7 @@ using LinqToDB;
 using NLog;
 using Microsoft.VisualBasic.FileIO;
 using Airport = P2ADataLinq.DataModel.Airport;
+using NavFix = P2ADataLinq.DataModel.NavFix;
 using P2ADataDB = P2ADataLinq.DataModel.P2ADataDB;
 
 namespace P2ADataLinq.Data

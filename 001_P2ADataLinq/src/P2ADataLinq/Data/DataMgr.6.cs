@@ -32,14 +32,14 @@ namespace P2ADataLinq.Data
         {
             List<NavFix> wpts = GetNavFixesAlongPath(Pos1, Pos2, DistanceOffCenterline);
 
-            return AirwaySegments.Where(a => a.Airway.Type.ToUpper() == "H" && !wpts.Select(b => b.Identifier).Contains(a.Fix1Identifier) && !wpts.Select(b => b.Identifier).Contains(a.Fix2Identifier)).ToList();
+            return AirwaySegments.Where(a => a.Airway.Type == P2AEnums.AirwayType.Jet && !wpts.Select(b => b.Identifier).Contains(a.Fix1Identifier) && !wpts.Select(b => b.Identifier).Contains(a.Fix2Identifier)).ToList();
         }
 
         public static List<AirwaySegment> GetLoAirwaySegmentsAlongPath(GeoPoint Pos1, GeoPoint Pos2, int DistanceOffCenterline)
         {
             List<NavFix> wpts = GetNavFixesAlongPath(Pos1, Pos2, DistanceOffCenterline);
 
-            return AirwaySegments.Where(a => a.Airway.Type.ToUpper() == "L" && !wpts.Select(b => b.Identifier).Contains(a.Fix1Identifier) && !wpts.Select(b => b.Identifier).Contains(a.Fix2Identifier)).ToList();
+            return AirwaySegments.Where(a => a.Airway.Type == P2AEnums.AirwayType.Victor && !wpts.Select(b => b.Identifier).Contains(a.Fix1Identifier) && !wpts.Select(b => b.Identifier).Contains(a.Fix2Identifier)).ToList();
         }
 
         public static List<Wpt> GetAirwayWpts(string AirwayIdent)
@@ -53,7 +53,7 @@ namespace P2ADataLinq.Data
             // Each segment adds both its end fixes in order, so adjacent segments offer their
             // shared fix twice before Distinct. Only identifier, position and name are carried
             // over; the other fields get empty or zero values.
-            airway.Segments.SelectMany(a => new NavFix[] { a.Fix1, a.Fix2 }).Distinct().ToList().ForEach(b => ret.Add(new Wpt { Ident = b.Identifier, VorDmeIdent = "", RawData = "", Lat = b.Latitude, Lon = b.Longitude, VorDmeLat = 0, VorDmeLon = 0, Alt = 0, Freq = 0, MagVar = 0, CountryId = "", Name = b.WaypointName, Type = "" }));
+            airway.Segments.SelectMany(a => new NavFix[] { a.Fix1, a.Fix2 }).Distinct().ToList().ForEach(b => ret.Add(new Wpt(b)));
             return ret;
         }
 
@@ -158,7 +158,7 @@ namespace P2ADataLinq.Data
 
         public static List<AirwaySegment> GetHiAirwaySegmentsInRange(GeoPoint pos, int range)
         {
-            using (P2ADataDB db = new P2ADataDB(GlobalData.P2Config.P2ABaseDBPath))
+            using (P2ADataDB db = new P2ADataDB(P2ABaseDBConnString))
             {
                 var segments = db.AirwaySegments.ToList();
 
@@ -173,7 +173,7 @@ namespace P2ADataLinq.Data
 
         public static List<AirwaySegment> GetLoAirwaySegmentsInRange(GeoPoint pos, int range)
         {
-            using (P2ADataDB db = new P2ADataDB(GlobalData.P2Config.P2ABaseDBPath))
+            using (P2ADataDB db = new P2ADataDB(P2ABaseDBConnString))
             {
                 var navFix = db.AirwaySegments.ToList().Where(p => true).Distinct().ToList().Where(l => true).Distinct().ToList();
 

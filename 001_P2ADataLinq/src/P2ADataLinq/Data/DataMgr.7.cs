@@ -167,7 +167,7 @@ namespace P2ADataLinq.Data
                         {
                             // Old imported rows are deleted before the new lists are inserted.
                             // Doing it the other way round would wipe the rows just added.
-                            using (SQLiteConnection sLiteconn = new SQLiteConnection(P2ABaseDBConnString))
+                            using (SQLiteConnection sLiteconn = CreateDBConnection(true))
                             {
                                 if (sLiteconn.State != System.Data.ConnectionState.Open)
                                     sLiteconn.Open();

@@ -153,7 +153,7 @@ namespace P2ADataLinq.Data
 
                 // Refreshed only after a successful commit; when the delete fails and rolls back,
                 // the method returns early and this cached list keeps its old contents.
-                CenterControllers = db.ATCControllers.Where(x => x.type == (long)ATCControllerType.Center).ToList();
+                CenterControllers = db.ATCControllers.Where(x => x.type == (long)P2AEnums.ATCCtlrType.Center).ToList();
 
                 db.Close();
                 db.Dispose();

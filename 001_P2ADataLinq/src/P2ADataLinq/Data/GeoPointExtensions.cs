@@ -11,6 +11,8 @@ namespace P2ADataLinq.Data
 
         public static double GetDistanceFrom(this GeoPoint p, GeoPoint other) => Geo.DistanceNM(p, other);
 
+        public static double GetDistanceInNM(this GeoPoint p, GeoPoint other) => Geo.DistanceNM(p, other);
+
         public static double DistanceFrom(this GeoPoint p, GeoPoint other) => Geo.DistanceNM(p, other);
 
         public static double distanceFrom(this GeoPoint p, GeoPoint other) => Geo.DistanceNM(p, other);

@@ -18,7 +18,12 @@ namespace P2ADataLinq.DataModel
 
         public long AirportId => Airport_Id ?? 0;
 
-        public string AirportICAO => IcaoCode;
+        private string _airportICAO;
+
+        /// <summary>ICAO code of the controller's airport (as given for a user-defined controller, else its airport's).</summary>
+        public string AirportICAO { get => _airportICAO ?? IcaoCode; set => _airportICAO = value; }
+
+        public GeoPoint CenterPoint => Position;
 
         /// <summary>The radio the controller is heard on.</summary>
         public ComType ComType { get; set; } = ComType.COM1;

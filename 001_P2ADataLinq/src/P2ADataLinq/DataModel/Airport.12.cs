@@ -74,6 +74,8 @@ namespace P2ADataLinq.DataModel
         #region Names of the columns
 
         public string ICAO => IcaoCode;
+
+        public string ICAOCode => IcaoCode;
         public string Icao => IcaoCode;
         public string icao => IcaoCode;
         public string AptIcao => IcaoCode;
@@ -88,6 +90,17 @@ namespace P2ADataLinq.DataModel
 
         /// <summary>Read from the base (not the state) database.</summary>
         public bool IsFromBaseDB { get; set; }
+
+        /// <summary>Taken from the base database (the same flag as IsFromBaseDB).</summary>
+        public bool IsBaseApt { get => IsFromBaseDB; set => IsFromBaseDB = value; }
+
+        private bool HasAirspace(AirspaceType type) => DataMgr.GetAirportAirspaces(IcaoCode, IsFromBaseDB)?.Any(a => a.Type == (long)type) == true;
+
+        public bool HasClassBAirspace => HasAirspace(AirspaceType.Class_B);
+
+        public bool HasClassCAirspace => HasAirspace(AirspaceType.Class_C);
+
+        public bool HasClassDAirspace => HasAirspace(AirspaceType.Class_D);
 
         /// <summary>7 for a heliport (all pads, no runway), 0 otherwise.</summary>
         public int TypeCode => _Runways.Count == 0 && helipads?.Count > 0 ? 7 : 0;

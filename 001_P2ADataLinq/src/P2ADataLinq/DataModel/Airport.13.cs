@@ -28,6 +28,6 @@ namespace P2ADataLinq.DataModel
         public double CurrentQNH => currentWeather?.QNH ?? 1013;
 
         /// <summary>The airport's STARs, one for each STAR name.</summary>
-        public List<STAR> STARs => STARSegments.Select(s => s.Name).Distinct().Select(n => new STAR(this, n)).ToList();
+        public List<STAR> STARs => STARSegments.Select(s => s.Name).Distinct().Select(n => new STAR(n, this, null, null)).ToList();
     }
 }

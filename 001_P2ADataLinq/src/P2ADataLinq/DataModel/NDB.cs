@@ -11,6 +11,9 @@ namespace P2ADataLinq.DataModel
     public class NDB
     {
         private GeoPoint _Position;
+
+        public GeoPoint GPos => Position;
+
         public GeoPoint Position
         {
             get

@@ -10,6 +10,19 @@ namespace P2ADataLinq.DataModel
     {
         private GeoPoint pos;
 
+        public NavFix() { }
+
+        /// <summary>An airport as a fix: its ICAO code, name and reference point.</summary>
+        public NavFix(Airport apt)
+        {
+            Identifier = apt.IcaoCode;
+            Name = apt.AirportName;
+            Position = apt.Position;
+            CountryCode = apt.CountryCode;
+            IcaoCode = apt.IcaoCode;
+            Type = NavFixType.Airport;
+        }
+
         [Column, PrimaryKey, Identity]
         public long Id { get; set; }
 

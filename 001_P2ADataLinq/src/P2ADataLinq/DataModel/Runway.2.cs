@@ -172,6 +172,10 @@ namespace P2ADataLinq.DataModel
 
         #region Airport, place and size
 
+        /// <summary>The airport (an association, so queries can load it with the runways).</summary>
+        [Association(ThisKey = nameof(AirportId), OtherKey = nameof(DataModel.Airport.Id), CanBeNull = true)]
+        public Airport Airport { get => _Airport; set => _apt = value; }
+
         public Airport _Airport
         {
             get => _apt ?? (_apt = AirportId > 0 ? DataMgr.GetAirport(AirportId) : (!string.IsNullOrEmpty(AptIcao) ? DataMgr.GetAirport(AptIcao) : null));

@@ -10,6 +10,9 @@ namespace P2ADataLinq.DataModel
     {
         public long TaxiPathId => Id;
 
+        /// <summary>The path's last point.</summary>
+        public TaxiPoint EndPoint => TaxiPoints.LastOrDefault();
+
         public GeoPoint Position => MidPoint;
 
         /// <summary>Type of the path's last point (where it leads).</summary>

@@ -1,5 +1,6 @@
 using P2ADataLinq.Data;
 using P2ADataLinq.P2AEnums;
+using System.Linq;
 
 namespace P2ADataLinq.DataModel
 {
@@ -25,5 +26,11 @@ namespace P2ADataLinq.DataModel
 
         /// <summary>Largest runway class (by the path classification) that may use the point.</summary>
         public int MaxRwyClassification { get; set; }
+
+        /// <summary>The hold point a hold-short point makes (null for other points).</summary>
+        public TaxiHoldPoint HoldPoint =>
+            PtType == TaxiPointType.Hold_Short || PtType == TaxiPointType.ILS_Hold_Short || PtType == TaxiPointType.Hold_Short_No_Draw || PtType == TaxiPointType.ILS_Hold_Short_No_Draw
+                ? new TaxiHoldPoint { TaxiPt = this, Position = Position, Runway = OwnerAirport?._Runways?.Find(r => r.Name == RunwayName) }
+                : null;
     }
 }
