@@ -137,6 +137,12 @@ namespace P2ADataLinq
         }
 
         /// <summary>Frequency as a 25 kHz radio shows it, cut to two decimals (118.025 is 118.02).</summary>
+        /// <summary>How closely two runways' true headings agree: 1 the same way, -1 opposite (the cosine of the angle between them).</summary>
+        public static double DistanceTrue(DataModel.Runway a, DataModel.Runway b) => DistanceTrue(a, b?.TrueHeading ?? a?.TrueHeading ?? 0);
+
+        /// <summary>How closely a runway's true heading agrees with a direction (e.g. the wind's, from): 1 along it, -1 against it.</summary>
+        public static double DistanceTrue(DataModel.Runway rwy, double trueDirection) => Math.Cos(Geo.Deg2Rad((rwy?.TrueHeading ?? 0) - trueDirection));
+
         public static double ShortGA25kHzFreq(double frequency) => Math.Truncate(Math.Round(frequency, 3) * 100) / 100;
 
         #endregion

@@ -438,5 +438,16 @@ namespace P2ADataLinq
       return InputStr.RemoveDuplicateSpaces();
     }
 
+
+    /// <summary>True when the text holds one of the terms, matching case unless ignoreCase.</summary>
+    public static bool ContainsOneOf(this string InputStr, List<string> SearchTerms, bool ignoreCase) =>
+      InputStr != null && SearchTerms != null && SearchTerms.Any(t => InputStr.IndexOf(t, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal) > -1);
+
+    public static string ReplaceIgnoreCase(this string InputStr, string oldValue, string newValue) =>
+      InputStr.Replace(oldValue, newValue, StringComparison.OrdinalIgnoreCase);
+
+    /// <summary>True when the text equals one of the values (ignoring case unless told otherwise).</summary>
+    public static bool EqualsAny(this string InputStr, IEnumerable<string> Values, bool ignoreCase = true) =>
+      InputStr != null && Values != null && Values.Any(v => string.Equals(InputStr, v, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal));
   }
 }

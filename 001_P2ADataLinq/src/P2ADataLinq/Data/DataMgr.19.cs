@@ -164,6 +164,15 @@ namespace P2ADataLinq.Data
                 return db.VORs.Where(v => v.Identifier == Ident.ToUpper()).ToList().OrderBy(v => Pos.DistanceTo(v.Position)).FirstOrDefault();
         }
 
+        /// <summary>The VOR of a country at a position (within 0.1 NM), else null.</summary>
+        public static VOR GetVOR(GeoPoint Pos, string CntryCode)
+        {
+            if (Pos == null) return null;
+            using (var db = new P2ADataDB(P2ADynamicDBConnString))
+                return db.VORs.Where(v => string.IsNullOrEmpty(CntryCode) || v.CountryCode == CntryCode).ToList()
+                    .Where(v => v.PositionLatitude != null && Pos.DistanceTo(v.Position) < 0.1).OrderBy(v => Pos.DistanceTo(v.Position)).FirstOrDefault();
+        }
+
         public static List<VOR> GetVORsInRange(GeoPoint Pos, int Range)
         {
             using (var db = new P2ADataDB(P2ADynamicDBConnString))

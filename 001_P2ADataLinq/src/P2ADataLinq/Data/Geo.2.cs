@@ -23,7 +23,7 @@ namespace P2ADataLinq.Data
         }
 
         /// <summary>Highest known ground (ft) within widthNM of the path from a start point along a true bearing, sampled every stepNM.</summary>
-        public static int GetMaxElevationAlongPath(GeoPoint start, double bearing, double distanceNM, double stepNM, float widthNM = 1)
+        public static int GetMaxElevationAlongPath(GeoPoint start, double bearing, double distanceNM, double stepNM = 1, float widthNM = 1)
         {
             if (start == null) return 0;
             if (stepNM <= 0) stepNM = 1;
@@ -37,7 +37,7 @@ namespace P2ADataLinq.Data
             start == null || end == null ? 0 : GetMaxElevationAlongPath(start, Bearing(start, end), DistanceNM(start, end), stepNM, widthNM);
 
         /// <summary>Highest known ground between two places, rounded up to a multiple of roundToFt.</summary>
-        public static int GetMaxElevation(GeoPoint from, GeoPoint to, double widthNM, int roundToFt, double stepNM = 5)
+        public static int GetMaxElevation(GeoPoint from, GeoPoint to, double widthNM, int roundToFt = 100, double stepNM = 5)
         {
             int max = GetMaxElevationAlongPath(from, to, stepNM, (float)widthNM);
             return roundToFt > 0 ? (int)Math.Ceiling(max / (double)roundToFt) * roundToFt : max;

@@ -26,10 +26,11 @@ namespace P2ADataLinq.Data
             Type = type;
         }
 
-        public Wpt(GeoPoint position, string identifier, TERPLeg leg = null, float magVar = 0)
+        public Wpt(GeoPoint position, string identifier, TERPLeg leg = null, double magVar = 0, object owner = null)
             : this(identifier, position, leg == null ? WptType.Waypoint : WptType.TERPLeg)
         {
-            MagVar = magVar;
+            MagVar = (float)magVar;
+            Owner = owner;
             if (leg != null) SetLeg(leg);
         }
 
@@ -97,6 +98,8 @@ namespace P2ADataLinq.Data
             : this(leg.Position, leg.Identifier, leg, magVar)
         {
         }
+
+        public static explicit operator Wpt(TERPLeg leg) => new Wpt(leg);
 
         private void SetLeg(TERPLeg leg)
         {
@@ -218,7 +221,7 @@ namespace P2ADataLinq.Data
 
         public int? SecondAltitude { get; set; }
 
-        public int? FirstSpeed { get; set; }
+        public int FirstSpeed { get; set; }
 
         public int? SecondSpeed { get; set; }
 
@@ -265,7 +268,8 @@ namespace P2ADataLinq.Data
         public long NavFix_Id { get; set; }
 
         [XmlIgnore]
-        public string Fix => Identifier;
+        /// <summary>The navigation fix the waypoint stands for (a fix made from it when it came from none).</summary>
+        public NavFix Fix => Tag as NavFix ?? new NavFix { Identifier = Identifier, Name = Name, Position = Position, CountryCode = CountryCode, MagVar = MagVar };
 
         [XmlIgnore]
         public string OwnerName => string.IsNullOrEmpty(Via) ? (Owner?.ToString() ?? "") : Via;
@@ -295,6 +299,9 @@ namespace P2ADataLinq.Data
         public bool IsMapt => Special == SpecialWaypointType.MissedApproachPoint_MAP;
 
         [XmlIgnore]
+        /// <summary>A point of a procedure turn (not a fix to reach at an altitude).</summary>
+        public bool IsProcTurnPoint => Leg != null && Leg.Type == ARINC424LegType.PI_ProcedureTurnFollowedByCourseToFix;
+
         public bool IsIf => Leg != null && Leg.Type == ARINC424LegType.IF_InitialFix && OwnerType == WptOwnerType.APPR;
 
         [XmlIgnore]

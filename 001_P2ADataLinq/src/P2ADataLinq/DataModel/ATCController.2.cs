@@ -26,7 +26,25 @@ namespace P2ADataLinq.DataModel
         public GeoPoint CenterPoint => Position;
 
         /// <summary>The radio the controller is heard on.</summary>
-        public ComType ComType { get; set; } = ComType.COM1;
+        public ComType ComType { get; set; } = ComType.Any;
+
+        public ATCType ATCType
+        {
+            get
+            {
+                switch (_Type)
+                {
+                    case ATCCtlrType.ATIS: return ATCType.ATIS;
+                    case ATCCtlrType.Approach: return ATCType.APP;
+                    case ATCCtlrType.Departure: return ATCType.DEP;
+                    case ATCCtlrType.Tower: return ATCType.TWR;
+                    case ATCCtlrType.CTAF: return ATCType.CTAF;
+                    case ATCCtlrType.FSS: return ATCType.FSS;
+                    case ATCCtlrType.UNICOM: return ATCType.UNICOM;
+                    default: return ATCType.None;
+                }
+            }
+        }
 
         /// <summary>Stands for a group of controllers sharing a frequency.</summary>
         public bool IsGroup { get; set; }

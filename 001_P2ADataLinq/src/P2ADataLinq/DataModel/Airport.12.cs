@@ -34,7 +34,8 @@ namespace P2ADataLinq.DataModel
         private List<Runway> c6641fed8ca0d7ea999549902c9b63d15;   // takeoff runways
         private List<Runway> c0b3be847925f7200f5d98910c60d454b;   // landing runways
         private bool c253121d88c7c63308608a3e77aec4fc2;            // use the ILS runway
-        private Approach c68a1f5e0bb834c5e8b72832b5c64f4fb;        // recommended approach
+        private bool c68a1f5e0bb834c5e8b72832b5c64f4fb;        // departure set up
+        private List<Runway> c45907681809e52a6983909b7f95058d5 => fRunways;
         #endregion
 
         #region Other caches
@@ -76,6 +77,13 @@ namespace P2ADataLinq.DataModel
         public string ICAO => IcaoCode;
 
         public string ICAOCode => IcaoCode;
+
+        /// <summary>A runway of the airport has this name, compared without "RWY", spaces and leading zeros, ignoring case.</summary>
+        public bool HasRunwayByCompareName(string name)
+        {
+            string Norm(string n) => (n ?? "").ToUpperInvariant().Replace("RWY", "").Replace("RUNWAY", "").Replace(" ", "").TrimStart('0');
+            return !string.IsNullOrEmpty(name) && (_Runways?.Any(r => Norm(r.Name) == Norm(name)) ?? false);
+        }
         public string Icao => IcaoCode;
         public string icao => IcaoCode;
         public string AptIcao => IcaoCode;

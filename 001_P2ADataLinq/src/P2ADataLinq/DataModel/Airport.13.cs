@@ -23,9 +23,9 @@ namespace P2ADataLinq.DataModel
             }
         }
 
-        public double CurrentAltimeter => currentWeather?.Altimeter ?? 29.92;
+        public float CurrentAltimeter => (float)(currentWeather?.Altimeter ?? 29.92);
 
-        public double CurrentQNH => currentWeather?.QNH ?? 1013;
+        public float CurrentQNH => (float)(currentWeather?.QNH ?? 1013);
 
         /// <summary>The airport's STARs, one for each STAR name.</summary>
         public List<STAR> STARs => STARSegments.Select(s => s.Name).Distinct().Select(n => new STAR(n, this, null, null)).ToList();

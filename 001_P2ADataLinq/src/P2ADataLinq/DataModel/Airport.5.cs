@@ -8,6 +8,7 @@ using LinqToDB.Mapping;
 using Newtonsoft.Json;
 using FSUIPC;
 using P2ADataLinq.Data.FltPlan;
+using P2ADataLinq.P2AEnums;
 
 namespace P2ADataLinq.DataModel
 {

@@ -226,7 +226,7 @@ namespace P2ADataLinq.DataModel {
                 if (rw != null) {
                     // A named runway that is found becomes the active arrival runway as a side
                     // effect of this call.
-                    this.ActiveArrivalRunway = rw;
+                    this.cc15e31615768c59ee098b2e43ec3a6ff = rw;
                 }
                 else {
                     rw = IFRArrivalRunway;
@@ -284,7 +284,7 @@ namespace P2ADataLinq.DataModel {
                 if (Controllers == null || AircraftProfileMgr.CurrentAcftProfile == null) {
                     return new List<ATCController>();
                 }
-                int AcftRadio = AircraftProfileMgr.CurrentAcftProfile.ComsType;
+                int AcftRadio = (int)AircraftProfileMgr.CurrentAcftProfile.ComsType;
 
                 // ATIS entries are used when present. Otherwise approach, departure and tower
                 // controllers stand in for them.
@@ -311,7 +311,7 @@ namespace P2ADataLinq.DataModel {
                 if (this.Controllers == null || AircraftProfileMgr.CurrentAcftProfile == null) {
                     return new List<ATCController>();
                 }
-                int AcftRadio = AircraftProfileMgr.CurrentAcftProfile.ComsType;
+                int AcftRadio = (int)AircraftProfileMgr.CurrentAcftProfile.ComsType;
                 return this.Controllers.Where(ctlr => ctlr.ATCType == P2AEnums.ATCType.CTAF).ToList();
             }
         }
@@ -329,7 +329,7 @@ namespace P2ADataLinq.DataModel {
                 if (this.Controllers == null || AircraftProfileMgr.CurrentAcftProfile == null) {
                     return new List<ATCController>();
                 }
-                int AcftRadio = AircraftProfileMgr.CurrentAcftProfile.ComsType;
+                int AcftRadio = (int)AircraftProfileMgr.CurrentAcftProfile.ComsType;
                 return this.Controllers.Where(ctlr => ctlr.ATCType == P2AEnums.ATCType.FSS).ToList();
             }
         }
@@ -347,7 +347,7 @@ namespace P2ADataLinq.DataModel {
                 if (this.Controllers == null || AircraftProfileMgr.CurrentAcftProfile == null) {
                     return new List<ATCController>();
                 }
-                int AcftRadio = AircraftProfileMgr.CurrentAcftProfile.ComsType;
+                int AcftRadio = (int)AircraftProfileMgr.CurrentAcftProfile.ComsType;
                 return this.Controllers.Where(ctlr => ctlr.ATCType == P2AEnums.ATCType.UNICOM).ToList();
             }
         }

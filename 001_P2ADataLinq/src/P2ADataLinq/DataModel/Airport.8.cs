@@ -496,7 +496,7 @@ namespace P2ADataLinq.DataModel
 
         public List<Approach> PrecisionApproaches()
         {
-            var groups = Approaches.GroupBy(a => a.Type);
+            var groups = Approaches.GroupBy(a => a.TypeName);
             var approaches = new List<Approach>();
 
             // The result is ordered by the order of DataMgr.PrecisionApproachTypes, not by the

@@ -111,20 +111,20 @@ namespace P2ADataLinq.DataModel
 
         public List<Approach> PreferredApproachesByPrecedence()
         {
-            var apprGrouped = Approaches.GroupBy(a => a.Type);
+            var apprGrouped = Approaches.GroupBy(a => a.TypeName);
             List<Approach> orderedList = new List<Approach>();
             // Approach types missing from DataMgr.ApprTypePrecedence are left out of the result.
             // Within each type, the order is kept as grouped.
             foreach (var apprType in DataMgr.ApprTypePrecedence)
             {
-                orderedList.AddRange(apprGrouped.SelectMany(a => a, (p, a) => new { p, a }).Where(pa => pa.a.Type == apprType).Select(pa => pa.a));
+                orderedList.AddRange(apprGrouped.SelectMany(a => a, (p, a) => new { p, a }).Where(pa => pa.a.TypeName == apprType).Select(pa => pa.a));
             }
             return orderedList;
         }
 
         public Approach PreferredIFRApproach(bool isVectored)
         {
-            var apprGrouped = Approaches.GroupBy(a => a.Type);
+            var apprGrouped = Approaches.GroupBy(a => a.TypeName);
             IGrouping<string, Approach> preferredAppr = null;
             // The first approach type in DataMgr.ApprTypePrecedence that has at least one approach
             // wins. Lower-precedence types are never considered, even when none of the approaches

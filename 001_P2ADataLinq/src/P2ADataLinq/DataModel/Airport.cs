@@ -490,7 +490,7 @@ namespace P2ADataLinq.DataModel
             // filtered by workable wind. An empty result falls back to a list containing only the
             // reference runway, so callers always get at least one entry.
             var matchedRunways = Rwys
-             .OrderByDescending(obj => DataMgr.Helper.DistanceTrue(Dep, obj))
+             .OrderByDescending(obj => Helper.DistanceTrue(Dep, obj))
              .Where(obj => P2ASoaring.P2ASoaring.IsAWorkableWind(obj, Dep))
              .ToList();
             if (matchedRunways.Count == 0)
@@ -514,7 +514,7 @@ namespace P2ADataLinq.DataModel
         internal List<Runway> GetMatchedDepartureRwysForCurrentWind()
         {
             return LandingRunways
-                .OrderByDescending(obj => DataMgr.Helper.DistanceTrue(obj, P2ASoaring.P2ASoaring.WindAtPosition()))
+                .OrderByDescending(obj => Helper.DistanceTrue(obj, P2ASoaring.P2ASoaring.WindAtPosition()))
                 .Where(obj => P2ASoaring.P2ASoaring.IsAWorkableWind(obj))
                 .ToList();
         }

@@ -30,7 +30,7 @@ namespace P2ADataLinq.DataModel
                     // The adjusted value is the last named waypoint's altitude plus twice the
                     // pattern height, capped by the highest altitude among the "IF" waypoints. Max
                     // throws if no waypoint is typed "IF", so NamedWpts must hold one.
-                    int maxAdj = Math.Min(NamedWpts.Last().TargetAltitude + (2 * AppSettings.IFRPatternAGLFt), NamedWpts.Where(Wpt => Wpt.Type == "IF").Max(Wpt => Wpt.TargetAltitude));
+                    int maxAdj = Math.Min(NamedWpts.Last().TargetAltitude + (2 * AppSettings.IFRPatternAGLFt), NamedWpts.Where(Wpt => Wpt.IsIf).Max(Wpt => Wpt.TargetAltitude));
 
                     // The MSA is the highest of: the highest named waypoint plus 1,000 ft, the
                     // terrain peak within the 30 radius plus twice the IFR pattern height, and the

@@ -99,6 +99,8 @@ namespace P2ADataLinq.DataModel
 
         public string RwyName => Name;
 
+        public string RunwayName => Name;
+
         public string _Name => Name;
 
         public string AirportIcao { get => AptIcao; set => AptIcao = value; }
@@ -188,7 +190,7 @@ namespace P2ADataLinq.DataModel
         public double TrueHeading => Heading ?? 0;
 
         /// <summary>Magnetic heading of the runway end.</summary>
-        public double RwyHeading => Geo.Normalize360(TrueHeading - (_Airport?.MagVariation ?? 0));
+        public int RwyHeading => (int)Math.Round(Geo.Normalize360(TrueHeading - (_Airport?.MagVariation ?? 0))) % 360;
 
         /// <summary>The threshold.</summary>
         public GeoPoint Position
@@ -290,6 +292,9 @@ namespace P2ADataLinq.DataModel
         public bool IsTailwind => TailwindFactor > (AircraftProfileMgr.CurrentAcftProfile?.MaxTailWind ?? 5);
 
         public bool IsCrosswind => AbsCrosswindFactor > (AircraftProfileMgr.CurrentAcftProfile?.MaxCrossWind ?? 15);
+
+        /// <summary>Open, long enough for the aircraft profile's takeoffs, and within its wind limits.</summary>
+        public bool IsGood() => IsActive && DistAvailTO >= (AircraftProfileMgr.CurrentAcftProfile?.MinTakeoffRunwayLength ?? 0) && !IsTailwind && !IsCrosswind;
 
         public RunwayState RwyState => !IsActive ? RunwayState.Closed : (IsTailwind || IsCrosswind) ? RunwayState.Limited : RunwayState.Open;
 

@@ -59,6 +59,9 @@ namespace P2ADataLinq.DataModel
         /// <summary>The straight-in pattern to this runway.</summary>
         public TrafficPattern StraightInPattern => new TrafficPattern(this, "StraightInPattern", PatternDir, null);
 
+        /// <summary>The runway's full VFR traffic pattern.</summary>
+        public TrafficPattern VFRPattern => new TrafficPattern(this, "VFRPattern", PatternDir, null);
+
         /// <summary>Sets the pattern on the side of the runway the aircraft is on.</summary>
         public void SetVFRPattern(GeoPoint position)
         {
@@ -106,6 +109,8 @@ namespace P2ADataLinq.DataModel
         }
 
         /// <summary>A SID whose route passes the given fix, else the first SID.</summary>
+        public SID PreferredSID(Wpt entryFix) => PreferredSID(entryFix?.Identifier);
+
         public SID PreferredSID(string entryFix) =>
             SIDs.FirstOrDefault(s => s.EnrouteTransitionNames.Contains(entryFix) || s.NamedWpts.Any(w => w.Identifier == entryFix)) ?? SIDs.FirstOrDefault();
 

@@ -30,28 +30,37 @@ namespace P2ADataLinq.P2AEnums
         Center,
     }
 
-    /// <summary>Surface of a taxi path; Runway has the TaxiPathType.Runway value, so both compare alike.</summary>
+    /// <summary>The taxi-path kind the runway clean-up matches (the TaxiPathType.Runway value).</summary>
     public enum SurfaceType
     {
         Unknown = 0,
         Runway = 2,
-        Ice = 20,
-        PackedSnow = 21,
-        Trees = 22,
     }
 
-    /// <summary>The radio a controller is heard on.</summary>
+    /// <summary>The radio a controller can be heard on: any, or only a 25 kHz civil one (COM1).</summary>
     public enum ComType
     {
+        Any,
         COM1,
-        COM2,
     }
 
-    /// <summary>The radio the pilot asks for (same values as ComType).</summary>
-    public enum COMS_TYPE
+    /// <summary>The aircraft radio (AircraftProfile.ComsType) a controller list is filtered for.</summary>
+    public static class COMS_TYPE
     {
-        COM1,
-        COM2,
+        public const ComFreqType COM1 = ComFreqType.Civil25kHz;
+    }
+
+    /// <summary>Controller kinds as the airport's ATIS lists name them.</summary>
+    public enum ATCType
+    {
+        None,
+        ATIS,
+        APP,
+        DEP,
+        TWR,
+        CTAF,
+        FSS,
+        UNICOM,
     }
 
     /// <summary>How an approach transition starts: at a fix, or the normal (vectored) way.</summary>

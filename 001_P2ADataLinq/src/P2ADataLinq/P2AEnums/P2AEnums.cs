@@ -43,6 +43,8 @@ namespace P2ADataLinq.P2AEnums
         Shale = 22,
         /// <summary>Tarmac</summary>
         Tarmac = 23,
+        PackedSnow = 24,
+        Trees = 25,
         /// <summary>Unknown</summary>
         Unknown = 254
     }

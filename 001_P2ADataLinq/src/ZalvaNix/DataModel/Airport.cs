@@ -199,7 +199,7 @@ namespace P2ADataLinq.DataModel
             // surfaces are left out. Otherwise only Taxi paths count.
             if (ovride)
             {
-                fTaxiPathsList = AllTaxiPaths.Where(a => (a.SurfaceTyp != SurfaceType.Ice) && (a.SurfaceTyp != SurfaceType.PackedSnow) && (a.SurfaceTyp != SurfaceType.Trees)).DistinctBy(a => a.Id).ToList();
+                fTaxiPathsList = AllTaxiPaths.Where(a => (a.SurfaceTyp != surfaceType.Ice) && (a.SurfaceTyp != surfaceType.PackedSnow) && (a.SurfaceTyp != surfaceType.Trees)).DistinctBy(a => a.Id).ToList();
             }
             else
             {
