@@ -27,14 +27,6 @@ namespace P2ADataLinq
     public partial class Controller : NotifyPropertyChangedBase
     {
         
-        static readonly NLog.Logger logger = NLog.LogManager.GetCurrentClassLogger();
-        #region AI ATC
-        public ATCController ATC { get; set; }
-        #endregion
-
-        internal P2ADataLinq.Data.GeoPoint Position { get; }
-        public DataModel.Airport Airport { get; }
-
         public string LandingIntention { get; set; }
 
         void GiveAssignedArrivalRunway(SpeechInteraction request, ref SpeechExchange exchange)

@@ -23,14 +23,6 @@ namespace P2ADataLinq
 
         public Airport Airport { get => ATC.Airport; }
 
-        public int TransitionAltitude
-        {
-            get
-            {
-                return Airport.TransitionAltitude;
-            }
-        }
-
         private void headingRequest(SpeechInteraction spchInt, ref SpeechExchange sx)
         {
             // The long-handled trigger makes this handler run once per flight: a repeat request

@@ -16,14 +16,8 @@ using P2ADataLinq.Data.FltPlan;
 
 namespace P2ADataLinq
 {
-    public class Controller:NotifyPropertyChangedBase
+    public partial class Controller:NotifyPropertyChangedBase
     {
-        static NLog.Logger logger = Log.GetClassLogger();
-
-        internal GeoPoint Position { get; }
-
-        public Airport Airport { get; }
-
         private Wpt NextNextWpt()
         {
             Wpt _nextWpt = DataMgr.ATCFltPlan.NextWpt;

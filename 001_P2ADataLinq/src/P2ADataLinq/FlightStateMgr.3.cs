@@ -132,7 +132,7 @@ namespace P2ADataLinq
             }
         }
 
-        private List<StateTrigger> _StateTriggers;
+        private List<StateTrigger> _StateTriggers = new List<StateTrigger>();
         public List<StateTrigger> StateTriggers
         {
             get

@@ -10,7 +10,6 @@ namespace P2ADataLinq
     {
         #region Properties
         #region Outer-ring properties
-        private static readonly Logger Log = LogManager.GetCurrentClassLogger();
 
         // Events we are watching for. These contain criteria necessary befor activating the state and will remain so until the state changes.
         // Unlike FinishedEvents, these are checked every cycle.
@@ -146,8 +145,6 @@ namespace P2ADataLinq
 
         // My triggers - i.e., conditions that we are detecting
         private List<FlightTrigger> FlightTriggers = new List<FlightTrigger>();
-
-        private List<StateTrigger> StateTriggers = new List<StateTrigger>();
 
         int iatTaxiOutFailed = 0;
         string sTimeExpected;

@@ -15,7 +15,7 @@ namespace P2ADataLinq
 {
     #region Controller
 
-    public class Controller : NotifyPropertyChangedBase
+    public partial class Controller : NotifyPropertyChangedBase
     {
         Airport _Airport;
         #region Logger
@@ -23,8 +23,6 @@ namespace P2ADataLinq
         private static readonly Logger _logger = LogManager.GetCurrentClassLogger();
         #endregion
 
-
-        public Airport Airport { get { return _Airport; } }
 
         Approach GetIFRApproach(Airport ap, Runway arrRwy = null)
         {

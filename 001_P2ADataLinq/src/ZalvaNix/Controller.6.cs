@@ -22,37 +22,7 @@ namespace P2ADataLinq
     {
 
         private static readonly Logger Log = LogManager.GetCurrentClassLogger();
-        internal GeoPoint Position
-        {
-            get
-            {
-                return new GeoPoint(DataMgr.userAcft.Latitude, DataMgr.userAcft.Longitude);
-            }
-        }
-
         private Airport currDepartAirport;
-        public Airport Airport
-        {
-            get
-            {
-                try
-                {
-                    if(currDepartAirport == null)
-                    {
-                        if(DataMgr.ATCFltPlan != null)
-                        {
-                            currDepartAirport = DataMgr.ATCFltPlan.DestinationAirport;
-                        }
-                    }
-                    return currDepartAirport;
-                }
-                catch (Exception ex)
-                {
-                    return currDepartAirport;
-                }
-            }
-
-        }
         /// <summary>
         /// Picks the approach for the destination, writes it into a cloned flight plan, and builds
         /// the controller and pilot phrases in exchgAux. When ResultsIfAlreadyStarted is false,

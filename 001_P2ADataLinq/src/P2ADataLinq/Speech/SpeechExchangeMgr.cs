@@ -7,7 +7,7 @@ using NLog;
 
 namespace P2ADataLinq.Speech
 {
-    public class SpeechExchangeMgr
+    public partial class SpeechExchangeMgr
     {
 
         private static readonly Logger log = LogManager.GetCurrentClassLogger();

@@ -4,7 +4,7 @@ using P2ADataLinq.Data;
 
 namespace P2ADataLinq.Speech
 {
-    public class SpeechHelper
+    public partial class SpeechHelper
     {
         public static string GetSpokenValueForSayItPhrase(string Name, string Value)
         {
