@@ -155,7 +155,7 @@ namespace WelmeDor.Map
 
         private string MakeOSMTileImageUrl(GPoint Pos, Int16 zoom)
         {
-            char c = GMapProvider.ServerLetters[GetServerNum(Pos, 3)];
+            char c = ServerLetters[GetServerNum(Pos, 3)];
             return string.Format(tUrlFormat, new object[]
 			{
 				c,
@@ -251,7 +251,7 @@ namespace WelmeDor.Map
 
         private string MakeOSMTileImageUrl(GPoint Pos, Int16 zoom)
         {
-            char c = GMapProvider.ServerLetters[GetServerNum(Pos, 3)];
+            char c = ServerLetters[GetServerNum(Pos, 3)];
             return string.Format(tUrlFormat, new object[]
 			{
 				c,
@@ -303,7 +303,7 @@ namespace WelmeDor.Map
 
         private string MakeTileImageUrl(GPoint Pos, Int16 zoom, string language)
         {
-            char c = GMapProvider.ServerLetters[GetServerNum(Pos, 3)];
+            char c = ServerLetters[GetServerNum(Pos, 3)];
             return string.Format(UrlFormat, new object[]
 			{
 				c,

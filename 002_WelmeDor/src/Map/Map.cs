@@ -17,6 +17,7 @@ using GMap.NET;
 using P2ADataLinq.Data;
 using P2ADataLinq.DataModel;
 using P2ADataLinq;
+using P2AEnums = P2ADataLinq.P2AEnums;
 
 namespace WelmeDor.Map
 {

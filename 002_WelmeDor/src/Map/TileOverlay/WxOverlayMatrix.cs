@@ -1,6 +1,7 @@
 using GMap.NET;
 using GMap.NET.WindowsPresentation;
 using P2ADataLinq;
+using P2AEnums = P2ADataLinq.P2AEnums;
 using System.Collections.Generic;
 using System.Windows;
 using NLog;

@@ -2,6 +2,7 @@ using GMap.NET;
 using GMap.NET.MapProviders;
 using GMap.NET.WindowsPresentation;
 using P2ADataLinq;
+using P2AEnums = P2ADataLinq.P2AEnums;
 using System;
 using System.Collections.Generic;
 using System.Linq;
