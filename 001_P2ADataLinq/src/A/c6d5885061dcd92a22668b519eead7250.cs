@@ -4,6 +4,7 @@ using System.Linq;
 using P2ADataLinq;
 using P2ADataLinq.Data;
 using P2ADataLinq.Data.FltPlan;
+using P2AEnums = P2ADataLinq.P2AEnums;
 
 namespace A
 {

@@ -17,7 +17,7 @@ namespace P2ADataLinq
             return items.FirstIndexOfAny(item);
         }
 
-        public static void RemoveLast<T, TKey>(this List<T> list, Func<T, bool> condition)
+        public static void RemoveLast<T>(this List<T> list, Func<T, bool> condition)
         {
             // When no item meets the condition, LastOrDefault returns the type's default and the
             // list stays unchanged.
@@ -26,7 +26,7 @@ namespace P2ADataLinq
                 list.Remove(item);
         }
 
-        public static void RemoveFirst<T, TKey>(this List<T> list, Func<T, bool> condition)
+        public static void RemoveFirst<T>(this List<T> list, Func<T, bool> condition)
         {
             // FirstOrDefault stops at the first match, so the condition is not run on later items.
             var item = list.Where(condition).FirstOrDefault();

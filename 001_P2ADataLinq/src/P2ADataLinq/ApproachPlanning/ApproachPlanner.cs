@@ -4,6 +4,7 @@ using System.Linq;
 using P2ADataLinq.Data;
 using P2ADataLinq.Data.FltPlan;
 using P2ADataLinq.DataModel;
+using A;
 
 namespace P2ADataLinq.ApproachPlanning
 {

@@ -7,7 +7,7 @@ using System.IO;
 using System.Text;
 using Microsoft.VisualBasic;
 
-namespace P2ADataLinq.Data
+namespace P2ADataLinq.Data.FltPlan
 {
     public partial class FltPlan : NotifyPropertyChangedBase
     {

@@ -12,7 +12,7 @@ using Microsoft.VisualBasic.FileIO;
 using Microsoft.VisualBasic;
 using P2ADataLinq.DataModel;
 
-namespace P2ADataLinq.Data
+namespace P2ADataLinq.Data.FltPlan
 {
     public partial class FltPlan : NotifyPropertyChangedBase
     {

@@ -11,7 +11,7 @@ using P2ADataLinq.DataModel;
 using P2ADataLinq.P2AEnums;
 using static P2ADataLinq.DataModel.Airport;
 
-namespace P2ADataLinq.Data
+namespace P2ADataLinq.Data.FltPlan
 {
     public partial class FltPlan : NotifyPropertyChangedBase
     {

@@ -8,7 +8,7 @@ using System.Xml;
 using P2ADataLinq.DataModel;
 using P2ADataLinq.P2AEnums;
 
-namespace P2ADataLinq.Data
+namespace P2ADataLinq.Data.FltPlan
 {
     public partial class FltPlan : NotifyPropertyChangedBase
     {
@@ -484,6 +484,7 @@ namespace P2ADataLinq.Data
             {
                 return c23ea9d2dc4b41e28d85f4ecabefbcb61;
             }
+            set => c23ea9d2dc4b41e28d85f4ecabefbcb61 = value;
         }
 
         public STAR ActiveSTAR
@@ -657,121 +658,8 @@ namespace P2ADataLinq.Data
             return rmDist + startWpt.Position.DistanceTo(ArrivalStartPoint);
         }
 
-        public void ActivateApproach()
-        {
-            if (ActiveApproach != null)
-            {
-                ActiveApproach.IsActivated = true;
-                BuildFullAndDisplayRoutes();
-                if (DataMgr.userAcft != null)
-                {
-                    // An empty aircraft position is not used to pick the nearest active waypoint;
-                    // deactivation has no such check.
-                    if (!DataMgr.userAcft.Position.IsEmpty)
-                    {
-                        SetNearestActiveWpt();
-                    }
-                }
-            }
-        }
-
-        public void DeactivateApproach()
-        {
-            if (ActiveApproach != null)
-            {
-                ActiveApproach.IsActivated = false;
-                BuildFullAndDisplayRoutes();
-                if (DataMgr.userAcft != null)
-                {
-                    SetNearestActiveWpt();
-                }
-            }
-        }
-
-        public void AddSTAR(String RwyName = null)
-        {
-            if (DepartureAirport == null || DestinationAirport == null)
-            {
-                return;
-            }
-
-            // The arrival runway is re-chosen unless one exists and the forced-runway setting is
-            // on.
-            if (DestinationAirport.IFRArrivalRunway == null || !AppSettings.ForceArrRwy)
-            {
-                DestinationAirport.SetUpForArrival(this, true, "", "");
-            }
-
-            if (DestinationAirport.IFRArrivalRunway == null || DestinationAirport.IFRArrivalRunway.STARs.Count == 0)
-            {
-                // No STARs available
-                return;
-            }
-
-            ActiveSTAR = DestinationAirport.GetRecommendedSTAR(this,RwyName,ActiveApproach);
-        }
-
-        public Approach AddApproach(Boolean reconcileSTAR = false)
-        {
-            Approach appr = null;
-            if (ActiveSTAR != null)
-            {
-
-                appr = DestinationAirport.GetRecommendedApproach("", ActiveSTAR.NamedWpts.Last().Identifier);
-
-            }
-
-            if (appr == null)
-            {
-                appr = DestinationAirport.GetRecommendedApproach("", "");
-            }
-
-            if (reconcileSTAR)
-            {
-
-
-                if (ActiveSTAR != null && appr != null)
-                {
-                    // When the approach has a transition named like the STAR's enroute transition,
-                    // the approach takes over and the STAR is cleared.
-                    if (appr.Transitions.Any(t => t.Name == ActiveSTAR.EnrouteTransName))
-                    {
-                        appr.ActiveTransitionName = appr.Transitions.Find(t => t.Name == ActiveSTAR.EnrouteTransName).Name;
-                        ActiveApproach = appr;
-                        ActiveSTAR = null;
-                    }
-                    else
-                    {
-                        if (ActiveSTAR.NamedWpts.Last().Identifier == appr.NamedWpts.First().Identifier)
-                        {
-                            ActiveApproach = appr;
-                        }
-                        else
-                        {
-                            // Keeps the STAR only if its end lies closer to the approach start
-                            // than its first waypoint lies to the runway.
-                            if (ActiveSTAR.NamedWpts.Last().Position.DistanceTo(appr.NamedWpts.First().Position) <
-                                ActiveSTAR.NamedWpts[0].Position.DistanceTo(DestinationAirport.IFRArrivalRunway.Position))
-                            {
-                                ActiveApproach = appr;
-                            }
-                            else
-                            {
-                                ActiveSTAR = null;
-                            }
-
-                        }
-                    }
-                }
-
-            }
-
-            // The recommended approach is always assigned last, even when reconciliation already
-            // set it or it is null.
-            ActiveApproach = appr;
-            return appr;
-
-        }
+        public bool ActivateApproach(bool forceVectors = false, bool StartApproachNow = false, bool StartAtAcftPos = false)
+            => ActivateApproach_Internal(forceVectors, StartApproachNow, StartAtAcftPos);
 
         public void Save(String FilePath)
         {

@@ -11,7 +11,7 @@ using System.Net.Http;
 using System.Windows;
 using System.Xml;
 
-namespace P2ADataLinq.Data
+namespace P2ADataLinq.Data.FltPlan
 {
     public partial class FltPlan: NotifyPropertyChangedBase
     {

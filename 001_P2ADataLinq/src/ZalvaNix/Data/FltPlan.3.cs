@@ -9,7 +9,7 @@ using System.Windows.Threading;
 using Newtonsoft.Json;
 using System.IO;
 
-namespace P2ADataLinq.Data
+namespace P2ADataLinq.Data.FltPlan
 {
     public partial class FltPlan : NotifyPropertyChangedBase
     {

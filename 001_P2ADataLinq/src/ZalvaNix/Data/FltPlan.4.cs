@@ -10,7 +10,7 @@ using P2ADataLinq.Properties;
 using P2ADataLinq;
 using P2ADataLinq.P2AEnums;
 
-namespace P2ADataLinq.Data
+namespace P2ADataLinq.Data.FltPlan
 {
     public partial class FltPlan : NotifyPropertyChangedBase
     {

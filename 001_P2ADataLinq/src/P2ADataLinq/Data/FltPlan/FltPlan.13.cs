@@ -10,22 +10,8 @@ using P2ADataLinq.Speech;
 
 namespace P2ADataLinq.Data.FltPlan
 {
-    public class FltPlan : NotifyPropertyChangedBase
+    public partial class FltPlan : NotifyPropertyChangedBase
     {
-        public string Identifier { get; set; }
-
-        public FltPlanType Type { get; set; }
-
-        public List<Wpt> DisplayRoute;
-
-        public SID ActiveSID { get; set; }
-
-        public DataModel.Route Route { get; set; }
-
-        public STAR ActiveSTAR { get; set; }
-
-        public Approach ActiveApproach { get; set; }
-
         /// <summary>
         /// Creates a string that can be used to paste into the SMARTCARS / xFMC request area. It will contain a space-delimited
         /// list of waypoints to be requested from the xFMC. This is distinctly different from a proper ICAO filed flight plan,

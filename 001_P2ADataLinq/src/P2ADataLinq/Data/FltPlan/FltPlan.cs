@@ -293,8 +293,8 @@ namespace P2ADataLinq.Data.FltPlan
         internal int MainSectorDistNM = 1000;
         private string _NOTAMType = "";
         private Route _Route = new Route();
-        private TerminalAreaEngine.ArrivalContext ctx;
-        internal TerminalAreaEngine.ESPResult espRes;
+        private global::TerminalAreaEngine.ArrivalContext ctx;
+        internal global::TerminalAreaEngine.ESPResult espRes;
         private bool _IsBackup;
 
         /// <summary>
@@ -507,7 +507,7 @@ namespace P2ADataLinq.Data.FltPlan
             // The legs are rebuilt from the cloned routes before the sequencer is cloned, because
             // the sequencer is bound to the new DisplayLegs.
             clone.BuildFullAndDisplayRoutes(false);
-            clone._LegSequencer = this.LegSequencer.Clone(clone.DisplayLegs);
+            clone._LegSequencer = this.LegSequencer?.Clone(clone.DisplayLegs);
             return clone;
         }
     }
