@@ -15,6 +15,7 @@ using GMap.NET.MapProviders;
 using GMap.NET.WindowsPresentation;
 using GMap.NET;
 using P2ADataLinq.Data;
+using P2ADataLinq.Data.FltPlan;
 using P2ADataLinq.DataModel;
 using P2ADataLinq;
 

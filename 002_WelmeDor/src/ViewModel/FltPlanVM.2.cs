@@ -6,6 +6,7 @@ using GMap.NET;
 using GMap.NET.WindowsPresentation;
 using P2ADataLinq.DataModel;
 using P2ADataLinq.Data;
+using P2ADataLinq.Data.FltPlan;
 using System.Windows.Media;
 using P2ADataLinq;
 using P2ADataLinq.P2AEnums;

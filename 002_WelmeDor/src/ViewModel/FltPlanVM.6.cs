@@ -1,6 +1,7 @@
 using Microsoft.VisualBasic;
 using P2ADataLinq;
 using P2ADataLinq.Data;
+using P2ADataLinq.Data.FltPlan;
 using P2ADataLinq.DataModel;
 using P2ADataLinq.P2AEnums;
 using WelmeDor.Panels;

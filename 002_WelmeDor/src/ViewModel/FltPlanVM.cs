@@ -4,6 +4,7 @@ using HtmlAgilityPack;
 using NLog;
 using P2ADataLinq;
 using P2ADataLinq.Data;
+using P2ADataLinq.Data.FltPlan;
 using P2ADataLinq.DataModel;
 using WelmeDor.Map;
 using WelmeDor.Panels.AptInfo;

@@ -1,5 +1,6 @@
 using P2ADataLinq;
 using P2ADataLinq.Data;
+using P2ADataLinq.Data.FltPlan;
 using WelmeDor.Panels;
 using WelmeDor.Utilities;
 using System;

@@ -138,7 +138,7 @@ namespace P2ADataLinq.Data.FltPlan
                     ActiveApproach.NamedWpts.RemoveAll(wpt => wpt.SpeedRestriction == 250);
                     ActiveApproach.FullWpts.RemoveAll(wpt => wpt.SpeedRestriction == 250);
                     wpts.RemoveAll(wpt => wpt.SpeedRestriction == 250);
-                    wpts.RemoveAll(wpt => wpt.Identifier == Wpt.LegType.CF.ToString());
+                    wpts.RemoveAll(wpt => wpt.Identifier == LegType.CF.ToString());
 
                     if (wpts.Count == 0)
                     {

@@ -58,6 +58,8 @@ namespace P2ADataLinq.Data
         internal long ActiveCommonRouteSegId;
         internal long ActiveRunwayTransitionId;
         internal long ActiveTransitionSegId;
+        internal long CommonSegId { get => ActiveCommonRouteSegId; set => ActiveCommonRouteSegId = value; }
+        internal long RunwayTransitionSegId { get => ActiveRunwayTransitionId; set => ActiveRunwayTransitionId = value; }
         private long _ActiveRunwayId;
         private string _SpokenName;
         private Runway _ActiveRunway;

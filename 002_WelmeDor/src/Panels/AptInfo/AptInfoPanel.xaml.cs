@@ -8,6 +8,7 @@ using System.Runtime.CompilerServices;
 
 using P2ADataLinq;
 using P2ADataLinq.Data;
+using P2ADataLinq.Data.FltPlan;
 using P2ADataLinq.DataModel;
 using P2ADataLinq.P2AEnums;
 using WelmeDor.Map;

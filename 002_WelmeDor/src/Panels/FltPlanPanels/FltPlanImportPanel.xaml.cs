@@ -1,6 +1,7 @@
 using Microsoft.Win32;
 using P2ADataLinq;
 using P2ADataLinq.Data;
+using P2ADataLinq.Data.FltPlan;
 using System;
 using System.Windows;
 using System.Windows.Controls;

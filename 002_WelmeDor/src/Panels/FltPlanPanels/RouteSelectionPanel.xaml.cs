@@ -1,6 +1,7 @@
 using GMap.NET;
 using P2ADataLinq;
 using P2ADataLinq.Data;
+using P2ADataLinq.Data.FltPlan;
 using P2ADataLinq.DataModel;
 using WelmeDor.Map;
 using System;

@@ -146,7 +146,7 @@ namespace P2ADataLinq.Data.FltPlan
         /// - thresholdAltFt: altitude du seuil (ex: TransitionAltitude / ConstraintAltitude / etc.)
         /// </summary>
         public static void ComputeGlidepathAltitudes(
-            IList<P2ADataLinq.DataModel.Wpt> wpts,
+            IList<P2ADataLinq.Data.Wpt> wpts,
             double pathAngleDeg,
             int fixIndexAtThreshold,
             int thresholdAltFt)
@@ -184,7 +184,7 @@ namespace P2ADataLinq.Data.FltPlan
         /// clamped to that waypoint's limits, and LegalMin/Max and TargetAltitude are written.
         /// </summary>
         public static void ComputeDepartureTargetAltitudes(
-            IList<P2ADataLinq.DataModel.Wpt> wpts,
+            IList<P2ADataLinq.Data.Wpt> wpts,
             double climbRateFpm,
             double climbGsKts,
             int startAltitude,
@@ -328,7 +328,7 @@ namespace P2ADataLinq.Data.FltPlan
         }
         /// <param name="beginningAlt">Altitude absolue de départ (MSA) en ft</param>
 
-        public static void ComputeStarTargetAltitudes(IList<P2ADataLinq.DataModel.Wpt> wpts, double descentRateFpm, double descentGsKts,
+        public static void ComputeStarTargetAltitudes(IList<P2ADataLinq.Data.Wpt> wpts, double descentRateFpm, double descentGsKts,
             int beginningAlt, int endingAlt
             )
         {
@@ -564,7 +564,7 @@ namespace P2ADataLinq.Data.FltPlan
         }
 
 
-        public static void ComputeStarTargetAltitudesOld(IList<P2ADataLinq.DataModel.Wpt> wpts, double descentRateFpm, double descentGsKts,
+        public static void ComputeStarTargetAltitudesOld(IList<P2ADataLinq.Data.Wpt> wpts, double descentRateFpm, double descentGsKts,
            int beginningAlt, int endingAlt
            )
         {
@@ -917,7 +917,7 @@ namespace P2ADataLinq.Data.FltPlan
         }
 
         /// <param name="descentGsKts">GS moyenne de descente (ex: 250)</param>
-        public static void ComputeApproachTargetAltitudesOld(IList<P2ADataLinq.DataModel.Wpt> wpts,
+        public static void ComputeApproachTargetAltitudesOld(IList<P2ADataLinq.Data.Wpt> wpts,
             double descentRateFpm, double descentGsKts)
         {
             if (wpts == null || wpts.Count == 0) return;
@@ -1201,7 +1201,7 @@ namespace P2ADataLinq.Data.FltPlan
         /// <summary>
         /// Calcule la distance en NM jusqu'au BOD pour une STAR
         /// </summary>
-        public static double ComputeBodDistanceNm(IList<P2ADataLinq.DataModel.Wpt> wpts, double descentRateFpm, double gsKts)
+        public static double ComputeBodDistanceNm(IList<P2ADataLinq.Data.Wpt> wpts, double descentRateFpm, double gsKts)
         {
             // On parcourt les waypoints du dernier au premier
             for (int i = wpts.Count - 1; i >= 0; i--)

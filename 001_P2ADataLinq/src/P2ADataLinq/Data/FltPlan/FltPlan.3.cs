@@ -197,9 +197,9 @@ namespace P2ADataLinq.Data.FltPlan
                     // The route descent is computed first, so that the STAR can start from the
                     // lowest route constraint instead of the cruise value.
                     CalcRouteDescent();
-                    Wpt lastWpt = Route.Wpts.LastOrDefault(i => i.TargetAltitude > 0);
-                    if (lastWpt != null)
-                        starSetAltitude = lastWpt.TargetAltitude;
+                    Wpt lastRouteWpt = Route.Wpts.LastOrDefault(i => i.TargetAltitude > 0);
+                    if (lastRouteWpt != null)
+                        starSetAltitude = lastRouteWpt.TargetAltitude;
                 }
                 else if (TODWaypoint != null) // we don't heave an altitude constrain on route but if we have a manually added TOD we calculate the distance to first star wpt considering descent rate
                 {

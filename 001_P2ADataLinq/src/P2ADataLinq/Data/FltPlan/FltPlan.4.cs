@@ -222,20 +222,20 @@ namespace P2ADataLinq.Data.FltPlan
             if (!new[] { FltPlanState.Activated, FltPlanState.Delivered }.Contains(State))
             {
                 State = FltPlanState.Filed;
-                DataMgr.DataMgr.FltStateMgr.LongHandledTriggers.Clear();
+                DataMgr.FltStateMgr.LongHandledTriggers.Clear();
             }
 
             // The active waypoint is matched to the aircraft position only when it is airborne.
-            if (P2ASIM.IsConnected && !DataMgr.DataMgr.userAcft.OnGround)
+            if (P2ASIM.IsConnected && !DataMgr.userAcft.OnGround)
             {
-                SetNearestActiveWpt(DataMgr.DataMgr.userAcft.Position);
+                SetNearestActiveWpt(DataMgr.userAcft.Position);
             }
         }
 
         public void AddAirway(Wpt startWpt, Wpt destwpt, Airway airway)
         {
-            var fromNavFix = DataMgr.DataMgr.GetNavFix(startWpt.Identifier, startWpt.Position);
-            var toNavFix = DataMgr.DataMgr.GetNavFix(destwpt.Identifier, destwpt.Position);
+            var fromNavFix = DataMgr.GetNavFix(startWpt.Identifier, startWpt.Position);
+            var toNavFix = DataMgr.GetNavFix(destwpt.Identifier, destwpt.Position);
             AddAirway(fromNavFix, toNavFix, airway);
         }
 
@@ -251,26 +251,26 @@ namespace P2ADataLinq.Data.FltPlan
             // 18000 ft or less uses the low set, above that the high set.
             if (Airway.Segments.Any(x => x.Routes.Any(y => y.Identifier == "COUPLET")))
             {
-                airwayWptList = DataMgr.DataMgr.GetAirway(this, FromNavFix, ToNavFix, Airway);
+                airwayWptList = DataMgr.GetAirway(this, FromNavFix, ToNavFix, Airway);
             }
             else if (Airway.Segments.First().Type == AirwayType.Jet)
             {
-                airwayWptList = DataMgr.DataMgr.GetHiAirway(this, FromNavFix, ToNavFix, Airway);
+                airwayWptList = DataMgr.GetHiAirway(this, FromNavFix, ToNavFix, Airway);
             }
             else if (Airway.Segments.First().Type == AirwayType.Victor)
             {
-                airwayWptList = DataMgr.DataMgr.GetLoAirway(this, FromNavFix, ToNavFix, Airway);
+                airwayWptList = DataMgr.GetLoAirway(this, FromNavFix, ToNavFix, Airway);
             }
             else if (CruiseAltitude > 0)
             {
                 if (CruiseAltitude < 18001)
-                    airwayWptList = DataMgr.DataMgr.GetLoAirway(this, FromNavFix, ToNavFix, Airway);
+                    airwayWptList = DataMgr.GetLoAirway(this, FromNavFix, ToNavFix, Airway);
                 else
-                    airwayWptList = DataMgr.DataMgr.GetHiAirway(this, FromNavFix, ToNavFix, Airway);
+                    airwayWptList = DataMgr.GetHiAirway(this, FromNavFix, ToNavFix, Airway);
             }
             else
             {
-                airwayWptList = DataMgr.DataMgr.GetAirway(this, FromNavFix, ToNavFix, Airway);
+                airwayWptList = DataMgr.GetAirway(this, FromNavFix, ToNavFix, Airway);
             }
 
             if (airwayWptList != null && airwayWptList.Count > 0)
@@ -332,8 +332,8 @@ namespace P2ADataLinq.Data.FltPlan
 
         public void RemoveAirway(Wpt startWpt, Wpt destwpt, Airway airway)
         {
-            var fromNavFix = DataMgr.DataMgr.GetNavFix(startWpt.Identifier, startWpt.Position);
-            var toNavFix = DataMgr.DataMgr.GetNavFix(destwpt.Identifier, destwpt.Position);
+            var fromNavFix = DataMgr.GetNavFix(startWpt.Identifier, startWpt.Position);
+            var toNavFix = DataMgr.GetNavFix(destwpt.Identifier, destwpt.Position);
             RemoveAirway(fromNavFix, toNavFix, airway);
         }
 
@@ -346,25 +346,25 @@ namespace P2ADataLinq.Data.FltPlan
 
             if (Airway.Segments.Any(x => x.Routes.Any(y => y.Identifier == "COUPLET")))
             {
-                airwayWptList = DataMgr.DataMgr.GetAirway(this, FromNavFix, ToNavFix, Airway);
+                airwayWptList = DataMgr.GetAirway(this, FromNavFix, ToNavFix, Airway);
             }
             else if (Airway.Segments.First().Type == AirwayType.Jet)
             {
-                    airwayWptList = DataMgr.DataMgr.GetHiAirway(this, FromNavFix, ToNavFix, Airway);
+                    airwayWptList = DataMgr.GetHiAirway(this, FromNavFix, ToNavFix, Airway);
             }
             else if (Airway.Segments.First().Type == AirwayType.Victor)
             {
-                airwayWptList = DataMgr.DataMgr.GetLoAirway(this, FromNavFix, ToNavFix, Airway);
+                airwayWptList = DataMgr.GetLoAirway(this, FromNavFix, ToNavFix, Airway);
             }
             else
             {
                 if (CruiseAltitude > 0)
                     if (CruiseAltitude < 18001)
-                        airwayWptList = DataMgr.DataMgr.GetLoAirway(this, FromNavFix, ToNavFix, Airway);
+                        airwayWptList = DataMgr.GetLoAirway(this, FromNavFix, ToNavFix, Airway);
                     else
-                        airwayWptList = DataMgr.DataMgr.GetHiAirway(this, FromNavFix, ToNavFix, Airway);
+                        airwayWptList = DataMgr.GetHiAirway(this, FromNavFix, ToNavFix, Airway);
                 else
-                    airwayWptList = DataMgr.DataMgr.GetAirway(this, FromNavFix, ToNavFix, Airway);
+                    airwayWptList = DataMgr.GetAirway(this, FromNavFix, ToNavFix, Airway);
             }
 
             if (airwayWptList.Count > 0)
@@ -476,7 +476,7 @@ namespace P2ADataLinq.Data.FltPlan
 
             // An existing nav fix at the position is preferred. A user-defined waypoint is only
             // created when none is found.
-            var nav = DataMgr.DataMgr.GetNavFix(new GeoPoint(lat, lon));
+            var nav = DataMgr.GetNavFix(new GeoPoint(lat, lon));
             var wpt = nav == null
                 ? new Wpt
                   {

@@ -23,7 +23,7 @@ namespace P2ADataLinq.Data.FltPlan {
                 var line = reader.ReadLine(); //first line is straight route
 				// The route line is split on tabs only, so a space-separated route stays a single
 				// element.
-				var rte = line.Split(new[] {Globals.vbTab}, StringSplitOptions.RemoveEmptyEntries).ToList();
+				var rte = line.Split(new[] {"\t"}, StringSplitOptions.RemoveEmptyEntries).ToList();
 
 				//next line is useraid stuff should be empty
 				line = reader.ReadLine();
@@ -193,7 +193,7 @@ namespace P2ADataLinq.Data.FltPlan {
 			try {
                 StringReader reader = new(Text);
                 var line = reader.ReadLine();
-                string[] rte = line.Split(new[] {Globals.vbTab}, StringSplitOptions.RemoveEmptyEntries);
+                string[] rte = line.Split(new[] {"\t"}, StringSplitOptions.RemoveEmptyEntries);
                 Route.Clear();
 				line = reader.ReadLine();
 				if (line != null && !string.IsNullOrEmpty(line.Trim()))

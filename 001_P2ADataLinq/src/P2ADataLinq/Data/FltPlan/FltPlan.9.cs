@@ -185,7 +185,7 @@ namespace P2ADataLinq.Data.FltPlan
                 if (!string.IsNullOrEmpty(DestinationID))
                 {
                     string ArrivalRwyName = "";
-                    RunwayFull DestinationRunway = null;
+                    Runway DestinationRunway = null;
                     if (DestinationID.Length == 3)
                     {
                         DestinationID = "K" + DestinationID;
@@ -652,7 +652,7 @@ namespace P2ADataLinq.Data.FltPlan
 
             // Runs even when loading or parsing failed. It warns whenever any route point is a
             // navaid, whether it came from the navdata or was made up above.
-            if (Route.Wpts.FindAll(n => n.Type == P2AEnums.FPWptType.NAVAID).Count() > 0)
+            if (Route.Wpts.FindAll(n => n.Type == P2AEnums.WptType.VOR || n.Type == P2AEnums.WptType.NDB).Count() > 0)
             {
                 MsgBoxResult CheckFPDetails = Interaction.MsgBox("The route contains NAVAIDs that have been used by normal routing. Check the flightplan to ensure the correct SID/STAR/Airway is being referenced. P2A will load this file by referencing local navdata before SimBrief and FlightAware.", MsgBoxStyle.OkOnly, "Check Flight Plan Route");
             }

@@ -21,8 +21,8 @@ namespace P2ADataLinq.Data.FltPlan
         /// <param name="filePath">An absolute path to a .PLN flight plan file</param>
         public void ImportFromMSFSFile(string filePath)
         {
-            DataModel.STAR activestar = null;
-            DataModel.SID activesid = null;
+            STAR activestar = null;
+            SID activesid = null;
             string departurerunway = null;
 
             // Clearing comes before validating the path, so an invalid file still leaves an empty
