@@ -18,6 +18,7 @@ using P2ADataLinq.Data;
 using P2ADataLinq.Data.FltPlan;
 using P2ADataLinq.DataModel;
 using P2ADataLinq;
+using P2AEnums = P2ADataLinq.P2AEnums;
 
 namespace WelmeDor.Map
 {

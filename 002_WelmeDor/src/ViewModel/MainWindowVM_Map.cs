@@ -206,12 +206,12 @@ namespace WelmeDor.ViewModel
         {
             // The backing field is assigned only through this setter, so a change to the command
             // raises PropertyChanged once.
-            get { return aac; }
+            get { return _FltPlanBtnClickedCommand; }
             set
             {
-                if (object.Equals(aac, value))
+                if (object.Equals(_FltPlanBtnClickedCommand, value))
                     return;
-                aac = value;
+                _FltPlanBtnClickedCommand = value;
                 RaisePropertyChanged("FltPlanBtnClickedCommand");
             }
         }
@@ -294,15 +294,16 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapPanelRefreshMapCommand");
             }
         }
+        private VMCommand aad;
 
         public VMCommand ShowMapPanelCommand
         {
-            get { return aae; }
+            get { return _ShowMapPanelCommand; }
             set
             {
-                if (object.Equals(aae, value))
+                if (object.Equals(_ShowMapPanelCommand, value))
                     return;
-                aae = value;
+                _ShowMapPanelCommand = value;
                 RaisePropertyChanged("ShowMapPanelCommand");
             }
         }
@@ -318,6 +319,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapPanelBackBtnCommand");
             }
         }
+        private VMCommand aaf;
 
         public VMCommand MapPanelShowAirportsCommand
         {
@@ -330,6 +332,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapPanelShowAirportsCommand");
             }
         }
+        private VMCommand aag;
 
         public VMCommand MapPanelShowVORsCommand
         {
@@ -342,6 +345,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapPanelShowVORsCommand");
             }
         }
+        private VMCommand aah;
 
         public VMCommand MapPanelShowNDBsCommand
         {
@@ -354,6 +358,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapPanelShowNDBsCommand");
             }
         }
+        private VMCommand aai;
 
         public VMCommand MapPanelShowNavFixesCommand
         {
@@ -366,6 +371,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapPanelShowNavFixesCommand");
             }
         }
+        private VMCommand aaj;
 
         public VMCommand MapPanelShowWxRadarCommand
         {
@@ -378,6 +384,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapPanelShowWxRadarCommand");
             }
         }
+        private VMCommand aak;
 
         public VMCommand MapPanelSHowWxSatelliteCommand
         {
@@ -390,6 +397,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapPanelSHowWxSatelliteCommand");
             }
         }
+        private VMCommand aal;
 
         public VMCommand MapPanelSatelliteMapCommand
         {
@@ -402,6 +410,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapPanelSatelliteMapCommand");
             }
         }
+        private VMCommand aam;
 
         public VMCommand MapPanelSectionalMapCommand
         {
@@ -414,6 +423,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapPanelSectionalMapCommand");
             }
         }
+        private VMCommand aan;
 
         public VMCommand MapPanelLoEnrouteMapCommand
         {
@@ -426,6 +436,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapPanelLoEnrouteMapCommand");
             }
         }
+        private VMCommand aao;
 
         public VMCommand MapPanelHiEnrouteMapCommand
         {
@@ -438,6 +449,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapPanelHiEnrouteMapCommand");
             }
         }
+        private VMCommand aap;
 
         public VMCommand MapPanelStreetMapCommand
         {
@@ -450,6 +462,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapPanelStreetMapCommand");
             }
         }
+        private VMCommand aaq;
 
         public VMCommand MapPanelTopoMapCommand
         {
@@ -462,6 +475,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapPanelTopoMapCommand");
             }
         }
+        private VMCommand aar;
 
         public VMCommand MapPanelShowAirborneTraffic
         {
@@ -474,6 +488,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapPanelShowAirborneTraffic");
             }
         }
+        private VMCommand aas;
 
         public VMCommand MapPanelShowGroundTraffic
         {
@@ -486,6 +501,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapPanelShowGroundTraffic");
             }
         }
+        private VMCommand aat;
 
         private void ShowMapPanelClick()
         {
@@ -603,14 +619,14 @@ namespace WelmeDor.ViewModel
         {
             get
             {
-                return aau;
+                return _MapTrackUpIsChecked;
             }
             set
             {
-                if (aau == value)
+                if (_MapTrackUpIsChecked == value)
                     return;
 
-                aau = value;
+                _MapTrackUpIsChecked = value;
 
                 RaisePropertyChanged("MapTrackUpIsChecked");
             }
@@ -680,6 +696,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("IsShowVORsChecked");
             }
         }
+        private bool aav;
 
         public bool IsShowNDBsChecked
         {
@@ -697,6 +714,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("IsShowNDBsChecked");
             }
         }
+        private bool aaw;
 
         public bool IsShowNavFixesChecked
         {
@@ -714,6 +732,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("IsShowNavFixesChecked");
             }
         }
+        private bool aax;
 
         public bool IsShowLoAirwaysChecked
         {
@@ -731,6 +750,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("IsShowLoAirwaysChecked");
             }
         }
+        private bool aay;
 
         public bool IsShowHiAirwaysChecked
         {
@@ -748,6 +768,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("IsShowHiAirwaysChecked");
             }
         }
+        private bool aaz;
 
         public bool IsShowWxRadarChecked
         {
@@ -765,6 +786,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("IsShowWxRadarChecked");
             }
         }
+        private bool aba;
 
         public bool IsShowWxSatChecked
         {
@@ -782,6 +804,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("IsShowWxSatChecked");
             }
         }
+        private bool abb;
 
         private void MapPanelBackBtn_Clicked()
         {
@@ -861,6 +884,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapModeSatelliteIsChecked");
             }
         }
+        private bool abc;
 
         public bool MapModeSectionalIsChecked
         {
@@ -878,6 +902,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapModeSectionalIsChecked");
             }
         }
+        private bool abd;
 
         public bool MapModeLoEnrouteIsChecked
         {
@@ -895,6 +920,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapModeLoEnrouteIsChecked");
             }
         }
+        private bool abe;
 
         public bool MapModeHiEnrouteIsChecked
         {
@@ -912,6 +938,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapModeHiEnrouteIsChecked");
             }
         }
+        private bool abf;
 
         public bool MapModeStreetIsChecked
         {
@@ -929,6 +956,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapModeStreetIsChecked");
             }
         }
+        private bool abg;
 
         public bool MapModeTopoIsChecked
         {
@@ -946,6 +974,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapModeTopoIsChecked");
             }
         }
+        private bool abh;
 
         public bool MapModeReliefIsChecked
         {
@@ -963,5 +992,6 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapModeReliefIsChecked");
             }
         }
+        private bool abi;
     }
 }
