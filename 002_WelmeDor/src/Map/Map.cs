@@ -15,8 +15,10 @@ using GMap.NET.MapProviders;
 using GMap.NET.WindowsPresentation;
 using GMap.NET;
 using P2ADataLinq.Data;
+using P2ADataLinq.Data.FltPlan;
 using P2ADataLinq.DataModel;
 using P2ADataLinq;
+using P2AEnums = P2ADataLinq.P2AEnums;
 
 namespace WelmeDor.Map
 {
