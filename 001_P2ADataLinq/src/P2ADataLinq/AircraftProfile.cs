@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using P2ADataLinq.Data;
 using P2ADataLinq.P2AEnums;
 
@@ -65,6 +66,9 @@ namespace P2ADataLinq
         public int MaxCrosswind => MaxCrossWind;
 
         public int MaxDescentRate { get; set; } = 1500;
+
+        /// <summary>Waypoints after which ATC gives no vectors (the arrival is flown as published).</summary>
+        public List<string> NoVectorWpts { get; set; } = new List<string>();
 
         public string ManufacturerName { get; set; } = "";
 

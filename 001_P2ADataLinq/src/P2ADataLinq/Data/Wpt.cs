@@ -12,7 +12,7 @@ namespace P2ADataLinq.Data
     /// the objects it was made from are not serialized.
     /// </summary>
     [Serializable]
-    public class Wpt
+    public partial class Wpt
     {
         public Wpt()
         {

@@ -122,7 +122,7 @@ namespace P2ADataLinq.DataModel
             return orderedList;
         }
 
-        public Approach PreferredIFRApproach(bool isVectored)
+        public Approach PreferredIFRApproach(bool isVectored = false)
         {
             var apprGrouped = Approaches.GroupBy(a => a.TypeName);
             IGrouping<string, Approach> preferredAppr = null;

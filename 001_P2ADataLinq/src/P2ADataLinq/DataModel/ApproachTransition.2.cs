@@ -14,6 +14,14 @@ namespace P2ADataLinq.DataModel
 
         public string TransName => Name;
 
+        public string TransProcName => Name;
+
+        /// <summary>The fix the transition starts at (its name when it has none).</summary>
+        public string Identifier => string.IsNullOrEmpty(TransitionFixICAO) ? Name : TransitionFixICAO;
+
+        /// <summary>The points the transition adds to a flight plan.</summary>
+        public System.Collections.Generic.List<Wpt> FlightPlanWpts => NamedWpts;
+
         /// <summary>FIX for a transition that starts at a named fix, NORMAL for the others (vectors).</summary>
         public TransitionType TransType => string.IsNullOrEmpty(TransitionFixICAO) || Name?.ToUpper().Contains("VECTORS") == true ? TransitionType.NORMAL : TransitionType.FIX;
 

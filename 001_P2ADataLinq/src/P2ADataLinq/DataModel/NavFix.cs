@@ -87,6 +87,9 @@ namespace P2ADataLinq.DataModel
 
         public string WaypointName => Name;
 
+        /// <summary>Where the fix came from (the procedure or simulator data that added it), "" for the database's.</summary>
+        public string Source { get; set; } = "";
+
         /// <summary>Within offNM of the path from p1 to p2 (and, with betweenEnds, abeam it).</summary>
         public bool onPath(GeoPoint p1, GeoPoint p2, double offNM, bool betweenEnds) =>
             (!betweenEnds || Geo.PositionAbeamTrack(Position, p1, p2, 0)) && System.Math.Abs(Geo.GetDistanceOffCourseNM(p1, p2, Position)) <= offNM;

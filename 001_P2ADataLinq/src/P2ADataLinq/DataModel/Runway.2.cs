@@ -113,7 +113,9 @@ namespace P2ADataLinq.DataModel
         /// <summary>The number without a leading zero ("9" of "09L").</summary>
         public string RunwayNumber_ => RunwayNumber.TrimStart('0');
 
-        public int RwyNumber => int.TryParse(RunwayNumber, out int n) ? n : 0;
+        public string RwyNumber => RunwayNumber;
+
+        private int RwyNum => int.TryParse(RunwayNumber, out int n) ? n : 0;
 
         /// <summary>The designator letter ("L", "R", "C" or "").</summary>
         public string RwyDesignator => Regex.Match(Name ?? "", @"[LRC]$").Value;
@@ -159,8 +161,8 @@ namespace P2ADataLinq.DataModel
         {
             get
             {
-                if (RwyNumber == 0) return "";
-                int n = (RwyNumber + 17) % 36 + 1;
+                if (RwyNum == 0) return "";
+                int n = (RwyNum + 17) % 36 + 1;
                 string d = RwyDesignator == "L" ? "R" : RwyDesignator == "R" ? "L" : RwyDesignator;
                 return n.ToString("00") + d;
             }

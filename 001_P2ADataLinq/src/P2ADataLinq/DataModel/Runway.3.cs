@@ -56,6 +56,9 @@ namespace P2ADataLinq.DataModel
 
         public Approach ResetVisualApproach() => StraightInApproach();
 
+        /// <summary>A straight-in visual approach to the runway.</summary>
+        public Approach ToApproach() => StraightInApproach();
+
         /// <summary>The straight-in pattern to this runway.</summary>
         public TrafficPattern StraightInPattern => new TrafficPattern(this, "StraightInPattern", PatternDir, null);
 

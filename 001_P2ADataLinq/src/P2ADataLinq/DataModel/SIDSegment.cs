@@ -370,6 +370,9 @@ namespace P2ADataLinq.DataModel
         [LinqToDB.Mapping.Column, LinqToDB.Mapping.Nullable] public string Name { get; set; }
         [LinqToDB.Mapping.Column, LinqToDB.Mapping.Nullable] public bool? UserModified { get; set; }
         [LinqToDB.Mapping.Column, LinqToDB.Mapping.Nullable] public string TransitionName { get; set; }
+        /// <summary>The transition's name, else the SID's; and the fix an en-route transition ends at.</summary>
+        public string SegName => string.IsNullOrEmpty(TransitionName) ? Name : TransitionName;
+        public string FixName => TransitionName;
         [LinqToDB.Mapping.Column, LinqToDB.Mapping.Nullable] public long? SidSegmentType { get; set; }
         [LinqToDB.Mapping.Column("Airport_Id"), LinqToDB.Mapping.NotNull] public long AirportId { get; set; }
 

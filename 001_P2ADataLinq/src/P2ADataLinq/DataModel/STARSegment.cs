@@ -31,6 +31,11 @@ namespace P2ADataLinq.DataModel
         [Column, Nullable]
         public string TransitionName { get; set; }
 
+        /// <summary>The transition's name, else the STAR's; and the fix an en-route transition starts at.</summary>
+        public string SegName => string.IsNullOrEmpty(TransitionName) ? Name : TransitionName;
+
+        public string FixName => TransitionName;
+
         [Column, Nullable]
         public long? StarSegmentType { get; set; }
 

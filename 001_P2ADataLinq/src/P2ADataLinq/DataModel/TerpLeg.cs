@@ -187,6 +187,15 @@ namespace P2ADataLinq.DataModel {
         /// <summary>
         /// Identity primary key, so the database assigns the value on insert.
         /// </summary>
+        /// <summary>Where the leg came from (the procedure or simulator data), "" for the database's.</summary>
+        public string Source { get; set; } = "";
+
+        /// <summary>The fix the leg ends at.</summary>
+        public string FixIdentifier => Identifier;
+
+        /// <summary>The kind of procedure the leg belongs to: "SID", "STAR", "APPR" (transition or final) or "".</summary>
+        public string Header => SidId != null ? "SID" : StarId != null ? "STAR" : FINALApproachId != null || APPRTransitionId != null ? "APPR" : "";
+
         [Column("Id", IsIdentity = true, IsPrimaryKey = true)]        public long Id { get; set; }
         /// <summary>
         /// Holds an ARINC424LegType value as a long, and may be null in the table.
