@@ -36,11 +36,14 @@ namespace P2ADataLinq.Data
         public static int GetMaxElevationAlongPath(GeoPoint start, GeoPoint end, double stepNM = 1, float widthNM = 1) =>
             start == null || end == null ? 0 : GetMaxElevationAlongPath(start, Bearing(start, end), DistanceNM(start, end), stepNM, widthNM);
 
-        /// <summary>Highest known ground between two places, rounded up to a multiple of roundToFt.</summary>
-        public static int GetMaxElevation(GeoPoint from, GeoPoint to, double widthNM, int roundToFt = 100, double stepNM = 5)
+        /// <summary>
+        /// Highest known ground within widthNM (plus potentialErrorNM) of the path between two
+        /// places, rounded up to a multiple of minAlt and never below it.
+        /// </summary>
+        public static int GetMaxElevation(GeoPoint from, GeoPoint to, double widthNM, int minAlt = 100, double potentialErrorNM = 0)
         {
-            int max = GetMaxElevationAlongPath(from, to, stepNM, (float)widthNM);
-            return roundToFt > 0 ? (int)Math.Ceiling(max / (double)roundToFt) * roundToFt : max;
+            int max = GetMaxElevationAlongPath(from, to, 5, (float)(widthNM + potentialErrorNM));
+            return minAlt > 0 ? Math.Max(minAlt, (int)Math.Ceiling(max / (double)minAlt) * minAlt) : max;
         }
 
         /// <summary>Lowest safe altitude between two places: the highest known ground plus the clearance (2000 ft enroute over mountains).</summary>

@@ -89,6 +89,9 @@ namespace P2ADataLinq.Data
             GetMagneticCourseDegrees(new GeoPoint(a.Y, a.X), new GeoPoint(b.Y, b.X), magVar);
 
         /// <summary>The point at the given true bearing and distance from a start point.</summary>
+        public static GeoPoint GetLatLonOfRadialDistanceNM(double lat, double lon, double bearing, double distanceNM) =>
+            GetLatLonOfRadialDistanceNM(new GeoPoint(lat, lon), bearing, distanceNM);
+
         public static GeoPoint GetLatLonOfRadialDistanceNM(GeoPoint start, double bearing, double distanceNM)
         {
             double d = distanceNM / EarthRadiusNM, brg = Deg2Rad(bearing);
@@ -127,20 +130,27 @@ namespace P2ADataLinq.Data
         public static double CrossTrackDistanceNm(FPLeg leg, GeoPoint pos) => GetDistanceOffCourseNM(leg.StartPos, leg.EndPos, pos);
 
         /// <summary>Distance along a course from its origin to the foot of the point (negative behind).</summary>
-        public static double ProjectPointOntoCourse(GeoPoint pos, GeoPoint origin, double course)
+        public static double AlongCourseDistanceNM(GeoPoint pos, GeoPoint origin, double course)
         {
             double d13 = DistanceNM(origin, pos);
             return d13 * Math.Cos(Deg2Rad(Bearing(origin, pos) - course));
         }
 
+        /// <summary>The foot of the point on the course line through the origin.</summary>
+        public static GeoPoint ProjectPointOntoCourse(GeoPoint pos, GeoPoint origin, double course) =>
+            OffsetPoint(origin, course, AlongCourseDistanceNM(pos, origin, course));
+
         /// <summary>True when the position lies abeam the track a-b (between the perpendiculars at its ends), widened by a tolerance in NM.</summary>
         public static bool PositionAbeamTrack(GeoPoint pos, GeoPoint a, GeoPoint b, float toleranceNM)
         {
-            double along = ProjectPointOntoCourse(pos, a, Bearing(a, b));
+            double along = AlongCourseDistanceNM(pos, a, Bearing(a, b));
             return along >= -toleranceNM && along <= DistanceNM(a, b) + toleranceNM;
         }
 
         /// <summary>Where the radial brg1 from p1 meets the radial brg2 from p2; null when they do not meet.</summary>
+        public static GeoPoint GetIntersectionOfRadialsDeg(double lat1, double lon1, double brg1, double lat2, double lon2, double brg2) =>
+            GetIntersectionOfRadialsDeg(new GeoPoint(lat1, lon1), brg1, new GeoPoint(lat2, lon2), brg2);
+
         public static GeoPoint GetIntersectionOfRadialsDeg(GeoPoint p1, double brg1, GeoPoint p2, double brg2)
         {
             double lat1 = p1.LatRad, lon1 = p1.LonRad, lat2 = p2.LatRad, lon2 = p2.LonRad;
@@ -175,6 +185,15 @@ namespace P2ADataLinq.Data
         public static float TurnToBearingDegrees(float from, float to) => (float)NormalizeAngle180(to - from);
 
         public static int TurnToBearingDegrees(int from, int to) => (int)NormalizeAngle180(to - from);
+
+        /// <summary>Degrees to turn from one bearing to another in the given direction (right positive; the shorter way for Shortest).</summary>
+        public static float TurnToBearingDegrees(int from, int to, TurnDirection direction)
+        {
+            int right = ((to - from) % 360 + 360) % 360;
+            if (direction == TurnDirection.Right) return right;
+            if (direction == TurnDirection.Left) return right == 0 ? 0 : right - 360;
+            return TurnToBearingDegrees((float)from, (float)to);
+        }
 
         public static int GetTurnToCourseDegrees(int from, int to) => TurnToBearingDegrees(from, to);
 

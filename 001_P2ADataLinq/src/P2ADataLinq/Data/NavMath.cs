@@ -33,7 +33,7 @@ namespace P2ADataLinq.Data
         }
 
         /// <summary>Distance along a-b from a to the foot of p (negative behind a).</summary>
-        public static double AlongTrackDistance(GeoPoint a, GeoPoint b, GeoPoint p) => Geo.ProjectPointOntoCourse(p, a, Geo.Bearing(a, b));
+        public static double AlongTrackDistance(GeoPoint a, GeoPoint b, GeoPoint p) => Geo.AlongCourseDistanceNM(p, a, Geo.Bearing(a, b));
 
         public static double CrossTrackDistanceNm(GeoPoint a, GeoPoint b, GeoPoint p) => Geo.GetDistanceOffCourseNM(a, b, p);
 

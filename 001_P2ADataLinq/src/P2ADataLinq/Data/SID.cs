@@ -44,7 +44,11 @@ namespace P2ADataLinq.Data
 
         public List<SIDSegment> RunwaySegs => Segments.Where(s => s.SegmentType == SIDSegmentType.RunwayTransition || s.SegmentType == SIDSegmentType.RNAVRunwayTransition).ToList();
 
-        public SIDSegment CommonRouteSeg => Segments.FirstOrDefault(s => s.SegmentType == SIDSegmentType.CommonRoute || s.SegmentType == SIDSegmentType.RNAVCommonRoute);
+        public SIDSegment CommonRouteSeg
+        {
+            get => _commonRoute ?? Segments.FirstOrDefault(s => s.SegmentType == SIDSegmentType.CommonRoute || s.SegmentType == SIDSegmentType.RNAVCommonRoute);
+            set => _commonRoute = value;
+        }
 
         public List<SIDSegment> EnrouteSegs => Segments.Where(s => s.SegmentType == SIDSegmentType.EnrouteTransition || s.SegmentType == SIDSegmentType.RNAVEnrouteTransition).ToList();
 
@@ -72,10 +76,20 @@ namespace P2ADataLinq.Data
 
         public string TransitionName => ActiveTransitionName;
 
-        public SIDSegment ActiveRunwayTransition =>
-            RunwaySegs.FirstOrDefault(s => s.TransitionName == ActiveRunwayName || s.TransitionName == P2AConstants.RUNWAY_NAME_PREFIX + ActiveRunwayName);
+        private SIDSegment _runwayTransition, _transition, _commonRoute;
 
-        public SIDSegment ActiveTransition => EnrouteSegs.FirstOrDefault(s => s.TransitionName == ActiveTransitionName);
+        /// <summary>The runway transition for the active runway (set when a copy keeps its original's).</summary>
+        public SIDSegment ActiveRunwayTransition
+        {
+            get => _runwayTransition ?? RunwaySegs.FirstOrDefault(s => s.TransitionName == ActiveRunwayName || s.TransitionName == P2AConstants.RUNWAY_NAME_PREFIX + ActiveRunwayName);
+            set => _runwayTransition = value;
+        }
+
+        public SIDSegment ActiveTransition
+        {
+            get => _transition ?? EnrouteSegs.FirstOrDefault(s => s.TransitionName == ActiveTransitionName);
+            set => _transition = value;
+        }
 
         public long RunwayTransitionSegId => ActiveRunwayTransition?.Id ?? 0;
 

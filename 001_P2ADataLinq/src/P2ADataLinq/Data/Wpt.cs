@@ -61,7 +61,7 @@ namespace P2ADataLinq.Data
         {
             Tag = vor;
             CountryCode = vor.CountryCode;
-            Freq = (float)(vor.Frequency ?? 0);
+            Freq = (decimal)(vor.Frequency ?? 0);
             MagVar = (float)(vor.MagVar ?? 0);
         }
 
@@ -70,7 +70,7 @@ namespace P2ADataLinq.Data
         {
             Tag = ndb;
             CountryCode = ndb.CountryCode;
-            Freq = (float)(ndb.Frequency ?? 0);
+            Freq = (decimal)(ndb.Frequency ?? 0);
             MagVar = (float)(ndb.MagVar ?? 0);
         }
 
@@ -94,7 +94,7 @@ namespace P2ADataLinq.Data
         }
 
         /// <summary>The fix of a procedure leg.</summary>
-        public Wpt(TERPLeg leg, float magVar = 0)
+        public Wpt(TERPLeg leg, double magVar = 0)
             : this(leg.Position, leg.Identifier, leg, magVar)
         {
         }
@@ -141,7 +141,7 @@ namespace P2ADataLinq.Data
 
         public float MagVar { get; set; }
 
-        public float Freq { get; set; }
+        public decimal Freq { get; set; }
 
         public bool Passed { get; set; }
 
@@ -223,7 +223,7 @@ namespace P2ADataLinq.Data
 
         public int FirstSpeed { get; set; }
 
-        public int? SecondSpeed { get; set; }
+        public int SecondSpeed { get; set; }
 
         public SpeedConstraint? SpeedConstraint { get; set; }
 

@@ -57,7 +57,7 @@ namespace P2ADataLinq.DataModel
         public Airport Airport => _Airport;
 
         /// <summary>The final approach course (magnetic).</summary>
-        public double FinalBearing => FinalCourse;
+        public long FinalBearing => FinalCourse;
 
         /// <summary>The name of the active transition (the procedure name a flight plan keeps).</summary>
         public string TransProcName => ActiveTransition?.Name ?? ActiveTransitionName;
@@ -65,12 +65,13 @@ namespace P2ADataLinq.DataModel
         /// <summary>The procedure leg at an index (null past the end).</summary>
         public TERPLeg Leg(int index) => Legs.ElementAtOrDefault(index);
 
-        /// <summary>Sets the approach up to be flown on vectors from a start point on a track (a flight plan's vector start).</summary>
-        public void SetUpVectoredApproach(GeoPoint startPoint, int track, Data.FltPlan.FltPlan fltPlan)
+        /// <summary>Sets the approach up to be flown on vectors from a start point on a track (a flight plan's vector start); the vector points added.</summary>
+        public List<Wpt> SetUpVectoredApproach(GeoPoint startPoint, int track, Data.FltPlan.FltPlan fltPlan)
         {
             SettingUpVectoredApproach = true;
             try { BuildVectorFinal(startPoint, track, track); }
             finally { SettingUpVectoredApproach = false; }
+            return NamedWpts.Where(w => w.ViaType == RouteVia.viaVector).ToList();
         }
 
         /// <summary>The approach's name, as the lists that tell approaches apart compare it.</summary>

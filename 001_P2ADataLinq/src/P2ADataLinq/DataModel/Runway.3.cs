@@ -95,6 +95,9 @@ namespace P2ADataLinq.DataModel
             return sid;
         }
 
+        /// <summary>The STAR of the same name and transition for this runway.</summary>
+        public STAR GetEquivalentSTAR(STAR star) => star == null ? null : GetEquivalentSTAR(star.Name, star.ActiveTransitionName);
+
         public STAR GetEquivalentSTAR(string name, string transitionName) =>
             STARs.Any(s => s.Name == name) ? new STAR(name, _Airport, this, transitionName) : null;
 
