@@ -62,10 +62,10 @@ namespace P2ADataLinq.Data.FltPlan
 
         public Wpt DepartureWpt { get; set; }
 
-        /// <summary>The runway chosen for departure; without one, the airport's active departure runway.</summary>
+        /// <summary>The runway chosen for departure (null until one is chosen).</summary>
         public Runway DepartureRwy
         {
-            get => _DepartureRwy ?? ActiveSID?.ActiveRunway ?? DepartureAirport?.ActiveDepartureRunway(Type);
+            get => _DepartureRwy;
             set
             {
                 _DepartureRwy = value;
@@ -100,6 +100,9 @@ namespace P2ADataLinq.Data.FltPlan
         public FPLeg ActiveSequenceLeg => LegSequencer?.ActiveSequenceLeg;
 
         public FPLeg ActiveGuidanceLeg => ActiveSequenceLeg;
+
+        /// <summary>The display leg after the active one.</summary>
+        public FPLeg NextLeg => ActiveSequenceLegIndex < 0 || ActiveSequenceLegIndex + 1 >= DisplayLegs.Count ? null : DisplayLegs[ActiveSequenceLegIndex + 1];
 
         public int ActiveSequenceLegIndex => ActiveSequenceLeg == null ? -1 : DisplayLegs.IndexOf(ActiveSequenceLeg);
 
