@@ -170,7 +170,7 @@ namespace P2ADataLinq.Data.FltPlan
                 }
                 // Requires DepartureAirport to have been resolved above. Otherwise this call
                 // throws outside any catch.
-                activesid = DepartureAirport.GetSID(departurerunway, sidtransno, sidname);
+                activesid = DepartureAirport.GetSID(sidname, departurerunway, sidtransno);
                 ActiveSID = activesid;
             }
             else                                                                                // No SWIM format SID transition
@@ -191,7 +191,7 @@ namespace P2ADataLinq.Data.FltPlan
                     // Here the transition suffix is "T" plus the first RouteATCAirway text read
                     // earlier. If that element was absent, the suffix is just "T".
                     string suffix = "T" + airway;
-                    activesid = DepartureAirport.GetSID(departurerunway, suffix, sidname);
+                    activesid = DepartureAirport.GetSID(sidname, departurerunway, suffix);
                     ActiveSID = activesid;
                 }
             }
@@ -223,7 +223,7 @@ namespace P2ADataLinq.Data.FltPlan
                 starname = sid_wpts.First().Attributes["id"]?.Value;                            //STAR name
                 // Requires DestinationAirport to have been resolved. The same applies to the
                 // approach lookup.
-                activestar = DestinationAirport.GetSTAR(destrunway, startransuffix, starname);
+                activestar = DestinationAirport.GetSTAR(starname, destrunway, startransuffix);
                 ActiveSTAR = activestar;
             }
             else                                                                                // No SWIM format STAR transition
@@ -243,7 +243,7 @@ namespace P2ADataLinq.Data.FltPlan
                     // are "enroute", it reads index 10 - (2 + 1) = 7. This is why the name ends up
                     // as the STAR name argument while the suffix is passed empty.
                     startransuffix = wptattris[wptattris.Count - (enroute.Count() + 1)]["ICAO"]["ICAOIdent"].InnerText;                               // transition identifier
-                    activestar = DestinationAirport.GetSTAR(destrunway, "", startransuffix);
+                    activestar = DestinationAirport.GetSTAR(startransuffix, destrunway, "");
                     ActiveSTAR = activestar;
                 }
             }
