@@ -31,6 +31,15 @@ namespace P2ADataLinq
             return items.Where(x => seen.Add(key(x)));
         }
 
+        /// <summary>Index of the first item that is one of the given ones (-1 when none is).</summary>
+        public static int FirstIndexOfAny<T>(this IEnumerable<T> items, IEnumerable<T> any)
+        {
+            var set = new HashSet<T>(any);
+            int i = 0;
+            foreach (var x in items) { if (set.Contains(x)) return i; i++; }
+            return -1;
+        }
+
         public static bool ContainsAnyItems<T>(IEnumerable<T> items, IEnumerable<T> candidates) =>
             items != null && candidates != null && candidates.Any(items.Contains);
     }
