@@ -2,6 +2,10 @@
 // cannot compile a method that names WPF's MessageBox (P2ALicenseProvider.Init, for one) even when the
 // box is never shown. This stands for PresentationFramework's MessageBox with the same name, version
 // and public key: Show writes the message to the error output and answers None (no screen here).
+// It also names the two WPF types fields of the data model are declared with (Airport's gate
+// CollectionViewSource, Airspace's drawn Path), so reflection over those classes (linq2db's
+// mapping) can load them, and Application (Current is null: no WPF application runs here), so
+// methods that marshal to the UI thread when one runs (DataMgr.Init) compile; nothing here draws.
 using System;
 using System.Reflection;
 [assembly: AssemblyVersion("4.0.0.0")]
@@ -15,6 +19,12 @@ namespace System.Windows
 
     public static class MessageBox
     {
+        public static MessageBoxResult Show(string messageBoxText, string caption) =>
+            Show(messageBoxText, caption, MessageBoxButton.OK, MessageBoxImage.None, MessageBoxResult.None);
+
+        public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon) =>
+            Show(messageBoxText, caption, button, icon, MessageBoxResult.None);
+
         public static MessageBoxResult Show(string messageBoxText) =>
             Show(messageBoxText, "", MessageBoxButton.OK, MessageBoxImage.None, MessageBoxResult.None);
 
@@ -24,4 +34,24 @@ namespace System.Windows
             return MessageBoxResult.None;
         }
     }
+}
+
+namespace System.Windows
+{
+    public class Application
+    {
+        public static Application Current => null;
+
+        public System.Windows.Threading.Dispatcher Dispatcher => null;
+    }
+}
+
+namespace System.Windows.Data
+{
+    public class CollectionViewSource { }
+}
+
+namespace System.Windows.Shapes
+{
+    public class Path { }
 }

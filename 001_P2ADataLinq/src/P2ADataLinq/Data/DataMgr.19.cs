@@ -79,26 +79,31 @@ namespace P2ADataLinq.Data
             Log.Info("DataMgr - state database reloaded from the base database");
         }
 
+        /// <summary>Reloads the dynamic data on the WPF application's thread, or here when no application runs.</summary>
+        private static void ReloadDynamicDataOnUIThread()
+        {
+            if (System.Windows.Application.Current != null) System.Windows.Application.Current.Dispatcher.Invoke(() => ReloadAllDynamicData());
+            else ReloadAllDynamicData();
+        }
+
         public static void RefreshAirlines() => LoadAirlines();
 
         public static Task LoadAirspaces() => LoadNavData();
 
-        private static List<Airway> _baseAirways;
         private static List<AirwaySegment> _baseAirwaySegments;
 
-        /// <summary>The airways of the base database, read once.</summary>
+        /// <summary>The airways of the base database, read again on each call (LoadAirways reads it once); their segments are then read again too.</summary>
         public static List<Airway> BaseAirways
         {
             get
             {
-                if (_baseAirways == null)
-                    using (var db = new P2ADataDB(P2ABaseDBConnString))
-                        _baseAirways = db.Airways.ToList();
-                return _baseAirways;
+                _baseAirwaySegments = null;
+                using (var db = new P2ADataDB(P2ABaseDBConnString))
+                    return db.Airways.ToList();
             }
         }
 
-        /// <summary>The airway segments of the base database, read once; the navigation fixes are read with them.</summary>
+        /// <summary>The airway segments of the base database, read once after each BaseAirways read; the navigation fixes are read with them.</summary>
         public static List<AirwaySegment> BaseAirwaySegments
         {
             get
@@ -107,8 +112,7 @@ namespace P2ADataLinq.Data
                     using (var db = new P2ADataDB(P2ABaseDBConnString))
                     {
                         _baseAirwaySegments = db.AirwaySegments.ToList();
-                        if (NavFixes == null || NavFixes.Count == 0)
-                            NavFixes = db.NavFixes.ToList();
+                        NavFixes = db.NavFixes.ToList();
                         AirwaySegments = _baseAirwaySegments;
                         AirwaysLoaded = true;
                     }
@@ -297,7 +301,13 @@ namespace P2ADataLinq.Data
 
         public static List<BoundaryPoint> GetAirspaceBounds(long airspaceId, bool IsFromBaseDB) => GetAirspaceBoundaryPoints(airspaceId, IsFromBaseDB);
 
-        public static List<Airspace> GetATCAirspaces(long ctlrId, bool IsFromBaseDB) => GetAirspacesForCtlr(ctlrId, IsFromBaseDB);
+        /// <summary>The airspaces of a controller, marked with the database they came from (their boundaries are read from it).</summary>
+        public static List<Airspace> GetATCAirspaces(long ctlrId, bool IsFromBaseDB)
+        {
+            var airspaces = GetAirspacesForCtlr(ctlrId, IsFromBaseDB);
+            airspaces.ForEach(a => a.IsFromBaseDB = IsFromBaseDB);
+            return airspaces;
+        }
 
         public static void LoadAirspaceCtlrs(ref Airspace airspace)
         {

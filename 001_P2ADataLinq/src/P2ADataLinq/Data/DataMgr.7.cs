@@ -146,11 +146,10 @@ namespace P2ADataLinq.Data
                                 var pos = newAirspace.CenterPoint;
                                 addControllers.Last().Position = pos;
                                 
-                                // The search runs over newAirspaces, which still holds the current
-                                // airspace. The first airspace whose centre contains the position
-                                // receives the controller link, and the current airspace is
+                                // An earlier airspace whose centre holds the position receives the
+                                // controller link, and the current airspace (a repeat of it) is
                                 // dropped from the insert list.
-                                var defAirspaces = newAirspaces.Where(x => x.CenterPoint.Contains(pos)).ToList();
+                                var defAirspaces = newAirspaces.Where(x => x != newAirspace && x.CenterPoint.Contains(pos)).ToList();
                                 if (defAirspaces.Count > 0)
                                 {
                                     newAirspaceControllers.Last().AirspaceId = defAirspaces[0].Id;

@@ -328,9 +328,12 @@ namespace P2ADataLinq.Data
                     DataPath = appPath;
                 }
 
+                // On a clean machine the empty databases are made from the shipped schema first.
+                CreateDatabasesIfMissing();
+
                 // Reload all dynamic data only when the dynamic DB file could not be verified or restored
                 if (!CheckAndRestoreDynamicDBFile())
-                    Application.Current.Dispatcher.Invoke(() => ReloadAllDynamicData());
+                    ReloadDynamicDataOnUIThread();
 
                 // The flight-plan and flight-state managers are kept if they already exist, while
                 // the weather, aircraft, traffic, event and GPS managers are replaced on every

@@ -248,9 +248,10 @@ namespace P2ADataLinq.DataModel
 
         public List<Gate> GateList => _Gates;
 
+        /// <summary>The taxi paths (an empty list is read again, as the taxi data may have been imported since).</summary>
         public List<TaxiPath> _TaxiPaths
         {
-            get => fTaxiPaths ?? (fTaxiPaths = IcaoCode == null ? new List<TaxiPath>() : DataMgr.GetTaxiPaths(IcaoCode));
+            get => fTaxiPaths?.Count > 0 ? fTaxiPaths : (fTaxiPaths = IcaoCode == null ? new List<TaxiPath>() : DataMgr.GetTaxiPaths(IcaoCode));
             set => fTaxiPaths = value;
         }
 
@@ -258,7 +259,7 @@ namespace P2ADataLinq.DataModel
 
         public List<TaxiPoint> TaxiPts
         {
-            get => fTaxiPts ?? (fTaxiPts = IcaoCode == null ? new List<TaxiPoint>() : DataMgr.GetTaxiPoints(IcaoCode));
+            get => fTaxiPts?.Count > 0 ? fTaxiPts : (fTaxiPts = IcaoCode == null ? new List<TaxiPoint>() : DataMgr.GetTaxiPoints(IcaoCode));
             set => fTaxiPts = value;
         }
 

@@ -68,26 +68,26 @@ namespace P2ADataLinq.DataModel
         [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true)]
         public List<ATCController> AtcControllers { get; set; }
         /// <summary>
-        /// This is the same list object as FINALApproaches, so callers see null whenever that
-        /// association has not been loaded.
+        /// This is the same list object as FINALApproaches, read from the database on first use
+        /// when that association has not been loaded.
         /// </summary>
         public List<Approach> Approaches
         {
             get
             {
-                return FINALApproaches;
+                return FINALApproaches ?? (FINALApproaches = DataMgr.GetApproaches(Id, IsFromBaseDB));
             }
         }
-        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true)]
+        [Association(ThisKey = "Id", OtherKey = "AirportId", CanBeNull = true)]
         public List<Approach> FINALApproaches { get; set; }
-        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true)]
+        [Association(ThisKey = "Id", OtherKey = "AirportId", CanBeNull = true)]
         public List<FuelPoint> fuelPoints { get; set; }
 
-        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true)]
+        [Association(ThisKey = "Id", OtherKey = "AirportId", CanBeNull = true)]
         public List<Gate> gates { get; set; }
-        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true)]
+        [Association(ThisKey = "Id", OtherKey = "AirportId", CanBeNull = true)]
         public List<Helipad> helipads { get; set; }
-        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true)]
+        [Association(ThisKey = "Id", OtherKey = "AirportId", CanBeNull = true)]
         public List<Runway> runways 
         {
             get
@@ -99,14 +99,14 @@ namespace P2ADataLinq.DataModel
                 _runways = value;
             }
         }
-        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true)]
+        [Association(ThisKey = "Id", OtherKey = "AirportId", CanBeNull = true)]
         public List<SIDSegment> SidSegs { get; set; }
-        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true)]
+        [Association(ThisKey = "Id", OtherKey = "AirportId", CanBeNull = true)]
         public List<STARSegment> StarSegs { get; set; }
-        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true)]
+        [Association(ThisKey = "Id", OtherKey = "AirportId", CanBeNull = true)]
         public List<TaxiPath> taxiPaths { get; set; }
 
-        [Association(ThisKey = "Id", OtherKey = "Airport_Id", CanBeNull = true)]
+        [Association(ThisKey = "Id", OtherKey = "AirportId", CanBeNull = true)]
         public List<TaxiPoint> taxiPoints { get; set; }
 
         public List<Approach> PreferredApproachesByPrecedence()

@@ -15,8 +15,8 @@ namespace P2ADataLinq.DataModel
 
         public NavFix Fix2 => Segments.LastOrDefault()?.NavFix2;
 
-        /// <summary>1 when the airway has segments to plan with.</summary>
-        public int PlanningRelevant => Segments.Count > 0 ? 1 : 0;
+        /// <summary>1 when the base database has segments of the airway to plan with.</summary>
+        public int PlanningRelevant => DataMgr.BaseAirwaySegments.Any(s => s.AirwayId == Id) ? 1 : 0;
     }
 
     /// <summary>AirwaySegment: its fixes and order under the names the airway walks use.</summary>

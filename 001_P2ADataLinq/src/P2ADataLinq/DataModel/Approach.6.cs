@@ -483,10 +483,10 @@ public partial class Approach
     internal void ClearMAWpts() => cc74d6c0263025922b8c2e64b45388c99.Clear();
     internal void ClearNamedWpts() => c584fc149d41d5d8e61379945dafb880e.Clear();
 
-    [Association(ThisKey = "Airport_Id", OtherKey = "Id", CanBeNull = false)]
+    [Association(ThisKey = "AirportId", OtherKey = "Id", CanBeNull = false)]
     public Airport airport { get => cf6b828f7b867d38ad2a8077ccf13e0af; set => cf6b828f7b867d38ad2a8077ccf13e0af = value; }
 
-    [Association(ThisKey = "Id", OtherKey = "FINALApproachId", CanBeNull = true)]
+    [Association(ThisKey = "Id", OtherKey = "FINALApproach_Id", CanBeNull = true)]
     public List<ApproachTransition> APPRTransitions { get => c18c8f0ab3523fa174427efa9edfab6d0; set => c18c8f0ab3523fa174427efa9edfab6d0 = value; }
 
     [Association(ThisKey = "RunwayId", OtherKey = "Id", CanBeNull = false)]

@@ -327,7 +327,7 @@ namespace P2ADataLinq.DataModel
         [LinqToDB.Mapping.Association(ThisKey = "Airport_Id", OtherKey = "Id", CanBeNull = false)]
         public Airport airport { get; set; } // FK_APPRTransitions_0_0
 
-        [LinqToDB.Mapping.Association(ThisKey = "FINALApproachId", OtherKey = "Id", CanBeNull = false)]
+        [LinqToDB.Mapping.Association(ThisKey = "FINALApproach_Id", OtherKey = "Id", CanBeNull = false)]
         public Approach FINALApproach { get; set; } // FK_APPRTransitions_1_0
 
         [LinqToDB.Mapping.Association(ThisKey = "Id", OtherKey = "APPRTransitionId", CanBeNull = true)]

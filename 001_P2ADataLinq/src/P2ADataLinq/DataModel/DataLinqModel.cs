@@ -281,7 +281,7 @@ namespace P2ADataLinq.DataModel
 		/// ThisKey names the column "Airport_Id", while the other associations use the property
 		/// name, here AirportId.
 		/// </summary>
-		[ Association(ThisKey="Airport_Id", OtherKey="Id", CanBeNull=false)]
+		[ Association(ThisKey="AirportId", OtherKey="Id", CanBeNull=false)]
 		public Airport airport { get; set; }
 
 		[ Association(ThisKey="Id", OtherKey="FuelPointId", CanBeNull=true)]

@@ -224,9 +224,9 @@ namespace P2ADataLinq.DataModel
     public class P2ADataDB : LinqToDB.Data.DataConnection
     {
         /// <summary>
-        /// Uses linq2db's default connection configuration.
+        /// The base navigation database (the airway queries' default connection).
         /// </summary>
-        public P2ADataDB() {}
+        public P2ADataDB() : this(DataMgr.P2ABaseDBConnString) {}
         public P2ADataDB(string configuration)
             : base(new DataOptions().UseSQLite(InDataFolder(configuration))) {}
 

@@ -382,7 +382,7 @@ namespace P2ADataLinq.DataModel
         /// <summary>
         /// FK_SIDs_0_0
         /// </summary>
-        [LinqToDB.Mapping.Association(ThisKey = "Airport_Id", OtherKey = "Id", CanBeNull = false)]
+        [LinqToDB.Mapping.Association(ThisKey = "AirportId", OtherKey = "Id", CanBeNull = false)]
         public Airport airport { get; set; }
 
         /// <summary>

@@ -437,7 +437,7 @@ namespace P2ADataLinq.DataModel
         [LinqToDB.Mapping.NotNull, LinqToDB.Mapping.Column("Airport_Id")]
         public long AirportId { get; set; }
 
-        [LinqToDB.Mapping.Association(ThisKey = "Airport_Id", OtherKey = "Id", CanBeNull = false)]
+        [LinqToDB.Mapping.Association(ThisKey = "AirportId", OtherKey = "Id", CanBeNull = false)]
         public Airport airport { get; set; }
 
         [LinqToDB.Mapping.Association(ThisKey = "Id", OtherKey = "TaxiPathsId", CanBeNull = true)]

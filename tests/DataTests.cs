@@ -1,0 +1,178 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using LinqToDB;
+using LinqToDB.Data;
+using P2ADataLinq.Data;
+using P2ADataLinq.DataModel;
+using P2ADataLinq.Helpers;
+using P2ADataLinq.P2AEnums;
+using Xunit;
+
+namespace WelmeDor.Tests
+{
+    /// <summary>Starts the data once, on a fresh folder, for the data jobs below.</summary>
+    public class DataFixture
+    {
+        public string Folder { get; } = Path.Combine(Path.GetTempPath(), "p2adata-" + Guid.NewGuid().ToString("N"), "P2ADataLinq") + "/";
+
+        public DataFixture()
+        {
+            DataMgr.Init(Folder);
+        }
+
+        /// <summary>Adds a row to the state (or base) database; its id.</summary>
+        public long Add<T>(bool baseDB, T row) where T : class
+        {
+            using (var db = new P2ADataDB(baseDB ? DataMgr.P2ABaseDBConnString : DataMgr.P2ADynamicDBConnString))
+                return db.InsertWithInt64Identity(row);
+        }
+
+        /// <summary>Adds an airport with its id to the base and state databases (the state database starts as a copy of the base one).</summary>
+        public long AddApt(long id, string icao, double lat, double lon)
+        {
+            foreach (var cs in new[] { DataMgr.P2ABaseDBConnString, DataMgr.P2ADynamicDBConnString })
+                using (var db = new P2ADataDB(cs))
+                    db.BulkCopy(new BulkCopyOptions { KeepIdentity = true }, new[] { Apt(icao, lat, lon, id) });
+            return id;
+        }
+
+        public static Airport Apt(string icao, double lat, double lon, long id = 0) =>
+            new Airport { Id = id, IcaoCode = icao, Name = icao + " Field", PositionLatitude = lat, PositionLongitude = lon, Elevation = 100, magVar = 0 };
+
+        public static Runway Rwy(long aptId, string icao, string name, double hdg, double lat, double lon) =>
+            new Runway { AirportId = aptId, AptIcao = icao, Name = name, Heading = hdg, Length = 7000, Width = 150, PositionLatitude = lat, PositionLongitude = lon };
+    }
+
+    [CollectionDefinition("Data")]
+    public class DataCollection : ICollectionFixture<DataFixture> { }
+
+    [Collection("Data")]
+    public class DataTests
+    {
+        private readonly DataFixture data;
+
+        public DataTests(DataFixture data) => this.data = data;
+
+        [Fact]
+        public void InitOnCleanMachineMakesDatabasesAndLoads()
+        {
+            Assert.True(File.Exists(data.Folder + "P2ABaseDB2016R5.S3DB"));
+            Assert.True(File.Exists(data.Folder + "P2AStateDB.S3DB"));
+            Assert.True(DataMgr.DataMgrInitialized);
+            Assert.NotNull(DataMgr.Airports);
+            Assert.NotNull(DataMgr.userAcft);
+        }
+
+        [Fact]
+        public void LooksUpAirportsNavaidsAndAirways()
+        {
+            data.AddApt(1001, "KBOS", 42.3629, -71.0064);
+            data.AddApt(1002, "KORH", 42.2673, -71.8757);
+            data.Add(false, new VOR { Identifier = "BOS", Name = "Boston", PositionLatitude = 42.357, PositionLongitude = -70.989, Frequency = 112.7, MagVar = -15, CountryCode = "US" });
+            data.Add(false, new VOR { Identifier = "BOS", Name = "Bossier", PositionLatitude = 32.5, PositionLongitude = -93.7, Frequency = 116.0, MagVar = 3, CountryCode = "US" });
+            long fix1 = data.Add(true, new NavFix { Identifier = "BOSOX", PositionLatitude = 42.2, PositionLongitude = -71.3, CountryCode = "US" });
+            long fix2 = data.Add(true, new NavFix { Identifier = "GDM", PositionLatitude = 42.5, PositionLongitude = -72.0, CountryCode = "US" });
+            long awy = data.Add(true, new Airway { Identifier = "V14" });
+            data.Add(true, new AirwaySegment { AirwayId = awy, Fix1Identifier = "BOSOX", Fix2Identifier = "GDM", NavFix1Id = fix1, NavFix2Id = fix2 });
+            DataMgr.LoadAirports();
+            DataMgr.LoadAirways().Wait();
+
+            Assert.Equal("KBOS", DataMgr.GetAirport("KBOS").IcaoCode);
+            Assert.Equal("KBOS", DataMgr.GetAirport("bos").IcaoCode);
+            Assert.Null(DataMgr.GetAirport("ZZZZ"));
+            Assert.Equal("KORH", DataMgr.GetNearestAirport(new GeoPoint(42.25, -71.8)).IcaoCode);
+            Assert.Single(DataMgr.GetAirportsWithinRange(new GeoPoint(42.36, -71.0), 5));
+            Assert.Equal("Boston", DataMgr.GetNearestVOR("BOS", new GeoPoint(42.3, -71.0)).Name);
+            Assert.Null(DataMgr.GetNearestVOR("XXX", new GeoPoint(42.3, -71.0)));
+            Assert.Equal("BOSOX", DataMgr.GetNavFix("BOSOX").Identifier);
+            Assert.Null(DataMgr.GetNavFix("NOFIX"));
+            Assert.Equal(new[] { "BOSOX", "GDM" }, DataMgr.GetAirwayWpts("V14").Select(w => w.Identifier));
+            Assert.Null(DataMgr.GetAirway("J999"));
+        }
+
+        [Fact]
+        public void ChoosesRunwaysForTheWindAndFindsProcedures()
+        {
+            long apt1 = data.AddApt(1011, "KBED", 42.4699, -71.289);
+            data.Add(false, DataFixture.Rwy(apt1, "KBED", "05", 50, 42.46, -71.30));
+            long rwy23 = data.Add(false, DataFixture.Rwy(apt1, "KBED", "23", 230, 42.48, -71.28));
+            data.Add(false, DataFixture.Rwy(apt1, "KBED", "11", 110, 42.47, -71.30));
+            data.Add(false, new Approach { AirportId = apt1, RunwayId = rwy23, ApprName = "R23", apprType = (long)ApproachType.RNAV, RunwayName = "RW23", MissedApproachStartIndex = 1 });
+            data.Add(false, new Approach { AirportId = apt1, RunwayId = rwy23, ApprName = "I23", apprType = (long)ApproachType.ILS, RunwayName = "RW23", MissedApproachStartIndex = 1 });
+            data.Add(false, new SIDSegment { AirportId = apt1, Name = "BEDFD2", TransitionName = "RW23", SidSegmentType = (long)SIDSegmentType.RunwayTransition });
+            DataMgr.LoadAirports();
+            var apt = DataMgr.GetAirport("KBED");
+            apt.WindDirection = 230;
+            apt.WindSpeedKts = 15;
+
+            var rwys = apt.MatchRunwaysForCurrentWind(apt._Runways, apt.GetRunway("23"));
+
+            Assert.Equal("23", rwys.First().Name);
+            Assert.DoesNotContain(rwys, r => r.Name == "05");
+            Assert.Equal(ApproachType.ILS, apt.PreferredApproachesByPrecedence().First().Type);
+            Assert.True(apt.SIDExists("bedfd2"));
+            Assert.Equal("BEDFD2", apt.GetSID("BEDFD2", "23", "").Name);
+            Assert.Null(apt.GetSID("NOSID", "23", ""));
+        }
+
+        [Fact]
+        public void ImportsSavesLoadsAndClearsTaxiwaysAndFindsGates()
+        {
+            long apt = data.AddApt(1021, "KTXW", 40.0, -75.0);
+            data.Add(true, new Gate { AirportId = apt, Name = "A12", type = (long)ParkingAreaType.Gate_Medium, PositionLatitude = 40.001, PositionLongitude = -75.001, Heading = 90 });
+            DataMgr.LoadAirports();
+            var xp = Path.Combine(data.Folder, "xp");
+            Directory.CreateDirectory(xp);
+            File.WriteAllLines(Path.Combine(xp, "apt.dat"), new[]
+            {
+                "I", "1100 Version", "",
+                "1 100 0 0 KTXW Taxiway Field",
+                "1201 40.0000 -75.0000 both 0 n0",
+                "1201 40.0010 -75.0000 both 1 n1",
+                "1201 40.0020 -75.0010 both 2 n2",
+                "1202 0 1 twoway taxiway A",
+                "1202 1 2 twoway taxiway B",
+                "99"
+            });
+            var worker = new BackgroundWorker { WorkerReportsProgress = true };
+
+            Assert.True(TaxiwayDataMgr.ImportAptXPlaneTaxiways(xp + "/", worker, "KTXW"));
+            Assert.Equal(new[] { "A", "B" }, DataMgr.GetTaxiPaths("KTXW").Select(p => p.Name).OrderBy(n => n));
+
+            var file = Path.Combine(data.Folder, "KTXW.xml");
+            Assert.True(TaxiwayDataMgr.SaveAptTaxiways(DataMgr.GetBaseAirport("KTXW"), file));
+            Assert.True(TaxiwayDataMgr.ClearAptTaxiways("KTXW"));
+            Assert.Empty(DataMgr.GetTaxiPaths("KTXW"));
+            Assert.True(TaxiwayDataMgr.LoadAptTaxiways("KTXW", file));
+            Assert.Equal(2, DataMgr.GetTaxiPaths("KTXW").Count);
+
+            Assert.Equal("A12", DataMgr.GetAirport("KTXW").FindGate("Gate A12").Name);
+            Assert.Null(DataMgr.GetAirport("KTXW").FindGate("Gate Z99"));
+        }
+
+        [Fact]
+        public void ImportsARTCCControllersAndFindsTheAirspaceOfAPosition()
+        {
+            var xml = Path.Combine(data.Folder, "artcc.xml");
+            File.WriteAllText(xml,
+                "<ArtccList><Artcc ICAO=\"ZBW\"><Pilot Lat=\"42.5\" Long=\"-71.5\" />" +
+                "<Center Freq=\"124.85\" Sector=\"1\" Name=\"Boston Center\" />" +
+                "<Bndry Lat=\"41.0\" Long=\"-73.0\" /><Bndry Lat=\"44.0\" Long=\"-73.0\" /><Bndry Lat=\"44.0\" Long=\"-70.0\" /><Bndry Lat=\"41.0\" Long=\"-70.0\" />" +
+                "</Artcc></ArtccList>");
+
+            DataMgr.ImportARTCCControllers(xml);
+            DataMgr.LoadATCControllers();
+            DataMgr.LoadAirspaces().Wait();
+
+            var inside = new GeoPoint(42.4, -71.2);
+            var ctlr = DataMgr.GetARTCCController(inside);
+            Assert.Equal("Boston Center", ctlr.Name);
+            Assert.Equal(124.85, ctlr.Frequency.Value, 3);
+            Assert.True(ctlr.Coverage.Contains(inside));
+            Assert.False(ctlr.Coverage.Contains(new GeoPoint(35.0, -80.0)));
+            DataMgr.ImportARTCCControllers(Path.Combine(data.Folder, "missing.xml"));
+        }
+    }
+}
