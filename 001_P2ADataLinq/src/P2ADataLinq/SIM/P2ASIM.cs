@@ -10,7 +10,7 @@ namespace P2ADataLinq
     /// The program's link to the simulator. X-Plane is reached over its UDP dataref interface
     /// (xpConnect); FSX/P3D/MSFS through FSUIPC and SimConnect.
     /// </summary>
-    public static class P2ASIM
+    public static partial class P2ASIM
     {
         private static readonly NLog.Logger logger = NLog.LogManager.GetCurrentClassLogger();
 
@@ -26,6 +26,7 @@ namespace P2ADataLinq
             "sim/flightmodel/position/indicated_airspeed",
             "sim/flightmodel/position/groundspeed",
             "sim/flightmodel/position/vh_ind_fpm",
+            "sim/flightmodel/position/phi",
             "sim/flightmodel/failures/onground_any",
         };
         private const int AcftRate = 5;
@@ -63,7 +64,7 @@ namespace P2ADataLinq
                 xpConnect = xp;
                 foreach (var dr in AcftDataRefs)
                 {
-                    xp.Subscribe(new DataRefElement { DataRef = dr, Frequency = AcftRate }, AcftRate);
+                    xp.Subscribe(new DataRefElement { DataRef = dr, Frequency = AcftRate }, AcftRate, (d, v) => OnAcftDataChanged());
                 }
                 xp.Subscribe(new DataRefElement { DataRef = drLocalTime, Frequency = 1 }, 1, (d, v) => { mLocalTimeHr = (int)(v / 3600) % 24; LocalTime = TimeStr(v); });
                 xp.Subscribe(new DataRefElement { DataRef = drZuluTime, Frequency = 1 }, 1, (d, v) => ZuluTime = TimeStr(v) + "Z");
@@ -84,6 +85,7 @@ namespace P2ADataLinq
 
                 FSUIPCConnection.Open();
                 IsConnected = FSUIPCConnection.IsOpen;
+                if (IsConnected) DetectFSUIPCSim();
             }
             catch (Exception e)
             {
@@ -127,6 +129,12 @@ namespace P2ADataLinq
                 simconnect.Close();
             }
         }
+
+        /// <summary>A new value of one of the aircraft's datarefs has arrived.</summary>
+        static partial void OnAcftDataChanged();
+
+        /// <summary>FSUIPC has opened: tells which simulator it reaches.</summary>
+        static partial void DetectFSUIPCSim();
 
         private static string TimeStr(float seconds) => TimeSpan.FromSeconds(seconds).ToString(@"hh\:mm");
     }

@@ -13,7 +13,7 @@ namespace P2ADataLinq
     /// the subscription, so a value set here reads back once the simulator has taken it.
     /// COM frequencies are in kHz (118250), NAV ones in 10 kHz (11030), as X-Plane keeps them.
     /// </summary>
-    public class RadioStack : INotifyPropertyChanged
+    public partial class RadioStack : INotifyPropertyChanged
     {
         private const string dr = "sim/cockpit2/radios/actuators/";
         private const string drComSelect = dr + "audio_com_selection";    // 6 = COM1, 7 = COM2
@@ -62,6 +62,9 @@ namespace P2ADataLinq
 
         public string ActiveComFreqStr => FreqStr(Get(Com(ActiveComChannel, false)));
         public int StbyComFreqInt => (int)Get(Com(ActiveComChannel, true));
+        public string StbyComFreqStr => FreqStr(StbyComFreqInt);
+        public string MonitorComFreqStr => FreqStr(Get(Com(MonitorComChannel, false)));
+        public string MonitorStbyComFreqStr => FreqStr(Get(Com(MonitorComChannel, true)));
 
         public string Com1StbyFreqStr
         {
@@ -86,8 +89,11 @@ namespace P2ADataLinq
         public void SwapNavChannel()
         {
             ActiveNavChannel = 3 - ActiveNavChannel;
-            Raise("ActiveNavChannel");
+            Raise("ActiveNavChannel", "ActiveNavFreq", "ActiveNavFreqStr", "StbyNavFreqStr");
         }
+
+        public string ActiveNavFreqStr => NavFreqStr(Get(Nav(ActiveNavChannel, false)));
+        public string StbyNavFreqStr => NavFreqStr(Get(Nav(ActiveNavChannel, true)));
 
         public void SetStbyNavFreq(string freq) => SetFreq(Nav(ActiveNavChannel, true), freq, 100);
         public void SwapNavFreq() => Swap(Nav(ActiveNavChannel, false), Nav(ActiveNavChannel, true));
@@ -138,17 +144,27 @@ namespace P2ADataLinq
 
         private static string FreqStr(float khz) => (khz / 1000.0).ToString("0.000", CultureInfo.InvariantCulture);
 
+        private static string NavFreqStr(float tensOfKhz) => (tensOfKhz / 100.0).ToString("0.00", CultureInfo.InvariantCulture);
+
         private void OnChanged(DataRefElement d, float value)
         {
             string n = d.DataRef;
-            if (n == drComSelect) { Raise("ActiveComChannel"); Raise("MonitorComChannel"); Raise("ComActiveFreq"); }
+            if (n == drComSelect) Raise("ActiveComChannel", "MonitorComChannel", "ComActiveFreq", "ActiveComCtlr", "ActiveComFreqStr", "StbyComCtlr", "StbyComFreqStr", "MonitorComCtlr", "MonitorComFreqStr", "MonitorStbyComFreqStr");
             else if (n == drAvionics) Raise("ATCEnabled");
-            else if (n == drXPDRCode) Raise("XPDRCode");
+            else if (n == drXPDRCode) Raise("XPDRCode", "XPDRCodeStr");
             else if (n == drXPDRMode) Raise("XPDRMode");
             else if (n == Monitor(MonitorComChannel)) Raise("MonitorInactiveComChannel");
-            else if (n == Com(ActiveComChannel, false)) Raise("ComActiveFreq");
+            else if (n == Com(ActiveComChannel, false)) Raise("ComActiveFreq", "ActiveComCtlr", "ActiveComFreqStr");
+            else if (n == Com(ActiveComChannel, true)) Raise("StbyComCtlr", "StbyComFreqStr");
+            else if (n == Com(MonitorComChannel, false)) Raise("MonitorComCtlr", "MonitorComFreqStr");
+            else if (n == Com(MonitorComChannel, true)) Raise("MonitorStbyComFreqStr");
+            else if (n == Nav(ActiveNavChannel, false)) Raise("ActiveNavFreq", "ActiveNavFreqStr");
+            else if (n == Nav(ActiveNavChannel, true)) Raise("StbyNavFreqStr");
         }
 
-        private void Raise(string name) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+        private void Raise(params string[] names)
+        {
+            foreach (var name in names) PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+        }
     }
 }
