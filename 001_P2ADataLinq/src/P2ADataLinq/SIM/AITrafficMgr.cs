@@ -21,6 +21,7 @@ namespace P2ADataLinq
         private static readonly string[] fields = { "lat", "lon", "el", "psi", "v_x", "v_z" };
         private const int Planes = 19;
         private const double MetersToFeet = 3.28084, MpsToKnots = 1.943844;
+        private static readonly NLog.Logger logger = NLog.LogManager.GetCurrentClassLogger();
 
         private readonly Dictionary<int, AIAcft> traffic = new Dictionary<int, AIAcft>();
         private XPlaneConnector xp;
@@ -68,7 +69,11 @@ namespace P2ADataLinq
                     xp.Subscribe(new DataRefElement { DataRef = drPlane + i + "_" + f, Frequency = 1 }, 1);
                 }
             }
-            timer = new Timer(_ => Refresh(), null, 1000, 1000);
+            timer = new Timer(_ =>
+            {
+                try { Refresh(); }
+                catch (Exception e) { logger.Error("AI traffic not refreshed: " + e); }
+            }, null, 1000, 1000);
         }
 
         /// <summary>Stops following the traffic and lets the listeners remove it.</summary>
