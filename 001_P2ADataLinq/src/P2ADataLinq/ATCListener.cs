@@ -13,6 +13,7 @@ using System.Globalization;
 using System.Windows;
 using System.Collections.ObjectModel;
 using P2ADataLinq.Data;
+using P2ADataLinq.Data.FltPlan;
 using P2ADataLinq.DataModel;
 using P2ADataLinq.Speech;
 using P2AEnums = P2ADataLinq.P2AEnums;

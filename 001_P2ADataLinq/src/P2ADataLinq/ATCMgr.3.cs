@@ -73,7 +73,7 @@ namespace P2ADataLinq
         public static bool SetATCCenter()
         {
             double tFrequency = 0;
-            if (AssignedController != null) tFrequency = AssignedController.Freq ?? 0;
+            if (AssignedController != null) tFrequency = AssignedController.Freq;
 
             ATCController tController = DataMgr.GetCenterController(DataMgr.userAcft.Position);
             if (tController != null)

@@ -12,7 +12,7 @@ using Newtonsoft.Json;
 
 namespace P2ADataLinq
 {
-    public class ChatterMgr
+    public partial class ChatterMgr
     {
         ComChannel channel;
 

@@ -15,7 +15,7 @@ using System.Threading.Tasks;
 
 namespace P2ADataLinq
 {
-    public class ComChannelMgr
+    public partial class ComChannelMgr
     {
         public delegate void ActiveComChannelChangedEventHandler();
 
@@ -313,7 +313,7 @@ namespace P2ADataLinq
                     string freqStr = ActiveChannel.controller.GetPropertyValue("FacilityFrequency");
                     if (!string.IsNullOrEmpty(freqStr))
                     {
-                        double freq = SpeechGenerator.SpokenFreqToDecimal(freqStr, false);
+                        double freq = (double)SpeechGenerator.SpokenFreqToDecimal(freqStr, false);
                         // SpokenFreqToDecimal is treated as failing when it returns zero or less,
                         // and no controller lookup happens then.
                         if (freq > 0)

@@ -467,7 +467,7 @@ namespace P2ADataLinq {
           // Speak the clearance only when the assignment actually changes; the flag is cleared
           // after the first CheckAssignedAltitude call.
           if (ATCMgr.NewAssignedAltitude != ATCMgr.AssignedAltitude) {
-            CheckAssignedAltitude(ref PilotPhrase, true, recalcWpts: false);
+            CheckAssignedAltitude(ref PilotPhrase, true);
             AssignedAltitudeNewALT = false;
             // Phrases addressed with "You" or mentioning traffic skip the second check that adds
             // the destination airport.

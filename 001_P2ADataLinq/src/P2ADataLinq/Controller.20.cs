@@ -138,7 +138,7 @@ namespace P2ADataLinq
 
             speechExchange.InitialPhrase += ". Contact " + ctlr.SpokenName + " on " + ctlr.SpokenFreq + (lastIsCallSign ? ". " : ". ") + (includeGreeting ? SpeechGenerator.SpokenRandomGreeting() : ". ");
             speechExchange.DisplayPhrase += ". Contact " + ctlr.SpokenName + " on " + ctlr.FrequencyStr + (lastIsCallSign ? ". " : ". ") + (includeGreeting ? SpeechGenerator.SpokenRandomGreeting() : ". ");
-            speechExchange.ATCInfos.Add(new ATCInfo(ctlr));
+            speechExchange.ATCInfos.Add(ctlr.ToATCInfo());
 
             // With no reply yet, the pilot's readback opens with "good day." Otherwise the call
             // sign is trimmed from the existing reply before the switch phrase is added.

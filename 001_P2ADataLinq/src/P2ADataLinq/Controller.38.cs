@@ -614,7 +614,7 @@ namespace P2ADataLinq
 							// Any taxi away from the runway puts the flight into TaxiIn, even for
 							// fuel.
 							Data.DataMgr.FltStateMgr.State = FlightState.TaxiIn;
-							if (activeAirport._FuelPoints.Count == 0)
+							if (DataMgr.GetFuelPoints(activeAirport.IcaoCode).Count == 0)
 							{
 								exchange.InitialPhrase += ", but there's no fuel available here.";
 								exchange.DisplayPhrase += ", but there's no fuel available here.";
@@ -622,7 +622,7 @@ namespace P2ADataLinq
 							}
 							// The nearest fuel point wins; the early return above guarantees there
 							// is at least one.
-							FuelPoint fuelPoint = activeAirport._FuelPoints.OrderBy(fp => fp.Position.DistanceTo(Data.DataMgr.userAcft.Position)).FirstOrDefault();
+							FuelPoint fuelPoint = DataMgr.GetFuelPoints(activeAirport.IcaoCode).OrderBy(fp => fp.Position.DistanceTo(Data.DataMgr.userAcft.Position)).FirstOrDefault();
 							taxiMap = activeAirport.FindTaxiRoute(fuelPoint.Position, Data.DataMgr.userAcft.Position, includeHS);
 							if (taxiMap == null && !includeHS)
 							{

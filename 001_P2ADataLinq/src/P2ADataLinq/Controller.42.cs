@@ -195,10 +195,10 @@ namespace P2ADataLinq
             DataMgr.FltStateMgr.State = P2ADataLinq.P2AEnums.FlightState.ClearedToLineUpAndWait;
             this.speechInteraction = speechInteraction;
 
-            speechExchange.InitialPhrase += " Biloxi, position and hold " + Data.ATCMgr.AssignedRunway.SpokenName + ".";
-            speechExchange.ResponsePhrase = " Line up and wait " + Data.ATCMgr.AssignedRunway.SpokenName + ".";
-            speechExchange.DisplayPhrase += " Biloxi, position and hold " + Data.ATCMgr.AssignedRunway.RwyName + ".";
-            speechExchange.DisplayResponsePhrase = " Line up and wait " + Data.ATCMgr.AssignedRunway.RwyName + ".";
+            speechExchange.InitialPhrase += " Biloxi, position and hold " + ATCMgr.AssignedRunway.SpokenName + ".";
+            speechExchange.ResponsePhrase = " Line up and wait " + ATCMgr.AssignedRunway.SpokenName + ".";
+            speechExchange.DisplayPhrase += " Biloxi, position and hold " + ATCMgr.AssignedRunway.RwyName + ".";
+            speechExchange.DisplayResponsePhrase = " Line up and wait " + ATCMgr.AssignedRunway.RwyName + ".";
 
             // Removing the trigger when it is absent has no effect, so this can run whether or not
             // a departure trigger is pending.
@@ -210,10 +210,10 @@ namespace P2ADataLinq
             DataMgr.FltStateMgr.State = P2ADataLinq.P2AEnums.FlightState.ClearedToLineUpAndWait;
             this.speechInteraction = speechInteraction;
 
-            speechExchange.InitialPhrase += " Biloxi, position and hold " + Data.ATCMgr.AssignedRunway.SpokenName + ".";
-            speechExchange.ResponsePhrase = " Line up and wait " + Data.ATCMgr.AssignedRunway.SpokenName + ".";
-            speechExchange.DisplayPhrase += " Biloxi, position and hold " + Data.ATCMgr.AssignedRunway.RwyName + ".";
-            speechExchange.DisplayResponsePhrase = " Line up and wait " + Data.ATCMgr.AssignedRunway.RwyName + ".";
+            speechExchange.InitialPhrase += " Biloxi, position and hold " + ATCMgr.AssignedRunway.SpokenName + ".";
+            speechExchange.ResponsePhrase = " Line up and wait " + ATCMgr.AssignedRunway.SpokenName + ".";
+            speechExchange.DisplayPhrase += " Biloxi, position and hold " + ATCMgr.AssignedRunway.RwyName + ".";
+            speechExchange.DisplayResponsePhrase = " Line up and wait " + ATCMgr.AssignedRunway.RwyName + ".";
 
             DataMgr.FltStateMgr.LongHandledTriggers.Remove(P2AConstants.ARE_YOU_READY_FOR_IMMEDIATE_DEPARTURE_BEHAVIOR_LONG);
         }

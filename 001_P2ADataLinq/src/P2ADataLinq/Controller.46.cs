@@ -263,7 +263,7 @@ namespace P2ADataLinq
                     // For any other intention, a clearance is issued only when the assigned
                     // controller is an equivalent non-human tower. Otherwise nothing is appended
                     // and the flight state is left unchanged.
-                    if (ATCMgr.AssignedController.IsEquivalentType(P2AEnums.ATCCtlrType.Tower, isHuman: false)) {
+                    if (ATCMgr.AssignedController.IsEquivalentType(P2AEnums.ATCCtlrType.Tower, false)) {
                         if (new P2AEnums.FlightState[] { P2AEnums.FlightState.ClearedToLand, P2AEnums.FlightState.ClearedTouchAndGo }.Contains(DataMgr.FltStateMgr.State) == false)
                         {
                             exchange.InitialPhrase += $"{SpeechGenerator.SpokenWinds(Airport)}.";

@@ -86,7 +86,7 @@ namespace P2ADataLinq
             {
                 // Where yields a sequence, never null, so the empty case is caught by the count
                 // check below.
-                var lstPts = Airport.TaxiPts.Where(x => x.Type == TaxiPtType.Spot)?.ToList();
+                var lstPts = Airport.TaxiPts.Where(x => x.Type == TaxiPointType.Spot)?.ToList();
                 if (lstPts != null && lstPts.Count() > 0)
                 {
                     var lat = (float)lstPts.Average(x => x.Position.Latitude);

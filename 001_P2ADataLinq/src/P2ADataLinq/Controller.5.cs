@@ -467,7 +467,7 @@ namespace P2ADataLinq
             }
 
             // Add heading to atcinfo list
-            _speechExchange.ATCInfos.Add((P2ADataLinq.Speech.ATCInfo.Heading)ATCMgr.AssignedHeading);
+            _speechExchange.ATCInfos.Add(new ATCInfo(ATCMgr.AssignedHeading));
 
             // begin turn
             float bearingChange = Math.Abs(Geo.TurnToBearingDegrees(DataMgr.userAcft.MagHeading, ATCMgr.AssignedHeading));

@@ -175,7 +175,7 @@ namespace P2ADataLinq
             {
                 OnTODNextAltitudeAsync(ref exch);
             }
-            else if (!DataMgr.FltStateMgr.LongHandledTriggers.Contains(FlightTrigger.ReachedCenterRadius) && ATCMgr.AssignedAltitude < ATCMgr.CruiseAltitude 
+            else if (!DataMgr.FltStateMgr.LongHandledTriggers.Contains(FlightTrigger.ReachedCenterRadius.ToString()) && ATCMgr.AssignedAltitude < ATCMgr.CruiseAltitude 
                     && !new FlightState[] { FlightState.IFRDescent, FlightState.TODDescent, FlightState.STARDescent }.Contains(DataMgr.FltStateMgr.State))
             {
                 // aircraft is low and climbing to a new assigned alt
@@ -288,7 +288,7 @@ namespace P2ADataLinq
                 {
                     FormatPhraseForClearance(ref exch, _oscillateApproachHeading, false, false, TurnDirection.Shortest);
 
-                    DataMgr.FltStateMgr.HandledTriggers.Remove(FlightTrigger.WhileOffApproachHeading);
+                    DataMgr.FltStateMgr.HandledTriggers.Remove(FlightTrigger.WhileOffApproachHeading.ToString());
                     // Alternates the argument passed to FormatPhraseForClearance on each warning.
                     _oscillateApproachHeading = !_oscillateApproachHeading;
                 }
@@ -361,13 +361,7 @@ namespace P2ADataLinq
 
                         // Adds a HDG entry carrying the assigned heading to the exchange's ATC
                         // infos.
-                        exch.ATCInfos.Add(new List<FSAtc.ATCInfo>{
-                            new FSAtc.ATCInfo()
-                            {
-                                ATCType = FSAtc.ATCType.HDG,
-                                Value1 = ATCMgr.AssignedHeading
-                            }
-                        });
+                        exch.ATCInfos.Add(new ATCInfo(ATCMgr.AssignedHeading));
                     }
                 }
             }

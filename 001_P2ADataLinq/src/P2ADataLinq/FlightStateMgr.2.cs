@@ -61,7 +61,7 @@ namespace P2ADataLinq
             CheckTriggers(WaitingForLineUpPositionClear, OffAssignedFrequency, DynamicFlightTrigger, LineUpPositionClear);
             // Line up and wait has no OffAssignedFrequency, unlike the states around it. It leaves
             // by reaching the takeoff point, a takeoff clearance, or liftoff.
-            CheckTriggers(ClearedToLineUpAndWait, DynamicFlightTrigger, ArrivedAtTakeoffPoint, AircraftLiftoff, RunwayClearForTakeoff);
+            CheckTriggers(FlightState.ClearedToLineUpAndWait, DynamicFlightTrigger, ArrivedAtTakeoffPoint, AircraftLiftoff, RunwayClearForTakeoff);
             // AtTakeoffPoint has no DynamicFlightTrigger. Only liftoff, a frequency change or the
             // takeoff clearance move it on.
             CheckTriggers(AtTakeoffPoint, AircraftLiftoff, OffAssignedFrequency, RunwayClearForTakeoff);
@@ -69,7 +69,7 @@ namespace P2ADataLinq
 
             // ClearedForTakeoff is kept short on purpose in the list: only liftoff or reaching the
             // tower radius end it, with no frequency or dynamic trigger.
-            CheckTriggers(ClearedForTakeoff, AircraftLiftoff, ReachedTowerRadius);
+            CheckTriggers(FlightState.ClearedForTakeoff, AircraftLiftoff, ReachedTowerRadius);
 
             // IFR climb-out states take altitude, speed, waypoint and SID-restriction triggers.
             // The VFR takeoff and departure states below take none of these.

@@ -288,7 +288,7 @@ namespace P2ADataLinq
         /// Registers each given trigger for the state. Nothing is deduplicated here;
         /// SetActiveTriggers removes duplicates when it loads them.
         /// </summary>
-        public void CheckTriggers(FlightState State, FlightTrigger[] Triggers)
+        public void CheckTriggers(FlightState State, params FlightTrigger[] Triggers)
         {
             foreach (FlightTrigger Trigger in Triggers)
             {

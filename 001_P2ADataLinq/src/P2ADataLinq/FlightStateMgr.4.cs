@@ -633,7 +633,7 @@ namespace P2ADataLinq
                                     }
 
                                     float secToTrigger =
-                                        DataMgr.userAcft.SecondsToAltitude(ATCMgr.NextAssignedAltitude);
+                                        (float)DataMgr.userAcft.SecondsToAltitude(ATCMgr.NextAssignedAltitude);
                                     // The published time is advanced by the lead time, floored at
                                     // 0: 90 s to altitude with a 30 s lead gives 60.
                                     SecondsToTrigger[P2AEnums.FlightTrigger.ReachedNextClimbAltitude] =

@@ -280,7 +280,7 @@ namespace P2ADataLinq
                 // route.
                 Wpt lastWaypointInClearance = DataMgr.ATCFltPlan.DisplayRoute.FindLast(wp =>
                     wp != null && wp.Tag is P2ADataLinq.DataModel.TERPLeg &&
-                    ((P2ADataLinq.DataModel.TERPLeg)wp.Tag).Type != P2AEnums.TERPLegType.NonModelled);
+                    (P2AEnums.TERPLegType)((P2ADataLinq.DataModel.TERPLeg)wp.Tag).Type != P2AEnums.TERPLegType.NonModelled);
 
 
                 if (lastWaypointInClearance == null)
@@ -301,7 +301,7 @@ namespace P2ADataLinq
 
                             lastWaypointInClearance = DataMgr.ATCFltPlan.DisplayRoute.FindLast(wp =>
                             wp != null && wp.Tag is P2ADataLinq.DataModel.TERPLeg &&
-                            ((P2ADataLinq.DataModel.TERPLeg)wp.Tag).Type != P2AEnums.TERPLegType.NonModelled);
+                            (P2AEnums.TERPLegType)((P2ADataLinq.DataModel.TERPLeg)wp.Tag).Type != P2AEnums.TERPLegType.NonModelled);
                         }
                         
                     }
@@ -317,7 +317,7 @@ namespace P2ADataLinq
                 // Third condition is only there because sometimes we get NextWpt == NextWaypoint when some unexpected changes happen to the route.
                 if (lastWaypointInClearance == DataMgr.ATCFltPlan.NextWpt ||
                     (lastWaypointInClearance.Passed || lastWaypointInClearance.Matches(DataMgr.userAcft.NextATCWpt) ||
-                    (lastWaypointInClearance.Matches(DataMgr.ATCFltPlan.NextWpt) && P2ADataLinq.Data.DataMgr.ATCFltPlan.NextWpt.Tag is P2ADataLinq.DataModel.TERPLeg && ((P2ADataLinq.DataModel.TERPLeg)P2ADataLinq.Data.DataMgr.ATCFltPlan.NextWpt.Tag).Type == P2AEnums.TERPLegType.NonModelled)))
+                    (lastWaypointInClearance.Matches(DataMgr.ATCFltPlan.NextWpt) && P2ADataLinq.Data.DataMgr.ATCFltPlan.NextWpt.Tag is P2ADataLinq.DataModel.TERPLeg && (P2AEnums.TERPLegType)((P2ADataLinq.DataModel.TERPLeg)P2ADataLinq.Data.DataMgr.ATCFltPlan.NextWpt.Tag).Type == P2AEnums.TERPLegType.NonModelled)))
                 {
                     // Delay this until we reach the waypoint.
 

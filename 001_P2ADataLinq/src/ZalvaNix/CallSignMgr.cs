@@ -10,7 +10,7 @@ using P2ADataLinq.Speech;
 
 namespace P2ADataLinq
 {
-    public class CallSignMgr
+    public partial class CallSignMgr
     {
         public static List<string> ValidCallSigns = new List<string>();
 

@@ -1,4 +1,5 @@
 using System;
+using Phonetic = AtcPhraseology.PhraseologyResources;
 using System.Linq;
 using System.Text;
 using System.Windows.Controls;

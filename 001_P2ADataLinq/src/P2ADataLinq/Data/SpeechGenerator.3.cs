@@ -1,6 +1,7 @@
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using System;
+using AtcPhraseology;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -21,7 +22,7 @@ namespace P2ADataLinq.Data {
             // ones logic below only ever sees values of zero or more.
             if (input < 0)
             {
-                StringBuilder _0 = b.Append(Worker.TMs.Get().numMinus + Strings.Chr(32));
+                StringBuilder _0 = b.Append(PhraseologyResources.numMinus + Strings.Chr(32));
                 input *= -1;
             }
 
@@ -34,34 +35,34 @@ namespace P2ADataLinq.Data {
                     switch (input)
                     {
                         case 1:
-                            StringBuilder _1 = b.Append(Worker.TMs.Get().num1 + Strings.Chr(32));
+                            StringBuilder _1 = b.Append(PhraseologyResources.num1 + Strings.Chr(32));
                             break;
                         case 2:
-                            StringBuilder _2 = b.Append(Worker.TMs.Get().num2 + Strings.Chr(32));
+                            StringBuilder _2 = b.Append(PhraseologyResources.num2 + Strings.Chr(32));
                             break;
                         case 3:
-                            StringBuilder _3 = b.Append(Worker.TMs.Get().num3 + Strings.Chr(32));
+                            StringBuilder _3 = b.Append(PhraseologyResources.num3 + Strings.Chr(32));
                             break;
                         case 4:
-                            StringBuilder _4 = b.Append(Worker.TMs.Get().num4 + Strings.Chr(32));
+                            StringBuilder _4 = b.Append(PhraseologyResources.num4 + Strings.Chr(32));
                             break;
                         case 5:
-                            StringBuilder _5 = b.Append(Worker.TMs.Get().num5 + Strings.Chr(32));
+                            StringBuilder _5 = b.Append(PhraseologyResources.num5 + Strings.Chr(32));
                             break;
                         case 6:
-                            StringBuilder _6 = b.Append(Worker.TMs.Get().num6 + Strings.Chr(32));
+                            StringBuilder _6 = b.Append(PhraseologyResources.num6 + Strings.Chr(32));
                             break;
                         case 7:
-                            StringBuilder _7 = b.Append(Worker.TMs.Get().num7 + Strings.Chr(32));
+                            StringBuilder _7 = b.Append(PhraseologyResources.num7 + Strings.Chr(32));
                             break;
                         case 8:
-                            StringBuilder _8 = b.Append(Worker.TMs.Get().num8 + Strings.Chr(32));
+                            StringBuilder _8 = b.Append(PhraseologyResources.num8 + Strings.Chr(32));
                             break;
                         case 9:
-                            StringBuilder _9 = b.Append(Worker.TMs.Get().num9 + Strings.Chr(32));
+                            StringBuilder _9 = b.Append(PhraseologyResources.num9 + Strings.Chr(32));
                             break;
                         case 0:
-                            StringBuilder _10 = b.Append(Worker.TMs.Get().num0 + Strings.Chr(32));
+                            StringBuilder _10 = b.Append(PhraseologyResources.num0 + Strings.Chr(32));
                             break;
                     }
 
@@ -71,61 +72,61 @@ namespace P2ADataLinq.Data {
                     switch (num)
                     {
                         case 10:
-                            StringBuilder _11 = b.Append(Worker.TMs.Get().num10 + Strings.Chr(32));
+                            StringBuilder _11 = b.Append(PhraseologyResources.num10 + Strings.Chr(32));
                             break;
                         case 11:
-                            StringBuilder _12 = b.Append(Worker.TMs.Get().num11 + Strings.Chr(32));
+                            StringBuilder _12 = b.Append(PhraseologyResources.num11 + Strings.Chr(32));
                             break;
                         case 12:
-                            StringBuilder _13 = b.Append(Worker.TMs.Get().num12 + Strings.Chr(32));
+                            StringBuilder _13 = b.Append(PhraseologyResources.num12 + Strings.Chr(32));
                             break;
                         case 13:
-                            StringBuilder _14 = b.Append(Worker.TMs.Get().num13 + Strings.Chr(32));
+                            StringBuilder _14 = b.Append(PhraseologyResources.num13 + Strings.Chr(32));
                             break;
                         case 14:
-                            StringBuilder _15 = b.Append(Worker.TMs.Get().num14 + Strings.Chr(32));
+                            StringBuilder _15 = b.Append(PhraseologyResources.num14 + Strings.Chr(32));
                             break;
                         case 15:
-                            StringBuilder _16 = b.Append(Worker.TMs.Get().num15 + Strings.Chr(32));
+                            StringBuilder _16 = b.Append(PhraseologyResources.num15 + Strings.Chr(32));
                             break;
                         case 16:
-                            StringBuilder _17 = b.Append(Worker.TMs.Get().num16 + Strings.Chr(32));
+                            StringBuilder _17 = b.Append(PhraseologyResources.num16 + Strings.Chr(32));
                             break;
                         case 17:
-                            StringBuilder _18 = b.Append(Worker.TMs.Get().num17 + Strings.Chr(32));
+                            StringBuilder _18 = b.Append(PhraseologyResources.num17 + Strings.Chr(32));
                             break;
                         case 18:
-                            StringBuilder _19 = b.Append(Worker.TMs.Get().num18 + Strings.Chr(32));
+                            StringBuilder _19 = b.Append(PhraseologyResources.num18 + Strings.Chr(32));
                             break;
                         case 19:
-                            StringBuilder _20 = b.Append(Worker.TMs.Get().num19 + Strings.Chr(32));
+                            StringBuilder _20 = b.Append(PhraseologyResources.num19 + Strings.Chr(32));
                             break;
                     }
 
                     break;
                 case 2.0:
-                    StringBuilder _21 = b.Append(Worker.TMs.Get().num20 + Strings.Chr(32));
+                    StringBuilder _21 = b.Append(PhraseologyResources.num20 + Strings.Chr(32));
                     break;
                 case 3.0:
-                    StringBuilder _22 = b.Append(Worker.TMs.Get().num30 + Strings.Chr(32));
+                    StringBuilder _22 = b.Append(PhraseologyResources.num30 + Strings.Chr(32));
                     break;
                 case 4.0:
-                    StringBuilder _23 = b.Append(Worker.TMs.Get().num40 + Strings.Chr(32));
+                    StringBuilder _23 = b.Append(PhraseologyResources.num40 + Strings.Chr(32));
                     break;
                 case 5.0:
-                    StringBuilder _24 = b.Append(Worker.TMs.Get().num50 + Strings.Chr(32));
+                    StringBuilder _24 = b.Append(PhraseologyResources.num50 + Strings.Chr(32));
                     break;
                 case 6.0:
-                    StringBuilder _25 = b.Append(Worker.TMs.Get().num60 + Strings.Chr(32));
+                    StringBuilder _25 = b.Append(PhraseologyResources.num60 + Strings.Chr(32));
                     break;
                 case 7.0:
-                    StringBuilder _26 = b.Append(Worker.TMs.Get().num70 + Strings.Chr(32));
+                    StringBuilder _26 = b.Append(PhraseologyResources.num70 + Strings.Chr(32));
                     break;
                 case 8.0:
-                    StringBuilder _27 = b.Append(Worker.TMs.Get().num80 + Strings.Chr(32));
+                    StringBuilder _27 = b.Append(PhraseologyResources.num80 + Strings.Chr(32));
                     break;
                 case 9.0:
-                    StringBuilder _28 = b.Append(Worker.TMs.Get().num90 + Strings.Chr(32));
+                    StringBuilder _28 = b.Append(PhraseologyResources.num90 + Strings.Chr(32));
                     break;
             }
 
@@ -139,31 +140,31 @@ namespace P2ADataLinq.Data {
                 switch (Conversions.ToInteger(Conversion.Val(input.ToString().Last())))
                 {
                     case 1:
-                        StringBuilder _29 = b.Append(Worker.TMs.Get().num1 + Strings.Chr(32));
+                        StringBuilder _29 = b.Append(PhraseologyResources.num1 + Strings.Chr(32));
                         break;
                     case 2:
-                        StringBuilder _30 = b.Append(Worker.TMs.Get().num2 + Strings.Chr(32));
+                        StringBuilder _30 = b.Append(PhraseologyResources.num2 + Strings.Chr(32));
                         break;
                     case 3:
-                        StringBuilder _31 = b.Append(Worker.TMs.Get().num3 + Strings.Chr(32));
+                        StringBuilder _31 = b.Append(PhraseologyResources.num3 + Strings.Chr(32));
                         break;
                     case 4:
-                        StringBuilder _32 = b.Append(Worker.TMs.Get().num4 + Strings.Chr(32));
+                        StringBuilder _32 = b.Append(PhraseologyResources.num4 + Strings.Chr(32));
                         break;
                     case 5:
-                        StringBuilder _33 = b.Append(Worker.TMs.Get().num5 + Strings.Chr(32));
+                        StringBuilder _33 = b.Append(PhraseologyResources.num5 + Strings.Chr(32));
                         break;
                     case 6:
-                        StringBuilder _34 = b.Append(Worker.TMs.Get().num6 + Strings.Chr(32));
+                        StringBuilder _34 = b.Append(PhraseologyResources.num6 + Strings.Chr(32));
                         break;
                     case 7:
-                        StringBuilder _35 = b.Append(Worker.TMs.Get().num7 + Strings.Chr(32));
+                        StringBuilder _35 = b.Append(PhraseologyResources.num7 + Strings.Chr(32));
                         break;
                     case 8:
-                        StringBuilder _36 = b.Append(Worker.TMs.Get().num8 + Strings.Chr(32));
+                        StringBuilder _36 = b.Append(PhraseologyResources.num8 + Strings.Chr(32));
                         break;
                     case 9:
-                        StringBuilder _37 = b.Append(Worker.TMs.Get().num9 + Strings.Chr(32));
+                        StringBuilder _37 = b.Append(PhraseologyResources.num9 + Strings.Chr(32));
                         break;
                 }
             }
@@ -244,28 +245,28 @@ namespace P2ADataLinq.Data {
             // Zero is handled first because every other branch appends only non-zero parts.
             // Without this check, 0 would return an empty string.
             if (number == 0)
-                return Worker.TMs.Get().num0 + " ";
+                return PhraseologyResources.num0 + " ";
 
             if (number < 0) {
                 // Negative values use numNegative, which is a separate phrase from the numMinus
                 // used by GenerateMediumNumberPhonetic.
-                return Worker.TMs.Get().numNegative + " " + GenerateNumberPhonetic(Math.Abs(number));
+                return PhraseologyResources.numNegative + " " + GenerateNumberPhonetic(Math.Abs(number));
             }
 
             string result = "";
 
             if ((number / 1000000) > 0) {
-                result += GenerateNumberPhonetic(number / 1000000) + " " + Worker.TMs.Get().numMillion + " ";
+                result += GenerateNumberPhonetic(number / 1000000) + " " + PhraseologyResources.numMillion + " ";
                 number %= 1000000;
             }
 
             if ((number / 1000) > 0) {
-                result += GenerateNumberPhonetic(number / 1000) + " " + Worker.TMs.Get().num1000 + " ";
+                result += GenerateNumberPhonetic(number / 1000) + " " + PhraseologyResources.num1000 + " ";
                 number %= 1000;
             }
 
             if ((number / 100) > 0) {
-                result += GenerateNumberPhonetic(number / 100) + " " + Worker.TMs.Get().num100 + " ";
+                result += GenerateNumberPhonetic(number / 100) + " " + PhraseologyResources.num100 + " ";
                 number %= 100;
             }
 
@@ -273,7 +274,7 @@ namespace P2ADataLinq.Data {
                 // numAnd is inserted only when a larger scale was already spoken, so 34 alone gets
                 // no connecting word.
                 if (result != "") {
-                    result += " " + Worker.TMs.Get().numAnd + " ";
+                    result += " " + PhraseologyResources.numAnd + " ";
                 }
 
                 // Below 20, the whole number indexes one table. From 20 up, the tens table is

@@ -1,5 +1,6 @@
 using AudioSwitcher.AudioApi.CoreAudio;
 using System;
+using Strings = AtcPhraseology.PhraseologyResources;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -119,16 +120,16 @@ namespace P2ADataLinq.Data
                 var blnIsFltLevel = false;
                 //check for phonetic flt level
 
-                if (input.ToUpper().Contains(P2ADataLinq.Strings.altFltLevel.ToUpper()) || input.ToUpper().Contains("flight level".ToUpper()))
+                if (input.ToUpper().Contains(Strings.altFltLevel.ToUpper()) || input.ToUpper().Contains("flight level".ToUpper()))
                     blnIsFltLevel = true;
 
                 // The localized flight level, feet and meters words and the English "flight level"
                 // are removed case-insensitively by upper-casing first. This leaves only the
                 // number words for parsing.
                 input = input.ToUpper()
-                    .Replace(P2ADataLinq.Strings.altFltLevel.ToUpper(), "")
-                    .Replace(P2ADataLinq.Strings.altFeet.ToUpper(), "")
-                    .Replace(P2ADataLinq.Strings.altMeters.ToUpper(), "")
+                    .Replace(Strings.altFltLevel.ToUpper(), "")
+                    .Replace(Strings.altFeet.ToUpper(), "")
+                    .Replace(Strings.altMeters.ToUpper(), "")
                     .Replace("flight level".ToUpper(), "");
 
                 int intAlt;

@@ -3,7 +3,7 @@ namespace P2ADataLinq.Speech {
     /// SpeechExchange is a class that holds the phrases and other information
     /// about a speech exchange between the copilot and an ATC. 
     /// </summary>
-    public class SpeechExchange {
+    public partial class SpeechExchange {
         private string cCallSign;
         private IATCController cCtlr;
         private SpeechExchangeType cType;

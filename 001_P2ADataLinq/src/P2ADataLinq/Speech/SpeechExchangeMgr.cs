@@ -4,6 +4,7 @@ using System.Linq;
 using P2ADataLinq.DataModel;
 using P2ADataLinq.Data;
 using NLog;
+using SR = AtcPhraseology.PhraseologyResources;
 
 namespace P2ADataLinq.Speech
 {
@@ -610,7 +611,7 @@ namespace P2ADataLinq.Speech
                 var se = new SpeechExchange((IATCController)ComChannel.ATC, SpeechExchangeType.None, DataMgr.userAcft.CallSign, DataMgr.userAcft.SpokenCallSign, "", true);
                 if (!string.IsNullOrEmpty(speechMgr.LastSayItPhrase) &&
                     speechMgr.LastSayItPhrase.ToLower().Contains(SR.clrClearedTo.Replace("PSTEXT", "", StringComparison.OrdinalIgnoreCase)) &&
-                    DataMgr.ATCFltPlan != null && DataMgr.ATCFltPlan.Type == PSXFlightPlan.FlightPlanType.IFR && speechMgr.LastSayItPhrase.ToLower().Contains(SR.clrAsFiled))
+                    DataMgr.ATCFltPlan != null && DataMgr.ATCFltPlan.Type == P2AEnums.FltPlanType.IFR && speechMgr.LastSayItPhrase.ToLower().Contains(SR.clrAsFiled))
                 {
                     if (SoundMgr.PlaySpeechTone)
                         SoundMgr.PlaySpeechRecognizedTone();

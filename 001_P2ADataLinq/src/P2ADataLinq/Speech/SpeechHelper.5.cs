@@ -176,7 +176,7 @@ namespace P2ADataLinq.Speech
                     // are offered; Distinct removes runways shared by several approaches.
                     if (relatedVariable != null && !relatedVariable.SelectedValue.Value.Contains("NO PREFERENCE"))
                     {
-                        runways = arpt.Approaches.Where(a => a.Runway.Heading == relatedVariable.SelectedValue.Tag.ToString()).Select(x => x.Runway).Distinct().ToList();
+                        runways = arpt.Approaches.Where(a => a.Runway.Heading.ToString() == relatedVariable.SelectedValue.Tag.ToString()).Select(x => x.Runway).Distinct().ToList();
                     }
                     else
                         runways.AddRange(arpt._Runways);
@@ -340,7 +340,7 @@ namespace P2ADataLinq.Speech
                     // The distance ordering only applies when the active channel's controller has
                     // an airport; without one every key is 0, so the order would not depend on
                     // position.
-                    cities.OrderBy(p => ComChannelMgr.ActiveChannel.controller.Airport != null ? P2ADataLinq.Data.SpeechHelper.GetDistanceBetweenCoordinates(P2ADataLinq.Data.DataMgr.userAcft.Position, p.Position, false, false) : 0);
+                    cities.OrderBy(p => ComChannelMgr.ActiveChannel.controller.Airport != null ? P2ADataLinq.Data.DataMgr.userAcft.Position.DistanceTo(p.Position) : 0);
                     if (variable.PossibleValueOptions == null) variable.PossibleValueOptions = new List<PhraseVariableOption>();
                     foreach (var c in cities)
                     {
@@ -378,7 +378,7 @@ namespace P2ADataLinq.Speech
                     {
                         if (AircraftProfileMgr.CurrentAcftProfile != null)
                         {
-                            DataMgr.userAcft.GetClosestAirports().Select(ap => ap).ToList().ForEach(airport =>
+                            DataMgr.userAcft.GetClosestAirports(50).Select(ap => ap).ToList().ForEach(airport =>
                             {
                                 variable.PossibleValueOptions.Add(new PhraseVariableOption(variable, airport, "VAL2 > DESTINATION AIRPORT <"));
                             });
@@ -395,7 +395,7 @@ namespace P2ADataLinq.Speech
                         }
                         else
                         {
-                            DataMgr.userAcft.GetClosestAirports().Select(ap => ap).ToList().ForEach(airport =>
+                            DataMgr.userAcft.GetClosestAirports(50).Select(ap => ap).ToList().ForEach(airport =>
                             {
                                 variable.PossibleValueOptions.Add(new PhraseVariableOption(variable, airport, "VAL2 > DESTINATION AIRPORT <"));
                             });

@@ -275,7 +275,7 @@ namespace P2ADataLinq.Speech
 
             }
             // Runs for every call that passed the early return, whether or not a phrase was added.
-            exch.ATCInfos.Add(ATCMgr.AssignedHeading);
+            exch.ATCInfos.Add(new ATCInfo(ATCMgr.AssignedHeading));
         }
 
         #endregion

@@ -3,6 +3,7 @@ using P2ADataLinq.Data;
 using P2ADataLinq.Speech;
 using P2ADataLinq.P2AEnums;
 using System;
+using ClearancePhraseText = AtcPhraseology.PhraseologyResources;
 
 namespace P2ADataLinq.User
 {

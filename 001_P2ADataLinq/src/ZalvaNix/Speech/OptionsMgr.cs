@@ -8,7 +8,7 @@ using System.Xml.Serialization;
 
 namespace P2ADataLinq.Speech
 {
-    public static class OptionsMgr
+    public static partial class OptionsMgr
     {
         static string OptionsFile;
         internal static OptionsMgrData MgrData;

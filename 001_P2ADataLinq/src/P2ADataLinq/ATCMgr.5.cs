@@ -1,0 +1,179 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using NLog;
+using P2ADataLinq.Data;
+using P2ADataLinq.DataModel;
+using P2ADataLinq.P2AEnums;
+
+namespace P2ADataLinq
+{
+    /// <summary>
+    /// The ATC state the other ATCMgr parts use but declare nowhere: the backing fields of their
+    /// properties, the ATC event, the controller rules (which controller types answer which calls
+    /// and handle which flight states), and the ATC settings, most of them kept in AppSettings.
+    /// </summary>
+    public partial class ATCMgr
+    {
+        private static readonly Logger cef5bf1aa2bfbcf4c8c2bb7930bdf68c2 = LogManager.GetCurrentClassLogger();
+        private static Logger ev_logger => cef5bf1aa2bfbcf4c8c2bb7930bdf68c2;
+
+        #region ATC event
+        public delegate void ATCEventHandler(ATCEventType type, object o);
+        private static ATCEventHandler c28b42f62963276699a9678461ddb501a;
+        public static event ATCEventHandler ATCEvent
+        {
+            add => c28b42f62963276699a9678461ddb501a += value;
+            remove => c28b42f62963276699a9678461ddb501a -= value;
+        }
+        private static ATCEventHandler ev_UpdateDisplaysEventHandler => c28b42f62963276699a9678461ddb501a;
+        public static void InvokeATCEvent(ATCEventType type, object o) => c28b42f62963276699a9678461ddb501a?.Invoke(type, o);
+        #endregion
+
+        #region Backing fields of the other parts
+        private static int c04caa1f87eb2a54419f424edc6fffce5, c165b2ff9209753f5913bee7066dc25af, c1ee4ae4a963622860b1230beb6b5af78,
+            c3671ff5b2f42ef1fdff79ffe98cb35cf, c3ba1b621a8889af944d41a506642ac18, c4d95d32e247b39e5e5b1d8ff50afde19,
+            c871ba1c3b32edc2fae897c400a1a5523, cb2fb20f7419a5cf00980e33c224c4d3d, cb71b7d7becb401f0eba7d6d35d30a400;
+        private static bool c53f3f6b53811b5128260eeb694e9a7a4;
+        private static string c9a1e342ee0aeff5b8fdcb08cded68af4, ca1be54c0430d800f58c7e57e7ab731b2, cab1d72e2add87c46e83a10fbb707055b;
+        private static Runway c29a42e1e0ed8a3696ff7edebbfc2e368, c6708542ae878ca2a094b1b8bc1eae39f, c90d47161a6d832f1066bd741d078c163,
+            cd08e274320dba6fdf4935104ca662549;
+        private static ATCController c96cb9e4f1f338b01cffa7fc648cc418d, cb30abbda33aacfcde15a494035e8059c;
+        private static GeoPoint c25a8e4a8cf490f8506ff17d8588e4f65, ca18ff377364eac502eb0ab29d8a45398;
+        /// <summary>Center frequencies already given to the pilot.</summary>
+        private static List<double> c57152afd67a79b11a436527c326e494e = new List<double>();
+
+        private static Approach _AssignedApproach, _PlannedApproach;
+        private static STAR _AssignedSTAR, _PlannedSTAR;
+        private static SID _AssignedSID, _PlannedSID;
+        private static Runway _PlannedDepRunway, _PlannedArrivalRunway;
+        private static ApproachType _AssignedApproachType;
+        private static VFRDepartureType _VFRDepartureType;
+        private static int _CruiseAltitude, _AssignedHeading, _NewAssignedHeading;
+        #endregion
+
+        public static string AssignedSquawkCode { get; set; } = "";
+        /// <summary>When the assigned controller last changed (the pilot has some time to change frequency).</summary>
+        public static DateTime AssignFreqTime { get; set; } = DateTime.MinValue;
+        public static int ActiveSpeedRestriction { get; set; }
+        public static bool ApproachIsVectored { get; set; }
+        public static bool KillTrafficAlerts { get; set; }
+        public static Wpt DirectToWpt { get; set; }
+        /// <summary>SID fixes where the controller tells the pilot to turn.</summary>
+        public static List<string> InstructToTurnTo { get; } = new List<string>();
+        public static Airport CurrentAirport { get; private set; }
+        public static bool IsVFR => DataMgr.ATCFltPlan == null || DataMgr.ATCFltPlan.Type == FltPlanType.VFR;
+
+        #region Settings
+        public static bool InfoActsAsTower => AppSettings.InfoActsAsTower;
+        public static bool FSSActsAsTower => AppSettings.FSSActsAsTower;
+        public static bool ATCAssignsSIDs => AppSettings.ATCAssignsSIDs;
+        public static bool ATCAssignsSTARs => AppSettings.ATCAssignsSTARs;
+        public static bool ATCAssignsApproaches => AppSettings.ATCAssignsApproaches;
+        public static bool AutoLoadRecommendedProcedures => AppSettings.AutoLoadRecommendedProcedures;
+        public static bool ForceDepRwy { get => AppSettings.ForceDepRwy; set => AppSettings.ForceDepRwy = value; }
+        public static bool ForceArrRwy { get => AppSettings.ForceArrRwy; set => AppSettings.ForceArrRwy = value; }
+        public static bool ForcePilotRunwaySelect => AppSettings.ForcePilotRunwaySelection;
+        public static string VFRSquawkCode => AppSettings.VFRSquawkCode;
+        public static int VFRPatternAGL => AppSettings.VFRPatternAGL;
+        public static int IFRPatternAGL => AppSettings.IFRPatternAGLFt;
+        public static int MinEnrouteAGL => AppSettings.MinEnrouteAGL;
+        public static int MinApproachAGL => AppSettings.MinApproachAGL;
+        public static int AllowedAltVariance => AppSettings.AllowedAltVarianceFt;
+        public static int OffAltitudewarningsSec => AppSettings.OffAltitudeWarningsSec;
+        public static double TowerRadius => AppSettings.TowerRadiusNM;
+        public static double DepartureRadius => AppSettings.DepartureRadiusNM;
+        public static double ApproachRadius => AppSettings.ApproachRadiusNM;
+        public static double TowerAltitude => AppSettings.TowerAltitudeFt;
+        public static double AppDepAltitude => AppSettings.AppDepAltitudeFt;
+        public static float AltitudeChangeLeadTimeSec => (float)AppSettings.AltitudeChangeLeadTimeSec;
+        /// <summary>Degrees off the assigned heading that the controller lets pass.</summary>
+        public const int AllowedHdgVariance = 15;
+        public const int OffHeadingWarningsSec = 60;
+        public const int OffCourseWarningInterval = 60;
+        /// <summary>Climb or descent slower than this (ft/min) counts as level.</summary>
+        public const int MinVerticalSpeedFPM = 300;
+        /// <summary>Seconds the controller waits after a direct-to before checking the course.</summary>
+        public const int DirectToPauseSeconds = 10;
+        /// <summary>Shortest runway (ft) the arrival is given.</summary>
+        public const int DESCENTtoLANDING_DIST = 3000;
+        #endregion
+
+        #region Controller rules
+        private static List<ValidControllerInteraction> preferredInteractionControllers = new List<ValidControllerInteraction>();
+        public static List<ControllerInteractionSubject> ControllerInteractionSubjects { get; } = new List<ControllerInteractionSubject>();
+        public static List<ControllerFlightState> ControllerFlightStates { get; } = new List<ControllerFlightState>();
+        public static IReadOnlyList<ValidControllerInteraction> PreferredInteractionControllers => preferredInteractionControllers;
+
+        private static readonly FlightState[] clearanceStates = { FlightState.Initialized, FlightState.FlightPlanFiled, FlightState.FlightPlanDelivered, FlightState.FlightPlanReadbackCorrect };
+        private static readonly FlightState[] groundStates = { FlightState.TaxiOut, FlightState.TaxiUnmonitored, FlightState.AtDepartureRunway,
+            FlightState.NumberOneToCross, FlightState.WaitingToCrossRunway, FlightState.WaitingForNumberOneToCross, FlightState.WaitingToTaxiOnRunway,
+            FlightState.ClearOfActive, FlightState.TaxiIn, FlightState.Stopped, FlightState.Taxi, FlightState.Parked, FlightState.AtGate, FlightState.GroundParked };
+        private static readonly FlightState[] towerStates = { FlightState.AtDepartureRunway, FlightState.NumberOneForDeparture, FlightState.WaitingForFinalToClearForTakeoff,
+            FlightState.WaitingForFinalToClearForTaxi, FlightState.WaitingForNumberOneToDepart, FlightState.WaitingForFinalToClearToCross,
+            FlightState.WaitingForLineUpPositionClear, FlightState.ClearedToLineUpAndWait, FlightState.AtTakeoffPoint, FlightState.WaitingForTakeoffClearance,
+            FlightState.ClearedForTakeoff, FlightState.TakeoffIFR, FlightState.TakeoffVFR, FlightState.DepartureVFR, FlightState.VFRArrival,
+            FlightState.ClearedForApproach, FlightState.ClearedToLand, FlightState.ClearedTouchAndGo, FlightState.MissedApproach,
+            FlightState.LandingPattern, FlightState.LandingRoll, FlightState.TouchAndGoLandingRoll, FlightState.ClearOfActive };
+        private static readonly FlightState[] departureStates = { FlightState.TakeoffIFR, FlightState.TakeoffVFR, FlightState.DepartureIFR,
+            FlightState.DepartureVFR, FlightState.DepartureVFRFlightFollowing, FlightState.Departed };
+        private static readonly FlightState[] centerStates = { FlightState.DepartureIFR, FlightState.EnRouteIFR, FlightState.EnRouteVFR,
+            FlightState.EnRouteVFRFlightFollow, FlightState.Cruise, FlightState.Enroute, FlightState.IFRDescent, FlightState.TODDescent, FlightState.STARDescent };
+        private static readonly FlightState[] approachStates = { FlightState.IFRDescent, FlightState.APPRDescent, FlightState.STARDescent,
+            FlightState.TODDescent, FlightState.IFRVectoredArrival, FlightState.STARArrival, FlightState.VFRArrival, FlightState.VFRFlightFollowArrival,
+            FlightState.VectoredVisualApproach, FlightState.VFRVectoredArrival, FlightState.ClearedForApproach, FlightState.ClearedForVectoredApproach,
+            FlightState.MissedApproach };
+
+        /// <summary>
+        /// Sets up which controller types answer which calls (the preferred interaction table and
+        /// the subjects it gives each type) and which flight states each type handles; the
+        /// combined and uncontrolled types take the states of all their parts.
+        /// </summary>
+        public static void SetUpControllerRules()
+        {
+            initializePreferredInteractionControllers();
+            ControllerInteractionSubjects.Clear();
+            foreach (var vci in preferredInteractionControllers)
+                foreach (var t in vci.AllCtlrs ? (IEnumerable<ATCCtlrType>)Enum.GetValues(typeof(ATCCtlrType)) : vci.CtlrTypes)
+                    SetupControllerInteractionSubjects(t, vci.InteractionType, new[] { vci.Subject });
+            ControllerFlightStates.Clear();
+            foreach (ATCCtlrType t in Enum.GetValues(typeof(ATCCtlrType)))
+            {
+                var states = new List<FlightState>();
+                if (t == ATCCtlrType.ClearanceDelivery || t == ATCCtlrType.Clr_PreTaxi || t.ToString().StartsWith("Clr_"))
+                    states.AddRange(clearanceStates);
+                if (t == ATCCtlrType.Ground || t.ToString().Contains("Gnd"))
+                    states.AddRange(clearanceStates.Concat(groundStates));
+                if (t == ATCCtlrType.Tower || t.ToString().Contains("Twr"))
+                    states.AddRange(towerStates);
+                if (t == ATCCtlrType.Departure || t == ATCCtlrType.App_Dep || t == ATCCtlrType.Twr_Dep || t == ATCCtlrType.RadarControl
+                    || t == ATCCtlrType.RadarDirector || t == ATCCtlrType.Radar_App || t == ATCCtlrType.AirportRadarControl)
+                    states.AddRange(departureStates);
+                if (t == ATCCtlrType.Approach || t == ATCCtlrType.App_Dep || t == ATCCtlrType.Twr_Apr || t == ATCCtlrType.RadarControl
+                    || t == ATCCtlrType.RadarDirector || t == ATCCtlrType.Radar_App || t == ATCCtlrType.AirportRadarControl)
+                    states.AddRange(approachStates);
+                if (t == ATCCtlrType.Center)
+                    states.AddRange(centerStates);
+                if (states.Count == 0)
+                    states.Add(FlightState.All);
+                SetupControllerFlightStates(t, states.Distinct());
+            }
+        }
+
+        /// <summary>Readies the ATC manager when the program connects to the simulator.</summary>
+        public static void Initialize()
+        {
+            Init();
+            if (preferredInteractionControllers.Count == 0)
+                SetUpControllerRules();
+        }
+        #endregion
+
+        /// <summary>The airport whose controllers the pilot is working with.</summary>
+        public static bool SetAirport(Airport apt)
+        {
+            CurrentAirport = apt;
+            return apt != null;
+        }
+    }
+}

@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using NLog;
+using P2ADataLinq.Data;
+using P2ADataLinq.DataModel;
+using P2ADataLinq.P2AEnums;
+
+namespace P2ADataLinq
+{
+    /// <summary>
+    /// The flight-state manager's state the other parts use but declare nowhere: the seconds left
+    /// to each trigger, the run flags of the trigger checks, the times of the last warnings, and
+    /// the flight states that count as VFR.
+    /// </summary>
+    public partial class FlightStateMgr
+    {
+        private static readonly Logger cef5bf1aa2bfbcf4c8c2bb7930bdf68c2 = LogManager.GetCurrentClassLogger();
+        private static Logger logger => cef5bf1aa2bfbcf4c8c2bb7930bdf68c2;
+        private static Logger AppLogMgr => cef5bf1aa2bfbcf4c8c2bb7930bdf68c2;
+
+        /// <summary>Seconds to each trigger at the current speed; float.MaxValue when not known.</summary>
+        public class TriggerSeconds : Dictionary<FlightTrigger, float>
+        {
+            public new float this[FlightTrigger trigger]
+            {
+                get => TryGetValue(trigger, out float s) ? s : float.MaxValue;
+                set => base[trigger] = value;
+            }
+        }
+
+        private readonly TriggerSeconds FlightTriggerSecondsTo = new TriggerSeconds();
+        public TriggerSeconds SecondsToTrigger => FlightTriggerSecondsTo;
+        private TriggerSeconds ht => FlightTriggerSecondsTo;
+        private TriggerSeconds triggerTimeDict => FlightTriggerSecondsTo;
+        private TriggerSeconds c6aa977259e4a156aed9d07b1c96f1251 => FlightTriggerSecondsTo;
+        public float SecondsTo(FlightTrigger trigger) => get_SecondsTo(trigger);
+
+        public bool IsStarted => Started;
+        /// <summary>Cues the pilot has accepted; ATCMgr clears them when the flight is reset.</summary>
+        public readonly List<string> AcceptedCues = new List<string>();
+        private bool Started;
+        private bool PerformingStateChange, FlightStateTimer_Tick, BreakOutOfCheckActiveTriggers_ExceptionContext, DepartureRunwayIsAtCurrentLocation,
+            ReachedTODNextAltitudeActive, reachedTODActive, checkBelowAssignedAltitude, checkAboveSIDAltitudeRestriction, isOffEnrouteCourse,
+            pendingActiveApproachActivation, _ReachedCruiseAlt, _updating6, _updating7, _updating8, _updating9, _updating10,
+            Checking_NumberOneToCross, Checking_NumberOneForDeparture, Checking_FinalForTaxiOnRunway, Checking_FinalForTakeoff,
+            c7e917258c910eff8572fee152461039d;
+        private int FlightStateTimerStateDetainmentCnt, DirectToWaitSecs, AltTries, vectorTurnCount, _atcCircling, _vectorWptArrivalInitial,
+            lastTurnDegrees, cc3cffc60688cbd5a5cc8f4151384ceeb;
+        private float lastTurnSeconds, c062d009ba77779336a3e249cd2e3b5b4, c0ddf5838740d3c01da9c9cca6fb9fb5f, cd418074c6534d9c7e8a0afee54341bc1;
+        private double c0f627887a2a404d3c3223f6f84ac0a2f, c96bf61f36207fd5b3696d6982b7c2e93;
+        private DateTime TimeLastPointInTime, TimeOfAltAssignment, LastAltTrigger, AltitudeDescentAssignedTime, DirectToWaitStartTime,
+            timeOfLastTurn, _allowExcessFunc_timer, _lastChangedAssignedAltitude, c1322acbb540b4c780dcf050a30cb7e55,
+            c57e082efc7e807096a001ed3ed10f6c1, cdd5006e5ce4935ae39c15b5aa0cb23f4;
+        private DateTime? StateOverrideExpiration;
+        private FlightState LastCheckedState;
+        private string CurrentMethodRunningByFlightStateMgr;
+        private Wpt FinalFix, _manualTerminationWpt, _assignedVectorWptArrival, _assignedApproachWptIF, ca0ba7ff80d4de202d04555539f667d37,
+            c3ce21ccdfd2c3dd129bdad7054bff58f, c66d61c44c4172eebec6d7a0a62c27fd2;
+        private Airport _changePublishedAirport;
+        /// <summary>A descent clearance waiting to be given.</summary>
+        private Speech.SpeechExchange PendingDescentClearance;
+
+        private static readonly List<FlightState> VFR_States = new List<FlightState>
+        {
+            FlightState.TakeoffVFR, FlightState.DepartureVFR, FlightState.DepartureVFRFlightFollowing, FlightState.EnRouteVFR,
+            FlightState.EnRouteVFRFlightFollow, FlightState.VFRArrival, FlightState.VFRFlightFollowArrival, FlightState.VFRVectoredArrival,
+            FlightState.VectoredVisualApproach, FlightState.LandingPattern, FlightState.ClearedTouchAndGo, FlightState.TouchAndGoLandingRoll,
+        };
+
+        /// <summary>States of a flight on the ground or just started, which may be flown either way.</summary>
+        private static readonly List<FlightState> IndeterminateIFROrVFR_States = new List<FlightState>
+        {
+            FlightState.None, FlightState.Initialized, FlightState.TaxiOut, FlightState.TaxiUnmonitored, FlightState.TaxiIn, FlightState.Taxi,
+            FlightState.AtDepartureRunway, FlightState.ClearOfActive, FlightState.Stopped, FlightState.Parked, FlightState.AtGate,
+            FlightState.GroundParked, FlightState.LandingRoll,
+        };
+
+        private bool IsPastHalfWayOnOutAndBack() => PastHalfWayOnOutAndBack;
+    }
+}
+
+namespace P2ADataLinq.P2AEnums
+{
+    /// <summary>Values the program uses for "not set".</summary>
+    public static class ProgramDefaults
+    {
+        public const string BlankProp = "";
+    }
+}
