@@ -22,6 +22,9 @@ namespace System.Windows
         public static MessageBoxResult Show(string messageBoxText, string caption) =>
             Show(messageBoxText, caption, MessageBoxButton.OK, MessageBoxImage.None, MessageBoxResult.None);
 
+        public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button) =>
+            Show(messageBoxText, caption, button, MessageBoxImage.None, MessageBoxResult.None);
+
         public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon) =>
             Show(messageBoxText, caption, button, icon, MessageBoxResult.None);
 

@@ -51,4 +51,7 @@ namespace FSUIPC
     public class FsWeather
     {
     }
+
+    /// <summary>The state of an AI aircraft; only named (a controller-preference record holds one).</summary>
+    public enum AITrafficStatus { }
 }

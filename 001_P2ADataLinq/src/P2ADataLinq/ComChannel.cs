@@ -65,13 +65,16 @@ namespace P2ADataLinq
             SetController(type == ComChannelType.Monitored ? P2ASIM.radioStack.MonitorComCtlr : P2ASIM.radioStack.ActiveComCtlr);
         }
 
+        /// <summary>Switches the channel on (again after a radio change): it follows the controller now tuned.</summary>
         public void Activate()
         {
-            if (isActivated)
-                return;
-            isActivated = true;
-            speechExchangeMgr.StartExchange();
-            StartListening();
+            if (!isActivated)
+            {
+                isActivated = true;
+                speechExchangeMgr.StartExchange();
+                StartListening();
+            }
+            ActiveFrequencyChanged("Activate()");
         }
 
         public void Deactivate()

@@ -78,8 +78,8 @@ namespace P2ADataLinq
                 // Plain averaging of latitude and longitude; e.g. traffic at 39.40 and 39.42 gives
                 // 39.41. This is only sound for nearby points that do not straddle the
                 // antimeridian.
-                var lat = (float)lstAcfts.Average(x => x.Location.Latitude);
-                var lon = (float)lstAcfts.Average(x => x.Location.Longitude);
+                var lat = (float)lstAcfts.Average(x => x.Position.Latitude);
+                var lon = (float)lstAcfts.Average(x => x.Position.Longitude);
                 _Position = new GeoPoint(lat, lon);
             }
             else

@@ -235,7 +235,12 @@ namespace P2ADataLinq
         private void OnReachedLastVectoredApproachWaypoint(ref SpeechExchange xa) { }
         private void OnReachedNextVectoredApproachAltitude(ref SpeechExchange xa) { }
         private void OnArrivedAtCrossRunwayHoldPt(ref SpeechExchange xa) { }
-        private void OnArrivedAtDepartureRunway(ref SpeechExchange xa) { }
+        /// <summary>At the departure runway ground hands the pilot to the airport's tower.</summary>
+        private void OnArrivedAtDepartureRunway(ref SpeechExchange xa)
+        {
+            if (!ControllerIsTower() && ATCMgr.AssignTowerController(Airport))
+                SetATCController(ATCMgr.AssignedController, ref xa, false, true);
+        }
         private void OnArrivedAtTakeoffPoint(ref SpeechExchange xa) { }
         private void OnLandingTouchdown(ref SpeechExchange xa) { }
         private void OnReachedFirstSTARWaypoint(ref SpeechExchange xa) { }

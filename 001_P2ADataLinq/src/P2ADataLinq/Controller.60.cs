@@ -147,11 +147,12 @@ namespace P2ADataLinq
         /// <summary>An interim descent clearance is given once.</summary>
         private void ControllerInterimCleared(ref SpeechExchange se) => DataMgr.FltStateMgr.LongHandledTriggers.Add("interim_cleared");
 
-        /// <summary>Asks the pilot to read back when the exchange expects no answer yet.</summary>
+        /// <summary>Calls the pilot (with the call sign put in) and waits for the readback of the call.</summary>
         private void ContactReadbackRequest(ref SpeechExchange se, bool addCallSign)
         {
             if (addCallSign)
                 CallSignMgr.AddCallSignToPhrases(ref se);
+            ReplaceLastPhrase(ref se, true);
         }
 
         private void AskNewClearance(ref SpeechExchange se)

@@ -119,7 +119,7 @@ namespace P2ADataLinq
             }
         }
 
-        private List<FlightTrigger> _ActiveTriggers;
+        private List<FlightTrigger> _ActiveTriggers = new List<FlightTrigger>();
         public List<FlightTrigger> ActiveTriggers
         {
             get

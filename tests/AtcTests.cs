@@ -1,0 +1,197 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using P2ADataLinq;
+using P2ADataLinq.Data;
+using P2ADataLinq.DataModel;
+using P2ADataLinq.P2AEnums;
+using P2ADataLinq.Speech;
+using Xunit;
+
+// The ATC jobs share the static simulator connection, channels and data with the other tests, so the
+// test assembly runs one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace WelmeDor.Tests
+{
+    /// <summary>The ATC jobs (issue 5): an airport with its controllers, the aircraft on its ramp in the X-Plane stand-in, COM1 on ground.</summary>
+    [Collection("Data")]
+    public class AtcTests : IDisposable
+    {
+        private const double Lat = 40.0, Lon = -100.0, RampLat = 40.005;
+        private const string Radio = "sim/cockpit2/radios/actuators/";
+        private static bool airportAdded;
+        private readonly XPlaneStandIn xplane;
+        private readonly List<SpeechExchange> atcSaid = new List<SpeechExchange>();
+
+        public AtcTests(DataFixture data)
+        {
+            if (!airportAdded)
+            {
+                long apt = data.AddApt(3001, "KATC", Lat, Lon);
+                foreach (bool baseDB in new[] { true, false })
+                {
+                    data.Add(baseDB, DataFixture.Rwy(apt, "KATC", "RW27", 270, Lat, Lon + 0.01));
+                    data.Add(baseDB, DataFixture.Rwy(apt, "KATC", "RW09", 90, Lat, Lon - 0.01));
+                }
+                foreach (var (type, freq) in new[] { (ATCCtlrType.Ground, 121.9), (ATCCtlrType.Tower, 118.3), (ATCCtlrType.ClearanceDelivery, 120.55), (ATCCtlrType.Departure, 124.5), (ATCCtlrType.ATIS, 127.25) })
+                    data.Add(true, new ATCController { Name = "Katc " + type, type = (long)type, Frequency = freq, Airport_Id = apt, PositionLatitude = Lat, PositionLongitude = Lon });
+                DataMgr.LoadAirports();
+                DataMgr.LoadATCControllers();
+                ComChannelMgr.Init();
+                airportAdded = true;
+            }
+            xplane = new XPlaneStandIn(new Dictionary<string, float>
+            {
+                ["sim/flightmodel/position/latitude"] = (float)RampLat, ["sim/flightmodel/position/longitude"] = (float)Lon,
+                ["sim/flightmodel/position/mag_psi"] = 270, ["sim/flightmodel/failures/onground_any"] = 1,
+                [Radio + "com1_frequency_hz_833"] = 121900, [Radio + "audio_com_selection"] = 6,
+                ["sim/cockpit2/switches/avionics_power_on"] = 1,
+            });
+            AppSettings.XPlaneIPAddress = "127.0.0.1";
+            AppSettings.XPlaneUDPPort = xplane.Port;
+            var profile = new AircraftProfile { Name = "Test", callSignType = CallSignType.GA, GACallSign = "Cessna", TailNumber = "N123AB" };
+            AircraftProfileMgr.CurrentAcftProfile = DataMgr.userAcft.acftProfile = profile;
+            CallSignMgr.InitCallSign(profile);
+            Assert.True(P2ASIM.Connect().Result);
+            DataMgr.FltStateMgr.Start();
+            Until(() => P2ASIM.radioStack.IsOperative && P2ASIM.radioStack.ActiveComFreqStr == "121.900" && DataMgr.userAcft.OnGround && Math.Abs(DataMgr.userAcft.Position.Latitude - RampLat) < 1e-4);
+            Assert.Equal("KATC", DataMgr.userAcft.NearestAirport?.IcaoCode);
+            ComChannelMgr.Connect();
+            SpeechExchangeMgr.SpeechExchangeEvent += OnExchange;
+        }
+
+        public void Dispose()
+        {
+            SpeechExchangeMgr.SpeechExchangeEvent -= OnExchange;
+            ComChannelMgr.Disconnect();
+            P2ASIM.Disconnect();
+            xplane.Dispose();
+        }
+
+        private void OnExchange(SpeechExchangeEventType type, SpeechExchange exchange)
+        {
+            if (type == SpeechExchangeEventType.ATCSpeaking || type == SpeechExchangeEventType.AtcExchangeStarted)
+                lock (atcSaid) atcSaid.Add(exchange);
+        }
+
+        private static void Until(Func<bool> condition)
+        {
+            for (int i = 0; i < 50 && !condition(); i++) Thread.Sleep(100);
+            Assert.True(condition());
+        }
+
+        /// <summary>Types the call as the pilot and gives what the controller said back.</summary>
+        private string Call(string phrase)
+        {
+            lock (atcSaid) atcSaid.Clear();
+            Assert.True(ComChannelMgr.speechRecognizer.InjectPilotSpeech(phrase));
+            Until(() => { lock (atcSaid) return atcSaid.Count > 0; });
+            lock (atcSaid) return atcSaid.Last().DisplayPhrase;
+        }
+
+        [Fact]
+        public void TypedCallsReachTheTunedController()
+        {
+            string cs = CallSignMgr.SpokenCallSign;
+            string checkIn = Call("Katc Ground, " + cs + ", with you");
+            Assert.StartsWith(cs, checkIn);
+            Assert.Contains("Ground", checkIn);
+            Assert.Contains("Taxi to runway", Call(cs + " request taxi"));
+            // A call without a call sign is taken as the user's own.
+            Assert.StartsWith(cs + ", Taxi to runway", Call("request taxi"));
+        }
+
+        [Fact]
+        public void AtTheRunwayGroundHandsOverToTowerAndTheCopilotRetunes()
+        {
+            AppSettings.CopilotChangesFreq = true;
+            string cs = CallSignMgr.SpokenCallSign;
+            Call(cs + " request taxi");
+            lock (atcSaid) atcSaid.Clear();
+            var takeoff = ATCMgr.AssignedRunway.TakeoffPosition;
+            xplane["sim/flightmodel/position/latitude"] = (float)takeoff.Latitude;
+            xplane["sim/flightmodel/position/longitude"] = (float)takeoff.Longitude;
+            Until(() => { lock (atcSaid) return atcSaid.Count > 0; });
+            lock (atcSaid) Assert.Contains("Tower on 118.300", atcSaid.Last().DisplayPhrase);
+            Assert.Equal(ATCCtlrType.Tower, ATCMgr.AssignedController._Type);
+            Until(() => xplane[Radio + "com1_frequency_hz_833"] == 118300 && ComChannelMgr.ActiveChannel.ATC?._Type == ATCCtlrType.Tower);
+            Assert.Contains("cleared for takeoff runway", Call(cs + " request takeoff"));
+        }
+
+        [Fact]
+        public void AtisReadsTheGivenMetar()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "opus-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "OpusAltimeter.txt"), "KATC 131750Z 24012G20KT 10SM FEW040 18/09 A3001;");
+            AppSettings.OPUSWxFolder = folder;
+            DataMgr.WxMgr.CurrentWeatherSource = WeatherSource.OPUS;
+            AppSettings.UnitsOfMeasure = InternationalUnitValue.US;
+
+            string atis = ComChannelMgr.ActiveChannel.atisController.GetATIS(DataMgr.GetAirport("KATC"));
+
+            Assert.Contains("with gusts to twenty knots", atis);
+            Assert.Contains("altimeter", atis);
+            Assert.Contains("three zero zero one", atis);
+            Assert.Equal("UNKNOWN", ComChannelMgr.ActiveChannel.atisController.GetATIS(DataFixture.Apt("KXXX", 0, 0)));
+        }
+
+        [Fact]
+        public void SquawkIsAssignedSetByTheCopilotAndIdentRequested()
+        {
+            AppSettings.CopilotChangesXPDR = true;
+            AppSettings.EnableXPDRIdent = true;
+            string code = ATCMgr.SetAssignedSquawkCode(true);
+            Assert.Matches("^[0-7]{3}[1-7]$|^[0-7]{2}[1-7][0-7]$", code);
+            Helper.CheckCopilotChangeXPDR();
+            Until(() => P2ASIM.radioStack.XPDRCodeStr == code);
+            lock (atcSaid) atcSaid.Clear();
+
+            Assert.True(ComChannelMgr.ActiveChannel.controller.CallCheckIdent());
+            Until(() => { lock (atcSaid) return atcSaid.Count > 0; });
+            lock (atcSaid) Assert.Equal(CallSignMgr.SpokenCallSign + " SQUAWK IDENT.", atcSaid.Last().DisplayPhrase);
+        }
+
+        [Fact]
+        public void CallSignIsFoundTrimmedAndReplaced()
+        {
+            string cs = CallSignMgr.SpokenCallSign;
+            Assert.Equal(1, CallSignMgr.ContainsCallSign(cs + " request taxi"));
+            Assert.Equal("request taxi", CallSignMgr.TrimCallSign(cs + ", request taxi", ""));
+            Assert.Equal("roger N123AB", CallSignMgr.ReplaceCallSign("roger " + cs, "N123AB"));
+            Assert.True(CallSignMgr.CallSignIsValid(cs.ToUpper()));
+            Assert.False(CallSignMgr.CallSignIsValid("United one two"));
+        }
+
+        [Fact]
+        public void ChatterPlaysTheFilesOfTheAirportsRegion()
+        {
+            // The program builds chatter paths with '\' separators; on this host each such path is one folder name.
+            string root = Path.Combine(Path.GetTempPath(), "chatter-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(root);
+            Directory.CreateDirectory(root + "\\");
+            foreach (var region in new[] { "AmericaEast", "Australia" })
+            {
+                Directory.CreateDirectory(root + "\\" + region);
+                Directory.CreateDirectory(root + "\\" + region + "\\GND");
+                File.WriteAllBytes(Path.Combine(root + "\\" + region + "\\GND", region + ".wav"), new byte[0]);
+            }
+            AppSettings.ChatterFolderName = root;
+            AppSettings.ChatterEnabled = true;
+            var chatter = ComChannelMgr.ActiveChannel.chatterMgr;
+            try
+            {
+                chatter.StartChatter();
+                Assert.Equal(new[] { "AmericaEast.wav" }, chatter.ActiveChatterFileNames.Select(Path.GetFileName));
+            }
+            finally
+            {
+                AppSettings.ChatterEnabled = false;
+                chatter.StopChatter();
+            }
+        }
+    }
+}
