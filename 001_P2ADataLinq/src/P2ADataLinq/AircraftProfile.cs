@@ -100,6 +100,15 @@ namespace P2ADataLinq
         /// <summary>Distance (NM) from the destination at which the approach controller takes over.</summary>
         public double ApproachRadiusNM { get; set; } = 30;
 
+        /// <summary>Tower and departure airspace radii (NM) and tops (feet) for this aircraft.</summary>
+        public double TowerRadiusNM { get; set; } = 5;
+
+        public double DepartureRadiusNM { get; set; } = 30;
+
+        public int TowerTopAltitude { get; set; } = 2500;
+
+        public int ApprDepTopAltitude { get; set; } = 10000;
+
         /// <summary>Seconds the pilot gets to start an assigned altitude change.</summary>
         public int AltChangeLeadTimeSecs { get; set; } = 30;
 

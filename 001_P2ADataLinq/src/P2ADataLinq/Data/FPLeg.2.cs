@@ -29,6 +29,12 @@ namespace P2ADataLinq.Data
             }
         }
 
+        /// <summary>The leg still lies ahead (not passed yet).</summary>
+        public bool Activated => !Passed;
+
+        /// <summary>The leg starts on a runway the aircraft has not left yet (lined up, waiting).</summary>
+        public bool IsLineUpAndWaitLeg => StartWpt?.Type == P2AEnums.WptType.Runway && !Passed;
+
         /// <summary>The leg that starts at the entry start point of an approach.</summary>
         public bool IsESP { get; set; }
     }

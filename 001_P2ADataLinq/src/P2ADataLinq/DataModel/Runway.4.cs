@@ -13,6 +13,9 @@ namespace P2ADataLinq.DataModel
             return DataMgr.AITrafficMgr.AITrafficOnRunway.Count == 0;
         }
 
+        /// <summary>No AI aircraft on the runway nor on a short final: the pilot may cross.</summary>
+        public bool IsRunwayClearToCross() => IsRunwayClear() && IsFinalClear();
+
         /// <summary>No AI aircraft on final within the given distance (NM).</summary>
         public bool IsFinalClear(double withinNM = 3)
         {

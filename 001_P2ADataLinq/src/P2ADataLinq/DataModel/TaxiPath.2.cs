@@ -24,3 +24,12 @@ namespace P2ADataLinq.DataModel
         public List<TaxiPath> Connections => AdjacentPaths;
     }
 }
+
+namespace P2ADataLinq.DataModel
+{
+    /// <summary>A path of a taxi route that ends holding short of a runway.</summary>
+    public class TaxiPathHoldShort : TaxiPath { }
+
+    /// <summary>A path of a taxi route that crosses a runway.</summary>
+    public class TaxiPathRwyXing : TaxiPath { }
+}

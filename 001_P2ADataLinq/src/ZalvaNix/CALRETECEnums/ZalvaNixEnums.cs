@@ -898,6 +898,7 @@ namespace P2ADataLinq.P2AEnums
 		Reverse,
 		ILS_Cat_III_Hold_Short,
 		FillerTaxiPoint,
+		Spot,
 	}
 
 	public enum ParkingAreaType
