@@ -11,35 +11,75 @@ public class SettingsTests
     public void SettingsSurviveSaveAndReload()
     {
         AppDataMgr.DataFolder = Path.Combine(Path.GetTempPath(), "p2a-settings-" + Guid.NewGuid().ToString("N"));
-        AppDataMgr.Init("P2ADataLinq");
+        AppSettings.LoadSettings();
         AppSettings.ATCAssignsSIDs = false;
-        AppSettings.AllowedCourseVarianceNM = 0.35;
-        AppSettings.VFRSquawkCode = "7000";
+        AppSettings.MaxProcedureBloat = 37.5;
         AppSettings.UnitsOfMeasure = InternationalUnitValue.Metric;
+        AppSettings.MainWindowWidth = 1234.5;
         AppSettings.ComRadioSwapToneVolume = 42.5f;
         AppSettings.RadioBackgroundVolume = 33;
-        AppSettings.SaveATCSettings();
-        AppSettings.SaveMiscSettings();
-        AppSettings.SaveSoundSettings();
-        AppDataMgr.SaveAppSettings();
+        AppSettings.AirspeedDisplayType = "GS";
+        AppSettings.PTTHotKeyEnabled = true;
+        AppSettings.PTTKeyCode = "F5";
+        AppSettings.PTTKeyMods = "Ctrl+Shift";
+        AppSettings.PTTJoystickBtnEnabled = true;
+        AppSettings.PTTJoyGUID = new Guid("0f6b6b0e-2b65-4f55-9a51-4f07c5e0a001");
+        AppSettings.PTTBtnNum = 3;
+        AppSettings.CopilotSpeakHotKeyEnabled = true;
+        AppSettings.CopilotSpeakKeyCode = "F6";
+        AppSettings.SaveSettings();
 
         AppSettings.ATCAssignsSIDs = true;
-        AppSettings.AllowedCourseVarianceNM = 0;
-        AppSettings.VFRSquawkCode = "";
+        AppSettings.MaxProcedureBloat = 0;
         AppSettings.UnitsOfMeasure = InternationalUnitValue.US;
+        AppSettings.MainWindowWidth = 0;
         AppSettings.ComRadioSwapToneVolume = 0;
         AppSettings.RadioBackgroundVolume = 0;
-        AppDataMgr.Init("P2ADataLinq");
-        AppSettings.LoadATCSettings();
-        AppSettings.LoadMiscSettings();
-        AppSettings.LoadSoundSettings();
+        AppSettings.AirspeedDisplayType = "";
+        AppSettings.PTTHotKeyEnabled = AppSettings.PTTJoystickBtnEnabled = AppSettings.CopilotSpeakHotKeyEnabled = false;
+        AppSettings.PTTKeyCode = AppSettings.PTTKeyMods = AppSettings.CopilotSpeakKeyCode = "";
+        AppSettings.PTTJoyGUID = Guid.Empty;
+        AppSettings.PTTBtnNum = -1;
+        AppSettings.LoadSettings();
 
         Assert.False(AppSettings.ATCAssignsSIDs);
-        Assert.Equal(0.35, AppSettings.AllowedCourseVarianceNM);
-        Assert.Equal("7000", AppSettings.VFRSquawkCode);
+        Assert.Equal(37.5, AppSettings.MaxProcedureBloat);
         Assert.Equal(InternationalUnitValue.Metric, AppSettings.UnitsOfMeasure);
+        Assert.Equal(1234.5, AppSettings.MainWindowWidth);
         Assert.Equal(42.5f, AppSettings.ComRadioSwapToneVolume);
-        // Saved as an int, read back through (int)(double): the store hands it back as a double.
         Assert.Equal(33, AppSettings.RadioBackgroundVolume);
+        Assert.Equal("GS", AppSettings.AirspeedDisplayType);
+        Assert.True(AppSettings.PTTHotKeyEnabled);
+        Assert.Equal("F5", AppSettings.PTTKeyCode);
+        Assert.Equal("Ctrl+Shift", AppSettings.PTTKeyMods);
+        Assert.True(AppSettings.PTTJoystickBtnEnabled);
+        Assert.Equal(new Guid("0f6b6b0e-2b65-4f55-9a51-4f07c5e0a001"), AppSettings.PTTJoyGUID);
+        Assert.Equal(3, AppSettings.PTTBtnNum);
+        Assert.True(AppSettings.CopilotSpeakHotKeyEnabled);
+        Assert.Equal("F6", AppSettings.CopilotSpeakKeyCode);
+    }
+
+    [Fact]
+    public void HotKeysAreSetUpFromTheSettings()
+    {
+        AppSettings.CopilotSpeakHotKeyEnabled = true;
+        AppSettings.CopilotSpeakKeyCode = "F7";
+        AppSettings.CopilotSpeakKeyMods = "Ctrl+Alt";
+        AppSettings.MinimizeHotKeyEnabled = false;
+        AppSettings.MinimizeKeyCode = "F8";
+        AppSettings.MinimizeKeyMods = "";
+        AppSettings.PTTHotKeyEnabled = true;
+        AppSettings.PTTKeyCode = "F9";
+        AppSettings.PTTKeyMods = "";
+
+        var hotKeys = new HotKeyMgr();
+        hotKeys.Init();
+
+        Assert.False(hotKeys.DeactivateMinimizeKey());
+        Assert.Equal("F8", AppSettings.MinimizeKeyCode);
+        Assert.True(hotKeys.DeactivateCopilotSpeakKey());
+        Assert.False(AppSettings.CopilotSpeakHotKeyEnabled);
+        Assert.False(hotKeys.DeactivateCopilotSpeakKey());
+        hotKeys.Close();
     }
 }

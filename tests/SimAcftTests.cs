@@ -6,8 +6,7 @@ using P2ADataLinq.Data;
 using Xunit;
 
 // Issue 6 jobs through the model: the aircraft followed in DataMgr.userAcft (job 1) and the
-// FSUIPC detection (job 5). Out of the test build (P4MARK in the csproj) until DataMgr, UserAcft
-// and SimDetector join the library build.
+// FSUIPC detection (job 5).
 [Collection("AppSettings")]
 public class SimAcftTests : IDisposable
 {

@@ -13,12 +13,10 @@ using Xunit;
 [Collection("AppSettings")]
 public class SimConnectionTests : IDisposable
 {
-    private const string Lat = "sim/flightmodel/position/latitude", Hdg = "sim/flightmodel/position/mag_psi",
-        OnGround = "sim/flightmodel/failures/onground_any", Radio = "sim/cockpit2/radios/actuators/";
+    private const string Radio = "sim/cockpit2/radios/actuators/";
 
     private readonly XPlaneStandIn xplane = new XPlaneStandIn(new Dictionary<string, float>
     {
-        [Lat] = 47.45f, [Hdg] = 160, [OnGround] = 1,
         ["sim/time/local_time_sec"] = 14 * 3600 + 30 * 60, ["sim/time/zulu_time_sec"] = 21 * 3600 + 30 * 60,
         [Radio + "com1_frequency_hz_833"] = 118250, [Radio + "com1_standby_frequency_hz_833"] = 119000,
         [Radio + "audio_com_selection"] = 6, ["sim/cockpit2/switches/avionics_power_on"] = 1,
@@ -43,22 +41,15 @@ public class SimConnectionTests : IDisposable
         Assert.True(condition());
     }
 
-    private static float Sim(string dataRef) => P2ASIM.xpConnect.GetDataRef(dataRef).Value;
-
     [Fact]
-    public async Task FollowsTheAircraftAndTheClock()
+    public async Task FollowsTheClock()
     {
         Assert.True(await P2ASIM.Connect());
         Assert.True(P2ASIM.IsConnected);
         Assert.Equal("XP", P2ASIM.SIMVersion);
-        await Until(() => Sim(Lat) == 47.45f && Sim(Hdg) == 160 && Sim(OnGround) == 1 && P2ASIM.LocalTime == "14:30");
+        await Until(() => P2ASIM.LocalTime == "14:30");
         Assert.Equal(14, P2ASIM.LocalTimeHr);
         await Until(() => P2ASIM.ZuluTime == "21:30Z");
-
-        xplane[Lat] = 47.46f;
-        xplane[Hdg] = 175;
-        xplane[OnGround] = 0;
-        await Until(() => Sim(Lat) == 47.46f && Sim(Hdg) == 175 && Sim(OnGround) == 0);
     }
 
     [Fact]
