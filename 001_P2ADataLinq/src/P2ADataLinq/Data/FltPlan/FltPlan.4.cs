@@ -303,11 +303,15 @@ namespace P2ADataLinq.Data.FltPlan
                         break;
                 }
 
+                // The segment list can run one fix past the requested end; the route stops there.
+                int endIndex = finalWpts.FindIndex(w => w.Identifier == ToNavFix.Identifier);
+                if (endIndex >= 0) finalWpts.RemoveRange(endIndex + 1, finalWpts.Count - endIndex - 1);
+
                 var insertIndex = 0;
                 if (Route.Wpts.Count > 0 && finalWpts.Count > 0)
                     // Find the wpt index after this wpt.
                     if ((insertIndex = Route.Wpts.FindIndex(x => x.Identifier == FromNavFix.Identifier &&
-                                                                 x.Position == FromNavFix.Position) + 1) > 0)
+                                                                 x.Position.Matches(FromNavFix.Position)) + 1) > 0)
                     {
                         if (finalWpts.Count > 0 && insertIndex > 0)
                         {
