@@ -98,7 +98,7 @@ namespace P2ADataLinq
         public void StopChatter() => chatterMgr.StopChatter();
 
         /// <summary>Queues an exchange to be spoken on this channel; with addCallSign the pilot's call sign is put in its phrases first.</summary>
-        public void AddToSpeechExchange(SpeechExchange se, bool addCallSign)
+        public void AddToSpeechExchange(SpeechExchange se, bool addCallSign = false)
         {
             if (se == null)
                 return;

@@ -23,7 +23,7 @@ namespace P2ADataLinq
           bool reportNearTraffic)
         {
             // If given a specific runway and the pilot's runway selection is forced, ensure it is applied
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108392));
+            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108392));
             // The caller's runway is used only when one is given and pilot runway selection is
             // forced; in every other case the airport's own VFR arrival runway is used instead.
             if (assignedRunway1 != null && ATCMgr.ForcePilotRunwaySelect)
@@ -64,12 +64,12 @@ namespace P2ADataLinq
                 // A new plan is created only when none exists; an existing plan keeps its name and
                 // type and just receives the new approach.
                 DataMgr.CreateNewATCFltPlan();
-                DataMgr.ATCFltPlan.Name = P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108443);
+                DataMgr.ATCFltPlan.Name = A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108443);
                 DataMgr.ATCFltPlan.Type = FltPlanType.VFR;//n.b this will overwrite any IFR flavour
             }
 
             // Assign the appriate series of waypoints to the Flightplan
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(57807));
+            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(57807));
             // The approach is attached to the plan before the plan is pointed at one of its
             // waypoints.
             DataMgr.ATCFltPlan.ActiveApproach = ATCMgr.AssignedApproach;
@@ -78,7 +78,7 @@ namespace P2ADataLinq
             DataMgr.ATCFltPlan.cb21b3aa830dd371388d02127437a41c8(ATCMgr.AssignedApproach.NextWaypoint, false);
 
             // The log line is skipped when no next waypoint was set.
-            if (DataMgr.ATCFltPlan.NextWpt != null) cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108466) + DataMgr.ATCFltPlan.NextWpt.Identifier + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(5202) + DateTime.Now.ToLongTimeString());
+            if (DataMgr.ATCFltPlan.NextWpt != null) cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108466) + DataMgr.ATCFltPlan.NextWpt.Identifier + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(5202) + DateTime.Now.ToLongTimeString());
 
             // Create the verbal instruction to the pilot
             string patternDir = ATCMgr.AssignedApproach._Runway.PatternDir;
@@ -90,63 +90,63 @@ namespace P2ADataLinq
                 DataMgr.FltStateMgr.State = FlightState.VFRVectoredArrival;
                 // The instruction and display text are appended to, but the readback text is
                 // replaced, so any readback built earlier in spEx is discarded on this path.
-                spEx.InitialPhrase += P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108491);
-                spEx.ResponsePhrase = P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108530);
-                spEx.DisplayPhrase += P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108491);
-                spEx.DisplayResponsePhrase = P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108530);
+                spEx.InitialPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108491);
+                spEx.ResponsePhrase = A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108530);
+                spEx.DisplayPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108491);
+                spEx.DisplayResponsePhrase = A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108530);
                 // A null waypoint name becomes an empty string, which matches none of the branches
                 // below, so only the runway part is added.
                 string nextWp = DataMgr.ATCFltPlan.NextWpt.Name ?? "";
                 // These three waypoint names share one wording; the three branches that follow
                 // each have their own ending.
-                if (nextWp == P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(3712)
-                    || nextWp == P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(3621)
-                    || nextWp == P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(3646))
+                if (nextWp == A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(3712)
+                    || nextWp == A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(3621)
+                    || nextWp == A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(3646))
                 {
                         // All four phrases get the same added text so that the expected readback
                         // matches the instruction word for word.
-                        spEx.InitialPhrase = spEx.InitialPhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(102180);
-                        spEx.ResponsePhrase = spEx.ResponsePhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(102180);
-                        spEx.DisplayPhrase = spEx.DisplayPhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(102180);
-                        spEx.DisplayResponsePhrase = spEx.DisplayResponsePhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(102180);
+                        spEx.InitialPhrase = spEx.InitialPhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(102180);
+                        spEx.ResponsePhrase = spEx.ResponsePhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(102180);
+                        spEx.DisplayPhrase = spEx.DisplayPhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(102180);
+                        spEx.DisplayResponsePhrase = spEx.DisplayResponsePhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(102180);
                 }
-                else if (nextWp == P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(1757))
+                else if (nextWp == A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(1757))
                 {
-                        spEx.InitialPhrase = spEx.InitialPhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105496);
-                        spEx.ResponsePhrase = spEx.ResponsePhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105496);
-                        spEx.DisplayPhrase = spEx.DisplayPhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105496);
-                        spEx.DisplayResponsePhrase = spEx.DisplayResponsePhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105496);
+                        spEx.InitialPhrase = spEx.InitialPhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105496);
+                        spEx.ResponsePhrase = spEx.ResponsePhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105496);
+                        spEx.DisplayPhrase = spEx.DisplayPhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105496);
+                        spEx.DisplayResponsePhrase = spEx.DisplayResponsePhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105496);
                 }
-                else if (nextWp == P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(1778))
+                else if (nextWp == A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(1778))
                 {
-                        spEx.InitialPhrase = spEx.InitialPhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105509);
-                        spEx.ResponsePhrase = spEx.ResponsePhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105509);
-                        spEx.DisplayPhrase = spEx.DisplayPhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105509);
-                        spEx.DisplayResponsePhrase = spEx.DisplayResponsePhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105509);
+                        spEx.InitialPhrase = spEx.InitialPhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105509);
+                        spEx.ResponsePhrase = spEx.ResponsePhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105509);
+                        spEx.DisplayPhrase = spEx.DisplayPhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105509);
+                        spEx.DisplayResponsePhrase = spEx.DisplayResponsePhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105509);
                 }
-                else if (nextWp == P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(3729))
+                else if (nextWp == A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(3729))
                 {
                         if (reportNearTraffic)
                         {
-                            spEx.InitialPhrase += P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108586);
-                            spEx.ResponsePhrase += P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108586);
-                            spEx.DisplayPhrase += P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108586);
-                            spEx.DisplayResponsePhrase += P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108586);
+                            spEx.InitialPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108586);
+                            spEx.ResponsePhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108586);
+                            spEx.DisplayPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108586);
+                            spEx.DisplayResponsePhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108586);
                         }
                         else
                         {
-                            spEx.InitialPhrase += P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105540);
-                            spEx.ResponsePhrase += P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105540);
-                            spEx.DisplayPhrase += P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105540);
-                            spEx.DisplayResponsePhrase += P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105540);
+                            spEx.InitialPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105540);
+                            spEx.ResponsePhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105540);
+                            spEx.DisplayPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105540);
+                            spEx.DisplayResponsePhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105540);
                         }
                 }
                 // The spoken phrases use SpokenName and the on-screen phrases use RwyName, so the
                 // same runway can read differently in speech and on screen.
-                spEx.InitialPhrase = spEx.InitialPhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105592) + ATCMgr.AssignedRunway.SpokenName;
-                spEx.ResponsePhrase = spEx.ResponsePhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105592) + ATCMgr.AssignedRunway.SpokenName;
-                spEx.DisplayPhrase = spEx.DisplayPhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105592) + ATCMgr.AssignedRunway.RwyName;
-                spEx.DisplayResponsePhrase = spEx.DisplayResponsePhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105592) + ATCMgr.AssignedRunway.RwyName;
+                spEx.InitialPhrase = spEx.InitialPhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105592) + ATCMgr.AssignedRunway.SpokenName;
+                spEx.ResponsePhrase = spEx.ResponsePhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105592) + ATCMgr.AssignedRunway.SpokenName;
+                spEx.DisplayPhrase = spEx.DisplayPhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105592) + ATCMgr.AssignedRunway.RwyName;
+                spEx.DisplayResponsePhrase = spEx.DisplayResponsePhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105592) + ATCMgr.AssignedRunway.RwyName;
             }
             else
             {
@@ -161,7 +161,7 @@ namespace P2ADataLinq
                 // contain at least one entry, or First() throws InvalidOperationException.
                 DataMgr.ATCFltPlan.cb21b3aa830dd371388d02127437a41c8(assignedApproach1.FinalWpts.First(), false);
 
-                if (DataMgr.ATCFltPlan.NextWpt != null) cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108466) + DataMgr.ATCFltPlan.NextWpt.Identifier + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(5202) + DateTime.Now.ToLongTimeString());
+                if (DataMgr.ATCFltPlan.NextWpt != null) cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108466) + DataMgr.ATCFltPlan.NextWpt.Identifier + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(5202) + DateTime.Now.ToLongTimeString());
                 // Far from the airport or not talking to a tower: ask for a report on entry;
                 // otherwise go straight to the runway assignment message
                 if (DataMgr.userAcft.DistanceToAirport(this.Airport) > 10 || !ControllerIsTower())
@@ -170,107 +170,107 @@ namespace P2ADataLinq
                     // DistanceToAirport's units; for example, 12 away gives this branch and 8 away
                     // gives the runway message below. Any non-tower controller always gets this
                     // branch.
-                    spEx.InitialPhrase = spEx.InitialPhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108601);
-                    spEx.DisplayPhrase = spEx.DisplayPhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108601);
+                    spEx.InitialPhrase = spEx.InitialPhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108601);
+                    spEx.DisplayPhrase = spEx.DisplayPhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108601);
                     // An empty readback means the pilot's reply starts with this text; otherwise a
                     // continuation is appended to the readback already present.
                     if (string.IsNullOrEmpty(spEx.ResponsePhrase))
                     {
-                        spEx.ResponsePhrase = P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108682);
-                        spEx.DisplayResponsePhrase = P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108682);
+                        spEx.ResponsePhrase = A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108682);
+                        spEx.DisplayResponsePhrase = A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108682);
                     }
                     else
                     {
                         // This appends different text from the instruction line above, because a
                         // continuation of an existing readback is worded differently from one that
                         // starts fresh.
-                        spEx.ResponsePhrase = spEx.ResponsePhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108725);
-                        spEx.DisplayResponsePhrase = spEx.DisplayResponsePhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108725);
+                        spEx.ResponsePhrase = spEx.ResponsePhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108725);
+                        spEx.DisplayResponsePhrase = spEx.DisplayResponsePhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108725);
                     }
                 }
                 else
                 {
-                    spEx.InitialPhrase = spEx.InitialPhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108766);
-                    spEx.DisplayPhrase = spEx.DisplayPhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108766);
+                    spEx.InitialPhrase = spEx.InitialPhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108766);
+                    spEx.DisplayPhrase = spEx.DisplayPhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108766);
                     // This follows the same rule as the report branch: start a fresh readback when
                     // it is empty, otherwise append.
                     if (string.IsNullOrEmpty(spEx.ResponsePhrase))
                     {
-                        spEx.ResponsePhrase = P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108803);
-                        spEx.DisplayResponsePhrase = P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108803);
+                        spEx.ResponsePhrase = A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108803);
+                        spEx.DisplayResponsePhrase = A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108803);
                     }
                     else
                     {
                         // Here the readback continuation repeats the instruction text exactly.
-                        spEx.ResponsePhrase = spEx.ResponsePhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108766);
-                        spEx.DisplayResponsePhrase = spEx.DisplayResponsePhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108766);
+                        spEx.ResponsePhrase = spEx.ResponsePhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108766);
+                        spEx.DisplayResponsePhrase = spEx.DisplayResponsePhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108766);
                     }
                 }
 
                 string nextWp = DataMgr.ATCFltPlan.NextWpt.Name ?? "";
-                if (nextWp == P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(3712)
-                    || nextWp == P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(3621)
-                    || nextWp == P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(3646))
+                if (nextWp == A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(3712)
+                    || nextWp == A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(3621)
+                    || nextWp == A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(3646))
                 {
                         // The pattern direction goes between two fixed pieces of text, and the
                         // runway name comes last.
-                        spEx.InitialPhrase = spEx.InitialPhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108840) + patternDir + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108845) + ATCMgr.AssignedRunway.SpokenName;
-                        spEx.ResponsePhrase = spEx.ResponsePhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108840) + patternDir + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108845) + ATCMgr.AssignedRunway.SpokenName;
-                        spEx.DisplayPhrase = spEx.DisplayPhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108840) + patternDir + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108845) + ATCMgr.AssignedRunway.RwyName;
-                        spEx.DisplayResponsePhrase = spEx.DisplayResponsePhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108840) + patternDir + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108845) + ATCMgr.AssignedRunway.RwyName;
+                        spEx.InitialPhrase = spEx.InitialPhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108840) + patternDir + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108845) + ATCMgr.AssignedRunway.SpokenName;
+                        spEx.ResponsePhrase = spEx.ResponsePhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108840) + patternDir + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108845) + ATCMgr.AssignedRunway.SpokenName;
+                        spEx.DisplayPhrase = spEx.DisplayPhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108840) + patternDir + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108845) + ATCMgr.AssignedRunway.RwyName;
+                        spEx.DisplayResponsePhrase = spEx.DisplayResponsePhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108840) + patternDir + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108845) + ATCMgr.AssignedRunway.RwyName;
                         // The tower-only addition goes into the instruction and display text only,
                         // so the pilot is not expected to read it back.
                         if (ControllerIsTower())
                         {
-                            spEx.InitialPhrase += P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108888);
-                            spEx.DisplayPhrase += P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108888);
+                            spEx.InitialPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108888);
+                            spEx.DisplayPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108888);
                         }
                 }
-                else if (nextWp == P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(1757))
+                else if (nextWp == A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(1757))
                 {
                         // This uses the same opening text as the vectored branch but a different
                         // ending, and it adds the runway name in the same call.
-                        spEx.InitialPhrase = spEx.InitialPhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108921) + ATCMgr.AssignedRunway.SpokenName;
-                        spEx.ResponsePhrase = spEx.ResponsePhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108921) + ATCMgr.AssignedRunway.SpokenName;
-                        spEx.DisplayPhrase = spEx.DisplayPhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108921) + ATCMgr.AssignedRunway.RwyName;
-                        spEx.DisplayResponsePhrase = spEx.DisplayResponsePhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108921) + ATCMgr.AssignedRunway.RwyName;
+                        spEx.InitialPhrase = spEx.InitialPhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108921) + ATCMgr.AssignedRunway.SpokenName;
+                        spEx.ResponsePhrase = spEx.ResponsePhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108921) + ATCMgr.AssignedRunway.SpokenName;
+                        spEx.DisplayPhrase = spEx.DisplayPhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108921) + ATCMgr.AssignedRunway.RwyName;
+                        spEx.DisplayResponsePhrase = spEx.DisplayResponsePhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108921) + ATCMgr.AssignedRunway.RwyName;
                         // As in the first branch, the tower-only addition is left out of the
                         // readback.
                         if (ControllerIsTower())
                         {
-                            spEx.InitialPhrase += P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108956);
-                            spEx.DisplayPhrase += P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108956);
+                            spEx.InitialPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108956);
+                            spEx.DisplayPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108956);
                         }
                 }
-                else if (nextWp == P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(1778))
+                else if (nextWp == A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(1778))
                 {
-                        spEx.InitialPhrase = spEx.InitialPhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108981) + ATCMgr.AssignedRunway.SpokenName;
-                        spEx.ResponsePhrase = spEx.ResponsePhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108981) + ATCMgr.AssignedRunway.SpokenName;
-                        spEx.DisplayPhrase = spEx.DisplayPhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108981) + ATCMgr.AssignedRunway.RwyName;
-                        spEx.DisplayResponsePhrase = spEx.DisplayResponsePhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108981) + ATCMgr.AssignedRunway.RwyName;
+                        spEx.InitialPhrase = spEx.InitialPhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108981) + ATCMgr.AssignedRunway.SpokenName;
+                        spEx.ResponsePhrase = spEx.ResponsePhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108981) + ATCMgr.AssignedRunway.SpokenName;
+                        spEx.DisplayPhrase = spEx.DisplayPhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108981) + ATCMgr.AssignedRunway.RwyName;
+                        spEx.DisplayResponsePhrase = spEx.DisplayResponsePhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108579) + patternDir + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108981) + ATCMgr.AssignedRunway.RwyName;
                         if (ControllerIsTower())
                         {
-                            spEx.InitialPhrase += P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(109034);
-                            spEx.DisplayPhrase += P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(109034);
+                            spEx.InitialPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(109034);
+                            spEx.DisplayPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(109034);
                         }
                 }
-                else if (nextWp == P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(3729))
+                else if (nextWp == A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(3729))
                 {
                         // Both the instruction and the readback get the same addition here, so the
                         // pilot's reply stays in step with the controller.
                         if (reportNearTraffic)
                         {
-                            spEx.InitialPhrase += P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108586);
-                            spEx.ResponsePhrase += P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108586);
-                            spEx.DisplayPhrase += P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108586);
-                            spEx.DisplayResponsePhrase += P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108586);
+                            spEx.InitialPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108586);
+                            spEx.ResponsePhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108586);
+                            spEx.DisplayPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108586);
+                            spEx.DisplayResponsePhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108586);
                         }
                         else
                         {
-                            spEx.InitialPhrase += P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105540);
-                            spEx.ResponsePhrase += P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105540);
-                            spEx.DisplayPhrase += P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105540);
-                            spEx.DisplayResponsePhrase += P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105540);
+                            spEx.InitialPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105540);
+                            spEx.ResponsePhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105540);
+                            spEx.DisplayPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105540);
+                            spEx.DisplayResponsePhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105540);
                         }
                 }
             }
@@ -283,8 +283,8 @@ namespace P2ADataLinq
                 // Conversions class, which throws if the value cannot be converted. The spoken
                 // form comes from the phonetic generator and the display form from
                 // AltitudeDisplay, and both use the same transition altitude.
-                spEx.InitialPhrase = spEx.InitialPhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(43395) + Airport.SpokenName + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105617) + SpeechGenerator.GenerateAltitudePhonetic(Conversions.ToInteger(ATCMgr.AssignedApproach._Runway.PatternAltitude), this.TransitionAltitude, null, false);
-                spEx.DisplayPhrase = spEx.DisplayPhrase + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(43395) + Airport.SpokenName + P2ADataLinq.A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105617) + SpeechGenerator.AltitudeDisplay(Conversions.ToInteger(ATCMgr.AssignedApproach._Runway.PatternAltitude), this.TransitionAltitude, true);
+                spEx.InitialPhrase = spEx.InitialPhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(43395) + Airport.SpokenName + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105617) + SpeechGenerator.GenerateAltitudePhonetic(Conversions.ToInteger(ATCMgr.AssignedApproach._Runway.PatternAltitude), this.TransitionAltitude, null, false);
+                spEx.DisplayPhrase = spEx.DisplayPhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(43395) + Airport.SpokenName + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(105617) + SpeechGenerator.AltitudeDisplay(Conversions.ToInteger(ATCMgr.AssignedApproach._Runway.PatternAltitude), this.TransitionAltitude, true);
             }
         }
     }

@@ -1,5 +1,6 @@
 using BeatlesBlog.SimConnect;
 using Microsoft.VisualBasic;
+using Microsoft.VisualBasic.CompilerServices;
 using NLog;
 using P2ADataLinq.Data;
 using P2ADataLinq.DataModel;
@@ -235,7 +236,7 @@ namespace P2ADataLinq
 					{
 						AITrafficAsList = aiTrafficWithinTCASAlertRange
 							.Where(ai =>
-							TCASMgr.CalculateIfInPathFSX(DataMgr.userAcft.Heading, DataMgr.AITrafficMgr.GetBearingOffsetOfCollision(DataMgr.userAcft, ai) / 2, ai.Coordinates.BearingTo(DataMgr.userAcft.Coordinates.GetPositionAhead(1))))
+							TCASMgr.CalculateIfInPathFSX(DataMgr.userAcft.Heading, DataMgr.AITrafficMgr.GetBearingOffsetOfCollision(DataMgr.userAcft, ai) / 2, ai.Coordinates.BearingTo(DataMgr.userAcft.Coordinates.ProjectPointForward(DataMgr.userAcft.TrueHeading, 1))))
 							.OrderBy(x => x.Groundspeed).ToList();
 					}
 

@@ -11,6 +11,9 @@ namespace P2ADataLinq.Data
 
         public static double GetDistanceFrom(this GeoPoint p, GeoPoint other) => Geo.DistanceNM(p, other);
 
+        /// <summary>True bearing (degrees) from this point to another.</summary>
+        public static double BearingTo(this GeoPoint p, GeoPoint other) => Geo.Bearing(p, other);
+
         public static double GetDistanceInNM(this GeoPoint p, GeoPoint other) => Geo.DistanceNM(p, other);
 
         public static double DistanceFrom(this GeoPoint p, GeoPoint other) => Geo.DistanceNM(p, other);
