@@ -27,11 +27,11 @@ namespace WelmeDor.Tests
             long b = AddApt(2002, "KFPB", 40.0, -73.0);
             data.Add(false, DataFixture.Rwy(a, "KFPA", "09", 90, 40.0, -75.01));
             data.Add(false, DataFixture.Rwy(b, "KFPB", "27", 270, 40.0, -72.99));
-            long f1 = Fix("FPONE", 40.05, -74.6), f2 = Fix("FPTWO", 40.10, -74.0), f3 = Fix("FPTRE", 40.05, -73.4), f4 = Fix("FPFOR", 40.0, -72.5);
+            long f1 = Fix("ALPHA", 40.05, -74.6), f2 = Fix("BRAVO", 40.10, -74.0), f3 = Fix("CHAPS", 40.05, -73.4), f4 = Fix("DELLA", 40.0, -72.5);
             long awy = data.Add(true, new Airway { Identifier = "V901" });
-            data.Add(true, Seg(awy, "FPONE", f1, "FPTWO", f2));
-            data.Add(true, Seg(awy, "FPTWO", f2, "FPTRE", f3));
-            data.Add(true, Seg(awy, "FPTRE", f3, "FPFOR", f4));
+            data.Add(true, Seg(awy, "ALPHA", f1, "BRAVO", f2));
+            data.Add(true, Seg(awy, "BRAVO", f2, "CHAPS", f3));
+            data.Add(true, Seg(awy, "CHAPS", f3, "DELLA", f4));
             DataMgr.LoadAirports();
             DataMgr.LoadAirways().Wait();
         }
@@ -63,17 +63,39 @@ namespace WelmeDor.Tests
             return fp;
         }
 
+        /// <summary>KFPA FPONE V901 FPTRE KFPB, built and checked.</summary>
+        private static FltPlan RoutePlan()
+        {
+            var fp = NewPlan();
+            fp.DepartureAirport.SetIFRDepartureRunway("09");
+            fp.DestinationAirport.SetIFRArrivalRunway("27");
+            fp.AddWpt(new Wpt(DataMgr.GetNavFix("ALPHA")), AirwayType.Direct);
+            fp.AddAirway(DataMgr.GetNavFix("ALPHA"), DataMgr.GetNavFix("CHAPS"), DataMgr.GetAirway("V901"));
+            fp.Validate();
+            return fp;
+        }
+
+        private string TempFile(string name)
+        {
+            var dir = Path.Combine(data.Folder, "fpl");
+            Directory.CreateDirectory(dir);
+            return Path.Combine(dir, name);
+        }
+
+        /// <summary>The fixes' positions as the simulators' plans write them.</summary>
+        private static readonly string[] Pos = { "N40° 3' 0.00\",W74° 36' 0.00\"", "N40° 6' 0.00\",W74° 0' 0.00\"", "N40° 3' 0.00\",W73° 24' 0.00\"" };
+
         private static string[] Idents(System.Collections.Generic.IEnumerable<Wpt> wpts) => wpts.Select(w => w.Identifier).ToArray();
 
         [Fact]
         public void BuildsAndChecksARoute()
         {
             var fp = NewPlan();
-            fp.AddWpt(new Wpt(DataMgr.GetNavFix("FPONE")), AirwayType.Direct);
-            fp.AddAirway(DataMgr.GetNavFix("FPONE"), DataMgr.GetNavFix("FPTRE"), DataMgr.GetAirway("V901"));
+            fp.AddWpt(new Wpt(DataMgr.GetNavFix("ALPHA")), AirwayType.Direct);
+            fp.AddAirway(DataMgr.GetNavFix("ALPHA"), DataMgr.GetNavFix("CHAPS"), DataMgr.GetAirway("V901"));
 
             Assert.True(fp.Validate(), fp.ValidityMessage);   // builds the routes and their altitudes
-            Assert.Equal(new[] { "KFPA", "FPONE", "FPTWO", "FPTRE", "KFPB" }, Idents(fp.DisplayRoute.Where(w => w.Type != WptType.TOD)));
+            Assert.Equal(new[] { "KFPA", "ALPHA", "BRAVO", "CHAPS", "KFPB" }, Idents(fp.DisplayRoute.Where(w => w.Type != WptType.TOD)));
             Assert.True(fp.PlanDist > 80 && fp.PlanDist < 120);
             Assert.Equal(9000, fp.DisplayRoute.Max(w => w.TargetAltitude));
             var tod = fp.DisplayRoute.Single(w => w.Type == WptType.TOD);   // top of descent, on the route at cruise altitude
@@ -81,13 +103,126 @@ namespace WelmeDor.Tests
             Assert.True(fp.DisplayRoute.IndexOf(tod) > 1 && fp.TODDist > 0);
             Assert.Equal(100, fp.DisplayRoute.Last().TargetAltitude);
 
-            fp.RemoveDisplayWptsAt(fp.DisplayRoute.FindIndex(w => w.Identifier == "FPTWO"));
-            Assert.DoesNotContain(fp.DisplayRoute, w => w.Identifier == "FPTWO");
+            fp.RemoveDisplayWptsAt(fp.DisplayRoute.FindIndex(w => w.Identifier == "BRAVO"));
+            Assert.DoesNotContain(fp.DisplayRoute, w => w.Identifier == "BRAVO");
 
             fp.CruiseAltitude = 400;   // read as FL400; eastbound, it is raised to the odd level
             Assert.Equal(41000, fp.CruiseAltitude);
             fp.DepartureAirport = null;
             Assert.False(fp.Validate());
+        }
+
+        [Fact]
+        public void ImportsPlansFromFilesAndText()
+        {
+            var route = new[] { "ALPHA", "BRAVO", "CHAPS" };
+            File.WriteAllText(TempFile("msfs2020.pln"),
+                "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<SimBase.Document Type=\"AceXML\" version=\"1,0\"><FlightPlan.FlightPlan>" +
+                "<Title>KFPA to KFPB</Title><FPType>IFR</FPType><CruisingAlt>9000</CruisingAlt><DepartureID>KFPA</DepartureID><DestinationID>KFPB</DestinationID>" +
+                "<ATCWaypoint id=\"KFPA\"><ATCWaypointType>Airport</ATCWaypointType></ATCWaypoint>" +
+                string.Concat(route.Select((r, i) =>
+                    $"<ATCWaypoint id=\"{r}\"><ATCWaypoint.ATCWaypointType><Text>en_route</Text></ATCWaypoint.ATCWaypointType><ATCWaypointType>enroute</ATCWaypointType>" +
+                    $"<WorldPosition>{Pos[i]},+000000.00</WorldPosition><ICAO><ICAORegion>US</ICAORegion><ICAOIdent>{r}</ICAOIdent></ICAO></ATCWaypoint>")) +
+                "<ATCWaypoint id=\"KFPB\"><ATCWaypointType>Airport</ATCWaypointType></ATCWaypoint></FlightPlan.FlightPlan></SimBase.Document>");
+            var msfs = new FltPlan();
+            msfs.ImportFromMSFSFile(TempFile("msfs2020.pln"));
+            Assert.Equal("KFPA", msfs.DepartureAirportICAO);
+            Assert.Equal("KFPB", msfs.DestinationAirportICAO);
+            Assert.Equal(9000, msfs.CruiseAltitude);
+            Assert.Equal(route, Idents(msfs.Route.Wpts));
+
+            File.WriteAllText(TempFile("p3d.pln"),
+                "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<SimBase.Document Type=\"AceXML\" version=\"1,0\"><FlightPlan.FlightPlan>" +
+                "<Title>KFPA to KFPB</Title><FPType>IFR</FPType><CruisingAltitude>9000</CruisingAltitude><DepartureID>KFPA</DepartureID><DestinationID>KFPB</DestinationID>" +
+                "<ATCWaypoint AtcId=\"KFPA\"><ATCWaypointType>Airport</ATCWaypointType><WorldPosition>N40° 0' 0.00\",W75° 0' 0.00\",+000100.00</WorldPosition></ATCWaypoint>" +
+                string.Concat(route.Select((r, i) => $"<ATCWaypoint AtcId=\"{r}\"><ATCWaypointType>Intersection</ATCWaypointType><WorldPosition>{Pos[i]},+000000.00</WorldPosition></ATCWaypoint>")) +
+                "<ATCWaypoint AtcId=\"KFPB\"><ATCWaypointType>Airport</ATCWaypointType><WorldPosition>N40° 0' 0.00\",W73° 0' 0.00\",+000100.00</WorldPosition></ATCWaypoint>" +
+                "</FlightPlan.FlightPlan></SimBase.Document>");
+            var p3d = new FltPlan();
+            p3d.ImportFromFS_P3D(TempFile("p3d.pln"));
+            Assert.Equal("KFPB", p3d.DestinationAirportICAO);
+            Assert.Equal(route, Idents(p3d.Route.Wpts));
+
+            var text = new FltPlan();   // pasted route text, tab-separated as the real-world route sites give it
+            Assert.True(text.ImportRealWorldFltPlan("KFPA\tALPHA\tDCT\tBRAVO\tDCT\tCHAPS\tKFPB"));
+            Assert.Equal(route, Idents(text.Route.Wpts));
+
+            File.WriteAllText(TempFile("simbrief.xml"), "<OFP><origin><icao_code>KFPA</icao_code></origin><destination><icao_code>KFPB</icao_code></destination>" +
+                "<general><route>ALPHA DCT BRAVO DCT CHAPS</route></general></OFP>");
+            var ofp = System.Xml.Linq.XDocument.Load(TempFile("simbrief.xml")).Root;
+            var simbrief = new FltPlan();
+            Assert.True(simbrief.ImportSimBriefFltPlan(ofp.Element("origin").Element("icao_code").Value + " " + ofp.Element("general").Element("route").Value + " " + ofp.Element("destination").Element("icao_code").Value));
+            Assert.Equal(route, Idents(simbrief.Route.Wpts));
+
+            // Mistakes the importers check: a missing file, a file of another kind, a file of no known format.
+            var bad = new FltPlan();
+            bad.ImportFromFS_P3D(TempFile("missing.pln"));
+            Assert.NotEmpty(bad.ImportErrorMsgs);
+            bad.ImportFromMSFSFile(TempFile("simbrief.xml"));
+            Assert.Null(bad.DepartureAirport);
+            File.WriteAllText(TempFile("garbage.pln"), "this is not a flight plan");
+            bad.ImportFromFS_P3D(TempFile("garbage.pln"));
+            Assert.Empty(bad.Route.Wpts);
+        }
+
+        [Fact]
+        public void ExportsToTheOfferedFormatsAndReadsBack()
+        {
+            var fp = RoutePlan();
+            var route = new[] { "ALPHA", "BRAVO", "CHAPS" };
+
+            fp.ExportToMSFSFile(TempFile("msfs.pln"));
+            var pln = System.Xml.Linq.XDocument.Load(TempFile("msfs.pln"));
+            Assert.Equal(new[] { "KFPA", "ALPHA", "BRAVO", "CHAPS", "KFPB" }, pln.Descendants("ATCWaypoint").Select(w => (string)w.Attribute("id")).ToArray());
+
+            fp.ExportToXPlane11FMSFile(TempFile("xp11.fms"));
+            var xp = new FltPlan();
+            xp.ImportFromXPlaneFMSFile(TempFile("xp11.fms"));
+            Assert.Equal("KFPA", xp.DepartureAirportICAO);
+            Assert.Equal("KFPB", xp.DestinationAirportICAO);
+            Assert.Equal(route, Idents(xp.Route.Wpts));
+            Assert.Empty(xp.ImportErrorMsgs);   // V901 found between the route fixes
+
+            fp.ExportToP3DFile(TempFile("p3dout.pln"));
+            fp.ExportToPMDG_Rte_File(TempFile("pmdg.rte"));
+            foreach (var f in new[] { "p3dout.pln", "pmdg.rte" })
+                Assert.Contains("BRAVO", File.ReadAllText(TempFile(f)));
+            fp.ExportToTextString(TempFile("route.txt"));   // airway legs as airway notation
+            Assert.Equal("KFPA ALPHA V901 CHAPS DCT KFPB", File.ReadAllText(TempFile("route.txt")).Trim());
+            var text = new FltPlan();
+            Assert.True(text.ImportSimBriefFltPlan(File.ReadAllText(TempFile("route.txt")).Trim()));
+            Assert.Equal(route, Idents(text.Route.Wpts));
+        }
+
+        [Fact]
+        public void SavesAndLoads()
+        {
+            var fp = RoutePlan();
+            fp.Save(TempFile("plan.p2a"));
+            var back = new FltPlan();
+            back.Load(TempFile("plan.p2a"));   // through RestoreFromXMLString
+            Assert.Equal(new[] { "KFPA", "KFPB" }, new[] { back.DepartureAirportICAO, back.DestinationAirportICAO });
+            Assert.Equal(9000, back.CruiseAltitude);
+            Assert.Equal(new[] { "ALPHA", "BRAVO", "CHAPS" }, Idents(back.Route.Wpts));
+
+            // the decorated format the ground tools and IVAO hand over
+            var v2 = new SerializableFltPlan
+            {
+                Name = "V2", DepartureAirportICAOCode = "KFPA", DestinationAirportICAOCode = "KFPB", CruiseAltitude = 7000,
+                ActiveRouteWpts = fp.Route.Wpts.Select(w => new FPWpt { Identifier = w.Identifier, Position = w.Position, Type = w.Type, Via = w.Via, TrackETE = TimeSpan.Zero, TargetAltitudeCalculated = false, TargetSpeedCalculated = false }).ToList(),
+            };
+            var sw = new StringWriter();
+            new System.Xml.Serialization.XmlSerializer(typeof(SerializableFltPlan)).Serialize(sw, v2);
+            var ivao = new FltPlan();
+            ivao.RestoreFromP2Av2XMLString("#" + sw);
+            Assert.Equal("KFPB", ivao.DestinationAirportICAO);
+            Assert.Equal(7000, ivao.CruiseAltitude);
+            Assert.Equal(new[] { "ALPHA", "BRAVO", "CHAPS" }, Idents(ivao.Route.Wpts));
+
+            File.WriteAllText(TempFile("bad.p2a"), "<SerializedFltPlan><Name>");
+            var bad = new FltPlan();
+            bad.Load(TempFile("bad.p2a"));   // logged, not thrown
+            Assert.Empty(bad.Route.Wpts);
         }
     }
 }

@@ -223,8 +223,8 @@ namespace P2ADataLinq
         /// <summary>Letters, digits, spaces and . , - / only (for names written into plan files).</summary>
         public static string ScrubString(string text) => text == null ? "" : Regex.Replace(text, @"[^A-Za-z0-9 .,\-/]", "");
 
-        /// <summary>Escapes the XML special characters.</summary>
-        public static string ScrubXMLString(string text) => text == null ? "" : System.Security.SecurityElement.Escape(text);
+        /// <summary>An XML document without the control characters XML does not allow (callers pass whole documents).</summary>
+        public static string ScrubXMLString(string text) => text == null ? "" : Regex.Replace(text, @"[\x00-\x08\x0B\x0C\x0E-\x1F]", "");
 
         /// <summary>Lower case, punctuation dropped, single spaces.</summary>
         public static string NormalizePhrase(string phrase) =>

@@ -88,9 +88,11 @@ namespace P2ADataLinq.Data
             using (P2ADataDB DLDB = new P2ADataDB())
             {
                 // The identifier filter runs in SQL; the fix comparison runs on the materialized
-                // list, so Fix1 and Fix2 must be available on each loaded airway.
+                // list: the airway whose segments reach both fixes (a route may join or leave it
+                // between its end fixes).
                 return (from awy in DLDB.Airways.Where(x => x.Identifier == AwryIdent).ToList()
-                        where awy.Fix1.Identifier == fix1Ident && awy.Fix2.Identifier == fix2Ident
+                        where awy.Segments.Any(s => s.Fix1Identifier == fix1Ident || s.Fix2Identifier == fix1Ident)
+                           && awy.Segments.Any(s => s.Fix1Identifier == fix2Ident || s.Fix2Identifier == fix2Ident)
                         select awy).FirstOrDefault();
 
             }

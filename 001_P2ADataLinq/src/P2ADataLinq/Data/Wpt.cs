@@ -131,7 +131,7 @@ namespace P2ADataLinq.Data
         public string CountryCode { get; set; }
 
         /// <summary>Name of the airway or procedure it is reached by.</summary>
-        public string Via { get; set; }
+        public string Via { get; set; } = "";
 
         public string viaName { get => Via; set => Via = value; }
 

@@ -402,7 +402,7 @@ namespace P2ADataLinq.Data.FltPlan
 
 
             // Write it to a file
-            using (StreamWriter sw = new StreamWriter(FilePath, false, Encoding.GetEncoding("iso-8859-2")))
+            using (StreamWriter sw = new StreamWriter(FilePath, false, Encoding.UTF8))
             {
                 sw.Write(sb.ToString());
                 sw.Close();

@@ -83,13 +83,13 @@ namespace P2ADataLinq.Data.FltPlan
             // line.
             parser.ReadFields();
             var strLine = parser.ReadFields().Where(s => !String.IsNullOrWhiteSpace(s));
-            // Only a second line of exactly "I 1100" selects the X-Plane 11 reader; every other
-            // file goes to the X-Plane 10 reader.
+            // A second line of "1100 Version" (as X-Plane 11 writes it, after "I" or "A") or "I 1100"
+            // selects the X-Plane 11 reader; every other file goes to the X-Plane 10 reader.
             if(strLine.Count() == 2)
             {
-                if(strLine.ElementAtOrDefault(0) ==  "I")
+                if(strLine.ElementAtOrDefault(0) ==  "I" || strLine.ElementAtOrDefault(0) == "1100")
                 {
-                    if( strLine.ElementAtOrDefault(1).ToLower() == "1100")
+                    if( strLine.ElementAtOrDefault(1).ToLower() == "1100" || strLine.ElementAtOrDefault(1).ToLower() == "version")
                     {
                         // The parser is closed before handing the path on, so the other reader can
                         // open the same file again.
@@ -150,7 +150,7 @@ namespace P2ADataLinq.Data.FltPlan
                         { 
                             // DCT marks a direct leg, so via stays empty and the waypoint is added
                             // as direct.
-                            if (strLine.ElementAtOrDefault(2) != "DCT")
+                            if (strLine.ElementAtOrDefault(2) != "DCT" && strLine.ElementAtOrDefault(2) != "DRCT")
                             {
                                 via = strLine.ElementAtOrDefault(2);
                             }
@@ -161,14 +161,14 @@ namespace P2ADataLinq.Data.FltPlan
 
                             case "ADEP": { if (!string.IsNullOrEmpty(loc)) { DepartureAirport = DataMgr.GetAirport(strLine.ElementAtOrDefault(1)); }; break; } // have a departure airport
                             case "ADES": { if (!string.IsNullOrEmpty(loc)) { DestinationAirport = DataMgr.GetAirport(strLine.ElementAtOrDefault(1)); } ; break; } // have a destination airport
-                            case "SID_TRANS": { SidTrans = strLine.ElementAtOrDefault(1); break; } // SID Entry Transition 
+                            case "SID_TRANS": case "SIDTRANS": { SidTrans = strLine.ElementAtOrDefault(1); break; } // SID Entry Transition 
                             case "SID": { SidStr = strLine.ElementAtOrDefault(1); break; } // SID
-                            case "DEP_RWY": { DepRunway = strLine.ElementAtOrDefault(1); break; } // Departure runway
-                            case "DEST_RWY": { DestRunway = strLine.ElementAtOrDefault(1); break; } // Destination runway 
-                            case "STAR_TRANS": { DestTrans = strLine.ElementAtOrDefault(1); break; } // STAR Exit Transition
+                            case "DEP_RWY": case "DEPRWY": { DepRunway = strLine.ElementAtOrDefault(1); break; } // Departure runway
+                            case "DEST_RWY": case "DESRWY": { DestRunway = strLine.ElementAtOrDefault(1); break; } // Destination runway 
+                            case "STAR_TRANS": case "STARTRANS": { DestTrans = strLine.ElementAtOrDefault(1); break; } // STAR Exit Transition
                             case "STAR": { StarStr = strLine.ElementAtOrDefault(1); break; } // STAR
-                            case "APP_RWY": { ApprStr = strLine.ElementAtOrDefault(1); break; } // Approach
-                            case "APP_TRANS": {ApprVars = strLine.ElementAtOrDefault(1); break; } // Approach transition 
+                            case "APP_RWY": case "APP": { ApprStr = strLine.ElementAtOrDefault(1); break; } // Approach
+                            case "APP_TRANS": case "APPTRANS": {ApprVars = strLine.ElementAtOrDefault(1); break; } // Approach transition 
 
                             case "1": 
                                 {
@@ -494,7 +494,7 @@ namespace P2ADataLinq.Data.FltPlan
                     // GetSID is called on DepartureAirport without a null check; when ADEP was
                     // missing or unknown this throws and the outer catch skips the STAR and
                     // approach lookups as well.
-                    ActiveSID = DepartureAirport.GetSID(SidStr, SidTrans, DepRunway);
+                    ActiveSID = DepartureAirport.GetSID(SidStr, DepRunway, SidTrans);
                     if (ActiveSID == null)
                     {
                         ImportErrorMsgs.Add("Warning: SID " + SidStr + " not found .. ignoring");
@@ -505,7 +505,7 @@ namespace P2ADataLinq.Data.FltPlan
                 {
                     // STAR and approach lookups use DestinationAirport, so they need an ADES line
                     // that resolved to an airport.
-                    ActiveSTAR = DestinationAirport.GetSTAR(StarStr, DestTrans, DestRunway);
+                    ActiveSTAR = DestinationAirport.GetSTAR(StarStr, DestRunway, DestTrans);
                     if (ActiveSTAR == null)
                     {
                         ImportErrorMsgs.Add("Warning: STAR " + StarStr + " not found .. ignoring");

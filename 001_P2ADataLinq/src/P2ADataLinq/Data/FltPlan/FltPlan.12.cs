@@ -294,7 +294,7 @@ namespace P2ADataLinq.Data.FltPlan
             {
                 if (DisplayRoute[0].Type == WptType.Runway)
                     sb.Append(DisplayRoute[0].Identifier + " ");
-                else if (DisplayRoute[0].Type == WptType.Airport)
+                else if (DisplayRoute[0].Type == WptType.Airport && DisplayRoute[0].Identifier != DepartureAirportICAO)
                     sb.Append(DisplayRoute[0].Identifier + " ");
             }
 
@@ -396,6 +396,7 @@ namespace P2ADataLinq.Data.FltPlan
                     case WptType.Waypoint:
                     case WptType.Terminal_Waypoint:
                     case WptType.Named:
+                    case WptType.NavFix:
                         // Named and terminal fixes are written only when a matching nav fix is
                         // found near their position. Otherwise the identifier is left out of the
                         // text.

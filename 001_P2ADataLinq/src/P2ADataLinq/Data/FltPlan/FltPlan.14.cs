@@ -20,7 +20,7 @@ namespace P2ADataLinq.Data.FltPlan
             stringBuilder.AppendLine("A");
             stringBuilder.AppendLine("1100 Version");
             // The data cycle comes from the application settings, not from the plan.
-            stringBuilder.AppendLine("data cycle " + AppSettings.AIRACCycle);
+            stringBuilder.AppendLine("CYCLE " + AppSettings.AIRACCycle);
             List<Wpt> wpts = new List<Wpt>();
             wpts.AddRange(this.Route.Wpts);
             string[] items = new string[] { "LEMD", "LFPG", "LEBL", "LPPT", "LIMC", "LFMT", "LFSB", "LFLL", "LFMN", "LFML" };
@@ -34,12 +34,11 @@ namespace P2ADataLinq.Data.FltPlan
             {
                 departureIcao = this.DepartureAirportICAO;
             }
-            stringBuilder.AppendLine("ADEPREF " + departureIcao);
+            stringBuilder.AppendLine("ADEP " + departureIcao);
             if (this.ActiveSID != null)
             {
-                // No space follows the keyword, so the runway name is joined straight onto it.
-                stringBuilder.AppendLine("SIDRWY" + this.ActiveSID.ActiveRunwayName);
-                stringBuilder.AppendLine("SIDS " + this.ActiveSID.Name);
+                stringBuilder.AppendLine("DEPRWY RW" + this.ActiveSID.ActiveRunwayName);
+                stringBuilder.AppendLine("SID " + this.ActiveSID.Name);
                 // The transition is written only when it names a fix in the procedure's enroute
                 // segments, so a stale transition name from another procedure is dropped.
                 if (!string.IsNullOrEmpty(this.ActiveSID.ActiveTransitionName) && this.ActiveSID.EnrouteSegs.Any(x => x.FixName == this.ActiveSID.ActiveTransitionName))
@@ -50,7 +49,7 @@ namespace P2ADataLinq.Data.FltPlan
             else
             {
                 // Without a SID this dereferences the IFR departure runway with no null check.
-                stringBuilder.AppendLine("SIDRWY" + this.DepartureAirport.IFRDepartureRunway.Name);
+                stringBuilder.AppendLine("DEPRWY RW" + this.DepartureAirport.IFRDepartureRunway.Name);
             }
             items = new string[] { "LEMD", "LFPG", "LEBL", "LPPT", "LIMC", "LFMT", "LFSB", "LFLL", "LFMN", "LFML" };
             if (Helper.StringContainsOneOf(this.DestinationAirportICAO, items.ToList()))
@@ -64,7 +63,7 @@ namespace P2ADataLinq.Data.FltPlan
             stringBuilder.AppendLine("ADES " + destinationIcao);
             if (this.ActiveApproach != null)
             {
-                stringBuilder.AppendLine("STARRWY " + this.ActiveApproach.RunwayName);
+                stringBuilder.AppendLine("DESRWY RW" + this.ActiveApproach.RunwayName);
             }
             else
             {
@@ -76,12 +75,12 @@ namespace P2ADataLinq.Data.FltPlan
                 }
                 if (this.DestinationAirport.IFRArrivalRunway != null)
                 {
-                    stringBuilder.AppendLine("STARRWY " + this.DestinationAirport.IFRArrivalRunway.Name);
+                    stringBuilder.AppendLine("DESRWY RW" + this.DestinationAirport.IFRArrivalRunway.Name);
                 }
             }
             if (this.ActiveSTAR != null)
             {
-                stringBuilder.AppendLine("STARS " + this.ActiveSTAR.Name);
+                stringBuilder.AppendLine("STAR " + this.ActiveSTAR.Name);
                 if (!string.IsNullOrEmpty(this.ActiveSTAR.ActiveTransitionName) && this.ActiveSTAR.EnrouteSegs.Any(x => x.FixName == this.ActiveSTAR.ActiveTransitionName))
                 {
                     stringBuilder.AppendLine("STARTRANS " + this.ActiveSTAR.ActiveTransitionName);
@@ -120,19 +119,13 @@ namespace P2ADataLinq.Data.FltPlan
                     previousWpt.NextWaypoint = wpt;
                     continue;
                 }
-                // Without an "H" in Via the altitude field stays "FL0"; with one, every "H" is
-                // removed and the rest is used, for example "H350" becomes "350".
-                string alt = "FL0";
-                if (wpt.Via.ToUpper().Contains("H"))
-                {
-                    alt = StringExtensions.Replace(wpt.Via, "H", "", StringComparison.OrdinalIgnoreCase);
-                }
-                // A Via of "H SKIP" with the "H" removed gives "SKIP", and such a leg is left out
-                // of the file.
-                if (alt == "SKIP")
+                // A Via of "H SKIP" (with every "H" removed, "SKIP") leaves the leg out of the file.
+                if (StringExtensions.Replace(wpt.Via ?? "", "H", "", StringComparison.OrdinalIgnoreCase) == "SKIP")
                 {
                     continue;
                 }
+                // The via column: DRCT for a direct leg, otherwise the airway's name.
+                string alt = string.IsNullOrEmpty(wpt.Via) || wpt.Via.ToUpper() == "DIRECT" || wpt.Via.ToUpper() == "DCT" ? "DRCT" : wpt.Via.Split(' ')[0];
                 switch (wpt.Type)
                 {
                     case WptType.Airport:
@@ -156,8 +149,9 @@ namespace P2ADataLinq.Data.FltPlan
                     case WptType.Waypoint:
                     case WptType.Terminal_Waypoint:
                     case WptType.Named:
+                    case WptType.NavFix:
                     {
-                        // A named fix keeps its identifier only when a matching navaid lies near
+                        // A named fix (also one made from a database NavFix) keeps its identifier only when a matching navaid lies near
                         // its position; otherwise it falls back to the coordinate-based name.
                         NavFix nearestNavFix = DataMgr.GetNearestNavFix(wpt.Identifier, wpt.Position);
                         if (nearestNavFix != null)
@@ -219,9 +213,7 @@ namespace P2ADataLinq.Data.FltPlan
                         break;
                 }
             }
-            // The destination line puts "F" right before the elevation, with no separate altitude
-            // field as the departure line has.
-            stringBuilder.AppendLine("1 " + destinationIcao + " F" + this.DestinationAirport.Elevation.ToString() + " " + this.DestinationAirport.Position.Latitude.ToString() + " " + this.DestinationAirport.Position.Longitude.ToString());
+            stringBuilder.AppendLine("1 " + destinationIcao + " ADES " + this.DestinationAirport.Elevation.ToString() + " " + this.DestinationAirport.Position.Latitude.ToString() + " " + this.DestinationAirport.Position.Longitude.ToString());
             // ISO-8859-1 is used so each character is one byte; characters outside that set cannot
             // be stored as they are.
             using (StreamWriter writer = new StreamWriter(FilePath, false, Encoding.GetEncoding("iso-8859-1")))
