@@ -27,7 +27,14 @@ namespace WelmeDor.Tests
             long b = AddApt(2002, "KFPB", 40.0, -73.0);
             data.Add(false, DataFixture.Rwy(a, "KFPA", "09", 90, 40.0, -75.01));
             data.Add(false, DataFixture.Rwy(b, "KFPB", "27", 270, 40.0, -72.99));
+            long r09 = data.Add(false, DataFixture.Rwy(b, "KFPB", "09", 90, 40.0, -73.01));
+            // RNAV 09 at KFPB: IF, FAF, runway, then a missed-approach fix.
+            long appr = data.Add(false, new Approach { AirportId = b, RunwayId = r09, ApprName = "R09", apprType = (long)ApproachType.RNAV, RunwayName = "RW09", MissedApproachStartIndex = 3 });
+            var legs = new[] { ("FPIAF", -73.35, 3000L, ARINC424LegType.IF_InitialFix), ("FPFAF", -73.18, 2000L, ARINC424LegType.TF_TrackToFix), ("RW09", -73.01, 100L, ARINC424LegType.TF_TrackToFix), ("FPMAP", -72.8, 3000L, ARINC424LegType.TF_TrackToFix) };
+            foreach (var (id, lon, alt, type) in legs)
+                data.Add(false, new TERPLeg { FINALApproachId = appr, Identifier = id, Latitude = 40.0, Longitude = lon, type = (long)type, FirstAltitude = alt, AltitudeConstraint = (long)AltitudeConstraint.AtAltitude });
             long f1 = Fix("ALPHA", 40.05, -74.6), f2 = Fix("BRAVO", 40.10, -74.0), f3 = Fix("CHAPS", 40.05, -73.4), f4 = Fix("DELLA", 40.0, -72.5);
+            Fix("FPIAF", 40.0, -73.35);
             long awy = data.Add(true, new Airway { Identifier = "V901" });
             data.Add(true, Seg(awy, "ALPHA", f1, "BRAVO", f2));
             data.Add(true, Seg(awy, "BRAVO", f2, "CHAPS", f3));
@@ -223,6 +230,41 @@ namespace WelmeDor.Tests
             var bad = new FltPlan();
             bad.Load(TempFile("bad.p2a"));   // logged, not thrown
             Assert.Empty(bad.Route.Wpts);
+        }
+
+        [Fact]
+        public void FindsRoutesOverTheAirways()
+        {
+            // Landing 09 at KFPB: the arrival joins the runway's extended centreline short of the airport.
+            var routes = RouteFinder.FindRoutes("KFPA", "KFPB", "09", "09", AirwayType.Both);
+            Assert.NotEmpty(routes);
+            var best = routes[0].RouteString.Split('/');
+            Assert.Equal(new[] { "KFPA", "KFPB" }, new[] { best.First(), best.Last() });
+            Assert.Contains(best, f => f == "BRAVO" || f == "CHAPS");   // joined from the airway network (which fix, the connector picks)
+        }
+
+        [Fact]
+        public void SetsUpAndActivatesAnApproach()
+        {
+            AircraftProfileMgr.CurrentAcftProfile = AircraftProfileMgr.CurrentAcftProfile ?? AircraftProfileMgr.GetFirstProfile();
+            var fp = RoutePlan();
+            fp.DestinationAirport.SetIFRArrivalRunway("09");
+            fp.AddWpt(new Wpt(DataMgr.GetNavFix("FPIAF")), AirwayType.Direct);   // the route ends at the approach's first fix
+            fp.Validate();
+            fp.ActiveApproach = fp.DestinationAirport.GetApproach("R09", "");
+            Assert.True(fp.SetUpApproach(), "straight in");
+            Assert.True(fp.ActiveApproach.IsActivated);
+            Assert.False(fp.ApproachStartPosition == null || fp.ApproachStartPosition.IsEmpty);
+            var ids = Idents(fp.DisplayRoute);
+            Assert.Equal(new[] { "APPRSTART", "FPIAF", "FPFAF" }, ids.SkipWhile(i => i != "APPRSTART").Take(3));
+            Assert.DoesNotContain(fp.DestinationWpt, fp.DisplayRoute);   // the approach ends at the runway
+
+            Assert.True(fp.SetUpApproach(true), "vectors");   // ATC vectors onto final
+            ids = Idents(fp.DisplayRoute);
+            Assert.Single(ids, i => i == "APPRSTART");   // the vectored start, once, ahead of the approach
+            Assert.True(Array.IndexOf(ids, "APPRSTART") < Array.IndexOf(ids, "FPFAF"));
+            fp.SetVectorStartPoint(true);
+            Assert.NotNull(fp.VectorStartWpt ?? fp.ApprStartWpt);
         }
     }
 }

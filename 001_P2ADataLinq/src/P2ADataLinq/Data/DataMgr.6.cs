@@ -25,21 +25,21 @@ namespace P2ADataLinq.Data
         {
             List<NavFix> wpts = GetNavFixesAlongPath(Pos1, Pos2, DistanceOffCenterline);
 
-            return AirwaySegments.Where(a => !wpts.Select(b => b.Identifier).Contains(a.Fix1Identifier) && !wpts.Select(b => b.Identifier).Contains(a.Fix2Identifier)).ToList();
+            return AirwaySegments.Where(a => (wpts.Select(b => b.Identifier).Contains(a.Fix1Identifier) || wpts.Select(b => b.Identifier).Contains(a.Fix2Identifier))).ToList();
         }
 
         public static List<AirwaySegment> GetHiAirwaySegmentsAlongPath(GeoPoint Pos1, GeoPoint Pos2, int DistanceOffCenterline)
         {
             List<NavFix> wpts = GetNavFixesAlongPath(Pos1, Pos2, DistanceOffCenterline);
 
-            return AirwaySegments.Where(a => a.Airway.Type == P2AEnums.AirwayType.Jet && !wpts.Select(b => b.Identifier).Contains(a.Fix1Identifier) && !wpts.Select(b => b.Identifier).Contains(a.Fix2Identifier)).ToList();
+            return AirwaySegments.Where(a => a.Airway.Type == P2AEnums.AirwayType.Jet && (wpts.Select(b => b.Identifier).Contains(a.Fix1Identifier) || wpts.Select(b => b.Identifier).Contains(a.Fix2Identifier))).ToList();
         }
 
         public static List<AirwaySegment> GetLoAirwaySegmentsAlongPath(GeoPoint Pos1, GeoPoint Pos2, int DistanceOffCenterline)
         {
             List<NavFix> wpts = GetNavFixesAlongPath(Pos1, Pos2, DistanceOffCenterline);
 
-            return AirwaySegments.Where(a => a.Airway.Type == P2AEnums.AirwayType.Victor && !wpts.Select(b => b.Identifier).Contains(a.Fix1Identifier) && !wpts.Select(b => b.Identifier).Contains(a.Fix2Identifier)).ToList();
+            return AirwaySegments.Where(a => a.Airway.Type == P2AEnums.AirwayType.Victor && (wpts.Select(b => b.Identifier).Contains(a.Fix1Identifier) || wpts.Select(b => b.Identifier).Contains(a.Fix2Identifier))).ToList();
         }
 
         public static List<Wpt> GetAirwayWpts(string AirwayIdent)

@@ -222,7 +222,7 @@ namespace P2ADataLinq.Data.FltPlan
             }
             // Earlier vector points and APPRSTART are removed before inserting, so repeated calls
             // do not stack duplicates.
-            int num = ActiveApproach.NamedWpts.RemoveAll((Wpt e) => e.OwnerType == WptOwnerType.Vector);
+            int num = ActiveApproach.NamedWpts.RemoveAll((Wpt e) => e.OwnerType == WptOwnerType.Vector || e.Identifier == "APPRSTART");
             int num2 = ActiveApproach.FullWpts.RemoveAll((Wpt e) => e.Identifier == "APPRSTART");
             ActiveApproach.ActiveTransitionName = "";
             int num3 = ActiveApproach.NamedWpts.InsertAndRepairWpts(0, list, DestinationAirport.MagVariation);
@@ -253,7 +253,7 @@ namespace P2ADataLinq.Data.FltPlan
                     }
                     // Any previous APPRSTART and arrival entry points are removed from both lists
                     // before the new start goes in at index 0.
-                    int num = ActiveApproach.NamedWpts.RemoveAll((Wpt e) => e.Name == "APPRSTART");
+                    int num = ActiveApproach.NamedWpts.RemoveAll((Wpt e) => e.Identifier == "APPRSTART");
                     int num2 = ActiveApproach.NamedWpts.RemoveAll((Wpt e) => e.OwnerType == WptOwnerType.ArrivalEntryPoint);
                     int num3 = ActiveApproach.NamedWpts.InsertAndRepairWpts(0, ApproachStartWpt);
                     int num4 = ActiveApproach.FullWpts.RemoveAll((Wpt e) => e.Identifier == "APPRSTART");

@@ -465,7 +465,8 @@ namespace P2ADataLinq.Data.FltPlan
             if (fafWpt != null)
             {
                 // Reapply the approach to Displayroute
-                var fafIndex = DisplayRoute.FindIndex(i => i.Identifier == fafWpt.Identifier);
+                // From the first approach point in the route (a vectored start or TOD may precede the first leg's fix).
+                var fafIndex = DisplayRoute.FindIndex(i => ActiveApproach.NamedWpts.Contains(i));
                 if (fafIndex > -1)
                 {
                     if (ActiveApproach.IsActivated)

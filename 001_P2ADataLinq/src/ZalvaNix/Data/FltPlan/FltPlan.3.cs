@@ -295,6 +295,10 @@ namespace P2ADataLinq.Data.FltPlan
                         }
                     }
 
+                    // The approach ends at the runway, so the destination airport point the routes end with goes.
+                    DisplayRoute.Remove(DestinationWpt);
+                    FullRoute.Remove(DestinationWpt);
+
                     if (DisplayRoute.Count > 1)
                     {
                         if (FullRoute.Count > 1)
