@@ -15,7 +15,6 @@ using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Text;
-using System.Windows.Controls;
 using System.Windows.Forms;
 using Microsoft.VisualBasic;
 using Button = System.Windows.Forms.Button;
@@ -331,7 +330,7 @@ namespace WinFormMap
                 {
                     _CurAirport = value;
 
-                    bsAirport.DataSource = _CurAirport;
+                    SetAirportDataSource();
                     CurAcftPosition = _CurAirport.Position;
 
                     SetAcftPosition();
@@ -703,7 +702,7 @@ namespace WinFormMap
                 }
                 else if (_EnteredMarker.Tag is Gate && SelectedGate != null)
                 {
-                    if (SelectedGate.Matches((Gate)(object)_EnteredMarker.Tag))
+                    if (SelectedGate.Equals((Gate)(object)_EnteredMarker.Tag))
                         this.GMapSetContextMenuStrip(cmGate);
                 }
             }
@@ -847,7 +846,7 @@ namespace WinFormMap
                     {
                         DisplayRunwayPath(RwyPath, RunwayPen, false);
                     }
-                    var TaxiPaths = bsTaxiPaths.Cast<TaxiPath>().Where(t => t.TaxiPoints.Count == 2 && !String.IsNullOrWhiteSpace(t.Name) && t.type == (int)P2AEnums.TaxiPathType.Normal).ToList();
+                    var TaxiPaths = bsTaxiPaths.Cast<TaxiPath>().Where(t => t.TaxiPoints.Count == 2 && !String.IsNullOrWhiteSpace(t.Name) && t.type == (int)P2AEnums.TaxiPathType.Taxi).ToList();
                     var dTaxiPoints = TaxiPaths.Select(p => p.TaxiPoints).ToList();
                     var TaxiPoints = new List<TaxiPoint>();
                     foreach (var pts in dTaxiPoints)
@@ -890,7 +889,7 @@ namespace WinFormMap
                     {
                         DisplayRunwayPath(RwyPath, RunwayPen, false);
                     }
-                    var TxiPaths = TaxiPaths.Cast<TaxiPath>().Where(t => t.TaxiPoints.Count == 2 && !String.IsNullOrWhiteSpace(t.Name) && t.type == (int)P2AEnums.TaxiPathType.Normal).ToList();
+                    var TxiPaths = TaxiPaths.Cast<TaxiPath>().Where(t => t.TaxiPoints.Count == 2 && !String.IsNullOrWhiteSpace(t.Name) && t.type == (int)P2AEnums.TaxiPathType.Taxi).ToList();
                     var dTaxiPoints = TxiPaths.Select(p => p.TaxiPoints).ToList();
                     var TaxiPoints = new List<TaxiPoint>();
                     foreach (var pts in dTaxiPoints)
@@ -1507,7 +1506,7 @@ namespace WinFormMap
         /// </summary>
         private Gate AddGate(GeoPoint NewPtPos)
         {
-            Gate aGate = new Gate() { GateName = "NewGate", Position = NewPtPos, GateType = P2ADataLinq.P2AEnums.ParkingAreaType.ParkingRamp };
+            Gate aGate = new Gate() { GateName = "NewGate", Position = NewPtPos, Type = P2ADataLinq.P2AEnums.ParkingAreaType.Ramp_GA };
 
             bsGates.Add(aGate);
 
@@ -2178,7 +2177,7 @@ namespace WinFormMap
                 if (_EnteredRoute.Tag is TaxiPath)
                 {
                     this.bsTaxiPaths.EndEdit();
-                    ((TaxiPath?)_EnteredRoute.Tag).type = (int)P2AEnums.TaxiPathType.Normal;
+                    ((TaxiPath?)_EnteredRoute.Tag).type = (int)P2AEnums.TaxiPathType.Taxi;
                 }
             }
         }
@@ -2332,7 +2331,7 @@ namespace WinFormMap
                 _NewTaxiPath.Width = 25;
                 _NewTaxiPath.AirportId = CurAirport.Id;
                 _NewTaxiPath.SurfaceTyp = P2AEnums.surfaceType.Asphalt;
-                _NewTaxiPath.PathType = P2AEnums.TaxiPathType.Normal;
+                _NewTaxiPath.PathType = P2AEnums.TaxiPathType.Taxi;
                 _NewTaxiPath.TaxiPoints.Add(Pt);
                 Pt.TaxiPaths.Add(_NewTaxiPath);
             }
@@ -2419,7 +2418,7 @@ namespace WinFormMap
 
             TaxiPoint Pt = new TaxiPoint();
             Pt.AirportId = CurAirport.Id;
-            Pt.type = (int)P2AEnums.TaxiPathType.Normal;
+            Pt.type = (int)P2AEnums.TaxiPathType.Taxi;
             Pt.Position = NewPtPos;
             Pt.Reverse = false;
             bsTaxiPoints.Add(Pt);
@@ -2472,7 +2471,7 @@ namespace WinFormMap
 
                 foreach (Runway rwy in Apt.RunwayList)
                 {
-                    if ((bool)(rwy.Takeoff ?? false) || (bool)(rwy.Landing ?? false))
+                    if (rwy.Takeoff || rwy.Landing)
                     {
                         string rwyName = rwy.Name;
                         {
