@@ -1511,7 +1511,8 @@ namespace WinFormMap
             bsGates.Add(aGate);
 
             aGate.AirportId = CurAirport.Id;
-            CurAirport._Gates.Add(aGate);
+            if (!CurAirport._Gates.Contains(aGate))   // bsGates may hold this very list
+                CurAirport._Gates.Add(aGate);
 
             this.bsGates.EndEdit();
 

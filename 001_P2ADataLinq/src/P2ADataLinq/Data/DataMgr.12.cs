@@ -90,12 +90,34 @@ namespace P2ADataLinq.Data
                 if (apt != null)
                 {
                     paths = db.TaxiPaths.Include(x => x.TaxiPoints).Where(x => x.AirportId == apt.Id).ToList();
+                    LinkTaxiNetwork(paths);
                 }
                 db.Close();
                 db.Dispose();
                 return paths;
             }
         }
+        /// <summary>
+        /// The loaded paths each hold their own copy of a shared point; this keeps one TaxiPoint
+        /// per point, held by every path through it and listing those paths, so the network can
+        /// be walked (taxi routing) and a point edited once.
+        /// </summary>
+        private static void LinkTaxiNetwork(List<TaxiPath> paths)
+        {
+            var points = new Dictionary<long, TaxiPoint>();
+            foreach (var path in paths)
+                for (int i = 0; i < path.TaxiPoints.Count; i++)
+                {
+                    if (!points.TryGetValue(path.TaxiPoints[i].Id, out var pt))
+                    {
+                        points[path.TaxiPoints[i].Id] = pt = path.TaxiPoints[i];
+                        pt.SetTaxiPaths(new List<TaxiPath>());
+                    }
+                    path.TaxiPoints[i] = pt;
+                    pt.TaxiPaths.Add(path);
+                }
+        }
+
         public static void AddNewTaxiPointToExistingPath(TaxiPath path, TaxiPoint pt)
         {
             if (path != null && pt != null)

@@ -40,6 +40,7 @@ namespace P2ADataLinq.Data
       #endregion Static Data
 
       // Lese die ARTCCs für dynamische Aktualisierung auf der Karte
+      _ARTCCAirspaces = null;
       var airspaces = DataMgr.ARTCCAirspaces;
     }
 

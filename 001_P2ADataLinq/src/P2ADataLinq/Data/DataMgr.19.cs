@@ -339,7 +339,7 @@ namespace P2ADataLinq.Data
         public static ATCController GetARTCCController(GeoPoint Pos)
         {
             if (Pos == null || CenterControllers == null) return null;
-            return CenterControllers.FirstOrDefault(c => c.Coverage.Contains(Pos))
+            return CenterControllers.FirstOrDefault(c => c.Coverage?.Contains(Pos) == true)   // a re-import leaves earlier centers without airspace
                 ?? CenterControllers.Where(c => c.Position != null).OrderBy(c => Pos.DistanceTo(c.Position)).FirstOrDefault();
         }
 

@@ -308,13 +308,13 @@ namespace P2ADataLinq.Data
                         var lightAirspaces = db.Airspaces.Select(x => x).ToList();
                         // Controllers are cleared so that LoadAirspaceCtlrs fills every airspace
                         // from the link table.
-                        lightAirspaces.ForEach(x => x.Controllers.Clear());
+                        lightAirspaces.ForEach(x => { x.IsFromBaseDB = true; x.Controllers.Clear(); });   // their points are in the base database too
                         // Each call opens its own connection. The ref only reassigns the lambda's
                         // local copy, and the work is done through the shared airspace object.
                         Parallel.ForEach(lightAirspaces, x => LoadAirspaceCtlrs(ref x));
                         // All airspaces are loaded and given controllers, but only the ARTCC type
                         // is kept.
-                        _ARTCCAirspaces = lightAirspaces.Where(x => x.Type == (long)AirspaceType.ARTCC).ToList();
+                        _ARTCCAirspaces = lightAirspaces.Where(x => x.Type == 13).ToList();   // the type ImportARTCCControllers gives them
                         db.Close();
                         db.Dispose();
                     }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using P2ADataLinq.Data;
 using P2ADataLinq.P2AEnums;
 using System.Linq;
@@ -8,6 +9,9 @@ namespace P2ADataLinq.DataModel
     public partial class TaxiPoint
     {
         public long TaxiPointId => Id;
+
+        /// <summary>Gives the point the paths through it (DataMgr links a loaded network).</summary>
+        internal void SetTaxiPaths(List<TaxiPath> paths) => _taxiPaths = paths;
 
         public GeoPoint GeoPoint => Position;
 

@@ -291,6 +291,7 @@ namespace P2ADataLinq.DataModel
                 }
 
                 var taxipaths = results[bestIndex];
+                taxipaths.Reverse();   // searched from the destination; the route runs from the aircraft
                 TaxiPathType prefRouteType = taxipaths.First().PathType;
 
                 // When no point of the chosen last path sits exactly on DestinationPos, a
@@ -317,7 +318,7 @@ namespace P2ADataLinq.DataModel
                 int firstInRouteI = taxipaths.FindIndex(a => a.PathType == prefRouteType);
                 // Leading paths of the first path's type are dropped until that type no longer
                 // leads the list. This can empty the list when every path has that type.
-                while (firstInRouteI == 0)
+                while (firstInRouteI == 0 && prefRouteType == TaxiPathType.Runway)
                 {
                     taxipaths.RemoveAt(0);
                     firstInRouteI = taxipaths.FindIndex(a => a.PathType == prefRouteType);
