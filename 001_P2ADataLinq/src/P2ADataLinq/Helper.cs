@@ -324,12 +324,12 @@ namespace P2ADataLinq
         }
 
         /// <summary>Size a text block needs for its text, font and wrapping.</summary>
-        public static System.Windows.Size MeasureString(ref System.Windows.Controls.TextBlock textBlock)
+        public static System.Drawing.Size MeasureString(ref System.Windows.Controls.TextBlock textBlock)
         {
             var ft = new System.Windows.Media.FormattedText(textBlock.Text ?? "", CultureInfo.CurrentCulture, textBlock.FlowDirection,
                 new System.Windows.Media.Typeface(textBlock.FontFamily, textBlock.FontStyle, textBlock.FontWeight, textBlock.FontStretch),
                 textBlock.FontSize, System.Windows.Media.Brushes.Black, 1.0);
-            return new System.Windows.Size(ft.Width, ft.Height);
+            return new System.Drawing.Size((int)Math.Ceiling(ft.Width), (int)Math.Ceiling(ft.Height));
         }
 
         #endregion

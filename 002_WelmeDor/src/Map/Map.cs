@@ -457,7 +457,7 @@ namespace WelmeDor.Map
                                     break;
 
                                 case P2AEnums.TaxiPointType.GateOrRampEdge:
-                                    if (pth.Type == P2AEnums.TaxiPathType.Taxiway)
+                                    if (pth.Type == P2AEnums.TaxiPathType.Taxi)
                                     {
                                         DisplayTaxiPoint(pth.TaxiPoints[0], "RedPin64.png", overlay, imageOffset);
                                     }
@@ -478,7 +478,7 @@ namespace WelmeDor.Map
                                     break;
 
                                 case P2AEnums.TaxiPointType.GateOrRampEdge:
-                                    if (pth.Type == P2AEnums.TaxiPathType.Taxiway)
+                                    if (pth.Type == P2AEnums.TaxiPathType.Taxi)
                                     {
                                         DisplayTaxiPoint(pth.TaxiPoints[1], "RedPin64.png", overlay, imageOffset);
                                     }
@@ -493,7 +493,7 @@ namespace WelmeDor.Map
                     SolidColorBrush pathBrush;
                     // Taxiway paths are red and all other path types are green, matching the gate
                     // or ramp-edge pin colours.
-                    if (pth.Type == P2AEnums.TaxiPathType.Taxiway)
+                    if (pth.Type == P2AEnums.TaxiPathType.Taxi)
                     {
                         pathBrush = new SolidColorBrush(Colors.Red);
                     }
