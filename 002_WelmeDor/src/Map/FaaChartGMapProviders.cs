@@ -32,10 +32,15 @@ namespace WelmeDor.Map
         }
     }
 
-    class FAAIFREnrouteLoGMapProvider : FaaChartGMapProvider
+    /// <summary>The low-altitude IFR enroute charts (what the main window tests the map's provider for).</summary>
+    abstract class LowIFREnrouteMapProvider : FaaChartGMapProvider
+    {
+        protected LowIFREnrouteMapProvider() : base("IFR_AreaLow") { }
+    }
+
+    class FAAIFREnrouteLoGMapProvider : LowIFREnrouteMapProvider
     {
         public static readonly FAAIFREnrouteLoGMapProvider Instance = new FAAIFREnrouteLoGMapProvider();
-        FAAIFREnrouteLoGMapProvider() : base("IFR_AreaLow") { }
         public override Guid Id => new Guid("A1B2C3D4-E5F6-7890-1234-56789ABCDEF3");
         public override string Name => "FAA IFR Enroute Lo";
     }

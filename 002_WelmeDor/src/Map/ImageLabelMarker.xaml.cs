@@ -21,7 +21,7 @@ namespace WelmeDor.Map
         public delegate void MarkerContextMenuHandler(object sender, RoutedEventArgs e);
     public event MarkerContextMenuHandler OnContextMenu_Clicked;
 
-    public ImageLabelMarker(GMapMarker Marker, string imageResourceName)
+    public ImageLabelMarker(GMapMarker Marker, string imageResourceName = "")
     {
       InitializeComponent();
 
