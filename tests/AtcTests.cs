@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using P2ADataLinq;
 using P2ADataLinq.Data;
+using P2ADataLinq.Data.FltPlan;
 using P2ADataLinq.DataModel;
 using P2ADataLinq.P2AEnums;
 using P2ADataLinq.Speech;
@@ -38,6 +39,7 @@ namespace WelmeDor.Tests
                 }
                 foreach (var (type, freq) in new[] { (ATCCtlrType.Ground, 121.9), (ATCCtlrType.Tower, 118.3), (ATCCtlrType.ClearanceDelivery, 120.55), (ATCCtlrType.Departure, 124.5), (ATCCtlrType.ATIS, 127.25) })
                     data.Add(true, new ATCController { Name = "Katc " + type, type = (long)type, Frequency = freq, Airport_Id = apt, PositionLatitude = Lat, PositionLongitude = Lon });
+                data.AddApt(3002, "KATD", Lat + 1, Lon);
                 DataMgr.LoadAirports();
                 DataMgr.LoadATCControllers();
                 ComChannelMgr.Init();
@@ -52,7 +54,7 @@ namespace WelmeDor.Tests
             });
             AppSettings.XPlaneIPAddress = "127.0.0.1";
             AppSettings.XPlaneUDPPort = xplane.Port;
-            var profile = new AircraftProfile { Name = "Test", callSignType = CallSignType.GA, GACallSign = "Cessna", TailNumber = "N123AB" };
+            var profile = new AircraftProfile { Name = "Test", callSignType = CallSignType.GA, GACallSign = "Cessna", TailNumber = "N123AB", ClimbRate = 1000 };
             AircraftProfileMgr.CurrentAcftProfile = DataMgr.userAcft.acftProfile = profile;
             CallSignMgr.InitCallSign(profile);
             Assert.True(P2ASIM.Connect().Result);
@@ -102,6 +104,31 @@ namespace WelmeDor.Tests
             Assert.Contains("Taxi to runway", Call(cs + " request taxi"));
             // A call without a call sign is taken as the user's own.
             Assert.StartsWith(cs + ", Taxi to runway", Call("request taxi"));
+        }
+
+        [Fact]
+        public void ClearanceIsRefusedUntilAPlanIsFiledThenReadOut()
+        {
+            string cs = CallSignMgr.SpokenCallSign;
+            DataMgr.CreateNewATCFltPlan();
+            Assert.Contains("no flight plan on file", Call(cs + " request IFR clearance"));
+
+            var fp = new FltPlan { Type = FltPlanType.IFR, Name = "ATC", CruiseAltitude = 6000, PlanGS = 120, DescentRate = 500 };
+            fp.DepartureAirport = DataMgr.GetAirport("KATC");
+            fp.DestinationAirport = DataMgr.GetAirport("KATD");
+            Assert.True(fp.Validate(), fp.ValidityMessage);
+            DataMgr.fltPlanMgr.SetGPSFltPlan(fp);
+            DataMgr.fltPlanMgr.FileGPSPlanToATC();   // as the program's File button does
+            DataMgr.ATCFltPlan.FileFltPlan();
+
+            string clearance = Call(cs + " request IFR clearance");
+            // The read-out as the phraseology resources word it: destination, route, climb, departure frequency, code.
+            Assert.Contains("cleared to", clearance);
+            Assert.Contains("as filed", clearance);
+            Assert.Contains("124.500", clearance);
+            Assert.EndsWith(ATCMgr.AssignedSquawkCode + ". ", clearance);
+            Assert.Equal(FltPlanState.Delivered, DataMgr.ATCFltPlan.State);
+            Assert.Equal(FlightState.FlightPlanDelivered, DataMgr.FltStateMgr.State);
         }
 
         [Fact]

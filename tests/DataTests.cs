@@ -39,7 +39,7 @@ namespace WelmeDor.Tests
         }
 
         public static Airport Apt(string icao, double lat, double lon, long id = 0) =>
-            new Airport { Id = id, IcaoCode = icao, Name = icao + " Field", PositionLatitude = lat, PositionLongitude = lon, Elevation = 100, magVar = 0 };
+            new Airport { Id = id, IcaoCode = icao, Name = icao + " Field", PositionLatitude = lat, PositionLongitude = lon, Elevation = 100, magVar = 0, TransitionAltitude = 18000 };
 
         public static Runway Rwy(long aptId, string icao, string name, double hdg, double lat, double lon) =>
             new Runway { AirportId = aptId, AptIcao = icao, Name = name, Heading = hdg, Length = 7000, Width = 150, PositionLatitude = lat, PositionLongitude = lon };

@@ -21,7 +21,7 @@ namespace P2ADataLinq
             get => _Position;
         }
 
-        public Airport Airport { get => ATC.Airport; }
+        public Airport Airport { get => ATC.Airport ?? _airport; }
 
         private void headingRequest(SpeechInteraction spchInt, ref SpeechExchange sx)
         {

@@ -1,4 +1,6 @@
 using Microsoft.VisualBasic;
+using Microsoft.VisualBasic.CompilerServices;
+using clr = AtcPhraseology.PhraseologyResources;
 using P2ADataLinq.Data;
 using P2ADataLinq.DataModel;
 using P2ADataLinq.Speech;
@@ -94,7 +96,7 @@ namespace P2ADataLinq
             FlightFollowingWatchObjs.Clear();
             SetOtherControllerCom1("", "");
             response.Type = SpeechExchangeType.IFRClearance;
-            if (DataMgr.ATCFltPlan == null || CallSignMgr.CallSignIsValid(request.CallSign) == false || ATCFltPlan.State == FltPlanState.Unfiled)
+            if (DataMgr.ATCFltPlan == null || CallSignMgr.CallSignIsValid(request.CallSign) == false || ATCFltPlan.State < FltPlanState.Filed || ATCFltPlan.State == FltPlanState.Unfiled)
             {
                 response.InitialPhrase += " Clear Prop. " + clr.clrNoFlightPlanOnFile;
                 // Here the readback phrases are replaced, not appended, so the readback carries

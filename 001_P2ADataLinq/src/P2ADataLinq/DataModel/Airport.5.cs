@@ -296,7 +296,7 @@ namespace P2ADataLinq.DataModel
                     // When no runway was requested, the nearest long runway is used.
                     if (string.IsNullOrEmpty(ReqRwyName))
                     {
-                        var wind = CurrentWeather.WindSpeedKts;
+                        var wind = CurrentWeather?.WindSpeedKts;
                         Runway longestTypical = this.GetNearestLongRunway(null);
                         if (longestTypical != null)
                         {

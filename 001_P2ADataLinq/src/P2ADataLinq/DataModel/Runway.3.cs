@@ -95,6 +95,9 @@ namespace P2ADataLinq.DataModel
             return sid;
         }
 
+        /// <summary>The SID of the same name and transition for this runway.</summary>
+        public SID GetEquivalentSID(SID sid) => sid == null ? null : GetEquivalentSID(sid.Name, sid.ActiveTransitionName);
+
         /// <summary>The STAR of the same name and transition for this runway.</summary>
         public STAR GetEquivalentSTAR(STAR star) => star == null ? null : GetEquivalentSTAR(star.Name, star.ActiveTransitionName);
 
