@@ -49,8 +49,10 @@ namespace P2ADataLinq
         private float lastTurnSeconds, c062d009ba77779336a3e249cd2e3b5b4, c0ddf5838740d3c01da9c9cca6fb9fb5f, cd418074c6534d9c7e8a0afee54341bc1;
         private double c0f627887a2a404d3c3223f6f84ac0a2f, c96bf61f36207fd5b3696d6982b7c2e93;
         private DateTime TimeLastPointInTime, TimeOfAltAssignment, LastAltTrigger, AltitudeDescentAssignedTime, DirectToWaitStartTime,
-            timeOfLastTurn, _allowExcessFunc_timer, _lastChangedAssignedAltitude, c1322acbb540b4c780dcf050a30cb7e55,
+            timeOfLastTurn, _allowExcessFunc_timer, _lastChangedAssignedAltitude,
             c57e082efc7e807096a001ed3ed10f6c1, cdd5006e5ce4935ae39c15b5aa0cb23f4;
+        /// <summary>When the pilot was last warned off the assigned altitude (a new assignment restarts the wait).</summary>
+        internal DateTime c1322acbb540b4c780dcf050a30cb7e55;
         private DateTime? StateOverrideExpiration;
         private FlightState LastCheckedState;
         private string CurrentMethodRunningByFlightStateMgr;
