@@ -32,5 +32,10 @@ namespace P2ADataLinq
         public string Info { get; set; }
 
         public ATCInfoType Type { get; set; }
+
+        /// <summary>Colours the item shows in (a colour name or #hex); empty for the colours of its type.</summary>
+        public string BackgroundColor { get; set; }
+
+        public string ForegroundColor { get; set; }
     }
 }

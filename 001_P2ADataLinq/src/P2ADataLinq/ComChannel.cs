@@ -22,7 +22,20 @@ namespace P2ADataLinq
         }
 
         public int Channel { get; }
-        public ComChannelType type { get; set; }
+        /// <summary>Raised with "ActiveChannel" when this channel becomes the active one.</summary>
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
+        private ComChannelType _type;
+        public ComChannelType type
+        {
+            get => _type;
+            set
+            {
+                _type = value;
+                if (value == ComChannelType.Active)
+                    PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs("ActiveChannel"));
+            }
+        }
         public bool isActivated { get; private set; }
 
         /// <summary>Set while a hand-off is pending: the pilot has been told to change frequency.</summary>
@@ -92,6 +105,9 @@ namespace P2ADataLinq
             else
                 StartChatter();
         }
+
+        /// <summary>The pilot cleared the read-back: the pending one is dropped.</summary>
+        public void ResetSayItReadback() => speechExchangeMgr.ResetSayItReadback();
 
         public void StartChatter() => chatterMgr.StartChatter();
 

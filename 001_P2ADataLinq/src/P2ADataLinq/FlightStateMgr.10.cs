@@ -76,6 +76,13 @@ namespace P2ADataLinq
         };
 
         private bool IsPastHalfWayOnOutAndBack() => PastHalfWayOnOutAndBack;
+
+        /// <summary>Sets the starting state from the aircraft on connecting: at the gate when it is on the ground.</summary>
+        public void Evaluate()
+        {
+            if (DataMgr.userAcft != null && DataMgr.userAcft.OnGround)
+                State = FlightState.AtGate;
+        }
     }
 }
 

@@ -11,7 +11,7 @@ namespace WelmeDor.Utilities
         /// Starts from the parent of child, so child itself is never returned; returns null when no
         /// ancestor is a T.
         /// </summary>
-        public static T FindVisualParent<T>(DependencyObject child) where T : DependencyObject
+        public static T FindVisualParent<T>(this DependencyObject child) where T : DependencyObject
         {
             DependencyObject parentObject = VisualTreeHelper.GetParent(child);
             if (parentObject == null) return null;

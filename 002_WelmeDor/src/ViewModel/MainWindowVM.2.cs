@@ -19,6 +19,7 @@ using WelmeDor.Map;
 using WelmeDor.Panels;
 
 using P2ADataLinq;
+using P2AEnums = P2ADataLinq.P2AEnums;
 using P2ADataLinq.DataModel;
 using P2ADataLinq.Data;
 using P2ADataLinq.Licensing;
@@ -697,8 +698,8 @@ namespace WelmeDor.ViewModel
                 scaleMarker = new RingMarker(mainMap, markerUserScale,
                     (Color)ColorConverter.ConvertFromString(AircraftProfileMgr.CurrentAcftProfile.Ring1_Color), 
                     (Color)ColorConverter.ConvertFromString(AircraftProfileMgr.CurrentAcftProfile.Ring2_Color),
-                    AircraftProfileMgr.CurrentAcftProfile.DistRing1_NM, 
-                    AircraftProfileMgr.CurrentAcftProfile.DistRing2_NM);
+                    (decimal)AircraftProfileMgr.CurrentAcftProfile.DistRing1_NM, 
+                    (decimal)AircraftProfileMgr.CurrentAcftProfile.DistRing2_NM);
             }
             else
             {

@@ -1,4 +1,5 @@
 using P2ADataLinq;
+using P2AEnums = P2ADataLinq.P2AEnums;
 using System;
 using System.Collections.Generic;
 using System.Linq;

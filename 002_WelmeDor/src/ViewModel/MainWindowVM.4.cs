@@ -1,4 +1,5 @@
 using P2ADataLinq;
+using P2AEnums = P2ADataLinq.P2AEnums;
 using P2ADataLinq.Data;
 using P2ADataLinq.DataModel;
 using GMap.NET.WindowsPresentation;

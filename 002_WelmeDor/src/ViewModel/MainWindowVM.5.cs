@@ -11,6 +11,7 @@ using NLog;
 using WelmeDor.Map;
 using P2ADataLinq.DataModel;
 using P2ADataLinq;
+using P2AEnums = P2ADataLinq.P2AEnums;
 using P2ADataLinq.Licensing;
 using P2ADataLinq.P2AEnums;
 

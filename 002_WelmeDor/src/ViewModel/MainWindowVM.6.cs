@@ -1,5 +1,6 @@
 using GMap.NET.WindowsPresentation;
 using P2ADataLinq;
+using P2AEnums = P2ADataLinq.P2AEnums;
 using P2ADataLinq.Data;
 using P2ADataLinq.Licensing;
 using WelmeDor.Map;

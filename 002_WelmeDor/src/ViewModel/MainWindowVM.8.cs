@@ -455,7 +455,7 @@ namespace WelmeDor.ViewModel
                 DataMgr.GPSFltPlan.AddWpt(newWpt, AirwayType.User);
                 // The route is redrawn with recalc off, so the existing legs are kept and only the
                 // new point is added.
-                mnWindow.fltPlanPanel.fltPlanVM.BuildAndDisplayRoute(recalc: false, preferVFR: false, useAirwaysOnly: false, resetCruiseAlt: false);
+                mnWindow.fltPlanPanel.fltPlanVM.BuildAndDisplayRoute(false, false, false, false);
             }
         }
         private bool CanAddUserDefinedWpt()

@@ -23,6 +23,7 @@ using WelmeDor.Utilities;
 using NAudio.Utils;
 using NLog;
 using P2ADataLinq;
+using P2AEnums = P2ADataLinq.P2AEnums;
 using P2ADataLinq.Data;
 using P2ADataLinq.DataModel;
 using P2ADataLinq.Licensing;

@@ -119,8 +119,13 @@ namespace P2ADataLinq.Data
 
         /// <summary>
         /// Both plans read through fltPlanMgr and return null until Init has created it.
+        /// Setting null starts a fresh default ATC plan (as Init leaves it).
         /// </summary>
-        public static FltPlan.FltPlan ATCFltPlan => fltPlanMgr?.CurrentATCPlan;
+        public static FltPlan.FltPlan ATCFltPlan
+        {
+            get => fltPlanMgr?.CurrentATCPlan;
+            set { if (value == null) fltPlanMgr?.CreateNewATCFltPlan(); else fltPlanMgr?.SetATCFltPlan(value); }
+        }
         public static FltPlan.FltPlan GPSFltPlan => fltPlanMgr?.CurrentGPSPlan;
 
         public static FlightStateMgr FltStateMgr

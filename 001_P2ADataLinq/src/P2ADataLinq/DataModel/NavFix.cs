@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using LinqToDB.Mapping;
 using P2ADataLinq.Data;
 using P2ADataLinq.P2AEnums;
@@ -93,6 +95,10 @@ namespace P2ADataLinq.DataModel
         /// <summary>Within offNM of the path from p1 to p2 (and, with betweenEnds, abeam it).</summary>
         public bool onPath(GeoPoint p1, GeoPoint p2, double offNM, bool betweenEnds) =>
             (!betweenEnds || Geo.PositionAbeamTrack(Position, p1, p2, 0)) && System.Math.Abs(Geo.GetDistanceOffCourseNM(p1, p2, Position)) <= offNM;
+
+        /// <summary>The airway segments that start or end at the fix.</summary>
+        public List<AirwaySegment> AirwaySegments =>
+            (DataMgr.AirwaySegments ?? new List<AirwaySegment>()).Where(s => s.NavFix1Id == Id || s.NavFix2Id == Id).ToList();
 
         public override string ToString() => Identifier;
     }

@@ -40,5 +40,12 @@ namespace P2ADataLinq.DataModel
         public string IcaoCode { get; set; }
 
         public bool UserModified { get; set; }
+
+        /// <summary>The navaid's identifier, as the frequency lists show it.</summary>
+        public string DisplayICAO => Identifier;
+
+        public string TypeName => type.ToString();
+
+        public string FrequencyStr => Frequency.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
     }
 }

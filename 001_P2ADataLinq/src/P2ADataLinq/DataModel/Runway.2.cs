@@ -180,6 +180,8 @@ namespace P2ADataLinq.DataModel
         [Association(ThisKey = nameof(AirportId), OtherKey = nameof(DataModel.Airport.Id), CanBeNull = true)]
         public Airport Airport { get => _Airport; set => _apt = value; }
 
+        public Airport airport => _Airport;
+
         public Airport _Airport
         {
             get => _apt ?? (_apt = AirportId > 0 ? DataMgr.GetAirport(AirportId) : (!string.IsNullOrEmpty(AptIcao) ? DataMgr.GetAirport(AptIcao) : null));

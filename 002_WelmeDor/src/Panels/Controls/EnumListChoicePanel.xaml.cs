@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using P2ADataLinq;
+using P2AEnums = P2ADataLinq.P2AEnums;
 using P2ADataLinq.Data;
 
 using WelmeDor.ViewModel;
