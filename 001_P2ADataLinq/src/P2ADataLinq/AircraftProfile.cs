@@ -140,6 +140,13 @@ namespace P2ADataLinq
 
         public AircraftProfile Copy() => (AircraftProfile)MemberwiseClone();
 
+        /// <summary>Takes every settable property of the other profile (this instance stays the one others hold).</summary>
+        public void Copy(AircraftProfile from)
+        {
+            foreach (var p in GetType().GetProperties())
+                if (p.CanRead && p.CanWrite && p.GetIndexParameters().Length == 0) p.SetValue(this, p.GetValue(from));
+        }
+
         public void NotifyProfileChanged() => NotifyPropertyChanged(nameof(AircraftProfile));
     }
 }

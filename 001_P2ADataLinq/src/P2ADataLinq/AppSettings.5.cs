@@ -403,7 +403,7 @@ namespace P2ADataLinq
         #endregion
     }
 
-    internal static class ObservableCollectionExtensions
+    public static class ObservableCollectionExtensions
     {
         public static void AddRange<T>(this ObservableCollection<T> collection, IEnumerable<T> items)
         {

@@ -11,6 +11,8 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Threading.Tasks;
 
+using P2AEnums = P2ADataLinq.P2AEnums;
+
 namespace WelmeDor.ViewModel
 {
     internal class AcftProfileVM : VMBase

@@ -20,6 +20,8 @@ using WelmeDor.Panels.AptInfo;
 using WelmeDor.Panels.Keyboards;
 using WelmeDor.Utilities;
 
+using P2AEnums = P2ADataLinq.P2AEnums;
+
 namespace WelmeDor.ViewModel
 {
     /// <summary>
@@ -1045,7 +1047,7 @@ namespace WelmeDor.ViewModel
 
             // Only airport waypoints are accepted, and their Tag is expected to hold the Airport.
             // Any other pick just closes the keyboard.
-            if (wpt != null && wpt.Type == P2ADataLinq.P2AEnums.WptType.AIRPORT)
+            if (wpt != null && wpt.Type == P2ADataLinq.P2AEnums.WptType.Airport)
             {
                 // Goes through the airport setter, so ICAO, PDFInfoList and the chart list all
                 // update.

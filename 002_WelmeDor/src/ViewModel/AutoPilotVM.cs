@@ -13,6 +13,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 
+using P2AEnums = P2ADataLinq.P2AEnums;
+
 namespace WelmeDor.ViewModel
 {
     /// <summary>

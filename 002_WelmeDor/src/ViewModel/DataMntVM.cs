@@ -26,6 +26,8 @@ using WelmeDor.Map;
 using WelmeDor.Panels.Keyboards;
 using WelmeDor.Utilities;
 
+using P2AEnums = P2ADataLinq.P2AEnums;
+
 namespace WelmeDor.ViewModel {
     public partial class DataMntVM : VMBase {
 
@@ -572,6 +574,15 @@ namespace WelmeDor.ViewModel {
                     MessageBox.Show("Please set a Gate destination and the aircraft position.");
                 }
             }
+        }
+        /// <summary>
+        /// Draws the found route on the taxi-route overlay (a gate destination is marked by the map).
+        /// destKind ("Rwy", "Gate", "Position") and dest name what the route leads to.
+        /// </summary>
+        private void DisplayTaxiRoute(List<TaxiPath> paths, string destKind, object dest) {
+            overlayTaxiRoute.ClearOverlay();
+            dataMntPanel.map.DisplayTaxiRoute(paths, overlayTaxiRoute, null, dest as Gate);
+            Log.Debug("Taxi route to " + destKind + " " + dest + ": " + string.Join(" ", paths.Select(p => p.Name)));
         }
         #endregion
         #region Taxi Paths
@@ -1463,7 +1474,7 @@ namespace WelmeDor.ViewModel {
                 if (value != null && value.AirlineCodes.Count > 0) {
                     // AddRange after the assignment changes the list in place, with no further
                     // change notification for GateAirlines.
-                    GateAirlines.AddRange(value.AssignedAirlines);
+                    GateAirlines.AddRange(value.AssignedAirlinesList);
                     foreach (Airline al in GateAirlines) {
                         if (!FavoriteAirlines.Contains(al)) {
                             al.Favorite = true;
@@ -1959,7 +1970,7 @@ namespace WelmeDor.ViewModel {
             rteTip = new GMap.NET.WindowsPresentation.GMapMarker(pt) {
                 Tag = p
             };
-            ImageLabelMarker iLBL = new ImageLabelMarker(rteTip) {
+            ImageLabelMarker iLBL = new ImageLabelMarker(rteTip, "") {
                 Tag = p,
                 Text = ((TaxiPath)p.Tag).Name,
                 Foreground = Brushes.Black,

@@ -288,7 +288,7 @@ namespace WelmeDor.ViewModel
                     apprIntxString = strList[strList.Count - 2];
                 }
                 DataMgr.GPSFltPlan.ActiveApproach =
-                    DataMgr.GPSFltPlan.DestinationAirport.GetRecommendedApproach("", apprIntxString);
+                    DataMgr.GPSFltPlan.DestinationAirport.GetRecommendedApproach(DataMgr.GPSFltPlan, "", apprIntxString);
 
             }
             RaiseNewFltPlanEvents(false);
@@ -418,7 +418,7 @@ namespace WelmeDor.ViewModel
                 {
                     // The GPS approach is built before cloning, and the clone's approach is built
                     // again after it.
-                    DataMgr.GPSFltPlan.ActiveApproach.Build();
+                    DataMgr.GPSFltPlan.ActiveApproach.Build(false).GetAwaiter().GetResult();
                 }
 
                 DataMgr.GPSFltPlan.State = FltPlanState.FILED;
@@ -426,7 +426,7 @@ namespace WelmeDor.ViewModel
                 DataMgr.ATCFltPlan = DataMgr.GPSFltPlan.Clone(true);
                 if (DataMgr.ATCFltPlan.ActiveApproach != null)
                 {
-                    DataMgr.ATCFltPlan.ActiveApproach.Build();
+                    DataMgr.ATCFltPlan.ActiveApproach.Build(false).GetAwaiter().GetResult();
                 }
 
                 DataMgr.ATCFltPlan.FileFltPlan();

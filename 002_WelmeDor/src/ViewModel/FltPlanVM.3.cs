@@ -18,6 +18,8 @@ using Microsoft.Win32;
 using P2ADataLinq.DataModel;
 using WelmeDor.Panels;
 
+using P2AEnums = P2ADataLinq.P2AEnums;
+
 namespace WelmeDor.ViewModel
 {
     public partial class FltPlanVM : VMBase
@@ -81,7 +83,7 @@ namespace WelmeDor.ViewModel
 
             if (DataMgr.GPSFltPlan.ActiveApproach != null)
             {
-                DataMgr.GPSFltPlan.ActiveApproach.Build(validate: true).GetAwaiter().GetResult();
+                DataMgr.GPSFltPlan.ActiveApproach.Build(false).GetAwaiter().GetResult();
             }
 
             IsValidated = DataMgr.GPSFltPlan.Validate();
@@ -100,7 +102,7 @@ namespace WelmeDor.ViewModel
                 FltPlanVM.fltPlanPanel.btnValidate.IsChecked = false;
             }
 
-            RaiseNewFltPlanEvents(loadFile: false, clearFileBtn: false, reRoute: true);
+            RaiseNewFltPlanEvents(false, false, true);
         }
 
         public bool CanValidateFltPlan()
@@ -241,7 +243,7 @@ namespace WelmeDor.ViewModel
             {
                 // Adding a waypoint rebuilds the displayed route without renumbering or clearing
                 // the STAR.
-                BuildAndDisplayRoute(renumber: false, clearSTAR: false, fromFile: false, false);
+                BuildAndDisplayRoute(false, false, false, false);
             }
             else if (e.PropertyName == "CruiseAltitude")
             {
@@ -319,7 +321,7 @@ namespace WelmeDor.ViewModel
                         MainWindowVM.mnWindow.btnApprRte.IsChecked = false;
                     } ));
                     
-                    DrawRoute(overlayFltPlan, DataMgr.GPSFltPlan, worldView: true, centerMap: false);
+                    DrawRoute(overlayFltPlan, DataMgr.GPSFltPlan, true, false);
                     RaisePropertyChanged("AssignedDepRwyStr");
                     RaisePropertyChanged("AssignedSIDStr");
                     RaisePropertyChanged("AssignedDepRwyColor");
@@ -353,7 +355,7 @@ namespace WelmeDor.ViewModel
                     } ));
                 }
                 
-                RaiseNewFltPlanEvents(loadFile: false, clearFileBtn: false, reRoute: false);
+                RaiseNewFltPlanEvents(false, false, false);
 
             }
             else if (e.PropertyName == "DestinationAirport")
@@ -773,7 +775,7 @@ namespace WelmeDor.ViewModel
 
             // Any edit unchecks Validate, so the plan has to be validated again.
             fltPlanPanel.btnValidate.IsChecked = false;
-            RaiseNewFltPlanEvents(loadFile: false, clearFileBtn: false, reRoute: false);
+            RaiseNewFltPlanEvents(false, false, false);
         }
 
         public VMCommand SetCruiseAltCommand

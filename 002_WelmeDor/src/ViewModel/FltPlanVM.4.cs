@@ -10,6 +10,8 @@ using WelmeDor.Panels.Keyboards;
 using WelmeDor.Map;
 using WelmeDor.Utilities;
 
+using P2AEnums = P2ADataLinq.P2AEnums;
+
 namespace WelmeDor.ViewModel
 {
     public partial class FltPlanVM : VMBase

@@ -510,8 +510,8 @@ namespace WelmeDor.ViewModel
                             || !string.IsNullOrEmpty(AirwayName)
                             || (startPosition.DistanceTo(navFix.Position) < 3000d && AirwayName != null && FP.route.Count() > 1
                                 && Geo.GetTurnToCourseDegrees(
-                                    (int)Math.Round(Geo.GetTrueCourseDegrees(FP.route.Wpts[FP.route.Count() - 2].Position, FP.route.Wpts[FP.route.Count() - 1].Position)),
-                                    (int)Math.Round(Geo.GetTrueCourseDegrees(FP.route.Wpts[FP.route.Count() - 1].Position, navFix.Position))) < 90
+                                    Geo.GetTrueCourseDegrees(FP.route.Wpts[FP.route.Count() - 2].Position, FP.route.Wpts[FP.route.Count() - 1].Position),
+                                    Geo.GetTrueCourseDegrees(FP.route.Wpts[FP.route.Count() - 1].Position, navFix.Position)) < 90
                                 || new List<string>(new string[] { "NATA", "NATB", "NATC", "NATD" }).Contains(AirwayName)))
                         {
                             FP_Wpt = new Wpt(navFix);
@@ -779,7 +779,7 @@ namespace WelmeDor.ViewModel
 
             // Set NextWpt that will be updated in onPosition updates going forward...
             //  The active wpt should always be on the route...
-            FP.SetNearestActiveWpt();
+            FP.SetNearestActiveWpt(DataMgr.userAcft?.Position);
             RaisePropertyChanged("NextWpt");
 
             if (P2ASIM.IsConnected && FP != null)
@@ -795,7 +795,7 @@ namespace WelmeDor.ViewModel
                     }
                     else if (FP.NextWpt != null)
                     {
-                        FP.SetNearestActiveWpt();
+                        FP.SetNearestActiveWpt(DataMgr.userAcft?.Position);
                         _NextWpt = FP.NextWpt;
                     }
                 }

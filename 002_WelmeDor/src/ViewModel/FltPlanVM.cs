@@ -23,6 +23,8 @@ using Microsoft.Win32;
 using System.IO;
 using Spire.Pdf;
 
+using P2AEnums = P2ADataLinq.P2AEnums;
+
 namespace WelmeDor.ViewModel
 {
     public partial class FltPlanVM : VMBase
@@ -56,6 +58,11 @@ namespace WelmeDor.ViewModel
         private Airport SelectedApt;
         private AptProcDetailPanel aptProcDetailPanel;
         private ControlFlyIn aptProcDetailPanelFlyIn;
+        // Backing fields of the command and state properties in the other parts (hashed names kept).
+        private VMCommand tv, tw, tx, tz, ub, uc, uh, ui, uj, uk, ul, um, un, uo, up, uq, us, ut;
+        private bool ty, ua;
+        private Visibility ud, uf;
+        private string ue, ug, ur;
         internal static AptProcPanel aptProcPanel;
         private Approach selectedAppr;
         private SID selectedSID;
@@ -69,12 +76,12 @@ namespace WelmeDor.ViewModel
         /// Static counterpart of RaisePropertyChanged for static members such as DisplayRoute. The
         /// sender is always null.
         /// </summary>
-        public static event PropertyChangedEventHandler PropertyChanged;
+        public static event EventHandler<PropertyChangedEventArgs> StaticPropertyChanged;
         public static void RaiseStaticPropertyChanged(string PropertyName)
         {
             // Copied to a local first, so a handler removed between the null check and the call
             // cannot cause a NullReferenceException.
-            PropertyChangedEventHandler changed = PropertyChanged;
+            EventHandler<PropertyChangedEventArgs> changed = StaticPropertyChanged;
             if (changed != null)
                 changed(null, new PropertyChangedEventArgs(PropertyName));
         }
@@ -196,6 +203,14 @@ namespace WelmeDor.ViewModel
 
         }
 
+        /// <summary>
+        /// The commands' CanX tests read DisplayRoute (e.g. its count), so the buttons ask again.
+        /// </summary>
+        private void onDisplayRouteChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        {
+            CommandManager.InvalidateRequerySuggested();
+        }
+
         public void DisplayMap(bool DisplayRouteEventFired = false)
         {
             // The overlay is cleared on the calling thread, and only the drawing is sent to the
@@ -308,6 +323,11 @@ namespace WelmeDor.ViewModel
             get
             {
                 return _NextWpt;
+            }
+            set
+            {
+                _NextWpt = value;
+                RaisePropertyChanged();
             }
         }
 

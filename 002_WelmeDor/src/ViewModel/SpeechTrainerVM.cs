@@ -30,6 +30,8 @@ using System.Speech.Synthesis;
 using System.Windows.Media.Animation;
 
 
+using P2AEnums = P2ADataLinq.P2AEnums;
+
 namespace WelmeDor.ViewModel
 {
     /// <summary>
@@ -927,7 +929,7 @@ namespace WelmeDor.ViewModel
                 // The recognizer is disposed and cleared before the trainer starts. Resetting the
                 // caption to "Practice" means the next practice press builds a new recognizer.
                 speechRecognizer.Recognizer.Dispose();
-                speechRecognizer.Recognizer = null;
+                speechRecognizer.RecoEng = null;
             }
             try
             {

@@ -201,6 +201,9 @@ namespace P2ADataLinq.Data
             if (forceLoad) Load(true).GetAwaiter().GetResult();
         }
 
+        /// <summary>Again with the active runway and transition (as STAR.Init(bool)).</summary>
+        public void Init(bool forceLoad = false) => Init(ActiveRunwayName, ActiveTransitionName, forceLoad);
+
         /// <summary>Builds the waypoints of the selected segments.</summary>
         public async Task Load(bool forceLoad = false)
         {

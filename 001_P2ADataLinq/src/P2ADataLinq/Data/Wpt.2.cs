@@ -13,6 +13,10 @@ namespace P2ADataLinq.Data
         /// <summary>The published speed limit at the point (0 when none).</summary>
         public int SpeedRestriction => FirstSpeed;
 
+        /// <summary>The program's image for this kind of waypoint (a file of its Resources folder).</summary>
+        public string ImageName => Type == WptType.Airport ? "AirportVFRMultiRWPinkWhite.png" : Type == WptType.VOR ? "VORwithCompassRose64.png"
+            : Type == WptType.NDB || Type == WptType.Terminal_NDB ? "NDBBlue32New.png" : "GoldPin64.png";
+
         /// <summary>Number the flight plan gives the point when it lays out vector and route points.</summary>
         public int SequenceNumber { get; set; }
 

@@ -263,6 +263,16 @@ namespace P2ADataLinq.DataModel
             set => fTaxiPts = value;
         }
 
+        public List<Gate> Gates => _Gates;
+
+        public List<TaxiPath> TaxiPaths => _TaxiPaths;
+
+        public List<TaxiPoint> TaxiPoints => TaxiPts;
+
+        public string LatStr => Position == null ? "" : Geo.DecLatToDeg(Position.Lat, true, true);
+
+        public string LonStr => Position == null ? "" : Geo.DecLonToDeg(Position.Lon, true, true);
+
         /// <summary>Distance used to order the ends of a path while routing (NM from the route's start).</summary>
         private double Distance3D(TaxiPoint pt) => pt.RoutingScore;
 

@@ -21,6 +21,8 @@ namespace P2ADataLinq.DataModel
 
         public double Frequency { get; set; }
 
+        public string FrequencyStr => Frequency.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
+
         public GeoPoint Position { get; set; }
 
         public double MagVar { get; set; }

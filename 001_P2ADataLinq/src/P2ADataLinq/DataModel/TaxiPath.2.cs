@@ -20,6 +20,10 @@ namespace P2ADataLinq.DataModel
 
         public string PtName => Name;
 
+        public TaxiPathType Type { get => PathType; set => PathType = value; }
+
+        public Airport Airport => airport;
+
         /// <summary>The paths this one connects to.</summary>
         public List<TaxiPath> Connections => AdjacentPaths;
     }

@@ -13,7 +13,7 @@ namespace P2ADataLinq.DataModel
 
         public TaxiPointType PointType => PtType;
 
-        public TaxiPointType Type => PtType;
+        public TaxiPointType Type { get => PtType; set => PtType = value; }
 
         /// <summary>The runway a hold-short or runway point belongs to (its name).</summary>
         public string RunwayName => Name ?? "";

@@ -176,6 +176,8 @@ namespace P2ADataLinq.P2AEnums
 		FIX,
 		User,
 		PublishedHoldFix,
+		Coordinate,
+		Leg,
 	}
 
 	public enum ProcSegmentType

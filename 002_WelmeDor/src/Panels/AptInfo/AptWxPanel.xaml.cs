@@ -8,6 +8,8 @@ using System.Runtime.CompilerServices;
 using P2ADataLinq;
 using NLog;
 
+using P2AEnums = P2ADataLinq.P2AEnums;
+
 namespace WelmeDor.Panels.AptInfo
 {
     /// <summary>

@@ -426,7 +426,7 @@ namespace WelmeDor.Panels.AptInfo
             }
 
             // Raised in every case, including when no branch above set anything.
-            MainWindowVM.mnWindow.fltPlanPanel.fltPlanVM.RaiseNewFltPlanEvents(Departure: true, Destination: true, GPSFlightplanOnly: false);
+            MainWindowVM.mnWindow.fltPlanPanel.fltPlanVM.RaiseNewFltPlanEvents(true, true, false);
         }
 
 

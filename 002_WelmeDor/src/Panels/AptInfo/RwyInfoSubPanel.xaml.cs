@@ -8,6 +8,8 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.ComponentModel;
 
+using P2AEnums = P2ADataLinq.P2AEnums;
+
 namespace WelmeDor.Panels.AptInfo
 {
     /// <summary>
@@ -96,7 +98,7 @@ namespace WelmeDor.Panels.AptInfo
                 {
                     // Enum.GetName returns null for a value with no name, which leaves just
                     // "Surface: ".
-                    return "Surface: " + Enum.GetName(typeof(P2AEnums.surfaceType), Rwy.SurfaceType);
+                    return "Surface: " + Enum.GetName(typeof(P2AEnums.surfaceType), Rwy.RwySurfaceType);
                 }
                 else return "Surface: - - - -";
             }

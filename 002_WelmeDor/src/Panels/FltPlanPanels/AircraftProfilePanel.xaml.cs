@@ -58,8 +58,8 @@ namespace WelmeDor.Panels.FltPlanPanels
 
                 rectRingColor.Fill = br;
                 // The swatch and both rings share one brush instance.
-                acftProfileVM.CurrentProfile.Ring1_Brush = br;
-                acftProfileVM.CurrentProfile.Ring2_Brush = br;
+                acftProfileVM.CurrentProfile.Ring1_Color = br.ToString();
+                acftProfileVM.CurrentProfile.Ring2_Color = br.ToString();
 
             }
         }

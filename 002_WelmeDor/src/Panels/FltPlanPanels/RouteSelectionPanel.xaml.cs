@@ -15,6 +15,8 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 
+using P2AEnums = P2ADataLinq.P2AEnums;
+
 namespace WelmeDor.Panels.FltPlanPanels
 {
     /// <summary>
@@ -411,7 +413,7 @@ namespace WelmeDor.Panels.FltPlanPanels
                                         if (istar.Length == 3)
                                             fix = istar[2];
                                     }
-                                    rte.approach = FltPln.DestinationAirport.GetRecommendedApproach("", fix);
+                                    rte.approach = FltPln.DestinationAirport.GetRecommendedApproach(FltPln, "", fix);
                                 }
 
                             }
@@ -434,7 +436,7 @@ namespace WelmeDor.Panels.FltPlanPanels
                                 fix = sra[sra.Count() - 2];
                             }
 
-                            rte.approach = FltPln.DestinationAirport.GetRecommendedApproach("", fix);
+                            rte.approach = FltPln.DestinationAirport.GetRecommendedApproach(FltPln, "", fix);
                         }
 
                     }

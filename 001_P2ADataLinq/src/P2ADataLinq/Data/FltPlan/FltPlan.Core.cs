@@ -91,7 +91,7 @@ namespace P2ADataLinq.Data.FltPlan
             set => _Route = value ?? new Route();
         }
 
-        private Route route => Route;
+        public Route route => Route;
 
         public List<FPLeg> DisplayLegs => _DisplayLegs;
 

@@ -64,6 +64,14 @@ namespace P2ADataLinq.Data
             }
         }
 
+        /// <summary>Removes the matching waypoints and repairs the list; returns how many went.</summary>
+        public static int RemoveAndRepairWpts(this List<Wpt> wpts, System.Func<Wpt, bool> match)
+        {
+            int n = wpts.RemoveAll(w => match(w));
+            wpts.RepairWpts();
+            return n;
+        }
+
         /// <summary>Inserts the waypoint (unless one matching it is already there when skipDuplicate) and repairs the list; returns the new count.</summary>
         public static int InsertAndRepairWpts(this List<Wpt> wpts, int index, Wpt wpt, bool skipDuplicate = false)
         {
