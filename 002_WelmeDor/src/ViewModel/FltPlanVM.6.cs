@@ -641,7 +641,7 @@ namespace WelmeDor.ViewModel
 
                     // The plan is replaced only after the import returned without throwing. On an
                     // exception the previous plan stays in place.
-                    DataMgr.GPSFltPlan = importedPlan;
+                    DataMgr.SetGPSFltPlan(importedPlan);
 
                     // force a rebuild of APproaches, etc. when entering new FP in Ops Panel
                     DataMgr.GPSFltPlan.P2A_PropertyChanged += onFltPlan_PropertyChanged;

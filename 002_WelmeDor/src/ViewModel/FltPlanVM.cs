@@ -126,8 +126,7 @@ namespace WelmeDor.ViewModel
         internal void CreateNewGPSFltPlan()
         {
             // Handlers stay on the old instance, so the new plan is subscribed again below.
-            DataMgr.GPSFltPlan = null;
-            DataMgr.GPSFltPlan = new FltPlan();
+            DataMgr.CreateNewGPSFltPlan();
             DataMgr.GPSFltPlan.State = P2AEnums.FltPlanState.orig;
             DataMgr.GPSFltPlan.Type = P2AEnums.FltPlanType.IFR;
             DataMgr.GPSFltPlan.P2A_PropertyChanged += onFltPlan_PropertyChanged;
@@ -556,7 +555,7 @@ namespace WelmeDor.ViewModel
             fltPlan.BuildFullAndDisplayRoutes();
             // The plan is loaded and built before it is published, so DataMgr never holds a
             // half-loaded plan.
-            DataMgr.GPSFltPlan = fltPlan;
+            DataMgr.SetGPSFltPlan(fltPlan);
             DataMgr.GPSFltPlan.P2A_PropertyChanged += onFltPlan_PropertyChanged;
             ATCMgr.PlannedSID = DataMgr.GPSFltPlan.ActiveSID;
             // Without both airports, the planned runways keep their values from the previous plan.

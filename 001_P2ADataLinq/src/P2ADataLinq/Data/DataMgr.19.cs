@@ -128,6 +128,9 @@ namespace P2ADataLinq.Data
 
         public static void CreateNewGPSFltPlan() => fltPlanMgr?.CreateNewGPSFltPlan();
 
+        /// <summary>Makes the plan (loaded or imported) the GPS plan.</summary>
+        public static void SetGPSFltPlan(FltPlan.FltPlan plan) => fltPlanMgr?.SetGPSFltPlan(plan);
+
         #endregion
 
         #region Navaids and names

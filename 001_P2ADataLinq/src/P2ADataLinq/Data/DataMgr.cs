@@ -118,19 +118,15 @@ namespace P2ADataLinq.Data
         }
 
         /// <summary>
-        /// Both plans read through fltPlanMgr and return null until Init has created it. Setting
-        /// one hands the plan to fltPlanMgr; setting null replaces it by a new empty plan.
+        /// Both plans read through fltPlanMgr and return null until Init has created it.
+        /// Setting null starts a fresh default ATC plan (as Init leaves it).
         /// </summary>
         public static FltPlan.FltPlan ATCFltPlan
         {
             get => fltPlanMgr?.CurrentATCPlan;
-            set { if (value == null) CreateNewATCFltPlan(); else fltPlanMgr?.SetATCFltPlan(value); }
+            set { if (value == null) fltPlanMgr?.CreateNewATCFltPlan(); else fltPlanMgr?.SetATCFltPlan(value); }
         }
-        public static FltPlan.FltPlan GPSFltPlan
-        {
-            get => fltPlanMgr?.CurrentGPSPlan;
-            set { if (value == null) CreateNewGPSFltPlan(); else fltPlanMgr?.SetGPSFltPlan(value); }
-        }
+        public static FltPlan.FltPlan GPSFltPlan => fltPlanMgr?.CurrentGPSPlan;
 
         public static FlightStateMgr FltStateMgr
         {

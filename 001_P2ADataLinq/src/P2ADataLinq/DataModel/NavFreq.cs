@@ -21,8 +21,6 @@ namespace P2ADataLinq.DataModel
 
         public double Frequency { get; set; }
 
-        public string FrequencyStr => Frequency.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
-
         public GeoPoint Position { get; set; }
 
         public double MagVar { get; set; }
@@ -42,5 +40,12 @@ namespace P2ADataLinq.DataModel
         public string IcaoCode { get; set; }
 
         public bool UserModified { get; set; }
+
+        /// <summary>The navaid's identifier, as the frequency lists show it.</summary>
+        public string DisplayICAO => Identifier;
+
+        public string TypeName => type.ToString();
+
+        public string FrequencyStr => Frequency.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
     }
 }

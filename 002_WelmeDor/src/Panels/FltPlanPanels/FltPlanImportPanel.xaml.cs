@@ -186,7 +186,7 @@ namespace WelmeDor.Panels.FltPlanPanels
 						// parser.
 						tempFltPlan.ImportFromP2AvbfFile(filePath);
 					}
-					DataMgr.GPSFltPlan = tempFltPlan;
+					DataMgr.SetGPSFltPlan(tempFltPlan);
 					// The new plan object needs its own handler, or the view model would not see
 					// its property changes.
 					DataMgr.GPSFltPlan.P2A_PropertyChanged += fltPlanVM.onFltPlan_PropertyChanged;

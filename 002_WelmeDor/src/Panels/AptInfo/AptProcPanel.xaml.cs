@@ -7,7 +7,7 @@ using System.Windows.Controls;
 using P2ADataLinq.Data;
 using P2ADataLinq.DataModel;
 
-namespace WelmeDor.Panels.FltPlanPanels
+namespace WelmeDor.Panels.AptInfo
 {
     /// <summary>
     /// The flight plan's procedure panel: for one airport it lists the SIDs, STARs or approaches
