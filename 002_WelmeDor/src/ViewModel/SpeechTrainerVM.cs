@@ -41,6 +41,43 @@ namespace WelmeDor.ViewModel
     /// </summary>
     public class SpeechTrainerVM : VMBase
     {
+        /// <summary>
+        /// Created by the window's XAML: loads the phrase data (controllers and their interaction
+        /// subjects, grammar phrases, profiles, the plan's airports) and creates the buttons' commands.
+        /// </summary>
+        public SpeechTrainerVM()
+        {
+            speechMgr = new SpeechMgr(ComChannelMgr.ActiveChannel);
+            grmrDataMgr = new GrmrDataMgr();
+            DefinedInteractionSubjects = ATCMgr.ControllerInteractionSubjects;
+            ControllerTypes = DefinedInteractionSubjects.Select(i => i.CtlrType).Distinct().ToList();
+            ControllerNames = ControllerTypes.Select(t => Enum.GetName(typeof(ATCCtlrType), t)).ToList();
+            SelectedInteractionCategoryNames = new List<string>();
+            PhraseTypes = new ObservableCollection<string>();
+            RecognizedSpeechInteractions = new List<SpeechInteraction>();
+            AircraftProfiles = AircraftProfileMgr.Profiles;
+            DepICAO = DataMgr.GPSFltPlan?.DepartureAirportICAO;
+            DestICAO = DataMgr.GPSFltPlan?.DestinationAirportICAO;
+            BtnPractice_Text = "Practice";
+            PTTBtnClickMode = ClickMode.Press;
+
+            btnListen_Clicked = new VMCommand(onbtnListen_Clicked, CanClick_btnListen);
+            btnPractice_Clicked = new VMCommand(onBtnPractice_Clicked, CanClick_btnPractice);
+            btnReplay_Clicked = new VMCommand(onBtnReplay_clicked, CanClick_btnReplay);
+            btnGrmrInfo_Clicked = new VMCommand(onBtnGrmrInfo_Clicked, CanClick_btnGrmrInfo);
+            btnPTT_Pressed = new VMCommand(() => PTTBtnPressed(true), CanRelease_btnPTT);
+            PTTBtnPressedCommand = new VMCommandT(PTTBtnPressed, CanRelease_btnPTT);
+            btnPTT_Released = new VMCommand(onPTT_Released, CanRelease_btnPTT);
+            btnTrain_Clicked = new VMCommand(onBtnTrain_Clicked, CanClick_btnTrain);
+            vmBtnReviewLog_Click = new VMCommand(onBtnReviewLog_Click, CanClick_btnReviewLog);
+            vmBtnPrevAudioLog_Click = new VMCommand(onBtnPrevAudioLog_Click, CanClick_BtnPrevAudioLog);
+            vmBtnPlayAudioLog_Click = new VMCommand(onBtnPlayAudioLog_Click, CanClick_BtnPlayAudioLog);
+            vmBtnNextAudioLog_Click = new VMCommand(onBtnNextAudioLog_Click, CanClick_BtnNextAudioLog);
+
+            SelectedProfile = AircraftProfileMgr.CurrentAcftProfile;
+            if (ControllerTypes.Count > 0) SelectedControllerType = ControllerTypes[0];
+        }
+
         #region Properties
 
         SpeechMgr speechMgr;
@@ -346,6 +383,7 @@ namespace WelmeDor.ViewModel
                 // List<T> raises no change events, and the setter's Object.Equals would treat the
                 // same instance as unchanged. The binding is therefore notified by name after the
                 // in-place update.
+                SpeechInteractionCategories = DefinedInteractionSubjects.Where(i => i.CtlrType == SelectedControllerType).Select(i => i.InteractionType).Distinct().ToList();
                 SelectedInteractionCategoryNames.Clear();
                 SelectedInteractionCategoryNames.AddRange(DefinedInteractionSubjects.Where(i => i.CtlrType == SelectedControllerType).Select(i => Enum.GetName(typeof(SpeechInteractionType), i.InteractionType)).Distinct().ToList());
                 RaisePropertyChanged("SelectedInteractionCategoryNames");

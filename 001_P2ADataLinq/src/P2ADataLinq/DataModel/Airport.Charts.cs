@@ -12,6 +12,8 @@ namespace P2ADataLinq.DataModel
     public partial class Airport
     {
         private static readonly NLog.Logger ChartLog = NLog.LogManager.GetLogger("Airport.Charts");
+        private static XDocument tppList;   // the d-TPP list read last (the panel asks again for each chart type)
+        private static string tppListFile;
 
         /// <summary>
         /// The airport's charts, each with its Type ("APPR", "DGM", "SID", "STAR" or "INFO"). Local:
@@ -45,7 +47,8 @@ namespace P2ADataLinq.DataModel
                         using (var web = new WebClient())
                             web.DownloadFile("https://aeronav.faa.gov/d-tpp/" + cycle + "/xml_data/d-tpp_Metafile.xml", meta);
                     }
-                    var apt = XDocument.Load(meta).Descendants("airport_name").FirstOrDefault(a => (string)a.Attribute("icao_ident") == IcaoCode);
+                    if (tppListFile != meta) { tppList = XDocument.Load(meta); tppListFile = meta; }
+                    var apt = tppList.Descendants("airport_name").FirstOrDefault(a => (string)a.Attribute("icao_ident") == IcaoCode);
                     if (apt != null)
                         foreach (var rec in apt.Elements("record"))
                         {

@@ -336,6 +336,27 @@ namespace WelmeDor.Panels.Settings
             chkCopilotRespondsToRadio.IsChecked = false;
         }
 
+        // The main window's copilot toggles follow these boxes (joined from the other version of this panel).
+        private void chkCopilotRespondsToRadio_Unchecked(object sender, RoutedEventArgs e)
+        {
+            mainWindow.btnCoPilotRespondsToATC.IsChecked = false;
+        }
+
+        private void chkCopilotChangesFreq_Checked(object sender, RoutedEventArgs e)
+        {
+            mainWindow.btnCoPilotTuneRadio.IsChecked = true;
+        }
+
+        private void chkCopilotChangesXPDR_Checked(object sender, RoutedEventArgs e)
+        {
+            mainWindow.btnCoPilotTuneXPDR.IsChecked = true;
+        }
+
+        private void chkCopilotChangesXPDR_Unchecked(object sender, RoutedEventArgs e)
+        {
+            mainWindow.btnCoPilotTuneXPDR.IsChecked = false;
+        }
+
         private void btnCloseSettings_Click(object sender, RoutedEventArgs e)
         {
         }
