@@ -23,11 +23,6 @@ namespace P2ADataLinq.DataModel
         private long?[] DataMgrTypes() => Data.DataMgr.GetAirportAirspaces(IcaoCode, IsFromBaseDB)?.Select(a => a.Type).ToArray() ?? new long?[0];
     }
 
-    /// <summary>TaxiPath: the path type under the name the WPF map and panels read.</summary>
-    public partial class TaxiPath
-    {
-        public TaxiPathType Type => PathType;
-    }
 }
 
 namespace P2ADataLinq.Data
@@ -35,8 +30,8 @@ namespace P2ADataLinq.Data
     /// <summary>Wpt: the route list's track (degrees) and leg distance (NM) columns.</summary>
     public partial class Wpt
     {
-        public string TrackStr => Track.ToString("000");
+        public string TrackStr => TrackString;
 
-        public string TrackDistanceStr => TrackDistance.ToString("0.0");
+        public string TrackDistanceStr => TrackDistanceString;
     }
 }
