@@ -23,6 +23,8 @@ using Microsoft.Win32;
 using System.IO;
 using Spire.Pdf;
 
+using P2AEnums = P2ADataLinq.P2AEnums;
+
 namespace WelmeDor.ViewModel
 {
     public partial class FltPlanVM : VMBase
@@ -56,6 +58,11 @@ namespace WelmeDor.ViewModel
         private Airport SelectedApt;
         private AptProcDetailPanel aptProcDetailPanel;
         private ControlFlyIn aptProcDetailPanelFlyIn;
+        // Backing fields of the command and state properties in the other parts (hashed names kept).
+        private VMCommand tv, tw, tx, tz, ub, uc, uh, ui, uj, uk, ul, um, un, uo, up, uq, us, ut;
+        private bool ty, ua;
+        private Visibility ud, uf;
+        private string ue, ug, ur;
         internal static AptProcPanel aptProcPanel;
         private Approach selectedAppr;
         private SID selectedSID;
@@ -69,12 +76,12 @@ namespace WelmeDor.ViewModel
         /// Static counterpart of RaisePropertyChanged for static members such as DisplayRoute. The
         /// sender is always null.
         /// </summary>
-        public static event PropertyChangedEventHandler PropertyChanged;
+        public static event EventHandler<PropertyChangedEventArgs> StaticPropertyChanged;
         public static void RaiseStaticPropertyChanged(string PropertyName)
         {
             // Copied to a local first, so a handler removed between the null check and the call
             // cannot cause a NullReferenceException.
-            PropertyChangedEventHandler changed = PropertyChanged;
+            EventHandler<PropertyChangedEventArgs> changed = StaticPropertyChanged;
             if (changed != null)
                 changed(null, new PropertyChangedEventArgs(PropertyName));
         }
@@ -119,8 +126,7 @@ namespace WelmeDor.ViewModel
         internal void CreateNewGPSFltPlan()
         {
             // Handlers stay on the old instance, so the new plan is subscribed again below.
-            DataMgr.GPSFltPlan = null;
-            DataMgr.GPSFltPlan = new FltPlan();
+            DataMgr.CreateNewGPSFltPlan();
             DataMgr.GPSFltPlan.State = P2AEnums.FltPlanState.orig;
             DataMgr.GPSFltPlan.Type = P2AEnums.FltPlanType.IFR;
             DataMgr.GPSFltPlan.P2A_PropertyChanged += onFltPlan_PropertyChanged;
@@ -194,6 +200,14 @@ namespace WelmeDor.ViewModel
 
             SimBriefPilotId = (string)AppDataMgr.GetValue("SimBriefPilotId", "");
 
+        }
+
+        /// <summary>
+        /// The commands' CanX tests read DisplayRoute (e.g. its count), so the buttons ask again.
+        /// </summary>
+        private void onDisplayRouteChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        {
+            CommandManager.InvalidateRequerySuggested();
         }
 
         public void DisplayMap(bool DisplayRouteEventFired = false)
@@ -308,6 +322,11 @@ namespace WelmeDor.ViewModel
             get
             {
                 return _NextWpt;
+            }
+            set
+            {
+                _NextWpt = value;
+                RaisePropertyChanged();
             }
         }
 
@@ -536,7 +555,7 @@ namespace WelmeDor.ViewModel
             fltPlan.BuildFullAndDisplayRoutes();
             // The plan is loaded and built before it is published, so DataMgr never holds a
             // half-loaded plan.
-            DataMgr.GPSFltPlan = fltPlan;
+            DataMgr.SetGPSFltPlan(fltPlan);
             DataMgr.GPSFltPlan.P2A_PropertyChanged += onFltPlan_PropertyChanged;
             ATCMgr.PlannedSID = DataMgr.GPSFltPlan.ActiveSID;
             // Without both airports, the planned runways keep their values from the previous plan.
