@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using P2ADataLinq.Data;
 using P2ADataLinq.P2AEnums;
 using System.Linq;
@@ -9,11 +10,14 @@ namespace P2ADataLinq.DataModel
     {
         public long TaxiPointId => Id;
 
+        /// <summary>Gives the point the paths through it (DataMgr links a loaded network).</summary>
+        internal void SetTaxiPaths(List<TaxiPath> paths) => _taxiPaths = paths;
+
         public GeoPoint GeoPoint => Position;
 
         public TaxiPointType PointType => PtType;
 
-        public TaxiPointType Type => PtType;
+        public TaxiPointType Type { get => PtType; set => PtType = value; }
 
         /// <summary>The runway a hold-short or runway point belongs to (its name).</summary>
         public string RunwayName => Name ?? "";
