@@ -131,6 +131,9 @@ namespace WelmeDor.ViewModel
         FltPlanVM.defaultMissedApprColor = Colors.Red;
         FltPlanVM.fltPlanPanel = MainWindowVM.mnWindow.fltPlanPanel;
         FltPlanVM.mainWindowVM = vm;
+        // The aircraft profiles are loaded (a default one on a clean machine) before the
+        // notifications below; connecting needs a current profile.
+        AircraftProfileMgr.Init("AircraftProfiles.xml");
         // These notifications refresh bindings that were evaluated before setup had finished.
         vm.RaisePropertyChanged("CurrentAcftProfile");
         vm.RaisePropertyChanged("UserAcftImageName");

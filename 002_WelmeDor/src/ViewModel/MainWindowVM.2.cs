@@ -245,8 +245,7 @@ namespace WelmeDor.ViewModel
             Task t;
             try
             {
-                t = new Task(() => P2ASIM.Connect());
-                t.Start();
+                t = Task.Run(() => P2ASIM.Connect());
                 await t;
             }
             catch { return; }
@@ -298,7 +297,7 @@ namespace WelmeDor.ViewModel
                 DataMgr.FltStateMgr.Clear();
                 DataMgr.GPSFltPlan.State = P2AEnums.FltPlanState.NA;
                 mnWindow.gridPTT.Background = mnWindow.stackInteractionOptions.Background;
-                ComChannelMgr.ActiveChannel.speechExchangeMgr.ClearReadbackPending();
+                ComChannelMgr.ActiveChannel?.speechExchangeMgr.ClearReadbackPending();
                 DataMgr.ATCFltPlan = null;
                 connectPending = false;
                 ATCMgr.Clear();
