@@ -31,18 +31,12 @@ public class SimAcftTests : IDisposable
         xplane.Dispose();
     }
 
-    private static async Task Until(Func<bool> condition)
-    {
-        for (int i = 0; i < 50 && !condition(); i++) await Task.Delay(100);
-        Assert.True(condition());
-    }
-
     [Fact]
     public async Task UserAcftFollowsTheSimulator()
     {
         Assert.True(await P2ASIM.Connect());
         var acft = DataMgr.userAcft;
-        await Until(() => acft.OnGround && acft.MagHeading == 160 && acft.AltMSL == 427);   // 130 m
+        await SimConnectionTests.Until(() => acft.OnGround && acft.MagHeading == 160 && acft.AltMSL == 427);   // 130 m
         Assert.Equal(47.45, acft.Latitude, 4);
         Assert.Equal(-122.31, acft.Longitude, 4);
         Assert.Equal(9.7, acft.GS, 1);                                                       // 5 m/s in knots
@@ -52,7 +46,7 @@ public class SimAcftTests : IDisposable
         xplane[Pos + "mag_psi"] = 175;
         xplane[Pos + "groundspeed"] = 60;
         xplane[OnGround] = 0;
-        await Until(() => !acft.OnGround && acft.MagHeading == 175 && acft.AltMSL == 3281 && Math.Abs(acft.Latitude - 47.5) < 1e-4);
+        await SimConnectionTests.Until(() => !acft.OnGround && acft.MagHeading == 175 && acft.AltMSL == 3281 && Math.Abs(acft.Latitude - 47.5) < 1e-4);
         Assert.Equal(116.6, acft.GS, 1);
     }
 

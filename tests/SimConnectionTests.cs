@@ -35,7 +35,7 @@ public class SimConnectionTests : IDisposable
         xplane.Dispose();
     }
 
-    private static async Task Until(Func<bool> condition)
+    internal static async Task Until(Func<bool> condition)
     {
         for (int i = 0; i < 50 && !condition(); i++) await Task.Delay(100);
         Assert.True(condition());
