@@ -8,26 +8,11 @@ namespace WelmeDor.ViewModel
     /// A command bound to a button: runs an action when its test allows it. Buttons ask the test
     /// again whenever WPF re-queries commands (input, focus) or RaiseCanExecuteChanged is called.
     /// </summary>
-    public class VMCommand : ICommand
+    public class VMCommand : VMCommandT
     {
-        private readonly Action execute;
-        private readonly Func<bool> canExecute;
-
-        public VMCommand(Action execute, Func<bool> canExecute)
+        public VMCommand(Action execute, Func<bool> canExecute) : base(_ => execute(), canExecute)
         {
-            this.execute = execute;
-            this.canExecute = canExecute;
         }
-
-        public event EventHandler CanExecuteChanged
-        {
-            add { CommandManager.RequerySuggested += value; }
-            remove { CommandManager.RequerySuggested -= value; }
-        }
-
-        public bool CanExecute(object parameter) => canExecute == null || canExecute();
-
-        public void Execute(object parameter) => execute();
 
         /// <summary>
         /// Callers run on any thread, so the re-query is posted to the UI thread.
@@ -39,7 +24,7 @@ namespace WelmeDor.ViewModel
     }
 
     /// <summary>
-    /// A VMCommand whose action takes the button's CommandParameter (a button name, or the
+    /// A command whose action takes the button's CommandParameter (a button name, or the
     /// button's pressed state).
     /// </summary>
     public class VMCommandT : ICommand
