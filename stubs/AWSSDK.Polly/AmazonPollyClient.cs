@@ -31,7 +31,7 @@ namespace Amazon.Polly
 
     public class LanguageCode : ConstantClass
     {
-        public LanguageCode(string value) : base(value) { }
+        private LanguageCode(string value) : base(value) { }
     }
 
     public class Engine : ConstantClass

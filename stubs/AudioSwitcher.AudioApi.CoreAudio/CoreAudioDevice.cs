@@ -22,12 +22,10 @@ namespace AudioSwitcher.AudioApi.CoreAudio
         private CoreAudioDevice() { }
     }
 
-    public sealed class CoreAudioController : IDisposable
+    public sealed class CoreAudioController
     {
         public IEnumerable<CoreAudioDevice> GetPlaybackDevices(DeviceState state) => new CoreAudioDevice[0];
 
         public IEnumerable<CoreAudioDevice> GetCaptureDevices(DeviceState state) => new CoreAudioDevice[0];
-
-        public void Dispose() { }
     }
 }

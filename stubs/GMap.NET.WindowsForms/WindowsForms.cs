@@ -202,7 +202,6 @@ namespace GMap.NET.WindowsForms
         public readonly List<GPoint> LocalPoints = new List<GPoint>();
         public bool IsHitTestVisible { get; set; }
 
-        public GMapRoute(string name) : base(name) { }
         public GMapRoute(IEnumerable<PointLatLng> points, string name) : base(points, name) { }
 
         public virtual void OnRender(Graphics g)

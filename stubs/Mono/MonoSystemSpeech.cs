@@ -4,9 +4,8 @@
 // sound. The SRGS part is real: documents are read from SRGS XML, changed through their rule
 // collections, "compiled" (written back as SRGS XML) and loaded as grammars; EmulateRecognize matches
 // typed words against the loaded grammars' root rules (items, one-of, repeats, rule references, the
-// GARBAGE/NULL/VOID special rules) and computes semantics from semantics/1.0 tags of the forms
-// out.Key = "text"; out.Key += "text"; out.Key = rules.Rule; out.Key = rules.latest(); out = "text";
-// (a rule with no tag gives the words it matched).
+// GARBAGE special rule) and computes semantics from semantics/1.0 tags of the forms
+// out.Key = "text"; out.Key += "text"; out.Key = rules.Rule (a rule with no tag gives the words it matched).
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -24,8 +23,8 @@ using System.Speech.Recognition.SrgsGrammar;
 
 namespace System.Speech.AudioFormat
 {
-    public enum AudioBitsPerSample { Eight = 8, Sixteen = 16 }
-    public enum AudioChannel { Mono = 1, Stereo = 2 }
+    public enum AudioBitsPerSample { Sixteen = 16 }
+    public enum AudioChannel { Mono = 1 }
     public class SpeechAudioFormatInfo
     {
         public SpeechAudioFormatInfo(int samplesPerSecond, AudioBitsPerSample bitsPerSample, AudioChannel channel) { }
@@ -410,8 +409,6 @@ namespace System.Speech.Recognition.SrgsGrammar
                 var rr = (SrgsRuleRef)e;
                 if (rr.Special == "GARBAGE")
                     for (int p = pos; p <= w.Length; p++) yield return new Hit(p, t);
-                else if (rr.Special == "NULL")
-                    yield return new Hit(pos, t);
                 else if (rr.Uri != null && rr.Uri.StartsWith("#") && Rules.Contains(rr.Uri.Substring(1)))
                     foreach (var r in MatchRule(rr.Uri.Substring(1), w, pos, t, cmp, depth + 1)) yield return r;
             }
@@ -433,7 +430,7 @@ namespace System.Speech.Recognition.SrgsGrammar
         private class Scope
         {
             internal object Out; internal readonly List<string> Words = new List<string>();
-            internal readonly Dictionary<string, object> Rules = new Dictionary<string, object>(); internal object Latest;
+            internal readonly Dictionary<string, object> Rules = new Dictionary<string, object>();
         }
 
         private static object Evaluate(Trace trace)
@@ -453,14 +450,14 @@ namespace System.Speech.Recognition.SrgsGrammar
                         var done = stack.Pop();
                         object v = done.Out ?? string.Join(" ", done.Words);
                         if (stack.Count == 0) result = v;
-                        else { stack.Peek().Rules[e.Text] = v; stack.Peek().Latest = v; }
+                        else stack.Peek().Rules[e.Text] = v;
                         break;
                 }
             }
             return result;
         }
 
-        private static readonly Regex Statement = new Regex(@"^\s*out(?:\.(\w+))?\s*(\+?=)\s*(.+?)\s*$");
+        private static readonly Regex Statement = new Regex(@"^\s*out\.(\w+)\s*(\+?=)\s*(.+?)\s*$");
 
         private static void Execute(Scope s, string script)
         {
@@ -471,20 +468,13 @@ namespace System.Speech.Recognition.SrgsGrammar
                 if (!m.Success) continue;
                 string expr = m.Groups[3].Value;
                 object v = expr.StartsWith("\"") || expr.StartsWith("'") ? expr.Substring(1, expr.Length - 2)
-                    : expr == "rules.latest()" ? s.Latest
                     : expr.StartsWith("rules.") && s.Rules.ContainsKey(expr.Substring(6)) ? s.Rules[expr.Substring(6)]
-                    : expr == "meta.current().text" ? string.Join(" ", s.Words)
                     : null;
                 bool append = m.Groups[2].Value == "+=";
-                if (!m.Groups[1].Success)
-                    s.Out = append ? (s.Out as string ?? "") + v : v;
-                else
-                {
-                    var d = s.Out as Dictionary<string, object> ?? new Dictionary<string, object>();
-                    s.Out = d;
-                    string key = m.Groups[1].Value;
-                    d[key] = append && d.ContainsKey(key) ? d[key] + (v == null ? "" : v.ToString()) : v;
-                }
+                var d = s.Out as Dictionary<string, object> ?? new Dictionary<string, object>();
+                s.Out = d;
+                string key = m.Groups[1].Value;
+                d[key] = append && d.ContainsKey(key) ? d[key] + (v == null ? "" : v.ToString()) : v;
             }
         }
         #endregion
