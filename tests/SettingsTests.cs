@@ -27,6 +27,12 @@ public class SettingsTests
         AppSettings.PTTBtnNum = 3;
         AppSettings.CopilotSpeakHotKeyEnabled = true;
         AppSettings.CopilotSpeakKeyCode = "F6";
+        AppSettings.XPlaneIPAddress = "192.168.1.20";
+        AppSettings.XPlaneUDPPort = 49010;
+        AppSettings.HotKeysRequireFocus = false;
+        AppSettings.ChatterFolderName = "/tmp/chatter";
+        AppSettings.ConversationTextFileName = "/tmp/conversation.txt";
+        AppSettings.MinApproachAGLFt = 2100;   // the Settings panel's control; ATC reads MinApproachAGL
         AppSettings.SaveSettings();
 
         AppSettings.ATCAssignsSIDs = true;
@@ -40,6 +46,8 @@ public class SettingsTests
         AppSettings.PTTKeyCode = AppSettings.PTTKeyMods = AppSettings.CopilotSpeakKeyCode = "";
         AppSettings.PTTJoyGUID = Guid.Empty;
         AppSettings.PTTBtnNum = -1;
+        AppSettings.XPlaneIPAddress = AppSettings.ChatterFolderName = AppSettings.ConversationTextFileName = "";
+        AppSettings.XPlaneUDPPort = AppSettings.MinApproachAGL = 0;
         AppSettings.LoadSettings();
 
         Assert.False(AppSettings.ATCAssignsSIDs);
@@ -57,6 +65,12 @@ public class SettingsTests
         Assert.Equal(3, AppSettings.PTTBtnNum);
         Assert.True(AppSettings.CopilotSpeakHotKeyEnabled);
         Assert.Equal("F6", AppSettings.CopilotSpeakKeyCode);
+        Assert.Equal("192.168.1.20", AppSettings.XPlaneIPAddress);
+        Assert.Equal(49010, AppSettings.XPlaneUDPPort);
+        Assert.False(AppSettings.HotKeysRequireFocus);
+        Assert.Equal("/tmp/chatter", AppSettings.ChatterFolderName);
+        Assert.Equal("/tmp/conversation.txt", AppSettings.ConversationTextFileName);
+        Assert.Equal(2100, ATCMgr.MinApproachAGL);
     }
 
     [Fact]

@@ -98,7 +98,7 @@ namespace P2ADataLinq
         public static bool IgnoreAirwayAltitudeRestrictions { get; set; }
         public static bool EnforceMinimumSafeAltitude { get; set; } = true;
         public static int MinEnrouteAGL { get; set; } = 1000;
-        public static int MinEnrouteAGLFt { get; set; } = 1000;
+        public static int MinEnrouteAGLFt { get => MinEnrouteAGL; set => MinEnrouteAGL = value; }
         public static double MaxProcedureBloat { get; set; } = 50;
         #endregion
 
@@ -137,7 +137,7 @@ namespace P2ADataLinq
         public static double MaxATCFreqDistance { get; set; } = 150;
         public static int IFRPatternAGLFt { get; set; } = 1500;
         public static int MinApproachAGL { get; set; } = 1500;
-        public static int MinApproachAGLFt { get; set; } = 1500;
+        public static int MinApproachAGLFt { get => MinApproachAGL; set => MinApproachAGL = value; }
         public static int VFRPatternAGL { get; set; } = 1000;
         public static float VFRPatterWidthNM { get; set; } = 1.0f;
         public static int VFRPatternSizeAdjustment { get; set; } = 100;

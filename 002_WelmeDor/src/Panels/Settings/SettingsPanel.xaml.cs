@@ -93,6 +93,7 @@ namespace WelmeDor.Panels.Settings
         /// </summary>
         private async void btnSaveSettings_Click(object sender, RoutedEventArgs e)
         {
+            if (comboDefaultChatterRegion.SelectedItem != null) { AppSettings.DefaultChatterRegion = (string)comboDefaultChatterRegion.SelectedItem; }
             AppSettings.SaveSettings();
             lblSaveSuccess.Content = "Save Succeeded";
             lblSaveSuccess.Visibility = Visibility.Visible;
@@ -535,6 +536,7 @@ namespace WelmeDor.Panels.Settings
             if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 lblChatterFolder.Content = dialog.SelectedPath;
+                AppSettings.ChatterFolderName = dialog.SelectedPath;
                 // Regions must be rebuilt from the new folder before the combo is pointed at them.
                 // Reversing the two lines would show the old list.
                 AppSettings.PopulateChatterRegions();
@@ -548,6 +550,7 @@ namespace WelmeDor.Panels.Settings
         private void btnClearATCChatterFolder_Click(object sender, RoutedEventArgs e)
         {
             lblChatterFolder.Content = "";
+            AppSettings.ChatterFolderName = "";
         }
 
         private void btnTestRadioSwapTone_Click(object sender, RoutedEventArgs e)
@@ -568,10 +571,11 @@ namespace WelmeDor.Panels.Settings
         private void btnConversationTextFilePathClear_Click(object sender, RoutedEventArgs e)
         {
             lblConversationTextFilePath.Content = "";
+            AppSettings.ConversationTextFileName = "";
         }
 
         /// <summary>
-        /// Picks the path for the conversation text log. Only the label changes here.
+        /// Picks the path for the conversation text log.
         /// </summary>
         private void btnConversationTextFilePath_Click(object sender, RoutedEventArgs e)
         {
@@ -588,6 +592,7 @@ namespace WelmeDor.Panels.Settings
             if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 lblConversationTextFilePath.Content = dialog.FileName;
+                AppSettings.ConversationTextFileName = dialog.FileName;
             }
             dialog.Dispose();
         }
@@ -612,6 +617,11 @@ namespace WelmeDor.Panels.Settings
             LoadMinimizeJoystickSettings();
             LoadCopilotSpeakHotKeySettings();
             LoadCopilotSpeakJoystickSettings();
+            lblChatterFolder.Content = AppSettings.ChatterFolderName;
+            lblConversationTextFilePath.Content = AppSettings.ConversationTextFileName;
+            AppSettings.PopulateChatterRegions();
+            comboDefaultChatterRegion.ItemsSource = AppSettings.DefaultChatterRegionSource;
+            comboDefaultChatterRegion.SelectedItem = AppSettings.DefaultChatterRegion;
         }
 
         /// <summary>
