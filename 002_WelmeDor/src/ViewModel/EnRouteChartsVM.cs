@@ -241,6 +241,8 @@ namespace WelmeDor.ViewModel
             if (ChartList.Count > 0 && SelectedChartListIndex > -1 && SelectedChartListIndex < ChartList.Count)
             {
                 GeoTagPDFInfo chart = ChartList[SelectedChartListIndex];
+                // Shown in the panel's browser from its web address, as the chart index is.
+                enrouteCharts.webBrowser.Navigate(new Uri(chart.URL));
             }
         }
     }

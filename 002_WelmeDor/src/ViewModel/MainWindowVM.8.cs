@@ -396,9 +396,13 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("MapAddDepAptCommand");
             }
         }
+        /// <summary>
+        /// The airport nearest the right-click position becomes the GPS plan's departure, and the
+        /// route is redrawn, as the airport marker's menu does.
+        /// </summary>
         void AddDepApt()
         {
-
+            onFltPlan_Modified(this, new P2A_PropertyChangedEventArgs("DepartureAirport", DataMgr.GetNearestAirport(RightMouseMapPos)));
         }
         bool CanAddDepApt()
         {
@@ -418,6 +422,7 @@ namespace WelmeDor.ViewModel
         }
         void AddDestApt()
         {
+            onFltPlan_Modified(this, new P2A_PropertyChangedEventArgs("DestinationAirport", DataMgr.GetNearestAirport(RightMouseMapPos)));
         }
         bool CanAddDestApt()
         {
