@@ -49,6 +49,10 @@ namespace WelmeDor.ViewModel
         {
             speechMgr = new SpeechMgr(ComChannelMgr.ActiveChannel);
             grmrDataMgr = new GrmrDataMgr();
+            // The controller rules are set up at connect; before one, they are set up here, as the
+            // main window's connect does.
+            if (ATCMgr.ControllerInteractionSubjects.Count == 0)
+                ATCMgr.SetUpControllerRules();
             DefinedInteractionSubjects = ATCMgr.ControllerInteractionSubjects;
             ControllerTypes = DefinedInteractionSubjects.Select(i => i.CtlrType).Distinct().ToList();
             ControllerNames = ControllerTypes.Select(t => Enum.GetName(typeof(ATCCtlrType), t)).ToList();
