@@ -71,9 +71,9 @@ namespace P2ADataLinq.Licensing
                     {
                         if (!Directory.Exists(Path.GetDirectoryName(settingsFilePath)))
                             Directory.CreateDirectory(Path.GetDirectoryName(settingsFilePath));
-                        // File.Create returns an open FileStream that is not disposed here, so the
-                        // handle stays open.
-                        File.Create(settingsFilePath);
+                        // File.Create returns an open FileStream; it is closed at once, or the
+                        // settings saved into this file later (the e-mail of a trial) are not written.
+                        File.Create(settingsFilePath).Dispose();
                     }
                 }
                 if (File.Exists(settingsFilePath))
