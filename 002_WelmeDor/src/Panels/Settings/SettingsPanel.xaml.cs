@@ -725,7 +725,6 @@ namespace WelmeDor.Panels.Settings
                 AppSettings.PTTJoyGUID = btnJoySet.JoyInstanceGUID;
 
                 LoadPTTJoystickSettings();
-                SIMMgr.JoyStickMgr.InitPTTBtn();
 
                 // A binding counts as set only when it has a device name and a button number of 0
                 // or more; -1 means no button. The success message appears only in that case.
@@ -739,6 +738,8 @@ namespace WelmeDor.Panels.Settings
                 {
                     chkPTTBtnEnabled.IsChecked = false;
                 }
+                // After the Enabled box, so the joystick manager reads the new flag.
+                SIMMgr.JoyStickMgr.InitPTTBtn();
             }
         }
 
@@ -855,7 +856,6 @@ namespace WelmeDor.Panels.Settings
                 AppSettings.SIMConnectJoyGUID = btnJoySet.JoyInstanceGUID;
 
                 LoadSIMConnectJoystickSettings();
-                SIMMgr.JoyStickMgr.InitSIMConnectBtn();
 
                 if (!String.IsNullOrEmpty(AppSettings.SIMConnectJoyName) && AppSettings.SIMConnectBtnNum > -1)
                 {
@@ -867,6 +867,8 @@ namespace WelmeDor.Panels.Settings
                 {
                     chkSIMConnectBtnEnabled.IsChecked = false;
                 }
+                // After the Enabled box, so the joystick manager reads the new flag.
+                SIMMgr.JoyStickMgr.InitSIMConnectBtn();
             }
         }
 
@@ -1474,7 +1476,6 @@ namespace WelmeDor.Panels.Settings
                 AppSettings.MinimizeJoyGUID = btnJoySet.JoyInstanceGUID;
 
                 LoadMinimizeJoystickSettings();
-                SIMMgr.JoyStickMgr.InitMinimizeBtn();
 
                 if (!String.IsNullOrEmpty(AppSettings.MinimizeJoyName) && AppSettings.MinimizeBtnNum > -1)
                 {
@@ -1486,6 +1487,8 @@ namespace WelmeDor.Panels.Settings
                 {
                     chkMinimizeBtnEnabled.IsChecked = false;
                 }
+                // After the Enabled box, so the joystick manager reads the new flag.
+                SIMMgr.JoyStickMgr.InitMinimizeBtn();
             }
         }
 
