@@ -93,6 +93,7 @@ namespace WelmeDor.Panels.Settings
         /// </summary>
         private async void btnSaveSettings_Click(object sender, RoutedEventArgs e)
         {
+            if (comboDefaultChatterRegion.SelectedItem != null) { AppSettings.DefaultChatterRegion = (string)comboDefaultChatterRegion.SelectedItem; }
             AppSettings.SaveSettings();
             lblSaveSuccess.Content = "Save Succeeded";
             lblSaveSuccess.Visibility = Visibility.Visible;
@@ -535,6 +536,7 @@ namespace WelmeDor.Panels.Settings
             if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 lblChatterFolder.Content = dialog.SelectedPath;
+                AppSettings.ChatterFolderName = dialog.SelectedPath;
                 // Regions must be rebuilt from the new folder before the combo is pointed at them.
                 // Reversing the two lines would show the old list.
                 AppSettings.PopulateChatterRegions();
@@ -548,6 +550,7 @@ namespace WelmeDor.Panels.Settings
         private void btnClearATCChatterFolder_Click(object sender, RoutedEventArgs e)
         {
             lblChatterFolder.Content = "";
+            AppSettings.ChatterFolderName = "";
         }
 
         private void btnTestRadioSwapTone_Click(object sender, RoutedEventArgs e)
@@ -568,10 +571,11 @@ namespace WelmeDor.Panels.Settings
         private void btnConversationTextFilePathClear_Click(object sender, RoutedEventArgs e)
         {
             lblConversationTextFilePath.Content = "";
+            AppSettings.ConversationTextFileName = "";
         }
 
         /// <summary>
-        /// Picks the path for the conversation text log. Only the label changes here.
+        /// Picks the path for the conversation text log.
         /// </summary>
         private void btnConversationTextFilePath_Click(object sender, RoutedEventArgs e)
         {
@@ -588,6 +592,7 @@ namespace WelmeDor.Panels.Settings
             if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 lblConversationTextFilePath.Content = dialog.FileName;
+                AppSettings.ConversationTextFileName = dialog.FileName;
             }
             dialog.Dispose();
         }
@@ -612,6 +617,11 @@ namespace WelmeDor.Panels.Settings
             LoadMinimizeJoystickSettings();
             LoadCopilotSpeakHotKeySettings();
             LoadCopilotSpeakJoystickSettings();
+            lblChatterFolder.Content = AppSettings.ChatterFolderName;
+            lblConversationTextFilePath.Content = AppSettings.ConversationTextFileName;
+            AppSettings.PopulateChatterRegions();
+            comboDefaultChatterRegion.ItemsSource = AppSettings.DefaultChatterRegionSource;
+            comboDefaultChatterRegion.SelectedItem = AppSettings.DefaultChatterRegion;
         }
 
         /// <summary>
@@ -715,7 +725,6 @@ namespace WelmeDor.Panels.Settings
                 AppSettings.PTTJoyGUID = btnJoySet.JoyInstanceGUID;
 
                 LoadPTTJoystickSettings();
-                SIMMgr.JoyStickMgr.InitPTTBtn();
 
                 // A binding counts as set only when it has a device name and a button number of 0
                 // or more; -1 means no button. The success message appears only in that case.
@@ -729,6 +738,8 @@ namespace WelmeDor.Panels.Settings
                 {
                     chkPTTBtnEnabled.IsChecked = false;
                 }
+                // After the Enabled box, so the joystick manager reads the new flag.
+                SIMMgr.JoyStickMgr.InitPTTBtn();
             }
         }
 
@@ -845,7 +856,6 @@ namespace WelmeDor.Panels.Settings
                 AppSettings.SIMConnectJoyGUID = btnJoySet.JoyInstanceGUID;
 
                 LoadSIMConnectJoystickSettings();
-                SIMMgr.JoyStickMgr.InitSIMConnectBtn();
 
                 if (!String.IsNullOrEmpty(AppSettings.SIMConnectJoyName) && AppSettings.SIMConnectBtnNum > -1)
                 {
@@ -857,6 +867,8 @@ namespace WelmeDor.Panels.Settings
                 {
                     chkSIMConnectBtnEnabled.IsChecked = false;
                 }
+                // After the Enabled box, so the joystick manager reads the new flag.
+                SIMMgr.JoyStickMgr.InitSIMConnectBtn();
             }
         }
 
@@ -1464,7 +1476,6 @@ namespace WelmeDor.Panels.Settings
                 AppSettings.MinimizeJoyGUID = btnJoySet.JoyInstanceGUID;
 
                 LoadMinimizeJoystickSettings();
-                SIMMgr.JoyStickMgr.InitMinimizeBtn();
 
                 if (!String.IsNullOrEmpty(AppSettings.MinimizeJoyName) && AppSettings.MinimizeBtnNum > -1)
                 {
@@ -1476,6 +1487,8 @@ namespace WelmeDor.Panels.Settings
                 {
                     chkMinimizeBtnEnabled.IsChecked = false;
                 }
+                // After the Enabled box, so the joystick manager reads the new flag.
+                SIMMgr.JoyStickMgr.InitMinimizeBtn();
             }
         }
 
