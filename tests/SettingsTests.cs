@@ -27,7 +27,7 @@ public class SettingsTests
         AppSettings.PTTBtnNum = 3;
         AppSettings.CopilotSpeakHotKeyEnabled = true;
         AppSettings.CopilotSpeakKeyCode = "F6";
-        AppSettings.XPlaneIPAddress = "192.168.1.20";
+        AppSettings.XPlaneIPAddress = "127.0.0.2";
         AppSettings.XPlaneUDPPort = 49010;
         AppSettings.HotKeysRequireFocus = false;
         AppSettings.ChatterFolderName = "/tmp/chatter";
@@ -65,7 +65,7 @@ public class SettingsTests
         Assert.Equal(3, AppSettings.PTTBtnNum);
         Assert.True(AppSettings.CopilotSpeakHotKeyEnabled);
         Assert.Equal("F6", AppSettings.CopilotSpeakKeyCode);
-        Assert.Equal("192.168.1.20", AppSettings.XPlaneIPAddress);
+        Assert.Equal("127.0.0.2", AppSettings.XPlaneIPAddress);
         Assert.Equal(49010, AppSettings.XPlaneUDPPort);
         Assert.False(AppSettings.HotKeysRequireFocus);
         Assert.Equal("/tmp/chatter", AppSettings.ChatterFolderName);
