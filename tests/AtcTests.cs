@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using P2ADataLinq;
 using P2ADataLinq.Data;
@@ -122,11 +123,18 @@ namespace WelmeDor.Tests
             DataMgr.ATCFltPlan.FileFltPlan();
 
             string clearance = Call(cs + " request IFR clearance");
-            // The read-out as the phraseology resources word it: destination, route, climb, departure frequency, code.
-            Assert.Contains("cleared to", clearance);
+            string spoken;
+            lock (atcSaid) spoken = atcSaid.Last().InitialPhrase;
+            // The read-out as the phraseology resources word it: destination, route, runway, climb, departure frequency, code.
+            Assert.Contains("cleared to KATD", clearance);
             Assert.Contains("as filed", clearance);
-            Assert.Contains("124.500", clearance);
+            Assert.Contains("expect departure runway " + ATCMgr.AssignedDepartureRunway.Name + ".", clearance);
+            Assert.Contains("maintain " + Helper.CreateAltitudeString(ATCMgr.AssignedAltitude, 0, true), clearance);
+            Assert.Contains("Departure 124.500", clearance);
             Assert.EndsWith(ATCMgr.AssignedSquawkCode + ". ", clearance);
+            Assert.Contains("cleared to kilo alpha tango delta", spoken, StringComparison.OrdinalIgnoreCase);
+            Assert.Contains("one two four point five", spoken);
+            Assert.EndsWith(ATCMgr.SpokenAssignedSquawkCode + ". ", spoken);
             Assert.Equal(FltPlanState.Delivered, DataMgr.ATCFltPlan.State);
             Assert.Equal(FlightState.FlightPlanDelivered, DataMgr.FltStateMgr.State);
         }
@@ -164,6 +172,40 @@ namespace WelmeDor.Tests
             Assert.Contains("altimeter", atis);
             Assert.Contains("three zero zero one", atis);
             Assert.Equal("UNKNOWN", ComChannelMgr.ActiveChannel.atisController.GetATIS(DataFixture.Apt("KXXX", 0, 0)));
+        }
+
+        [Fact]
+        public void WeatherFromTheSourceChoosesTheRunwayAndIsReadInWords()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "opus-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            AppSettings.OPUSWxFolder = folder;
+            DataMgr.WxMgr.CurrentWeatherSource = WeatherSource.OPUS;
+            AppSettings.UnitsOfMeasure = InternationalUnitValue.US;
+            var apt = DataMgr.GetAirport("KATC");
+            var ctlr = ComChannelMgr.ActiveChannel.controller;
+            string cs = CallSignMgr.SpokenCallSign;
+            DataMgr.CreateNewATCFltPlan();
+            DataMgr.ATCFltPlan.Type = FltPlanType.VFR;
+            foreach (var (wind, altimeter, runway, spokenRunway) in new[] { ("09016G27", "2987", "RW09", "zero nine"), ("27012", "3012", "RW27", "two seven") })
+            {
+                File.WriteAllText(Path.Combine(folder, "OpusAltimeter.txt"), $"KATC 211452Z {wind}KT 7SM -SHRA BKN028 OVC070 09/04 A{altimeter};");
+                // As on (re)connecting: the ATC state cleared (nothing assigned yet), the nearest airport's weather fetched.
+                ATCMgr.Clear();
+                DataMgr.WxMgr.GetWeatherAsync(apt.IcaoCode).Wait();
+
+                Assert.Contains("Taxi to runway", Call(cs + " request taxi"));
+                Assert.Equal(runway, ATCMgr.AssignedRunway.Name);
+                string atis = ComChannelMgr.ActiveChannel.atisController.GetATIS(apt);
+                Assert.Contains("Arriving runways " + spokenRunway + ",", atis);
+                Assert.Contains("two thousand eight hundred", atis);
+                Assert.Equal(Regex.Matches(atis, "<speak>").Count, Regex.Matches(atis, "</speak>").Count);
+
+                var exch = new SpeechExchange(ctlr.ATC, SpeechExchangeType.None, DataMgr.userAcft.CallSign, "", "");
+                ctlr.GetInformationResponse(ref exch, ctlr.ATC, "current_altimeter", "");
+                Assert.Contains("Altimeter " + altimeter.Insert(2, "."), exch.DisplayPhrase);
+            }
+            Assert.Equal("one three right", SpeechGenerator.SpokenRunwayFromRunwayName("RW13R"));
         }
 
         [Fact]

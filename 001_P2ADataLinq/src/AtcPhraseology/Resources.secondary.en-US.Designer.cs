@@ -48,7 +48,7 @@ namespace AtcPhraseology {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Climb and maintain.
+        ///   Looks up a localized string similar to maintain Climb.
         /// </summary>
         internal static string altClimbAndMaintain {
             get {
@@ -138,7 +138,7 @@ namespace AtcPhraseology {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to maintain.
+        ///   Looks up a localized string similar to maintain Alt.
         /// </summary>
         internal static string altMaintainAltitude {
             get {
@@ -192,7 +192,7 @@ namespace AtcPhraseology {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Cleared to advise ATC frequency.
+        ///   Looks up a localized string similar to ATCType Frequency.
         /// </summary>
         internal static string atcAdviseATCFreq {
             get {
@@ -201,7 +201,7 @@ namespace AtcPhraseology {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to I&apos;ll assign the appropriate frequency when you&apos;re cleared to ATC;.
+        ///   Looks up a localized string similar to contact ATCType on Frequency.
         /// </summary>
         internal static string atcAssignATC {
             get {
@@ -210,7 +210,7 @@ namespace AtcPhraseology {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to I&apos;ll assign the appropriate frequency when you&apos;re cleared to ATC;.
+        ///   Looks up a localized string similar to ATCType on Frequency.
         /// </summary>
         internal static string atcAssignATCReadback {
             get {
@@ -228,7 +228,7 @@ namespace AtcPhraseology {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to cleared to.
+        ///   Looks up a localized string similar to cleared to Airport.
         /// </summary>
         internal static string clrClearedTo {
             get {
@@ -237,7 +237,7 @@ namespace AtcPhraseology {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to climb via S.I.D.
+        ///   Looks up a localized string similar to climb via SID.
         /// </summary>
         internal static string clrClimbViaSID {
             get {
@@ -246,7 +246,7 @@ namespace AtcPhraseology {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to climb via the departure.
+        ///   Looks up a localized string similar to maintain Climb.
         /// </summary>
         internal static string clrClimbViaTheDeparture {
             get {
@@ -255,7 +255,7 @@ namespace AtcPhraseology {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to expect departure runway.
+        ///   Looks up a localized string similar to expect departure runway Rwy.
         /// </summary>
         internal static string clrExpectDepRunway {
             get {
@@ -264,7 +264,7 @@ namespace AtcPhraseology {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to expect higher after departure.
+        ///   Looks up a localized string similar to expect higher Time minutes after departure.
         /// </summary>
         internal static string clrExpectHigherAfterDeparture {
             get {
@@ -273,7 +273,7 @@ namespace AtcPhraseology {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to expect higher after takeoff.
+        ///   Looks up a localized string similar to expect higher Time minutes after takeoff.
         /// </summary>
         internal static string clrExpectHigherClearance {
             get {
@@ -309,7 +309,7 @@ namespace AtcPhraseology {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to fly S.I.D.
+        ///   Looks up a localized string similar to fly SID.
         /// </summary>
         internal static string clrFlySID {
             get {
@@ -354,7 +354,7 @@ namespace AtcPhraseology {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to then direct.
+        ///   Looks up a localized string similar to then direct Fix.
         /// </summary>
         internal static string clrThenDirectTo {
             get {
@@ -471,7 +471,7 @@ namespace AtcPhraseology {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to one hundred.
+        ///   Looks up a localized string similar to hundred.
         /// </summary>
         internal static string num100 {
             get {
@@ -480,7 +480,7 @@ namespace AtcPhraseology {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to one thousand.
+        ///   Looks up a localized string similar to thousand.
         /// </summary>
         internal static string num1000 {
             get {

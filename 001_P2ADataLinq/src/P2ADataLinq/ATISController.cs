@@ -405,6 +405,7 @@ namespace P2ADataLinq
                         srbATIS.Append("<prosody rate=\"-10%\"> QNH </prosody> " +
                                        SpeechGenerator.GenerateAltimeterPhonetic(metarATIS.QNH) +
                                        "<break time=\"200ms\" />");
+                    srbATIS.Append("</speak>");
                 }
                 else
                 {

@@ -495,9 +495,9 @@ namespace P2ADataLinq.Data
             {
                 return "";
             }
-            // Every 'R' is removed, in either case, before the digits are read. The runway name is
-            // then spoken one character at a time.
-            string New_Value = Input.Trim().Replace("R", "", StringComparison.OrdinalIgnoreCase);
+            // The "RW" prefix is removed before the digits are read. The runway name is then spoken
+            // one character at a time.
+            string New_Value = Input.Trim().Replace("RW", "", StringComparison.OrdinalIgnoreCase);
             StringBuilder strReturn = new StringBuilder();
 
             foreach (char c in New_Value)
@@ -546,11 +546,10 @@ namespace P2ADataLinq.Data
                         strReturn.Append(Strings.runwayNameRight);
                         break;
                 }
-
+                strReturn.Append(" ");
             }
-            // Words are appended with no spaces between them, so the Strings resources decide the
-            // spacing.
-            return strReturn.ToString();
+            // Each word is followed by a space, as in the altimeter read-out.
+            return strReturn.ToString().Trim();
         }
     }
 }

@@ -162,9 +162,12 @@ namespace P2ADataLinq.Data
 
         private static string AltitudeChange(int current, int target, int tolerance, string alt)
         {
+            // The maintain and climb phrases carry their altitude word ("Alt", "Climb"), as the clearance replaces it.
             if (Math.Abs(target - current) <= tolerance)
-                return PhraseologyResources.altMaintainAltitude + " " + alt;
-            return (target > current ? PhraseologyResources.altClimbAndMaintain : PhraseologyResources.altDescendAndMaintain) + " " + alt;
+                return PhraseologyResources.altMaintainAltitude.Replace("Alt", alt, StringComparison.OrdinalIgnoreCase);
+            if (target > current)
+                return "climb and " + PhraseologyResources.altClimbAndMaintain.Replace("Climb", alt, StringComparison.OrdinalIgnoreCase);
+            return PhraseologyResources.altDescendAndMaintain + " " + alt;
         }
 
         /// <summary>"climb and maintain", "descend and maintain" or "maintain" the target altitude, as spoken.</summary>

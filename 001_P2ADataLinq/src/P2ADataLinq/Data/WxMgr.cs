@@ -45,7 +45,7 @@ namespace P2ADataLinq.Data
             cache.Clear();
         }
 
-        /// <summary>The station's METAR from the current source, or null when it has none.</summary>
+        /// <summary>The station's METAR from the current source, or null when it has none; a METAR the source gives becomes the airport's CurrentWeather.</summary>
         public Task<METAR> GetWeatherAsync(string icaoCode)
         {
             return Task.Run(() =>
@@ -65,7 +65,12 @@ namespace P2ADataLinq.Data
                 lock (cache)
                 {
                     if (m != null)
+                    {
                         cache[icaoCode] = m;
+                        // The airport is held once from each database (its controllers' copy is the base one).
+                        foreach (var apt in new[] { DataMgr.GetAirport(icaoCode), DataMgr.GetBaseAirport(icaoCode) })
+                            if (apt != null) apt.CurrentWeather = m;
+                    }
                     else
                         cache.TryGetValue(icaoCode, out m);
                 }

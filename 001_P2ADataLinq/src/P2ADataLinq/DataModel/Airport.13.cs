@@ -9,12 +9,14 @@ namespace P2ADataLinq.DataModel
     {
         private METAR currentWeather;
 
-        /// <summary>The latest weather report; setting it also sets the surface wind.</summary>
+        /// <summary>The latest weather report; setting it also sets the surface wind, and a new report clears the cached runway choices.</summary>
         public METAR CurrentWeather
         {
             get => currentWeather;
             set
             {
+                if (value != null && value.FullString != currentWeather?.FullString)
+                    ClearRunwaySelections();
                 currentWeather = value;
                 if (value == null) return;
                 int.TryParse(value.WindDirStr, out int dir);

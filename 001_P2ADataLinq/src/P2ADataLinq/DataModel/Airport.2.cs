@@ -139,12 +139,13 @@ namespace P2ADataLinq.DataModel
 
             if (SortedRunways.Count > 0)
             {
-                // Open or Limited runways are preferred, with the longest first and then the
-                // nearest. If none qualify, the top sorted runway is used even though its state is
-                // neither.
+                // Open or Limited runways are preferred, Open (within the wind limits) first, then
+                // the longest and then the nearest. If none qualify, the top sorted runway is used
+                // even though its state is neither.
                 SelectedRwy = ((from WindRetSorted in SortedRunways.Where(R => R.RwyState == RunwayState.Open || R.RwyState == RunwayState.Limited).ToList()
                                 orderby Math.Round(DistFrom(RunwayDestination.Air, WindRetSorted), 0)
                                 orderby WindRetSorted.Length descending
+                                orderby WindRetSorted.RwyState
                                 select WindRetSorted).FirstOrDefault()) ?? SortedRunways.First();
                 RetVal = GetRunwaysByActiveDirection(SortedRunways, SelectedRwy);
                 return RetVal;

@@ -610,7 +610,7 @@ namespace P2ADataLinq.Speech
                 // we're on the ground and have an IFR clearance - copilot has readback
                 var se = new SpeechExchange((IATCController)ComChannel.ATC, SpeechExchangeType.None, DataMgr.userAcft.CallSign, DataMgr.userAcft.SpokenCallSign, "", true);
                 if (!string.IsNullOrEmpty(speechMgr.LastSayItPhrase) &&
-                    speechMgr.LastSayItPhrase.ToLower().Contains(SR.clrClearedTo.Replace("PSTEXT", "", StringComparison.OrdinalIgnoreCase)) &&
+                    speechMgr.LastSayItPhrase.ToLower().Contains(SR.clrClearedTo.Replace("Airport", "", StringComparison.OrdinalIgnoreCase)) &&
                     DataMgr.ATCFltPlan != null && DataMgr.ATCFltPlan.Type == P2AEnums.FltPlanType.IFR && speechMgr.LastSayItPhrase.ToLower().Contains(SR.clrAsFiled))
                 {
                     if (SoundMgr.PlaySpeechTone)
