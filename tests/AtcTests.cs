@@ -133,6 +133,7 @@ namespace WelmeDor.Tests
             Assert.Contains("Departure 124.500", clearance);
             Assert.EndsWith(ATCMgr.AssignedSquawkCode + ". ", clearance);
             Assert.Contains("cleared to kilo alpha tango delta", spoken, StringComparison.OrdinalIgnoreCase);
+            Assert.Contains("maintain " + SpeechGenerator.GenerateAltitudePhonetic(ATCMgr.AssignedAltitude, 0, limitRA: false) + " ", spoken);
             Assert.Contains("one two four point five", spoken);
             Assert.EndsWith(ATCMgr.SpokenAssignedSquawkCode + ". ", spoken);
             Assert.Equal(FltPlanState.Delivered, DataMgr.ATCFltPlan.State);

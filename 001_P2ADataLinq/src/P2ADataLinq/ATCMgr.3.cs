@@ -264,11 +264,11 @@ namespace P2ADataLinq
 
         public static string SpokenAssignedAltitude(int tTransAlt)
         {
-            // The assigned altitude takes precedence over the enroute descent altitude. When
-            // neither is set, the phrase is returned without an altitude.
-            if (AssignedAltitude > 0) return "cleared to " + SpeechGenerator.GenerateAltitudePhonetic(AssignedAltitude, tTransAlt, limitRA: false);
-            else if (EnrouteDescentAltitude > 0) return "cleared to " + SpeechGenerator.GenerateAltitudePhonetic(EnrouteDescentAltitude, tTransAlt, limitRA: false);
-            else return "cleared to ";
+            // The assigned altitude takes precedence over the enroute descent altitude; the callers
+            // word the phrase around it. When neither is set, no altitude is spoken.
+            if (AssignedAltitude > 0) return SpeechGenerator.GenerateAltitudePhonetic(AssignedAltitude, tTransAlt, limitRA: false);
+            else if (EnrouteDescentAltitude > 0) return SpeechGenerator.GenerateAltitudePhonetic(EnrouteDescentAltitude, tTransAlt, limitRA: false);
+            else return "";
         }
 
         /// <summary>  the user's target alt for vectored altitude assignment </summary>
