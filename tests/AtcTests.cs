@@ -187,9 +187,13 @@ namespace WelmeDor.Tests
             var ctlr = ComChannelMgr.ActiveChannel.controller;
             string cs = CallSignMgr.SpokenCallSign;
             DataMgr.CreateNewATCFltPlan();
-            DataMgr.ATCFltPlan.Type = FltPlanType.VFR;
-            foreach (var (wind, altimeter, runway, spokenRunway) in new[] { ("09016G27", "2987", "RW09", "zero nine"), ("27012", "3012", "RW27", "two seven") })
+            // IFR and VFR plans take their departure runway each by its own rule; both follow the wind,
+            // also from the ramp nearer the other runway's threshold.
+            xplane["sim/flightmodel/position/longitude"] = (float)(Lon + 0.005);
+            Until(() => DataMgr.userAcft.Position.Longitude > Lon + 0.004);
+            foreach (var (wind, altimeter, runway, spokenRunway, type) in new[] { ("09016G27", "2987", "RW09", "zero nine", FltPlanType.IFR), ("27012", "3012", "RW27", "two seven", FltPlanType.VFR) })
             {
+                DataMgr.ATCFltPlan.Type = type;
                 File.WriteAllText(Path.Combine(folder, "OpusAltimeter.txt"), $"KATC 211452Z {wind}KT 7SM -SHRA BKN028 OVC070 09/04 A{altimeter};");
                 // As on (re)connecting: the ATC state cleared (nothing assigned yet), the nearest airport's weather fetched.
                 ATCMgr.Clear();

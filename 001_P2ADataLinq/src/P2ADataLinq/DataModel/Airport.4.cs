@@ -312,9 +312,9 @@ namespace P2ADataLinq.DataModel
                                 Rwys = ComputeTakeoffRunways();
                             }
 
-                            // Nearest qualifying runway to the aircraft; null if none is longer
-                            // than the profile minimum.
-                            runway = Rwys.Where(r => r.DistAvailTO > MinRunwayLenght).OrderBy(x => x.Position.DistanceTo(DataMgr.userAcft.Position)).FirstOrDefault();
+                            // Nearest qualifying runway to the aircraft, those within the wind
+                            // limits (Open) first; null if none is longer than the profile minimum.
+                            runway = Rwys.Where(r => r.DistAvailTO > MinRunwayLenght).OrderBy(x => x.RwyState).ThenBy(x => x.Position.DistanceTo(DataMgr.userAcft.Position)).FirstOrDefault();
                         }
                         else
                         {
