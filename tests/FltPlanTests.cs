@@ -39,6 +39,15 @@ namespace WelmeDor.Tests
             data.Add(true, Seg(awy, "ALPHA", f1, "BRAVO", f2));
             data.Add(true, Seg(awy, "BRAVO", f2, "CHAPS", f3));
             data.Add(true, Seg(awy, "CHAPS", f3, "DELLA", f4));
+            // Issue 16: V455 TOLIX-MERDY-PUCAN (victor) and J82 KIDRO-PUCAN-SORVA (jet) between KVQA and KVQB.
+            AddApt(2003, "KVQA", 36.0, -97.0);
+            AddApt(2004, "KVQB", 38.5, -97.0);
+            long tolix = Fix("TOLIX", 36.5, -97.0), merdy = Fix("MERDY", 37.0, -97.0), pucan = Fix("PUCAN", 37.5, -97.0), kidro = Fix("KIDRO", 37.3, -97.5), sorva = Fix("SORVA", 38.0, -97.0);
+            long v455 = data.Add(true, new Airway { Identifier = "V455" }), j82 = data.Add(true, new Airway { Identifier = "J82" });
+            data.Add(true, Seg(v455, "TOLIX", tolix, "MERDY", merdy, AirwayType.Victor));
+            data.Add(true, Seg(v455, "MERDY", merdy, "PUCAN", pucan, AirwayType.Victor));
+            data.Add(true, Seg(j82, "KIDRO", kidro, "PUCAN", pucan, AirwayType.Jet));
+            data.Add(true, Seg(j82, "PUCAN", pucan, "SORVA", sorva, AirwayType.Jet));
             DataMgr.LoadAirports();
             DataMgr.LoadAirways().Wait();
         }
@@ -56,8 +65,8 @@ namespace WelmeDor.Tests
         private long Fix(string ident, double lat, double lon) =>
             data.Add(true, new NavFix { Identifier = ident, PositionLatitude = lat, PositionLongitude = lon, CountryCode = "US" });
 
-        private static AirwaySegment Seg(long awy, string from, long fromId, string to, long toId) =>
-            new AirwaySegment { AirwayId = awy, Fix1Identifier = from, Fix2Identifier = to, NavFix1Id = fromId, NavFix2Id = toId, Type = AirwayType.Both, Direction = AirwaySegmentDirection.Any };
+        private static AirwaySegment Seg(long awy, string from, long fromId, string to, long toId, AirwayType type = AirwayType.Both) =>
+            new AirwaySegment { AirwayId = awy, Fix1Identifier = from, Fix2Identifier = to, NavFix1Id = fromId, NavFix2Id = toId, Type = type, Direction = AirwaySegmentDirection.Any };
 
         private static FltPlan NewPlan()
         {
@@ -117,6 +126,34 @@ namespace WelmeDor.Tests
             Assert.Equal(41000, fp.CruiseAltitude);
             fp.DepartureAirport = null;
             Assert.False(fp.Validate());
+        }
+
+        private static FltPlan VQPlan()
+        {
+            var fp = new FltPlan { Type = FltPlanType.IFR, Name = "VQ", DepartureAirport = DataMgr.GetAirport("KVQA"), DestinationAirport = DataMgr.GetAirport("KVQB"), CruiseAltitude = 9000, PlanGS = 180, DescentRate = 1000 };
+            fp.AddWpt(new Wpt(DataMgr.GetNavFix("TOLIX")), AirwayType.Direct);
+            return fp;
+        }
+
+        [Fact]
+        public void AddsAirwayLegsToTheLastFixBackwardsAndAcrossAirways()
+        {
+            var fp = VQPlan();   // to V455's last fix, then on along J82 to its last fix
+            fp.AddAirway(DataMgr.GetNavFix("TOLIX"), DataMgr.GetNavFix("PUCAN"), DataMgr.GetAirway("V455"));
+            fp.AddAirway(DataMgr.GetNavFix("PUCAN"), DataMgr.GetNavFix("SORVA"), DataMgr.GetAirway("J82"));
+            Assert.True(fp.Validate(), fp.ValidityMessage);
+            Assert.Equal(new[] { "TOLIX", "MERDY", "PUCAN", "SORVA" }, Idents(fp.Route.Wpts));
+            Assert.Equal(new[] { "V455", "V455", "J82" }, fp.Route.Wpts.Skip(1).Select(w => w.Via).ToArray());
+
+            var back = new FltPlan { Type = FltPlanType.IFR, DepartureAirport = DataMgr.GetAirport("KVQB"), DestinationAirport = DataMgr.GetAirport("KVQA"), CruiseAltitude = 8000 };
+            back.AddWpt(new Wpt(DataMgr.GetNavFix("SORVA")), AirwayType.Direct);   // against the segment order, from each airway's last fix
+            back.AddAirway(DataMgr.GetNavFix("SORVA"), DataMgr.GetNavFix("PUCAN"), DataMgr.GetAirway("J82"));
+            back.AddAirway(DataMgr.GetNavFix("PUCAN"), DataMgr.GetNavFix("TOLIX"), DataMgr.GetAirway("V455"));
+            Assert.Equal(new[] { "SORVA", "PUCAN", "MERDY", "TOLIX" }, Idents(back.Route.Wpts));
+
+            var text = new FltPlan();
+            Assert.True(text.ImportSimBriefFltPlan("KVQA TOLIX V455 PUCAN J82 SORVA KVQB"));
+            Assert.Equal(new[] { "TOLIX", "MERDY", "PUCAN", "SORVA" }, Idents(text.Route.Wpts));
         }
 
         [Fact]

@@ -122,30 +122,33 @@ namespace P2ADataLinq.Data
             // Fixes are matched by FixId first. If either one is not found, both indices are
             // looked up again by FixIata, so the two ends always come from the same kind of
             // identifier.
-            FromIdx = segments.FindIndex(p => p.FixIdent == FromNavFix.FixId);
-            ToIdx = segments.FindIndex(p => p.FixIdent == ToNavFix.FixId);
+            // The indices are fix places along the airway: fix i starts segment i, and the last
+            // segment's end fix is fix segments.Count.
+            List<string> fixIdents = segments.Select(p => p.FixIdent).Concat(segments.Skip(segments.Count - 1).Select(p => p.Fix2Identifier)).ToList();
+            FromIdx = fixIdents.IndexOf(FromNavFix.FixId);
+            ToIdx = fixIdents.IndexOf(ToNavFix.FixId);
 
-            if (FromIdx < 0 || ToIdx < 0 || FromIdx > segments.Count - 1 || ToIdx > segments.Count - 1)
+            if (FromIdx < 0 || ToIdx < 0 || FromIdx > segments.Count || ToIdx > segments.Count)
             {
-                FromIdx = segments.FindIndex(p => p.FixIdent == FromNavFix.FixIata);
-                ToIdx = segments.FindIndex(p => p.FixIdent == ToNavFix.FixIata);
+                FromIdx = fixIdents.IndexOf(FromNavFix.FixIata);
+                ToIdx = fixIdents.IndexOf(ToNavFix.FixIata);
             }
 
             // If a fix is not on the airway, the result is an empty list, not null. Callers can
             // tell a null argument, which returns null, from no match, which returns an empty
             // list.
-            if (FromIdx < 0 || ToIdx < 0 || FromIdx > segments.Count - 1 || ToIdx > segments.Count - 1)
+            if (FromIdx < 0 || ToIdx < 0 || FromIdx > segments.Count || ToIdx > segments.Count)
             {
                 return lst;
             }
 
             if (ToIdx > FromIdx)
             {
-                if (ToIdx < segments.Count)
+                if (ToIdx <= segments.Count)
                 {
-                    // Both ends are included. For example, FromIdx 2 and ToIdx 5 add segments 2,
-                    // 3, 4 and 5 in airway order.
-                    for (int i = FromIdx; i <= ToIdx; i++)
+                    // The segments from fix FromIdx to fix ToIdx. For example, FromIdx 2 and
+                    // ToIdx 5 add segments 2, 3 and 4 in airway order.
+                    for (int i = FromIdx; i < ToIdx; i++)
                     {
                         // This sets Direction on the same segment objects that the airway's
                         // Segments list holds, so the last call to this method decides what every
@@ -166,7 +169,8 @@ namespace P2ADataLinq.Data
             }
             else
             {
-                for (int i = FromIdx - 1; i > ToIdx; i--)
+                // Against the airway order: FromIdx 5 and ToIdx 2 add segments 4, 3 and 2.
+                for (int i = FromIdx - 1; i >= ToIdx; i--)
                 {
                     segments[i].Direction = AirwaySegmentDirection.Backward;
                     lst.Add(segments[i]);

@@ -303,10 +303,6 @@ namespace P2ADataLinq.Data.FltPlan
                         break;
                 }
 
-                // The segment list can run one fix past the requested end; the route stops there.
-                int endIndex = finalWpts.FindIndex(w => w.Identifier == ToNavFix.Identifier);
-                if (endIndex >= 0) finalWpts.RemoveRange(endIndex + 1, finalWpts.Count - endIndex - 1);
-
                 var insertIndex = 0;
                 if (Route.Wpts.Count > 0 && finalWpts.Count > 0)
                     // Find the wpt index after this wpt.
