@@ -149,6 +149,7 @@ namespace WelmeDor.Tests
             Assert.Equal(2, DataMgr.GetTaxiPaths("KTXW").Count);
 
             Assert.Equal("A12", DataMgr.GetAirport("KTXW").FindGate("Gate A12").Name);
+            Assert.Equal("A12", DataMgr.GetAirport("KTXW").FindGate("GATE A12")?.Name);   // the upper-case marker
             Assert.Null(DataMgr.GetAirport("KTXW").FindGate("Gate Z99"));
         }
 

@@ -48,7 +48,7 @@ namespace P2ADataLinq.DataModel {
             if (GateName.Contains("GATE ")) {
                 // The text after the "GATE " marker is used as the name directly, without the
                 // spoken-gate conversion applied in the other branches.
-                var genericGateName = GateName.Substring(GateName.IndexOf("GATE ") + 6).Trim();
+                var genericGateName = GateName.Substring(GateName.IndexOf("GATE ") + "GATE ".Length).Trim();
                 var ramp = SpeechGenerator.SpokenNumberToInteger(genericGateName.Trim());
 
                 // Only heavy, medium and small gate types are matched by number here. Ramps are
