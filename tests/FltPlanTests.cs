@@ -40,7 +40,7 @@ namespace WelmeDor.Tests
             data.Add(true, Seg(awy, "BRAVO", f2, "CHAPS", f3));
             data.Add(true, Seg(awy, "CHAPS", f3, "DELLA", f4));
             // Issue 16: V455 TOLIX-MERDY-PUCAN (victor) and J82 KIDRO-PUCAN-SORVA (jet) between KVQA and KVQB.
-            AddApt(2003, "KVQA", 36.0, -97.0);
+            data.Add(false, DataFixture.Rwy(AddApt(2003, "KVQA", 36.0, -97.0), "KVQA", "36", 360, 35.99, -97.0));
             AddApt(2004, "KVQB", 38.5, -97.0);
             long tolix = Fix("TOLIX", 36.5, -97.0), merdy = Fix("MERDY", 37.0, -97.0), pucan = Fix("PUCAN", 37.5, -97.0), kidro = Fix("KIDRO", 37.3, -97.5), sorva = Fix("SORVA", 38.0, -97.0);
             long v455 = data.Add(true, new Airway { Identifier = "V455" }), j82 = data.Add(true, new Airway { Identifier = "J82" });
@@ -154,6 +154,46 @@ namespace WelmeDor.Tests
             var text = new FltPlan();
             Assert.True(text.ImportSimBriefFltPlan("KVQA TOLIX V455 PUCAN J82 SORVA KVQB"));
             Assert.Equal(new[] { "TOLIX", "MERDY", "PUCAN", "SORVA" }, Idents(text.Route.Wpts));
+        }
+
+        [Fact]
+        public void ExportsAnAirwayRouteAndReadsItBack()
+        {
+            var fp = VQPlan();
+            fp.AddAirway(DataMgr.GetNavFix("TOLIX"), DataMgr.GetNavFix("PUCAN"), DataMgr.GetAirway("V455"));
+            fp.AddAirway(DataMgr.GetNavFix("PUCAN"), DataMgr.GetNavFix("SORVA"), DataMgr.GetAirway("J82"));
+            fp.DepartureAirport.SetIFRDepartureRunway("36");
+            Assert.True(fp.Validate(), fp.ValidityMessage);
+            var route = new[] { "TOLIX", "MERDY", "PUCAN", "SORVA" };
+
+            fp.ExportToMSFSFile(TempFile("vq.pln"));
+            var msfs = new FltPlan();
+            msfs.ImportFromMSFSFile(TempFile("vq.pln"));
+            Assert.Equal(new[] { "KVQA", "KVQB" }, new[] { msfs.DepartureAirportICAO, msfs.DestinationAirportICAO });
+            Assert.Equal(route, Idents(msfs.Route.Wpts));
+            AppSettings.ExportProcedures = false;   // only the route's own points, with their airways
+            try { fp.ExportToMSFSFile(TempFile("vqplain.pln")); } finally { AppSettings.ExportProcedures = true; }
+            msfs.ImportFromMSFSFile(TempFile("vqplain.pln"));
+            Assert.Equal(route, Idents(msfs.Route.Wpts));
+
+            fp.ExportToP3DFile(TempFile("vqp3d.pln"));   // sectioned key=value text: no importer of the library reads it, so its lines are checked
+            var p3d = File.ReadAllLines(TempFile("vqp3d.pln"), System.Text.Encoding.GetEncoding("ISO-8859-1"));
+            Assert.Contains("DEP_LLA=N36° 0' 0.00\",W97° 0' 0.00\",+100", p3d);
+            Assert.Contains("DEP_RUNWAY=36", p3d);
+            var points = p3d.Select(l => System.Text.RegularExpressions.Regex.Match(l, @"^(\d+)=(\w+),")).Where(m => m.Success).ToArray();
+            Assert.Equal(new[] { "KVQA" }.Concat(route).Concat(new[] { "KVQB" }), points.Select(m => m.Groups[2].Value));
+            Assert.Equal(Enumerable.Range(1, 6).Select(i => i.ToString()), points.Select(m => m.Groups[1].Value));
+
+            fp.ExportToXPlane11FMSFile(TempFile("vq.fms"));
+            var xp = new FltPlan();
+            xp.ImportFromXPlaneFMSFile(TempFile("vq.fms"));
+            Assert.Equal(route, Idents(xp.Route.Wpts));
+            Assert.Empty(xp.ImportErrorMsgs);
+
+            fp.ExportToTextString(TempFile("vq.txt"));
+            var text = new FltPlan();
+            Assert.True(text.ImportSimBriefFltPlan(File.ReadAllText(TempFile("vq.txt")).Trim()));
+            Assert.Equal(route, Idents(text.Route.Wpts));
         }
 
         [Fact]

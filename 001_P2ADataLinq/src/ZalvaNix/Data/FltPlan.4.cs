@@ -87,15 +87,15 @@ namespace P2ADataLinq.Data.FltPlan
             // The departure runway number is written with its leading zeros removed, for example
             // "09" becomes "9". The designator line follows only when the runway has one, such as
             // L, R or C.
-            sb.AppendLine("      <ICAORegion>" + DepartureAirport.ActiveDepartureRunway(Type).RwyNumber.TrimStart('0') + "</ICAORegion>" );
+            sb.AppendLine("      <RunwayNumberFP>" + DepartureAirport.ActiveDepartureRunway(Type).RwyNumber.TrimStart('0') + "</RunwayNumberFP>" );
             // ActiveDepartureRunway is called again for each use and is not null-checked here, so
             // the departure airport must have an active runway for this plan type.
             if (!String.IsNullOrEmpty(DepartureAirport.ActiveDepartureRunway(Type).RwyDesignator))
             {
-                sb.AppendLine("      <ICAOAirport>" + DepartureAirport.ActiveDepartureRunway(Type).RwyDesignator + "</ICAOAirport>");
+                sb.AppendLine("      <RunwayDesignatorFP>" + DepartureAirport.ActiveDepartureRunway(Type).RwyDesignator + "</RunwayDesignatorFP>");
             }
             sb.AppendLine("    <ICAO>");
-            sb.AppendLine("      <ICAOAirport>" + DepartureAirportICAO + "</ICAOAirport>");
+            sb.AppendLine("      <ICAOIdent>" + DepartureAirportICAO + "</ICAOIdent>");
             sb.AppendLine("    </ICAO>");
             sb.AppendLine("  </ATCWaypoint>");
 
@@ -106,12 +106,12 @@ namespace P2ADataLinq.Data.FltPlan
                 // branch below.
                 foreach (var waypoint in route.Wpts.Where(w => w.Standard))
                 {
-                    // Hyphen, "T" and "+" characters are stripped from the id attribute. Every "T"
-                    // is removed, not just a prefix, so for example "T-ABC" becomes "ABC".
-                    sb.AppendLine("  <ATCWaypoint id=\"" + waypoint.Identifier.Replace("-", "").Replace("T","").Replace("+", "") + "\">");
+                    // Hyphen and "+" characters are stripped from the id attribute, so for example
+                    // "T-ABC" becomes "TABC".
+                    sb.AppendLine("  <ATCWaypoint id=\"" + waypoint.Identifier.Replace("-", "").Replace("+", "") + "\">");
                     // All of these waypoint kinds are written as Intersection. Terminal NDBs map
                     // to NDB, and anything else is written under its own enum name.
-                    if (new[] { WptType.Named, WptType.UnNamed, WptType.Unknown, WptType.ArcAnchor, WptType.Waypoint, WptType.TERPLeg, WptType.Terminal_Waypoint}.Contains(waypoint.Type))
+                    if (new[] { WptType.Named, WptType.UnNamed, WptType.Unknown, WptType.ArcAnchor, WptType.Waypoint, WptType.TERPLeg, WptType.Terminal_Waypoint, WptType.NavFix }.Contains(waypoint.Type))
                     {
                         sb.AppendLine("    <ATCWaypointType>Intersection</ATCWaypointType>");
                     }
@@ -145,22 +145,23 @@ namespace P2ADataLinq.Data.FltPlan
 
                     if (!string.IsNullOrEmpty(waypoint.Via))
                     {
-                        // Via is written as an ICAO element only when it is not in the aircraft
+                        // Via is written as the ATCAirway element only when it is not in the aircraft
                         // collection and is shorter than 6 characters.
                         if (!aircraft.Contains(waypoint.Via))
                         {
                             if (waypoint.Via.Length < 6)
                             {
-                                sb.AppendLine("    <ICAO>" + waypoint.Via + "</ICAO>");
+                                sb.AppendLine("    <ATCAirway>" + waypoint.Via + "</ATCAirway>");
                             }
                         }
                     }
 
                     // Trim runs after the character stripping, so stray spaces left around the
                     // identifier are removed as well.
-                    var cleanedName = waypoint.Identifier.Replace("-", "").Replace("T", "").Replace("+", "").Trim();
+                    var cleanedName = waypoint.Identifier.Replace("-", "").Replace("+", "").Trim();
                     sb.AppendLine("    <ICAO>");
-                    sb.AppendLine("      <ICAOAirport>" + cleanedName + "</ICAOAirport>");
+                    sb.AppendLine("      <ICAORegion>" + waypoint.CountryCode + "</ICAORegion>");
+                    sb.AppendLine("      <ICAOIdent>" + cleanedName + "</ICAOIdent>");
                     sb.AppendLine("    </ICAO>");
                     sb.AppendLine("  </ATCWaypoint>");
                 }
@@ -184,7 +185,7 @@ namespace P2ADataLinq.Data.FltPlan
                             // and is left out. Only points reached by a leg are exported.
                             if (wpt.PreviousWaypoint != null)
                             {
-                                sb.AppendLine("  <ATCWaypoint id=\"" + wpt.Identifier.Replace("-", "").Replace("T", "").Replace("+", "") + "\">");
+                                sb.AppendLine("  <ATCWaypoint id=\"" + wpt.Identifier.Replace("-", "").Replace("+", "") + "\">");
                                 if (wpt.Type == WptType.TERPLeg)
                                 {
                                     // For TERP legs the written type comes from the leg's
@@ -229,14 +230,14 @@ namespace P2ADataLinq.Data.FltPlan
                                 sb.AppendLine("    <DepartureFP>" + ActiveSID.Name + "</DepartureFP>");
                                 // The SID runway is written with the same leading-zero trimming as
                                 // the departure runway.
-                                sb.AppendLine("      <ICAORegion>" + ActiveSID.ActiveRunway.RwyNumber.TrimStart('0') + "</ICAORegion>");
+                                sb.AppendLine("      <RunwayNumberFP>" + ActiveSID.ActiveRunway.RwyNumber.TrimStart('0') + "</RunwayNumberFP>");
                                 if (!String.IsNullOrEmpty(ActiveSID.ActiveRunway.RwyDesignator))
                                 {
-                                    sb.AppendLine("      <ICAOAirport>" + ActiveSID.ActiveRunway.RwyDesignator + "</ICAOAirport>");
+                                    sb.AppendLine("      <RunwayDesignatorFP>" + ActiveSID.ActiveRunway.RwyDesignator + "</RunwayDesignatorFP>");
                                 }
                                 sb.AppendLine("    <ICAO>");
                                 sb.AppendLine("      <ICAORegion>" + DepartureAirport.CountryCode + "</ICAORegion>");
-                                sb.AppendLine("      <ICAOAirport>" + wpt.Identifier + "</ICAOAirport>");
+                                sb.AppendLine("      <ICAOIdent>" + wpt.Identifier + "</ICAOIdent>");
                                 sb.AppendLine("    </ICAO>");
                                 sb.AppendLine("  </ATCWaypoint>");
                             }
@@ -248,7 +249,7 @@ namespace P2ADataLinq.Data.FltPlan
 
                 foreach (var waypoint in route.Wpts)
                 {
-                    sb.AppendLine("  <ATCWaypoint id=\"" + waypoint.Identifier.Replace("-", "").Replace("T", "").Replace("+", "") + "\">");
+                    sb.AppendLine("  <ATCWaypoint id=\"" + waypoint.Identifier.Replace("-", "").Replace("+", "") + "\">");
                     if (waypoint.Type == WptType.VOR)
                     {
                         sb.AppendLine("    <ATCWaypointType>VOR</ATCWaypointType>");
@@ -264,7 +265,7 @@ namespace P2ADataLinq.Data.FltPlan
                     sb.AppendLine("    <WorldPosition>" + Geo.DecLatToDeg((double)waypoint.Position.Latitude, true, true) + ", " + Geo.DecLonToDeg((double)waypoint.Position.Longitude, true, true)  + ", " + Helper.CreateExportAltitudeString((int)(waypoint.TargetAltitude), decimalPlaces: 0, trimTo: true) + "</WorldPosition>");
                     sb.AppendLine("    <ICAO>");
                     sb.AppendLine("      <ICAORegion>" + waypoint.CountryCode + "</ICAORegion>");
-                    sb.AppendLine("      <ICAOAirport>" + waypoint.Identifier + "</ICAOAirport>");
+                    sb.AppendLine("      <ICAOIdent>" + waypoint.Identifier + "</ICAOIdent>");
                     sb.AppendLine("    </ICAO>");
                     sb.AppendLine("  </ATCWaypoint>");
                 }
@@ -284,7 +285,7 @@ namespace P2ADataLinq.Data.FltPlan
                             // is not exported.
                             if (wpt.PreviousWaypoint != null)
                             {
-                                sb.AppendLine("  <ATCWaypoint id=\"" + wpt.Identifier.Replace("-", "").Replace("T", "").Replace("+", "") + "\">");
+                                sb.AppendLine("  <ATCWaypoint id=\"" + wpt.Identifier.Replace("-", "").Replace("+", "") + "\">");
                                 if (wpt.Type == WptType.TERPLeg)
                                 {
                                     var leg = (TERPLeg)wpt.Tag;
@@ -323,14 +324,14 @@ namespace P2ADataLinq.Data.FltPlan
 
                                 sb.AppendLine("    <WorldPosition>" + Geo.DecLatToDeg((double)wpt.Position.Latitude, true, true) + ", " + Geo.DecLonToDeg((double)wpt.Position.Longitude, true, true) + ", " + Helper.CreateExportAltitudeString((int)(wpt.TargetAltitude), decimalPlaces: 0, trimTo: true) + "</WorldPosition>");
                                 sb.AppendLine("    <ArrivalFP>" + ActiveSTAR.Name + "</ArrivalFP>");
-                                sb.AppendLine("      <ICAORegion>" + ActiveSTAR.ActiveRunway.RwyNumber.TrimStart('0') + "</ICAORegion>");
+                                sb.AppendLine("      <RunwayNumberFP>" + ActiveSTAR.ActiveRunway.RwyNumber.TrimStart('0') + "</RunwayNumberFP>");
                                 if (!String.IsNullOrEmpty(ActiveSTAR.ActiveRunway.RwyDesignator))
                                 {
-                                    sb.AppendLine("      <ICAOAirport>" + ActiveSTAR.ActiveRunway.RwyDesignator + "</ICAOAirport>");
+                                    sb.AppendLine("      <RunwayDesignatorFP>" + ActiveSTAR.ActiveRunway.RwyDesignator + "</RunwayDesignatorFP>");
                                 }
                                 sb.AppendLine("    <ICAO>");
                                 sb.AppendLine("      <ICAORegion>" + DestinationAirport.CountryCode + "</ICAORegion>");
-                                sb.AppendLine("      <ICAOAirport>" + wpt.Identifier + "</ICAOAirport>");
+                                sb.AppendLine("      <ICAOIdent>" + wpt.Identifier + "</ICAOIdent>");
                                 sb.AppendLine("    </ICAO>");
                                 sb.AppendLine("  </ATCWaypoint>");
                             }
@@ -351,16 +352,13 @@ namespace P2ADataLinq.Data.FltPlan
                     {
                         if (!string.IsNullOrEmpty(ActiveApproach.Suffix))
                         {
-                            sb.AppendLine("      <ICAORegion>" + ActiveApproach.Suffix + "</ICAORegion>");
+                            sb.AppendLine("      <SuffixFP>" + ActiveApproach.Suffix + "</SuffixFP>");
                         }
-                        sb.AppendLine("      <ICAOAirport>" + ActiveApproach.TypeStr + "</ICAOAirport>");
-                        // Trim('0') strips zeros from both ends of the runway number, unlike the
-                        // TrimStart used for the other runway numbers. For example "10" becomes
-                        // "1".
-                        sb.AppendLine("      <ICAORegion>" + ActiveApproach.Runway.RwyNumber.Trim('0') + "</ICAORegion>");
+                        sb.AppendLine("      <ApproachTypeFP>" + ActiveApproach.TypeStr + "</ApproachTypeFP>");
+                        sb.AppendLine("      <RunwayNumberFP>" + ActiveApproach.Runway.RwyNumber.TrimStart('0') + "</RunwayNumberFP>");
                         if (!string.IsNullOrEmpty(ActiveApproach.Runway.RwyDesignator))
                         {
-                            sb.AppendLine("      <ICAOAirport>" + ActiveApproach.Runway.RwyDesignator + "</ICAOAirport>");
+                            sb.AppendLine("      <RunwayDesignatorFP>" + ActiveApproach.Runway.RwyDesignator + "</RunwayDesignatorFP>");
                         }
                     }
                     else
@@ -369,10 +367,10 @@ namespace P2ADataLinq.Data.FltPlan
                         // written at all.
                         if (DestinationAirport.ActiveArrivalRunway(Type) != null)
                         {
-                            sb.AppendLine("      <ICAORegion>" + DestinationAirport.ActiveArrivalRunway(Type).RwyNumber.TrimStart('0') + "</ICAORegion>");
+                            sb.AppendLine("      <RunwayNumberFP>" + DestinationAirport.ActiveArrivalRunway(Type).RwyNumber.TrimStart('0') + "</RunwayNumberFP>");
                             if (!String.IsNullOrEmpty(DestinationAirport.ActiveArrivalRunway(Type).RwyDesignator))
                             {
-                                sb.AppendLine("      <ICAOAirport>" + DestinationAirport.ActiveArrivalRunway(Type).RwyDesignator + "</ICAOAirport>");
+                                sb.AppendLine("      <RunwayDesignatorFP>" + DestinationAirport.ActiveArrivalRunway(Type).RwyDesignator + "</RunwayDesignatorFP>");
                             }
                         }
                     }
@@ -381,15 +379,15 @@ namespace P2ADataLinq.Data.FltPlan
                 {
                     if (DestinationAirport.ActiveArrivalRunway(Type) != null)
                     {
-                        sb.AppendLine("      <ICAORegion>" + DestinationAirport.ActiveArrivalRunway(Type).RwyNumber.TrimStart('0') + "</ICAORegion>");
+                        sb.AppendLine("      <RunwayNumberFP>" + DestinationAirport.ActiveArrivalRunway(Type).RwyNumber.TrimStart('0') + "</RunwayNumberFP>");
                         if (!String.IsNullOrEmpty(DestinationAirport.ActiveArrivalRunway(Type).RwyDesignator))
                         {
-                            sb.AppendLine("      <ICAOAirport>" + DestinationAirport.ActiveArrivalRunway(Type).RwyDesignator + "</ICAOAirport>");
+                            sb.AppendLine("      <RunwayDesignatorFP>" + DestinationAirport.ActiveArrivalRunway(Type).RwyDesignator + "</RunwayDesignatorFP>");
                         }
                     }
                 }
                 sb.AppendLine("    <ICAO>");
-                sb.AppendLine("      <ICAOAirport>" + DestinationAirport.IcaoCode + "</ICAOAirport>");
+                sb.AppendLine("      <ICAOIdent>" + DestinationAirport.IcaoCode + "</ICAOIdent>");
                 sb.AppendLine("    </ICAO>");
                 sb.AppendLine("  </ATCWaypoint>");
 
@@ -408,9 +406,7 @@ namespace P2ADataLinq.Data.FltPlan
                 sw.Close();
             }
             
-            // The spoken message adds ".PLN" to the file name that was passed in, so a path that
-            // already ends in .pln is announced with the extension twice.
-            Speech.SpeechExchangeMgr.PublishPhrase("Exported MSFS PLN File to " + Path.GetFileName(FilePath) + ".PLN", "", Speech.SpeechExchangeEventType.PublishInfo);
+            Speech.SpeechExchangeMgr.PublishPhrase("Exported MSFS PLN File to " + Path.GetFileName(FilePath), "", Speech.SpeechExchangeEventType.PublishInfo);
         }
 
 

@@ -32,39 +32,42 @@ namespace P2ADataLinq.Data.FltPlan
             }
             StringBuilder addCruise = fplFile.AppendLine("CruisingAlt=" + CruiseAltitude.ToString() + " ft");
             StringBuilder addICAO = fplFile.AppendLine("DEP_ICAO=" + DepartureAirportICAO);
-            // Each LLA value is latitude, longitude and elevation joined by commas. The "N" before
-            // the latitude is fixed text and is not chosen by the sign of the latitude.
-            StringBuilder addLLAlt = fplFile.AppendLine("DEP_LLA=N" + Geo.DecLatToDeg((double)DepartureAirport.Position.Latitude, true, true)
+            // Each LLA value is latitude, longitude and elevation joined by commas; the latitude
+            // and longitude carry their own hemisphere letters.
+            StringBuilder addLLAlt = fplFile.AppendLine("DEP_LLA=" + Geo.DecLatToDeg((double)DepartureAirport.Position.Latitude, true, true)
                 + "," + Geo.DecLonToDeg((double)DepartureAirport.Position.Longitude, true, true)
                 + "," + Helper.CreateExportAltitudeString((int)DepartureAirport.Elevation, 0, true));
             StringBuilder addICAO2 = fplFile.AppendLine("ARR_ICAO=" + DestinationAirportICAO);
-            StringBuilder addLLAlt2 = fplFile.AppendLine("ARR_LLA=N" + Geo.DecLatToDeg((double)DestinationAirport.Position.Latitude, true, true)
+            StringBuilder addLLAlt2 = fplFile.AppendLine("ARR_LLA=" + Geo.DecLatToDeg((double)DestinationAirport.Position.Latitude, true, true)
                 + "," + Geo.DecLonToDeg((double)DestinationAirport.Position.Longitude, true, true)
                 + "," + Helper.CreateExportAltitudeString((int)DestinationAirport.Elevation, 0, true));
             // The runway of the active SID takes precedence over the airport's active departure
             // runway. When neither exists, no DEP_RUNWAY line is written. The "RW" prefix is
-            // removed and "L" is always appended, so "RW27" becomes "27L".
+            // removed, so "RW27L" becomes "27L".
             if (ActiveSID != null)
-                fplFile.AppendLine("DEP_RUNWAY=" + ActiveSID.ActiveRunwayName.Replace("RW", "") + "L");
+                fplFile.AppendLine("DEP_RUNWAY=" + ActiveSID.ActiveRunwayName.Replace("RW", ""));
             else if (DepartureAirport.ActiveDepartureRunway(Type) != null)
-                fplFile.AppendLine("DEP_RUNWAY=" + DepartureAirport.ActiveDepartureRunway(Type).Name.Replace("RW", "") + "L");
+                fplFile.AppendLine("DEP_RUNWAY=" + DepartureAirport.ActiveDepartureRunway(Type).Name.Replace("RW", ""));
             StringBuilder addName = fplFile.AppendLine("DEP_NAME=" + Helper.ScrubString(DepartureAirport.Name));
             StringBuilder addName2 = fplFile.AppendLine("ARR_NAME=" + Helper.ScrubString(DestinationAirport.Name));
             fplFile.AppendLine("[Route]");
             StringBuilder addUseSID = fplFile.AppendLine("USE_SID=0");
             StringBuilder addUseSTAR = fplFile.AppendLine("USE_STAR=0");
             fplFile.AppendLine("[CruisePoint]");
-            StringBuilder addDepWaypoint = fplFile.AppendLine("1=" + DepartureAirport.IcaoCode + ",0,2");
-            StringBuilder addDepFrom = fplFile.AppendLine("1-From=");
-            StringBuilder addDepLLA = fplFile.AppendLine("1-LLA=N" + Geo.DecLatToDeg((double)DepartureAirport.Position.Latitude, true, true)
+            // The points are numbered from 1 in route order.
+            int pointNo = 1;
+            StringBuilder addDepWaypoint = fplFile.AppendLine(pointNo + "=" + DepartureAirport.IcaoCode + ",0,2");
+            StringBuilder addDepFrom = fplFile.AppendLine(pointNo + "-From=");
+            StringBuilder addDepLLA = fplFile.AppendLine(pointNo + "-LLA=" + Geo.DecLatToDeg((double)DepartureAirport.Position.Latitude, true, true)
                 + "," + Geo.DecLonToDeg((double)DepartureAirport.Position.Longitude, true, true)
                 + "," + Helper.CreateExportAltitudeString((int)DepartureAirport.Elevation, 0, true));
-            StringBuilder addDepVia = fplFile.AppendLine("1-Via=");
-            StringBuilder addDepIdent = fplFile.AppendLine("1-Ident=" + DepartureAirport.IcaoCode + "0");
-            StringBuilder addDepType = fplFile.AppendLine("1-Type=0");
-            StringBuilder addDepFlag = fplFile.AppendLine("1-Flags=");
+            StringBuilder addDepVia = fplFile.AppendLine(pointNo + "-Via=");
+            StringBuilder addDepIdent = fplFile.AppendLine(pointNo + "-Ident=" + DepartureAirport.IcaoCode + "0");
+            StringBuilder addDepType = fplFile.AppendLine(pointNo + "-Type=0");
+            StringBuilder addDepFlag = fplFile.AppendLine(pointNo++ + "-Flags=");
             // The ExportProcedures setting decides the source of the waypoints. When it is off,
-            // the plain route (Route.Wpts) is used. When it is on, DisplayRoute is used. In both
+            // the plain route (Route.Wpts) is used. When it is on, DisplayRoute is used, without its
+            // departure and destination points (written before and after the route). In both
             // cases only waypoints marked IsRouteElement are written.
             if (!AppSettings.ExportProcedures)
             {
@@ -73,7 +76,7 @@ namespace P2ADataLinq.Data.FltPlan
                     // The "SRW", "DRW" and "RW" prefixes are removed in that order so that "SRW"
                     // and "DRW" are not reduced to a stray "S" or "D" by the shorter "RW"
                     // replacement.
-                    StringBuilder addWptID = fplFile.AppendLine("1=" + enrouteWpt.Identifier.Replace("SRW", "").Replace("DRW", "").Replace("RW", "") + ",0,2");
+                    StringBuilder addWptID = fplFile.AppendLine(pointNo + "=" + enrouteWpt.Identifier.Replace("SRW", "").Replace("DRW", "").Replace("RW", "") + ",0,2");
                     if (new WptType[] { WptType.Named, WptType.UnNamed, WptType.Unknown, WptType.ArcAnchor, WptType.Waypoint, WptType.TERPLeg, WptType.Terminal_Waypoint }.Contains(enrouteWpt.Type))
                     {
                         StringBuilder addType = fplFile.AppendLine("0");
@@ -94,16 +97,16 @@ namespace P2ADataLinq.Data.FltPlan
                         P2ADataLinq.DataModel.Airport airport = DataMgr.GetAirport(enrouteWpt.Identifier);
                         if (airport != null)
                         {
-                            StringBuilder addWptLLAlt = fplFile.AppendLine("1-LLA=N" + Geo.DecLatToDeg((double)enrouteWpt.Position.Latitude, true, true) + "," + Geo.DecLonToDeg((double)enrouteWpt.Position.Longitude, true, true) + "," + Helper.CreateExportAltitudeString((int)airport.Elevation, 0, true));
+                            StringBuilder addWptLLAlt = fplFile.AppendLine(pointNo + "-LLA=" + Geo.DecLatToDeg((double)enrouteWpt.Position.Latitude, true, true) + "," + Geo.DecLonToDeg((double)enrouteWpt.Position.Longitude, true, true) + "," + Helper.CreateExportAltitudeString((int)airport.Elevation, 0, true));
                         }
                         else
                         {
-                            StringBuilder addLLANoAlt = fplFile.AppendLine("1-LLA=N" + Geo.DecLatToDeg((double)enrouteWpt.Position.Latitude, true, true) + "," + Geo.DecLonToDeg((double)enrouteWpt.Position.Longitude, true, true) + ",+000000");
+                            StringBuilder addLLANoAlt = fplFile.AppendLine(pointNo + "-LLA=" + Geo.DecLatToDeg((double)enrouteWpt.Position.Latitude, true, true) + "," + Geo.DecLonToDeg((double)enrouteWpt.Position.Longitude, true, true) + ",+000000");
                         }
                     }
                     else
                     {
-                        StringBuilder addLLANoAlt = fplFile.AppendLine("1-LLA=N" + Geo.DecLatToDeg((double)enrouteWpt.Position.Latitude, true, true) + "," + Geo.DecLonToDeg((double)enrouteWpt.Position.Longitude, true, true) + ",+000000");
+                        StringBuilder addLLANoAlt = fplFile.AppendLine(pointNo + "-LLA=" + Geo.DecLatToDeg((double)enrouteWpt.Position.Latitude, true, true) + "," + Geo.DecLonToDeg((double)enrouteWpt.Position.Longitude, true, true) + ",+000000");
                     }
                     // An "-ATC=" line is written only when Via is set, Via is not contained in
                     // cb33da2fc945ab454e702adc25cf6e707, and Via is shorter than 6 characters.
@@ -126,10 +129,10 @@ namespace P2ADataLinq.Data.FltPlan
                     // before "DRW", so an identifier such as "DRW09" becomes "D09". Trim removes
                     // any spaces left at the ends.
                     string Ident = enrouteWpt.Identifier.Replace("SRW", "").Replace("RW", "").Replace("DRW", "").Trim();
-                    StringBuilder addusingLLANoAlt = fplFile.AppendLine("1-Via=");
-                    StringBuilder addwptID = fplFile.AppendLine("1-Ident=" + Ident + "0");
-                    StringBuilder addDepFlag2 = fplFile.AppendLine("1-Type=0");
-                    StringBuilder addArrID = fplFile.AppendLine("1-Flags=");
+                    StringBuilder addusingLLANoAlt = fplFile.AppendLine(pointNo + "-Via=");
+                    StringBuilder addwptID = fplFile.AppendLine(pointNo + "-Ident=" + Ident + "0");
+                    StringBuilder addDepFlag2 = fplFile.AppendLine(pointNo + "-Type=0");
+                    StringBuilder addArrID = fplFile.AppendLine(pointNo++ + "-Flags=");
                 }
             }
             else
@@ -137,7 +140,7 @@ namespace P2ADataLinq.Data.FltPlan
                 // In this branch the whole body for each waypoint is wrapped in a try block. A
                 // failing waypoint is logged and skipped, and the export continues, so the file
                 // can be missing that waypoint without any error reaching the caller.
-                foreach (Wpt wpt in DisplayRoute.Where(w => w.IsRouteElement))
+                foreach (Wpt wpt in DisplayRoute.Where(w => w.IsRouteElement && w != DepartureWpt && w != DestinationWpt))
                 {
                     try
                     {
@@ -146,7 +149,7 @@ namespace P2ADataLinq.Data.FltPlan
                         // in this branch.
                         if (!new WptType[] { WptType.Unknown, WptType.VFRPatternPoint, WptType.TOD }.Contains(wpt.Type))
                         {
-                            StringBuilder addWptID = fplFile.AppendLine("1=" + wpt.Identifier.Replace("SRW", "").Replace("DRW", "").Replace("RW", "") + ",0,2");
+                            StringBuilder addWptID = fplFile.AppendLine(pointNo + "=" + wpt.Identifier.Replace("SRW", "").Replace("DRW", "").Replace("RW", "") + ",0,2");
                             if (new WptType[] { WptType.Named, WptType.UnNamed, WptType.Unknown, WptType.Waypoint, WptType.ArcSegment, WptType.ArcAnchor, WptType.Terminal_Waypoint, WptType.TERPLeg }.Contains(wpt.Type))
                             {
                                 StringBuilder addType = fplFile.AppendLine("0");
@@ -165,7 +168,7 @@ namespace P2ADataLinq.Data.FltPlan
                             }
                             else if (wpt.Type == WptType.Runway)
                             {
-                                StringBuilder addALLApAlt = fplFile.AppendLine("1-From=");
+                                StringBuilder addALLApAlt = fplFile.AppendLine(pointNo + "-From=");
                             }
                             else
                             {
@@ -176,16 +179,16 @@ namespace P2ADataLinq.Data.FltPlan
                                 P2ADataLinq.DataModel.Airport airport = DataMgr.GetAirport(wpt.Identifier);
                                 if (airport != null)
                                 {
-                                    StringBuilder addWptLLAlt = fplFile.AppendLine("1-LLA=N" + Geo.DecLatToDeg((double)wpt.Position.Latitude, true, true) + "," + Geo.DecLonToDeg((double)wpt.Position.Longitude, true, true) + "," + Helper.CreateExportAltitudeString((int)airport.Elevation, 0, true));
+                                    StringBuilder addWptLLAlt = fplFile.AppendLine(pointNo + "-LLA=" + Geo.DecLatToDeg((double)wpt.Position.Latitude, true, true) + "," + Geo.DecLonToDeg((double)wpt.Position.Longitude, true, true) + "," + Helper.CreateExportAltitudeString((int)airport.Elevation, 0, true));
                                 }
                                 else
                                 {
-                                    StringBuilder addLLANoAlt = fplFile.AppendLine("1-LLA=N" + Geo.DecLatToDeg((double)wpt.Position.Latitude, true, true) + "," + Geo.DecLonToDeg((double)wpt.Position.Longitude, true, true) + ",+000000");
+                                    StringBuilder addLLANoAlt = fplFile.AppendLine(pointNo + "-LLA=" + Geo.DecLatToDeg((double)wpt.Position.Latitude, true, true) + "," + Geo.DecLonToDeg((double)wpt.Position.Longitude, true, true) + ",+000000");
                                 }
                             }
                             else
                             {
-                                StringBuilder addLLANoAlt = fplFile.AppendLine("1-LLA=N" + Geo.DecLatToDeg((double)wpt.Position.Latitude, true, true) + "," + Geo.DecLonToDeg((double)wpt.Position.Longitude, true, true) + ",+000000");
+                                StringBuilder addLLANoAlt = fplFile.AppendLine(pointNo + "-LLA=" + Geo.DecLatToDeg((double)wpt.Position.Latitude, true, true) + "," + Geo.DecLonToDeg((double)wpt.Position.Longitude, true, true) + ",+000000");
                             }
                             if (!string.IsNullOrEmpty(wpt.Via))
                             {
@@ -207,11 +210,11 @@ namespace P2ADataLinq.Data.FltPlan
                             // their Flags line follows.
                             if (wpt.Type != WptType.UserDefined)
                             {
-                                StringBuilder addusingLLANoAlt = fplFile.AppendLine("1-Via=");
-                                StringBuilder addwptID = fplFile.AppendLine("1-Ident=" + Ident + "0");
-                                StringBuilder addDepFlag2 = fplFile.AppendLine("1-Type=0");
+                                StringBuilder addusingLLANoAlt = fplFile.AppendLine(pointNo + "-Via=");
+                                StringBuilder addwptID = fplFile.AppendLine(pointNo + "-Ident=" + Ident + "0");
+                                StringBuilder addDepFlag2 = fplFile.AppendLine(pointNo + "-Type=0");
                             }
-                            StringBuilder addArrID = fplFile.AppendLine("1-Flags=");
+                            StringBuilder addArrID = fplFile.AppendLine(pointNo++ + "-Flags=");
                         }
                     }
                     catch (Exception ex)
@@ -222,15 +225,15 @@ namespace P2ADataLinq.Data.FltPlan
             }
             // The destination airport is appended after the route as the last point, and its real
             // elevation is written.
-            StringBuilder addArrivalWpt = fplFile.AppendLine("1=" + DestinationAirport.IcaoCode + ",0,2");
-            StringBuilder addArrivalRwy = fplFile.AppendLine("1-From=");
-            StringBuilder addArriveLLA = fplFile.AppendLine("1-LLA=N" + Geo.DecLatToDeg((double)DestinationAirport.Position.Latitude, true, true)
+            StringBuilder addArrivalWpt = fplFile.AppendLine(pointNo + "=" + DestinationAirport.IcaoCode + ",0,2");
+            StringBuilder addArrivalRwy = fplFile.AppendLine(pointNo + "-From=");
+            StringBuilder addArriveLLA = fplFile.AppendLine(pointNo + "-LLA=" + Geo.DecLatToDeg((double)DestinationAirport.Position.Latitude, true, true)
              + "," + Geo.DecLonToDeg((double)DestinationAirport.Position.Longitude, true, true)
              + "," + Helper.CreateExportAltitudeString((int)DestinationAirport.Elevation, 0, true));
-            StringBuilder addArrVia = fplFile.AppendLine("1-Via=");
-            StringBuilder addArrDesc = fplFile.AppendLine("1-Ident=" + DestinationAirport.IcaoCode + "0");
-            StringBuilder addArrType = fplFile.AppendLine("1-Type=0");
-            StringBuilder addArrFlags = fplFile.AppendLine("1-Flags=");
+            StringBuilder addArrVia = fplFile.AppendLine(pointNo + "-Via=");
+            StringBuilder addArrDesc = fplFile.AppendLine(pointNo + "-Ident=" + DestinationAirport.IcaoCode + "0");
+            StringBuilder addArrType = fplFile.AppendLine(pointNo + "-Type=0");
+            StringBuilder addArrFlags = fplFile.AppendLine(pointNo++ + "-Flags=");
             fplFile.AppendLine("[Tuning]");
             StringBuilder addPropLines = fplFile.AppendLine("PropLines=490875,490879,490927,491023,491214,491554,491749,551195");
             // The file is written in ISO-8859-1, so characters outside Latin-1 cannot be stored as
@@ -240,9 +243,8 @@ namespace P2ADataLinq.Data.FltPlan
                 sw.Write(fplFile.ToString());
                 sw.Close();
             }
-            // The user is told the file was saved, giving only the file name. No space is inserted
-            // after "at", so the name runs directly into the sentence.
-            SpeechExchangeMgr.PublishPhrase("Export successful and saved to disk for your use at" + Path.GetFileName(FilePath), "", SpeechExchangeEventType.PublishInfo);
+            // The user is told the file was saved, giving only the file name.
+            SpeechExchangeMgr.PublishPhrase("Export successful and saved to disk for your use at " + Path.GetFileName(FilePath), "", SpeechExchangeEventType.PublishInfo);
         }
     }
 }

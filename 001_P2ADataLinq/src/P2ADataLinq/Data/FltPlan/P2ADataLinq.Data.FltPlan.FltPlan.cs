@@ -278,8 +278,7 @@ namespace P2ADataLinq.Data.FltPlan
             // ***************************** DIRECT/MANUAL ROUTE **************************
 
             List<XmlNode> routewpts = wptattris.Cast<XmlNode>()
-                                          .Where(waypointfefinition => waypointfefinition["ATCWaypoint.ATCWaypointType"]?["Text"]?.InnerText == "en_route")
-                                          .ToList();                                            // Extract enroute waypoints
+                                          .ToList();                                            // All waypoints; the airports at either end are skipped below
 
             try
             {
@@ -491,6 +490,7 @@ namespace P2ADataLinq.Data.FltPlan
 
                                 break;
                             }
+                        case "Intersection":
                         case "enroute":
                         case "departure":
                         case "arrival":
