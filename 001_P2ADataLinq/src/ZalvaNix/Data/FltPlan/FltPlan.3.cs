@@ -34,14 +34,15 @@ namespace P2ADataLinq.Data.FltPlan
                 }
 
                 {
-                    // Leftover ESP/ECO points from an earlier activation are cleared first, so
-                    // repeated activation does not stack duplicates.
+                    // Leftover ESP/ECO points, the start point (the ESP renamed APPRSTART) and
+                    // the TOD from an earlier activation are cleared first, so repeated
+                    // activation does not stack duplicates.
                     ActiveApproach.NamedWpts.RemoveAll(x => x.Identifier == "ESP");
                     ActiveApproach.FullWpts.RemoveAll(x => x.Identifier == "ESP");
                     DisplayRoute.RemoveAll(x => x.Identifier == "ECO");
                     FullRoute.RemoveAll(x => x.Identifier == "ECO");
-                    DisplayRoute.RemoveAll(x => x.Identifier == "ESP");
-                    FullRoute.RemoveAll(x => x.Identifier == "ESP");
+                    DisplayRoute.RemoveAll(x => x.Identifier == "ESP" || x.Identifier == "APPRSTART" || x.Type == WptType.TOD);
+                    FullRoute.RemoveAll(x => x.Identifier == "ESP" || x.Identifier == "APPRSTART" || x.Type == WptType.TOD);
                 }
 
                 // Legs are rebuilt from the cleaned routes before SetApprStartPoint and GetESPLeg
