@@ -103,6 +103,18 @@ namespace WelmeDor.Tests
 
         private static string[] Idents(System.Collections.Generic.IEnumerable<Wpt> wpts) => wpts.Select(w => w.Identifier).ToArray();
 
+        /// <summary>One TOD, one approach start and one IF, in that order before the FAF, the start outside the IF (not on final).</summary>
+        private static void OneStartInFlyableOrder(FltPlan fp, string how)
+        {
+            var ids = Idents(fp.DisplayRoute);
+            string route = how + ": " + string.Join(" ", ids);
+            Assert.True(new[] { "TOD", "APPRSTART", "FPIAF" }.All(id => ids.Count(i => i == id) == 1), route);
+            int start = Array.IndexOf(ids, "APPRSTART"), iaf = Array.IndexOf(ids, "FPIAF");
+            Assert.True(Array.IndexOf(ids, "TOD") < iaf && start < iaf && iaf < Array.IndexOf(ids, "FPFAF"), route);
+            var rwy = fp.DisplayRoute.Last().Position;
+            Assert.True(fp.DisplayRoute[start].Position.DistanceTo(rwy) > fp.DisplayRoute[iaf].Position.DistanceTo(rwy), route);
+        }
+
         [Fact]
         public void BuildsAndChecksARoute()
         {
@@ -335,11 +347,14 @@ namespace WelmeDor.Tests
             var ids = Idents(fp.DisplayRoute);
             Assert.Equal(new[] { "APPRSTART", "FPIAF", "FPFAF" }, ids.SkipWhile(i => i != "APPRSTART").Take(3));
             Assert.DoesNotContain(fp.DestinationWpt, fp.DisplayRoute);   // the approach ends at the runway
+            OneStartInFlyableOrder(fp, "straight in");
+            fp.ActivateApproach();   // again, on the activated plan
+            OneStartInFlyableOrder(fp, "activated again");
 
             Assert.True(fp.SetUpApproach(true), "vectors");   // ATC vectors onto final
-            ids = Idents(fp.DisplayRoute);
-            Assert.Single(ids, i => i == "APPRSTART");   // the vectored start, once, ahead of the approach
-            Assert.True(Array.IndexOf(ids, "APPRSTART") < Array.IndexOf(ids, "FPFAF"));
+            OneStartInFlyableOrder(fp, "vectors");
+            fp.ActivateApproach(true);
+            OneStartInFlyableOrder(fp, "vectors activated again");
             fp.SetVectorStartPoint(true);
             Assert.NotNull(fp.VectorStartWpt ?? fp.ApprStartWpt);
         }

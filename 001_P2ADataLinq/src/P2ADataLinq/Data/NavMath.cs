@@ -65,9 +65,12 @@ namespace P2ADataLinq.Data
             Vector3d dir = Vector3d.Cross(n1, n2);
             if (dir.IsZero) return null;
             GeoPoint i1 = FromECEF(dir), i2 = FromECEF(new Vector3d(-dir.X, -dir.Y, -dir.Z));
+            GeoPoint near = Geo.DistanceNM(p1, i1) <= Geo.DistanceNM(p1, i2) ? i1 : i2;
+            // Forwards only: the lines cross ahead of p1, not behind it (the far crossing is the
+            // other side of the earth).
             if (forwardOnly1)
-                return Geo.AngleDiff(Geo.Bearing(p1, i1), c1) < 90 ? i1 : i2;
-            return Geo.DistanceNM(p1, i1) <= Geo.DistanceNM(p1, i2) ? i1 : i2;
+                return Geo.AngleDiff(Geo.Bearing(p1, near), c1) < 90 ? near : null;
+            return near;
         }
 
         private static bool OnSegment(GeoPoint s, GeoPoint e, GeoPoint p)

@@ -34,15 +34,15 @@ namespace P2ADataLinq.Data.FltPlan
                 }
 
                 {
-                    // Leftover ESP/ECO points, the start point (the ESP renamed APPRSTART) and
-                    // the TOD from an earlier activation are cleared first, so repeated
-                    // activation does not stack duplicates.
+                    // Leftover ESP/ECO points, the start point (the ESP renamed APPRSTART), the
+                    // vector pattern points and the TOD from an earlier activation are cleared
+                    // first, so repeated activation does not stack duplicates.
                     ActiveApproach.NamedWpts.RemoveAll(x => x.Identifier == "ESP");
                     ActiveApproach.FullWpts.RemoveAll(x => x.Identifier == "ESP");
                     DisplayRoute.RemoveAll(x => x.Identifier == "ECO");
                     FullRoute.RemoveAll(x => x.Identifier == "ECO");
-                    DisplayRoute.RemoveAll(x => x.Identifier == "ESP" || x.Identifier == "APPRSTART" || x.Type == WptType.TOD);
-                    FullRoute.RemoveAll(x => x.Identifier == "ESP" || x.Identifier == "APPRSTART" || x.Type == WptType.TOD);
+                    DisplayRoute.RemoveAll(x => x.Identifier == "ESP" || x.Identifier == "APPRSTART" || x.OwnerType == WptOwnerType.Vector || x.Type == WptType.TOD);
+                    FullRoute.RemoveAll(x => x.Identifier == "ESP" || x.Identifier == "APPRSTART" || x.OwnerType == WptOwnerType.Vector || x.Type == WptType.TOD);
                 }
 
                 // Legs are rebuilt from the cleaned routes before SetApprStartPoint and GetESPLeg
@@ -304,23 +304,24 @@ namespace P2ADataLinq.Data.FltPlan
                     {
                         if (FullRoute.Count > 1)
                         {
-                            // Takes the first real approach fix, skipping the ESP at index 0.
-                            // Trailing route copies of that fix are then removed so it does not
-                            // appear twice when the approach is appended.
+                            // Takes the first real approach fix, skipping the start point at index
+                            // 0 (the ESP, named APPRSTART once the start is set). Trailing route
+                            // copies of that fix are then removed so it does not appear twice when
+                            // the approach is appended.
                             Wpt ilsOrVorWpt = ActiveApproach.NamedWpts[0];
 
-                            if (ilsOrVorWpt.Identifier == "ESP")
+                            if (ilsOrVorWpt.Identifier == "ESP" || ilsOrVorWpt.Identifier == "APPRSTART")
                             {
                                 ilsOrVorWpt = ActiveApproach.NamedWpts[1];
                             }
 
                             while (DisplayRoute.Last().Matches(ilsOrVorWpt))
                             {
-                                DisplayRoute.RemoveLast(x => x.OwnerType == WptOwnerType.STAREnrouteTransition || x.OwnerType == WptOwnerType.STAR_Trans || x.OwnerType == WptOwnerType.STAR || x.OwnerType == WptOwnerType.SIDEnrouteTransition || x.OwnerType == WptOwnerType.SID_Trans || x.OwnerType == WptOwnerType.SID);
+                                DisplayRoute.RemoveLast();
                             }
                             while (FullRoute.Last().Matches(ilsOrVorWpt))
                             {
-                                FullRoute.RemoveLast(x => x.OwnerType == WptOwnerType.STAREnrouteTransition || x.OwnerType == WptOwnerType.STAR_Trans || x.OwnerType == WptOwnerType.STAR || x.OwnerType == WptOwnerType.SIDEnrouteTransition || x.OwnerType == WptOwnerType.SID_Trans || x.OwnerType == WptOwnerType.SID);
+                                FullRoute.RemoveLast();
                             }
                         }
                     }
