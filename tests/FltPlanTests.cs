@@ -39,6 +39,15 @@ namespace WelmeDor.Tests
             data.Add(true, Seg(awy, "ALPHA", f1, "BRAVO", f2));
             data.Add(true, Seg(awy, "BRAVO", f2, "CHAPS", f3));
             data.Add(true, Seg(awy, "CHAPS", f3, "DELLA", f4));
+            // Issue 16: V455 TOLIX-MERDY-PUCAN (victor) and J82 KIDRO-PUCAN-SORVA (jet) between KVQA and KVQB.
+            data.Add(false, DataFixture.Rwy(AddApt(2003, "KVQA", 36.0, -97.0), "KVQA", "36", 360, 35.99, -97.0));
+            AddApt(2004, "KVQB", 38.5, -97.0);
+            long tolix = Fix("TOLIX", 36.5, -97.0), merdy = Fix("MERDY", 37.0, -97.0), pucan = Fix("PUCAN", 37.5, -97.0), kidro = Fix("KIDRO", 37.3, -97.5), sorva = Fix("SORVA", 38.0, -97.0);
+            long v455 = data.Add(true, new Airway { Identifier = "V455" }), j82 = data.Add(true, new Airway { Identifier = "J82" });
+            data.Add(true, Seg(v455, "TOLIX", tolix, "MERDY", merdy, AirwayType.Victor));
+            data.Add(true, Seg(v455, "MERDY", merdy, "PUCAN", pucan, AirwayType.Victor));
+            data.Add(true, Seg(j82, "KIDRO", kidro, "PUCAN", pucan, AirwayType.Jet));
+            data.Add(true, Seg(j82, "PUCAN", pucan, "SORVA", sorva, AirwayType.Jet));
             DataMgr.LoadAirports();
             DataMgr.LoadAirways().Wait();
         }
@@ -56,8 +65,8 @@ namespace WelmeDor.Tests
         private long Fix(string ident, double lat, double lon) =>
             data.Add(true, new NavFix { Identifier = ident, PositionLatitude = lat, PositionLongitude = lon, CountryCode = "US" });
 
-        private static AirwaySegment Seg(long awy, string from, long fromId, string to, long toId) =>
-            new AirwaySegment { AirwayId = awy, Fix1Identifier = from, Fix2Identifier = to, NavFix1Id = fromId, NavFix2Id = toId, Type = AirwayType.Both, Direction = AirwaySegmentDirection.Any };
+        private static AirwaySegment Seg(long awy, string from, long fromId, string to, long toId, AirwayType type = AirwayType.Both) =>
+            new AirwaySegment { AirwayId = awy, Fix1Identifier = from, Fix2Identifier = to, NavFix1Id = fromId, NavFix2Id = toId, Type = type, Direction = AirwaySegmentDirection.Any };
 
         private static FltPlan NewPlan()
         {
@@ -94,6 +103,18 @@ namespace WelmeDor.Tests
 
         private static string[] Idents(System.Collections.Generic.IEnumerable<Wpt> wpts) => wpts.Select(w => w.Identifier).ToArray();
 
+        /// <summary>One TOD, one approach start and one IF, in that order before the FAF, the start outside the IF (not on final).</summary>
+        private static void OneStartInFlyableOrder(FltPlan fp, string how)
+        {
+            var ids = Idents(fp.DisplayRoute);
+            string route = how + ": " + string.Join(" ", ids);
+            Assert.True(new[] { "TOD", "APPRSTART", "FPIAF" }.All(id => ids.Count(i => i == id) == 1), route);
+            int start = Array.IndexOf(ids, "APPRSTART"), iaf = Array.IndexOf(ids, "FPIAF");
+            Assert.True(Array.IndexOf(ids, "TOD") < iaf && start < iaf && iaf < Array.IndexOf(ids, "FPFAF"), route);
+            var rwy = fp.DisplayRoute.Last().Position;
+            Assert.True(fp.DisplayRoute[start].Position.DistanceTo(rwy) > fp.DisplayRoute[iaf].Position.DistanceTo(rwy), route);
+        }
+
         [Fact]
         public void BuildsAndChecksARoute()
         {
@@ -117,6 +138,74 @@ namespace WelmeDor.Tests
             Assert.Equal(41000, fp.CruiseAltitude);
             fp.DepartureAirport = null;
             Assert.False(fp.Validate());
+        }
+
+        private static FltPlan VQPlan()
+        {
+            var fp = new FltPlan { Type = FltPlanType.IFR, Name = "VQ", DepartureAirport = DataMgr.GetAirport("KVQA"), DestinationAirport = DataMgr.GetAirport("KVQB"), CruiseAltitude = 9000, PlanGS = 180, DescentRate = 1000 };
+            fp.AddWpt(new Wpt(DataMgr.GetNavFix("TOLIX")), AirwayType.Direct);
+            return fp;
+        }
+
+        [Fact]
+        public void AddsAirwayLegsToTheLastFixBackwardsAndAcrossAirways()
+        {
+            var fp = VQPlan();   // to V455's last fix, then on along J82 to its last fix
+            fp.AddAirway(DataMgr.GetNavFix("TOLIX"), DataMgr.GetNavFix("PUCAN"), DataMgr.GetAirway("V455"));
+            fp.AddAirway(DataMgr.GetNavFix("PUCAN"), DataMgr.GetNavFix("SORVA"), DataMgr.GetAirway("J82"));
+            Assert.True(fp.Validate(), fp.ValidityMessage);
+            Assert.Equal(new[] { "TOLIX", "MERDY", "PUCAN", "SORVA" }, Idents(fp.Route.Wpts));
+            Assert.Equal(new[] { "V455", "V455", "J82" }, fp.Route.Wpts.Skip(1).Select(w => w.Via).ToArray());
+
+            var back = new FltPlan { Type = FltPlanType.IFR, DepartureAirport = DataMgr.GetAirport("KVQB"), DestinationAirport = DataMgr.GetAirport("KVQA"), CruiseAltitude = 8000 };
+            back.AddWpt(new Wpt(DataMgr.GetNavFix("SORVA")), AirwayType.Direct);   // against the segment order, from each airway's last fix
+            back.AddAirway(DataMgr.GetNavFix("SORVA"), DataMgr.GetNavFix("PUCAN"), DataMgr.GetAirway("J82"));
+            back.AddAirway(DataMgr.GetNavFix("PUCAN"), DataMgr.GetNavFix("TOLIX"), DataMgr.GetAirway("V455"));
+            Assert.Equal(new[] { "SORVA", "PUCAN", "MERDY", "TOLIX" }, Idents(back.Route.Wpts));
+
+            var text = new FltPlan();
+            Assert.True(text.ImportSimBriefFltPlan("KVQA TOLIX V455 PUCAN J82 SORVA KVQB"));
+            Assert.Equal(new[] { "TOLIX", "MERDY", "PUCAN", "SORVA" }, Idents(text.Route.Wpts));
+        }
+
+        [Fact]
+        public void ExportsAnAirwayRouteAndReadsItBack()
+        {
+            var fp = VQPlan();
+            fp.AddAirway(DataMgr.GetNavFix("TOLIX"), DataMgr.GetNavFix("PUCAN"), DataMgr.GetAirway("V455"));
+            fp.AddAirway(DataMgr.GetNavFix("PUCAN"), DataMgr.GetNavFix("SORVA"), DataMgr.GetAirway("J82"));
+            fp.DepartureAirport.SetIFRDepartureRunway("36");
+            Assert.True(fp.Validate(), fp.ValidityMessage);
+            var route = new[] { "TOLIX", "MERDY", "PUCAN", "SORVA" };
+
+            fp.ExportToMSFSFile(TempFile("vq.pln"));
+            var msfs = new FltPlan();
+            msfs.ImportFromMSFSFile(TempFile("vq.pln"));
+            Assert.Equal(new[] { "KVQA", "KVQB" }, new[] { msfs.DepartureAirportICAO, msfs.DestinationAirportICAO });
+            Assert.Equal(route, Idents(msfs.Route.Wpts));
+            AppSettings.ExportProcedures = false;   // only the route's own points, with their airways
+            try { fp.ExportToMSFSFile(TempFile("vqplain.pln")); } finally { AppSettings.ExportProcedures = true; }
+            msfs.ImportFromMSFSFile(TempFile("vqplain.pln"));
+            Assert.Equal(route, Idents(msfs.Route.Wpts));
+
+            fp.ExportToP3DFile(TempFile("vqp3d.pln"));   // sectioned key=value text: no importer of the library reads it, so its lines are checked
+            var p3d = File.ReadAllLines(TempFile("vqp3d.pln"), System.Text.Encoding.GetEncoding("ISO-8859-1"));
+            Assert.Contains("DEP_LLA=N36° 0' 0.00\",W97° 0' 0.00\",+100", p3d);
+            Assert.Contains("DEP_RUNWAY=36", p3d);
+            var points = p3d.Select(l => System.Text.RegularExpressions.Regex.Match(l, @"^(\d+)=(\w+),")).Where(m => m.Success).ToArray();
+            Assert.Equal(new[] { "KVQA" }.Concat(route).Concat(new[] { "KVQB" }), points.Select(m => m.Groups[2].Value));
+            Assert.Equal(Enumerable.Range(1, 6).Select(i => i.ToString()), points.Select(m => m.Groups[1].Value));
+
+            fp.ExportToXPlane11FMSFile(TempFile("vq.fms"));
+            var xp = new FltPlan();
+            xp.ImportFromXPlaneFMSFile(TempFile("vq.fms"));
+            Assert.Equal(route, Idents(xp.Route.Wpts));
+            Assert.Empty(xp.ImportErrorMsgs);
+
+            fp.ExportToTextString(TempFile("vq.txt"));
+            var text = new FltPlan();
+            Assert.True(text.ImportSimBriefFltPlan(File.ReadAllText(TempFile("vq.txt")).Trim()));
+            Assert.Equal(route, Idents(text.Route.Wpts));
         }
 
         [Fact]
@@ -258,11 +347,14 @@ namespace WelmeDor.Tests
             var ids = Idents(fp.DisplayRoute);
             Assert.Equal(new[] { "APPRSTART", "FPIAF", "FPFAF" }, ids.SkipWhile(i => i != "APPRSTART").Take(3));
             Assert.DoesNotContain(fp.DestinationWpt, fp.DisplayRoute);   // the approach ends at the runway
+            OneStartInFlyableOrder(fp, "straight in");
+            fp.ActivateApproach();   // again, on the activated plan
+            OneStartInFlyableOrder(fp, "activated again");
 
             Assert.True(fp.SetUpApproach(true), "vectors");   // ATC vectors onto final
-            ids = Idents(fp.DisplayRoute);
-            Assert.Single(ids, i => i == "APPRSTART");   // the vectored start, once, ahead of the approach
-            Assert.True(Array.IndexOf(ids, "APPRSTART") < Array.IndexOf(ids, "FPFAF"));
+            OneStartInFlyableOrder(fp, "vectors");
+            fp.ActivateApproach(true);
+            OneStartInFlyableOrder(fp, "vectors activated again");
             fp.SetVectorStartPoint(true);
             Assert.NotNull(fp.VectorStartWpt ?? fp.ApprStartWpt);
         }
