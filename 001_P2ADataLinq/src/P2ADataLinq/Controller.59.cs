@@ -210,19 +210,26 @@ namespace P2ADataLinq
         private void OnTODAsync(ref SpeechExchange xa) => ControllerDescend(ref xa);
         private void OnTODNextAltitudeAsync(ref SpeechExchange xa) => ControllerDescend(ref xa);
         private void OnReachedNextFltPlanWaypoint(ref SpeechExchange xa) => InboundATC(ref xa);
-        private void OnAircraftLiftoff(ref SpeechExchange xa) { }
-        private void OnClearOfActiveRunway(ref SpeechExchange xa) { }
+        private void OnAircraftLiftoff(ref SpeechExchange xa) => txFltStateMgr_AircraftLiftoffEvent(ref xa);
+        private void OnClearOfActiveRunway(ref SpeechExchange xa) => txFltStateMgr_ArrivingAtParkingEvent(ref xa);
         private void OnOffAssignedFrequency(ref SpeechExchange xa) { }
-        private void OnLineUpPositionClear(ref SpeechExchange xa) { }
+        private void OnLineUpPositionClear(ref SpeechExchange xa) => txFltStateMgr_AwaitingTakeOffClearanceEvent(ref xa);
         private void OnNumberOneForDeparture(ref SpeechExchange xa) { }
-        private void OnNumberOneToCross(ref SpeechExchange xa) { }
-        private void OnRunwayClearForTaxi(ref SpeechExchange xa) { }
-        private void OnRunwayClearToCross(ref SpeechExchange xa) { }
-        private void OnTaxiOntoRunway(ref SpeechExchange xa) { }
-        private void OnFinalClearForTakeoff(ref SpeechExchange xa) { }
-        private void OnRunwayClearForTakeoff(ref SpeechExchange xa) { }
+        private void OnNumberOneToCross(ref SpeechExchange xa) => CheckRunwayCross(ref xa);
+        private void OnRunwayClearForTaxi(ref SpeechExchange xa) => CheckRunwayCross(ref xa);
+        private void OnRunwayClearToCross(ref SpeechExchange xa) => CheckRunwayCross(ref xa);
+        private void OnTaxiOntoRunway(ref SpeechExchange xa) => CheckRunwayCross(ref xa);
+        private void OnFinalClearForTakeoff(ref SpeechExchange xa) => txFltStateMgr_AwaitingTakeOffClearanceEvent(ref xa);
+        private void OnRunwayClearForTakeoff(ref SpeechExchange xa) => txFltStateMgr_AwaitingTakeOffClearanceEvent(ref xa);
         private void OnReachedApproachDelayedDescent(ref SpeechExchange xa) { }
-        private void OnClearedToCrossRunway(ref SpeechExchange xa) { }
+        /// <summary>Runway and final are clear: the waiting crossing is cleared (while a hold point remains to pass).</summary>
+        private void OnClearedToCrossRunway(ref SpeechExchange xa)
+        {
+            if (DataMgr.FltStateMgr.RunwayToCross != null && DataMgr.userAcft.NextHoldPoint != null)
+                ClearToCross(DataMgr.FltStateMgr.RunwayToCross, ref xa);
+            else
+                CheckRunwayCross(ref xa);
+        }
         private void OnReachedApproachInitialFix(ref SpeechExchange xa) { }
         private void OnReachedInboundToFAF(ref SpeechExchange xa) { }
         private void OnDynamicFlightTrigger(ref SpeechExchange xa) { }
@@ -234,15 +241,11 @@ namespace P2ADataLinq
         private void OnReachedNextVectoredApproachWaypoint(ref SpeechExchange xa) { }
         private void OnReachedLastVectoredApproachWaypoint(ref SpeechExchange xa) { }
         private void OnReachedNextVectoredApproachAltitude(ref SpeechExchange xa) { }
-        private void OnArrivedAtCrossRunwayHoldPt(ref SpeechExchange xa) { }
+        private void OnArrivedAtCrossRunwayHoldPt(ref SpeechExchange xa) => RequestRunwayCrossing(ref xa);
         /// <summary>At the departure runway ground hands the pilot to the airport's tower.</summary>
-        private void OnArrivedAtDepartureRunway(ref SpeechExchange xa)
-        {
-            if (!ControllerIsTower() && ATCMgr.AssignTowerController(Airport))
-                SetATCController(ATCMgr.AssignedController, ref xa, false, true);
-        }
-        private void OnArrivedAtTakeoffPoint(ref SpeechExchange xa) { }
-        private void OnLandingTouchdown(ref SpeechExchange xa) { }
+        private void OnArrivedAtDepartureRunway(ref SpeechExchange xa) => NotifyArrived(ref xa);
+        private void OnArrivedAtTakeoffPoint(ref SpeechExchange xa) => txFltStateMgr_TakingOff(ref xa);
+        private void OnLandingTouchdown(ref SpeechExchange xa) => txFltStateMgr_LandingEvent(ref xa);
         private void OnReachedFirstSTARWaypoint(ref SpeechExchange xa) { }
         private void OnReachedLastSTARWaypoint(ref SpeechExchange xa) { }
         private void OnReachedNextApproachWaypoint(ref SpeechExchange xa) { }

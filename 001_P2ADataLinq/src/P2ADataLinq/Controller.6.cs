@@ -340,9 +340,9 @@ namespace P2ADataLinq
                     else
                     {
                         exch.InitialPhrase += saludo + "  Contact Tower.";
-                        exch.ResponsePhrase = "Contacting Tower.  " + SpeechGenerator.SpokenRandomSalutation(before: true);
+                        exch.ResponsePhrase = "Contacting Tower.  " + SpeechGenerator.SpokenRandomSalutation(true);
                         exch.DisplayPhrase += saludo + "  Contact Tower.";
-                        exch.DisplayResponsePhrase = "Contacting Tower.  " + SpeechGenerator.SpokenRandomSalutation(before: true);
+                        exch.DisplayResponsePhrase = "Contacting Tower.  " + SpeechGenerator.SpokenRandomSalutation(true);
                         // A VFR departure, or a flight without a GPS plan, is sent to Tower with
                         // no controller assigned.
                         ATCMgr.AssignedController = null;

@@ -259,7 +259,7 @@ namespace P2ADataLinq
             {
                 // Hands over only when the assigned controller is not already a tower.
                 if (!ATCMgr.AssignedController.IsTower)
-                    if (ATCMgr.AssignTowerController(towerAirport, null))
+                    if (ATCMgr.AssignTowerController(towerAirport))
                     {
                         UpdateSpeechToController(ATCMgr.AssignedController, ref spkXch, false,  true);
                         return;
