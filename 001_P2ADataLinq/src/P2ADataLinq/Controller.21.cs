@@ -11,7 +11,7 @@ namespace P2ADataLinq
     {
         private void OnPerformWpt(ref SpeechExchange MassMessage)
         {
-			_log.Info("OnPerformWpt()");
+			logger.Info("OnPerformWpt()");
 
             if (ATCMgr.AssignedApproach == null)
                 return;
@@ -62,7 +62,7 @@ namespace P2ADataLinq
 
         private void OnApproachToFinal(ref SpeechExchange MassMessage)
         {
-			_log.Info("OnApproachToFinal()");
+			logger.Info("OnApproachToFinal()");
 
 			if (ATCMgr.AssignedApproach == null)
                 return;
@@ -121,7 +121,7 @@ namespace P2ADataLinq
 
         private void OnFinalFix(ref SpeechExchange MassMessage)
         {
-			_log.Info("OnFinalFix()");
+			logger.Info("OnFinalFix()");
 
 			if (ATCMgr.AssignedApproach == null)
                 return;
@@ -170,7 +170,7 @@ namespace P2ADataLinq
                             // winds, then flight following.
                             SpeechHelper.AddPhraseFltStatusToNoTower(ref MassMessage, apt);
                             SpeechHelper.AddPhraseWindsToNoTower(ref MassMessage, false);
-                            SpeechHelper.AddPhraseFltFollowingToNoTower(ref MassMessage);
+                            SpeechHelper.AddPhraseFltFollowingToNoTower(apt, ref MassMessage);
                         }
                     }
                 }
@@ -178,7 +178,7 @@ namespace P2ADataLinq
 
         private void OnFinalApproachCourse(ref SpeechExchange MassMessage)
         {
-			_log.Info("OnFinalApproachCourse()");
+			logger.Info("OnFinalApproachCourse()");
 
 			if (ATCMgr.AssignedApproach == null)
                 return;
@@ -257,7 +257,7 @@ namespace P2ADataLinq
 
         private void OnFinalApproachFix(ref SpeechExchange MassMessage)
         {
-			_log.Info("OnFinalApproachFix()");
+			logger.Info("OnFinalApproachFix()");
 
 			if (ATCMgr.AssignedApproach == null)
                 return;

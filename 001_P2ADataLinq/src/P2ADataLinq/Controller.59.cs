@@ -59,7 +59,7 @@ namespace P2ADataLinq
         private readonly List<SpeechExchange> queuedAtcResponses = new List<SpeechExchange>();
         private readonly Dictionary<string, SpeechExchange> pendingClearanceMessageCommonGroundKeyed = new Dictionary<string, SpeechExchange>();
         private readonly Dictionary<string, SpeechExchange> pendingClearanceMessageCommonTowerKeyed = new Dictionary<string, SpeechExchange>();
-        private bool _messageAlreadySent, _GPWSSpoken, _identingXPDR, _oscillateSplitPhrase, IsNewWaypoint, c60b9169b20f229735666bbd399e6ab88,
+        private bool _messageAlreadySent, _GPWSSpoken, _identingXPDR, _oscillateSplitPhrase, c60b9169b20f229735666bbd399e6ab88,
             cf87d58c424228bf1883c281f3036ffea;
         internal bool changeAltTo1800, myTrIsClimb;
         private bool _oscillateApproachHeading;
@@ -196,8 +196,9 @@ namespace P2ADataLinq
         #region Flight triggers
         // Reactions to the flight triggers RespondToFlightTrigger passes on. Leaving the airport
         // area hands the pilot on (OutboundATC), approaching the destination hands the pilot to
-        // its controllers (InboundATC), top of descent starts the descent. The other triggers have
-        // no call of their own in this version: the controller says nothing.
+        // its controllers (InboundATC), top of descent starts the descent. The ground, runway and
+        // approach triggers go to the handlers of the other parts (Controller.6, .7, .17, .19, .21,
+        // .53); the triggers left empty have no handler in this version: the controller says nothing.
         private void OnReachedDepartureRadius(ref SpeechExchange xa) => OutboundATC(ref xa);
         private void OnReachedTowerRadius(ref SpeechExchange xa) => OutboundATC(ref xa);
         private void OnReachedCenterRadius(ref SpeechExchange xa) => OutboundATC(ref xa);
@@ -221,7 +222,7 @@ namespace P2ADataLinq
         private void OnTaxiOntoRunway(ref SpeechExchange xa) => CheckRunwayCross(ref xa);
         private void OnFinalClearForTakeoff(ref SpeechExchange xa) => txFltStateMgr_AwaitingTakeOffClearanceEvent(ref xa);
         private void OnRunwayClearForTakeoff(ref SpeechExchange xa) => txFltStateMgr_AwaitingTakeOffClearanceEvent(ref xa);
-        private void OnReachedApproachDelayedDescent(ref SpeechExchange xa) { }
+        private void OnReachedApproachDelayedDescent(ref SpeechExchange xa) => StepDownToVectoredAltitude(ref xa);
         /// <summary>Runway and final are clear: the waiting crossing is cleared (while a hold point remains to pass).</summary>
         private void OnClearedToCrossRunway(ref SpeechExchange xa)
         {
@@ -230,17 +231,17 @@ namespace P2ADataLinq
             else
                 CheckRunwayCross(ref xa);
         }
-        private void OnReachedApproachInitialFix(ref SpeechExchange xa) { }
-        private void OnReachedInboundToFAF(ref SpeechExchange xa) { }
+        private void OnReachedApproachInitialFix(ref SpeechExchange xa) => OnFinalFix(ref xa);
+        private void OnReachedInboundToFAF(ref SpeechExchange xa) => OnFinalApproachCourse(ref xa);
         private void OnDynamicFlightTrigger(ref SpeechExchange xa) { }
         private void OnDirectToWaitOver(ref SpeechExchange xa) { }
         private void OnReachedApproachStartPoint(ref SpeechExchange xa) { }
-        private void OnReachedVectorStartPoint(ref SpeechExchange xa) { }
+        private void OnReachedVectorStartPoint(ref SpeechExchange xa) => ProcessApproach(ref xa);
         private void OnReachedVectoredApproachTODDistance(ref SpeechExchange xa) { }
-        private void OnReachedFirstVectoredApproachWaypoint(ref SpeechExchange xa) { }
-        private void OnReachedNextVectoredApproachWaypoint(ref SpeechExchange xa) { }
-        private void OnReachedLastVectoredApproachWaypoint(ref SpeechExchange xa) { }
-        private void OnReachedNextVectoredApproachAltitude(ref SpeechExchange xa) { }
+        private void OnReachedFirstVectoredApproachWaypoint(ref SpeechExchange xa) => OnWaypointTransition(ref xa);
+        private void OnReachedNextVectoredApproachWaypoint(ref SpeechExchange xa) => OnWaypointTransition(ref xa);
+        private void OnReachedLastVectoredApproachWaypoint(ref SpeechExchange xa) => OnWaypointTransition(ref xa);
+        private void OnReachedNextVectoredApproachAltitude(ref SpeechExchange xa) => StepDownToVectoredAltitude(ref xa);
         private void OnArrivedAtCrossRunwayHoldPt(ref SpeechExchange xa) => RequestRunwayCrossing(ref xa);
         /// <summary>At the departure runway ground hands the pilot to the airport's tower.</summary>
         private void OnArrivedAtDepartureRunway(ref SpeechExchange xa) => NotifyArrived(ref xa);
@@ -248,11 +249,18 @@ namespace P2ADataLinq
         private void OnLandingTouchdown(ref SpeechExchange xa) => txFltStateMgr_LandingEvent(ref xa);
         private void OnReachedFirstSTARWaypoint(ref SpeechExchange xa) { }
         private void OnReachedLastSTARWaypoint(ref SpeechExchange xa) { }
-        private void OnReachedNextApproachWaypoint(ref SpeechExchange xa) { }
-        private void OnReachedLastApproachWaypoint(ref SpeechExchange xa) { }
+        private void OnReachedNextApproachWaypoint(ref SpeechExchange xa) => OnPerformWpt(ref xa);
+        private void OnReachedLastApproachWaypoint(ref SpeechExchange xa) => OnFinalApproachFix(ref xa);
         private void OnReturnedToCourse(ref SpeechExchange xa) { }
-        private void OnReached2MileFinal(ref SpeechExchange xa) { }
-        private void OnReached1MileFinal(ref SpeechExchange xa) { }
+        /// <summary>At two miles the approach controller hands the pilot to the tower (or clears the landing where there is none); the tower clears the landing.</summary>
+        private void OnReached2MileFinal(ref SpeechExchange xa)
+        {
+            if (ControllerIsTower())
+                IssueFinalApproachClearance(ref xa);
+            else
+                HandleTowerHandoffOrLandingClearance(ref xa);
+        }
+        private void OnReached1MileFinal(ref SpeechExchange xa) => CheckRunwayTrafficOnFinal(ref xa);
 
         /// <summary>Once a trigger's call is built, the exchange is said (when it holds more than the call sign).</summary>
         private void CorrectCallsigns(ref SpeechExchange xa, bool checkCallSign)

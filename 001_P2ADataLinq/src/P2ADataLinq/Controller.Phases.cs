@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using P2ADataLinq.Data;
@@ -9,7 +10,8 @@ namespace P2ADataLinq
 {
     /// <summary>
     /// Names the flight-phase handlers (Controller.6 runway crossing, Controller.7 takeoff,
-    /// touchdown and taxi-in) use but the other parts declare nowhere.
+    /// touchdown and taxi-in, Controller.17/.19/.21/.52/.53 the approach) use but the other
+    /// parts declare nowhere.
     /// </summary>
     public partial class Controller
     {
@@ -76,6 +78,59 @@ namespace P2ADataLinq
             SoundMgr.PlaySpeechRecognizedTone();
         }
 
+        /// <summary>Set only while an approach step-down's altitude check runs (the same flag the other step-downs set).</summary>
+        private bool initAltAbove
+        {
+            get => cf87d58c424228bf1883c281f3036ffea;
+            set => cf87d58c424228bf1883c281f3036ffea = value;
+        }
+
+        /// <summary>The approach controller hands the pilot to the tower that clears the landing.</summary>
+        private void OnClearedToLand(ATCController tower, ref SpeechExchange exch) => SetATCController(tower, ref exch, false, true);
+
+        /// <summary>The headings last given on the approach (vector, intercept, course).</summary>
+        private int cad3b720fbb2d07570fc69c9a53142002, c1061635439e1435d4f207d2ab2450e64, c289cc466e2c1a10d5e8d2feca25bd1ef;
+
+        /// <summary>The size of each step down to the vectored approach altitude (0 until one is picked).</summary>
+        private int ca68edbde606289e7f3600d0caf262ce3;
+
+        /// <summary>When the approach clearance was given on the intercept leg.</summary>
+        private DateTime c7dc92fd3ffa9a9c8d193699ff9b25d96;
+
+        /// <summary>Backs IsNewWaypoint: set when the aircraft moved on to a new approach waypoint.</summary>
+        private bool cd0e496645f928ca22580184b494f89d4;
+
+        /// <summary>The heading instructions of the approach parts are HandleHeadings (same arguments: kias, mach, force, turn direction).</summary>
+        private void cb9c88eacfa6c186d51018c2315e0aaa1(ref SpeechExchange exch, bool usingKias, bool usingMach, bool force, TurnDirection direction) =>
+            HandleHeadings(ref exch, usingKias, usingMach, force, direction);
+
+        private void IssueHeadingInstruction(ref SpeechExchange exch, bool usingKias, bool usingMach, bool force, TurnDirection direction) =>
+            HandleHeadings(ref exch, usingKias, usingMach, force, direction);
+
+        private void DoDirectTo(ref SpeechExchange exch, bool usingKias, bool usingMach, bool force, TurnDirection direction) =>
+            HandleHeadings(ref exch, usingKias, usingMach, force, direction);
+
+        /// <summary>A VFR code is replaced by a new squawk code, which the pilot is told (DoEventOnChange).</summary>
+        private void DoSquawk(ref SpeechExchange exch, bool assignNewCode, bool ignoreLastXPDRCode) =>
+            DoEventOnChange(ref exch, assignNewCode, ignoreLastXPDRCode);
+
+        private void c0a8144fcbce493ec8cb454d8ffc29af9(ATCController ctlr, ref SpeechExchange exch, bool includeGreeting, bool lastIsCallSign) =>
+            SetATCController(ctlr, ref exch, includeGreeting, lastIsCallSign);
+
+        private void HandOffToController(ATCController ctlr, ref SpeechExchange exch, bool includeGreeting, bool lastIsCallSign) =>
+            SetATCController(ctlr, ref exch, includeGreeting, lastIsCallSign);
+
+        /// <summary>The landing clearance's check of traffic on the runway (a go-around when it is occupied).</summary>
+        private void c68847f68d49933d9ff08a925f6aa0871(ref SpeechExchange exch) => CheckRunwayTrafficOnFinal(ref exch);
+
+        /// <summary>After a go-around the pilot goes back to the approach controller for another approach.</summary>
+        private void c33ac0efb06f79fa6fd94ed3e136c0e0e(ref SpeechExchange exch)
+        {
+            Airport apt = Airport ?? DataMgr.ATCFltPlan?.DestinationAirport;
+            if (apt != null && ATCMgr.AssignApproachController(apt))
+                SetATCController(ATCMgr.AssignedController, ref exch, false, true);
+        }
+
         /// <summary>The alert sound of a refusal.</summary>
         private void PowerSound() => SoundMgr.PlaySystemSound(Path.Combine(SoundMgr.SoundDirectory, "sound", SoundMgr.AlertMsgFileName), 1f);
     }
@@ -96,11 +151,41 @@ namespace P2ADataLinq.Speech
             exch.DisplayPhrase += " Contact " + ctlr.SpokenName + " on " + ctlr.FrequencyStr + ". " + (includeGreeting ? SpeechGenerator.SpokenRandomGreeting() : "");
         }
 
+        /// <summary>Tells the pilot the field has no tower.</summary>
+        internal static void AddPhraseFltStatusToNoTower(ref SpeechExchange exch, Airport apt)
+        {
+            exch.InitialPhrase += " No tower at " + SpeechGenerator.SpokenAirportName(apt) + ".";
+            exch.DisplayPhrase += " No tower at " + apt?.IcaoCode + ".";
+        }
+
+        /// <summary>The winds at the field the aircraft is nearest.</summary>
+        internal static void AddPhraseWindsToNoTower(ref SpeechExchange exch, bool pastTense)
+        {
+            Airport apt = DataMgr.userAcft.NearestAirport;
+            exch.InitialPhrase += " " + SpeechGenerator.SpokenWinds(apt) + ".";
+            exch.DisplayPhrase += " " + SpeechGenerator.DisplayWinds(apt) + ".";
+        }
+
+        /// <summary>The landing clearance (said unless the aircraft is already cleared to land).</summary>
+        internal static void cc6c54acb7108ac2f89c99577ac42772f(ref SpeechExchange exch, Airport apt) => InitiateClearToLand(ref exch, apt);
+
+        /// <summary>The winds at a field with no tower.</summary>
+        internal static void c328af10ab45f5a1bc7075461a61ed3c3(ref SpeechExchange exch, bool pastTense) => AddPhraseWindsToNoTower(ref exch, pastTense);
+
         /// <summary>Asks the pilot to report the position from the airport.</summary>
         internal static void AddPositionReport(ref SpeechExchange exch, Airport apt)
         {
             exch.InitialPhrase += " Report position from " + SpeechGenerator.SpokenAirportName(apt) + ".";
             exch.DisplayPhrase += " Report position from " + apt?.IcaoCode + ".";
         }
+    }
+}
+
+namespace P2ADataLinq
+{
+    /// <summary>Names of the flight-state markers the approach handlers keep in LongHandledTriggers.</summary>
+    internal static class FltStateString
+    {
+        public const string CallFltFollowing = "CallFltFollowing";
     }
 }

@@ -356,10 +356,6 @@ namespace P2ADataLinq
 			{
 				return;
 			}
-			finally
-			{
-				HandledTriggers.Remove(nameof(FlightTrigger.Reached2MileFinal));
-			}
 
 		}
 
