@@ -1,0 +1,195 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using P2ADataLinq;
+using P2ADataLinq.Data;
+using P2ADataLinq.Data.FltPlan;
+using P2ADataLinq.DataModel;
+using P2ADataLinq.P2AEnums;
+using P2ADataLinq.Speech;
+using Xunit;
+
+namespace WelmeDor.Tests
+{
+    /// <summary>
+    /// The flight phases (issue 14): the aircraft is moved through them in the X-Plane stand-in, the flight-state
+    /// manager fires its triggers and the tuned controller answers with the joined handlers.
+    /// </summary>
+    [Collection("Data")]
+    public class AtcPhaseTests : IDisposable
+    {
+        private const double Lat = 42.0, Lon = -102.0;
+        private const string Radio = "sim/cockpit2/radios/actuators/", Pos = "sim/flightmodel/position/";
+        private static bool airportAdded;
+        private readonly XPlaneStandIn xplane;
+        private readonly List<SpeechExchange> atcSaid = new List<SpeechExchange>();
+
+        public AtcPhaseTests(DataFixture data)
+        {
+            if (!airportAdded)
+            {
+                long apt = data.AddApt(3101, "KPHS", Lat, Lon);
+                foreach (bool baseDB in new[] { true, false })
+                {
+                    data.Add(baseDB, DataFixture.Rwy(apt, "KPHS", "RW27", 270, Lat, Lon + 0.01));
+                    data.Add(baseDB, DataFixture.Rwy(apt, "KPHS", "RW09", 90, Lat, Lon - 0.01));
+                }
+                foreach (var (type, freq) in new[] { (ATCCtlrType.Ground, 121.7), (ATCCtlrType.Tower, 118.7), (ATCCtlrType.Approach, 125.35), (ATCCtlrType.Departure, 124.9) })
+                    data.Add(true, new ATCController { Name = "Kphs " + type, type = (long)type, Frequency = freq, Airport_Id = apt, PositionLatitude = Lat, PositionLongitude = Lon });
+                data.AddApt(3102, "KPHD", Lat + 1, Lon);
+                DataMgr.LoadAirports();
+                DataMgr.LoadATCControllers();
+                ComChannelMgr.Init();
+                airportAdded = true;
+            }
+            xplane = new XPlaneStandIn(new Dictionary<string, float>
+            {
+                [Pos + "latitude"] = (float)Lat, [Pos + "longitude"] = (float)(Lon + 0.02), [Pos + "mag_psi"] = 270, [Pos + "y_agl"] = 0,
+                ["sim/flightmodel/failures/onground_any"] = 1, [Radio + "com1_frequency_hz_833"] = 118700, [Radio + "audio_com_selection"] = 6,
+                ["sim/cockpit2/switches/avionics_power_on"] = 1,
+            });
+            AppSettings.XPlaneIPAddress = "127.0.0.1";
+            AppSettings.XPlaneUDPPort = xplane.Port;
+            var profile = new AircraftProfile { Name = "Test", callSignType = CallSignType.GA, GACallSign = "Cessna", TailNumber = "N123AB", ClimbRate = 1000 };
+            AircraftProfileMgr.CurrentAcftProfile = DataMgr.userAcft.acftProfile = profile;
+            CallSignMgr.InitCallSign(profile);
+            Assert.True(P2ASIM.Connect().Result);
+            DataMgr.FltStateMgr.Start();
+            Until(() => P2ASIM.radioStack.IsOperative && DataMgr.userAcft.OnGround && DataMgr.userAcft.NearestAirport?.IcaoCode == "KPHS");
+            ComChannelMgr.Connect();
+            SpeechExchangeMgr.SpeechExchangeEvent += OnExchange;
+            Airport = DataMgr.GetAirport("KPHS");
+            Rwy27 = Airport._Runways.First(r => r.Name == "RW27");
+        }
+
+        private Airport Airport { get; }
+        private Runway Rwy27 { get; }
+
+        public void Dispose()
+        {
+            SpeechExchangeMgr.SpeechExchangeEvent -= OnExchange;
+            DataMgr.FltStateMgr.State = FlightState.Initialized;
+            ComChannelMgr.Disconnect();
+            P2ASIM.Disconnect();
+            xplane.Dispose();
+        }
+
+        private void OnExchange(SpeechExchangeEventType type, SpeechExchange exchange)
+        {
+            if (type == SpeechExchangeEventType.ATCSpeaking || type == SpeechExchangeEventType.AtcExchangeStarted)
+                lock (atcSaid) atcSaid.Add(exchange);
+        }
+
+        private static void Until(Func<bool> condition, int seconds = 5)
+        {
+            for (int i = 0; i < seconds * 10 && !condition(); i++) Thread.Sleep(100);
+            Assert.True(condition());
+        }
+
+        /// <summary>Waits for the controller's next call and gives it.</summary>
+        private string NextCall(int seconds = 5)
+        {
+            Until(() => { lock (atcSaid) return atcSaid.Count > 0; }, seconds);
+            lock (atcSaid) { string said = atcSaid.Last().DisplayPhrase; atcSaid.Clear(); return said; }
+        }
+
+        private void Tune(int hz, ATCCtlrType type)
+        {
+            xplane[Radio + "com1_frequency_hz_833"] = hz;
+            Until(() => ComChannelMgr.ActiveChannel?.ATC?._Type == type);
+        }
+
+        /// <summary>Puts the aircraft nm east of the runway 27 threshold (negative: west of it), heading 270.</summary>
+        private void MoveTo(double nmEast, double nmNorth, bool onGround, float aglMeters = 0)
+        {
+            xplane[Pos + "latitude"] = (float)(Lat + nmNorth / 60);
+            xplane[Pos + "longitude"] = (float)(Lon + 0.01 + nmEast / (60 * Math.Cos(Lat * Math.PI / 180)));
+            xplane[Pos + "mag_psi"] = 270;
+            xplane[Pos + "y_agl"] = aglMeters;
+            xplane["sim/flightmodel/failures/onground_any"] = onGround ? 1 : 0;
+            Until(() => DataMgr.userAcft.OnGround == onGround && Math.Abs(DataMgr.userAcft.Position.Latitude - (Lat + nmNorth / 60)) < 1e-4);
+        }
+
+        [Fact]
+        public void DepartureTowerClearsTheTakeoffAndLiftoffStartsTheIfrTakeoff()
+        {
+            var fp = new FltPlan { Type = FltPlanType.IFR, Name = "PHS", CruiseAltitude = 6000, PlanGS = 120, DescentRate = 500 };
+            fp.DepartureAirport = Airport;
+            fp.DestinationAirport = DataMgr.GetAirport("KPHD");
+            Assert.True(fp.Validate(), fp.ValidityMessage);
+            DataMgr.fltPlanMgr.SetGPSFltPlan(fp);
+            DataMgr.fltPlanMgr.FileGPSPlanToATC();
+            Tune(118700, ATCCtlrType.Tower);
+            MoveTo(0, 0, true);
+            ATCMgr.AssignedRunway = Rwy27;
+            lock (atcSaid) atcSaid.Clear();
+
+            // Waiting at the runway for final to clear: final and runway are clear, so the tower clears the takeoff.
+            DataMgr.FltStateMgr.State = FlightState.WaitingForFinalToClearForTakeoff;
+            Assert.Contains("cleared for takeoff runway " + Rwy27.RwyName.ToLower(), NextCall().ToLower());
+            Assert.Equal(FlightState.ClearedForTakeoff, DataMgr.FltStateMgr.State);
+
+            // Below 300 ft on an IFR plan, liftoff moves the flight to the IFR takeoff and its climb-out triggers.
+            Thread.Sleep(1500);
+            MoveTo(-0.5, 0, false, 30);
+            Until(() => DataMgr.FltStateMgr.State == FlightState.TakeoffIFR);
+        }
+
+        [Fact]
+        public void ApproachHandsOverAtTwoMileFinalAndTheTowerClearsTheLanding()
+        {
+            AppSettings.CopilotChangesFreq = true;
+            DataMgr.CreateNewATCFltPlan();
+            MoveTo(6, 0, false, 600);
+            Tune(125350, ATCCtlrType.Approach);
+            ATCMgr.AssignedRunway = Rwy27;
+            ATCMgr.AssignedApproach = new Approach(Airport) { Type = ApproachType.ILS };
+            lock (atcSaid) atcSaid.Clear();
+            DataMgr.FltStateMgr.State = FlightState.ClearedForApproach;
+
+            // Inside two miles, lined up with runway 27: approach hands the pilot to the tower and the copilot retunes.
+            MoveTo(1.8, 0, false, 180);
+            Assert.Contains("Tower on 118.700", NextCall());
+            Assert.Equal(ATCCtlrType.Tower, ATCMgr.AssignedController._Type);
+            Until(() => xplane[Radio + "com1_frequency_hz_833"] == 118700 && ComChannelMgr.ActiveChannel.ATC?._Type == ATCCtlrType.Tower);
+
+            // The call is made once; back out past three miles and in again, the tower gives the landing clearance.
+            MoveTo(3.5, 0, false, 300);
+            Thread.Sleep(2500);
+            lock (atcSaid) atcSaid.Clear();
+            MoveTo(1.8, 0, false, 180);
+            Assert.Contains("runway " + Rwy27.RwyName + ", cleared to land", NextCall());
+        }
+
+        [Fact]
+        public void TouchdownStartsTheLandingRollAndOffTheRunwayTowerHandsOverToGround()
+        {
+            Tune(118700, ATCCtlrType.Tower);
+            MoveTo(-0.3, 0, true);
+            ATCMgr.AssignedRunway = ATCMgr.AssignedArrivalRunway = Rwy27;
+            lock (atcSaid) atcSaid.Clear();
+
+            // Cleared to land and on the runway: touchdown is answered 5 s later and the landing roll begins.
+            DataMgr.FltStateMgr.State = FlightState.ClearedToLand;
+            Until(() => DataMgr.FltStateMgr.State == FlightState.LandingRoll, 10);
+            Thread.Sleep(1500);
+            string touchdown;
+            lock (atcSaid) { touchdown = string.Join(" ", atcSaid.Select(x => x.DisplayPhrase)); atcSaid.Clear(); }
+
+            // Off the runway the tower sends the pilot to ground for the taxi clearance, unless it answered the
+            // touchdown with a clearance to depart again (the first commit's coin toss).
+            MoveTo(-0.3, 0.3, true);
+            if (touchdown.Contains("Touching down."))
+            {
+                Thread.Sleep(2500);
+                Assert.NotEqual(ATCCtlrType.Ground, ATCMgr.AssignedController?._Type);
+            }
+            else
+            {
+                Assert.Contains("Ground on 121.700", NextCall());
+                Assert.Equal(ATCCtlrType.Ground, ATCMgr.AssignedController._Type);
+            }
+        }
+    }
+}
