@@ -32,8 +32,8 @@ namespace WelmeDor.Tests
                 long apt = data.AddApt(3101, "KPHS", Lat, Lon);
                 foreach (bool baseDB in new[] { true, false })
                 {
-                    data.Add(baseDB, DataFixture.Rwy(apt, "KPHS", "RW27", 270, Lat, Lon + 0.01));
-                    data.Add(baseDB, DataFixture.Rwy(apt, "KPHS", "RW09", 90, Lat, Lon - 0.01));
+                    data.Add(baseDB, DataFixture.Rwy(apt, "KPHS", "27", 270, Lat, Lon + 0.01));
+                    data.Add(baseDB, DataFixture.Rwy(apt, "KPHS", "09", 90, Lat, Lon - 0.01));
                 }
                 foreach (var (type, freq) in new[] { (ATCCtlrType.Ground, 121.7), (ATCCtlrType.Tower, 118.7), (ATCCtlrType.Approach, 125.35), (ATCCtlrType.Departure, 124.9) })
                     data.Add(true, new ATCController { Name = "Kphs " + type, type = (long)type, Frequency = freq, Airport_Id = apt, PositionLatitude = Lat, PositionLongitude = Lon });
@@ -60,7 +60,7 @@ namespace WelmeDor.Tests
             ComChannelMgr.Connect();
             SpeechExchangeMgr.SpeechExchangeEvent += OnExchange;
             Airport = DataMgr.GetAirport("KPHS");
-            Rwy27 = Airport._Runways.First(r => r.Name == "RW27");
+            Rwy27 = Airport._Runways.First(r => r.Name == "27");
         }
 
         private Airport Airport { get; }
@@ -163,7 +163,7 @@ namespace WelmeDor.Tests
         }
 
         [Fact]
-        public void TouchdownStartsTheLandingRollAndOffTheRunwayTowerHandsOverToGround()
+        public void TouchdownLandingRollHandOverToGroundAndRunwayCrossing()
         {
             Tune(118700, ATCCtlrType.Tower);
             MoveTo(-0.3, 0, true);
@@ -190,6 +190,19 @@ namespace WelmeDor.Tests
                 Assert.Contains("Ground on 121.700", NextCall());
                 Assert.Equal(ATCCtlrType.Ground, ATCMgr.AssignedController._Type);
             }
+
+            // Taxiing in, the route crosses the runway: at its hold point, with the runway and its final empty,
+            // ground clears the crossing and the taxi in goes on.
+            Tune(121700, ATCCtlrType.Ground);
+            ATCMgr.AssignedRunway = null;
+            DataMgr.userAcft.TaxiRoute = new TaxiRoute(Airport);
+            DataMgr.userAcft.ComingHoldPoints.Clear();
+            DataMgr.userAcft.ComingHoldPoints.Add(new TaxiHoldPoint { Position = DataMgr.userAcft.Position, Runway = Rwy27 });
+            lock (atcSaid) atcSaid.Clear();
+            DataMgr.FltStateMgr.State = FlightState.TaxiIn;
+            Assert.Matches("^" + CallSignMgr.SpokenCallSign + " Yes, cross (" + Rwy27.RwyName + "|" + Rwy27.OppositeRunway.RwyName + ")$", NextCall());
+            Assert.Null(DataMgr.FltStateMgr.RunwayToCross);
+            Assert.Equal(FlightState.TaxiIn, DataMgr.FltStateMgr.State);
         }
     }
 }

@@ -48,9 +48,9 @@ namespace P2ADataLinq
                 FltStateMgr.LongHandledTriggers.Add("TRUCK");
                 // InitialPhrase and DisplayPhrase are appended to, so text an earlier step put in
                 // the exchange is kept. The response phrases are overwritten.
-                exch.InitialPhrase += "Plane on final. Cannot cross " + FltStateMgr.RunwayToCross.SpokenName + ".";
+                exch.InitialPhrase += " Plane on final. Cannot cross " + FltStateMgr.RunwayToCross.SpokenName + ".";
                 exch.ResponsePhrase = "Not clear to cross " + FltStateMgr.RunwayToCross.SpokenName + ".";
-                exch.DisplayPhrase += "Plane on final. Cannot cross " + FltStateMgr.RunwayToCross.RwyName;
+                exch.DisplayPhrase += " Plane on final. Cannot cross " + FltStateMgr.RunwayToCross.RwyName;
                 exch.DisplayResponsePhrase = "Not clear to cross " + FltStateMgr.RunwayToCross.RwyName;
                 PowerSound();
                 DataMgr.FltStateMgr.State = P2AEnums.FlightState.NumberOneToCross;
@@ -83,9 +83,9 @@ namespace P2ADataLinq
         /// </summary>
         private void CantCrossRunway(DataModel.Runway runwayHolding, SpeechInteraction interaction, ref SpeechExchange exch)
         {
-            exch.InitialPhrase += "Traffic on final for " + runwayHolding.SpokenName + "; cannot cross.";
+            exch.InitialPhrase += " Traffic on final for " + runwayHolding.SpokenName + "; cannot cross.";
             exch.ResponsePhrase = "Not clear to cross " + runwayHolding.SpokenName + ".";
-            exch.DisplayPhrase += "Traffic on final for " + runwayHolding.RwyName + "; cannot cross.";
+            exch.DisplayPhrase += " Traffic on final for " + runwayHolding.RwyName + "; cannot cross.";
             exch.DisplayResponsePhrase = "Not clear to cross " + runwayHolding.RwyName;
             if (!FltStateMgr.LongHandledTriggers.Contains("RunwayNotClear"))
             {
@@ -100,9 +100,9 @@ namespace P2ADataLinq
         /// </summary>
         private void ClearToCross(DataModel.Runway runwayHolding, ref SpeechExchange exch)
         {
-            exch.InitialPhrase += "Yes, cross " + runwayHolding.SpokenName + ".";
+            exch.InitialPhrase += " Yes, cross " + runwayHolding.SpokenName + ".";
             exch.ResponsePhrase = "Cross " + runwayHolding.SpokenName + ".";
-            exch.DisplayPhrase += "Yes, cross " + runwayHolding.RwyName;
+            exch.DisplayPhrase += " Yes, cross " + runwayHolding.RwyName;
             exch.DisplayResponsePhrase = "Cross " + runwayHolding.RwyName;
             SayCrossed("Runway", runwayHolding.SpokenName);
             FltStateMgr.RunwayToCross = null;
@@ -141,9 +141,9 @@ namespace P2ADataLinq
         /// </summary>
         private void TaxiedOnToRunway(DataModel.Runway runwayHolding, ref SpeechExchange exch)
         {
-            exch.InitialPhrase += "Taxi " + runwayHolding.SpokenName + ".";
+            exch.InitialPhrase += " Taxi " + runwayHolding.SpokenName + ".";
             exch.ResponsePhrase = "Taxi " + runwayHolding.SpokenName + ".";
-            exch.DisplayPhrase += "Taxi " + runwayHolding.RwyName;
+            exch.DisplayPhrase += " Taxi " + runwayHolding.RwyName;
             exch.DisplayResponsePhrase = "Taxi " + runwayHolding.RwyName;
             FltStateMgr.RunwayToCross = runwayHolding;
             DataMgr.FltStateMgr.State = P2AEnums.FlightState.WaitingToCrossRunway;
@@ -227,9 +227,9 @@ namespace P2ADataLinq
                             int k = GetFlightNumberOfNearestInbound(traffic);
                             if (k > 1)
                             {
-                                exch.InitialPhrase += "Hold short of number " + k.ToString() + " traffic, " + hldRwy.SpokenName + ".";
+                                exch.InitialPhrase += " Hold short of number " + k.ToString() + " traffic, " + hldRwy.SpokenName + ".";
                                 exch.ResponsePhrase = "Holding short of number " + k.ToString() + " traffic, " + hldRwy.SpokenName + ".";
-                                exch.DisplayPhrase += "Hold short of number " + k.ToString() + " traffic, " + hldRwy.RwyName;
+                                exch.DisplayPhrase += " Hold short of number " + k.ToString() + " traffic, " + hldRwy.RwyName;
                                 exch.DisplayResponsePhrase = "Holding short of number " + k.ToString() + " traffic, " + hldRwy.RwyName;
                                 FltStateMgr.RunwayToCross = hldRwy;
                                 DataMgr.FltStateMgr.State = P2AEnums.FlightState.WaitingForNumberOneToCross;
@@ -339,9 +339,9 @@ namespace P2ADataLinq
                     }
                     else
                     {
-                        exch.InitialPhrase += saludo + "  Contact Tower.";
+                        exch.InitialPhrase += " " + saludo + "  Contact Tower.";
                         exch.ResponsePhrase = "Contacting Tower.  " + SpeechGenerator.SpokenRandomSalutation(true);
-                        exch.DisplayPhrase += saludo + "  Contact Tower.";
+                        exch.DisplayPhrase += " " + saludo + "  Contact Tower.";
                         exch.DisplayResponsePhrase = "Contacting Tower.  " + SpeechGenerator.SpokenRandomSalutation(true);
                         // A VFR departure, or a flight without a GPS plan, is sent to Tower with
                         // no controller assigned.
@@ -352,9 +352,9 @@ namespace P2ADataLinq
             }
             else
             {
-                exch.InitialPhrase += "Ready to Depart.";
+                exch.InitialPhrase += " Ready to Depart.";
                 exch.ResponsePhrase = "Line up and Wait.";
-                exch.DisplayPhrase += "Ready to Depart.";
+                exch.DisplayPhrase += " Ready to Depart.";
                 exch.DisplayResponsePhrase = "Line up and Wait.";
             }
         }
@@ -382,9 +382,9 @@ namespace P2ADataLinq
             }
             else if (!DataMgr.FltStateMgr.LongHandledTriggers.Contains("RunwayNotClear"))
             {
-                exch.InitialPhrase += "Plane on final. Cannot cross " + ATCMgr.AssignedRunway.SpokenName + ".";
+                exch.InitialPhrase += " Plane on final. Cannot cross " + ATCMgr.AssignedRunway.SpokenName + ".";
                 exch.ResponsePhrase = "Not clear to cross " + ATCMgr.AssignedRunway.SpokenName + ".";
-                exch.DisplayPhrase += "Plane on final. Cannot cross " + ATCMgr.AssignedRunway.RwyName;
+                exch.DisplayPhrase += " Plane on final. Cannot cross " + ATCMgr.AssignedRunway.RwyName;
                 exch.DisplayResponsePhrase = "Not clear to cross " + ATCMgr.AssignedRunway.RwyName;
                 PowerSound();
                 DataMgr.FltStateMgr.LongHandledTriggers.Add("RunwayNotClear");
