@@ -10,12 +10,12 @@ namespace P2ADataLinq
 {
     /// <summary>
     /// Names the flight-phase handlers (Controller.6 runway crossing, Controller.7 takeoff,
-    /// touchdown and taxi-in, Controller.17/.19/.21/.52/.53 the approach) use but the other
+    /// touchdown and taxi-in, Controller.17/.19/.21/.53 the approach) use but the other
     /// parts declare nowhere.
     /// </summary>
     public partial class Controller
     {
-        /// <summary>Set at a touchdown answered with a clearance to depart again: no taxi-in clearance is asked at parking.</summary>
+        /// <summary>Set at a touchdown answered with a clearance to depart again: off the runway no taxi clearance is asked.</summary>
         private bool c4f56f2b0130294ffde119a90a5d5a302;
 
         /// <summary>The runway the aircraft landed on when it was not the assigned one.</summary>
@@ -135,6 +135,11 @@ namespace P2ADataLinq
         private void PowerSound() => SoundMgr.PlaySystemSound(Path.Combine(SoundMgr.SoundDirectory, "sound", SoundMgr.AlertMsgFileName), 1f);
     }
 
+    /// <summary>Names of the flight-state markers the approach handlers keep in LongHandledTriggers.</summary>
+    internal static class FltStateString
+    {
+        public const string CallFltFollowing = "CallFltFollowing";
+    }
 }
 
 namespace P2ADataLinq.Speech
@@ -178,14 +183,5 @@ namespace P2ADataLinq.Speech
             exch.InitialPhrase += " Report position from " + SpeechGenerator.SpokenAirportName(apt) + ".";
             exch.DisplayPhrase += " Report position from " + apt?.IcaoCode + ".";
         }
-    }
-}
-
-namespace P2ADataLinq
-{
-    /// <summary>Names of the flight-state markers the approach handlers keep in LongHandledTriggers.</summary>
-    internal static class FltStateString
-    {
-        public const string CallFltFollowing = "CallFltFollowing";
     }
 }
