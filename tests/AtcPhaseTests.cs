@@ -191,17 +191,24 @@ namespace WelmeDor.Tests
                 Assert.Equal(ATCCtlrType.Ground, ATCMgr.AssignedController._Type);
             }
 
-            // Taxiing in, the route crosses the runway: at its hold point, with the runway and its final empty,
-            // ground clears the crossing and the taxi in goes on.
+            // Taxiing in, the route crosses the runway at a hold-short point: there ground holds the aircraft short,
+            // then, runway and final being empty, clears the crossing, and the taxi in goes on.
             Tune(121700, ATCCtlrType.Ground);
             ATCMgr.AssignedRunway = null;
-            DataMgr.userAcft.TaxiRoute = new TaxiRoute(Airport);
+            var here = DataMgr.userAcft.Position;
+            var holdShort = new TaxiPoint { AirportId = Airport.Id, PtType = TaxiPointType.Hold_Short, Name = "27", PositionLatitude = here.Latitude, PositionLongitude = here.Longitude };
+            var route = new TaxiRoute(Airport);
+            route.Paths = new List<TaxiPath> { new TaxiPath(new TaxiPath { AirportId = Airport.Id, type = 1, SurfaceType = 1, Name = "A" }, new List<TaxiPoint> { holdShort }) };
+            DataMgr.userAcft.TaxiRoute = route;
             DataMgr.userAcft.ComingHoldPoints.Clear();
-            DataMgr.userAcft.ComingHoldPoints.Add(new TaxiHoldPoint { Position = DataMgr.userAcft.Position, Runway = Rwy27 });
+            DataMgr.userAcft.ComingHoldPoints.Add(holdShort.HoldPoint);
             lock (atcSaid) atcSaid.Clear();
             DataMgr.FltStateMgr.State = FlightState.TaxiIn;
-            Assert.Matches("^" + CallSignMgr.SpokenCallSign + " Yes, cross (" + Rwy27.RwyName + "|" + Rwy27.OppositeRunway.RwyName + ")$", NextCall());
+            Assert.EndsWith(" hold short of runway " + Rwy27.RwyName + ".", NextCall());
+            Assert.Equal(FlightState.WaitingToCrossRunway, DataMgr.FltStateMgr.State);
+            Assert.Matches("^" + CallSignMgr.SpokenCallSign + " Yes, cross " + Rwy27.RwyName + "$", NextCall());
             Assert.Null(DataMgr.FltStateMgr.RunwayToCross);
+            Assert.Empty(DataMgr.userAcft.ComingHoldPoints);
             Assert.Equal(FlightState.TaxiIn, DataMgr.FltStateMgr.State);
         }
     }
