@@ -7,6 +7,7 @@ using P2ADataLinq.Speech;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using D = A.ccfbe070562bdecd7818395637032dc40;
 
 namespace P2ADataLinq
 {
