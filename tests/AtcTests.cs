@@ -100,7 +100,7 @@ namespace WelmeDor.Tests
             string cs = CallSignMgr.SpokenCallSign;
             string checkIn = Call("Katc Ground, " + cs + ", with you");
             Assert.StartsWith(cs, checkIn);
-            Assert.Contains("Ground", checkIn);
+            Assert.Contains("Roger", checkIn);
             Assert.Contains("Taxi to runway", Call(cs + " request taxi"));
             // A call without a call sign is taken as the user's own.
             Assert.StartsWith(cs + ", Taxi to runway", Call("request taxi"));

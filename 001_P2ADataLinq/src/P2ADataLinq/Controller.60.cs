@@ -35,7 +35,7 @@ namespace P2ADataLinq
         private bool InteractionMatchesController(ValidControllerInteraction v) =>
             v.AllCtlrs || (ATC != null && v.CtlrTypes.Contains(ATC._Type));
 
-        /// <summary>A request: taxi, takeoff, landing or clearance (to cross, land or take off when it states the intent, else the IFR clearance), each to its handler; anything else is "say again".</summary>
+        /// <summary>A request: taxi, takeoff, landing, clearance (to cross, land or take off when it states the intent, else the IFR clearance), approach, VFR flight following, direct-to, altitude, ground (and a check-in on a ground or clearance frequency), each to its handler; anything else is "say again".</summary>
         private void PilotRequestResponse(SpeechInteraction SI, ref SpeechExchange speech)
         {
             if (Has(SI, "taxi", "TaxiToRunway", "TaxiToGate"))
@@ -48,7 +48,19 @@ namespace P2ADataLinq
                 HandleRequestForClearance(SI, ref speech);
             else if (Has(SI, "clearance"))
                 ApprovedClrncReq(SI, ref speech);
-            else if (Has(SI, "radio check", "contact", "ground", "tower"))
+            else if (Has(SI, "approach clearance", "ILS approach", "NDB approach", "practice approach"))
+                Controller_ApproachRequest(SI, ref speech);
+            else if (Has(SI, "VFR advisories", "radar services"))
+                CheckoutFlightPlan(SI, ref speech);
+            else if (Has(SI, "direct to"))
+                ProcessDirectToRequest(SI, ref speech);
+            else if (Has(SI, "Request altitude"))
+                CheckAltitudeRequest(SI, ref speech);
+            else if (Has(SI, "ground"))
+                RequestGroundControl(SI, ref speech);
+            else if (Has(SI, "contact"))
+                CheckInResponse(SI, ref speech);
+            else if (Has(SI, "radio check", "tower"))
                 BuildPositiveCheck(SI, ref speech);
             else
             {
@@ -57,8 +69,25 @@ namespace P2ADataLinq
             }
         }
 
-        /// <summary>A report, e.g. the pilot checking in on the frequency.</summary>
-        private void PilotReportResponse(SpeechInteraction SI, ref SpeechExchange speech) => BuildPositiveCheck(SI, ref speech);
+        /// <summary>A report: holding short of a runway is a position report; otherwise the pilot checks in on the frequency.</summary>
+        private void PilotReportResponse(SpeechInteraction SI, ref SpeechExchange speech)
+        {
+            if (Has(SI, "holdshort"))
+                ProcessPosReport(SI, ref speech);
+            else
+                CheckInResponse(SI, ref speech);
+        }
+
+        /// <summary>The pilot checks in: a ground or clearance controller answers as for a ground request, departure with its check-in, the others with the positive check.</summary>
+        private void CheckInResponse(SpeechInteraction SI, ref SpeechExchange speech)
+        {
+            if (ATC != null && (ATC.IsGround || ATC.IsClrDel) && !ATC.IsTower)
+                RequestGroundControl(SI, ref speech);
+            else if (ATC != null && ATC.IsDeparture && !ATC.IsTower && !ATC.IsApproach)
+                HandleDepartControllerReqReceived(SI, ref speech);
+            else
+                BuildPositiveCheck(SI, ref speech);
+        }
 
         /// <summary>A readback: nothing more to wait for; a readback of the squawk code is checked against the transponder.</summary>
         private void PilotReadbackResponse(SpeechInteraction SI, ref SpeechExchange speech)
@@ -84,7 +113,7 @@ namespace P2ADataLinq
             se.Ctlr = ATC;
             se.InitialPhrase = CallSignMgr.SpokenCallSign + ", ";
             se.DisplayPhrase = se.InitialPhrase;
-            BuildPositiveCheck(si, ref se);
+            CheckInResponse(si, ref se);
         }
 
         /// <summary>The pilot's readback (typed): taken as correct; a frequency readback completes a hand-off.</summary>

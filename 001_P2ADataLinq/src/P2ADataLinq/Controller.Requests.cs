@@ -95,6 +95,20 @@ namespace P2ADataLinq
         private void startToHoldShort(ref SpeechExchange exch) => AircraftReachedHoldShortSpeech(ATCMgr.AssignedRunway, ref exch);
         #endregion
 
+        #region Departure check-in
+        /// <summary>Departure's answer to the pilot checking in: radar contact and the altimeter (the assignment call).</summary>
+        private void DepartureResponses(ref SpeechExchange se, bool isInitial, Airport ctlrAirport, bool isEastwest, bool isSway) =>
+            SpeakAssignment(ref se, isInitial, ctlrAirport, isEastwest, isSway);
+
+        /// <summary>The first call of the flight-following departure: radar contact and the altimeter; whether anything was added.</summary>
+        private bool DepartureResponses(ref SpeechExchange se, Airport ctlrAirport)
+        {
+            int before = se.InitialPhrase.Length;
+            SpeakAssignment(ref se, true, ctlrAirport);
+            return se.InitialPhrase.Length > before;
+        }
+        #endregion
+
         #region Direct-to and runway requests
         /// <summary>What the controller gave, shown to the pilot with the reply.</summary>
         private static class Senders
@@ -113,5 +127,15 @@ namespace P2ADataLinq
             se.DisplayPhrase += Resources.SpeechResponse_Landing_AssignedRwy + rwy.RwyName + Resources.Symbol_Period;
         }
         #endregion
+    }
+}
+
+namespace P2ADataLinq.Data
+{
+    /// <summary>Fixed texts of the speech handling.</summary>
+    internal static class ApplicationConstants
+    {
+        /// <summary>The words a STAR's spoken name adds after its name (STAR.SpokenName), which a pilot naming the arrival does not say.</summary>
+        public const string UnspokenText = "  star procedure for ";
     }
 }

@@ -1,0 +1,183 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using P2ADataLinq;
+using P2ADataLinq.Data;
+using P2ADataLinq.Data.FltPlan;
+using P2ADataLinq.DataModel;
+using P2ADataLinq.P2AEnums;
+using P2ADataLinq.Speech;
+using Xunit;
+
+namespace WelmeDor.Tests
+{
+    /// <summary>The pilot's requests (issue 15): an airport with its controllers, the aircraft on its ramp in the X-Plane stand-in, COM1 on ground.</summary>
+    [Collection("Data")]
+    public class AtcRequestTests : IDisposable
+    {
+        private const double Lat = 45.0, Lon = -100.0, RampLat = 45.005;
+        private const string Radio = "sim/cockpit2/radios/actuators/";
+        private static bool airportAdded;
+        private readonly XPlaneStandIn xplane;
+        private readonly List<SpeechExchange> atcSaid = new List<SpeechExchange>();
+
+        public AtcRequestTests(DataFixture data)
+        {
+            if (!airportAdded)
+            {
+                long apt = data.AddApt(3101, "KREQ", Lat, Lon);
+                foreach (bool baseDB in new[] { true, false })
+                {
+                    data.Add(baseDB, DataFixture.Rwy(apt, "KREQ", "RW27", 270, Lat, Lon + 0.01));
+                    data.Add(baseDB, DataFixture.Rwy(apt, "KREQ", "RW09", 90, Lat, Lon - 0.01));
+                }
+                foreach (var (type, freq) in new[] { (ATCCtlrType.Ground, 121.7), (ATCCtlrType.Tower, 119.1), (ATCCtlrType.Departure, 125.35), (ATCCtlrType.ClearanceDelivery, 120.9) })
+                    data.Add(true, new ATCController { Name = "Kreq " + type, type = (long)type, Frequency = freq, Airport_Id = apt, PositionLatitude = Lat, PositionLongitude = Lon });
+                data.AddApt(3102, "KRED", Lat + 1, Lon);
+                data.Add(true, new NavFix { Identifier = "KRED", PositionLatitude = Lat + 1, PositionLongitude = Lon, CountryCode = "US" });
+                DataMgr.LoadAirports();
+                DataMgr.LoadATCControllers();
+                // The navigation fixes are read with the base airway segments (as LoadAirways does when the database has airways).
+                Assert.NotNull(DataMgr.BaseAirways);
+                Assert.NotNull(DataMgr.BaseAirwaySegments);
+                if (!ComChannelMgr.ComChannels.Any())
+                    ComChannelMgr.Init();
+                airportAdded = true;
+            }
+            xplane = new XPlaneStandIn(new Dictionary<string, float>
+            {
+                ["sim/flightmodel/position/latitude"] = (float)RampLat, ["sim/flightmodel/position/longitude"] = (float)Lon,
+                ["sim/flightmodel/position/mag_psi"] = 360, ["sim/flightmodel/failures/onground_any"] = 1,
+                [Radio + "com1_frequency_hz_833"] = 121700, [Radio + "audio_com_selection"] = 6,
+                ["sim/cockpit2/switches/avionics_power_on"] = 1,
+            });
+            AppSettings.XPlaneIPAddress = "127.0.0.1";
+            AppSettings.XPlaneUDPPort = xplane.Port;
+            var profile = new AircraftProfile { Name = "Test", callSignType = CallSignType.GA, GACallSign = "Cessna", TailNumber = "N123AB", ClimbRate = 1000 };
+            AircraftProfileMgr.CurrentAcftProfile = DataMgr.userAcft.acftProfile = profile;
+            CallSignMgr.InitCallSign(profile);
+            Assert.True(P2ASIM.Connect().Result);
+            DataMgr.FltStateMgr.Start();
+            Until(() => P2ASIM.radioStack.IsOperative && P2ASIM.radioStack.ActiveComFreqStr == "121.700" && DataMgr.userAcft.OnGround && Math.Abs(DataMgr.userAcft.Position.Latitude - RampLat) < 1e-4);
+            Assert.Equal("KREQ", DataMgr.userAcft.NearestAirport?.IcaoCode);
+            ComChannelMgr.Connect();
+            SpeechExchangeMgr.SpeechExchangeEvent += OnExchange;
+        }
+
+        public void Dispose()
+        {
+            SpeechExchangeMgr.SpeechExchangeEvent -= OnExchange;
+            ComChannelMgr.Disconnect();
+            P2ASIM.Disconnect();
+            xplane.Dispose();
+        }
+
+        private void OnExchange(SpeechExchangeEventType type, SpeechExchange exchange)
+        {
+            if (type == SpeechExchangeEventType.ATCSpeaking || type == SpeechExchangeEventType.AtcExchangeStarted)
+                lock (atcSaid) atcSaid.Add(exchange);
+        }
+
+        private static void Until(Func<bool> condition)
+        {
+            for (int i = 0; i < 50 && !condition(); i++) Thread.Sleep(100);
+            Assert.True(condition());
+        }
+
+        /// <summary>Types the call as the pilot and gives what the controller said back.</summary>
+        private string Call(string phrase)
+        {
+            lock (atcSaid) atcSaid.Clear();
+            Assert.True(ComChannelMgr.speechRecognizer.InjectPilotSpeech(phrase));
+            Until(() => { lock (atcSaid) return atcSaid.Count > 0; });
+            lock (atcSaid) return atcSaid.Last().DisplayPhrase;
+        }
+
+        /// <summary>Tunes COM1 and waits until the channel answers as that controller.</summary>
+        private void Tune(int freqHz, ATCCtlrType type)
+        {
+            xplane[Radio + "com1_frequency_hz_833"] = freqHz;
+            Until(() => ComChannelMgr.ActiveChannel.ATC?._Type == type);
+        }
+
+        /// <summary>Files an IFR (or VFR) plan from KREQ to KRED as the program's File button does.</summary>
+        private static void FilePlan(FltPlanType type)
+        {
+            var fp = new FltPlan { Type = type, Name = "REQ", CruiseAltitude = 6000, PlanGS = 120, DescentRate = 500 };
+            fp.DepartureAirport = DataMgr.GetAirport("KREQ");
+            fp.DestinationAirport = DataMgr.GetAirport("KRED");
+            Assert.True(fp.Validate(), fp.ValidityMessage);
+            DataMgr.fltPlanMgr.SetGPSFltPlan(fp);
+            DataMgr.fltPlanMgr.FileGPSPlanToATC();
+            DataMgr.ATCFltPlan.FileFltPlan();
+        }
+
+        [Fact]
+        public void CheckInsAreAnsweredByTheTunedController()
+        {
+            string cs = CallSignMgr.SpokenCallSign;
+            Assert.Equal(cs + ",  Roger, ", Call("Kreq Ground, " + cs + ", with you"));
+
+            Tune(120900, ATCCtlrType.ClearanceDelivery);
+            string clearance = Call("Kreq Clearance Delivery, " + cs + ", with you");
+            Assert.Contains("Contact Kreq.Ground on 121.700", clearance);
+            Assert.Equal(ATCCtlrType.Ground, ATCMgr.AssignedController._Type);
+
+            FilePlan(FltPlanType.IFR);
+            Tune(125350, ATCCtlrType.Departure);
+            Assert.Equal(cs + ", current altimeter. 29.92. ", Call("Kreq Departure, " + cs + ", with you"));
+        }
+
+        [Fact]
+        public void VfrFlightFollowingIsGivenASquawkAndTheDepartureFrequency()
+        {
+            FilePlan(FltPlanType.VFR);
+            string reply = Call(CallSignMgr.SpokenCallSign + " request VFR flight following");
+            Assert.Contains(DataMgr.GetAirport("KRED").SpokenName, reply);
+            Assert.Contains(ATCMgr.AssignedSquawkCode, reply);
+            Assert.Contains("125.350", reply);
+            Assert.True(DataMgr.userAcft.VFRFlightFollowingActivated);
+            Assert.Equal(FltPlanState.Activated, DataMgr.ATCFltPlan.State);
+        }
+
+        [Fact]
+        public void ApproachRequestOtherThanTheAssignedOneIsOfferedTheAssigned()
+        {
+            Tune(119100, ATCCtlrType.Tower);
+            ATCMgr.AssignedApproach = DataMgr.GetAirport("KREQ")._Runways.First(r => r.Heading == 270).StraightInApproach();
+            // Typed text holding a controller type's name ("approach") is taken as a check-in, so the call is typed without it.
+            string reply = Call(CallSignMgr.SpokenCallSign + " request ILS runway two seven");
+            Assert.Contains("But I can assign you the " + ATCMgr.AssignedApproach.SpokenName, reply);
+        }
+
+        [Fact]
+        public void DirectToRequestOnTheRampIsAnsweredForTheDestination()
+        {
+            FilePlan(FltPlanType.IFR);
+            // The direct-to target's subject names are hidden strings, so the request is for the destination; on the ramp the plan
+            // already runs straight there and the direct is not approved: the plan is left as filed.
+            string reply = Call(CallSignMgr.SpokenCallSign + " request direct");
+            Assert.Equal(CallSignMgr.SpokenCallSign + ", KRED", reply);
+            Assert.Equal("KRED", DataMgr.ATCFltPlan.DisplayRoute.Last().Identifier);
+            Assert.Equal(FltPlanState.Filed, DataMgr.ATCFltPlan.State);
+        }
+
+        [Fact]
+        public void AltitudeRequestIsAssignedByDeparture()
+        {
+            FilePlan(FltPlanType.IFR);
+            Tune(125350, ATCCtlrType.Departure);
+            string reply = Call(CallSignMgr.SpokenCallSign + " request altitude eight thousand");
+            Assert.Contains("maintain", reply);
+            // Northbound (course 0-179) IFR altitudes are odd thousands: 8,000 becomes 9,000.
+            Assert.Equal(9000, ATCMgr.NewAssignedAltitude);
+        }
+
+        [Fact]
+        public void RequestNoHandlerTakesIsSaidAgain()
+        {
+            Assert.Equal(CallSignMgr.SpokenCallSign + ", say again.", Call(CallSignMgr.SpokenCallSign + " request special VFR"));
+        }
+    }
+}
