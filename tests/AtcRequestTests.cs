@@ -130,6 +130,17 @@ namespace WelmeDor.Tests
         }
 
         [Fact]
+        public void HoldingShortAtAClearRunwayIsClearedToCross()
+        {
+            // At the hold line of runway 27, west of its threshold.
+            xplane["sim/flightmodel/position/latitude"] = (float)(Lat + 0.0003);
+            xplane["sim/flightmodel/position/longitude"] = (float)(Lon - 0.005);
+            Until(() => Math.Abs(DataMgr.userAcft.Position.Longitude - (Lon - 0.005)) < 1e-4);
+            Assert.Equal(CallSignMgr.SpokenCallSign + ", , and cross RW27.", Call(CallSignMgr.SpokenCallSign + " holding short of runway two seven"));
+            Assert.Null(DataMgr.FltStateMgr.RunwayToCross);
+        }
+
+        [Fact]
         public void VfrFlightFollowingIsGivenASquawkAndTheDepartureFrequency()
         {
             FilePlan(FltPlanType.VFR);
