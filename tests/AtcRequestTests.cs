@@ -26,7 +26,7 @@ namespace WelmeDor.Tests
         {
             if (!airportAdded)
             {
-                long apt = data.AddApt(3101, "KREQ", Lat, Lon);
+                long apt = data.AddApt(3201, "KREQ", Lat, Lon);
                 foreach (bool baseDB in new[] { true, false })
                 {
                     data.Add(baseDB, DataFixture.Rwy(apt, "KREQ", "RW27", 270, Lat, Lon + 0.01));
@@ -34,7 +34,7 @@ namespace WelmeDor.Tests
                 }
                 foreach (var (type, freq) in new[] { (ATCCtlrType.Ground, 121.7), (ATCCtlrType.Tower, 119.1), (ATCCtlrType.Departure, 125.35), (ATCCtlrType.ClearanceDelivery, 120.9) })
                     data.Add(true, new ATCController { Name = "Kreq " + type, type = (long)type, Frequency = freq, Airport_Id = apt, PositionLatitude = Lat, PositionLongitude = Lon });
-                data.AddApt(3102, "KRED", Lat + 1, Lon);
+                data.AddApt(3202, "KRED", Lat + 1, Lon);
                 data.Add(true, new NavFix { Identifier = "KRED", PositionLatitude = Lat + 1, PositionLongitude = Lon, CountryCode = "US" });
                 DataMgr.LoadAirports();
                 DataMgr.LoadATCControllers();
