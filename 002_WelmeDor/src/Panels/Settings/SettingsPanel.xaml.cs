@@ -617,6 +617,11 @@ namespace WelmeDor.Panels.Settings
             LoadMinimizeJoystickSettings();
             LoadCopilotSpeakHotKeySettings();
             LoadCopilotSpeakJoystickSettings();
+            // The copilot boxes show the stored choices (their handlers keep the main window's toggles, which save them).
+            chkCopilotChangesFreq.IsChecked = AppSettings.CopilotChangesFreq;
+            chkCopilotRespondsToRadio.IsChecked = AppSettings.CopilotRespondsToRadio;
+            chkCopilotChangesXPDR.IsChecked = AppSettings.CopilotChangesXPDR;
+            chkDisplayPilotResponses.IsChecked = AppSettings.DisplayPilotResponses;
             lblChatterFolder.Content = AppSettings.ChatterFolderName;
             lblConversationTextFilePath.Content = AppSettings.ConversationTextFileName;
             AppSettings.PopulateChatterRegions();
