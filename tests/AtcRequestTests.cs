@@ -141,6 +141,29 @@ namespace WelmeDor.Tests
         }
 
         [Fact]
+        public void RunwayCrossingRequestAtTheHoldPointIsToldToHoldShort()
+        {
+            // Taxiing on a route that holds short of runway 27, at its hold point.
+            var airport = DataMgr.GetAirport("KREQ");
+            var rwy27 = airport._Runways.First(r => r.Heading == 270);
+            xplane["sim/flightmodel/position/latitude"] = (float)(Lat + 0.0003);
+            xplane["sim/flightmodel/position/longitude"] = (float)(Lon - 0.005);
+            Until(() => Math.Abs(DataMgr.userAcft.Position.Longitude - (Lon - 0.005)) < 1e-4);
+            var here = DataMgr.userAcft.Position;
+            var holdShort = new TaxiPoint { AirportId = airport.Id, PtType = TaxiPointType.Hold_Short, Name = rwy27.Name, PositionLatitude = here.Latitude, PositionLongitude = here.Longitude };
+            DataMgr.userAcft.TaxiRoute = new TaxiRoute(airport) { Paths = new List<TaxiPath> { new TaxiPath(new TaxiPath { AirportId = airport.Id, type = 1, SurfaceType = 1, Name = "A" }, new List<TaxiPoint> { holdShort }) } };
+            DataMgr.userAcft.ComingHoldPoints.Clear();
+            DataMgr.userAcft.ComingHoldPoints.Add(holdShort.HoldPoint);
+            ATCMgr.AssignedRunway = null;
+            Assert.Equal(CallSignMgr.SpokenCallSign + ",  hold short of runway " + rwy27.RwyName + ".", Call(CallSignMgr.SpokenCallSign + " request to cross runway two seven"));
+            Assert.Equal(FlightState.WaitingToCrossRunway, DataMgr.FltStateMgr.State);
+            Assert.Same(rwy27, DataMgr.FltStateMgr.RunwayToCross);
+            DataMgr.userAcft.TaxiRoute = null;
+            DataMgr.userAcft.ComingHoldPoints.Clear();
+            DataMgr.FltStateMgr.State = FlightState.Initialized;
+        }
+
+        [Fact]
         public void VfrFlightFollowingIsGivenASquawkAndTheDepartureFrequency()
         {
             FilePlan(FltPlanType.VFR);
