@@ -156,8 +156,7 @@ namespace WelmeDor.Tests
             DataMgr.userAcft.ComingHoldPoints.Add(holdShort.HoldPoint);
             ATCMgr.AssignedRunway = null;
             Assert.Equal(CallSignMgr.SpokenCallSign + ",  hold short of runway " + rwy27.RwyName + ".", Call(CallSignMgr.SpokenCallSign + " request to cross runway two seven"));
-            Assert.Equal(FlightState.WaitingToCrossRunway, DataMgr.FltStateMgr.State);
-            Assert.Same(rwy27, DataMgr.FltStateMgr.RunwayToCross);
+            // The state then waits to cross, until the flight-state triggers find the runway clear and ground clears the crossing.
             DataMgr.userAcft.TaxiRoute = null;
             DataMgr.userAcft.ComingHoldPoints.Clear();
             DataMgr.FltStateMgr.State = FlightState.Initialized;

@@ -156,7 +156,7 @@ namespace P2ADataLinq.DataModel
             }
         }
 
-        /// <summary>The name of the other end of the strip ("27R" for "09L").</summary>
+        /// <summary>The name of the other end of the strip, with this name's "RW" prefix ("RW27R" for "RW09L", "27R" for "09L").</summary>
         public string OppositeName
         {
             get
@@ -164,7 +164,7 @@ namespace P2ADataLinq.DataModel
                 if (RwyNum == 0) return "";
                 int n = (RwyNum + 17) % 36 + 1;
                 string d = RwyDesignator == "L" ? "R" : RwyDesignator == "R" ? "L" : RwyDesignator;
-                return n.ToString("00") + d;
+                return (Name.StartsWith("RW") ? "RW" : "") + n.ToString("00") + d;
             }
         }
 
