@@ -95,6 +95,18 @@ namespace WelmeDor.Tests
             lock (atcSaid) return atcSaid.Last().DisplayPhrase;
         }
 
+        /// <summary>Files an IFR plan from KATC to KATD as the program's File button does.</summary>
+        private static void FileIfrPlan()
+        {
+            var fp = new FltPlan { Type = FltPlanType.IFR, Name = "ATC", CruiseAltitude = 6000, PlanGS = 120, DescentRate = 500 };
+            fp.DepartureAirport = DataMgr.GetAirport("KATC");
+            fp.DestinationAirport = DataMgr.GetAirport("KATD");
+            Assert.True(fp.Validate(), fp.ValidityMessage);
+            DataMgr.fltPlanMgr.SetGPSFltPlan(fp);
+            DataMgr.fltPlanMgr.FileGPSPlanToATC();
+            DataMgr.ATCFltPlan.FileFltPlan();
+        }
+
         [Fact]
         public void TypedCallsReachTheTunedController()
         {
@@ -114,13 +126,7 @@ namespace WelmeDor.Tests
             DataMgr.CreateNewATCFltPlan();
             Assert.Contains("no flight plan on file", Call(cs + " request IFR clearance"));
 
-            var fp = new FltPlan { Type = FltPlanType.IFR, Name = "ATC", CruiseAltitude = 6000, PlanGS = 120, DescentRate = 500 };
-            fp.DepartureAirport = DataMgr.GetAirport("KATC");
-            fp.DestinationAirport = DataMgr.GetAirport("KATD");
-            Assert.True(fp.Validate(), fp.ValidityMessage);
-            DataMgr.fltPlanMgr.SetGPSFltPlan(fp);
-            DataMgr.fltPlanMgr.FileGPSPlanToATC();   // as the program's File button does
-            DataMgr.ATCFltPlan.FileFltPlan();
+            FileIfrPlan();
 
             string clearance = Call(cs + " request IFR clearance");
             string spoken;
@@ -211,6 +217,32 @@ namespace WelmeDor.Tests
                 Assert.Contains("Altimeter " + altimeter.Insert(2, "."), exch.DisplayPhrase);
             }
             Assert.Equal("one three right", SpeechGenerator.SpokenRunwayFromRunwayName("RW13R"));
+        }
+
+        [Fact]
+        public void HandOffAndAltitudeReplyReadAsAControllerSaysThem()
+        {
+            AppSettings.CopilotChangesFreq = false;
+            string cs = CallSignMgr.SpokenCallSign;
+            Assert.Equal("Katc Field Airport", SpeechGenerator.SpokenAirportName(DataMgr.GetAirport("KATC")));
+            // Departure assigns the altitude asked for the direction of flight (northbound: odd thousands), said once.
+            FileIfrPlan();
+            xplane[Radio + "com1_frequency_hz_833"] = 124500;
+            Until(() => ComChannelMgr.ActiveChannel.ATC?._Type == ATCCtlrType.Departure);
+            string reply = Call(cs + " request altitude eight thousand");
+            string spoken;
+            lock (atcSaid) spoken = atcSaid.Last().InitialPhrase;
+            Assert.EndsWith(" and maintain 9,000 ft", reply);
+            Assert.EndsWith(" and maintain nine thousand", spoken);
+            Assert.Single(Regex.Matches(reply, "maintain"));
+            Assert.DoesNotContain("and and", spoken);
+
+            // Clearance delivery hands over to ground by its name, the greeting in words.
+            xplane[Radio + "com1_frequency_hz_833"] = 120550;
+            Until(() => ComChannelMgr.ActiveChannel.ATC?._Type == ATCCtlrType.ClearanceDelivery);
+            string handOff = Call("Katc Clearance Delivery, " + cs + ", with you");
+            Assert.Contains("Contact Katc.Ground on 121.900", handOff);
+            Assert.DoesNotContain(".wav", handOff);
         }
 
         [Fact]

@@ -129,9 +129,10 @@ namespace P2ADataLinq
                     // aircraft is drifting a few feet around a level.
                     int currAlt = (int)Helper.RoundAltitude(DataMgr.userAcft.IndicatedAltitude, 100, TransitionAltitude);
 
-                    var phrase = "and maintain " + ATCMgr.NewAssignedAltitude.toAltitudePhrase(currAlt, maxTransAlt, MaintainAlt, false);
+                    // The clause is joined on with " and " below, so it starts at "maintain"; the display gives the altitude alone, as the spoken one does.
+                    var phrase = "maintain " + ATCMgr.NewAssignedAltitude.toAltitudePhrase(currAlt, maxTransAlt, MaintainAlt, false);
 
-                    var displayPhrase = "and maintain " + SpeechGenerator.DisplayAltitudeChange(currAlt, ATCMgr.NewAssignedAltitude, 100, maxTransAlt, false);
+                    var displayPhrase = "maintain " + SpeechGenerator.AltitudeDisplay(ATCMgr.NewAssignedAltitude, maxTransAlt, false);
 
                     // When the altitude phrase ends in a comma, a trailing " and" is added so the
                     // next clause can be joined on.

@@ -10,10 +10,14 @@ namespace P2ADataLinq.Data
     {
         #region Public functions
         /// <summary>
-        /// Returns the path of a greeting clip under Directories.phrasePath, or an empty string
-        /// when the simulator is not connected.
+        /// Returns the words of a greeting clip ("goodDay.wav" gives "good day"), as the callers put
+        /// it in the phrase text, or an empty string when the simulator is not connected.
         /// </summary>
-        public static string SpokenRandomSalutation(bool FromPilot)
+        public static string SpokenRandomSalutation(bool FromPilot) =>
+            System.Text.RegularExpressions.Regex.Replace(System.IO.Path.GetFileNameWithoutExtension(SalutationClip(FromPilot)), "(?<=[a-z])(?=[A-Z])", " ").ToLower();
+
+        /// <summary>The path of a greeting clip under Directories.phrasePath, or "" when the simulator is not connected.</summary>
+        private static string SalutationClip(bool FromPilot)
         {
             // Callers receive an empty string rather than a path when the simulator is not
             // connected.

@@ -1437,12 +1437,12 @@ namespace P2ADataLinq.DataModel
                     }
                     BaseName = DataMgr.FixName(BaseName);
                     // Role words are stripped so that the type name appended below is not
-                    // repeated. The replacements are case-insensitive.
-                    BaseName = BaseName.ReplaceIgnoreCase("Ground", "").ReplaceIgnoreCase("Tower", "").ReplaceIgnoreCase("ATC", "").ReplaceIgnoreCase("CTAF", "").ReplaceIgnoreCase("Radar", "").ReplaceIgnoreCase("Center", "").ReplaceIgnoreCase("Centre", "").ReplaceIgnoreCase("Delivery / ", "");
+                    // repeated. The replacements are case-insensitive and take whole words only ("Katc" keeps its "atc").
+                    BaseName = BaseName.StripWords(new List<string> { "Ground", "Tower", "ATC", "CTAF", "Radar", "Center", "Centre", "Delivery / " });
                     returnVal.Append(BaseName);
-                    // FullTypeName is upper-cased before the check. Matching therefore depends on
-                    // how StringContainsOneOf compares case.
-                    if (!Helper.StringContainsOneOf(BaseName, new List<string> { FullTypeName.ToUpper(), "Departure", "APT", "ATC", "CTAF", "UNICOM", "MULTICOM", "FSS", "Info" }))
+                    // FullTypeName is upper-cased before the check; whole words are matched, in
+                    // any case.
+                    if (!BaseName.ContainsWord(new List<string> { FullTypeName.ToUpper(), "Departure", "APT", "ATC", "CTAF", "UNICOM", "MULTICOM", "FSS", "Info" }, true))
                     {
                         returnVal.Append("." + FullTypeName);
                     }

@@ -385,12 +385,12 @@ namespace P2ADataLinq.DataModel
                     name = DataMgr.FixName(name);
 
                     var pieces = name.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                    // A name of several words, or one word longer than three letters, is cut to
-                    // initials. For example, "San Diego" gives "S D". An empty name makes
+                    // A name of several words, or one word longer than three letters, is read
+                    // word by word. For example, "San Diego" gives "San Diego". An empty name makes
                     // pieces[0] throw, and the catch below turns that into null.
                     if (pieces.Count() > 1 || pieces[0].Length > 3)
                     {
-                        var lst = pieces.Select(s => s.ToCharArray()[0].ToString()).ToList();
+                        var lst = pieces.ToList();
                         name = string.Join(" ", lst);
                     }
 
