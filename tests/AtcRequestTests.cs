@@ -14,15 +14,23 @@ namespace WelmeDor.Tests
 {
     /// <summary>The pilot's requests (issue 15): an airport with its controllers, the aircraft on its ramp in the X-Plane stand-in, COM1 on ground.</summary>
     [Collection("Data")]
-    public class AtcRequestTests : IDisposable
+    public class AtcRequestTests : AtcTestBase
     {
         private const double Lat = 45.0, Lon = -100.0, RampLat = 45.005;
-        private const string Radio = "sim/cockpit2/radios/actuators/";
         private static bool airportAdded;
-        private readonly XPlaneStandIn xplane;
-        private readonly List<SpeechExchange> atcSaid = new List<SpeechExchange>();
 
-        public AtcRequestTests(DataFixture data)
+        public AtcRequestTests(DataFixture data) : base(() => AddAirport(data), new Dictionary<string, float>
+            {
+                ["sim/flightmodel/position/latitude"] = (float)RampLat, ["sim/flightmodel/position/longitude"] = (float)Lon,
+                ["sim/flightmodel/position/mag_psi"] = 360, ["sim/flightmodel/failures/onground_any"] = 1,
+                [Radio + "com1_frequency_hz_833"] = 121700, [Radio + "audio_com_selection"] = 6,
+                ["sim/cockpit2/switches/avionics_power_on"] = 1,
+            }, () => P2ASIM.radioStack.IsOperative && P2ASIM.radioStack.ActiveComFreqStr == "121.700" && DataMgr.userAcft.OnGround && Math.Abs(DataMgr.userAcft.Position.Latitude - RampLat) < 1e-4)
+        {
+            Assert.Equal("KREQ", DataMgr.userAcft.NearestAirport?.IcaoCode);
+        }
+
+        private static void AddAirport(DataFixture data)
         {
             if (!airportAdded)
             {
@@ -45,60 +53,6 @@ namespace WelmeDor.Tests
                     ComChannelMgr.Init();
                 airportAdded = true;
             }
-            xplane = new XPlaneStandIn(new Dictionary<string, float>
-            {
-                ["sim/flightmodel/position/latitude"] = (float)RampLat, ["sim/flightmodel/position/longitude"] = (float)Lon,
-                ["sim/flightmodel/position/mag_psi"] = 360, ["sim/flightmodel/failures/onground_any"] = 1,
-                [Radio + "com1_frequency_hz_833"] = 121700, [Radio + "audio_com_selection"] = 6,
-                ["sim/cockpit2/switches/avionics_power_on"] = 1,
-            });
-            AppSettings.XPlaneIPAddress = "127.0.0.1";
-            AppSettings.XPlaneUDPPort = xplane.Port;
-            var profile = new AircraftProfile { Name = "Test", callSignType = CallSignType.GA, GACallSign = "Cessna", TailNumber = "N123AB", ClimbRate = 1000 };
-            AircraftProfileMgr.CurrentAcftProfile = DataMgr.userAcft.acftProfile = profile;
-            CallSignMgr.InitCallSign(profile);
-            Assert.True(P2ASIM.Connect().Result);
-            DataMgr.FltStateMgr.Start();
-            Until(() => P2ASIM.radioStack.IsOperative && P2ASIM.radioStack.ActiveComFreqStr == "121.700" && DataMgr.userAcft.OnGround && Math.Abs(DataMgr.userAcft.Position.Latitude - RampLat) < 1e-4);
-            Assert.Equal("KREQ", DataMgr.userAcft.NearestAirport?.IcaoCode);
-            ComChannelMgr.Connect();
-            SpeechExchangeMgr.SpeechExchangeEvent += OnExchange;
-        }
-
-        public void Dispose()
-        {
-            SpeechExchangeMgr.SpeechExchangeEvent -= OnExchange;
-            ComChannelMgr.Disconnect();
-            P2ASIM.Disconnect();
-            xplane.Dispose();
-        }
-
-        private void OnExchange(SpeechExchangeEventType type, SpeechExchange exchange)
-        {
-            if (type == SpeechExchangeEventType.ATCSpeaking || type == SpeechExchangeEventType.AtcExchangeStarted)
-                lock (atcSaid) atcSaid.Add(exchange);
-        }
-
-        private static void Until(Func<bool> condition)
-        {
-            for (int i = 0; i < 50 && !condition(); i++) Thread.Sleep(100);
-            Assert.True(condition());
-        }
-
-        /// <summary>Types the call as the pilot and gives what the controller said back.</summary>
-        private string Call(string phrase)
-        {
-            lock (atcSaid) atcSaid.Clear();
-            Assert.True(ComChannelMgr.speechRecognizer.InjectPilotSpeech(phrase));
-            Until(() => { lock (atcSaid) return atcSaid.Count > 0; });
-            lock (atcSaid) return atcSaid.Last().DisplayPhrase;
-        }
-
-        /// <summary>Tunes COM1 and waits until the channel answers as that controller.</summary>
-        private void Tune(int freqHz, ATCCtlrType type)
-        {
-            xplane[Radio + "com1_frequency_hz_833"] = freqHz;
-            Until(() => ComChannelMgr.ActiveChannel.ATC?._Type == type);
         }
 
         /// <summary>Files an IFR (or VFR) plan from KREQ to KRED as the program's File button does.</summary>
@@ -155,8 +109,11 @@ namespace WelmeDor.Tests
             DataMgr.userAcft.ComingHoldPoints.Clear();
             DataMgr.userAcft.ComingHoldPoints.Add(holdShort.HoldPoint);
             ATCMgr.AssignedRunway = null;
-            Assert.Equal(CallSignMgr.SpokenCallSign + ",  hold short of runway " + rwy27.RwyName + ".", Call(CallSignMgr.SpokenCallSign + " request to cross runway two seven"));
-            // The state then waits to cross, until the flight-state triggers find the runway clear and ground clears the crossing.
+            // Taxiing in, the hold point's own trigger would ask first; here only the typed request does.
+            DataMgr.FltStateMgr.State = FlightState.Initialized;
+            Call(CallSignMgr.SpokenCallSign + " request to cross runway two seven");
+            // Ground's answer; the flight-state triggers may then find the runway clear and clear the crossing.
+            lock (atcSaid) Assert.Contains(CallSignMgr.SpokenCallSign + ",  hold short of runway " + rwy27.RwyName + ".", atcSaid.Select(x => x.DisplayPhrase));
             DataMgr.userAcft.TaxiRoute = null;
             DataMgr.userAcft.ComingHoldPoints.Clear();
             DataMgr.FltStateMgr.State = FlightState.Initialized;

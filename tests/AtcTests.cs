@@ -20,15 +20,23 @@ namespace WelmeDor.Tests
 {
     /// <summary>The ATC jobs (issue 5): an airport with its controllers, the aircraft on its ramp in the X-Plane stand-in, COM1 on ground.</summary>
     [Collection("Data")]
-    public class AtcTests : IDisposable
+    public class AtcTests : AtcTestBase
     {
         private const double Lat = 40.0, Lon = -100.0, RampLat = 40.005;
-        private const string Radio = "sim/cockpit2/radios/actuators/";
         private static bool airportAdded;
-        private readonly XPlaneStandIn xplane;
-        private readonly List<SpeechExchange> atcSaid = new List<SpeechExchange>();
 
-        public AtcTests(DataFixture data)
+        public AtcTests(DataFixture data) : base(() => AddAirport(data), new Dictionary<string, float>
+            {
+                ["sim/flightmodel/position/latitude"] = (float)RampLat, ["sim/flightmodel/position/longitude"] = (float)Lon,
+                ["sim/flightmodel/position/mag_psi"] = 270, ["sim/flightmodel/failures/onground_any"] = 1,
+                [Radio + "com1_frequency_hz_833"] = 121900, [Radio + "audio_com_selection"] = 6,
+                ["sim/cockpit2/switches/avionics_power_on"] = 1,
+            }, () => P2ASIM.radioStack.IsOperative && P2ASIM.radioStack.ActiveComFreqStr == "121.900" && DataMgr.userAcft.OnGround && Math.Abs(DataMgr.userAcft.Position.Latitude - RampLat) < 1e-4)
+        {
+            Assert.Equal("KATC", DataMgr.userAcft.NearestAirport?.IcaoCode);
+        }
+
+        private static void AddAirport(DataFixture data)
         {
             if (!airportAdded)
             {
@@ -46,53 +54,6 @@ namespace WelmeDor.Tests
                 ComChannelMgr.Init();
                 airportAdded = true;
             }
-            xplane = new XPlaneStandIn(new Dictionary<string, float>
-            {
-                ["sim/flightmodel/position/latitude"] = (float)RampLat, ["sim/flightmodel/position/longitude"] = (float)Lon,
-                ["sim/flightmodel/position/mag_psi"] = 270, ["sim/flightmodel/failures/onground_any"] = 1,
-                [Radio + "com1_frequency_hz_833"] = 121900, [Radio + "audio_com_selection"] = 6,
-                ["sim/cockpit2/switches/avionics_power_on"] = 1,
-            });
-            AppSettings.XPlaneIPAddress = "127.0.0.1";
-            AppSettings.XPlaneUDPPort = xplane.Port;
-            var profile = new AircraftProfile { Name = "Test", callSignType = CallSignType.GA, GACallSign = "Cessna", TailNumber = "N123AB", ClimbRate = 1000 };
-            AircraftProfileMgr.CurrentAcftProfile = DataMgr.userAcft.acftProfile = profile;
-            CallSignMgr.InitCallSign(profile);
-            Assert.True(P2ASIM.Connect().Result);
-            DataMgr.FltStateMgr.Start();
-            Until(() => P2ASIM.radioStack.IsOperative && P2ASIM.radioStack.ActiveComFreqStr == "121.900" && DataMgr.userAcft.OnGround && Math.Abs(DataMgr.userAcft.Position.Latitude - RampLat) < 1e-4);
-            Assert.Equal("KATC", DataMgr.userAcft.NearestAirport?.IcaoCode);
-            ComChannelMgr.Connect();
-            SpeechExchangeMgr.SpeechExchangeEvent += OnExchange;
-        }
-
-        public void Dispose()
-        {
-            SpeechExchangeMgr.SpeechExchangeEvent -= OnExchange;
-            ComChannelMgr.Disconnect();
-            P2ASIM.Disconnect();
-            xplane.Dispose();
-        }
-
-        private void OnExchange(SpeechExchangeEventType type, SpeechExchange exchange)
-        {
-            if (type == SpeechExchangeEventType.ATCSpeaking || type == SpeechExchangeEventType.AtcExchangeStarted)
-                lock (atcSaid) atcSaid.Add(exchange);
-        }
-
-        private static void Until(Func<bool> condition)
-        {
-            for (int i = 0; i < 50 && !condition(); i++) Thread.Sleep(100);
-            Assert.True(condition());
-        }
-
-        /// <summary>Types the call as the pilot and gives what the controller said back.</summary>
-        private string Call(string phrase)
-        {
-            lock (atcSaid) atcSaid.Clear();
-            Assert.True(ComChannelMgr.speechRecognizer.InjectPilotSpeech(phrase));
-            Until(() => { lock (atcSaid) return atcSaid.Count > 0; });
-            lock (atcSaid) return atcSaid.Last().DisplayPhrase;
         }
 
         /// <summary>Files an IFR plan from KATC to KATD as the program's File button does.</summary>
