@@ -71,7 +71,7 @@ namespace P2ADataLinq
                     {
                         direction = P2AEnums.TurnDirection.Right;
                     }
-                    IssueHeadingInstruction(ref exchange, false, true, false, direction);
+                    HandleHeadings(ref exchange, false, true, false, direction);
                     if (DataMgr.ATCFltPlan.ActiveSequenceLeg.EndWpt.TargetAltitude < ATCMgr.AssignedAltitude)
                     {
                         // This flag is set only while CheckAssignedAltitude runs for the waypoint
@@ -118,7 +118,7 @@ namespace P2ADataLinq
                         // approach airport.
                         if (ATCMgr.AssignTowerController(ATCMgr.AssignedApproach._Airport))
                         {
-                            HandOffToController(ATCMgr.AssignedController, ref exchange, false, true);
+                            SetATCController(ATCMgr.AssignedController, ref exchange, false, true);
                         }
                     }
                 }
@@ -135,7 +135,7 @@ namespace P2ADataLinq
                 {
                     direction = P2AEnums.TurnDirection.Right;
                 }
-                IssueHeadingInstruction(ref exchange, false, true, false, direction);
+                HandleHeadings(ref exchange, false, true, false, direction);
                 if (DataMgr.ATCFltPlan.ActiveSequenceLeg.EndWpt.TargetAltitude < ATCMgr.AssignedAltitude)
                 {
                     cf87d58c424228bf1883c281f3036ffea = true;

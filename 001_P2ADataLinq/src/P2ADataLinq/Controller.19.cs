@@ -41,7 +41,7 @@ namespace P2ADataLinq
             {
                 turnDir = P2AEnums.TurnDirection.Right;
             }
-            this.cb9c88eacfa6c186d51018c2315e0aaa1(ref sx, false, true, false, turnDir);
+            this.HandleHeadings(ref sx, false, true, false, turnDir);
             // The flag is set only while CheckAssignedAltitude runs and is cleared right after;
             // changing this order alters how that altitude check behaves.
             this.cf87d58c424228bf1883c281f3036ffea = true;
@@ -52,7 +52,7 @@ namespace P2ADataLinq
             // a touch-and-go.
             if ((DataMgr.FltStateMgr.State != P2AEnums.FlightState.ClearedToLand) && (DataMgr.FltStateMgr.State != P2AEnums.FlightState.ClearedTouchAndGo))
             {
-                SpeechHelper.cc6c54acb7108ac2f89c99577ac42772f(ref sx, this.Airport);
+                SpeechHelper.InitiateClearToLand(ref sx, this.Airport);
             }
         }
 
@@ -89,7 +89,7 @@ namespace P2ADataLinq
                     DataMgr.FltStateMgr.LongHandledTriggers.Add(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(7882));
                     if (ATCMgr.AssignTowerController(DataMgr.ATCFltPlan.DestinationAirport))
                     {
-                        this.c0a8144fcbce493ec8cb454d8ffc29af9(ATCMgr.AssignedController, ref sx, false, true);
+                        this.SetATCController(ATCMgr.AssignedController, ref sx, false, true);
                     }
                 }
                 // NamedWpts must hold at least two entries; the second-to-last named waypoint is
@@ -126,7 +126,7 @@ namespace P2ADataLinq
                     // phrase is built.
                     if (((DataMgr.AITrafficMgr.AITrafficOnRunway.Count == 0) && (DataMgr.userAcft.Position.DistanceTo(ATCMgr.AssignedRunway.Position) < 2.0)))
                     {
-                        SpeechHelper.cc6c54acb7108ac2f89c99577ac42772f(ref sx, this.Airport);
+                        SpeechHelper.InitiateClearToLand(ref sx, this.Airport);
                         return;
                     }
                     // SpeechExchange is passed by ref and copied into a local before appending, so
@@ -244,7 +244,7 @@ namespace P2ADataLinq
                 // clearance below is only for airports where no tower can be assigned.
                 if (ATCMgr.AssignTowerController(airport))
                 {
-                    this.c0a8144fcbce493ec8cb454d8ffc29af9(ATCMgr.AssignedController, ref sx, false, true);
+                    this.SetATCController(ATCMgr.AssignedController, ref sx, false, true);
                     return;
                 }
                 // A center controller issues this clearance only once, guarded by the long-lived
@@ -268,7 +268,7 @@ namespace P2ADataLinq
                     {
                         SpeechHelper.AirportPositionCall(ref sx, DataMgr.ATCFltPlan.DepartureAirport, A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(36654));
                     }
-                    SpeechHelper.c328af10ab45f5a1bc7075461a61ed3c3(ref sx, false);
+                    SpeechHelper.AddPhraseWindsToNoTower(ref sx, false);
                     sx.InitialPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(62289);
                     sx.DisplayPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(62289);
                     // An empty response gets a fresh phrase plus salutation; otherwise the
@@ -292,7 +292,7 @@ namespace P2ADataLinq
             // Runway traffic is refreshed after the clearance on every path, including for a tower
             // controller, so the notice below reflects the current runway.
             DataMgr.AITrafficMgr.UpdateAITrafficOnRunway(ATCMgr.AssignedRunway);
-            this.c68847f68d49933d9ff08a925f6aa0871(ref sx);
+            this.CheckRunwayTrafficOnFinal(ref sx);
             // When the runway is occupied, the same text is appended to all four phrases so spoken
             // and displayed versions stay matched.
             if (DataMgr.AITrafficMgr.AITrafficOnRunway.Count > 0)

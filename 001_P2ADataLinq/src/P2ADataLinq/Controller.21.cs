@@ -33,7 +33,7 @@ namespace P2ADataLinq
             {
                 // initAltAbove stays true only for the CheckAssignedAltitude call and is reset
                 // right after, so the flag never leaks into later altitude checks.
-                initAltAbove = true;
+                cf87d58c424228bf1883c281f3036ffea = true;
                 ATCMgr.NewAssignedAltitude = DataMgr.ATCFltPlan.NextWpt.TargetAltitude;
                 // Targets above the transition altitude are converted to a flight level using the
                 // nearest airport's transition altitude. This dereferences
@@ -42,7 +42,7 @@ namespace P2ADataLinq
                 if (ATCMgr.NewAssignedAltitude > TransitionAltitude)
                     ATCMgr.NewAssignedAltitude = Helper.ConvertToFlightLevelAltitude(ATCMgr.NewAssignedAltitude, DataMgr.userAcft.NearestAirport.TransitionAltitude.Value);
                 CheckAssignedAltitude(ref MassMessage, false, true);
-                initAltAbove = false;
+                cf87d58c424228bf1883c281f3036ffea = false;
             }
 
             // The tower handoff happens at the intermediate fix, and only when the field has a
@@ -55,7 +55,7 @@ namespace P2ADataLinq
                     // succeeds. On failure the approach controller stays assigned and nothing is
                     // added.
                     if (ATCMgr.AssignTowerController(apt))
-                        OnClearedToLand(ATCMgr.AssignedController, ref MassMessage);
+                        SetATCController(ATCMgr.AssignedController, ref MassMessage, false, true);
                 }
             }
         }
@@ -85,10 +85,10 @@ namespace P2ADataLinq
                 // waypoint.
                 if (DataMgr.ATCFltPlan.NextWpt.TargetAltitude < ATCMgr.AssignedAltitude)
                 {
-                    initAltAbove = true;
+                    cf87d58c424228bf1883c281f3036ffea = true;
                     ATCMgr.NewAssignedAltitude = DataMgr.ATCFltPlan.NextWpt.TargetAltitude;
                     CheckAssignedAltitude(ref MassMessage, false, true);
-                    initAltAbove = false;
+                    cf87d58c424228bf1883c281f3036ffea = false;
                 }
 
                 if (apt.TowerControllers.Count > 0)
@@ -96,7 +96,7 @@ namespace P2ADataLinq
                     if (!ControllerIsTower())
                     {
                         if (ATCMgr.AssignTowerController(apt))
-                            OnClearedToLand(ATCMgr.AssignedController, ref MassMessage);
+                            SetATCController(ATCMgr.AssignedController, ref MassMessage, false, true);
 
                         // The pattern-entry report request is appended even when the tower
                         // assignment fails. ResponsePhrase and DisplayResponsePhrase are
@@ -155,7 +155,7 @@ namespace P2ADataLinq
                             if (!ControllerIsTower())
                             {
                                 if (ATCMgr.AssignTowerController(apt))
-                                    OnClearedToLand(ATCMgr.AssignedController, ref MassMessage);
+                                    SetATCController(ATCMgr.AssignedController, ref MassMessage, false, true);
                                 MassMessage.InitialPhrase += " Contact tower on the ground.";
                                 MassMessage.DisplayPhrase += " Contact tower on the ground.";
                                 // The early return skips the uncontrolled-field advisories. It is
@@ -193,12 +193,12 @@ namespace P2ADataLinq
                     if (DataMgr.ATCFltPlan.NextWpt.TargetAltitude < ATCMgr.AssignedAltitude)
                         if (DataMgr.ATCFltPlan.NextWpt != ATCMgr.AssignedApproach.NamedWpts.Last())
                         {
-                            initAltAbove = true;
+                            cf87d58c424228bf1883c281f3036ffea = true;
                             ATCMgr.NewAssignedAltitude = DataMgr.ATCFltPlan.NextWpt.TargetAltitude;
                             if (ATCMgr.NewAssignedAltitude > TransitionAltitude)
                                 ATCMgr.NewAssignedAltitude = Helper.ConvertToFlightLevelAltitude(ATCMgr.NewAssignedAltitude, DataMgr.userAcft.NearestAirport.TransitionAltitude.Value);
                             CheckAssignedAltitude(ref MassMessage, false, true);
-                            initAltAbove = false;
+                            cf87d58c424228bf1883c281f3036ffea = false;
                         }
             }
 
@@ -238,7 +238,7 @@ namespace P2ADataLinq
                     if (apt.TowerControllers.Count > 0)
                     {
                         if (ATCMgr.AssignTowerController(apt))
-                            OnClearedToLand(ATCMgr.AssignedController, ref MassMessage);
+                            SetATCController(ATCMgr.AssignedController, ref MassMessage, false, true);
                     }
                 }
 
@@ -272,12 +272,12 @@ namespace P2ADataLinq
                     if (DataMgr.ATCFltPlan.NextWpt.TargetAltitude < ATCMgr.AssignedAltitude)
                         if (DataMgr.ATCFltPlan.NextWpt != ATCMgr.AssignedApproach.NamedWpts.Last())
                         {
-                            initAltAbove = true;
+                            cf87d58c424228bf1883c281f3036ffea = true;
                             ATCMgr.NewAssignedAltitude = DataMgr.ATCFltPlan.NextWpt.TargetAltitude;
                             if (ATCMgr.NewAssignedAltitude > TransitionAltitude)
                                 ATCMgr.NewAssignedAltitude = Helper.ConvertToFlightLevelAltitude(ATCMgr.NewAssignedAltitude, DataMgr.userAcft.NearestAirport.TransitionAltitude.Value);
                             CheckAssignedAltitude(ref MassMessage, false, true);
-                            initAltAbove = false;
+                            cf87d58c424228bf1883c281f3036ffea = false;
                         }
             }
 
@@ -301,7 +301,7 @@ namespace P2ADataLinq
                 if (apt.TowerControllers.Count > 0)
                 {
                     if (ATCMgr.AssignTowerController(apt))
-                        OnClearedToLand(ATCMgr.AssignedController, ref MassMessage);
+                        SetATCController(ATCMgr.AssignedController, ref MassMessage, false, true);
                     else
                     {
                         MassMessage.InitialPhrase += P2AConstants.SpeechSpace + "Cleared to land, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.SpokenName + P2AConstants.SpeechPeriod;

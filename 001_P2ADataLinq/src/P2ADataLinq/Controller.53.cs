@@ -78,7 +78,7 @@ namespace P2ADataLinq
 
             if (ATCMgr.AssignedSquawkCode == ATCMgr.VFRSquawkCode)
             {
-                DoSquawk(ref exchange, true, true);
+                DoEventOnChange(ref exchange, true, true);
             }
 
             int toHdgTurn = Geo.TurnToBearingDegrees(DataMgr.userAcft.MagHeading, ATCMgr.NewAssignedHeading);
@@ -99,7 +99,7 @@ namespace P2ADataLinq
             // of turn, which is about standard rate. For example, a 150-degree turn gives 50 s.
             DataMgr.FltStateMgr.StartDirectToWait((int)Math.Max(ATCMgr.DirectToPauseSeconds, Math.Abs(toHdgTurn / 3d)));
 
-            DoDirectTo(ref exchange, false, true, true, vectorTurn);
+            HandleHeadings(ref exchange, false, true, true, vectorTurn);
 
             // The period is added only after DoDirectTo has appended the vector, so it ends that
             // sentence before the clearance text follows.

@@ -224,7 +224,7 @@ namespace P2ADataLinq
                             // Only a nearest inbound numbered above 1 produces a hold-short
                             // instruction. With k of 1 or less, no phrase is set and the state
                             // does not change.
-                            int k = GetFlightNumberOfNearestInbound(traffic);
+                            int k = TrafficNearNumber(traffic);
                             if (k > 1)
                             {
                                 exch.InitialPhrase += " Hold short of number " + k.ToString() + " traffic, " + hldRwy.SpokenName + ".";
@@ -311,7 +311,7 @@ namespace P2ADataLinq
                 string saludo = SpeechGenerator.SpokenRandomSalutation();
                 if (ATCMgr.AssignTowerController(depApt))
                 {
-                    DecideNextStep(ATCMgr.AssignedController, ref exch, false);
+                    SetATCController(ATCMgr.AssignedController, ref exch, false, true);
                 }
                 else if (ControllerIsGround())
                 {
@@ -331,7 +331,7 @@ namespace P2ADataLinq
                             // differs from the current ATC type.
                             if (ATC._Type != ATCMgr.AssignedController._Type)
                             {
-                                DecideNextStep(ATCMgr.AssignedController, ref exch, false);
+                                SetATCController(ATCMgr.AssignedController, ref exch, false, true);
                                 exch.InitialPhrase += " Contact " + saludo;
                                 exch.DisplayPhrase += " Contact " + saludo;
                             }

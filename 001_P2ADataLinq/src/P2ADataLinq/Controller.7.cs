@@ -261,7 +261,7 @@ namespace P2ADataLinq
                 if (!ATCMgr.AssignedController.IsTower)
                     if (ATCMgr.AssignTowerController(towerAirport))
                     {
-                        UpdateSpeechToController(ATCMgr.AssignedController, ref spkXch, false,  true);
+                        SetATCController(ATCMgr.AssignedController, ref spkXch, false,  true);
                         return;
                     }
             }

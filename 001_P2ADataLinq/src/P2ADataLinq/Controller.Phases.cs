@@ -48,12 +48,6 @@ namespace P2ADataLinq
                 SetATCController(ATCMgr.AssignedController, ref xa, false, true);
         }
 
-        private void UpdateSpeechToController(ATCController ctlr, ref SpeechExchange exch, bool includeGreeting, bool lastIsCallSign) =>
-            SetATCController(ctlr, ref exch, includeGreeting, lastIsCallSign);
-
-        private void DecideNextStep(ATCController ctlr, ref SpeechExchange exch, bool includeGreeting) =>
-            SetATCController(ctlr, ref exch, includeGreeting, true);
-
         /// <summary>Holds the aircraft short of the runway; the crossing is cleared when runway and final are clear.</summary>
         private void HoldShortOfRunway(Runway rwy, ref SpeechExchange exch)
         {
@@ -61,9 +55,6 @@ namespace P2ADataLinq
             DataMgr.FltStateMgr.RunwayToCross = rwy;
             DataMgr.FltStateMgr.State = FlightState.WaitingToCrossRunway;
         }
-
-        /// <summary>The sequence number of the nearest inbound among the traffic near the runway.</summary>
-        private int GetFlightNumberOfNearestInbound(List<AIAcft> traffic) => TrafficNearNumber(traffic);
 
         /// <summary>Shows the pilot what was crossed (e.g. "Runway", "two seven").</summary>
         private void SayCrossed(string what, string name) => SetAssignmentsForUser("Crossed " + what, name);
@@ -78,16 +69,6 @@ namespace P2ADataLinq
             SoundMgr.PlaySpeechRecognizedTone();
         }
 
-        /// <summary>Set only while an approach step-down's altitude check runs (the same flag the other step-downs set).</summary>
-        private bool initAltAbove
-        {
-            get => cf87d58c424228bf1883c281f3036ffea;
-            set => cf87d58c424228bf1883c281f3036ffea = value;
-        }
-
-        /// <summary>The approach controller hands the pilot to the tower that clears the landing.</summary>
-        private void OnClearedToLand(ATCController tower, ref SpeechExchange exch) => SetATCController(tower, ref exch, false, true);
-
         /// <summary>The headings last given on the approach (vector, intercept, course).</summary>
         private int cad3b720fbb2d07570fc69c9a53142002, c1061635439e1435d4f207d2ab2450e64, c289cc466e2c1a10d5e8d2feca25bd1ef;
 
@@ -99,29 +80,6 @@ namespace P2ADataLinq
 
         /// <summary>Backs IsNewWaypoint: set when the aircraft moved on to a new approach waypoint.</summary>
         private bool cd0e496645f928ca22580184b494f89d4;
-
-        /// <summary>The heading instructions of the approach parts are HandleHeadings (same arguments: kias, mach, force, turn direction).</summary>
-        private void cb9c88eacfa6c186d51018c2315e0aaa1(ref SpeechExchange exch, bool usingKias, bool usingMach, bool force, TurnDirection direction) =>
-            HandleHeadings(ref exch, usingKias, usingMach, force, direction);
-
-        private void IssueHeadingInstruction(ref SpeechExchange exch, bool usingKias, bool usingMach, bool force, TurnDirection direction) =>
-            HandleHeadings(ref exch, usingKias, usingMach, force, direction);
-
-        private void DoDirectTo(ref SpeechExchange exch, bool usingKias, bool usingMach, bool force, TurnDirection direction) =>
-            HandleHeadings(ref exch, usingKias, usingMach, force, direction);
-
-        /// <summary>A VFR code is replaced by a new squawk code, which the pilot is told (DoEventOnChange).</summary>
-        private void DoSquawk(ref SpeechExchange exch, bool assignNewCode, bool ignoreLastXPDRCode) =>
-            DoEventOnChange(ref exch, assignNewCode, ignoreLastXPDRCode);
-
-        private void c0a8144fcbce493ec8cb454d8ffc29af9(ATCController ctlr, ref SpeechExchange exch, bool includeGreeting, bool lastIsCallSign) =>
-            SetATCController(ctlr, ref exch, includeGreeting, lastIsCallSign);
-
-        private void HandOffToController(ATCController ctlr, ref SpeechExchange exch, bool includeGreeting, bool lastIsCallSign) =>
-            SetATCController(ctlr, ref exch, includeGreeting, lastIsCallSign);
-
-        /// <summary>The landing clearance's check of traffic on the runway (a go-around when it is occupied).</summary>
-        private void c68847f68d49933d9ff08a925f6aa0871(ref SpeechExchange exch) => CheckRunwayTrafficOnFinal(ref exch);
 
         /// <summary>After a go-around the pilot goes back to the approach controller for another approach.</summary>
         private void c33ac0efb06f79fa6fd94ed3e136c0e0e(ref SpeechExchange exch)
@@ -170,12 +128,6 @@ namespace P2ADataLinq.Speech
             exch.InitialPhrase += " " + SpeechGenerator.SpokenWinds(apt) + ".";
             exch.DisplayPhrase += " " + SpeechGenerator.DisplayWinds(apt) + ".";
         }
-
-        /// <summary>The landing clearance (said unless the aircraft is already cleared to land).</summary>
-        internal static void cc6c54acb7108ac2f89c99577ac42772f(ref SpeechExchange exch, Airport apt) => InitiateClearToLand(ref exch, apt);
-
-        /// <summary>The winds at a field with no tower.</summary>
-        internal static void c328af10ab45f5a1bc7075461a61ed3c3(ref SpeechExchange exch, bool pastTense) => AddPhraseWindsToNoTower(ref exch, pastTense);
 
         /// <summary>Asks the pilot to report the position from the airport.</summary>
         internal static void AddPositionReport(ref SpeechExchange exch, Airport apt)
