@@ -342,9 +342,9 @@ namespace P2ADataLinq
 					}
 					else
 					{
-						// The trigger re-arms once the aircraft is beyond 2.1 nm, for example
+						// The trigger re-arms once the aircraft is beyond 3.1 nm, for example
 						// after a go-around.
-						if (DataMgr.userAcft.Position.DistanceTo(ATCMgr.AssignedRunway.Position) > 2.1)
+						if (DataMgr.userAcft.Position.DistanceTo(ATCMgr.AssignedRunway.Position) > 3.1)
 						{
 							bool result = HandledTriggers.Remove(nameof(FlightTrigger.Reached2MileFinal));
 						}
