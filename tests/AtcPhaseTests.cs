@@ -125,6 +125,11 @@ namespace WelmeDor.Tests
             ATCMgr.AssignedRunway = Rwy27;
             lock (atcSaid) atcSaid.Clear();
 
+            // Lined up and waiting on runway 27, the runway clear: the tower clears the takeoff.
+            DataMgr.FltStateMgr.State = FlightState.ClearedToLineUpAndWait;
+            Assert.Contains("cleared for takeoff runway " + Rwy27.RwyName.ToLower(), NextCall().ToLower());
+            Assert.Equal(FlightState.ClearedForTakeoff, DataMgr.FltStateMgr.State);
+
             // Waiting at the runway for final to clear: final and runway are clear, so the tower clears the takeoff.
             DataMgr.FltStateMgr.State = FlightState.WaitingForFinalToClearForTakeoff;
             Assert.Contains("cleared for takeoff runway " + Rwy27.RwyName.ToLower(), NextCall().ToLower());

@@ -221,7 +221,12 @@ namespace P2ADataLinq
         private void OnRunwayClearToCross(ref SpeechExchange xa) => CheckRunwayCross(ref xa);
         private void OnTaxiOntoRunway(ref SpeechExchange xa) => CheckRunwayCross(ref xa);
         private void OnFinalClearForTakeoff(ref SpeechExchange xa) => txFltStateMgr_AwaitingTakeOffClearanceEvent(ref xa);
-        private void OnRunwayClearForTakeoff(ref SpeechExchange xa) => txFltStateMgr_AwaitingTakeOffClearanceEvent(ref xa);
+        /// <summary>Holding in position on the runway (lined up and waiting, or at the takeoff point), the runway clear: the takeoff is cleared.</summary>
+        private void OnRunwayClearForTakeoff(ref SpeechExchange xa)
+        {
+            DataMgr.FltStateMgr.State = FlightState.ClearedForTakeoff;
+            txFltStateMgr_HoldingInPositionEvent(ref xa);
+        }
         private void OnReachedApproachDelayedDescent(ref SpeechExchange xa) => StepDownToVectoredAltitude(ref xa);
         /// <summary>Runway and final are clear: the waiting crossing is cleared (while a hold point remains to pass).</summary>
         private void OnClearedToCrossRunway(ref SpeechExchange xa)
