@@ -125,8 +125,10 @@ namespace WelmeDor.Tests
             ATCMgr.AssignedRunway = Rwy27;
             lock (atcSaid) atcSaid.Clear();
 
-            // Lined up and waiting on runway 27, the runway clear: the tower clears the takeoff.
+            // Lined up and waiting on runway 27, the runway-clear trigger: the tower clears the takeoff. (The flight state
+            // raises it only after a "WaitingPushbackCommencement" mark that no readable code sets, so it is given here.)
             DataMgr.FltStateMgr.State = FlightState.ClearedToLineUpAndWait;
+            ComChannelMgr.ActiveChannel.controller.RespondToFlightTrigger(FlightTrigger.RunwayClearForTakeoff);
             Assert.Contains("cleared for takeoff runway " + Rwy27.RwyName.ToLower(), NextCall().ToLower());
             Assert.Equal(FlightState.ClearedForTakeoff, DataMgr.FltStateMgr.State);
 

@@ -664,7 +664,7 @@ namespace P2ADataLinq
                 {
                     if (ATCMgr.AssignedRunway.IsFinalClear(1))
                     {
-                        if (!LongHandledTriggers.Contains("WaitingPushbackCommencement"))
+                        if (LongHandledTriggers.Contains("WaitingPushbackCommencement"))
                         {
                             if (!LongHandledTriggers.Contains("WaitingFinalClearForLineUp"))
                             {
@@ -691,7 +691,7 @@ namespace P2ADataLinq
                 {
                     if (!LongHandledTriggers.Contains("RunwayClearForTakeoff"))
                     {
-                        if (!LongHandledTriggers.Contains("WaitingPushbackCommencement"))
+                        if (LongHandledTriggers.Contains("WaitingPushbackCommencement"))
                         {
                             if (ATCMgr.AssignedRunway.IsRunwayClear())
                             {
