@@ -17,15 +17,24 @@ namespace WelmeDor.Tests
     /// manager fires its triggers and the tuned controller answers with the joined handlers.
     /// </summary>
     [Collection("Data")]
-    public class AtcPhaseTests : IDisposable
+    public class AtcPhaseTests : AtcTestBase
     {
         private const double Lat = 42.0, Lon = -102.0;
-        private const string Radio = "sim/cockpit2/radios/actuators/", Pos = "sim/flightmodel/position/";
+        private const string Pos = "sim/flightmodel/position/";
         private static bool airportAdded;
-        private readonly XPlaneStandIn xplane;
-        private readonly List<SpeechExchange> atcSaid = new List<SpeechExchange>();
 
-        public AtcPhaseTests(DataFixture data)
+        public AtcPhaseTests(DataFixture data) : base(() => AddAirport(data), new Dictionary<string, float>
+            {
+                [Pos + "latitude"] = (float)Lat, [Pos + "longitude"] = (float)(Lon + 0.02), [Pos + "mag_psi"] = 270, [Pos + "y_agl"] = 0,
+                ["sim/flightmodel/failures/onground_any"] = 1, [Radio + "com1_frequency_hz_833"] = 118700, [Radio + "audio_com_selection"] = 6,
+                ["sim/cockpit2/switches/avionics_power_on"] = 1,
+            }, () => P2ASIM.radioStack.IsOperative && DataMgr.userAcft.OnGround && DataMgr.userAcft.NearestAirport?.IcaoCode == "KPHS")
+        {
+            Airport = DataMgr.GetAirport("KPHS");
+            Rwy27 = Airport._Runways.First(r => r.Name == "27");
+        }
+
+        private static void AddAirport(DataFixture data)
         {
             if (!airportAdded)
             {
@@ -43,48 +52,15 @@ namespace WelmeDor.Tests
                 ComChannelMgr.Init();
                 airportAdded = true;
             }
-            xplane = new XPlaneStandIn(new Dictionary<string, float>
-            {
-                [Pos + "latitude"] = (float)Lat, [Pos + "longitude"] = (float)(Lon + 0.02), [Pos + "mag_psi"] = 270, [Pos + "y_agl"] = 0,
-                ["sim/flightmodel/failures/onground_any"] = 1, [Radio + "com1_frequency_hz_833"] = 118700, [Radio + "audio_com_selection"] = 6,
-                ["sim/cockpit2/switches/avionics_power_on"] = 1,
-            });
-            AppSettings.XPlaneIPAddress = "127.0.0.1";
-            AppSettings.XPlaneUDPPort = xplane.Port;
-            var profile = new AircraftProfile { Name = "Test", callSignType = CallSignType.GA, GACallSign = "Cessna", TailNumber = "N123AB", ClimbRate = 1000 };
-            AircraftProfileMgr.CurrentAcftProfile = DataMgr.userAcft.acftProfile = profile;
-            CallSignMgr.InitCallSign(profile);
-            Assert.True(P2ASIM.Connect().Result);
-            DataMgr.FltStateMgr.Start();
-            Until(() => P2ASIM.radioStack.IsOperative && DataMgr.userAcft.OnGround && DataMgr.userAcft.NearestAirport?.IcaoCode == "KPHS");
-            ComChannelMgr.Connect();
-            SpeechExchangeMgr.SpeechExchangeEvent += OnExchange;
-            Airport = DataMgr.GetAirport("KPHS");
-            Rwy27 = Airport._Runways.First(r => r.Name == "27");
         }
 
         private Airport Airport { get; }
         private Runway Rwy27 { get; }
 
-        public void Dispose()
+        public override void Dispose()
         {
-            SpeechExchangeMgr.SpeechExchangeEvent -= OnExchange;
             DataMgr.FltStateMgr.State = FlightState.Initialized;
-            ComChannelMgr.Disconnect();
-            P2ASIM.Disconnect();
-            xplane.Dispose();
-        }
-
-        private void OnExchange(SpeechExchangeEventType type, SpeechExchange exchange)
-        {
-            if (type == SpeechExchangeEventType.ATCSpeaking || type == SpeechExchangeEventType.AtcExchangeStarted)
-                lock (atcSaid) atcSaid.Add(exchange);
-        }
-
-        private static void Until(Func<bool> condition, int seconds = 5)
-        {
-            for (int i = 0; i < seconds * 10 && !condition(); i++) Thread.Sleep(100);
-            Assert.True(condition());
+            base.Dispose();
         }
 
         /// <summary>Waits for the controller's next call and gives it.</summary>
@@ -92,12 +68,6 @@ namespace WelmeDor.Tests
         {
             Until(() => { lock (atcSaid) return atcSaid.Count > 0; }, seconds);
             lock (atcSaid) { string said = atcSaid.Last().DisplayPhrase; atcSaid.Clear(); return said; }
-        }
-
-        private void Tune(int hz, ATCCtlrType type)
-        {
-            xplane[Radio + "com1_frequency_hz_833"] = hz;
-            Until(() => ComChannelMgr.ActiveChannel?.ATC?._Type == type);
         }
 
         /// <summary>Puts the aircraft nm east of the runway 27 threshold (negative: west of it), heading 270.</summary>
