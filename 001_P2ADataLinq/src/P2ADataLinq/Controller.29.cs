@@ -292,7 +292,7 @@ namespace P2ADataLinq {
 					speechExch.ResponsePhrase = "Roger.";
 					speechExch.DisplayResponsePhrase = "Roger.";
 				}
-				this.DepartureResponses(ref speechExch, false, null, false, false);
+				this.SpeakAssignment(ref speechExch, false, null, false, false);
 			}
 
 			if (CallSignMgr.CallSignIsValid(speechExch.InitialPhrase)) {
@@ -346,7 +346,7 @@ namespace P2ADataLinq {
 			if (DataMgr.userAcft.AltMSL < this.TransitionAltitude) {
 				if (!speechExch.InitialPhrase.Contains("flight level")) {
 					if (!speechExch.InitialPhrase.ToLower().Contains("descent to")) {
-						this.DepartureResponses(ref speechExch, false, null, false, false);
+						this.SpeakAssignment(ref speechExch, false, null, false, false);
 					}
 				}
 			}

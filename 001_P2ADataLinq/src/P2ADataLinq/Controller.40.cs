@@ -308,13 +308,13 @@ namespace P2ADataLinq
                 string greeting = SpeechGenerator.SpokenRandomSalutation(false);
                 if (ATCMgr.AssignGroundController(Airport))
                 {
-                    CtlrMsgToReply(ATCMgr.AssignedController, ref reply, phrase: false, insertFrom: true);
+                    SetATCController(ATCMgr.AssignedController, ref reply, false, true);
                     reply.InitialPhrase += " " + greeting + ".";
                     reply.DisplayPhrase += " " + greeting + ".";
                 }
                 else if (ATCMgr.AssignTowerController(Airport))
                 {
-                    CtlrMsgToReply(ATCMgr.AssignedController, ref reply, phrase: false, insertFrom: true);
+                    SetATCController(ATCMgr.AssignedController, ref reply, false, true);
                     reply.InitialPhrase += " " + greeting + ".";
                     reply.DisplayPhrase += " " + greeting + ".";
                 }

@@ -71,8 +71,6 @@ namespace P2ADataLinq
         /// <summary>The aircraft near the runway stopped to wait for the one ahead.</summary>
         private int CountAircraftWaitingForOne(List<AIAcft> traffic, Runway rwy) => traffic?.Count(a => a.WaitingForOne) ?? 0;
 
-        private void CtlrMsgToReply(ATCController ctlr, ref SpeechExchange reply, bool phrase, bool insertFrom) =>
-            SetATCController(ctlr, ref reply, phrase, insertFrom);
         #endregion
 
         #region VFR flight following
@@ -80,9 +78,6 @@ namespace P2ADataLinq
         private List<double> PreferredATCFrequencies { get; } = new List<double>();
 
         private void GetAndSetSubjectValue(string key, string value) => c93c330bcdaf0831f2b9b119fa176023e(key, value);
-
-        private void PostCalloutActions(ATCController ctlr, ref SpeechExchange exch, bool ForceSwitch, bool initialCall) =>
-            SetATCController(ctlr, ref exch, initialCall, false);
 
         /// <summary>Tells the pilot that no flight plan is on file.</summary>
         private void ReportNoFlightPlanOnFile(ref SpeechExchange exch, bool spoken, Airport airport, bool b1, bool b2)
@@ -96,10 +91,6 @@ namespace P2ADataLinq
         #endregion
 
         #region Departure check-in
-        /// <summary>Departure's answer to the pilot checking in: radar contact and the altimeter (the assignment call).</summary>
-        private void DepartureResponses(ref SpeechExchange se, bool isInitial, Airport ctlrAirport, bool isEastwest, bool isSway) =>
-            SpeakAssignment(ref se, isInitial, ctlrAirport, isEastwest, isSway);
-
         /// <summary>The first call of the flight-following departure: radar contact and the altimeter; whether anything was added.</summary>
         private bool DepartureResponses(ref SpeechExchange se, Airport ctlrAirport)
         {

@@ -202,8 +202,8 @@ namespace P2ADataLinq
                 else
                 {
                     // The pilot is on a different controller, so the hand-off phrasing is left to
-                    // PostCalloutActions.
-                    PostCalloutActions(ATCMgr.AssignedController, ref exchange, ForceSwitch: false, initialCall: true);
+                    // SetATCController.
+                    SetATCController(ATCMgr.AssignedController, ref exchange, true, false);
 
                     return;
                 }
