@@ -22,6 +22,7 @@ namespace WelmeDor.Tests
         private const double Lat = 42.0, Lon = -102.0;
         private const string Pos = "sim/flightmodel/position/";
         private static bool airportAdded;
+        private static readonly NavFix iaf = new NavFix { Identifier = "PHIAF", PositionLatitude = Lat, PositionLongitude = Lon + 0.65, CountryCode = "US" };
 
         public AtcPhaseTests(DataFixture data) : base(() => AddAirport(data), new Dictionary<string, float>
             {
@@ -47,6 +48,14 @@ namespace WelmeDor.Tests
                 foreach (var (type, freq) in new[] { (ATCCtlrType.Ground, 121.7), (ATCCtlrType.Tower, 118.7), (ATCCtlrType.Approach, 125.35), (ATCCtlrType.Departure, 124.9) })
                     data.Add(true, new ATCController { Name = "Kphs " + type, type = (long)type, Frequency = freq, Airport_Id = apt, PositionLatitude = Lat, PositionLongitude = Lon });
                 data.AddApt(3102, "KPHD", Lat + 1, Lon);
+                // KPHV, 1 degree east: RNAV 09 from the west, IF, FAF, runway, then a missed-approach fix.
+                long dest = data.AddApt(3103, "KPHV", Lat, Lon + 1);
+                data.Add(false, DataFixture.Rwy(dest, "KPHV", "27", 270, Lat, Lon + 1.01));
+                long r09 = data.Add(false, DataFixture.Rwy(dest, "KPHV", "09", 90, Lat, Lon + 0.99));
+                long appr = data.Add(false, new Approach { AirportId = dest, RunwayId = r09, ApprName = "R09", apprType = (long)ApproachType.RNAV, RunwayName = "RW09", MissedApproachStartIndex = 3 });
+                foreach (var (id, lon, alt) in new[] { ("PHIAF", Lon + 0.65, 3000L), ("PHFAF", Lon + 0.82, 2000L), ("RW09", Lon + 0.99, 200L), ("PHMAP", Lon + 1.2, 3000L) })
+                    data.Add(false, new TERPLeg { FINALApproachId = appr, Identifier = id, Latitude = Lat, Longitude = lon, type = (long)(id == "PHIAF" ? ARINC424LegType.IF_InitialFix : ARINC424LegType.TF_TrackToFix), FirstAltitude = alt, AltitudeConstraint = (long)AltitudeConstraint.AtAltitude });
+                data.Add(true, iaf);
                 DataMgr.LoadAirports();
                 DataMgr.LoadATCControllers();
                 ComChannelMgr.Init();
@@ -71,11 +80,11 @@ namespace WelmeDor.Tests
         }
 
         /// <summary>Puts the aircraft nm east of the runway 27 threshold (negative: west of it), heading 270.</summary>
-        private void MoveTo(double nmEast, double nmNorth, bool onGround, float aglMeters = 0)
+        private void MoveTo(double nmEast, double nmNorth, bool onGround, float aglMeters = 0, float heading = 270)
         {
             xplane[Pos + "latitude"] = (float)(Lat + nmNorth / 60);
             xplane[Pos + "longitude"] = (float)(Lon + 0.01 + nmEast / (60 * Math.Cos(Lat * Math.PI / 180)));
-            xplane[Pos + "mag_psi"] = 270;
+            xplane[Pos + "mag_psi"] = heading;
             xplane[Pos + "y_agl"] = aglMeters;
             xplane["sim/flightmodel/failures/onground_any"] = onGround ? 1 : 0;
             Until(() => DataMgr.userAcft.OnGround == onGround && Math.Abs(DataMgr.userAcft.Position.Latitude - (Lat + nmNorth / 60)) < 1e-4);
@@ -187,6 +196,43 @@ namespace WelmeDor.Tests
             Assert.Null(DataMgr.FltStateMgr.RunwayToCross);
             Assert.Empty(DataMgr.userAcft.ComingHoldPoints);
             Assert.Equal(FlightState.TaxiIn, DataMgr.FltStateMgr.State);
+        }
+
+        [Fact]
+        public void ApproachVectorsTheIfrArrivalAtTheVectorStartPoint()
+        {
+            // An IFR plan to KPHV ending at the RNAV 09's first fix, the approach set up with vectors onto final.
+            var fp = new FltPlan { Type = FltPlanType.IFR, Name = "PHV", CruiseAltitude = 6000, PlanGS = 120, DescentRate = 500 };
+            fp.acftProfile = AircraftProfileMgr.CurrentAcftProfile;
+            fp.DepartureAirport = Airport;
+            fp.DestinationAirport = DataMgr.GetAirport("KPHV");
+            fp.DestinationAirport.SetIFRArrivalRunway("09");
+            fp.AddWpt(new Wpt(iaf), AirwayType.Direct);
+            Assert.True(fp.Validate(), fp.ValidityMessage);
+            fp.ActiveApproach = fp.DestinationAirport.GetApproach("R09", "");
+            Assert.True(fp.SetUpApproach(true));
+            DataMgr.fltPlanMgr.SetGPSFltPlan(fp);
+            DataMgr.fltPlanMgr.FileGPSPlanToATC();
+            ATCMgr.AssignedApproach = DataMgr.ATCFltPlan.ActiveApproach;
+            ATCMgr.AssignedRunway = ATCMgr.AssignedApproach._Runway;
+
+            // Level at its assigned 4,000 ft at the vector start point, heading 270 back from the fix: approach turns the aircraft
+            // 30 degrees past the course of its leg (090, a 180-degree turn), gives the approach to expect and the altitude.
+            var start = DataMgr.ATCFltPlan.DisplayRoute.First(w => w.Identifier == "APPRSTART").Position;
+            Tune(125350, ATCCtlrType.Approach);
+            xplane[Pos + "elevation"] = 1219.2f;
+            MoveTo((start.Longitude - Lon - 0.01) * 60 * Math.Cos(Lat * Math.PI / 180), (start.Latitude - Lat) * 60, false, 1200);
+            ATCMgr.AssignedAltitude = 4000;
+            lock (atcSaid) atcSaid.Clear();
+            DataMgr.FltStateMgr.State = FlightState.IFRDescent;
+            ComChannelMgr.ActiveChannel.controller.RespondToFlightTrigger(FlightTrigger.ReachedVectorStartPoint);
+            string call = NextCall();
+            Assert.StartsWith(CallSignMgr.SpokenCallSign, call);
+            Assert.Contains("turn left heading", call);
+            Assert.EndsWith(" Expect vectors for RNAV approach runway 09 to Kphv Field Airport. Maintain 4,000 ft", call);
+            Assert.Equal(120, ATCMgr.AssignedHeading);
+            Assert.Equal(4000, ATCMgr.AssignedAltitude);
+            Assert.Equal(FlightState.IFRVectoredArrival, DataMgr.FltStateMgr.State);
         }
     }
 }
