@@ -20,16 +20,10 @@ namespace WelmeDor.Tests
     public class AtcPhaseTests : AtcTestBase
     {
         private const double Lat = 42.0, Lon = -102.0;
-        private const string Pos = "sim/flightmodel/position/";
         private static bool airportAdded;
         private static readonly NavFix iaf = new NavFix { Identifier = "PHIAF", PositionLatitude = Lat, PositionLongitude = Lon + 0.65, CountryCode = "US" };
 
-        public AtcPhaseTests(DataFixture data) : base(() => AddAirport(data), new Dictionary<string, float>
-            {
-                [Pos + "latitude"] = (float)Lat, [Pos + "longitude"] = (float)(Lon + 0.02), [Pos + "mag_psi"] = 270, [Pos + "y_agl"] = 0,
-                ["sim/flightmodel/failures/onground_any"] = 1, [Radio + "com1_frequency_hz_833"] = 118700, [Radio + "audio_com_selection"] = 6,
-                ["sim/cockpit2/switches/avionics_power_on"] = 1,
-            }, () => P2ASIM.radioStack.IsOperative && DataMgr.userAcft.OnGround && DataMgr.userAcft.NearestAirport?.IcaoCode == "KPHS")
+        public AtcPhaseTests(DataFixture data) : base(() => AddAirport(data), OnTheGround(Lat, Lon + 0.02, 270, 118700), () => P2ASIM.radioStack.IsOperative && DataMgr.userAcft.OnGround && DataMgr.userAcft.NearestAirport?.IcaoCode == "KPHS")
         {
             Airport = DataMgr.GetAirport("KPHS");
             Rwy27 = Airport._Runways.First(r => r.Name == "27");
@@ -39,14 +33,7 @@ namespace WelmeDor.Tests
         {
             if (!airportAdded)
             {
-                long apt = data.AddApt(3101, "KPHS", Lat, Lon);
-                foreach (bool baseDB in new[] { true, false })
-                {
-                    data.Add(baseDB, DataFixture.Rwy(apt, "KPHS", "27", 270, Lat, Lon + 0.01));
-                    data.Add(baseDB, DataFixture.Rwy(apt, "KPHS", "09", 90, Lat, Lon - 0.01));
-                }
-                foreach (var (type, freq) in new[] { (ATCCtlrType.Ground, 121.7), (ATCCtlrType.Tower, 118.7), (ATCCtlrType.Approach, 125.35), (ATCCtlrType.Departure, 124.9) })
-                    data.Add(true, new ATCController { Name = "Kphs " + type, type = (long)type, Frequency = freq, Airport_Id = apt, PositionLatitude = Lat, PositionLongitude = Lon });
+                AddAirportWithControllers(data, 3101, "KPHS", Lat, Lon, "", (ATCCtlrType.Ground, 121.7), (ATCCtlrType.Tower, 118.7), (ATCCtlrType.Approach, 125.35), (ATCCtlrType.Departure, 124.9));
                 data.AddApt(3102, "KPHD", Lat + 1, Lon);
                 // KPHV, 1 degree east: RNAV 09 from the west, IF, FAF, runway, then a missed-approach fix.
                 long dest = data.AddApt(3103, "KPHV", Lat, Lon + 1);

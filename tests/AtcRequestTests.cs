@@ -19,13 +19,7 @@ namespace WelmeDor.Tests
         private const double Lat = 45.0, Lon = -100.0, RampLat = 45.005;
         private static bool airportAdded;
 
-        public AtcRequestTests(DataFixture data) : base(() => AddAirport(data), new Dictionary<string, float>
-            {
-                ["sim/flightmodel/position/latitude"] = (float)RampLat, ["sim/flightmodel/position/longitude"] = (float)Lon,
-                ["sim/flightmodel/position/mag_psi"] = 360, ["sim/flightmodel/failures/onground_any"] = 1,
-                [Radio + "com1_frequency_hz_833"] = 121700, [Radio + "audio_com_selection"] = 6,
-                ["sim/cockpit2/switches/avionics_power_on"] = 1,
-            }, () => P2ASIM.radioStack.IsOperative && P2ASIM.radioStack.ActiveComFreqStr == "121.700" && DataMgr.userAcft.OnGround && Math.Abs(DataMgr.userAcft.Position.Latitude - RampLat) < 1e-4)
+        public AtcRequestTests(DataFixture data) : base(() => AddAirport(data), OnTheGround(RampLat, Lon, 360, 121700), () => P2ASIM.radioStack.IsOperative && P2ASIM.radioStack.ActiveComFreqStr == "121.700" && DataMgr.userAcft.OnGround && Math.Abs(DataMgr.userAcft.Position.Latitude - RampLat) < 1e-4)
         {
             Assert.Equal("KREQ", DataMgr.userAcft.NearestAirport?.IcaoCode);
         }
@@ -34,14 +28,7 @@ namespace WelmeDor.Tests
         {
             if (!airportAdded)
             {
-                long apt = data.AddApt(3201, "KREQ", Lat, Lon);
-                foreach (bool baseDB in new[] { true, false })
-                {
-                    data.Add(baseDB, DataFixture.Rwy(apt, "KREQ", "RW27", 270, Lat, Lon + 0.01));
-                    data.Add(baseDB, DataFixture.Rwy(apt, "KREQ", "RW09", 90, Lat, Lon - 0.01));
-                }
-                foreach (var (type, freq) in new[] { (ATCCtlrType.Ground, 121.7), (ATCCtlrType.Tower, 119.1), (ATCCtlrType.Departure, 125.35), (ATCCtlrType.ClearanceDelivery, 120.9) })
-                    data.Add(true, new ATCController { Name = "Kreq " + type, type = (long)type, Frequency = freq, Airport_Id = apt, PositionLatitude = Lat, PositionLongitude = Lon });
+                AddAirportWithControllers(data, 3201, "KREQ", Lat, Lon, "RW", (ATCCtlrType.Ground, 121.7), (ATCCtlrType.Tower, 119.1), (ATCCtlrType.Departure, 125.35), (ATCCtlrType.ClearanceDelivery, 120.9));
                 data.AddApt(3202, "KRED", Lat + 1, Lon);
                 data.Add(true, new NavFix { Identifier = "KRED", PositionLatitude = Lat + 1, PositionLongitude = Lon, CountryCode = "US" });
                 DataMgr.LoadAirports();

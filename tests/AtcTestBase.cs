@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using P2ADataLinq;
 using P2ADataLinq.Data;
+using P2ADataLinq.DataModel;
 using P2ADataLinq.P2AEnums;
 using P2ADataLinq.Speech;
 using Xunit;
@@ -16,7 +17,7 @@ namespace WelmeDor.Tests
     /// </summary>
     public abstract class AtcTestBase : IDisposable
     {
-        protected const string Radio = "sim/cockpit2/radios/actuators/";
+        protected const string Radio = "sim/cockpit2/radios/actuators/", Pos = "sim/flightmodel/position/";
         protected readonly XPlaneStandIn xplane;
         protected readonly List<SpeechExchange> atcSaid = new List<SpeechExchange>();
 
@@ -35,6 +36,31 @@ namespace WelmeDor.Tests
             Until(ready);
             ComChannelMgr.Connect();
             SpeechExchangeMgr.SpeechExchangeEvent += OnExchange;
+        }
+
+        /// <summary>The datarefs of the aircraft on the ground at the place and heading given, avionics on, COM1 selected and tuned.</summary>
+        protected static Dictionary<string, float> OnTheGround(double lat, double lon, float heading, int com1Hz) => new Dictionary<string, float>
+        {
+            [Pos + "latitude"] = (float)lat, [Pos + "longitude"] = (float)lon, [Pos + "mag_psi"] = heading, [Pos + "y_agl"] = 0,
+            ["sim/flightmodel/failures/onground_any"] = 1, [Radio + "com1_frequency_hz_833"] = com1Hz, [Radio + "audio_com_selection"] = 6,
+            ["sim/cockpit2/switches/avionics_power_on"] = 1,
+        };
+
+        /// <summary>
+        /// Adds an airport with runways 27 and 09 (names with the prefix given) 0.01° east and west of it to both
+        /// databases, and its controllers ("Icao Type") to the base one; its id.
+        /// </summary>
+        protected static long AddAirportWithControllers(DataFixture data, long id, string icao, double lat, double lon, string rwyPrefix, params (ATCCtlrType type, double freq)[] controllers)
+        {
+            long apt = data.AddApt(id, icao, lat, lon);
+            foreach (bool baseDB in new[] { true, false })
+            {
+                data.Add(baseDB, DataFixture.Rwy(apt, icao, rwyPrefix + "27", 270, lat, lon + 0.01));
+                data.Add(baseDB, DataFixture.Rwy(apt, icao, rwyPrefix + "09", 90, lat, lon - 0.01));
+            }
+            foreach (var (type, freq) in controllers)
+                data.Add(true, new ATCController { Name = icao.Substring(0, 1) + icao.Substring(1).ToLower() + " " + type, type = (long)type, Frequency = freq, Airport_Id = apt, PositionLatitude = lat, PositionLongitude = lon });
+            return apt;
         }
 
         public virtual void Dispose()

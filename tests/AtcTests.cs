@@ -25,13 +25,7 @@ namespace WelmeDor.Tests
         private const double Lat = 40.0, Lon = -100.0, RampLat = 40.005;
         private static bool airportAdded;
 
-        public AtcTests(DataFixture data) : base(() => AddAirport(data), new Dictionary<string, float>
-            {
-                ["sim/flightmodel/position/latitude"] = (float)RampLat, ["sim/flightmodel/position/longitude"] = (float)Lon,
-                ["sim/flightmodel/position/mag_psi"] = 270, ["sim/flightmodel/failures/onground_any"] = 1,
-                [Radio + "com1_frequency_hz_833"] = 121900, [Radio + "audio_com_selection"] = 6,
-                ["sim/cockpit2/switches/avionics_power_on"] = 1,
-            }, () => P2ASIM.radioStack.IsOperative && P2ASIM.radioStack.ActiveComFreqStr == "121.900" && DataMgr.userAcft.OnGround && Math.Abs(DataMgr.userAcft.Position.Latitude - RampLat) < 1e-4)
+        public AtcTests(DataFixture data) : base(() => AddAirport(data), OnTheGround(RampLat, Lon, 270, 121900), () => P2ASIM.radioStack.IsOperative && P2ASIM.radioStack.ActiveComFreqStr == "121.900" && DataMgr.userAcft.OnGround && Math.Abs(DataMgr.userAcft.Position.Latitude - RampLat) < 1e-4)
         {
             Assert.Equal("KATC", DataMgr.userAcft.NearestAirport?.IcaoCode);
         }
@@ -40,14 +34,7 @@ namespace WelmeDor.Tests
         {
             if (!airportAdded)
             {
-                long apt = data.AddApt(3001, "KATC", Lat, Lon);
-                foreach (bool baseDB in new[] { true, false })
-                {
-                    data.Add(baseDB, DataFixture.Rwy(apt, "KATC", "RW27", 270, Lat, Lon + 0.01));
-                    data.Add(baseDB, DataFixture.Rwy(apt, "KATC", "RW09", 90, Lat, Lon - 0.01));
-                }
-                foreach (var (type, freq) in new[] { (ATCCtlrType.Ground, 121.9), (ATCCtlrType.Tower, 118.3), (ATCCtlrType.ClearanceDelivery, 120.55), (ATCCtlrType.Departure, 124.5), (ATCCtlrType.ATIS, 127.25) })
-                    data.Add(true, new ATCController { Name = "Katc " + type, type = (long)type, Frequency = freq, Airport_Id = apt, PositionLatitude = Lat, PositionLongitude = Lon });
+                AddAirportWithControllers(data, 3001, "KATC", Lat, Lon, "RW", (ATCCtlrType.Ground, 121.9), (ATCCtlrType.Tower, 118.3), (ATCCtlrType.ClearanceDelivery, 120.55), (ATCCtlrType.Departure, 124.5), (ATCCtlrType.ATIS, 127.25));
                 data.AddApt(3002, "KATD", Lat + 1, Lon);
                 DataMgr.LoadAirports();
                 DataMgr.LoadATCControllers();
