@@ -377,7 +377,7 @@ namespace P2ADataLinq {
                         return;
                     } else if (type == ATCCtlrType.Center) {
                         if (ATCMgr.AssignCenterController(airport)) {
-                            RespondToContactRequest(ATCMgr.AssignedController, ref se, false, true);
+                            SetATCController(ATCMgr.AssignedController, ref se, false, true);
                         }
                         return;
                     } else if (type == ATCCtlrType.Information && airport != null) {
@@ -393,7 +393,7 @@ namespace P2ADataLinq {
                         return;
                     } else {
                         if (ATCMgr.AssignController(type, airport)) {
-                            RespondToContactRequest(ATCMgr.AssignedController, ref se, false, true);
+                            SetATCController(ATCMgr.AssignedController, ref se, false, true);
                             return;
                         } else {
                             // No controller of that type at the airport, so say so

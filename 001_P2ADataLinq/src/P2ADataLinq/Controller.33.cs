@@ -89,7 +89,7 @@ namespace P2ADataLinq
                             // through to return the phrase without setting AtTakeoffPoint.
                             if (ATCMgr.AssignTowerController(fromAirport))
                             {
-                                ControllerContributesTowerClearance(ATCMgr.AssignedController, ref exch, true, true);
+                                SetATCController(ATCMgr.AssignedController, ref exch, true, true);
                                 DataMgr.FltStateMgr.State = FlightState.AtTakeoffPoint;
                                 // Returns early so the shared tail does not run again after the
                                 // takeoff state has been set.
@@ -97,7 +97,7 @@ namespace P2ADataLinq
                             }
                             else if (ATCMgr.AssignDepartureController(fromAirport))
                             {
-                                ControllerContributesTowerClearance(ATCMgr.AssignedController, ref exch, false, true);
+                                SetATCController(ATCMgr.AssignedController, ref exch, false, true);
                                 DataMgr.FltStateMgr.State = FlightState.AtTakeoffPoint;
                                 // The departure and center handoffs add the same phrase, which the
                                 // tower handoff leaves out.
@@ -107,7 +107,7 @@ namespace P2ADataLinq
                             }
                             else if (ATCMgr.AssignCenterController(fromAirport))
                             {
-                                ControllerContributesTowerClearance(ATCMgr.AssignedController, ref exch, false, true);
+                                SetATCController(ATCMgr.AssignedController, ref exch, false, true);
                                 DataMgr.FltStateMgr.State = FlightState.AtTakeoffPoint;
                                 exch.InitialPhrase += F("22293");
                                 exch.DisplayPhrase += F("22293");
@@ -151,7 +151,7 @@ namespace P2ADataLinq
                         if (ATC.IsEquivalentType(ATCCtlrType.Ground, false) == false)
                         {
                             ATCMgr.AssignGroundController(fromAirport);
-                            ControllerContributesTowerClearance(ATCMgr.AssignedController, ref exch, false, true);
+                            SetATCController(ATCMgr.AssignedController, ref exch, false, true);
                             // Airline and other callsign types get different closing phrases; the
                             // same split appears in the tower branch.
                             if (DataMgr.userAcft.acftProfile.callSignType == CallSignType.Airline)
@@ -185,7 +185,7 @@ namespace P2ADataLinq
                         if (ControllerIsTower() == false)
                         {
                             ATCMgr.AssignTowerController(fromAirport);
-                            ControllerContributesTowerClearance(ATCMgr.AssignedController, ref exch, false, true);
+                            SetATCController(ATCMgr.AssignedController, ref exch, false, true);
 
                             if (DataMgr.userAcft.acftProfile.callSignType == CallSignType.Airline)
                             {
@@ -229,7 +229,7 @@ namespace P2ADataLinq
                         if (ATC.IsEquivalentType(ATCCtlrType.Departure, false) == false)
                         {
                             ATCMgr.AssignDepartureController(fromAirport);
-                            ControllerContributesTowerClearance(ATCMgr.AssignedController, ref exch, false, true);
+                            SetATCController(ATCMgr.AssignedController, ref exch, false, true);
                             exch.InitialPhrase += F("24951");
                             exch.ResponsePhrase += F("22293");
 
@@ -257,7 +257,7 @@ namespace P2ADataLinq
                         if (ATC.IsEquivalentType(ATCCtlrType.Center, false) == false)
                         {
                             ATCMgr.AssignCenterController(fromAirport);
-                            ControllerContributesTowerClearance(ATCMgr.AssignedController, ref exch, false, true);
+                            SetATCController(ATCMgr.AssignedController, ref exch, false, true);
 
                             exch.InitialPhrase += F("24951");
                             exch.ResponsePhrase += F("22293");

@@ -174,7 +174,7 @@ namespace P2ADataLinq
 					{
 						if (ATCMgr.AssignGroundController(Data.DataMgr.userAcft.NearestAirport))
 						{
-							this.UpdateATCForControllerChange(ATCMgr.AssignedController, ref exchange, false, true);
+							this.SetATCController(ATCMgr.AssignedController, ref exchange, false, true);
 							exchange.InitialPhrase += ", and I'll switch you to";
 							exchange.ResponsePhrase += "";
 							exchange.DisplayPhrase += ", and I'll switch you to";
@@ -199,7 +199,7 @@ namespace P2ADataLinq
 								// to the same station in a loop.
 								if (ATCMgr.AssignGroundController(activeAirport) && ATCMgr.AssignedController != null && !ReferenceEquals(ATC, ATCMgr.AssignedController))
 								{
-									this.UpdateATCForControllerChange(ATCMgr.AssignedController, ref exchange, false, true);
+									this.SetATCController(ATCMgr.AssignedController, ref exchange, false, true);
 									exchange.InitialPhrase += ", and I'll switch you to";
 									exchange.ResponsePhrase += "";
 									exchange.DisplayPhrase += ", and I'll switch you to";
@@ -213,7 +213,7 @@ namespace P2ADataLinq
 								{
 									if (ATCMgr.AssignTowerController(activeAirport))
 									{
-										this.UpdateATCForControllerChange(ATCMgr.AssignedController, ref exchange, false, true);
+										this.SetATCController(ATCMgr.AssignedController, ref exchange, false, true);
 										exchange.InitialPhrase += ", and I'll switch you to";
 										exchange.ResponsePhrase += "";
 										exchange.DisplayPhrase += ", and I'll switch you to";
@@ -1226,7 +1226,7 @@ namespace P2ADataLinq
 									{
 										if (ATCMgr.AssignTowerController(activeAirport))
 										{
-											this.UpdateATCForControllerChange(ATCMgr.AssignedController, ref exchange, false, true);
+											this.SetATCController(ATCMgr.AssignedController, ref exchange, false, true);
 										}
 										else if (ATCMgr.AssignController(ATCCtlrType.CTAF, activeAirport))
 										{

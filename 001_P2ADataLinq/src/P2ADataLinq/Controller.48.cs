@@ -153,7 +153,7 @@ namespace P2ADataLinq
                         // Hand off to ground when the airport has one; only tower-like or
                         // unicom-style controllers without ground fall through to the
                         // runway-selection phrase.
-                        CheckIn(ATCMgr.AssignedController, ref sx, false, true);
+                        SetATCController(ATCMgr.AssignedController, ref sx, false, true);
                     }
                     else if (new[] { ATCCtlrType.Tower, ATCCtlrType.Info_Twr, ATCCtlrType.Clr_Twr, ATCCtlrType.Twr_Apr, ATCCtlrType.Twr_Uni, ATCCtlrType.UNICOM, ATCCtlrType.MULTICOM, ATCCtlrType.Info_FIS }.Contains(ATC._Type))
                     {

@@ -115,7 +115,7 @@ namespace P2ADataLinq
                     // or an error phrase is produced.
                     if (ATCMgr.AssignTowerController(Airport))
                     {
-                        CheckTowerController(ATCMgr.AssignedController, ref xchg, false, true);
+                        SetATCController(ATCMgr.AssignedController, ref xchg, false, true);
                     }
                     else
                     {

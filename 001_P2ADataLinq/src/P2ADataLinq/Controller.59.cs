@@ -158,24 +158,6 @@ namespace P2ADataLinq
                 ComChannelMgr.CopilotChangeFrequencies();
         }
 
-        private void UpdateATCForControllerChange(ATCController ctlr, ref SpeechExchange exch, bool includeGreeting, bool lastIsCallSign) =>
-            SetATCController(ctlr, ref exch, includeGreeting, lastIsCallSign);
-
-        private void CheckIn(ATCController ctlr, ref SpeechExchange exch, bool includeGreeting, bool lastIsCallSign) =>
-            SetATCController(ctlr, ref exch, includeGreeting, lastIsCallSign);
-
-        private void CheckTowerController(ATCController ctlr, ref SpeechExchange exch, bool includeGreeting, bool lastIsCallSign) =>
-            SetATCController(ctlr, ref exch, includeGreeting, lastIsCallSign);
-
-        private void RespondToContactRequest(ATCController ctlr, ref SpeechExchange exch, bool includeGreeting, bool lastIsCallSign) =>
-            SetATCController(ctlr, ref exch, includeGreeting, lastIsCallSign);
-
-        private void MakeFollowMsgSpeechExchange(ATCController ctlr, ref SpeechExchange exch, bool includeGreeting, bool lastIsCallSign) =>
-            SetATCController(ctlr, ref exch, includeGreeting, lastIsCallSign);
-
-        private void ControllerContributesTowerClearance(ATCController ctlr, ref SpeechExchange exch, bool includeGreeting, bool lastIsCallSign) =>
-            SetATCController(ctlr, ref exch, includeGreeting, lastIsCallSign);
-
         /// <summary>The airport the flight is going to.</summary>
         private Airport GetTargetAirport() => DataMgr.ATCFltPlan?.DestinationAirport ?? DataMgr.GPSFltPlan?.DestinationAirport;
 

@@ -102,7 +102,7 @@ namespace P2ADataLinq
                     else
                     {
                         cdac06f2d99dcf3cf642989f96ba220bb = 0;
-                        MakeFollowMsgSpeechExchange (ATCMgr.AssignedController, ref eSpeechExchange, false, true);
+                        SetATCController (ATCMgr.AssignedController, ref eSpeechExchange, false, true);
                         if (DataMgr.userAcft.VFRFlightFollowingActivated)
                         {
                             if ((new []{FlightState.VFRFlightFollowArrival, FlightState.EnRouteVFRFlightFollow, FlightState.DepartureVFRFlightFollowing}).ToList ().Contains (DataMgr.FltStateMgr.State))
@@ -179,7 +179,7 @@ namespace P2ADataLinq
                         {
                             if (ATCMgr.AssignGroundController (ATC.Airport))
                             {
-                                MakeFollowMsgSpeechExchange (ATCMgr.AssignedController,
+                                SetATCController (ATCMgr.AssignedController,
                                                              ref eSpeechExchange, false, true);
                                 eSpeechExchange.InitialPhrase +=
                                     " when ready ask ground if clear to cross active runway.";
@@ -216,7 +216,7 @@ namespace P2ADataLinq
         {
             if (ATCMgr.AssignApproachController (Airport))
             {
-                MakeFollowMsgSpeechExchange (ATCMgr.AssignedController, ref eSpeechExchange, false, true);
+                SetATCController (ATCMgr.AssignedController, ref eSpeechExchange, false, true);
 
                 // When the follow message left an initial phrase whose call sign fails the check,
                 // only the check-in text is added and no "No delay." reply is given.
@@ -236,7 +236,7 @@ namespace P2ADataLinq
             }
             else if (ATCMgr.AssignController (ATCCtlrType.Center, Airport))
             {
-                MakeFollowMsgSpeechExchange (ATCMgr.AssignedController, ref eSpeechExchange, false, true);
+                SetATCController (ATCMgr.AssignedController, ref eSpeechExchange, false, true);
 
                 if (!string.IsNullOrEmpty (eSpeechExchange.InitialPhrase))
                 {
