@@ -188,7 +188,12 @@ namespace WelmeDor.Tests
             msfs.ImportFromMSFSFile(TempFile("vqplain.pln"));
             Assert.Equal(route, Idents(msfs.Route.Wpts));
 
-            fp.ExportToP3DFile(TempFile("vqp3d.pln"));   // sectioned key=value text: no importer of the library reads it, so its lines are checked
+            fp.ExportToP3DFile(TempFile("vqp3d.pln"));
+            var p3dPlan = new FltPlan();
+            p3dPlan.ImportFromFS_P3D(TempFile("vqp3d.pln"));
+            Assert.Equal(new[] { "KVQA", "KVQB" }, new[] { p3dPlan.DepartureAirportICAO, p3dPlan.DestinationAirportICAO });
+            Assert.Equal(route, Idents(p3dPlan.Route.Wpts));
+            Assert.Equal(new[] { "V455", "J82" }, new[] { p3dPlan.Route.Wpts[1].Via, p3dPlan.Route.Wpts[3].Via });
             var p3d = File.ReadAllLines(TempFile("vqp3d.pln"), System.Text.Encoding.GetEncoding("ISO-8859-1"));
             Assert.Contains("DEP_LLA=N36° 0' 0.00\",W97° 0' 0.00\",+100", p3d);
             Assert.Contains("DEP_RUNWAY=36", p3d);

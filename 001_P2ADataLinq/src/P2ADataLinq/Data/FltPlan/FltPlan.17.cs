@@ -246,5 +246,60 @@ namespace P2ADataLinq.Data.FltPlan
             // The user is told the file was saved, giving only the file name.
             SpeechExchangeMgr.PublishPhrase("Export successful and saved to disk for your use at " + Path.GetFileName(FilePath), "", SpeechExchangeEventType.PublishInfo);
         }
+
+        /// <summary>
+        /// Reads the file that ExportToP3DFile writes: the title, rules, cruise altitude and
+        /// airports from [Options], and each [CruisePoint] between the two airports as the fix of
+        /// its ident nearest to its "-LLA" position, with the airway of its "-ATC" line.
+        /// </summary>
+        public void ImportFromP3DSectionedFile(string filePath)
+        {
+            string ident = null;
+            Wpt wp = null;
+            foreach (string line in File.ReadAllLines(filePath, Encoding.GetEncoding("ISO-8859-1")))
+            {
+                int split = line.IndexOf('=');
+                if (split < 1)
+                    continue;
+                string key = line.Substring(0, split), value = line.Substring(split + 1);
+                switch (key)
+                {
+                    case "TITLE":
+                        Name = value;
+                        break;
+                    case "PLAN_TYPE":
+                        Type = (FltPlanType)Enum.Parse(typeof(FltPlanType), value);
+                        break;
+                    case "CruisingAlt":
+                        CruiseAltitude = int.Parse(value.Replace(" ft", ""));
+                        break;
+                    case "DEP_ICAO":
+                        DepartureAirport = DataMgr.GetAirport(value);
+                        break;
+                    case "ARR_ICAO":
+                        DestinationAirport = DataMgr.GetAirport(value);
+                        break;
+                    case "-ATC":
+                        if (wp != null)
+                        {
+                            wp.ViaType = RouteVia.viaAirway;
+                            wp.Via = value.TrimEnd(',');
+                        }
+                        break;
+                }
+                if (key.All(char.IsDigit))
+                    ident = value.Split(',')[0];
+                else if (key.EndsWith("-LLA"))
+                {
+                    wp = null;
+                    if (ident == DepartureAirport?.IcaoCode || ident == DestinationAirport?.IcaoCode)
+                        continue;
+                    string[] lla = value.Split(',');
+                    GeoPoint pos = new GeoPoint(Geo.DegLatToDecimal(lla[0]), Geo.DegLonToDecimal(lla[1]));
+                    wp = new Wpt(DataMgr.GetNavFix(ident, pos) ?? new NavFix { Identifier = ident + ".DP", Position = pos, Type = NavFixType.Waypoint });
+                    Route.Add(wp);
+                }
+            }
+        }
     }
 }

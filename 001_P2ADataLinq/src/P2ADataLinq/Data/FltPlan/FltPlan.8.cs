@@ -321,6 +321,12 @@ namespace P2ADataLinq.Data.FltPlan {
 				return;
 			}
 
+			//the sectioned file that ExportToP3DFile writes
+			if (File.ReadAllLines(filePath)[0] == "[CoordinatFmt]") {
+				ImportFromP3DSectionedFile(filePath);
+				return;
+			}
+
 			//do FS9 otherwise
 			ImportFromFS9File(filePath);
 		}
