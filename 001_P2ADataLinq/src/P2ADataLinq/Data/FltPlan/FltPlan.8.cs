@@ -316,13 +316,14 @@ namespace P2ADataLinq.Data.FltPlan {
 			}
 
 			//get first line to check if it is P3D version
-			if (File.ReadAllLines(filePath)[0].StartsWith("<?xml version=")) {
+			string firstLine = File.ReadAllLines(filePath)[0];
+			if (firstLine.StartsWith("<?xml version=")) {
 				ImportFromP3DFile(filePath);
 				return;
 			}
 
 			//the sectioned file that ExportToP3DFile writes
-			if (File.ReadAllLines(filePath)[0] == "[CoordinatFmt]") {
+			if (firstLine == "[CoordinatFmt]") {
 				ImportFromP3DSectionedFile(filePath);
 				return;
 			}
