@@ -120,7 +120,8 @@ namespace P2ADataLinq
 
         public string AcftSymbolName { get; set; } = "";
 
-        public string AcftSymbolFileName { get; set; } = "";
+        /// <summary>The image of the chosen symbol under Resources ("GA-Blue" is AcftGABlue.png); empty without a symbol.</summary>
+        public string AcftSymbolFileName => string.IsNullOrEmpty(AcftSymbolName) ? "" : "Acft" + AcftSymbolName.Replace("-", "") + ".png";
 
         public decimal userAcftSymbolSize { get; set; } = 24;
 

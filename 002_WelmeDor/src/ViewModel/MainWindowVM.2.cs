@@ -503,14 +503,14 @@ namespace WelmeDor.ViewModel
         /// <summary>
         /// Black, Blue and Magenta symbols have a matching image on a blue background. The suffix
         /// is inserted before the first dot. Example: "AcftAirlineBlue.png" becomes
-        /// "Resources/AcftAirlineBlueBlueBkgnd.png".
+        /// "pack://application:,,,/Resources/AcftAirlineBlueBlueBkgnd.png".
         /// </summary>
         public string UserAcftImageName
         {
             get
             {
                 if (CallSignMgr.currentProfile == null)
-                    return "Resources/AcftAirlineBlueBlueBkgnd.png";
+                    return "pack://application:,,,/Resources/AcftAirlineBlueBlueBkgnd.png";
 
                 string currentProfileFile = CallSignMgr.currentProfile.AcftSymbolFileName;
                 if (currentProfileFile.EndsWith("Black.png") ||
@@ -518,10 +518,10 @@ namespace WelmeDor.ViewModel
                     currentProfileFile.EndsWith("Magenta.png"))
                 {
                     string newName = currentProfileFile.Insert(currentProfileFile.IndexOf("."), "BlueBkgnd");
-                    return "Resources/" + newName;
+                    return "pack://application:,,,/Resources/" + newName;
                 }
 
-                return "Resources/" + currentProfileFile;
+                return "pack://application:,,,/Resources/" + currentProfileFile;
             }
         }
 
