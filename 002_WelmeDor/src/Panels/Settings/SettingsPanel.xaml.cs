@@ -172,6 +172,7 @@ namespace WelmeDor.Panels.Settings
                 if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
                     lblXPWxFile.Content = dialog.FileName;
+                    AppSettings.XPWxFile = dialog.FileName;
                 }
             }
             else
@@ -184,11 +185,13 @@ namespace WelmeDor.Panels.Settings
         private void btnXPlaneWxClr_Click(object sender, RoutedEventArgs e)
         {
             lblXPWxFolder.Content = "";
+            DataMgr.WxMgr.XplaneRootWXFolder = "";
         }
 
         private void btnXPlaneWxFileClr_Click(object sender, RoutedEventArgs e)
         {
             lblXPWxFile.Content = "";
+            AppSettings.XPWxFile = "";
         }
 
         private void btnASNWx_Click(object sender, RoutedEventArgs e)
@@ -269,20 +272,24 @@ namespace WelmeDor.Panels.Settings
         private void btnASNlaneWxClr_Click(object sender, RoutedEventArgs e)
         {
             lblASNWxFolder.Content = "";
+            DataMgr.WxMgr.ASNWeatherFolder = "";
         }
 
         private void btnREXlaneWxClr_Click(object sender, RoutedEventArgs e)
         {
             lblREXWxFolder.Content = "";
+            DataMgr.WxMgr.REXWeatherFolder = "";
         }
 
         private void btnFSGlaneWxClr_Click(object sender, RoutedEventArgs e)
         {
             lblFSGWxFolder.Content = "";
+            DataMgr.WxMgr.FSGRWFolder = "";
         }
         private void btnOPUSlaneWxClr_Click(object sender, RoutedEventArgs e)
         {
             lblOPUSWxFolder.Content = "";
+            DataMgr.WxMgr.OPUSWeatherFolder = "";
         }
 
         private void btnReloadSoundDevices_Click(object sender, RoutedEventArgs e)
@@ -325,6 +332,7 @@ namespace WelmeDor.Panels.Settings
             if (chkCopilotRespondsToRadio.IsChecked.Value)
             {
                 chkCopilotChangesFreq.IsChecked = true;
+                mainWindow.btnCoPilotRespondsToATC.IsChecked = true;
             }
         }
 
@@ -335,6 +343,7 @@ namespace WelmeDor.Panels.Settings
         private void chkCopilotChangesFreq_Unchecked(object sender, RoutedEventArgs e)
         {
             chkCopilotRespondsToRadio.IsChecked = false;
+            mainWindow.btnCoPilotTuneRadio.IsChecked = false;
         }
 
         // The main window's copilot toggles follow these boxes (joined from the other version of this panel).
@@ -624,6 +633,12 @@ namespace WelmeDor.Panels.Settings
             chkDisplayPilotResponses.IsChecked = AppSettings.DisplayPilotResponses;
             lblChatterFolder.Content = AppSettings.ChatterFolderName;
             lblConversationTextFilePath.Content = AppSettings.ConversationTextFileName;
+            lblXPWxFolder.Content = AppSettings.XPWxFolder;
+            lblXPWxFile.Content = AppSettings.XPWxFile;
+            lblASNWxFolder.Content = AppSettings.ASNWxFolder;
+            lblREXWxFolder.Content = AppSettings.REXWxFolder;
+            lblFSGWxFolder.Content = AppSettings.FSGWxFolder;
+            lblOPUSWxFolder.Content = AppSettings.OPUSWxFolder;
             AppSettings.PopulateChatterRegions();
             comboDefaultChatterRegion.ItemsSource = AppSettings.DefaultChatterRegionSource;
             comboDefaultChatterRegion.SelectedItem = AppSettings.DefaultChatterRegion;
