@@ -176,8 +176,9 @@ namespace WelmeDor.ViewModel
                 }
                 var v = table.Descendants("td");
                 // The list is emptied before refilling, so switching the chart type replaces the
-                // list rather than appending to it.
+                // list rather than appending to it. Nothing is selected in the emptied list.
                 ChartList.Clear();
+                SelectedChartListIndex = -1;
                 int index = 0;
                 // Each table row is read as three consecutive td cells: the name, the release date
                 // (which holds the package link inside cfoutput), and the next release date. The
@@ -210,6 +211,7 @@ namespace WelmeDor.ViewModel
                     // ReadGeoTIF_HTM here.
                     if (!(File.Exists(path)))
                     {
+                        Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
                         using (var ms = new MemoryStream(client.DownloadData(info.URL)))
                         {
                             using (ZipArchive archive = new ZipArchive(ms))
@@ -226,8 +228,7 @@ namespace WelmeDor.ViewModel
                 RaisePropertyChanged("ChartList");
                 if (ChartList.Count() > 0)
                 {
-                    // This raises the change and calls DisplaySelectedChart only if the index was
-                    // not already 0.
+                    // The index was reset to -1 with the list, so this always shows the first chart.
                     SelectedChartListIndex = 0;
                 }
             }
@@ -241,8 +242,8 @@ namespace WelmeDor.ViewModel
             if (ChartList.Count > 0 && SelectedChartListIndex > -1 && SelectedChartListIndex < ChartList.Count)
             {
                 GeoTagPDFInfo chart = ChartList[SelectedChartListIndex];
-                // Shown in the panel's browser from its web address, as the chart index is.
-                enrouteCharts.webBrowser.Navigate(new Uri(chart.URL));
+                // Shown in the panel's browser from the file LoadChartNames extracted.
+                enrouteCharts.webBrowser.Navigate(new Uri(System.IO.Path.Combine(P2ADataLinq.Helper.ExecutablePath, "TempFiles\\Charts\\" + chart.FileName)));
             }
         }
     }
