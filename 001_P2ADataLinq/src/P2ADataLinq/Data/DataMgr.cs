@@ -97,7 +97,7 @@ namespace P2ADataLinq.Data
 
         // The following variables are "singleton class instances" that manage various interaction and data access
 
-        private static FltPlanMgr _fltPlanMgr = null;
+        private static FltPlanMgr _fltPlanMgr = new FltPlanMgr();
         private static UserAcft _userAcft = null;
         private static FlightStateMgr _fltStateMgr = null;
         private static WxMgr _wxMgr = null;
@@ -118,7 +118,8 @@ namespace P2ADataLinq.Data
         }
 
         /// <summary>
-        /// Both plans read through fltPlanMgr and return null until Init has created it.
+        /// Both plans read through fltPlanMgr, which holds an empty plan of each from the start,
+        /// before Init.
         /// Setting null starts a fresh default ATC plan (as Init leaves it).
         /// </summary>
         public static FltPlan.FltPlan ATCFltPlan
@@ -361,8 +362,6 @@ namespace P2ADataLinq.Data
 
                 // Create an empty FltPlan
                 CreateNewATCFltPlan();
-                // The empty ATC and GPS plans are created after fltPlanMgr exists, because
-                // ATCFltPlan and GPSFltPlan read through it and return null while it is null.
                 CreateNewGPSFltPlan();
 
                 // The airway and airspace loads return tasks that are not awaited, so
