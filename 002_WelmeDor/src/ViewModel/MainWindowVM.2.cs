@@ -804,7 +804,7 @@ namespace WelmeDor.ViewModel
             }
         }
 
-        private List<P2AEnums.FlightState> _FlightStateHistory;
+        private List<P2AEnums.FlightState> _FlightStateHistory = new List<P2AEnums.FlightState>();
         private List<P2AEnums.FlightState> FlightStateHistory
         {
             get { return _FlightStateHistory; }
