@@ -19,7 +19,8 @@ namespace P2ADataLinq.Data
 
         public static string DataPath;
 
-        public static string LogFileName = string.Empty;
+        /// <summary>The program's trace log, in the data folder Init takes when it is given no path (NLog makes the folder).</summary>
+        public static string LogFileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "P2ADataLinq", "P2A_3_Trace_File.log");
 
         /// <summary>
         /// These connection strings use relative file names, unlike CreateDBConnection, which
