@@ -19,7 +19,8 @@ namespace P2ADataLinq.Data
 
         public static string DataPath;
 
-        public static string LogFileName = string.Empty;
+        /// <summary>The program's trace log, in the data folder Init takes when it is given no path (NLog makes the folder).</summary>
+        public static string LogFileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "P2ADataLinq", "P2A_3_Trace_File.log");
 
         /// <summary>
         /// These connection strings use relative file names, unlike CreateDBConnection, which
@@ -97,7 +98,7 @@ namespace P2ADataLinq.Data
 
         // The following variables are "singleton class instances" that manage various interaction and data access
 
-        private static FltPlanMgr _fltPlanMgr = null;
+        private static FltPlanMgr _fltPlanMgr = new FltPlanMgr();
         private static UserAcft _userAcft = null;
         private static FlightStateMgr _fltStateMgr = null;
         private static WxMgr _wxMgr = null;
@@ -118,7 +119,8 @@ namespace P2ADataLinq.Data
         }
 
         /// <summary>
-        /// Both plans read through fltPlanMgr and return null until Init has created it.
+        /// Both plans read through fltPlanMgr, which holds an empty plan of each from the start,
+        /// before Init.
         /// Setting null starts a fresh default ATC plan (as Init leaves it).
         /// </summary>
         public static FltPlan.FltPlan ATCFltPlan
@@ -361,8 +363,6 @@ namespace P2ADataLinq.Data
 
                 // Create an empty FltPlan
                 CreateNewATCFltPlan();
-                // The empty ATC and GPS plans are created after fltPlanMgr exists, because
-                // ATCFltPlan and GPSFltPlan read through it and return null while it is null.
                 CreateNewGPSFltPlan();
 
                 // The airway and airspace loads return tasks that are not awaited, so
