@@ -93,22 +93,22 @@ namespace P2ADataLinq
                         {
                             // The first time, the requested altitude is saved and a holding
                             // altitude that suits the direction of flight is assigned instead. The
-                            // "HoldingAlt" trigger is added only once.
+                            // ControllerAltitudeClampDown trigger is added only once.
                             if (DataMgr.FltStateMgr.DesiredDescendToAltitude == 0)
                             {
                                 DataMgr.FltStateMgr.DesiredDescendToAltitude = ATCMgr.NewAssignedAltitude;
                                 ATCMgr.NewAssignedAltitude = Helper.CalculateBearingBasedAltitude(holdingAlt, DataMgr.ATCFltPlan.RouteBearing, DataMgr.ATCFltPlan.Type == FltPlanType.VFR, true);
 
-                                if (!DataMgr.FltStateMgr.DynamicFlightTriggers.Contains("HoldingAlt"))
-                                    DataMgr.FltStateMgr.DynamicFlightTriggers.Add("HoldingAlt");
+                                if (!DataMgr.FltStateMgr.DynamicFlightTriggers.Contains(DynamicsFlightTriggerName.ControllerAltitudeClampDown.ToString()))
+                                    DataMgr.FltStateMgr.DynamicFlightTriggers.Add(DynamicsFlightTriggerName.ControllerAltitudeClampDown.ToString());
                             }
                             else if (DataMgr.FltStateMgr.DesiredDescendToAltitude > ATCMgr.NewAssignedAltitude)
                             {
                                 DataMgr.FltStateMgr.DesiredDescendToAltitude = ATCMgr.NewAssignedAltitude;
                                 ATCMgr.NewAssignedAltitude = Helper.CalculateBearingBasedAltitude(holdingAlt, DataMgr.ATCFltPlan.RouteBearing, DataMgr.ATCFltPlan.Type == FltPlanType.VFR, true);
 
-                                if (!DataMgr.FltStateMgr.DynamicFlightTriggers.Contains("HoldingAlt"))
-                                    DataMgr.FltStateMgr.DynamicFlightTriggers.Add("HoldingAlt");
+                                if (!DataMgr.FltStateMgr.DynamicFlightTriggers.Contains(DynamicsFlightTriggerName.ControllerAltitudeClampDown.ToString()))
+                                    DataMgr.FltStateMgr.DynamicFlightTriggers.Add(DynamicsFlightTriggerName.ControllerAltitudeClampDown.ToString());
                             }
                             else
                             {

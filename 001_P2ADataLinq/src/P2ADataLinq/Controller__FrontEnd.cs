@@ -47,11 +47,11 @@ namespace P2ADataLinq
             cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info ("Controller");
 
             // Null trigger names are mapped to an empty string so the switch never sees null; only
-            // "downtomsa" is acted on.
+            // ControllerAltitudeClampDown is acted on.
             foreach (string _kFltTriggerProcess in DataMgr.FltStateMgr.FiredDynamicFlightTriggers)
             { switch (_kFltTriggerProcess ?? "")
                 {
-                    case "downtomsa":
+                    case nameof(DynamicsFlightTriggerName.ControllerAltitudeClampDown):
                         int i = DataMgr.ATCFltPlan.FlightMinAltitude;
                         // If the flight minimum altitude is below the desired descent altitude,
                         // the desired altitude is assigned as is and the check below still runs.
@@ -73,7 +73,7 @@ namespace P2ADataLinq
                                 ATCMgr.NewAssignedAltitude = Helper.CalculateBearingBasedAltitude (i, DataMgr.ATCFltPlan.RouteBearing,
                                                                                                    DataMgr.ATCFltPlan.Type == FltPlanType.VFR, true);
                         }
-                        // Runs for every "downtomsa" trigger unless the approach branch returned
+                        // Runs for every ControllerAltitudeClampDown trigger unless the approach branch returned
                         // first, even when no new altitude was set.
                         CheckAssignedAltitude (ref eSpeechExchange, false, false, false, false);
                         break;

@@ -376,7 +376,7 @@ namespace P2ADataLinq
                 {
                     switch (trigger)
                     {
-                        case "AltitudeDescentAssigned":
+                        case nameof(DynamicsFlightTriggerName.ControllerAltitudeClampDown):
                             if (DesiredDescendToAltitude > 0)
                             {
                                 if (ATCMgr.AssignedAltitude > DesiredDescendToAltitude)
