@@ -15,15 +15,15 @@ namespace P2ADataLinq
                 return;
             // Does nothing once the descent clearance is complete or a request is already in
             // progress, and nothing before the initial descent fix crossing has been handled.
-            if (DataMgr.FltStateMgr.LongHandledTriggers.Contains(P2AEnums.LongFlightTriggerName.AtcDescentClearedAltitude) ||
-                DataMgr.FltStateMgr.HandledTriggers.Contains(P2AEnums.FlightTriggerName.RequestFurtherDescent) ||
-                !DataMgr.FltStateMgr.LongHandledTriggers.Contains(P2AEnums.LongFlightTriggerName.ApproachInitialDescentFixCrossing))
+            if (DataMgr.FltStateMgr.LongHandledTriggers.Contains(P2AEnums.LongFlightTriggerName.AtcDescentClearedAltitude.ToString()) ||
+                DataMgr.FltStateMgr.HandledTriggers.Contains(P2AEnums.FlightTriggerName.RequestFurtherDescent.ToString()) ||
+                !DataMgr.FltStateMgr.LongHandledTriggers.Contains(P2AEnums.LongFlightTriggerName.ApproachInitialDescentFixCrossing.ToString()))
                 return;
             Log.Info("--Processing Controller Request for Further Descent..");
             int OldAssignedAltitude = ATCMgr.AssignedAltitude;   //The pilot may assign this altitude or more or less based on the pilot response to controller instruction..
             // Marks the request as in progress so that re-entry is blocked; it is removed again on
             // both exit paths below.
-            DataMgr.FltStateMgr.HandledTriggers.Add(P2AEnums.FlightTriggerName.RequestFurtherDescent);
+            DataMgr.FltStateMgr.HandledTriggers.Add(P2AEnums.FlightTriggerName.RequestFurtherDescent.ToString());
             // On vectored arrivals the floor is raised to at least the approach initial descent
             // altitude.
             if (new P2AEnums.FlightState[] { P2AEnums.FlightState.IFRVectoredArrival,P2AEnums.FlightState.VectoredVisualApproach}.Contains(DataMgr.FltStateMgr.State))
@@ -58,7 +58,7 @@ namespace P2ADataLinq
                 if (ATCMgr.NextAssignedAltitude < DataMgr.ATCFltPlan.NextWpt.MinSafeAltitude)
                 {
                     DataMgr.FltStateMgr.DesiredDescendToAltitude= ATCMgr.NextAssignedAltitude;
-                    DataMgr.FltStateMgr.DynamicFlightTriggers.Add(P2AEnums.DynamicsFlightTriggerName.ControllerAltitudeClampDown);
+                    DataMgr.FltStateMgr.DynamicFlightTriggers.Add(P2AEnums.DynamicsFlightTriggerName.ControllerAltitudeClampDown.ToString());
                     ATCMgr.NextAssignedAltitude = DataMgr.ATCFltPlan.NextWpt.MinSafeAltitude;
 
                     if (ATCMgr.NextAssignedAltitude < ATCMgr.AssignedAltitude-500)
@@ -67,7 +67,7 @@ namespace P2ADataLinq
                         CheckAssignedAltitude(ref se_,true);
                     }
                     request_confirmed_ = false;
-                    DataMgr.FltStateMgr.HandledTriggers.Remove(P2AEnums.FlightTriggerName.RequestFurtherDescent);
+                    DataMgr.FltStateMgr.HandledTriggers.Remove(P2AEnums.FlightTriggerName.RequestFurtherDescent.ToString());
                     return;
                 }
             }
@@ -96,7 +96,7 @@ namespace P2ADataLinq
                 if (ATCMgr.NewAssignedAltitude <= ATCMgr.TargetAltitude)
                 {
                     ATCMgr.NewAssignedAltitude = ATCMgr.TargetAltitude;
-                    DataMgr.FltStateMgr.LongHandledTriggers.Add(P2AEnums.LongFlightTriggerName.ApproachInitialDescentFixCrossing);
+                    DataMgr.FltStateMgr.LongHandledTriggers.Add(P2AEnums.LongFlightTriggerName.ApproachInitialDescentFixCrossing.ToString());
                     if (!new P2AEnums.FlightState[] { P2AEnums.FlightState.VectoredVisualApproach,P2AEnums.FlightState.IFRVectoredArrival}.Contains(DataMgr.FltStateMgr.State))
                         DataMgr.FltStateMgr.State = P2AEnums.FlightState.IFRDescent;
 
@@ -118,7 +118,7 @@ namespace P2ADataLinq
                                     se_.ResponsePhrase = " Descend...";
                                     se_.DisplayResponsePhrase = " Descend...";
                                 }
-                                AssignControllerAirTrafficHandoff(ref se_,true, DataMgr.ATCFltPlan.DestinationAirport);
+                                SetAirportController(ref se_);
                             }
                         }
                     }
@@ -132,7 +132,7 @@ namespace P2ADataLinq
                 CheckAssignedAltitude(ref se_,true);
             }
             request_confirmed_ = false;
-            DataMgr.FltStateMgr.HandledTriggers.Remove(P2AEnums.FlightTriggerName.RequestFurtherDescent);
+            DataMgr.FltStateMgr.HandledTriggers.Remove(P2AEnums.FlightTriggerName.RequestFurtherDescent.ToString());
         }
 
 
@@ -151,16 +151,16 @@ namespace P2ADataLinq
         {
             Log.Info("Assigned Next Waypoint - " + DataMgr.ATCFltPlan.NextWpt.Identifier + " @ " + DateTime.Now.ToLongTimeString());
 
-            if (!DataMgr.FltStateMgr.HandledTriggers.Contains(P2AEnums.FlightTriggerName.InvalidateDescendToWpt))
+            if (!DataMgr.FltStateMgr.HandledTriggers.Contains(P2AEnums.FlightTriggerName.InvalidateDescendToWpt.ToString()))
             {
                 try
                 {
                     // Guards against re-entry while the check runs; the finally block always
                     // clears it again, even on an error or on the early return.
-                    DataMgr.FltStateMgr.HandledTriggers.Add(P2AEnums.FlightTriggerName.InvalidateDescendToWpt);
+                    DataMgr.FltStateMgr.HandledTriggers.Add(P2AEnums.FlightTriggerName.InvalidateDescendToWpt.ToString());
                     if (!AppSettings.ATCIgnoresSIDAltitudeRestrictions)
                     {
-                        if (DataMgr.FltStateMgr.LongHandledTriggers.Contains(P2AEnums.LongFlightTriggerName.ProcedureSIDCleared))
+                        if (DataMgr.FltStateMgr.LongHandledTriggers.Contains(P2AEnums.LongFlightTriggerName.ProcedureSIDCleared.ToString()))
                         {
                             if (ATCMgr.AssignedSID != null)
                             {
@@ -174,7 +174,7 @@ namespace P2ADataLinq
                                         DataMgr.ATCFltPlan.DisplayRoute.IndexOf(DataMgr.ATCFltPlan.NextWpt))
                                     {
                                         DataMgr.FltStateMgr.ControllerSetAltitude = true;
-                                        DataMgr.FltStateMgr.LongHandledTriggers.Remove(P2AEnums.LongFlightTriggerName.ProcedureSIDCleared);
+                                        DataMgr.FltStateMgr.LongHandledTriggers.Remove(P2AEnums.LongFlightTriggerName.ProcedureSIDCleared.ToString());
                                         return;
                                     }
                                 }
@@ -183,7 +183,7 @@ namespace P2ADataLinq
                             // ATC takes altitude control at once.
                             if (ATCMgr.AssignedSID == null || ATCMgr.AssignedSID.AtBelowOrBetweenAltitudeConstrainedWaypoints.Count == 0)
                             {
-                                DataMgr.FltStateMgr.LongHandledTriggers.Remove(P2AEnums.LongFlightTriggerName.ProcedureSIDCleared);
+                                DataMgr.FltStateMgr.LongHandledTriggers.Remove(P2AEnums.LongFlightTriggerName.ProcedureSIDCleared.ToString());
                                 DataMgr.FltStateMgr.ControllerSetAltitude = true;
                             }
                         }
@@ -196,7 +196,7 @@ namespace P2ADataLinq
                 }
                 finally
                 {
-                    DataMgr.FltStateMgr.HandledTriggers.Remove(P2AEnums.FlightTriggerName.InvalidateDescendToWpt);
+                    DataMgr.FltStateMgr.HandledTriggers.Remove(P2AEnums.FlightTriggerName.InvalidateDescendToWpt.ToString());
                 }
             }
            

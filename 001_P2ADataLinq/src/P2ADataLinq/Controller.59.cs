@@ -221,7 +221,7 @@ namespace P2ADataLinq
         private void OnReachedApproachInitialFix(ref SpeechExchange xa) => OnFinalFix(ref xa);
         private void OnReachedInboundToFAF(ref SpeechExchange xa) => OnFinalApproachCourse(ref xa);
         private void OnDynamicFlightTrigger(ref SpeechExchange xa) => MakeSpeechExchange__FollowRunwayProcOut(ref xa);
-        private void OnDirectToWaitOver(ref SpeechExchange xa) { }
+        private void OnDirectToWaitOver(ref SpeechExchange xa) => ResetDirectToWaitAcknowledged(ref xa);
         private void OnReachedApproachStartPoint(ref SpeechExchange xa) { }
         private void OnReachedVectorStartPoint(ref SpeechExchange xa) => ProcessApproach(ref xa);
         private void OnReachedVectoredApproachTODDistance(ref SpeechExchange xa) { }
