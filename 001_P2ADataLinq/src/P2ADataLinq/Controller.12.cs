@@ -27,7 +27,7 @@ namespace P2ADataLinq
                 // The check only guards against a missing match; if the "ChartedVFR" leg is the
                 // last display leg, idx + 1 is past the end of the list.
                 if (idx > -1)
-                    DataMgr.ATCFltPlan.LegSequencer.SetActiveSequenceLeg(DataMgr.ATCFltPlan.DisplayLegs[idx + 1], false, "========> HandleReachedVectorStartPoint", nameof(VectorMgr));
+                    DataMgr.ATCFltPlan.LegSequencer.SetActiveSequenceLeg(DataMgr.ATCFltPlan.DisplayLegs[idx + 1], false, "========> HandleReachedVectorStartPoint", "VectorMgr");
                 // Re-checked after the resequence: if the active leg is still not one of the four,
                 // the trigger stays unhandled and active so the handler can run again later.
                 if (!new[] { "LAVEN5", "SMARZ3", "EMJAY4", "EYRES6" }.Contains(DataMgr.ATCFltPlan.ActiveSequenceLeg.Identifier))
@@ -91,25 +91,25 @@ namespace P2ADataLinq
                 case ApproachType.GLS:
                 case ApproachType.LocalizerOnly:
                 case ApproachType.LDA:
-                    SetUpILSApproach(ref se, a, expectVectors, track20NM: true);
+                    SetUpILSApproach(ref se, a, expectVectors, true);
                     break;
                 case ApproachType.VOR_DME:
                 case ApproachType.VORTAC:
                 case ApproachType.VOR:
-                    SetUpVORDMEApproach(ref se, expectVectors, track20NM: true);
+                    SetUpVORApproach(ref se, expectVectors, true);
                     break;
                 case ApproachType.NDB:
                 case ApproachType.NDB_DME:
-                    SetUpNDBApproach(ref se, expectVectors, track20NM: true);
+                    SetUpNDBApproach(ref se, expectVectors, true);
                     break;
 
                 case ApproachType.GPS:
                 case ApproachType.RNAV:
-                    SetupGPSApproach(ref se, a, expectVectors, track20NM: true);
+                    SetUpGPSApproach(ref se, a, expectVectors, true);
                     break;
 
                 case ApproachType.Visual:
-                    SetUpVisualApproach(ref se, a,  expectVectors, track20NM: true);
+                    SetUpVisualApproach(ref se, a,  expectVectors, true);
                     break;
             }
 
@@ -139,7 +139,7 @@ namespace P2ADataLinq
             if(!new[] {ATCCtlrType.Twr_Apr, ATCCtlrType.Approach, ATCCtlrType.RadarControl, ATCCtlrType.RadarDirector, ATCCtlrType.App_Dep, }.Contains(ATC._Type)) 
             {
                 if (ATCMgr.AssignApproachController(ATCMgr.AssignedApproach._Airport))
-                    HandleControllerHandoffWithSilentDelay(ATCMgr.AssignedController, ref se);
+                    SetATCController(ATCMgr.AssignedController, ref se, false, true);
                 else
                     DataMgr.FltStateMgr.LongHandledTriggers.Add("HandLandingConversation");
             }
@@ -182,7 +182,7 @@ namespace P2ADataLinq
             if (!ATC.IsEquivalentType(ATCCtlrType.Tower))
             {
                 if (ATCMgr.AssignTowerController(ap))
-                    HandleControllerHandoffWithSilentDelay(ATCMgr.AssignedController, ref se);
+                    SetATCController(ATCMgr.AssignedController, ref se, false, true);
                 else
                     SpeechHelper.ConfigPhraseForChange(ref se);
             }
@@ -204,7 +204,7 @@ namespace P2ADataLinq
             if (this.Airport != null)
                 magVar = (float)this.Airport.MagVariation;
             else
-                magVar = (float)DataMgr.GetNearestLandAirport(DataMgr.userAcft.Position).MagVariation;
+                magVar = (float)DataMgr.userAcft.NearestLandAirport.MagVariation;
             Wpt wpt = publishedWpt.NextWaypoint;
             // Skips a hold placeholder and any arc segments so the instruction names a real next
             // fix.
@@ -340,7 +340,7 @@ namespace P2ADataLinq
                         // Avoids adding a second handoff when the phrase already contains the
                         // approach handoff text.
                         if (!se.InitialPhrase.Contains(AtcController.NewControllerHandoffPhrase("Approach", "Ap/Dep")))
-                            HandleControllerHandoffWithSilentDelay(ATCMgr.AssignedController, ref se);
+                            SetATCController(ATCMgr.AssignedController, ref se, false, true);
                         DataMgr.FltStateMgr.ActiveTriggers.Remove(FlightTrigger.ReachedCenterRadius);
 
                     }
@@ -365,7 +365,7 @@ namespace P2ADataLinq
                                     }
                                 }
                             }
-                            HandleControllerHandoffWithSilentDelay(ATCMgr.AssignedController, ref se);
+                            SetATCController(ATCMgr.AssignedController, ref se, false, true);
                             DataMgr.FltStateMgr.ActiveTriggers.Remove(FlightTrigger.ReachedCenterRadius);
 
                         }

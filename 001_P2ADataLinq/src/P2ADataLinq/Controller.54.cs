@@ -58,7 +58,7 @@ namespace P2ADataLinq
                     {
                         if (!exch.InitialPhrase.ToLower().Contains("report", StringComparison.OrdinalIgnoreCase))
                         {
-                            ContactCtrlrForNextAction(ref exch, true, ATCFltPlan.DestinationAirport, false, false);
+                            SetAirportController(ref exch);
                         }
                     }
 
@@ -219,7 +219,7 @@ namespace P2ADataLinq
                         {
                             if (ATCMgr.AssignApproachController(ATCMgr.AssignedApproach._Airport))
                             {
-                                ConstructLocalRadioTransmission(ATCMgr.AssignedController, ref exch, false, true);
+                                SetATCController(ATCMgr.AssignedController, ref exch, false, true);
                             }
                         }
                     }
@@ -248,10 +248,10 @@ namespace P2ADataLinq
                 {
                     return;
                 }
-                else if (ctrlrAirport == null)
+                else if (_airport == null)
                 {
                     if (Rwy._Airport != null)
-                        ctrlrAirport = Rwy._Airport;
+                        _airport = Rwy._Airport;
                 }
 
                 // A new approach is looked up unless the assigned one is already a localizer-type
@@ -277,7 +277,7 @@ namespace P2ADataLinq
                         {
                             // The backcourse approach looked up here is not assigned, so the
                             // assigned approach stays as it was when no ILS exists.
-                            ils = Rwy.GetApproach(ApproachType.Localizer_Backcourse.GetDescription(), ATCFltPlan);
+                            ils = Rwy.GetApproach(ApproachType.Localizer_Backcourse.ToString(), ATCFltPlan);
                         }
                         else
                         {

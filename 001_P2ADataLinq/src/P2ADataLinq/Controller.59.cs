@@ -27,8 +27,6 @@ namespace P2ADataLinq
 
         #region Loggers
         private static readonly Logger cef5bf1aa2bfbcf4c8c2bb7930bdf68c2 = LogManager.GetCurrentClassLogger();
-        // Declared in ZalvaNix Controller.6 too; that part is not in the build (see the report).
-        private static Logger Log => cef5bf1aa2bfbcf4c8c2bb7930bdf68c2;
         private static Logger MyLogger => cef5bf1aa2bfbcf4c8c2bb7930bdf68c2;
         private static Logger mylog => cef5bf1aa2bfbcf4c8c2bb7930bdf68c2;
         private static Logger Logger => cef5bf1aa2bfbcf4c8c2bb7930bdf68c2;

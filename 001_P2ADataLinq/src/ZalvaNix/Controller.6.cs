@@ -179,7 +179,7 @@ namespace P2ADataLinq
                                     // the active sequence leg. If that leg is the last display
                                     // leg, j + 1 is out of range, and the exception lands in the
                                     // catch block.
-                                    int j = DataMgr.ATCFltPlan.DisplayLegs.ToList().FindIndex(leg => leg.Type.In(FPLegType.AC, FPLegType.HM));
+                                    int j = DataMgr.ATCFltPlan.DisplayLegs.ToList().FindIndex(leg => leg.LegType.In(FPLegType.AC, FPLegType.HM));
                                     if (j > -1)
                                     {
                                         DataMgr.ATCFltPlan.LegSequencer.SetActiveSequenceLeg(DataMgr.ATCFltPlan.DisplayLegs[j + 1], false, A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108025), A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(58406));

@@ -58,7 +58,7 @@ namespace P2ADataLinq
             cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Arrival Airport: ");
 
             string icaoCode = ap.IcaoCode;
-            ClearedPhrase(si);
+            ClearReadbacks();
 
             // The arrival counts as vectored if the call names an arrival or visual approach, an
             // IFR arrival was already granted, a missed approach is in progress, or the flight
@@ -83,7 +83,7 @@ namespace P2ADataLinq
             // Only the first word of the runway subject is kept, so a value like "ILS 27" becomes
             // "ILS" and matches the approach keywords in the switch below. The cut applies only
             // when the space is past index 1.
-            string arrRwy = si.GetSubjectValue(DataContract.Subject.RUNWAY);
+            string arrRwy = si.GetSubjectValue(DataContract.Subject.RUNWAY) ?? "";
             if (arrRwy.IndexOf(' ') > 1)
             {
                 arrRwy = arrRwy.Substring(0, arrRwy.IndexOf(' '));
@@ -130,15 +130,15 @@ namespace P2ADataLinq
                 // branches are otherwise the same.
                 if (usedDS)
                 {
-                    string greet = SpeechGenerator.SpokenRandomSalutation(bLang: false);
+                    string greet = SpeechGenerator.SpokenRandomSalutation(false);
 
                     if (ATCMgr.AssignApproachController(ap))
                     {
-                        AssignArrivalController(ATCMgr.AssignedController, ref se, doAssign: false, nameOnly: true);
+                        SetATCController(ATCMgr.AssignedController, ref se, false, true);
                     }
                     else if (ATCMgr.AssignCenterController(ap))
                     {
-                        AssignArrivalController(ATCMgr.AssignedController, ref se, doAssign: false, nameOnly: true);
+                        SetATCController(ATCMgr.AssignedController, ref se, false, true);
                     }
 
                     se.InitialPhrase += "  Roger.  Check your altimeter.  " + greet;
@@ -151,15 +151,15 @@ namespace P2ADataLinq
                 }
                 else
                 {
-                    string greet = SpeechGenerator.SpokenRandomSalutation(bLang: false);
+                    string greet = SpeechGenerator.SpokenRandomSalutation(false);
 
                     if (ATCMgr.AssignApproachController(ap))
                     {
-                        AssignArrivalController(ATCMgr.AssignedController, ref se, doAssign: false, nameOnly: true);
+                        SetATCController(ATCMgr.AssignedController, ref se, false, true);
                     }
                     else if (ATCMgr.AssignCenterController(ap))
                     {
-                        AssignArrivalController(ATCMgr.AssignedController, ref se, doAssign: false, nameOnly: true);
+                        SetATCController(ATCMgr.AssignedController, ref se, false, true);
                     }
 
                     se.InitialPhrase += "  Roger.  " + greet;
@@ -218,26 +218,26 @@ namespace P2ADataLinq
                 case DataContract.Subject.IFRSTR:
                 case DataContract.Subject.VORSTR:
                 case DataContract.Subject.VORDMESTR:
-                    SetUpIFRApproach(ref se, isVectored, true, true);
+                    SetUpInstrumentApproach(ref se, isVectored, true, true);
                     break;
                 case DataContract.Subject.VFRSTR:
                 case DataContract.Subject.NDBSTR:
                 case DataContract.Subject.NDBDMESTR:
-                    SetUpVFRArrival(ref se, isVectored, true, true);
+                    HandleVFRApproach(ref se, rwy, isVectored);
                     break;
                 case DataContract.Subject.INSTRWYSTR:
                     // This is the only case that passes false as the last argument, and the
                     // altitude step below is skipped for it.
-                    SetUpInstrumentApproach(ref se, rwy, isVectored, true, false);
+                    SetUpInstrumentApproach(ref se, isVectored, true, false);
                     break;
                 case DataContract.Subject.ARRIVALSTR:
                     if (ATC.IsEquivalentType(ATCCtlrType.Tower))
                     {
-                        SetUpTowerApproach(ATCMgr.AssignedArrivalRunway, ref se);
+                        SetUpVFRPatternEntry(ATCMgr.AssignedArrivalRunway, ref se);
                     }
                     else if (ATC.IsEquivalentType(ATCCtlrType.Approach))
                     {
-                        SetUpApproachApproach(si, ref se);
+                        HandleVFRApproach(ref se, rwy, true);
                     }
 
                     FltStateMgr.State = FlightState.VFRArrival;
@@ -294,7 +294,7 @@ namespace P2ADataLinq
                             {
                                 if (ATCMgr.AssignTowerController(ap))
                                 {
-                                    AssignArrivalController(ATCMgr.AssignedController, ref se, doAssign: false, nameOnly: true);
+                                    SetATCController(ATCMgr.AssignedController, ref se, false, true);
                                     se.InitialPhrase += "  Roger.  ";
                                     se.DisplayPhrase += "  Roger.  ";
                                     se.ATCInfos.Add(DataContract.Facility.ATIS(ATCMgr.AssignedController));
@@ -325,7 +325,7 @@ namespace P2ADataLinq
                             }
                             else
                             {
-                                SetUpTowerApproach(rwy, ref se);
+                                SetUpVFRPatternEntry(rwy, ref se);
                             }
                         }
                     }
@@ -356,7 +356,7 @@ namespace P2ADataLinq
                             ATCMgr.NewAssignedAltitude = ATCFltPlan.DestinationAirport.MSA;
                         }
                     }
-                    CheckAssignedAltitude(ref se, doAssign: true, reset: true, updateAtcPhrase: true, other: false);
+                    CheckAssignedAltitude(ref se, true, true, true, false);
                 }
             }
 
