@@ -220,7 +220,7 @@ namespace P2ADataLinq
         private void OnReachedInboundToFAF(ref SpeechExchange xa) => OnFinalApproachCourse(ref xa);
         private void OnDynamicFlightTrigger(ref SpeechExchange xa) { }
         private void OnDirectToWaitOver(ref SpeechExchange xa) { }
-        private void OnReachedApproachStartPoint(ref SpeechExchange xa) { }
+        private void OnReachedApproachStartPoint(ref SpeechExchange xa) => HandleReachedApproachStartPoint(ref xa);
         private void OnReachedVectorStartPoint(ref SpeechExchange xa) => ProcessApproach(ref xa);
         private void OnReachedVectoredApproachTODDistance(ref SpeechExchange xa) { }
         private void OnReachedFirstVectoredApproachWaypoint(ref SpeechExchange xa) => OnWaypointTransition(ref xa);

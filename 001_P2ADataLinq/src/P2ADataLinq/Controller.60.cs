@@ -50,6 +50,8 @@ namespace P2ADataLinq
                 HandleRequestForClearance(SI, ref speech);
             else if (Has(SI, "clearance"))
                 ApprovedClrncReq(SI, ref speech);
+            else if (Has(SI, "approach clearance") && IsArrivalCall(false))
+                OnArrival(SI, ref speech);
             else if (Has(SI, "approach clearance", "ILS approach", "NDB approach", "practice approach"))
                 Controller_ApproachRequest(SI, ref speech);
             else if (Has(SI, "VFR advisories", "radar services"))
@@ -87,6 +89,8 @@ namespace P2ADataLinq
                 RequestGroundControl(SI, ref speech);
             else if (ATC != null && ATC.IsDeparture && !ATC.IsTower && !ATC.IsApproach)
                 HandleDepartControllerReqReceived(SI, ref speech);
+            else if (IsArrivalCall(true))
+                OnArrival(SI, ref speech);
             else
                 BuildPositiveCheck(SI, ref speech);
         }

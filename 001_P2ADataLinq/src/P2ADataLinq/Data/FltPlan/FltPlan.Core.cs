@@ -214,7 +214,12 @@ namespace P2ADataLinq.Data.FltPlan
             }
         }
 
-        public void BuildDisplayLegs() => _DisplayLegs = LegHelper.BuildLegs(DisplayRoute);
+        /// <summary>Builds the display legs anew; the sequencer follows them (on the leg matching its active one).</summary>
+        public void BuildDisplayLegs()
+        {
+            _DisplayLegs = LegHelper.BuildLegs(DisplayRoute);
+            LegSequencer?.ReplaceLegsPreserveActive(_DisplayLegs);
+        }
 
         public void BuildFullLegs() => FullLegs = LegHelper.BuildLegs(FullRoute);
 

@@ -1,0 +1,117 @@
+using System;
+using System.Linq;
+using P2ADataLinq;
+using P2ADataLinq.Data;
+using P2ADataLinq.Data.FltPlan;
+using P2ADataLinq.DataModel;
+using P2ADataLinq.P2AEnums;
+using Xunit;
+
+namespace WelmeDor.Tests
+{
+    /// <summary>
+    /// The IFR arrival (issue 24): en route near the destination the pilot's arrival call to approach sets up the plan's
+    /// approach, and at the approach start point the approach is cleared, through the flight-state manager's triggers.
+    /// </summary>
+    [Collection("Data")]
+    public class AtcArrivalTests : AtcTestBase
+    {
+        private const double Lat = 38.0, Lon = -104.0;
+        private static bool airportAdded;
+        private static readonly NavFix intermediateFix = new NavFix { Identifier = "ARVIF", PositionLatitude = Lat, PositionLongitude = Lon - 0.35, CountryCode = "US" };
+
+        public AtcArrivalTests(DataFixture data) : base(() => AddAirport(data), OnTheGround(Lat, Lon - 1, 90, 121500), () => P2ASIM.radioStack.IsOperative && Math.Abs(DataMgr.userAcft.Position.Longitude - (Lon - 1)) < 1e-4)
+        {
+        }
+
+        private static void AddAirport(DataFixture data)
+        {
+            if (!airportAdded)
+            {
+                // KARD, then KARV 1 degree east with its approach and tower controllers and an RNAV 09 from the west: IF, FAF, runway, missed-approach fix.
+                data.AddApt(3301, "KARD", Lat, Lon - 1);
+                long dest = data.AddApt(3302, "KARV", Lat, Lon);
+                foreach (bool baseDB in new[] { true, false })
+                {
+                    data.Add(baseDB, DataFixture.Rwy(dest, "KARV", "27", 270, Lat, Lon + 0.01));
+                    long r09 = data.Add(baseDB, DataFixture.Rwy(dest, "KARV", "09", 90, Lat, Lon - 0.01));
+                    long appr = data.Add(baseDB, new Approach { AirportId = dest, RunwayId = r09, ApprName = "R09", apprType = (long)ApproachType.RNAV, RunwayName = "RW09", MissedApproachStartIndex = 3 });
+                    foreach (var (id, lon, alt) in new[] { ("ARVIF", Lon - 0.35, 3000L), ("ARFAF", Lon - 0.18, 2000L), ("RW09", Lon - 0.01, 200L), ("ARMAP", Lon + 0.2, 3000L) })
+                        data.Add(baseDB, new TERPLeg { FINALApproachId = appr, Identifier = id, Latitude = Lat, Longitude = lon, type = (long)(id == "ARVIF" ? ARINC424LegType.IF_InitialFix : ARINC424LegType.TF_TrackToFix), FirstAltitude = alt, AltitudeConstraint = (long)AltitudeConstraint.AtAltitude });
+                }
+                foreach (var (type, freq) in new[] { (ATCCtlrType.Approach, 126.45), (ATCCtlrType.Tower, 119.45) })
+                    data.Add(true, new ATCController { Name = "Karv " + type, type = (long)type, Frequency = freq, Airport_Id = dest, PositionLatitude = Lat, PositionLongitude = Lon });
+                data.Add(true, intermediateFix);
+                DataMgr.LoadAirports();
+                DataMgr.LoadATCControllers();
+                if (!ComChannelMgr.ComChannels.Any())
+                    ComChannelMgr.Init();
+                airportAdded = true;
+            }
+        }
+
+        public override void Dispose()
+        {
+            DataMgr.FltStateMgr.State = FlightState.Initialized;
+            DataMgr.FltStateMgr.LongHandledTriggers.Clear();
+            ComChannelMgr.ActiveChannel.ControllerChanging = false;
+            base.Dispose();
+        }
+
+        /// <summary>Puts the aircraft in the air nm west of KARV, eastbound.</summary>
+        private void Fly(double nmWest, int altFt)
+        {
+            double lon = Lon - nmWest / (60 * Math.Cos(Lat * Math.PI / 180));
+            xplane[Pos + "latitude"] = (float)Lat;
+            xplane[Pos + "longitude"] = (float)lon;
+            xplane[Pos + "mag_psi"] = 90;
+            xplane[Pos + "elevation"] = xplane[Pos + "y_agl"] = altFt * 0.3048f;
+            xplane["sim/flightmodel/failures/onground_any"] = 0;
+            Until(() => !DataMgr.userAcft.OnGround && Math.Abs(DataMgr.userAcft.Position.Longitude - lon) < 1e-4);
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ArrivalCallSetsUpThePlansApproachWhichIsClearedAtItsStartPoint(bool vectors)
+        {
+            // An IFR plan KARD-KARV with the RNAV 09: straight in when the route ends at its IF, with vectors when it runs direct.
+            var fp = new FltPlan { Type = FltPlanType.IFR, Name = "ARV", CruiseAltitude = 6000, PlanGS = 120, DescentRate = 500 };
+            fp.acftProfile = AircraftProfileMgr.CurrentAcftProfile;
+            fp.DepartureAirport = DataMgr.GetAirport("KARD");
+            fp.DestinationAirport = DataMgr.GetAirport("KARV");
+            fp.DestinationAirport.SetIFRArrivalRunway("09");
+            if (!vectors)
+                fp.AddWpt(new Wpt(intermediateFix), AirwayType.Direct);
+            Assert.True(fp.Validate(), fp.ValidityMessage);
+            fp.ActiveApproach = fp.DestinationAirport.GetApproach("R09", "");
+            Assert.True(fp.SetUpApproach());
+            DataMgr.fltPlanMgr.SetGPSFltPlan(fp);
+            DataMgr.fltPlanMgr.FileGPSPlanToATC();
+
+            // En route 25 nm west at 6,000 ft on approach's frequency (runway 09 in use there too), the flight state's own
+            // checks put the approach in the ATC plan; then the pilot's arrival call.
+            Fly(25, 6000);
+            Tune(126450, ATCCtlrType.Approach);
+            ATCMgr.AssignController(ComChannelMgr.ActiveChannel.ATC);
+            ComChannelMgr.ActiveChannel.ATC.Airport.SetIFRArrivalRunway("09");
+            ATCMgr.AssignedAltitude = 6000;
+            DataMgr.FltStateMgr.State = FlightState.EnRouteIFR;
+            Until(() => DataMgr.ATCFltPlan.ApproachStartPosition != null && !DataMgr.ATCFltPlan.ApproachStartPosition.IsEmpty);
+            string cs = CallSignMgr.SpokenCallSign;
+            Call(vectors ? cs + " request RNAV runway zero nine" : "Karv Approach, " + cs + ", with you");
+            Assert.Equal(vectors ? FlightState.IFRVectoredArrival : FlightState.APPRDescent, DataMgr.FltStateMgr.State);
+            Assert.Equal("RNAV Rwy RW09", ATCMgr.AssignedApproach?.Name);
+            Assert.Equal("RNAV Rwy RW09", DataMgr.ATCFltPlan.ActiveApproach.Name);
+            if (vectors)
+                return;
+
+            // Just past the approach start point, eastbound to the IF: approach clears the approach and hands over to the tower.
+            double startWest = -(DataMgr.ATCFltPlan.DisplayRoute.First(w => w.Identifier == "APPRSTART").Position.Longitude - Lon) * 60 * Math.Cos(Lat * Math.PI / 180);
+            lock (atcSaid) atcSaid.Clear();
+            Fly(startWest - 1, ATCMgr.AssignedAltitude);
+            Until(() => { lock (atcSaid) return atcSaid.Any(x => x.DisplayPhrase.Contains("Cleared for RNAV approach runway 09")); }, 10);
+            Assert.Equal(FlightState.ClearedForApproach, DataMgr.FltStateMgr.State);
+        }
+    }
+}
