@@ -87,8 +87,9 @@ namespace P2ADataLinq
                     }
 
                     // A mismatch in either approach type or runway name counts as a change
-                    // request. Null runway names compare as empty strings.
-                    if (ATCMgr.AssignedApproach != null && (!ATCMgr.AssignedApproach.isEquivalentType(apType) || (ATCMgr.AssignedApproach._Runway.Name ?? "") != (rwyName ?? "")))
+                    // request. Null runway names compare as empty strings, and names compare
+                    // without their RW prefix (GetRunwayName gives it, a runway's name may lack it).
+                    if (ATCMgr.AssignedApproach != null && (!ATCMgr.AssignedApproach.isEquivalentType(apType) || (ATCMgr.AssignedApproach._Runway.Name ?? "").Replace("RW", "") != (rwyName ?? "").Replace("RW", "")))
                     {                       
                         // can't change with P3D since always "norw" and "local"
                         if (string.IsNullOrEmpty(apRequest.ResponsePhrase))  // if not a second comm request (ie: Add'l Comm Request) where they call and is assigned correct app
@@ -101,7 +102,7 @@ namespace P2ADataLinq
                         {
                             // Localizer approaches are offered only when the runway differs; a
                             // type-only mismatch on the same runway appends no offer.
-                            if ((ATCMgr.AssignedApproach.RwyName ?? "") != (rwyName ?? ""))
+                            if ((ATCMgr.AssignedApproach.RwyName ?? "").Replace("RW", "") != (rwyName ?? "").Replace("RW", ""))
                             {
                                 apRequest.InitialPhrase += " But I can assign you the " + ATCMgr.AssignedApproach.SpokenName;
                                 apRequest.DisplayPhrase += " But I can assign you the " + ATCMgr.AssignedApproach.SpokenName;
