@@ -27,8 +27,6 @@ namespace P2ADataLinq
 
         #region Loggers
         private static readonly Logger cef5bf1aa2bfbcf4c8c2bb7930bdf68c2 = LogManager.GetCurrentClassLogger();
-        // Declared in ZalvaNix Controller.6 too; that part is not in the build (see the report).
-        private static Logger Log => cef5bf1aa2bfbcf4c8c2bb7930bdf68c2;
         private static Logger MyLogger => cef5bf1aa2bfbcf4c8c2bb7930bdf68c2;
         private static Logger mylog => cef5bf1aa2bfbcf4c8c2bb7930bdf68c2;
         private static Logger Logger => cef5bf1aa2bfbcf4c8c2bb7930bdf68c2;
@@ -222,7 +220,7 @@ namespace P2ADataLinq
         private void OnReachedInboundToFAF(ref SpeechExchange xa) => OnFinalApproachCourse(ref xa);
         private void OnDynamicFlightTrigger(ref SpeechExchange xa) => MakeSpeechExchange__FollowRunwayProcOut(ref xa);
         private void OnDirectToWaitOver(ref SpeechExchange xa) => ResetDirectToWaitAcknowledged(ref xa);
-        private void OnReachedApproachStartPoint(ref SpeechExchange xa) { }
+        private void OnReachedApproachStartPoint(ref SpeechExchange xa) => HandleReachedApproachStartPoint(ref xa);
         private void OnReachedVectorStartPoint(ref SpeechExchange xa) => ProcessApproach(ref xa);
         private void OnReachedVectoredApproachTODDistance(ref SpeechExchange xa) { }
         private void OnReachedFirstVectoredApproachWaypoint(ref SpeechExchange xa) => OnWaypointTransition(ref xa);
