@@ -28,11 +28,11 @@ namespace WelmeDor.Tests
         {
             if (!airportAdded)
             {
-                AddAirportWithControllers(data, 3301, "KDYA", Lat, Lon, "", (ATCCtlrType.Approach, 127.2));
-                data.AddApt(3302, "KDYB", Lat, Lon + 1.5);
+                AddAirportWithControllers(data, 3501, "KDYA", Lat, Lon, "", (ATCCtlrType.Approach, 127.2));
+                data.AddApt(3502, "KDYB", Lat, Lon + 1.5);
                 // A 6,500 ft strip between KDYA and DYFIX.
                 foreach (bool baseDB in new[] { true, false })
-                    data.Add(baseDB, new Airport { Id = 3303, IcaoCode = "KDYM", Name = "KDYM Field", PositionLatitude = Lat, PositionLongitude = Lon + 0.8, Elevation = 6500, magVar = 0, TransitionAltitude = 18000 });
+                    data.Add(baseDB, new Airport { Id = 3503, IcaoCode = "KDYM", Name = "KDYM Field", PositionLatitude = Lat, PositionLongitude = Lon + 0.8, Elevation = 6500, magVar = 0, TransitionAltitude = 18000 });
                 data.Add(true, fix);
                 DataMgr.LoadAirports();
                 DataMgr.LoadATCControllers();
