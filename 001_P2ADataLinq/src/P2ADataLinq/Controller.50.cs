@@ -108,23 +108,23 @@ namespace P2ADataLinq
                                 return;
                             }
                         }
-                    }
 
-                    // Non-tower controllers that are not re-clearing an approach are passed to the
-                    // airport's tower controller. The assignment result decides whether a handoff
-                    // or an error phrase is produced.
-                    if (ATCMgr.AssignTowerController(Airport))
-                    {
-                        SetATCController(ATCMgr.AssignedController, ref xchg, false, true);
+                        // Cleared for the approach and not re-clearing it, a non-tower controller
+                        // passes the pilot to the airport's tower controller. The assignment result
+                        // decides whether a handoff or an error phrase is produced.
+                        if (ATCMgr.AssignTowerController(Airport))
+                        {
+                            SetATCController(ATCMgr.AssignedController, ref xchg, false, true);
+                        }
+                        else
+                        {
+                            // This assigns instead of appending, so the error replaces the whole
+                            // opening phrase.
+                            xchg.InitialPhrase = ", ATC assignment Error";
+                            xchg.DisplayPhrase = ", ATC assignment Error";
+                        }
+                        return;
                     }
-                    else
-                    {
-                        // This assigns instead of appending, so the error replaces the whole
-                        // opening phrase.
-                        xchg.InitialPhrase = ", ATC assignment Error";
-                        xchg.DisplayPhrase = ", ATC assignment Error";
-                    }
-                    return;
                 }
 
                 // Set only when the cleared-for-approach tower reply was built, so the general
