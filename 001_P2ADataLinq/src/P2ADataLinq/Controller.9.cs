@@ -140,8 +140,8 @@ namespace P2ADataLinq
 
         /// <summary>
         /// Inbound handling runs only under Center or after the outbound handoff. If the
-        /// destination has approach controllers and its approach handoff is already done or at most
-        /// 120 s away, it returns early so the approach logic takes over.
+        /// destination has approach controllers, it waits until the approach radius is at most
+        /// 120 s away (the center radius check stops there) and ends once that handoff is done.
         /// </summary>
         private void InboundATC(ref SpeechExchange exch)
         {
@@ -157,7 +157,7 @@ namespace P2ADataLinq
             {
                 if (destAp.ApproachControllers.Count > 0)
                 {
-                    if (DataMgr.FltStateMgr.LongHandledTriggers.Contains(AppSettings.GiveSuggestedApproachATCsTrigger) || DataMgr.FltStateMgr.SecondsToTrigger[FlightTrigger.ReachedApproachRadius] <= 120)
+                    if (DataMgr.FltStateMgr.LongHandledTriggers.Contains(AppSettings.GiveSuggestedApproachATCsTrigger) || DataMgr.FltStateMgr.SecondsToTrigger[FlightTrigger.ReachedApproachRadius] > 120)
                     {
                         return;
                     }

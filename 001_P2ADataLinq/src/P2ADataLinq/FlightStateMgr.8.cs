@@ -20,12 +20,9 @@ namespace P2ADataLinq
                 if (DataMgr.ATCFltPlan.DepartureAirport == null || DataMgr.ATCFltPlan.DestinationAirport == null) return;
                 if (LongHandledTriggers.Contains(nameof(FlightTrigger.TakeOffEnRoute))) return;
                 if (LongHandledTriggers.Contains(nameof(FlightTrigger.AircraftCrossedRunway))) return;
+                // Marked handled when it fires, so the trigger fires once in each flight state.
                 if (HandledTriggers.Contains(nameof(FlightTrigger.ReachedArrivalSetup))) return;
 
-                // The finally block always removes this entry again. It therefore only blocks
-                // re-entry while this call is running and does not mark the trigger as done for
-                // later checks.
-                HandledTriggers.Add(nameof(FlightTrigger.ReachedArrivalSetup));
                 if (DataMgr.ATCFltPlan == null || DataMgr.ATCFltPlan.Type == FltPlanType.VFR || DataMgr.userAcft.VFRFlightFollowingActivated)
 				{
 					// Distance in nm over speed in knots, times 60, gives minutes despite the
@@ -36,6 +33,7 @@ namespace P2ADataLinq
 					// time is then parked at float.MaxValue so no countdown is shown.
 					if (distTimeSec < 6)
 					{
+						HandledTriggers.Add(nameof(FlightTrigger.ReachedArrivalSetup));
 						ComChannelMgr.ActiveChannel.controller.RespondToFlightTrigger(FlightTrigger.ReachedArrivalSetup);
 						triggerTimeDict[FlightTrigger.ReachedArrivalSetup] = float.MaxValue;
 					} else
@@ -202,6 +200,7 @@ namespace P2ADataLinq
 								// left at its current value so a later check can retry.
 								if (!ComChannelMgr.ActiveChannel.speechExchangeMgr.ControllerChangeInProgress)
 								{
+									HandledTriggers.Add(nameof(FlightTrigger.ReachedArrivalSetup));
 									ComChannelMgr.ActiveChannel.controller.RespondToFlightTrigger(FlightTrigger.ReachedArrivalSetup);
 									triggerTimeDict[FlightTrigger.ReachedArrivalSetup] = float.MaxValue;
 									logger.Info("Arrival Setup: " + distArrivalToTOD + ", Star Setup: " + distStarToTOD + ", Approach setup: " + distApprStartToTOD);
@@ -211,9 +210,6 @@ namespace P2ADataLinq
 					}
 				}
 			} catch (Exception)
-			{
-				bool result = HandledTriggers.Remove(nameof(FlightTrigger.ReachedArrivalSetup));
-			} finally
 			{
 				bool result = HandledTriggers.Remove(nameof(FlightTrigger.ReachedArrivalSetup));
 			}
