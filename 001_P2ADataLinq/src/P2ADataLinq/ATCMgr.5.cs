@@ -56,7 +56,8 @@ namespace P2ADataLinq
         /// <summary>When the assigned controller last changed (the pilot has some time to change frequency).</summary>
         public static DateTime AssignFreqTime { get; set; } = DateTime.MinValue;
         public static int ActiveSpeedRestriction { get; set; }
-        public static bool ApproachIsVectored { get; set; }
+        /// <summary>The approach of the ATC plan is flown with vectors (set up so by the plan or the arrival call).</summary>
+        public static bool ApproachIsVectored => DataMgr.ATCFltPlan?.isVectoredApproach == true;
         public static bool KillTrafficAlerts { get; set; }
         public static Wpt DirectToWpt { get; set; }
         /// <summary>SID fixes where the controller tells the pilot to turn.</summary>

@@ -356,7 +356,10 @@ namespace P2ADataLinq {
           ATCMgr.TargetAltitude = Math.Max(DataMgr.ATCFltPlan.TODDescendToWpt.TargetAltitude, appr.MinVectorApprStartAltitude);
           DataMgr.FltStateMgr.ApproachInitialDescentAltitude = ATCMgr.TargetAltitude;
         } else {
-
+          // The plan's fix to descend to, as the vectored branch takes the approach's first fix:
+          // the approach's first fix when it has no IAF (a transition is cleared above), else the
+          // STAR's or the destination.
+          DataMgr.ATCFltPlan.TODDescendToWpt = DataMgr.ATCFltPlan.GetDescendToWpt();
           if (DataMgr.ATCFltPlan.TODDescendToWpt != null) {
             // An "((IAC))" pseudo waypoint is replaced by the route entry after it, or after the
             // TOD point when that comes later. Index + 1 is bounds-checked only in the first
