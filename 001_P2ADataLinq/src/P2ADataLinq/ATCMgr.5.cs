@@ -114,13 +114,13 @@ namespace P2ADataLinq
             FlightState.WaitingForFinalToClearForTaxi, FlightState.WaitingForNumberOneToDepart, FlightState.WaitingForFinalToClearToCross,
             FlightState.WaitingForLineUpPositionClear, FlightState.ClearedToLineUpAndWait, FlightState.AtTakeoffPoint, FlightState.WaitingForTakeoffClearance,
             FlightState.ClearedForTakeoff, FlightState.TakeoffIFR, FlightState.TakeoffVFR, FlightState.DepartureVFR, FlightState.VFRArrival,
-            FlightState.ClearedForApproach, FlightState.ClearedToLand, FlightState.ClearedTouchAndGo, FlightState.MissedApproach,
+            FlightState.EnRouteIFR, FlightState.ClearedForApproach, FlightState.ClearedToLand, FlightState.ClearedTouchAndGo, FlightState.MissedApproach,
             FlightState.LandingPattern, FlightState.LandingRoll, FlightState.TouchAndGoLandingRoll, FlightState.ClearOfActive };
         private static readonly FlightState[] departureStates = { FlightState.TakeoffIFR, FlightState.TakeoffVFR, FlightState.DepartureIFR,
             FlightState.DepartureVFR, FlightState.DepartureVFRFlightFollowing, FlightState.Departed };
         private static readonly FlightState[] centerStates = { FlightState.DepartureIFR, FlightState.EnRouteIFR, FlightState.EnRouteVFR,
             FlightState.EnRouteVFRFlightFollow, FlightState.Cruise, FlightState.Enroute, FlightState.IFRDescent, FlightState.TODDescent, FlightState.STARDescent };
-        private static readonly FlightState[] approachStates = { FlightState.IFRDescent, FlightState.APPRDescent, FlightState.STARDescent,
+        private static readonly FlightState[] approachStates = { FlightState.EnRouteIFR, FlightState.IFRDescent, FlightState.APPRDescent, FlightState.STARDescent,
             FlightState.TODDescent, FlightState.IFRVectoredArrival, FlightState.STARArrival, FlightState.VFRArrival, FlightState.VFRFlightFollowArrival,
             FlightState.VectoredVisualApproach, FlightState.VFRVectoredArrival, FlightState.ClearedForApproach, FlightState.ClearedForVectoredApproach,
             FlightState.MissedApproach };

@@ -105,11 +105,15 @@ namespace P2ADataLinq
                 ReachedDestinationTowerRadius, OffAssignedFrequency, ReachedApproachRadius, ReachedNextFltPlanWaypoint, ReachedArrivalSetup);
 
             // EnRouteIFR is the only state listing ReachedTOD, which leads into the descent states
-            // that follow.
+            // that follow. A flight still en route at the approach fix, on final or at touchdown
+            // is handed on from here too.
             CheckTriggers(EnRouteIFR, ReachedDepartureManualTermination, DynamicFlightTrigger, DirectToWaitOver, OffRestrictedSpeed,
                 OffAltitudeSpeed, ReachedNextClimbAltitude, ReachedTOD, AboveSIDAltitudeRestriction, ReachedNextFltPlanWaypoint, OffAssignedHeading,
                 OffEnRouteCourse, PendingReturnToCourse, OffEnRouteAltitude, ReachedCenterRadius, OffAssignedFrequency,
-                ReachedApproachRadius, ReachedArrivalSetup, ReachedFirstSTARWaypoint, ReachedLastSTARWaypoint, ReachedVectorStartPoint);
+                ReachedApproachRadius, ReachedArrivalSetup, ReachedFirstSTARWaypoint, ReachedLastSTARWaypoint, ReachedVectorStartPoint,
+                ReachedApproachInitialFix, Reached2MileFinal, LandingTouchdown);
+            // A plan filed in the air starts in Cruise, which leaves on the en-route triggers.
+            CheckTriggers(Cruise, StateTriggers.Where(t => t.State == EnRouteIFR).Select(t => t.Trigger).ToArray());
 
             CheckTriggers(EnRouteVFRFlightFollow, DynamicFlightTrigger, ReachedTowerRadius, ReachedDepartureRadius, ReachedArrivalSetup,
                 ReachedApproachRadius, ReachedDestinationTowerRadius, OffAssignedFrequency, ReachedCenterRadius, ReachedNextFltPlanWaypoint);
