@@ -255,9 +255,7 @@ namespace P2ADataLinq
                         exchange.ResponsePhrase = $"cleared to land runway {ATCMgr.AssignedRunway.SpokenName}.";
                         exchange.DisplayResponsePhrase = $"cleared to land runway {ATCMgr.AssignedRunway.RwyName}.";
                     }
-                    // A full-stop clearance also leaves the state at ClearedTouchAndGo, the same
-                    // value the touch-and-go case sets.
-                    DataMgr.FltStateMgr.State = P2AEnums.FlightState.ClearedTouchAndGo;
+                    DataMgr.FltStateMgr.State = P2AEnums.FlightState.ClearedToLand;
                     break;
                 default:
                     // For any other intention, a clearance is issued only when the assigned

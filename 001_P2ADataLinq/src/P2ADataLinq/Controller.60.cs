@@ -35,13 +35,15 @@ namespace P2ADataLinq
         private bool InteractionMatchesController(ValidControllerInteraction v) =>
             v.AllCtlrs || (ATC != null && v.CtlrTypes.Contains(ATC._Type));
 
-        /// <summary>A request: taxi, takeoff, landing, runway crossing, clearance (to cross, land or take off when it states the intent, else the IFR clearance), approach, VFR flight following, direct-to, altitude, ground (and a check-in on a ground or clearance frequency), each to its handler; anything else is "say again".</summary>
+        /// <summary>A request: taxi, takeoff, landing (on an IFR plan the assigned arrival runway, else the VFR pattern), runway crossing, clearance (to cross, land or take off when it states the intent, else the IFR clearance), approach, VFR flight following, direct-to, altitude, ground (and a check-in on a ground or clearance frequency), each to its handler; anything else is "say again".</summary>
         private void PilotRequestResponse(SpeechInteraction SI, ref SpeechExchange speech)
         {
             if (Has(SI, "taxi", "TaxiToRunway", "TaxiToGate"))
                 HandleTaxiRequest(SI, ref speech);
             else if (Has(SI, "takeoff clearance", "line up and wait"))
                 HandleIfTakeOffClearanceGiven(SI, ref speech);
+            else if (Has(SI, "full stop", "touch and go", "stop and go", "low approach", "short landing") && !ATCMgr.IsVFR)
+                GiveAssignedArrivalRunway(SI, ref speech);
             else if (Has(SI, "full stop", "touch and go", "stop and go", "low approach", "short landing"))
                 HandleLandingRequest(SI, ref speech);
             else if (Has(SI, "runway crossing"))

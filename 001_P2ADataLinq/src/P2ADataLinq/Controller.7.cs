@@ -156,7 +156,7 @@ namespace P2ADataLinq
                     c4f56f2b0130294ffde119a90a5d5a302 = true;
                 }
             }
-            else if (towerAirport.TowerControllers.Count == 0 || new[] { FlightState.EnRouteVFR, FlightState.TakeoffVFR, FlightState.DepartureVFR, FlightState.VFRArrival }.Contains(FltStateMgr.State))
+            else if (towerAirport.TowerControllers.Count == 0 || new[] { FlightState.EnRouteVFR, FlightState.TakeoffVFR, FlightState.DepartureVFR, FlightState.VFRArrival, FlightState.LandingPattern }.Contains(FltStateMgr.State))
                 FltStateMgr.State = FlightState.LandingRoll;
 
             else if (FltStateMgr.State == FlightState.ClearedTouchAndGo)
