@@ -56,7 +56,8 @@ namespace P2ADataLinq
         /// <summary>When the assigned controller last changed (the pilot has some time to change frequency).</summary>
         public static DateTime AssignFreqTime { get; set; } = DateTime.MinValue;
         public static int ActiveSpeedRestriction { get; set; }
-        public static bool ApproachIsVectored { get; set; }
+        /// <summary>The approach of the ATC plan is flown with vectors (set up so by the plan or the arrival call).</summary>
+        public static bool ApproachIsVectored => DataMgr.ATCFltPlan?.isVectoredApproach == true;
         public static bool KillTrafficAlerts { get; set; }
         public static Wpt DirectToWpt { get; set; }
         /// <summary>SID fixes where the controller tells the pilot to turn.</summary>
@@ -113,13 +114,13 @@ namespace P2ADataLinq
             FlightState.WaitingForFinalToClearForTaxi, FlightState.WaitingForNumberOneToDepart, FlightState.WaitingForFinalToClearToCross,
             FlightState.WaitingForLineUpPositionClear, FlightState.ClearedToLineUpAndWait, FlightState.AtTakeoffPoint, FlightState.WaitingForTakeoffClearance,
             FlightState.ClearedForTakeoff, FlightState.TakeoffIFR, FlightState.TakeoffVFR, FlightState.DepartureVFR, FlightState.VFRArrival,
-            FlightState.ClearedForApproach, FlightState.ClearedToLand, FlightState.ClearedTouchAndGo, FlightState.MissedApproach,
+            FlightState.EnRouteIFR, FlightState.ClearedForApproach, FlightState.ClearedToLand, FlightState.ClearedTouchAndGo, FlightState.MissedApproach,
             FlightState.LandingPattern, FlightState.LandingRoll, FlightState.TouchAndGoLandingRoll, FlightState.ClearOfActive };
         private static readonly FlightState[] departureStates = { FlightState.TakeoffIFR, FlightState.TakeoffVFR, FlightState.DepartureIFR,
             FlightState.DepartureVFR, FlightState.DepartureVFRFlightFollowing, FlightState.Departed };
         private static readonly FlightState[] centerStates = { FlightState.DepartureIFR, FlightState.EnRouteIFR, FlightState.EnRouteVFR,
             FlightState.EnRouteVFRFlightFollow, FlightState.Cruise, FlightState.Enroute, FlightState.IFRDescent, FlightState.TODDescent, FlightState.STARDescent };
-        private static readonly FlightState[] approachStates = { FlightState.IFRDescent, FlightState.APPRDescent, FlightState.STARDescent,
+        private static readonly FlightState[] approachStates = { FlightState.EnRouteIFR, FlightState.IFRDescent, FlightState.APPRDescent, FlightState.STARDescent,
             FlightState.TODDescent, FlightState.IFRVectoredArrival, FlightState.STARArrival, FlightState.VFRArrival, FlightState.VFRFlightFollowArrival,
             FlightState.VectoredVisualApproach, FlightState.VFRVectoredArrival, FlightState.ClearedForApproach, FlightState.ClearedForVectoredApproach,
             FlightState.MissedApproach };
