@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using P2ADataLinq.DataModel;
-using P2ADataLinq.P2AEnums;
 
 namespace P2ADataLinq.Data.FltPlan
 {
@@ -170,58 +169,6 @@ namespace P2ADataLinq.Data.FltPlan
                         break;
                 }
             }
-        }
-
-        /// <summary>
-        /// Returns the fix to descend to: the first approach fix when the STAR is absent or its
-        /// limits are ignored, then the STAR's first at/below/between fix, then the destination.
-        /// Returns null when the activated approach has an IAF.
-        /// </summary>
-        public Wpt GetDescendToWpt()
-        {
-            if (ActiveSTAR == null || AppSettings.ATCIgnoresSTARAltitudeRestrictions == true)
-            {
-                if (ActiveApproach != null)
-                {
-                    if (ActiveApproach.IsActivated == true)
-                    {
-                        if (ActiveApproach.NamedWpts.Count > 0)
-                        {
-                            if (ActiveApproach.NamedWpts.Any(wpt => wpt.IAF == true))
-                                return null;
-                            return ActiveApproach.NamedWpts.First();
-                        }
-                    }
-                }
-            }
-            if (ActiveSTAR != null)
-            {
-                if (AppSettings.ATCIgnoresSTARAltitudeRestrictions == false)
-                {
-                    List<Wpt> wpts = new List<Wpt>();
-                    wpts.AddRange(ActiveSTAR.NamedWpts);
-                    Wpt starWpt = ActiveSTAR.AtBelowOrBetweenAltitudeConstrainedWpts.FirstOrDefault();
-                    if (starWpt != null && wpts.Contains(starWpt))
-                        return wpts[wpts.IndexOf(starWpt)];
-                    // Walks back from the last STAR fix while the fix before it is at or above
-                    // constrained. Stops on the first one that is not, and never goes below index
-                    // 0.
-                    int i = wpts.Count - 1;
-                    for (; i > 0; i--)
-                    {
-                        Wpt currWpt = wpts[i - 1];
-                        if (!new[] { AltitudeConstraint.AtAltitude, AltitudeConstraint.ATC_AtAltitude,
-                                        AltitudeConstraint.AboveAltitude, AltitudeConstraint.ATC_AboveAltitude }.Contains(currWpt.AltitudeConstraint))
-                            break;
-                    }
-
-                    return wpts[i];
-                }
-            }
-            // Creates the destination fix on first use and caches it on the plan.
-            if (DestinationWpt == null)
-                DestinationWpt = new Wpt(DestinationAirport);
-            return DestinationWpt;
         }
 
         public void CalcSTARDescent()
