@@ -89,6 +89,8 @@ namespace P2ADataLinq.Data.FltPlan
                 }
             }
 
+            // The clone holds copies of this plan's waypoints: the next waypoint is looked up as its copy there.
+            NextWpt = bFPL.FullRoute.Find(w => w.Matches(NextWpt)) ?? NextWpt;
             int NextWptIndex = bFPL.FullRoute.IndexOf(NextWpt);
             // Direct-to is refused once the top-of-descent waypoint lies before the next waypoint.
             // For example, TOD at index 5 and next waypoint at index 7 gives Disapproved. When
