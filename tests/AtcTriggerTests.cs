@@ -34,8 +34,12 @@ namespace WelmeDor.Tests
                 foreach (bool baseDB in new[] { true, false })
                     data.Add(baseDB, new Airport { Id = 3503, IcaoCode = "KDYM", Name = "KDYM Field", PositionLatitude = Lat, PositionLongitude = Lon + 0.8, Elevation = 6500, magVar = 0, TransitionAltitude = 18000 });
                 data.Add(true, fix);
+                data.Add(true, new NavFix { Identifier = "KDYB", PositionLatitude = Lat, PositionLongitude = Lon + 1.5, CountryCode = "US" });
                 DataMgr.LoadAirports();
                 DataMgr.LoadATCControllers();
+                // The navigation fixes are read with the base airway segments.
+                Assert.NotNull(DataMgr.BaseAirways);
+                Assert.NotNull(DataMgr.BaseAirwaySegments);
                 if (!ComChannelMgr.ComChannels.Any())
                     ComChannelMgr.Init();
                 airportAdded = true;
@@ -45,6 +49,8 @@ namespace WelmeDor.Tests
         public override void Dispose()
         {
             DataMgr.FltStateMgr.State = FlightState.Initialized;
+            // No altitude stays pending for the next flight (the assigned one cannot be cleared).
+            ATCMgr.NewAssignedAltitude = 0;
             base.Dispose();
         }
 
@@ -59,28 +65,17 @@ namespace WelmeDor.Tests
             Until(() => !DataMgr.userAcft.OnGround && Math.Abs(DataMgr.userAcft.Position.Longitude - p.Longitude) < 1e-4);
         }
 
-        [Fact]
-        public void DirectToWaitEndsOnceItsTimeIsUp()
+        /// <summary>
+        /// At 9,000 ft west of the 6,500 ft strip, past the top of descent, on a plan through DYFIX to KDYB, on a vectored
+        /// visual approach with KDYA approach.
+        /// </summary>
+        private void FlyThePlan()
         {
-            // In the air on approach, the pause a cleared direct-to starts (Controller.37).
             Fly(new GeoPoint(Lat, Lon + 0.5), 90, 9000);
-            Tune(127200, ATCCtlrType.Approach);
-            DataMgr.FltStateMgr.State = FlightState.VectoredVisualApproach;
-            var started = DateTime.Now;
-            DataMgr.FltStateMgr.StartDirectToWait(ATCMgr.DirectToPauseSeconds);
-
-            // When the pause is over the state manager says so and the controller ends the wait: the trigger is not raised again.
-            Until(() => !DataMgr.FltStateMgr.LongHandledTriggers.Contains("DirectToWaitOver"), 15);
-            Assert.InRange((DateTime.Now - started).TotalSeconds, ATCMgr.DirectToPauseSeconds, ATCMgr.DirectToPauseSeconds + 3);
-        }
-
-        [Fact]
-        public void DescentHeldAboveHighGroundIsGivenTheRouteMinimum()
-        {
-            // At 9,000 ft west of the 6,500 ft strip, on a plan through DYFIX, on a vectored visual approach.
-            Fly(new GeoPoint(Lat, Lon + 0.5), 90, 9000);
-            var fp = new FltPlan { Type = FltPlanType.IFR, Name = "DY", PlanGS = 120, DescentRate = 500 };
+            var fp = new FltPlan { Type = FltPlanType.IFR, Name = "DY" };
             fp.acftProfile = AircraftProfileMgr.CurrentAcftProfile;
+            // 300 ft/min at 120 kt from 9,000 ft: the descent to KDYB starts 60 NM before it, behind the aircraft.
+            fp.DescentRate = 300;
             fp.DepartureAirport = DataMgr.GetAirport("KDYA");
             fp.DestinationAirport = DataMgr.GetAirport("KDYB");
             fp.AddWpt(new Wpt(fix), AirwayType.Direct);
@@ -92,6 +87,28 @@ namespace WelmeDor.Tests
             Tune(127200, ATCCtlrType.Approach);
             ATCMgr.AssignedAltitude = 9000;
             DataMgr.FltStateMgr.State = FlightState.VectoredVisualApproach;
+        }
+
+        [Fact]
+        public void DirectToWaitEndsOnceItsTimeIsUp()
+        {
+            // On the plan, the pilot asks for a direct-to (to the destination: the target's subject names are hidden strings).
+            // Approach clears it (Controller.37) and the pause starts.
+            FlyThePlan();
+            var started = DateTime.Now;
+            Call(CallSignMgr.SpokenCallSign + " request direct");
+            Assert.Contains("DirectToWaitOver", DataMgr.FltStateMgr.LongHandledTriggers);
+            Assert.Equal(FltPlanState.Activated, DataMgr.ATCFltPlan.State);
+
+            // When the pause is over the state manager says so and the controller ends the wait: the trigger is not raised again.
+            Until(() => !DataMgr.FltStateMgr.LongHandledTriggers.Contains("DirectToWaitOver"), 15);
+            Assert.InRange((DateTime.Now - started).TotalSeconds, ATCMgr.DirectToPauseSeconds, ATCMgr.DirectToPauseSeconds + 3);
+        }
+
+        [Fact]
+        public void DescentHeldAboveHighGroundIsGivenTheRouteMinimum()
+        {
+            FlyThePlan();
 
             // Asked for lower, approach clears the aircraft for DYFIX's altitude, but the strip lies on the way: it is held above.
             // The route ahead is low: the state manager raises the dynamic trigger and approach brings the aircraft down to the
