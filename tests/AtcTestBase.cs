@@ -68,6 +68,7 @@ namespace WelmeDor.Tests
             SpeechExchangeMgr.SpeechExchangeEvent -= OnExchange;
             ComChannelMgr.Disconnect();
             P2ASIM.Disconnect();
+            DataMgr.FltStateMgr.Clear();   // as the program does when it disconnects
             xplane.Dispose();
         }
 

@@ -159,9 +159,8 @@ namespace P2ADataLinq
         }
 
         /// <summary>
-        /// Stops the timer and resets all per-flight tracking. State is set after the trigger and
-        /// flag collections are cleared, so the triggers loaded for Initialized are not wiped
-        /// again.
+        /// Stops the timer and resets all per-flight tracking. The triggers of Initialized are loaded
+        /// after the trigger and flag collections are cleared, so they are not wiped again.
         /// </summary>
         public void Clear()
         {
@@ -171,6 +170,7 @@ namespace P2ADataLinq
             }
             Started = false;
             FinalFix = null;
+            _changePublishedAirport = null;
             ConditionFlags.Clear();
             LongHandledTriggers.Clear();
             HandledTriggers.Clear();
@@ -184,6 +184,7 @@ namespace P2ADataLinq
             PastHalfWayOnOutAndBack = false;
             StateOverrideExpiration = null;
             State = FlightState.Initialized;
+            SetActiveTriggers(State);   // the setter loads nothing when the state already was Initialized
             PendingDescentClearance = null;
             // On the ground, the current spot counts as the departure runway, so the next loss of
             // ground contact reports liftoff.

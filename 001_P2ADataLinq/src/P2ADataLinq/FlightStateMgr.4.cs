@@ -203,7 +203,7 @@ namespace P2ADataLinq
                     {
                         HandledTriggers.Add(P2AEnums.FlightTrigger.ReachedTowerRadius.ToString());
 
-                        // The reference airport is chosen once and kept, in priority order: the
+                        // The reference airport is chosen once a flight and kept, in priority order: the
                         // assigned tower's airport, the ATC plan's departure, the GPS plan's
                         // departure, then the nearest airport.
                         if (_changePublishedAirport == null)
