@@ -197,7 +197,7 @@ namespace P2ADataLinq
 
             if (destAp != null)
             {
-                if (new FlightState[] { FlightState.DepartureIFR, FlightState.DepartureVFRFlightFollowing, FlightState.EnRouteIFR, FlightState.EnRouteVFRFlightFollow, FlightState.STARDescent }.Contains(DataMgr.FltStateMgr.State))
+                if (new FlightState[] { FlightState.DepartureIFR, FlightState.DepartureVFRFlightFollowing, FlightState.EnRouteIFR, FlightState.EnRouteVFRFlightFollow, FlightState.STARDescent, FlightState.IFRDescent, FlightState.TODDescent }.Contains(DataMgr.FltStateMgr.State))
                 {
                     // Within 60 s of the approach radius, the handoff to the airport controller is
                     // made only once. Removing the Center and approach radius triggers from

@@ -25,12 +25,14 @@ namespace P2ADataLinq.DataModel
                 {
                     int curMax = Data.Geo.GetMaxElevationAroundPos(_Runway.Position, 30, 0.5f);
                     // Max throws on an empty list, so NamedWpts must hold at least one waypoint
-                    // here.
-                    int maxWpt = NamedWpts.Max(Wpt => Wpt.TargetAltitude);
+                    // here. The waypoints' charted altitudes are taken: the plan's target
+                    // altitudes are set to cruise while its altitudes are recalculated, which is
+                    // when this is first read.
+                    int maxWpt = NamedWpts.Max(Wpt => Wpt.TopAltitude);
                     // The adjusted value is the last named waypoint's altitude plus twice the
                     // pattern height, capped by the highest altitude among the "IF" waypoints. Max
                     // throws if no waypoint is typed "IF", so NamedWpts must hold one.
-                    int maxAdj = Math.Min(NamedWpts.Last().TargetAltitude + (2 * AppSettings.IFRPatternAGLFt), NamedWpts.Where(Wpt => Wpt.IsIf).Max(Wpt => Wpt.TargetAltitude));
+                    int maxAdj = Math.Min(NamedWpts.Last().TopAltitude + (2 * AppSettings.IFRPatternAGLFt), NamedWpts.Where(Wpt => Wpt.IsIf).Max(Wpt => Wpt.TopAltitude));
 
                     // The MSA is the highest of: the highest named waypoint plus 1,000 ft, the
                     // terrain peak within the 30 radius plus twice the IFR pattern height, and the

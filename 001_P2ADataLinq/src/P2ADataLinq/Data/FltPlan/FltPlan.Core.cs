@@ -168,6 +168,10 @@ namespace P2ADataLinq.Data.FltPlan
             }
             if (ActiveApproach != null && ActiveApproach.IsActivated)
             {
+                // As ActivateApproach does, the route's copies of the approach's first fix after its start point go.
+                Wpt firstFix = ActiveApproach.NamedWpts.FirstOrDefault(w => w.Identifier != "ESP" && w.Identifier != "APPRSTART");
+                while (display.Count > 1 && display.Last().Matches(firstFix)) display.RemoveAt(display.Count - 1);
+                while (full.Count > 1 && full.Last().Matches(firstFix)) full.RemoveAt(full.Count - 1);
                 AddWpts(display, ActiveApproach.NamedWpts);
                 AddWpts(full, ActiveApproach.FullWpts);
             }
