@@ -65,6 +65,7 @@ namespace WelmeDor.Tests
             xplane[Pos + "latitude"] = (float)Lat;
             xplane[Pos + "longitude"] = (float)lon;
             xplane[Pos + "mag_psi"] = 90;
+            xplane[Pos + "groundspeed"] = 120 / 1.94384f;
             xplane[Pos + "elevation"] = xplane[Pos + "y_agl"] = altFt * 0.3048f;
             xplane["sim/flightmodel/failures/onground_any"] = 0;
             Until(() => !DataMgr.userAcft.OnGround && Math.Abs(DataMgr.userAcft.Position.Longitude - lon) < 1e-4);
@@ -103,13 +104,13 @@ namespace WelmeDor.Tests
             Assert.Equal(vectors ? FlightState.IFRVectoredArrival : FlightState.APPRDescent, DataMgr.FltStateMgr.State);
             Assert.Equal("RNAV Rwy RW09", ATCMgr.AssignedApproach?.Name);
             Assert.Equal("RNAV Rwy RW09", DataMgr.ATCFltPlan.ActiveApproach.Name);
-            if (vectors)
-                return;
 
-            // Just past the approach start point, eastbound to the IF: approach clears the approach and hands over to the tower.
+            // Past the approach start point, eastbound to the IF: approach clears the approach (with vectors, as the
+            // IF is less than a minute ahead) and hands over to the tower.
             double startWest = -(DataMgr.ATCFltPlan.DisplayRoute.First(w => w.Identifier == "APPRSTART").Position.Longitude - Lon) * 60 * Math.Cos(Lat * Math.PI / 180);
+            double ifWest = 0.35 * 60 * Math.Cos(Lat * Math.PI / 180);
             lock (atcSaid) atcSaid.Clear();
-            Fly(startWest - 1, ATCMgr.AssignedAltitude);
+            Fly((startWest + ifWest) / 2, ATCMgr.AssignedAltitude);
             Until(() => { lock (atcSaid) return atcSaid.Any(x => x.DisplayPhrase.Contains("Cleared for RNAV approach runway 09")); }, 10);
             Assert.Equal(FlightState.ClearedForApproach, DataMgr.FltStateMgr.State);
         }

@@ -39,6 +39,8 @@ namespace P2ADataLinq
             // Cross-track factors are recomputed every tick from the aircraft type and the current
             // route phase, before the checks run that may read them.
             XTFactors = Data.FltPlan.LegHelper.GetXtFactors(AircraftProfileMgr.CurrentAcftProfile.AcftType, Data.FltPlan.LegHelper.GetRoutePhase(Data.DataMgr.ATCFltPlan));
+            // The leg flown, and with it the plan's next waypoint, follows the aircraft every tick.
+            UpdateLegToTrack();
             CheckActiveTriggers();
         }
 
