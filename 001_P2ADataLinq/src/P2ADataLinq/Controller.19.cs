@@ -120,6 +120,8 @@ namespace P2ADataLinq
             {
                 if (this.ControllerIsTower())
                 {
+                    // The tower clears the landing, as the other controllers' clearance does.
+                    DataMgr.FltStateMgr.State = P2AEnums.FlightState.ClearedToLand;
                     DataMgr.AITrafficMgr.UpdateAITrafficOnRunway(ATCMgr.AssignedRunway);
                     // Under tower control, within 2.0 distance units of the runway with no AI
                     // traffic on it, only the SpeechHelper call is made and no new clearance

@@ -144,7 +144,8 @@ namespace P2ADataLinq
                 FltStateMgr.State = FlightState.LandingRoll;
 
                 // Next(1, 10) draws 1..9, so an even value (2, 4, 6, 8) comes up 4 times in 9;
-                // this branch runs on roughly 44% of landings.
+                // this branch runs on roughly 44% of landings. Each landing draws anew.
+                c4f56f2b0130294ffde119a90a5d5a302 = false;
                 if (new Random().Next(1, 10) % 2 == 0)
                 {
                     spkXch.InitialPhrase += "Touching down.";

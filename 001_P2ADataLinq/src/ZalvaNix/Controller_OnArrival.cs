@@ -185,6 +185,7 @@ namespace P2ADataLinq
             }
 
             ATCFltPlan.ArrivalRwy = rwy;
+            ATCMgr.AssignedArrivalRunway = rwy;   // the landing roll ends off this runway
 
             // A visual-landing subject sets up a VFR landing approach, and at a tower it also sets
             // the VFR squawk; anything else sets up an instrument landing approach.
