@@ -18,7 +18,7 @@ namespace WelmeDor.Tests
     [Collection("Data")]
     public class AtcArrivalFlightTests : AtcTestBase
     {
-        private const double Lat = 37.0, Lon = -108.0, DestLon = Lon + 1.6;
+        private const double Lat = 37.0, Lon = -108.0, DestLon = Lon + 2.0;
         private static bool airportsAdded;
 
         public AtcArrivalFlightTests(DataFixture data) : base(() => AddAirports(data), OnTheGround(Lat, Lon - 0.01, 90, 118550), () => P2ASIM.radioStack.IsOperative && DataMgr.userAcft.OnGround && DataMgr.userAcft.NearestAirport?.IcaoCode == "KQDP")
@@ -27,7 +27,10 @@ namespace WelmeDor.Tests
                 DataMgr.GetAirport(icao).CountryCode = "K2";   // the region of the controllers' voices
         }
 
-        /// <summary>KQDP (tower, departure), KQAR 77 nm east (approach, tower, ground) with an RNAV 09 from its IF, and a center between them.</summary>
+        /// <summary>
+        /// KQDP (tower, departure), KQAR 96 nm east (approach, tower, ground) with an RNAV 09 from its IF and a taxiway C
+        /// from the runway's middle to A, then P to the stand of gate G1, and a center between them.
+        /// </summary>
         private static void AddAirports(DataFixture data)
         {
             if (airportsAdded)
@@ -41,6 +44,20 @@ namespace WelmeDor.Tests
             long appr = data.Add(false, new Approach { AirportId = dest, RunwayId = r09, ApprName = "R09", apprType = (long)ApproachType.RNAV, RunwayName = "RW09", MissedApproachStartIndex = 3 });
             foreach (var (id, lon, alt) in new[] { ("QARIF", DestLon - 0.35, 3000L), ("QARFA", DestLon - 0.18, 2000L), ("RW09", DestLon - 0.01, 200L), ("QARMA", DestLon + 0.2, 3000L) })
                 data.Add(false, new TERPLeg { FINALApproachId = appr, Identifier = id, Latitude = Lat, Longitude = lon, type = (long)(id == "QARIF" ? ARINC424LegType.IF_InitialFix : ARINC424LegType.TF_TrackToFix), FirstAltitude = alt, AltitudeConstraint = (long)AltitudeConstraint.AtAltitude });
+            long Pt(string name, TaxiPointType type, double dLat, double dLon) =>
+                data.Add(true, new TaxiPoint { AirportId = dest, Name = name, type = (long)type, PositionLatitude = Lat + dLat, PositionLongitude = DestLon + dLon });
+            void Path(string name, TaxiPathType type, long a, long b)
+            {
+                long p = data.Add(true, new TaxiPath { AirportId = dest, Name = name, type = (long)type, SurfaceType = (long)surfaceType.Asphalt, Width = 50 });
+                data.Add(true, new TaxiPathTaxiPoint { TaxiPathsId = p, TaxiPointsId = a });
+                data.Add(true, new TaxiPathTaxiPoint { TaxiPathsId = p, TaxiPointsId = b });
+            }
+            long r2 = Pt("R2", TaxiPointType.Normal, 0, 0), r3 = Pt("R3", TaxiPointType.Normal, 0, 0.01);
+            long a2 = Pt("A2", TaxiPointType.Normal, 0.003, 0), a3 = Pt("A3", TaxiPointType.Hold_Short, 0.003, 0.008);
+            long p1 = Pt("P1", TaxiPointType.Parking, 0.0045, -0.003);
+            Path("09/27", TaxiPathType.Runway, r2, r3);
+            Path("A", TaxiPathType.Taxi, a2, a3); Path("C", TaxiPathType.Taxi, r2, a2); Path("D", TaxiPathType.Taxi, r3, a3); Path("P", TaxiPathType.Taxi, a2, p1);
+            data.Add(true, new Gate { AirportId = dest, Name = "G1", type = (long)ParkingAreaType.Ramp_GA_Small, PositionLatitude = Lat + 0.0047, PositionLongitude = DestLon - 0.003 });
             DataMgr.LoadAirports();
             DataMgr.LoadATCControllers();
             if (!ComChannelMgr.ComChannels.Any())
@@ -50,6 +67,7 @@ namespace WelmeDor.Tests
 
         public override void Dispose()
         {
+            DataMgr.SelectedGate = null;
             DataMgr.FltStateMgr.State = FlightState.Initialized;
             base.Dispose();
         }
@@ -78,15 +96,18 @@ namespace WelmeDor.Tests
             return said;
         }
 
+        /// <summary>The plan's route in the air, at its first waypoint of the identifier given.</summary>
+        private static double RouteLon(string ident) => DataMgr.ATCFltPlan.DisplayRoute.First(w => w.Identifier == ident).Position.Longitude;
+
         [Fact]
-        public void IfrFlightGetsTheCenterTheApproachControllerAndTheDescentAtTopOfDescent()
+        public void IfrFlightIsHandedFromCenterToApproachAndTowerLandsAndTaxiesToTheGate()
         {
             ATCMgr.Clear();
             DataMgr.userAcft.VFRFlightFollowingActivated = false;   // left on by the flight-following tests
             AppSettings.CopilotChangesFreq = true;
-            var fp = new FltPlan { Type = FltPlanType.IFR, Name = "QAR", PlanGS = 120, DescentRate = 1000 };
+            var fp = new FltPlan { Type = FltPlanType.IFR, Name = "QAR", PlanGS = 120, DescentRate = 500 };
             fp.acftProfile = AircraftProfileMgr.CurrentAcftProfile;
-            fp.CruiseAltitude = 7000;
+            fp.CruiseAltitude = 8000;
             fp.DepartureAirport = DataMgr.GetAirport("KQDP");
             fp.DestinationAirport = DataMgr.GetAirport("KQAR");
             fp.DestinationAirport.SetIFRArrivalRunway("09");
@@ -95,7 +116,7 @@ namespace WelmeDor.Tests
             DataMgr.fltPlanMgr.SetGPSFltPlan(fp);
             DataMgr.fltPlanMgr.FileGPSPlanToATC();
             DataMgr.ATCFltPlan.FileFltPlan();
-            double todLon = DataMgr.ATCFltPlan.TODWaypoint.Position.Longitude;
+            double todLon = RouteLon("TOD");
 
             // Off runway 09, the pilot checks in with departure; 30 nm out departure hands the flight to the center.
             Thread.Sleep(1500);
@@ -105,27 +126,79 @@ namespace WelmeDor.Tests
             Call("Kqdp Departure, " + CallSignMgr.SpokenCallSign + ", with you");
             Until(() => DataMgr.FltStateMgr.State == FlightState.DepartureIFR);
             for (double x = 0.1; x < 0.75; x += 0.1)
-                FlyTo(Lon + x, (int)Math.Min(7000, 250 + x * 48 * 500));
+                FlyTo(Lon + x, (int)Math.Min(8000, 250 + x * 48 * 500));
             Heard("Contact Mesa");
             Until(() => ComChannelMgr.ActiveChannel.ATC?._Type == ATCCtlrType.Center);
 
             // The center answers the check-in (it had no airport to hand it to: "ATC assignment Error").
-            string checkIn = Call("Mesa Center, " + CallSignMgr.SpokenCallSign + ", with you at seven thousand");
+            string checkIn = Call("Mesa Center, " + CallSignMgr.SpokenCallSign + ", with you at eight thousand");
             Assert.Contains("Aircraft acquired", checkIn);
             Assert.DoesNotContain("Error", checkIn);
 
-            // Within the approach radius the center hands the flight, still en route, to the destination's approach.
-            foreach (double x in new[] { 0.85, 0.97 })
-                FlyTo(Lon + x, 7000);
+            // At top of descent, short of the approach radius, the center clears the descent to the approach's
+            // safe altitude, 4,000 ft; within the radius, descending, the center hands the flight to approach.
+            for (double x = Lon + 0.8; x < todLon; x += 0.1)
+                FlyTo(Math.Min(x, todLon - 0.01), 8000);
+            Heard("maintain 4,000 ft");
+            Until(() => DataMgr.FltStateMgr.State == FlightState.TODDescent);
+            FlyTo(todLon + 0.06, 7400);
             Assert.Contains("Contact Kqar Approach on 126.050", Heard("Contact Kqar Approach"));
-            Assert.Equal(FlightState.EnRouteIFR, DataMgr.FltStateMgr.State);
             Until(() => ComChannelMgr.ActiveChannel.ATC?._Type == ATCCtlrType.Approach);
 
-            // At top of descent approach clears the descent to the approach's first fix, 3,000 ft.
-            FlyTo(todLon - 0.01, 7000);
-            Heard("maintain 3,000 ft");
-            Assert.Equal(3000, ATCMgr.AssignedAltitude);
-            Until(() => DataMgr.FltStateMgr.State == FlightState.TODDescent);
+            // The arrival call sets up the plan's RNAV 09 straight in and keeps the flight at the approach's safe
+            // altitude (it was cached at cruise + 1,000 ft: a climb).
+            string arrival = Call("Kqar Approach, " + CallSignMgr.SpokenCallSign + ", with you");
+            Assert.EndsWith("maintain 4,000 ft", arrival);
+            Assert.Equal(FlightState.APPRDescent, DataMgr.FltStateMgr.State);
+            Assert.Equal("RNAV Rwy RW09", DataMgr.ATCFltPlan.ActiveApproach.Name);
+
+            // Just past the approach start point (the route reaches the IF once), approach clears the approach
+            // and hands the flight to the tower.
+            Assert.Single(DataMgr.ATCFltPlan.DisplayRoute, w => w.Identifier == "QARIF");
+            double start = RouteLon("APPRSTART");
+            for (double x = DataMgr.userAcft.Position.Longitude + 0.04; x < start; x += 0.04)
+                FlyTo(x, 4000);
+            FlyTo(start + 0.005, 4000);
+            Assert.Contains("Cleared for RNAV approach runway 09 to Kqar Field Airport. Contact Kqar.Tower on 119.450", Heard("Contact Kqar.Tower"));
+            Assert.Equal(FlightState.ClearedForApproach, DataMgr.FltStateMgr.State);
+            Until(() => ComChannelMgr.ActiveChannel.ATC?._Type == ATCCtlrType.Tower);
+
+            // Inside three miles on final the tower clears the landing, and touchdown starts the landing roll.
+            for (double x = start + 0.05; DataMgr.FltStateMgr.State != FlightState.ClearedToLand; x += 0.04)
+            {
+                Assert.True(x < DestLon - 0.02);
+                FlyTo(x, 3000);
+            }
+            Heard("09");
+            xplane[Pos + "longitude"] = (float)(DestLon - 0.005);
+            xplane[Pos + "elevation"] = 100 / 3.28084f;
+            xplane[Pos + "y_agl"] = 0;
+            xplane["sim/flightmodel/failures/onground_any"] = 1;
+            Until(() => DataMgr.FltStateMgr.State == FlightState.LandingRoll, 10);
+            Thread.Sleep(2500);
+            string touchdown;
+            lock (atcSaid) { touchdown = string.Join(" | ", atcSaid.Select(x => x.DisplayPhrase)); atcSaid.Clear(); }
+            Assert.DoesNotContain("Ground", touchdown);
+
+            // Off the runway the tower sends the flight to ground, unless it answered the touchdown with a
+            // clearance to depart again (the first commit's coin toss), when no taxi-in follows.
+            xplane[Pos + "latitude"] = (float)(Lat + 0.0015);
+            xplane[Pos + "longitude"] = (float)DestLon;
+            if (touchdown.Contains("Touching down."))
+            {
+                Thread.Sleep(2500);
+                Assert.NotEqual(ATCCtlrType.Ground, ATCMgr.AssignedController?._Type);
+                return;
+            }
+            Assert.Contains("Contact Kqar.Ground on 121.650", Heard("Ground"));
+            Until(() => ComChannelMgr.ActiveChannel.ATC?._Type == ATCCtlrType.Ground);
+
+            // Ground taxies the flight to the gate the pilot chose, by taxiways C and P.
+            DataMgr.SelectedGate = DataMgr.GetAirport("KQAR")._Gates.Single();
+            Call(CallSignMgr.SpokenCallSign + " request taxi");
+            Assert.Contains(" C and P", Heard("Taxi to G1"));
+            Assert.Equal(FlightState.TaxiIn, DataMgr.FltStateMgr.State);
+            Assert.Same(DataMgr.SelectedGate, DataMgr.userAcft.TaxiRoute.ToLocationObj);
         }
     }
 }
