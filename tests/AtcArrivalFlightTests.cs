@@ -41,9 +41,7 @@ namespace WelmeDor.Tests
             long r09;
             using (var db = new P2ADataDB(DataMgr.P2ADynamicDBConnString))
                 r09 = db.Runways.Single(r => r.AirportId == dest && r.Name == "09").Id;
-            long appr = data.Add(false, new Approach { AirportId = dest, RunwayId = r09, ApprName = "R09", apprType = (long)ApproachType.RNAV, RunwayName = "RW09", MissedApproachStartIndex = 3 });
-            foreach (var (id, lon, alt) in new[] { ("QARIF", DestLon - 0.35, 3000L), ("QARFA", DestLon - 0.18, 2000L), ("RW09", DestLon - 0.01, 200L), ("QARMA", DestLon + 0.2, 3000L) })
-                data.Add(false, new TERPLeg { FINALApproachId = appr, Identifier = id, Latitude = Lat, Longitude = lon, type = (long)(id == "QARIF" ? ARINC424LegType.IF_InitialFix : ARINC424LegType.TF_TrackToFix), FirstAltitude = alt, AltitudeConstraint = (long)AltitudeConstraint.AtAltitude });
+            data.AddRnav09(false, dest, r09, Lat, DestLon, "QARIF", "QARFA", "QARMA");
             long Pt(string name, TaxiPointType type, double dLat, double dLon) =>
                 data.Add(true, new TaxiPoint { AirportId = dest, Name = name, type = (long)type, PositionLatitude = Lat + dLat, PositionLongitude = DestLon + dLon });
             void Path(string name, TaxiPathType type, long a, long b)

@@ -35,9 +35,7 @@ namespace WelmeDor.Tests
                 {
                     data.Add(baseDB, DataFixture.Rwy(dest, "KARV", "27", 270, Lat, Lon + 0.01));
                     long r09 = data.Add(baseDB, DataFixture.Rwy(dest, "KARV", "09", 90, Lat, Lon - 0.01));
-                    long appr = data.Add(baseDB, new Approach { AirportId = dest, RunwayId = r09, ApprName = "R09", apprType = (long)ApproachType.RNAV, RunwayName = "RW09", MissedApproachStartIndex = 3 });
-                    foreach (var (id, lon, alt) in new[] { ("ARVIF", Lon - 0.35, 3000L), ("ARFAF", Lon - 0.18, 2000L), ("RW09", Lon - 0.01, 200L), ("ARMAP", Lon + 0.2, 3000L) })
-                        data.Add(baseDB, new TERPLeg { FINALApproachId = appr, Identifier = id, Latitude = Lat, Longitude = lon, type = (long)(id == "ARVIF" ? ARINC424LegType.IF_InitialFix : ARINC424LegType.TF_TrackToFix), FirstAltitude = alt, AltitudeConstraint = (long)AltitudeConstraint.AtAltitude });
+                    data.AddRnav09(baseDB, dest, r09, Lat, Lon, "ARVIF", "ARFAF", "ARMAP");
                 }
                 foreach (var (type, freq) in new[] { (ATCCtlrType.Approach, 126.45), (ATCCtlrType.Tower, 119.45) })
                     data.Add(true, new ATCController { Name = "Karv " + type, type = (long)type, Frequency = freq, Airport_Id = dest, PositionLatitude = Lat, PositionLongitude = Lon });

@@ -39,9 +39,7 @@ namespace WelmeDor.Tests
                 long dest = data.AddApt(3103, "KPHV", Lat, Lon + 1);
                 data.Add(false, DataFixture.Rwy(dest, "KPHV", "27", 270, Lat, Lon + 1.01));
                 long r09 = data.Add(false, DataFixture.Rwy(dest, "KPHV", "09", 90, Lat, Lon + 0.99));
-                long appr = data.Add(false, new Approach { AirportId = dest, RunwayId = r09, ApprName = "R09", apprType = (long)ApproachType.RNAV, RunwayName = "RW09", MissedApproachStartIndex = 3 });
-                foreach (var (id, lon, alt) in new[] { ("PHIAF", Lon + 0.65, 3000L), ("PHFAF", Lon + 0.82, 2000L), ("RW09", Lon + 0.99, 200L), ("PHMAP", Lon + 1.2, 3000L) })
-                    data.Add(false, new TERPLeg { FINALApproachId = appr, Identifier = id, Latitude = Lat, Longitude = lon, type = (long)(id == "PHIAF" ? ARINC424LegType.IF_InitialFix : ARINC424LegType.TF_TrackToFix), FirstAltitude = alt, AltitudeConstraint = (long)AltitudeConstraint.AtAltitude });
+                data.AddRnav09(false, dest, r09, Lat, Lon + 1, "PHIAF", "PHFAF", "PHMAP");
                 data.Add(true, iaf);
                 DataMgr.LoadAirports();
                 DataMgr.LoadATCControllers();

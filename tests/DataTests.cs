@@ -38,6 +38,18 @@ namespace WelmeDor.Tests
             return id;
         }
 
+        /// <summary>
+        /// Adds an RNAV 09 to the runway given of the airport at (lat, aptLon), from the west: the IF 0.35 degrees west at
+        /// 3,000 ft, the FAF at 2,000 ft, the runway, then the missed-approach fix 0.2 degrees east; its id.
+        /// </summary>
+        public long AddRnav09(bool baseDB, long aptId, long rwy09Id, double lat, double aptLon, string ifName, string fafName, string mapName)
+        {
+            long appr = Add(baseDB, new Approach { AirportId = aptId, RunwayId = rwy09Id, ApprName = "R09", apprType = (long)ApproachType.RNAV, RunwayName = "RW09", MissedApproachStartIndex = 3 });
+            foreach (var (id, dLon, alt) in new[] { (ifName, -0.35, 3000L), (fafName, -0.18, 2000L), ("RW09", -0.01, 200L), (mapName, 0.2, 3000L) })
+                Add(baseDB, new TERPLeg { FINALApproachId = appr, Identifier = id, Latitude = lat, Longitude = aptLon + dLon, type = (long)(id == ifName ? ARINC424LegType.IF_InitialFix : ARINC424LegType.TF_TrackToFix), FirstAltitude = alt, AltitudeConstraint = (long)AltitudeConstraint.AtAltitude });
+            return appr;
+        }
+
         public static Airport Apt(string icao, double lat, double lon, long id = 0) =>
             new Airport { Id = id, IcaoCode = icao, Name = icao + " Field", PositionLatitude = lat, PositionLongitude = lon, Elevation = 100, magVar = 0, TransitionAltitude = 18000 };
 
