@@ -57,7 +57,6 @@ namespace P2ADataLinq
         public static string AptProcMapProvider { get; set; } = "OpenStreetMap";
         public static bool MapCenterOnAcft { get; set; }
         public static bool MapTrackUp { get; set; }
-        public static bool APIsConfigured { get; set; }
         private static bool zoomCentersMapOnMouse = true, showATCAssignments = true;
         public static bool ZoomCentersMapOnMouse { get => zoomCentersMapOnMouse; set { zoomCentersMapOnMouse = value; Notify(nameof(ZoomCentersMapOnMouse)); } }
         public static bool ShowATCAssignments { get => showATCAssignments; set { showATCAssignments = value; Notify(nameof(ShowATCAssignments)); } }
@@ -301,7 +300,7 @@ namespace P2ADataLinq
 
         #region Load and save of the groups
         private static readonly string[] MiscSettingNames = { nameof(TimeDisplayType), nameof(MapProvider), nameof(SatMapProvider),
-            nameof(TopoMapProvider), nameof(AptProcMapProvider), nameof(MapCenterOnAcft), nameof(MapTrackUp), nameof(APIsConfigured),
+            nameof(TopoMapProvider), nameof(AptProcMapProvider), nameof(MapCenterOnAcft), nameof(MapTrackUp),
             nameof(ShowATCAssignments), nameof(ConversationTextFileEnabled), nameof(ConversationTextFileName),
             nameof(ClearConversationTextFileOnStartup), nameof(HidePilotId), nameof(SimBriefPilotId), nameof(UnitsOfMeasure),
             nameof(IgnoreAvionicsSwitch), nameof(IgnoreBatterySwitch), nameof(ReverseComChannels), nameof(P2AProvidesATIS),

@@ -10,9 +10,6 @@ namespace P2ADataLinq
     /// </summary>
     public static class TCASMgr
     {
-        /// <summary>Traffic alerts follow the simulator; the program clears it when a connect fails.</summary>
-        public static bool IsConnected { get; set; }
-
         /// <summary>The user aircraft's nose points into the other aircraft's protected zone.</summary>
         public static bool CalculateIfInPath(GeoPoint userPos, GeoPoint aiPos, double toleranceDeg) =>
             Math.Abs(Geo.NormalizeAngle180(Geo.Bearing(userPos, aiPos) - (DataMgr.userAcft?.TrueHeading ?? 0))) <= toleranceDeg;

@@ -73,21 +73,14 @@ namespace WelmeDor.ViewModel
 
                 Log.Info("SIM version: " + P2ASIM.SIMVersion + (!string.IsNullOrEmpty(P2ASIM.XPVersion) ? " " + P2ASIM.XPVersion : ""));
 
-                // Connecting to SIM event hooks
-                DataMgr.userAcft.PropertyChanged += new PropertyChangedEventHandler(onUserAcftPropertyChanged);
-
-                //Set event listener to detect when speech ends
-                if (ComChannelMgr.ActiveChannel != null && ComChannelMgr.ActiveChannel.speechMgr != null)
-                {
-                    ComChannelMgr.ActiveChannel.speechMgr.PhrasePlayStopped -= onActiveChannelSpeechEnded;
-                    ComChannelMgr.ActiveChannel.speechMgr.PhrasePlayStopped += new SpeechMgr.SpeechMgrEvent(onActiveChannelSpeechEnded);
-                }
-
+                // Connecting to SIM event hooks (the user aircraft's PropertyChanged is hooked at start)
                 //Set event listener on property changed for every property on every object
+                NotifyPropertyChangedBase.GlobalPropertyChanged -= onP2ASIMPropertyChanged;
                 NotifyPropertyChangedBase.GlobalPropertyChanged += new PropertyChangedEventHandler(onP2ASIMPropertyChanged);
 
                 PlayChatterIsChecked = AppSettings.ChatterEnabled;
 
+                SpeechExchangeMgr.SpeechExchangeEvent -= onSpeechExchangeEventFired;
                 SpeechExchangeMgr.SpeechExchangeEvent += new SpeechExchangeMgr.SpeechExchangeEventHandler(onSpeechExchangeEventFired);
 
                 // The weather request is not awaited, so connecting does not wait for it.
@@ -180,25 +173,37 @@ namespace WelmeDor.ViewModel
                     AddUserAcftMarker();
                 });
 
-                // StateChanged is subscribed before the state is forced to AtGate, so the handler
-                // sees that change.
+                // StateChanged is subscribed before tracking starts and the state is set to AtGate
+                // on the ground, so the handler sees those changes. Then the channels take the
+                // radios and ATC is readied; the active channel exists from here on.
+                DataMgr.FltStateMgr.StateChanged -= onFltStateChanged;
                 DataMgr.FltStateMgr.StateChanged += onFltStateChanged;
-                if (DataMgr.userAcft.OnGround)
+                DataMgr.FltStateMgr.Start();
+                DataMgr.FltStateMgr.Evaluate();
+                ComChannelMgr.Connect();
+                ATCMgr.Initialize();
+
+                //Set event listener to detect when speech ends
+                if (ComChannelMgr.ActiveChannel != null && ComChannelMgr.ActiveChannel.speechMgr != null)
                 {
-                    DataMgr.FltStateMgr.State = FlightState.AtGate;
+                    ComChannelMgr.ActiveChannel.speechMgr.PhrasePlayStopped -= onActiveChannelSpeechEnded;
+                    ComChannelMgr.ActiveChannel.speechMgr.PhrasePlayStopped += new SpeechMgr.SpeechMgrEvent(onActiveChannelSpeechEnded);
                 }
 
                 if (ComChannelMgr.ActiveChannel != null)
                 {
+                    ComChannelMgr.ActiveChannel.PropertyChanged -= onActiveComChannelPropertyChanged;
                     ComChannelMgr.ActiveChannel.PropertyChanged += onActiveComChannelPropertyChanged;
                 }
 
+                ComChannelMgr.ActiveChannel.controller.P2A_PropertyChanged -= onControllerPropertyChanged;
                 ComChannelMgr.ActiveChannel.controller.P2A_PropertyChanged += onControllerPropertyChanged;
 
                 // The recognizer is initialised only when no user names are loaded yet.
                 if (ComChannelMgr.speechRecognizer.UserNames.Count == 0) ComChannelMgr.speechRecognizer.Init();
 
                 // To show monitor (8.33) button pressed state
+                P2ASIM.radioStack.PropertyChanged -= onRadioStackPropertyChanged;
                 P2ASIM.radioStack.PropertyChanged += new PropertyChangedEventHandler(onRadioStackPropertyChanged);
 
                 Application.Current.Dispatcher.Invoke(() =>
@@ -254,9 +259,7 @@ namespace WelmeDor.ViewModel
                     });
                 }
 
-                // Tracking and the timer start last, once every handler they could trigger has
-                // been attached.
-                DataMgr.FltStateMgr.Start();
+                // The timer starts last, once every handler it could trigger has been attached.
                 secTimer.Start();
 
                 // Set initial pilot assigned value

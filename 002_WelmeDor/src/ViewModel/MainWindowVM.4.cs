@@ -269,7 +269,7 @@ namespace WelmeDor.ViewModel {
 
         public void onSIMConnectBtnPressed(object sender, EventArgs e)
         {
-            ConnectToSIM();
+            ConnectBtnPressed();
         }
         /// <summary>
         /// The checkbox is synced from the manager first, because MonitorBtnIsPressed reads it.

@@ -276,7 +276,7 @@ namespace WelmeDor.ViewModel
                                                                       .Replace(".log", ".audiolog");
                 Log.Info("AppSettings Loaded.  PTT Joystick Name: " + AppSettings.PTTJoyName);
                 InitATCInteractions();
-                ConnectToSIMCommand = new VMCommand(ConnectToSIM, CanConnectToSIM);
+                ConnectToSIMCommand = new VMCommand(ConnectBtnPressed, CanConnectToSIM);
                 
                 NewFlightCommand = new VMCommand(StartNewFlight, CanStartNewFlight);
 
