@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using P2ADataLinq;
@@ -119,7 +120,10 @@ namespace WelmeDor.Tests
         public void BuildsAndChecksARoute()
         {
             var fp = NewPlan();
+            var told = new List<string>();
+            fp.P2A_PropertyChanged += (s, e) => told.Add(e.PropertyName + " " + (e.NewValue as Wpt)?.Identifier);   // as the flight-plan panel listens
             fp.AddWpt(new Wpt(DataMgr.GetNavFix("ALPHA")), AirwayType.Direct);
+            Assert.Contains("AddWpt ALPHA", told);
             fp.AddAirway(DataMgr.GetNavFix("ALPHA"), DataMgr.GetNavFix("CHAPS"), DataMgr.GetAirway("V901"));
 
             Assert.True(fp.Validate(), fp.ValidityMessage);   // builds the routes and their altitudes

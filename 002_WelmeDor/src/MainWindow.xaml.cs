@@ -92,6 +92,8 @@ namespace WelmeDor
 
 			// Hook up changes in user aircraft
 			DataMgr.userAcft.PropertyChanged += fltPlanPanel.fltPlanVM.onUserAcftPropertyChanged;
+			// The panel makes the start-up GPS plan it follows (DataMgr.Init replaced the one it was built with)
+			fltPlanPanel.fltPlanVM.CreateNewGPSFltPlan();
 
 			// Initialize map
 			// Starting position of the map

@@ -245,7 +245,7 @@ namespace P2ADataLinq.Data.FltPlan
         /// <summary>Marks where the STAR is joined.</summary>
         private void SetStartPoint(Wpt w) => _STAREntryWpt = w;
 
-        /// <summary>Adds a waypoint at the end of the en-route part.</summary>
+        /// <summary>Adds a waypoint at the end of the en-route part and tells listeners (the flight-plan panel rebuilds its route).</summary>
         public void AddWpt(Wpt wpt, AirwayType airwayType)
         {
             if (wpt == null) return;
@@ -253,6 +253,7 @@ namespace P2ADataLinq.Data.FltPlan
                 wpt.ViaType = RouteVia.viaDirect;
             if (wpt.OwnerType == WptOwnerType.None) wpt.OwnerType = WptOwnerType.Route;
             Route.Add(wpt);
+            P2A_NotifyPropertyChanged(wpt);
         }
 
         public void AddWaypoint(Wpt wpt, bool rebuild = true)
