@@ -1,4 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Xml.Serialization;
+using P2ADataLinq;
 using P2ADataLinq.Data;
 using P2ADataLinq.P2AEnums;
 using Xunit;
@@ -33,6 +37,40 @@ namespace WelmeDor.Tests
             DataMgr.GPSFltPlan.State = FltPlanState.orig;
             DataMgr.GPSFltPlan.Type = FltPlanType.IFR;
             AppDomain.CurrentDomain.SetData("plan", (DataMgr.DataMgrInitialized ? "after Init " : "") + DataMgr.GPSFltPlan.Identifier + " " + DataMgr.GPSFltPlan.State + " " + DataMgr.GPSFltPlan.Type + ", ATC " + DataMgr.ATCFltPlan.Identifier);
+        }
+
+        /// <summary>
+        /// The start loads the aircraft profiles and the profile panel loads them again when it is
+        /// built: the panel's list holds the current profile it selects, and Save writes its edit.
+        /// </summary>
+        [Fact]
+        public void ProfilePanelEditsTheCurrentProfile()
+        {
+            var domain = AppDomain.CreateDomain("profiles", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.DoCallBack(EditTheCurrentProfileAsTheProfilePanelDoes);
+                Assert.Equal("in the list, saved 9500", domain.GetData("profile"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        static void EditTheCurrentProfileAsTheProfilePanelDoes()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "p2a-profiles-" + Guid.NewGuid().ToString("N") + ".xml");
+            AircraftProfileMgr.Init(file);   // MainWindowVM.Init
+            AircraftProfileMgr.Init(file);   // AcftProfileVM, when the panel is built
+            AircraftProfile current = AircraftProfileMgr.CurrentAcftProfile;
+            current.CruiseAltitude = 9500;
+            AircraftProfileMgr.SaveProfiles();
+            List<AircraftProfile> saved;
+            using (var stream = File.OpenRead(file))
+                saved = (List<AircraftProfile>)new XmlSerializer(typeof(List<AircraftProfile>)).Deserialize(stream);
+            File.Delete(file);
+            AppDomain.CurrentDomain.SetData("profile", (AircraftProfileMgr.Profiles.Contains(current) ? "in the list" : "not in the list") + ", saved " + saved[0].CruiseAltitude);
         }
     }
 }

@@ -32,9 +32,13 @@ namespace P2ADataLinq
 
         private static string FilePath => Path.Combine(DataMgr.DataPath ?? Helper.ExecutablePath, fileName);
 
-        /// <summary>Loads the profiles from the file (one default profile when there is none).</summary>
+        /// <summary>
+        /// Loads the profiles from the file (one default profile when there is none), once: the start
+        /// and the profile panel share the one set the current profile is in.
+        /// </summary>
         public static void Init(string profilesFileName)
         {
+            if (Profiles.Count > 0) return;
             fileName = profilesFileName;
             Profiles = new List<AircraftProfile>();
             if (File.Exists(FilePath))
