@@ -27,6 +27,8 @@ public class SettingsTests
         AppSettings.PTTBtnNum = 3;
         AppSettings.CopilotSpeakHotKeyEnabled = true;
         AppSettings.CopilotSpeakKeyCode = "F6";
+        AppSettings.SIMConnectKeyCode = "F10";
+        AppSettings.SIMConnectKeyMods = "Ctrl";
         AppSettings.XPlaneIPAddress = "127.0.0.2";
         AppSettings.XPlaneUDPPort = 49010;
         AppSettings.HotKeysRequireFocus = false;
@@ -43,7 +45,7 @@ public class SettingsTests
         AppSettings.RadioBackgroundVolume = 0;
         AppSettings.AirspeedDisplayType = "";
         AppSettings.PTTHotKeyEnabled = AppSettings.PTTJoystickBtnEnabled = AppSettings.CopilotSpeakHotKeyEnabled = false;
-        AppSettings.PTTKeyCode = AppSettings.PTTKeyMods = AppSettings.CopilotSpeakKeyCode = "";
+        AppSettings.PTTKeyCode = AppSettings.PTTKeyMods = AppSettings.CopilotSpeakKeyCode = AppSettings.SIMConnectKeyCode = AppSettings.SIMConnectKeyMods = "";
         AppSettings.PTTJoyGUID = Guid.Empty;
         AppSettings.PTTBtnNum = -1;
         AppSettings.XPlaneIPAddress = AppSettings.ChatterFolderName = AppSettings.ConversationTextFileName = "";
@@ -65,6 +67,7 @@ public class SettingsTests
         Assert.Equal(3, AppSettings.PTTBtnNum);
         Assert.True(AppSettings.CopilotSpeakHotKeyEnabled);
         Assert.Equal("F6", AppSettings.CopilotSpeakKeyCode);
+        Assert.Equal("Ctrl F10", AppSettings.SIMConnectKeyMods + " " + AppSettings.SIMConnectKeyCode);
         Assert.Equal("127.0.0.2", AppSettings.XPlaneIPAddress);
         Assert.Equal(49010, AppSettings.XPlaneUDPPort);
         Assert.False(AppSettings.HotKeysRequireFocus);

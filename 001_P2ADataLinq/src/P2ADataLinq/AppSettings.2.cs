@@ -405,6 +405,9 @@ namespace P2ADataLinq
             AppDataMgr.SetValue("IdentHotKeyCode", IdentKeyCode, false);
             AppDataMgr.SetValue("IdentHotKeyMods", IdentKeyMods, false);
 
+            AppDataMgr.SetValue("SIMConnectHotKeyCode", SIMConnectKeyCode, false);
+            AppDataMgr.SetValue("SIMConnectHotKeyMods", SIMConnectKeyMods, false);
+
             if (ForceSave) AppDataMgr.SaveAppSettings();
         }
 

@@ -99,6 +99,9 @@ namespace P2ADataLinq
             IdentKeyCode = (string)AppDataMgr.GetValue("IdentHotKeyCode", "");
             IdentKeyMods = (string)AppDataMgr.GetValue("IdentHotKeyMods", "");
 
+            SIMConnectKeyCode = (string)AppDataMgr.GetValue("SIMConnectHotKeyCode", "");
+            SIMConnectKeyMods = (string)AppDataMgr.GetValue("SIMConnectHotKeyMods", "");
+
             XPDRModeBtnNum = (int)(double)AppDataMgr.GetValue("XPDRModeBtnNum", -1d);
             XPDRModeJoyGUIDStr = (string)AppDataMgr.GetValue("XPDRModeJoyGUID", "");
 

@@ -111,6 +111,8 @@ namespace WelmeDor.ViewModel
         // Keyboard hotkeys and joystick buttons share one connect handler.
         SIMMgr.HotKeyMgr.SIMConnectKeyPressed += vm.onSIMConnectBtnPressed;
         SIMMgr.JoyStickMgr.SIMConnectButtonPressed += vm.onSIMConnectBtnPressed;
+        // The saved SIM-connect key is hooked on the UI thread, whose message loop the hook needs.
+        Application.Current.Dispatcher.Invoke(() => SIMMgr.HotKeyMgr.InitSIMConnectKey());
         MainWindowVM.Log.Info("Pilot2ATC® starting initialization.", "MainWindowVM");
         if (CultureInfo.CurrentCulture != null)
         {
