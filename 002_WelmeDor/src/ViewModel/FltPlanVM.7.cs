@@ -185,6 +185,15 @@ namespace WelmeDor.ViewModel
                     RaiseNewFltPlanEvents(false, true, true);
                     break;
 
+                case "activeProcType":
+                    // A type switch shows the airport, and its plan runway, that opening the panel
+                    // gives the type: SID the departure, STAR and APPR the destination.
+                    Airport apt = aptProcPanel.activeProcType == "SID" ? DataMgr.GPSFltPlan.DepartureAirport : DataMgr.GPSFltPlan.DestinationAirport;
+                    if (aptProcPanel.activeProcType == "ALL" || apt == null || apt == aptProcPanel.airport) break;
+                    aptProcPanel.airport = SelectedApt = apt;
+                    Runway rwy = aptProcPanel.activeProcType == "SID" ? apt.IFRDepartureRunway : apt.IFRArrivalRunway;
+                    if (rwy != null) aptProcPanel.SelectedRwyName = rwy.Name;
+                    break;
             }
         }
 

@@ -13,7 +13,8 @@ namespace WelmeDor.Panels.AptInfo
     /// The flight plan's procedure panel: for one airport it lists the SIDs, STARs or approaches
     /// (activeProcType) that serve the runway chosen in cbRwys, with their transitions. The choice is
     /// kept in activeSID/activeSTAR/activeAPPR; FltPlanVM wires Load/Unload/Force/Back/Close and
-    /// reads them. Changing the runway raises PropertyChanged("SelectedRunway").
+    /// reads them. Changing the runway raises PropertyChanged("SelectedRunway"), changing the type
+    /// PropertyChanged("activeProcType").
     /// </summary>
     public partial class AptProcPanel : UserControl, INotifyPropertyChanged
     {
@@ -67,6 +68,7 @@ namespace WelmeDor.Panels.AptInfo
         public void SetProcedureType(string type)
         {
             activeProcType = type;
+            NotifyPropertyChanged(nameof(activeProcType));
             RadioButton rb = type == "SID" ? rbSID : type == "STAR" ? rbSTAR : type == "APPR" ? rbAPPR : null;
             if (rb != null) rb.IsChecked = true;
             ShowProcedures();
