@@ -483,7 +483,7 @@ namespace WelmeDor.ViewModel {
                 // Airports are handled by the menu switch above. Other navaids are added with the
                 // route type that matches the map provider on show: high, low or user.
                 if ((newWpt != null) && (DataMgr.GPSFltPlan != null) && !(marker.Tag is Airport)) {
-                    if (mainMap.MapProvider is Map.HighIFREnrouteMapProvider) {
+                    if (mainMap.MapProvider is Map.FAAIFREnrouteHiGMapProvider) {
                         DataMgr.GPSFltPlan.AddWpt(newWpt, P2AEnums.AirwayType.HighRoute);
                     } else if (mainMap.MapProvider is Map.LowIFREnrouteMapProvider) {
                         DataMgr.GPSFltPlan.AddWpt(newWpt, P2AEnums.AirwayType.LowRoute);

@@ -271,7 +271,7 @@ namespace WelmeDor.ViewModel
                 overlayNavFix.ClearOverlay();
                 // On the enroute charts, only fixes on an airway of the matching level are kept.
                 // AirwayType.Both counts for both high and low.
-                if (mainMap.MapProvider is HighIFREnrouteMapProvider)
+                if (mainMap.MapProvider is FAAIFREnrouteHiGMapProvider)
                 {
                     var allFixes = DataMgr.GetNavFixesInRange(DisplayCtrPos, NavFixDisplayRange);
                     DisplayedNavFixes = allFixes
