@@ -68,6 +68,16 @@ namespace WelmeDor.Tests
         }
 
         [Fact]
+        public void WithTheUtteranceLogOnARecognisedCallIsAppendedToIt()
+        {
+            AppSettings.UtterenceLogFileName = Path.Combine(Path.GetTempPath(), "p2a-" + Guid.NewGuid().ToString("N") + ".audiolog");
+            AppSettings.EnableUtteranceLog = true;
+            Call(CallSignMgr.SpokenCallSign + " request taxi");
+            AppSettings.EnableUtteranceLog = false;
+            Assert.EndsWith("request taxi", Assert.Single(P2ADataLinq.Speech.Recognition.UtteranceMgr.GetUtterancesJson(AppSettings.UtterenceLogFileName)).Text);
+        }
+
+        [Fact]
         public void ClearanceIsRefusedUntilAPlanIsFiledThenReadOut()
         {
             string cs = CallSignMgr.SpokenCallSign;

@@ -33,6 +33,7 @@ public class SettingsTests
         AppSettings.ChatterFolderName = "/tmp/chatter";
         AppSettings.ConversationTextFileName = "/tmp/conversation.txt";
         AppSettings.MinApproachAGLFt = 2100;   // the Settings panel's control; ATC reads MinApproachAGL
+        AppSettings.EnableUtteranceLog = true;
         AppSettings.SaveSettings();
 
         AppSettings.ATCAssignsSIDs = true;
@@ -42,7 +43,7 @@ public class SettingsTests
         AppSettings.ComRadioSwapToneVolume = 0;
         AppSettings.RadioBackgroundVolume = 0;
         AppSettings.AirspeedDisplayType = "";
-        AppSettings.PTTHotKeyEnabled = AppSettings.PTTJoystickBtnEnabled = AppSettings.CopilotSpeakHotKeyEnabled = false;
+        AppSettings.PTTHotKeyEnabled = AppSettings.PTTJoystickBtnEnabled = AppSettings.CopilotSpeakHotKeyEnabled = AppSettings.EnableUtteranceLog = false;
         AppSettings.PTTKeyCode = AppSettings.PTTKeyMods = AppSettings.CopilotSpeakKeyCode = "";
         AppSettings.PTTJoyGUID = Guid.Empty;
         AppSettings.PTTBtnNum = -1;
@@ -71,6 +72,8 @@ public class SettingsTests
         Assert.Equal("/tmp/chatter", AppSettings.ChatterFolderName);
         Assert.Equal("/tmp/conversation.txt", AppSettings.ConversationTextFileName);
         Assert.Equal(2100, ATCMgr.MinApproachAGL);
+        Assert.True(AppSettings.EnableUtteranceLog);
+        AppSettings.EnableUtteranceLog = false;   // no utterance log for the tests after
     }
 
     [Fact]

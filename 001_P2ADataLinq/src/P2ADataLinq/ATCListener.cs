@@ -248,6 +248,7 @@ namespace P2ADataLinq
                     RecognizedSpeechInteractions.Add(interaction);
                     logger.Info("Speech Recognize Event : " + result.Text);
                     blEmulatedSpeech = false;
+                    if (AppSettings.EnableUtteranceLog) Speech.Recognition.UtteranceMgr.CaptureAppend(e);
                 }
             }
             catch (Exception ex)

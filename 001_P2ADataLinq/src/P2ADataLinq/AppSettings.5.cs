@@ -231,6 +231,8 @@ namespace P2ADataLinq
         public static int InitialSilenceTimeout { get; set; }
         public static bool UseAdvancedPilotInteractions { get; set; }
         public static bool UseDecimalInsteadOfPoint { get; set; }
+        /// <summary>Each recognised phrase is appended to UtterenceLogFileName (the Speech Trainer's Review Log).</summary>
+        public static bool EnableUtteranceLog { get; set; }
 
         /// <summary>The user's own radio phrases (saved as CustomPhrase01..08); each starts as a placeholder to replace.</summary>
         public class CustomRadioPhrases
@@ -336,7 +338,8 @@ namespace P2ADataLinq
             nameof(UseNonEnglishVoices), nameof(DisplayCurrentRandomVoiceName), nameof(EnableVoiceDistortion), nameof(EnableCopilotVoiceDistortion),
             nameof(DistortionIntensity), nameof(CopilotDistortionIntensity), nameof(MaleVoiceDistortionFreq), nameof(FemaleVoiceDistortionFreq) };
         private static readonly string[] SpeechSettingNames = { nameof(SelectedLanguage), nameof(MinSpeechConfidence), nameof(EndSilenceTimeout),
-            nameof(EndSilenceTimeoutAmbiguous), nameof(InitialSilenceTimeout), nameof(UseAdvancedPilotInteractions), nameof(UseDecimalInsteadOfPoint) };
+            nameof(EndSilenceTimeoutAmbiguous), nameof(InitialSilenceTimeout), nameof(UseAdvancedPilotInteractions), nameof(UseDecimalInsteadOfPoint),
+            nameof(EnableUtteranceLog) };
         private static readonly string[] FolderSettingNames = { nameof(P3DExportFolder), nameof(FSXExportFolder), nameof(MSFSExportFolder),
             nameof(XPExportFolder), nameof(FSXTaxiImportFolder), nameof(P3DTaxiImportFolder), nameof(MSFSTaxiImportFolder),
             nameof(XPlaneTaxiImportFolder), nameof(TaxiwayGateImportSource), nameof(TaxiwayGateSaveFolder) };

@@ -41,10 +41,14 @@ public class UtteranceMgr()
         utterances.Add(utterance);
     }
 
+    /// <summary>
+    /// Appends the phrase to the utterance log. A typed (emulated) phrase has no audio and is kept
+    /// with empty AudioBytes.
+    /// </summary>
     public static void CaptureAppend(SpeechRecognizedEventArgs e)
     {
         using var ms = new MemoryStream();
-        e.Result.Audio.WriteToAudioStream(ms);
+        e.Result.Audio?.WriteToAudioStream(ms);
 
         var utterance = new Utterance
         {
