@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using P2ADataLinq;
 using P2ADataLinq.Data;
 using P2ADataLinq.Helpers;
 using P2ADataLinq.P2AEnums;
@@ -56,7 +57,8 @@ namespace WelmeDor.Tests
         {
             data.AddApt(1032, "KCHT", 42.0, -73.0);
             DataMgr.LoadAirports();
-            string dir = Path.Combine(DataMgr.DataPath, "Charts", "KCHT");
+            AppSettings.LocalChartsRootFolder = Path.Combine(data.Folder, "My Charts");   // set in Settings, Folders
+            string dir = Path.Combine(AppSettings.LocalChartsRootFolder, "KCHT");
             foreach (var f in new[] { "APPR/ILS 4.pdf", "dgm/Diagram.pdf", "Notes.pdf", "APPR/readme.txt" })
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(dir, f)));

@@ -34,6 +34,7 @@ public class SettingsTests
         AppSettings.ConversationTextFileName = "/tmp/conversation.txt";
         AppSettings.MinApproachAGLFt = 2100;   // the Settings panel's control; ATC reads MinApproachAGL
         AppSettings.EnableUtteranceLog = true;
+        AppSettings.LocalChartsRootFolder = "/tmp/charts";
         AppSettings.SaveSettings();
 
         AppSettings.ATCAssignsSIDs = true;
@@ -47,7 +48,7 @@ public class SettingsTests
         AppSettings.PTTKeyCode = AppSettings.PTTKeyMods = AppSettings.CopilotSpeakKeyCode = "";
         AppSettings.PTTJoyGUID = Guid.Empty;
         AppSettings.PTTBtnNum = -1;
-        AppSettings.XPlaneIPAddress = AppSettings.ChatterFolderName = AppSettings.ConversationTextFileName = "";
+        AppSettings.XPlaneIPAddress = AppSettings.ChatterFolderName = AppSettings.ConversationTextFileName = AppSettings.LocalChartsRootFolder = "";
         AppSettings.XPlaneUDPPort = AppSettings.MinApproachAGL = 0;
         AppSettings.LoadSettings();
 
@@ -73,6 +74,7 @@ public class SettingsTests
         Assert.Equal("/tmp/conversation.txt", AppSettings.ConversationTextFileName);
         Assert.Equal(2100, ATCMgr.MinApproachAGL);
         Assert.True(AppSettings.EnableUtteranceLog);
+        Assert.Equal("/tmp/charts", AppSettings.LocalChartsRootFolder);
         AppSettings.EnableUtteranceLog = false;   // no utterance log for the tests after
     }
 

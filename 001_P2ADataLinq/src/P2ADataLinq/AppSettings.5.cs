@@ -260,6 +260,8 @@ namespace P2ADataLinq
         public static string XPlaneTaxiImportFolder { get; set; } = "";
         public static string TaxiwayGateImportSource { get; set; } = "";
         public static string TaxiwayGateSaveFolder { get; set; } = "";
+        /// <summary>Local charts are read from here, one sub-folder per ICAO code (DataPath\Charts when empty).</summary>
+        public static string LocalChartsRootFolder { get; set; } = "";
         #endregion
 
         #region Sound devices and the minimize joystick
@@ -342,7 +344,7 @@ namespace P2ADataLinq
             nameof(EnableUtteranceLog) };
         private static readonly string[] FolderSettingNames = { nameof(P3DExportFolder), nameof(FSXExportFolder), nameof(MSFSExportFolder),
             nameof(XPExportFolder), nameof(FSXTaxiImportFolder), nameof(P3DTaxiImportFolder), nameof(MSFSTaxiImportFolder),
-            nameof(XPlaneTaxiImportFolder), nameof(TaxiwayGateImportSource), nameof(TaxiwayGateSaveFolder) };
+            nameof(XPlaneTaxiImportFolder), nameof(TaxiwayGateImportSource), nameof(TaxiwayGateSaveFolder), nameof(LocalChartsRootFolder) };
 
         /// <summary>Each named property takes its stored value; its current value is the default.</summary>
         private static void LoadGroup(string[] names)

@@ -17,7 +17,8 @@ namespace P2ADataLinq.DataModel
 
         /// <summary>
         /// The airport's charts, each with its Type ("APPR", "DGM", "SID", "STAR" or "INFO"). Local:
-        /// the PDF files under DataPath\Charts\ICAO (a subfolder named after a type gives that type,
+        /// the PDF files under the Local Charts Root Folder's ICAO folder (AppSettings.LocalChartsRootFolder,
+        /// DataPath\Charts when none is set; a subfolder named after a type gives that type,
         /// files directly in the folder are INFO). Online: the FAA's d-TPP list of the current cycle
         /// (its metafile is kept under DataPath\Charts once downloaded). Empty when none are found.
         /// </summary>
@@ -28,7 +29,7 @@ namespace P2ADataLinq.DataModel
             {
                 if (useLocalCharts)
                 {
-                    string dir = Path.Combine(DataMgr.DataPath ?? "", "Charts", IcaoCode);
+                    string dir = Path.Combine(string.IsNullOrEmpty(AppSettings.LocalChartsRootFolder) ? Path.Combine(DataMgr.DataPath ?? "", "Charts") : AppSettings.LocalChartsRootFolder, IcaoCode);
                     if (Directory.Exists(dir))
                         foreach (string file in Directory.GetFiles(dir, "*.pdf", SearchOption.AllDirectories))
                         {
