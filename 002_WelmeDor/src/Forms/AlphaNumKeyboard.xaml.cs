@@ -91,11 +91,13 @@ namespace WelmeDor.Forms
         {//--------------------------------------------------------------
             Button btn = (Button)sender;
             char lastChar = btn.Name.Last();
+            if (MaxTextLength <= 0 || txtValue.Text.Length < MaxTextLength) txtValue.Text += lastChar;
         }
 
         private void onLetterBtnPressed(object sender, RoutedEventArgs e)
         {//------------------------------------------------------------
             Button btn = (Button)sender;
+            if (MaxTextLength <= 0 || txtValue.Text.Length < MaxTextLength) txtValue.Text += btn.Name;
         }
 
         /// <summary>
