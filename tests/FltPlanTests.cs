@@ -33,6 +33,10 @@ namespace WelmeDor.Tests
             var legs = new[] { ("FPIAF", -73.35, 3000L, ARINC424LegType.IF_InitialFix), ("FPFAF", -73.18, 2000L, ARINC424LegType.TF_TrackToFix), ("RW09", -73.01, 100L, ARINC424LegType.TF_TrackToFix), ("FPMAP", -72.8, 3000L, ARINC424LegType.TF_TrackToFix) };
             foreach (var (id, lon, alt, type) in legs)
                 data.Add(false, new TERPLeg { FINALApproachId = appr, Identifier = id, Latitude = 40.0, Longitude = lon, type = (long)type, FirstAltitude = alt, AltitudeConstraint = (long)AltitudeConstraint.AtAltitude });
+            // STAR FPSTR1 at KFPB: one common route, FPSTA to FPSTB.
+            long star = data.Add(false, new STARSegment { AirportId = b, Name = "FPSTR1", StarSegmentType = (long)STARSegmentType.CommonRoute });
+            foreach (var (id, lat, lon, type) in new[] { ("FPSTA", 40.05, -73.3, ARINC424LegType.IF_InitialFix), ("FPSTB", 40.0, -73.15, ARINC424LegType.TF_TrackToFix) })
+                data.Add(false, new TERPLeg { StarId = star, Identifier = id, Latitude = lat, Longitude = lon, type = (long)type });
             long f1 = Fix("ALPHA", 40.05, -74.6), f2 = Fix("BRAVO", 40.10, -74.0), f3 = Fix("CHAPS", 40.05, -73.4), f4 = Fix("DELLA", 40.0, -72.5);
             Fix("FPIAF", 40.0, -73.35);
             long awy = data.Add(true, new Airway { Identifier = "V901" });
@@ -335,6 +339,22 @@ namespace WelmeDor.Tests
             var best = routes[0].RouteString.Split('/');
             Assert.Equal(new[] { "KFPA", "KFPB" }, new[] { best.First(), best.Last() });
             Assert.Contains(best, f => f == "BRAVO" || f == "CHAPS");   // joined from the airway network (which fix, the connector picks)
+        }
+
+        [Fact]
+        public void LoadsAStarIntoTheRoute()
+        {
+            // As the procedure panel's STAR Load: the STAR picked for runway 09 becomes the GPS plan's.
+            var fp = RoutePlan();
+            DataMgr.fltPlanMgr.SetGPSFltPlan(fp);
+            var star = fp.DestinationAirport.STARs.First(s => s.Name == "FPSTR1");
+            star.ActiveRunwayName = "09";
+            fp.ArrivalRwy = star.ActiveRunway;
+            fp.ActiveSTAR = star;
+            fp.BuildFullAndDisplayRoutes();
+            Assert.Equal("09", fp.ArrivalRwy.Name);
+            var ids = Idents(fp.DisplayRoute).Where(i => i.StartsWith("FPST")).ToArray();
+            Assert.Equal(new[] { "FPSTA", "FPSTB" }, ids);
         }
 
         [Fact]

@@ -100,8 +100,9 @@ namespace P2ADataLinq.DataModel
             try
             {
                 List<Wpt> wpts;
+                // A copy: disposing the ProcedureRoute clears the list it returns.
                 using (var pr = new ProcedureRoute())
-                    wpts = pr.BuildProcedureRoute(Legs.ToList(), Airport, WptOwnerType.STAR, null);
+                    wpts = pr.BuildProcedureRoute(Legs.ToList(), Airport, WptOwnerType.STAR, null).ToList();
                 foreach (var wpt in wpts)
                 {
                     wpt.Owner = this;
