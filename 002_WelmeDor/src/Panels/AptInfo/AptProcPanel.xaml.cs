@@ -124,7 +124,7 @@ namespace WelmeDor.Panels.AptInfo
         private void ShowTransitions()
         {
             object proc = lbProcs.SelectedItem;
-            List<string> names = proc is SID sid ? sid.EnrouteTransitionNames : proc is STAR star ? star.EnrouteTransitionNames : proc is Approach appr ? appr.TransitionNames : null;
+            List<string> names = proc is SID sid ? sid.EnrouteTransitionNames : proc is STAR star ? star.EnrouteSegs.Select(s => s.TransitionName).Distinct().ToList() : proc is Approach appr ? appr.TransitionNames : null;
             string current = proc is SID s1 ? s1.ActiveTransitionName : proc is STAR s2 ? s2.ActiveTransitionName : (proc as Approach)?.ActiveTransitionName;
             filling = true;
             lbTransitions.ItemsSource = names;
