@@ -35,6 +35,8 @@ public class SettingsTests
         AppSettings.ChatterFolderName = "/tmp/chatter";
         AppSettings.ConversationTextFileName = "/tmp/conversation.txt";
         AppSettings.MinApproachAGLFt = 2100;   // the Settings panel's control; ATC reads MinApproachAGL
+        AppSettings.EnableUtteranceLog = true;
+        AppSettings.LocalChartsRootFolder = "/tmp/charts";
         AppSettings.SaveSettings();
 
         AppSettings.ATCAssignsSIDs = true;
@@ -44,11 +46,11 @@ public class SettingsTests
         AppSettings.ComRadioSwapToneVolume = 0;
         AppSettings.RadioBackgroundVolume = 0;
         AppSettings.AirspeedDisplayType = "";
-        AppSettings.PTTHotKeyEnabled = AppSettings.PTTJoystickBtnEnabled = AppSettings.CopilotSpeakHotKeyEnabled = false;
+        AppSettings.PTTHotKeyEnabled = AppSettings.PTTJoystickBtnEnabled = AppSettings.CopilotSpeakHotKeyEnabled = AppSettings.EnableUtteranceLog = false;
         AppSettings.PTTKeyCode = AppSettings.PTTKeyMods = AppSettings.CopilotSpeakKeyCode = AppSettings.SIMConnectKeyCode = AppSettings.SIMConnectKeyMods = "";
         AppSettings.PTTJoyGUID = Guid.Empty;
         AppSettings.PTTBtnNum = -1;
-        AppSettings.XPlaneIPAddress = AppSettings.ChatterFolderName = AppSettings.ConversationTextFileName = "";
+        AppSettings.XPlaneIPAddress = AppSettings.ChatterFolderName = AppSettings.ConversationTextFileName = AppSettings.LocalChartsRootFolder = "";
         AppSettings.XPlaneUDPPort = AppSettings.MinApproachAGL = 0;
         AppSettings.LoadSettings();
 
@@ -74,6 +76,9 @@ public class SettingsTests
         Assert.Equal("/tmp/chatter", AppSettings.ChatterFolderName);
         Assert.Equal("/tmp/conversation.txt", AppSettings.ConversationTextFileName);
         Assert.Equal(2100, ATCMgr.MinApproachAGL);
+        Assert.True(AppSettings.EnableUtteranceLog);
+        Assert.Equal("/tmp/charts", AppSettings.LocalChartsRootFolder);
+        AppSettings.EnableUtteranceLog = false;   // no utterance log for the tests after
     }
 
     [Fact]

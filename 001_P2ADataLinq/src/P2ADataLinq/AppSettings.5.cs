@@ -230,6 +230,8 @@ namespace P2ADataLinq
         public static int InitialSilenceTimeout { get; set; }
         public static bool UseAdvancedPilotInteractions { get; set; }
         public static bool UseDecimalInsteadOfPoint { get; set; }
+        /// <summary>Each recognised phrase is appended to UtterenceLogFileName (the Speech Trainer's Review Log).</summary>
+        public static bool EnableUtteranceLog { get; set; }
 
         /// <summary>The user's own radio phrases (saved as CustomPhrase01..08); each starts as a placeholder to replace.</summary>
         public class CustomRadioPhrases
@@ -257,6 +259,8 @@ namespace P2ADataLinq
         public static string XPlaneTaxiImportFolder { get; set; } = "";
         public static string TaxiwayGateImportSource { get; set; } = "";
         public static string TaxiwayGateSaveFolder { get; set; } = "";
+        /// <summary>Local charts are read from here, one sub-folder per ICAO code (DataPath\Charts when empty).</summary>
+        public static string LocalChartsRootFolder { get; set; } = "";
         #endregion
 
         #region Sound devices and the minimize joystick
@@ -335,10 +339,11 @@ namespace P2ADataLinq
             nameof(UseNonEnglishVoices), nameof(DisplayCurrentRandomVoiceName), nameof(EnableVoiceDistortion), nameof(EnableCopilotVoiceDistortion),
             nameof(DistortionIntensity), nameof(CopilotDistortionIntensity), nameof(MaleVoiceDistortionFreq), nameof(FemaleVoiceDistortionFreq) };
         private static readonly string[] SpeechSettingNames = { nameof(SelectedLanguage), nameof(MinSpeechConfidence), nameof(EndSilenceTimeout),
-            nameof(EndSilenceTimeoutAmbiguous), nameof(InitialSilenceTimeout), nameof(UseAdvancedPilotInteractions), nameof(UseDecimalInsteadOfPoint) };
+            nameof(EndSilenceTimeoutAmbiguous), nameof(InitialSilenceTimeout), nameof(UseAdvancedPilotInteractions), nameof(UseDecimalInsteadOfPoint),
+            nameof(EnableUtteranceLog) };
         private static readonly string[] FolderSettingNames = { nameof(P3DExportFolder), nameof(FSXExportFolder), nameof(MSFSExportFolder),
             nameof(XPExportFolder), nameof(FSXTaxiImportFolder), nameof(P3DTaxiImportFolder), nameof(MSFSTaxiImportFolder),
-            nameof(XPlaneTaxiImportFolder), nameof(TaxiwayGateImportSource), nameof(TaxiwayGateSaveFolder) };
+            nameof(XPlaneTaxiImportFolder), nameof(TaxiwayGateImportSource), nameof(TaxiwayGateSaveFolder), nameof(LocalChartsRootFolder) };
 
         /// <summary>Each named property takes its stored value; its current value is the default.</summary>
         private static void LoadGroup(string[] names)
