@@ -98,6 +98,39 @@ namespace WelmeDor.Tests
         private static double RouteLon(string ident) => DataMgr.ATCFltPlan.DisplayRoute.First(w => w.Identifier == ident).Position.Longitude;
 
         [Fact]
+        public void TowerHandsTheIfrDepartureToDepartureAndDepartureToTheCenter()
+        {
+            ATCMgr.Clear();
+            DataMgr.userAcft.VFRFlightFollowingActivated = false;
+            AppSettings.CopilotChangesFreq = true;
+            var fp = new FltPlan { Type = FltPlanType.IFR, Name = "QAR", PlanGS = 120, DescentRate = 500, CruiseAltitude = 8000 };
+            fp.acftProfile = AircraftProfileMgr.CurrentAcftProfile;
+            fp.DepartureAirport = DataMgr.GetAirport("KQDP");
+            fp.DestinationAirport = DataMgr.GetAirport("KQAR");
+            Assert.True(fp.Validate(), fp.ValidityMessage);
+            DataMgr.fltPlanMgr.SetGPSFltPlan(fp);
+            DataMgr.fltPlanMgr.FileGPSPlanToATC();
+            DataMgr.ATCFltPlan.FileFltPlan();
+
+            // Lifted off with the tower, past its 5 nm the tower hands the flight to departure (it said nothing).
+            Thread.Sleep(1500);
+            FlyTo(Lon, 250);
+            Until(() => DataMgr.FltStateMgr.State == FlightState.TakeoffIFR);
+            FlyTo(Lon + 0.12, 1500);
+            Assert.Contains("Departure on 126.350", Heard("Departure"));
+            Until(() => ComChannelMgr.ActiveChannel.ATC?._Type == ATCCtlrType.Departure);
+            Call("Kqdp Departure, " + CallSignMgr.SpokenCallSign + ", with you at one thousand five hundred");
+            Until(() => DataMgr.FltStateMgr.State == FlightState.DepartureIFR);
+
+            // Past its 30 nm departure hands the flight to the center (the tower's hand-off had closed the way to it).
+            for (double x = 0.3; x < 0.8; x += 0.2)
+                FlyTo(Lon + x, 6000);
+            Assert.Contains("on 127.850", Heard("Contact Mesa"));
+            Until(() => ComChannelMgr.ActiveChannel.ATC?._Type == ATCCtlrType.Center);
+            Assert.Equal(FlightState.EnRouteIFR, DataMgr.FltStateMgr.State);
+        }
+
+        [Fact]
         public void IfrFlightIsHandedFromCenterToApproachAndTowerLandsAndTaxiesToTheGate()
         {
             ATCMgr.Clear();

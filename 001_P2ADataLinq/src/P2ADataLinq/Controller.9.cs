@@ -19,8 +19,9 @@ namespace P2ADataLinq
         private void OutboundATC(ref SpeechExchange exch)
         {
             // Re-entry guard. The trigger in LongHandledTriggers marks that the handoff has been
-            // done, and the one in HandledTriggers marks that a call is running now.
-            if (DataMgr.FltStateMgr.LongHandledTriggers.Contains(AppSettings.GiveUserATCTrigger) || DataMgr.FltStateMgr.HandledTriggers.Contains(AppSettings.GiveUserATCTrigger))
+            // done (in DepartureIFR departure's switch to Center below is still to come), and the
+            // one in HandledTriggers marks that a call is running now.
+            if ((DataMgr.FltStateMgr.LongHandledTriggers.Contains(AppSettings.GiveUserATCTrigger) && DataMgr.FltStateMgr.State != FlightState.DepartureIFR) || DataMgr.FltStateMgr.HandledTriggers.Contains(AppSettings.GiveUserATCTrigger))
             {
                 return;
             }
@@ -54,6 +55,13 @@ namespace P2ADataLinq
 
                 if (DataMgr.ATCFltPlan != null && DataMgr.ATCFltPlan.Type == FltPlanType.IFR)
                 {
+                    // The tower hands on to departure, else to the destination's approach within 1.2
+                    // times the approach radius, else to center.
+                    if (!ATC.IsEquivalentType(ATCCtlrType.Departure, false) && !ATCMgr.AssignDepartureController(DataMgr.ATCFltPlan.DepartureAirport)
+                        && !(DataMgr.userAcft.Position.DistanceTo(DataMgr.ATCFltPlan.DestinationAirport.Position) <= DataMgr.userAcft.acftProfile.ApproachRadiusNM * 1.2 && ATCMgr.AssignApproachController(DataMgr.ATCFltPlan.DestinationAirport)))
+                    {
+                        ATCMgr.AssignCenterController(DataMgr.ATCFltPlan.DepartureAirport);
+                    }
                     SetATCController(ATCMgr.AssignedController, ref exch, false, true);
 
                     // The climb call is folded into the handoff only when several things hold. The
