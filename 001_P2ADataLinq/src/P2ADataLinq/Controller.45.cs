@@ -32,11 +32,13 @@ namespace P2ADataLinq
             // The pattern and winds replies below dereference it without a null check.
             if (Airport != null)
             {
-                // Arrival setup runs once per airport. It assigns the VFR arrival runway and
-                // builds its pattern from the aircraft's current position, so the later steps read
-                // an assigned runway.
+                // Arrival setup runs once per airport. It assigns the VFR arrival runway (for the
+                // airport's weather, fetched first: the winds below read it too) and builds its
+                // pattern from the aircraft's current position, so the later steps read an
+                // assigned runway.
                 if (Airport.ArrivalSetupComplete == false)
                 {
+                    DataMgr.WxMgr.GetWeatherAsync(Airport.IcaoCode).GetAwaiter().GetResult();
                     Airport.SetUpForArrival(DataMgr.ATCFltPlan, true, "", "");
                     ATCMgr.AssignedRunway = Airport.VFRArrivalRunway;
                     Airport.VFRArrivalRunway.SetVFRPattern(DataMgr.userAcft.Position);

@@ -184,7 +184,18 @@ namespace P2ADataLinq
         private void OnReachedCenterRadius(ref SpeechExchange xa) => OutboundATC(ref xa);
         private void OnReachedDepartureManualTermination(ref SpeechExchange xa) => OutboundATC(ref xa);
         private void OnReachedApproachRadius(ref SpeechExchange xa) => InboundATC(ref xa);
-        private void OnReachedDestinationTowerRadius(ref SpeechExchange xa) => InboundATC(ref xa);
+        /// <summary>At the destination's tower radius approach hands a VFR arrival to the tower, once; other flights are handled as approaching the destination.</summary>
+        private void OnReachedDestinationTowerRadius(ref SpeechExchange xa)
+        {
+            if (!new[] { FlightState.VFRArrival, FlightState.VFRFlightFollowArrival }.Contains(DataMgr.FltStateMgr.State) || ControllerIsTower())
+            {
+                InboundATC(ref xa);
+                return;
+            }
+            DataMgr.FltStateMgr.LongHandledTriggers.Add(FlightTrigger.ReachedDestinationTowerRadius.ToString());
+            if (ATCMgr.AssignTowerController(GetTargetAirport()))
+                SetATCController(ATCMgr.AssignedController, ref xa, false, true);
+        }
         private void OnReachedArrivalSetup(ref SpeechExchange xa) => InboundATC(ref xa);
         private void OnReachedTOD(ref SpeechExchange xa) => OnTODAsync(ref xa);
         private void OnReachedTODNextAltitude(ref SpeechExchange xa) => OnTODNextAltitudeAsync(ref xa);

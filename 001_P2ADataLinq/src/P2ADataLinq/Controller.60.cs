@@ -84,17 +84,21 @@ namespace P2ADataLinq
                 CheckInResponse(SI, ref speech);
         }
 
-        /// <summary>The pilot checks in: a ground or clearance controller answers as for a ground request, departure with its check-in, the others with the positive check.</summary>
+        /// <summary>The pilot checks in: a ground or clearance controller answers as for a ground request, departure with its check-in, the destination's approach with the arrival call on an IFR plan, the others with the positive check (a VFR flight checking in with the destination's approach arrives VFR, with flight following when it has it).</summary>
         private void CheckInResponse(SpeechInteraction SI, ref SpeechExchange speech)
         {
             if (ATC != null && (ATC.IsGround || ATC.IsClrDel) && !ATC.IsTower)
                 RequestGroundControl(SI, ref speech);
             else if (ATC != null && ATC.IsDeparture && !ATC.IsTower && !ATC.IsApproach)
                 HandleDepartControllerReqReceived(SI, ref speech);
-            else if (IsArrivalCall(true))
+            else if (IsArrivalCall(true) && !ATCMgr.IsVFR)
                 OnArrival(SI, ref speech);
             else
+            {
+                if (IsArrivalCall(true))
+                    DataMgr.FltStateMgr.State = DataMgr.userAcft.VFRFlightFollowingActivated ? FlightState.VFRFlightFollowArrival : FlightState.VFRArrival;
                 BuildPositiveCheck(SI, ref speech);
+            }
         }
 
         /// <summary>A readback: nothing more to wait for; a readback of the squawk code is checked against the transponder.</summary>
