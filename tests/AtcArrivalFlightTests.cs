@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using P2ADataLinq;
@@ -197,6 +198,63 @@ namespace WelmeDor.Tests
             Assert.Contains(" C and P", Heard("Taxi to G1"));
             Assert.Equal(FlightState.TaxiIn, DataMgr.FltStateMgr.State);
             Assert.Same(DataMgr.SelectedGate, DataMgr.userAcft.TaxiRoute.ToLocationObj);
+        }
+
+        [Fact]
+        public void VfrFlightFollowingArrivalChecksInWithApproachIsHandedToTheTowerAndEntersThePatternForTheWind()
+        {
+            // The weather source has KQAR's wind from 090 (with no wind known, runway 27 comes first).
+            string wx = Path.Combine(Path.GetTempPath(), "opus-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(wx);
+            File.WriteAllText(Path.Combine(wx, "OpusAltimeter.txt"), "KQAR 131450Z 09010KT 10SM BKN035 13/06 A3001;");
+            AppSettings.OPUSWxFolder = wx;
+            DataMgr.WxMgr.CurrentWeatherSource = WeatherSource.OPUS;
+            ATCMgr.Clear();
+            AppSettings.CopilotChangesFreq = true;
+            var fp = new FltPlan { Type = FltPlanType.VFR, Name = "QAR VFR", PlanGS = 120, DescentRate = 500 };
+            fp.acftProfile = AircraftProfileMgr.CurrentAcftProfile;
+            fp.CruiseAltitude = 4500;
+            fp.DepartureAirport = DataMgr.GetAirport("KQDP");
+            fp.DestinationAirport = DataMgr.GetAirport("KQAR");
+            Assert.True(fp.Validate(), fp.ValidityMessage);
+            DataMgr.fltPlanMgr.SetGPSFltPlan(fp);
+            DataMgr.fltPlanMgr.FileGPSPlanToATC();
+            DataMgr.ATCFltPlan.FileFltPlan();
+            string cs = CallSignMgr.SpokenCallSign;
+
+            // Off the runway the pilot asks departure for flight following; departure hands the flight to KQAR's approach.
+            Thread.Sleep(1500);
+            FlyTo(Lon, 250);
+            Until(() => DataMgr.FltStateMgr.State == FlightState.TakeoffVFR);
+            Tune(126350, ATCCtlrType.Departure);
+            Call(cs + " request VFR flight following");
+            Assert.Equal(FlightState.DepartureVFRFlightFollowing, DataMgr.FltStateMgr.State);
+            for (double x = 0.1; ATCMgr.AssignedController?._Type != ATCCtlrType.Approach; x += 0.1)
+            {
+                Assert.True(x < 1.9);
+                FlyTo(Lon + x, 4500);
+            }
+            Heard("Contact Kqar Approach");
+            Until(() => ComChannelMgr.ActiveChannel.ATC?._Type == ATCCtlrType.Approach);
+
+            // The check-in with approach is answered as a VFR arrival: no descent, no instrument approach.
+            string checkIn = Call("Kqar Approach, " + cs + ", with you at four thousand five hundred");
+            Assert.Contains("Aircraft acquired", checkIn);
+            Assert.DoesNotContain("maintain", checkIn);
+            Assert.Equal(FlightState.VFRFlightFollowArrival, DataMgr.FltStateMgr.State);
+            Assert.Null(ATCMgr.AssignedApproach);
+
+            // Inside 15 nm approach hands the flight to the tower, whose pattern entry is for the runway the wind favours.
+            for (double x = DataMgr.userAcft.Position.Longitude + 0.04; ATCMgr.AssignedController?._Type != ATCCtlrType.Tower; x += 0.04)
+            {
+                Assert.True(x < DestLon - 0.1);
+                FlyTo(x, 3000);
+            }
+            Assert.True(DataMgr.userAcft.DistanceTo(DataMgr.GetAirport("KQAR").Position, true) < 15);
+            Assert.Contains("Contact Kqar.Tower on 119.450", Heard("Contact Kqar.Tower"));
+            Until(() => ComChannelMgr.ActiveChannel.ATC?._Type == ATCCtlrType.Tower);
+            Assert.EndsWith("runway 09.", Call(cs + " request full stop"));
+            Assert.Equal(FlightState.LandingPattern, DataMgr.FltStateMgr.State);
         }
     }
 }
