@@ -253,6 +253,7 @@ namespace WelmeDor.Tests
             Assert.True(DataMgr.userAcft.DistanceTo(DataMgr.GetAirport("KQAR").Position, true) < 15);
             Assert.Contains("Contact Kqar.Tower on 119.450", Heard("Contact Kqar.Tower"));
             Until(() => ComChannelMgr.ActiveChannel.ATC?._Type == ATCCtlrType.Tower);
+            Assert.Contains("Aircraft acquired. Be aware of Runway", Call("Kqar Tower, " + cs + ", with you at three thousand"));
             Assert.EndsWith("runway 09.", Call(cs + " request full stop"));
             Assert.Equal(FlightState.LandingPattern, DataMgr.FltStateMgr.State);
         }

@@ -93,12 +93,15 @@ namespace P2ADataLinq
                 HandleDepartControllerReqReceived(SI, ref speech);
             else if (IsArrivalCall(true) && !ATCMgr.IsVFR)
                 OnArrival(SI, ref speech);
-            else
+            else if (IsArrivalCall(true))
             {
-                if (IsArrivalCall(true))
-                    DataMgr.FltStateMgr.State = DataMgr.userAcft.VFRFlightFollowingActivated ? FlightState.VFRFlightFollowArrival : FlightState.VFRArrival;
+                DataMgr.FltStateMgr.State = DataMgr.userAcft.VFRFlightFollowingActivated ? FlightState.VFRFlightFollowArrival : FlightState.VFRArrival;
                 BuildPositiveCheck(SI, ref speech);
+                // As after the IFR arrival call, the destination's tower still gives its opening on first contact.
+                DataMgr.FltStateMgr.LongHandledTriggers.Remove("CommfreqContactTriggered");
             }
+            else
+                BuildPositiveCheck(SI, ref speech);
         }
 
         /// <summary>A readback: nothing more to wait for; a readback of the squawk code is checked against the transponder.</summary>
