@@ -95,6 +95,21 @@ namespace WelmeDor.Tests
             return said;
         }
 
+        /// <summary>Files a KQDP-KQAR plan on the ground, as the File button does (<paramref name="route"/> adds to it first).</summary>
+        private static void FilePlan(FltPlanType type, int cruiseAlt, Action<FltPlan> route = null)
+        {
+            var fp = new FltPlan { Type = type, Name = "QAR", PlanGS = 120, DescentRate = 500 };
+            fp.acftProfile = AircraftProfileMgr.CurrentAcftProfile;
+            fp.CruiseAltitude = cruiseAlt;
+            fp.DepartureAirport = DataMgr.GetAirport("KQDP");
+            fp.DestinationAirport = DataMgr.GetAirport("KQAR");
+            route?.Invoke(fp);
+            Assert.True(fp.Validate(), fp.ValidityMessage);
+            DataMgr.fltPlanMgr.SetGPSFltPlan(fp);
+            DataMgr.fltPlanMgr.FileGPSPlanToATC();
+            DataMgr.ATCFltPlan.FileFltPlan();
+        }
+
         /// <summary>The plan's route in the air, at its first waypoint of the identifier given.</summary>
         private static double RouteLon(string ident) => DataMgr.ATCFltPlan.DisplayRoute.First(w => w.Identifier == ident).Position.Longitude;
 
@@ -104,14 +119,7 @@ namespace WelmeDor.Tests
             ATCMgr.Clear();
             DataMgr.userAcft.VFRFlightFollowingActivated = false;
             AppSettings.CopilotChangesFreq = true;
-            var fp = new FltPlan { Type = FltPlanType.IFR, Name = "QAR", PlanGS = 120, DescentRate = 500, CruiseAltitude = 8000 };
-            fp.acftProfile = AircraftProfileMgr.CurrentAcftProfile;
-            fp.DepartureAirport = DataMgr.GetAirport("KQDP");
-            fp.DestinationAirport = DataMgr.GetAirport("KQAR");
-            Assert.True(fp.Validate(), fp.ValidityMessage);
-            DataMgr.fltPlanMgr.SetGPSFltPlan(fp);
-            DataMgr.fltPlanMgr.FileGPSPlanToATC();
-            DataMgr.ATCFltPlan.FileFltPlan();
+            FilePlan(FltPlanType.IFR, 8000);
 
             // Lifted off with the tower, past its 5 nm the tower hands the flight to departure (it said nothing).
             Thread.Sleep(1500);
@@ -129,6 +137,7 @@ namespace WelmeDor.Tests
             Assert.Contains("on 127.850", Heard("Contact Mesa"));
             Until(() => ComChannelMgr.ActiveChannel.ATC?._Type == ATCCtlrType.Center);
             Assert.Equal(FlightState.EnRouteIFR, DataMgr.FltStateMgr.State);
+            Assert.Contains("Aircraft acquired", Call("Mesa Center, " + CallSignMgr.SpokenCallSign + ", with you at six thousand"));
         }
 
         [Fact]
@@ -137,17 +146,11 @@ namespace WelmeDor.Tests
             ATCMgr.Clear();
             DataMgr.userAcft.VFRFlightFollowingActivated = false;   // left on by the flight-following tests
             AppSettings.CopilotChangesFreq = true;
-            var fp = new FltPlan { Type = FltPlanType.IFR, Name = "QAR", PlanGS = 120, DescentRate = 500 };
-            fp.acftProfile = AircraftProfileMgr.CurrentAcftProfile;
-            fp.CruiseAltitude = 8000;
-            fp.DepartureAirport = DataMgr.GetAirport("KQDP");
-            fp.DestinationAirport = DataMgr.GetAirport("KQAR");
-            fp.DestinationAirport.SetIFRArrivalRunway("09");
-            fp.AddWpt(new Wpt(new NavFix { Identifier = "QARIF", PositionLatitude = Lat, PositionLongitude = DestLon - 0.35, CountryCode = "US" }), AirwayType.Direct);
-            Assert.True(fp.Validate(), fp.ValidityMessage);
-            DataMgr.fltPlanMgr.SetGPSFltPlan(fp);
-            DataMgr.fltPlanMgr.FileGPSPlanToATC();
-            DataMgr.ATCFltPlan.FileFltPlan();
+            FilePlan(FltPlanType.IFR, 8000, fp =>
+            {
+                fp.DestinationAirport.SetIFRArrivalRunway("09");
+                fp.AddWpt(new Wpt(new NavFix { Identifier = "QARIF", PositionLatitude = Lat, PositionLongitude = DestLon - 0.35, CountryCode = "US" }), AirwayType.Direct);
+            });
             double todLon = RouteLon("TOD");
 
             // Off runway 09, the pilot checks in with departure; 30 nm out departure hands the flight to the center.
@@ -244,15 +247,7 @@ namespace WelmeDor.Tests
             DataMgr.WxMgr.CurrentWeatherSource = WeatherSource.OPUS;
             ATCMgr.Clear();
             AppSettings.CopilotChangesFreq = true;
-            var fp = new FltPlan { Type = FltPlanType.VFR, Name = "QAR VFR", PlanGS = 120, DescentRate = 500 };
-            fp.acftProfile = AircraftProfileMgr.CurrentAcftProfile;
-            fp.CruiseAltitude = 4500;
-            fp.DepartureAirport = DataMgr.GetAirport("KQDP");
-            fp.DestinationAirport = DataMgr.GetAirport("KQAR");
-            Assert.True(fp.Validate(), fp.ValidityMessage);
-            DataMgr.fltPlanMgr.SetGPSFltPlan(fp);
-            DataMgr.fltPlanMgr.FileGPSPlanToATC();
-            DataMgr.ATCFltPlan.FileFltPlan();
+            FilePlan(FltPlanType.VFR, 4500);
             string cs = CallSignMgr.SpokenCallSign;
 
             // Off the runway the pilot asks departure for flight following; departure hands the flight to KQAR's approach.
