@@ -273,8 +273,9 @@ namespace P2ADataLinq
 
         public static void Disconnect()
         {
-            // Every channel is silenced and its exchange, speech and chatter are stopped. The
-            // copilot flag is reset so the next session starts unblocked.
+            // Every channel is silenced and its exchange, speech and chatter are stopped, and the
+            // readback and hand-off the flight left pending are dropped. The copilot flag is reset
+            // so the next session starts unblocked.
             if (ComChannels.Count > 0)
             {
                 foreach (ComChannel ch in ComChannels)
@@ -283,6 +284,8 @@ namespace P2ADataLinq
                     ch.speechExchangeMgr.StopExchange();
                     ch.speechMgr.StopSpeaking();
                     ch.chatterMgr.StopChatter();
+                    ch.controller.ClearReadbacks();
+                    ch.ControllerChanging = ch.ControllerChanged = false;
                 }
             }
             // Reading speechRecognizer here can create a recognizer just to clear it when none
