@@ -55,7 +55,7 @@ namespace WelmeDor.Tests
             long p1 = Pt("P1", TaxiPointType.Parking, 0.0045, -0.003);
             Path("09/27", TaxiPathType.Runway, r2, r3);
             Path("A", TaxiPathType.Taxi, a2, a3); Path("C", TaxiPathType.Taxi, r2, a2); Path("D", TaxiPathType.Taxi, r3, a3); Path("P", TaxiPathType.Taxi, a2, p1);
-            data.Add(true, new Gate { AirportId = dest, Name = "G1", type = (long)ParkingAreaType.Ramp_GA_Small, PositionLatitude = Lat + 0.0047, PositionLongitude = DestLon - 0.003 });
+            data.Add(true, new Gate { AirportId = dest, Name = "G1", type = (long)ParkingAreaType.Gate_Small, PositionLatitude = Lat + 0.0047, PositionLongitude = DestLon - 0.003 });
             DataMgr.LoadAirports();
             DataMgr.LoadATCControllers();
             if (!ComChannelMgr.ComChannels.Any())
@@ -197,6 +197,21 @@ namespace WelmeDor.Tests
             Assert.Contains(" C and P", Heard("Taxi to G1"));
             Assert.Equal(FlightState.TaxiIn, DataMgr.FltStateMgr.State);
             Assert.Same(DataMgr.SelectedGate, DataMgr.userAcft.TaxiRoute.ToLocationObj);
+        }
+
+        [Fact]
+        public void GroundTaxiesToAGateOfTheAirportWhenNoneIsChosen()
+        {
+            // Taxiing in on C off KQAR's runway with no gate chosen, the pilot asks ground for taxi: ground picks the
+            // airport's gate (its only one, G1) and taxies the flight there by C and P (it gave the runway).
+            xplane[Pos + "latitude"] = (float)(Lat + 0.0015);
+            xplane[Pos + "longitude"] = (float)DestLon;
+            Until(() => DataMgr.userAcft.NearestAirport?.IcaoCode == "KQAR");
+            Tune(121650, ATCCtlrType.Ground);
+            DataMgr.FltStateMgr.State = FlightState.TaxiIn;
+            Assert.Contains(" C and P", Call(CallSignMgr.SpokenCallSign + " request taxi"));
+            Assert.Same(DataMgr.SelectedGate, DataMgr.userAcft.TaxiRoute.ToLocationObj);
+            Assert.Equal("G1", DataMgr.SelectedGate.Name);
         }
     }
 }

@@ -249,9 +249,18 @@ namespace P2ADataLinq
                 SetATCController(ATCMgr.AssignedController, ref se, includeGreeting, lastIsCallSign);
         }
 
-        /// <summary>A taxi route to the assigned runway when the taxi request named no known place.</summary>
+        /// <summary>A taxi route to a parking of the type asked (runwayDesig), else to the assigned runway, when the taxi request named no known place.</summary>
         private List<TaxiPath> FindFallbackTaxiRoute(string runwayDesig, ref object gateItem, ref string locationType, ref string taxiDestination)
         {
+            Gate gate = activeAirport?.GetGateOfType(runwayDesig);
+            if (gate != null)
+            {
+                DataMgr.globalEvents.gOnSelectedGateChanged(gate);
+                gateItem = gate;
+                locationType = "Gate";
+                taxiDestination = gate.SpokenGateName;
+                return activeAirport.FindTaxiRoute(gate.Position, DataMgr.userAcft.Position, true);
+            }
             if (activeAirport == null || ATCMgr.AssignedRunway == null)
                 return null;
             locationType = "Runway";
