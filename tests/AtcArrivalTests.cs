@@ -10,8 +10,9 @@ using Xunit;
 namespace WelmeDor.Tests
 {
     /// <summary>
-    /// The IFR arrival (issue 24): en route near the destination the pilot's arrival call to approach sets up the plan's
-    /// approach, and at the approach start point the approach is cleared, through the flight-state manager's triggers.
+    /// The IFR arrival (issues 24, 28): en route near the destination the pilot's arrival call to approach sets up the plan's
+    /// approach, and at the approach start point the approach is cleared (or, far from its IF, vectored), through the
+    /// flight-state manager's triggers.
     /// </summary>
     [Collection("Data")]
     public class AtcArrivalTests : AtcTestBase
@@ -19,6 +20,7 @@ namespace WelmeDor.Tests
         private const double Lat = 38.0, Lon = -104.0;
         private static bool airportAdded;
         private static readonly NavFix intermediateFix = new NavFix { Identifier = "ARVIF", PositionLatitude = Lat, PositionLongitude = Lon - 0.35, CountryCode = "US" };
+        private static readonly NavFix northFix = new NavFix { Identifier = "ARVNW", PositionLatitude = Lat + 0.15, PositionLongitude = Lon - 0.25, CountryCode = "US" };
 
         public AtcArrivalTests(DataFixture data) : base(() => AddAirport(data), OnTheGround(Lat, Lon - 1, 90, 121500), () => P2ASIM.radioStack.IsOperative && Math.Abs(DataMgr.userAcft.Position.Longitude - (Lon - 1)) < 1e-4)
         {
@@ -40,6 +42,7 @@ namespace WelmeDor.Tests
                 foreach (var (type, freq) in new[] { (ATCCtlrType.Approach, 126.45), (ATCCtlrType.Tower, 119.45) })
                     data.Add(true, new ATCController { Name = "Karv " + type, type = (long)type, Frequency = freq, Airport_Id = dest, PositionLatitude = Lat, PositionLongitude = Lon });
                 data.Add(true, intermediateFix);
+                data.Add(true, northFix);
                 DataMgr.LoadAirports();
                 DataMgr.LoadATCControllers();
                 if (!ComChannelMgr.ComChannels.Any())
@@ -56,11 +59,11 @@ namespace WelmeDor.Tests
             base.Dispose();
         }
 
-        /// <summary>Puts the aircraft in the air nm west of KARV, eastbound.</summary>
-        private void Fly(double nmWest, int altFt)
+        /// <summary>Puts the aircraft in the air nm west of KARV (and nm north of its final course), eastbound.</summary>
+        private void Fly(double nmWest, int altFt, double nmNorth = 0)
         {
             double lon = Lon - nmWest / (60 * Math.Cos(Lat * Math.PI / 180));
-            xplane[Pos + "latitude"] = (float)Lat;
+            xplane[Pos + "latitude"] = (float)(Lat + nmNorth / 60);
             xplane[Pos + "longitude"] = (float)lon;
             xplane[Pos + "mag_psi"] = 90;
             xplane[Pos + "groundspeed"] = 120 / 1.94384f;
@@ -70,47 +73,56 @@ namespace WelmeDor.Tests
         }
 
         [Theory]
-        [InlineData(false)]
-        [InlineData(true)]
-        public void ArrivalCallSetsUpThePlansApproachWhichIsClearedAtItsStartPoint(bool vectors)
+        [InlineData(false, false)]
+        [InlineData(true, false)]
+        [InlineData(true, true)]
+        public void ArrivalCallSetsUpThePlansApproachWhichIsClearedAtItsStartPoint(bool vectors, bool offFinal)
         {
-            // An IFR plan KARD-KARV with the RNAV 09: straight in when the route ends at its IF, with vectors when it runs direct.
+            // An IFR plan KARD-KARV with the RNAV 09: straight in when the route ends at its IF, with vectors when it runs
+            // direct or ends at a fix north of the final (then filed on the ramp as the File button does: no approach start).
             var fp = new FltPlan { Type = FltPlanType.IFR, Name = "ARV", CruiseAltitude = 6000, PlanGS = 120, DescentRate = 500 };
             fp.acftProfile = AircraftProfileMgr.CurrentAcftProfile;
             fp.DepartureAirport = DataMgr.GetAirport("KARD");
             fp.DestinationAirport = DataMgr.GetAirport("KARV");
             fp.DestinationAirport.SetIFRArrivalRunway("09");
-            if (!vectors)
-                fp.AddWpt(new Wpt(intermediateFix), AirwayType.Direct);
+            if (!vectors || offFinal)
+                fp.AddWpt(new Wpt(offFinal ? northFix : intermediateFix), AirwayType.Direct);
             Assert.True(fp.Validate(), fp.ValidityMessage);
             fp.ActiveApproach = fp.DestinationAirport.GetApproach("R09", "");
-            Assert.True(fp.SetUpApproach());
+            if (!offFinal)
+                Assert.True(fp.SetUpApproach());
             DataMgr.fltPlanMgr.SetGPSFltPlan(fp);
             DataMgr.fltPlanMgr.FileGPSPlanToATC();
 
             // En route 25 nm west at 6,000 ft on approach's frequency (runway 09 in use there too), the flight state's own
-            // checks put the approach in the ATC plan; then the pilot's arrival call.
-            Fly(25, 6000);
+            // checks put the approach in the ATC plan (off the final they only find it vectored); then the pilot's arrival call.
+            Fly(25, 6000, offFinal ? 5 : 0);
             Tune(126450, ATCCtlrType.Approach);
             ATCMgr.AssignController(ComChannelMgr.ActiveChannel.ATC);
             ComChannelMgr.ActiveChannel.ATC.Airport.SetIFRArrivalRunway("09");
             ATCMgr.AssignedAltitude = 6000;
             DataMgr.FltStateMgr.State = FlightState.EnRouteIFR;
-            Until(() => DataMgr.ATCFltPlan.ApproachStartPosition != null && !DataMgr.ATCFltPlan.ApproachStartPosition.IsEmpty);
+            Func<bool> hasStart = () => DataMgr.ATCFltPlan.ApproachStartPosition != null && !DataMgr.ATCFltPlan.ApproachStartPosition.IsEmpty;
+            Until(offFinal ? () => DataMgr.ATCFltPlan.isVectoredApproach : hasStart);
             string cs = CallSignMgr.SpokenCallSign;
             Call(vectors ? cs + " request RNAV runway zero nine" : "Karv Approach, " + cs + ", with you");
             Assert.Equal(vectors ? FlightState.IFRVectoredArrival : FlightState.APPRDescent, DataMgr.FltStateMgr.State);
             Assert.Equal("RNAV Rwy RW09", ATCMgr.AssignedApproach?.Name);
             Assert.Equal("RNAV Rwy RW09", DataMgr.ATCFltPlan.ActiveApproach.Name);
 
-            // Past the approach start point, eastbound to the IF: approach clears the approach (with vectors, as the
-            // IF is less than a minute ahead) and hands over to the tower.
-            double startWest = -(DataMgr.ATCFltPlan.DisplayRoute.First(w => w.Identifier == "APPRSTART").Position.Longitude - Lon) * 60 * Math.Cos(Lat * Math.PI / 180);
-            double ifWest = 0.35 * 60 * Math.Cos(Lat * Math.PI / 180);
+            // The plan keeps the approach start the call set up (the approach radius reached, it is no longer rebuilt).
+            Until(() => DataMgr.FltStateMgr.LongHandledTriggers.Contains("ReachedApproachRadius") && hasStart());
+
+            // Past the approach start point, on the leg after it: approach clears the approach (with vectors, as the IF
+            // is less than a minute ahead) and hands over to the tower; off the final, far from the IF, it vectors.
+            var route = DataMgr.ATCFltPlan.DisplayRoute;
+            int start = route.FindIndex(w => w.Identifier == "APPRSTART");
+            double lat = (route[start].Position.Latitude + route[start + 1].Position.Latitude) / 2, lon = (route[start].Position.Longitude + route[start + 1].Position.Longitude) / 2;
             lock (atcSaid) atcSaid.Clear();
-            Fly((startWest + ifWest) / 2, ATCMgr.AssignedAltitude);
-            Until(() => { lock (atcSaid) return atcSaid.Any(x => x.DisplayPhrase.Contains("Cleared for RNAV approach runway 09")); }, 10);
-            Assert.Equal(FlightState.ClearedForApproach, DataMgr.FltStateMgr.State);
+            Fly((Lon - lon) * 60 * Math.Cos(Lat * Math.PI / 180), ATCMgr.AssignedAltitude, (lat - Lat) * 60);
+            string said = offFinal ? "Expect vectors for RNAV approach runway 09" : "Cleared for RNAV approach runway 09";
+            Until(() => { lock (atcSaid) return atcSaid.Any(x => x.DisplayPhrase.Contains(said)); }, 10);
+            Assert.Equal(offFinal ? FlightState.IFRVectoredArrival : FlightState.ClearedForApproach, DataMgr.FltStateMgr.State);
         }
     }
 }

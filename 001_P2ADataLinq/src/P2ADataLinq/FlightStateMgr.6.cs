@@ -432,7 +432,7 @@ namespace P2ADataLinq
                     var newfltplan = Data.DataMgr.ATCFltPlan.Clone();
                     newfltplan.DeactivateApproach("CheckOffApproachCourse for uses heavy lead in procedure");
 
-                    bool t = newfltplan.ActivateApproach(false, false, false);
+                    bool t = newfltplan.ActivateApproach(false, false, false) || newfltplan.ActivateApproach(ATCMgr.ApproachIsVectored, false, false);
 
                     Data.DataMgr.fltPlanMgr.SetATCFltPlan(newfltplan);
                 }

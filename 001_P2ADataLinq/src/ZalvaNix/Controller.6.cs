@@ -79,7 +79,7 @@ namespace P2ADataLinq
                 newFltPlan.BuildFullAndDisplayRoutes(false);
 
 
-                newFltPlan.ActivateApproach(ResultsIfAlreadyStarted, false);
+                _ = newFltPlan.ActivateApproach(ResultsIfAlreadyStarted, false) || newFltPlan.ActivateApproach(ATCMgr.ApproachIsVectored, false);
                 DataMgr.fltPlanMgr.SetATCFltPlan(newFltPlan);
                 // AssignedRunway was already read from AssignedApproach above, which would have
                 // thrown if it were null. This re-read picks up the runway after ActivateApproach
