@@ -27,12 +27,16 @@ public class SettingsTests
         AppSettings.PTTBtnNum = 3;
         AppSettings.CopilotSpeakHotKeyEnabled = true;
         AppSettings.CopilotSpeakKeyCode = "F6";
+        AppSettings.SIMConnectKeyCode = "F10";
+        AppSettings.SIMConnectKeyMods = "Ctrl";
         AppSettings.XPlaneIPAddress = "127.0.0.2";
         AppSettings.XPlaneUDPPort = 49010;
         AppSettings.HotKeysRequireFocus = false;
         AppSettings.ChatterFolderName = "/tmp/chatter";
         AppSettings.ConversationTextFileName = "/tmp/conversation.txt";
         AppSettings.MinApproachAGLFt = 2100;   // the Settings panel's control; ATC reads MinApproachAGL
+        AppSettings.EnableUtteranceLog = true;
+        AppSettings.LocalChartsRootFolder = "/tmp/charts";
         AppSettings.SaveSettings();
 
         AppSettings.ATCAssignsSIDs = true;
@@ -42,11 +46,11 @@ public class SettingsTests
         AppSettings.ComRadioSwapToneVolume = 0;
         AppSettings.RadioBackgroundVolume = 0;
         AppSettings.AirspeedDisplayType = "";
-        AppSettings.PTTHotKeyEnabled = AppSettings.PTTJoystickBtnEnabled = AppSettings.CopilotSpeakHotKeyEnabled = false;
-        AppSettings.PTTKeyCode = AppSettings.PTTKeyMods = AppSettings.CopilotSpeakKeyCode = "";
+        AppSettings.PTTHotKeyEnabled = AppSettings.PTTJoystickBtnEnabled = AppSettings.CopilotSpeakHotKeyEnabled = AppSettings.EnableUtteranceLog = false;
+        AppSettings.PTTKeyCode = AppSettings.PTTKeyMods = AppSettings.CopilotSpeakKeyCode = AppSettings.SIMConnectKeyCode = AppSettings.SIMConnectKeyMods = "";
         AppSettings.PTTJoyGUID = Guid.Empty;
         AppSettings.PTTBtnNum = -1;
-        AppSettings.XPlaneIPAddress = AppSettings.ChatterFolderName = AppSettings.ConversationTextFileName = "";
+        AppSettings.XPlaneIPAddress = AppSettings.ChatterFolderName = AppSettings.ConversationTextFileName = AppSettings.LocalChartsRootFolder = "";
         AppSettings.XPlaneUDPPort = AppSettings.MinApproachAGL = 0;
         AppSettings.LoadSettings();
 
@@ -65,12 +69,16 @@ public class SettingsTests
         Assert.Equal(3, AppSettings.PTTBtnNum);
         Assert.True(AppSettings.CopilotSpeakHotKeyEnabled);
         Assert.Equal("F6", AppSettings.CopilotSpeakKeyCode);
+        Assert.Equal("Ctrl F10", AppSettings.SIMConnectKeyMods + " " + AppSettings.SIMConnectKeyCode);
         Assert.Equal("127.0.0.2", AppSettings.XPlaneIPAddress);
         Assert.Equal(49010, AppSettings.XPlaneUDPPort);
         Assert.False(AppSettings.HotKeysRequireFocus);
         Assert.Equal("/tmp/chatter", AppSettings.ChatterFolderName);
         Assert.Equal("/tmp/conversation.txt", AppSettings.ConversationTextFileName);
         Assert.Equal(2100, ATCMgr.MinApproachAGL);
+        Assert.True(AppSettings.EnableUtteranceLog);
+        Assert.Equal("/tmp/charts", AppSettings.LocalChartsRootFolder);
+        AppSettings.EnableUtteranceLog = false;   // no utterance log for the tests after
     }
 
     [Fact]

@@ -57,7 +57,6 @@ namespace P2ADataLinq
         public static string AptProcMapProvider { get; set; } = "OpenStreetMap";
         public static bool MapCenterOnAcft { get; set; }
         public static bool MapTrackUp { get; set; }
-        public static bool APIsConfigured { get; set; }
         private static bool zoomCentersMapOnMouse = true, showATCAssignments = true;
         public static bool ZoomCentersMapOnMouse { get => zoomCentersMapOnMouse; set { zoomCentersMapOnMouse = value; Notify(nameof(ZoomCentersMapOnMouse)); } }
         public static bool ShowATCAssignments { get => showATCAssignments; set { showATCAssignments = value; Notify(nameof(ShowATCAssignments)); } }
@@ -231,6 +230,8 @@ namespace P2ADataLinq
         public static int InitialSilenceTimeout { get; set; }
         public static bool UseAdvancedPilotInteractions { get; set; }
         public static bool UseDecimalInsteadOfPoint { get; set; }
+        /// <summary>Each recognised phrase is appended to UtterenceLogFileName (the Speech Trainer's Review Log).</summary>
+        public static bool EnableUtteranceLog { get; set; }
 
         /// <summary>The user's own radio phrases (saved as CustomPhrase01..08); each starts as a placeholder to replace.</summary>
         public class CustomRadioPhrases
@@ -258,6 +259,8 @@ namespace P2ADataLinq
         public static string XPlaneTaxiImportFolder { get; set; } = "";
         public static string TaxiwayGateImportSource { get; set; } = "";
         public static string TaxiwayGateSaveFolder { get; set; } = "";
+        /// <summary>Local charts are read from here, one sub-folder per ICAO code (DataPath\Charts when empty).</summary>
+        public static string LocalChartsRootFolder { get; set; } = "";
         #endregion
 
         #region Sound devices and the minimize joystick
@@ -301,7 +304,7 @@ namespace P2ADataLinq
 
         #region Load and save of the groups
         private static readonly string[] MiscSettingNames = { nameof(TimeDisplayType), nameof(MapProvider), nameof(SatMapProvider),
-            nameof(TopoMapProvider), nameof(AptProcMapProvider), nameof(MapCenterOnAcft), nameof(MapTrackUp), nameof(APIsConfigured),
+            nameof(TopoMapProvider), nameof(AptProcMapProvider), nameof(MapCenterOnAcft), nameof(MapTrackUp),
             nameof(ShowATCAssignments), nameof(ConversationTextFileEnabled), nameof(ConversationTextFileName),
             nameof(ClearConversationTextFileOnStartup), nameof(HidePilotId), nameof(SimBriefPilotId), nameof(UnitsOfMeasure),
             nameof(IgnoreAvionicsSwitch), nameof(IgnoreBatterySwitch), nameof(ReverseComChannels), nameof(P2AProvidesATIS),
@@ -336,10 +339,11 @@ namespace P2ADataLinq
             nameof(UseNonEnglishVoices), nameof(DisplayCurrentRandomVoiceName), nameof(EnableVoiceDistortion), nameof(EnableCopilotVoiceDistortion),
             nameof(DistortionIntensity), nameof(CopilotDistortionIntensity), nameof(MaleVoiceDistortionFreq), nameof(FemaleVoiceDistortionFreq) };
         private static readonly string[] SpeechSettingNames = { nameof(SelectedLanguage), nameof(MinSpeechConfidence), nameof(EndSilenceTimeout),
-            nameof(EndSilenceTimeoutAmbiguous), nameof(InitialSilenceTimeout), nameof(UseAdvancedPilotInteractions), nameof(UseDecimalInsteadOfPoint) };
+            nameof(EndSilenceTimeoutAmbiguous), nameof(InitialSilenceTimeout), nameof(UseAdvancedPilotInteractions), nameof(UseDecimalInsteadOfPoint),
+            nameof(EnableUtteranceLog) };
         private static readonly string[] FolderSettingNames = { nameof(P3DExportFolder), nameof(FSXExportFolder), nameof(MSFSExportFolder),
             nameof(XPExportFolder), nameof(FSXTaxiImportFolder), nameof(P3DTaxiImportFolder), nameof(MSFSTaxiImportFolder),
-            nameof(XPlaneTaxiImportFolder), nameof(TaxiwayGateImportSource), nameof(TaxiwayGateSaveFolder) };
+            nameof(XPlaneTaxiImportFolder), nameof(TaxiwayGateImportSource), nameof(TaxiwayGateSaveFolder), nameof(LocalChartsRootFolder) };
 
         /// <summary>Each named property takes its stored value; its current value is the default.</summary>
         private static void LoadGroup(string[] names)
