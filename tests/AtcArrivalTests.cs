@@ -115,14 +115,27 @@ namespace WelmeDor.Tests
 
             // Past the approach start point, on the leg after it: approach clears the approach (with vectors, as the IF
             // is less than a minute ahead) and hands over to the tower; off the final, far from the IF, it vectors.
-            var route = DataMgr.ATCFltPlan.DisplayRoute;
-            int start = route.FindIndex(w => w.Identifier == "APPRSTART");
-            double lat = (route[start].Position.Latitude + route[start + 1].Position.Latitude) / 2, lon = (route[start].Position.Longitude + route[start + 1].Position.Longitude) / 2;
+            void FlyLegAfter(Func<Wpt, bool> wpt, int back, string said)
+            {
+                var route = DataMgr.ATCFltPlan.DisplayRoute;
+                int i = route.FindIndex(w => wpt(w)) - back;
+                double lat = (route[i].Position.Latitude + route[i + 1].Position.Latitude) / 2, lon = (route[i].Position.Longitude + route[i + 1].Position.Longitude) / 2;
+                Fly((Lon - lon) * 60 * Math.Cos(Lat * Math.PI / 180), ATCMgr.AssignedAltitude, (lat - Lat) * 60);
+                Until(() => { lock (atcSaid) return atcSaid.Any(x => x.DisplayPhrase.Contains(said)); }, 10);
+            }
             lock (atcSaid) atcSaid.Clear();
-            Fly((Lon - lon) * 60 * Math.Cos(Lat * Math.PI / 180), ATCMgr.AssignedAltitude, (lat - Lat) * 60);
-            string said = offFinal ? "Expect vectors for RNAV approach runway 09" : "Cleared for RNAV approach runway 09";
-            Until(() => { lock (atcSaid) return atcSaid.Any(x => x.DisplayPhrase.Contains(said)); }, 10);
+            FlyLegAfter(w => w.Identifier == "APPRSTART", 0, offFinal ? "Expect vectors for RNAV approach runway 09" : "Cleared for RNAV approach runway 09");
             Assert.Equal(offFinal ? FlightState.IFRVectoredArrival : FlightState.ClearedForApproach, DataMgr.FltStateMgr.State);
+
+            // Vectored on, on the last vector leg (the one joining the approach's legs at its IF) approach clears the
+            // approach and hands over to the tower; the vector start was said once (after a few seconds more on its leg).
+            if (offFinal)
+            {
+                System.Threading.Thread.Sleep(2500);
+                FlyLegAfter(w => w.Matches(ATCMgr.AssignedApproach.IF), 2, "until established. Contact Karv.Tower on 119.450");
+                Assert.Equal(FlightState.ClearedForApproach, DataMgr.FltStateMgr.State);
+                lock (atcSaid) Assert.Single(atcSaid, x => x.DisplayPhrase.Contains("Expect vectors"));
+            }
         }
     }
 }

@@ -202,7 +202,8 @@ namespace WelmeDor.Tests
             ATCMgr.AssignedRunway = ATCMgr.AssignedApproach._Runway;
 
             // Level at its assigned 4,000 ft at the vector start point, heading 270 back from the fix: approach turns the aircraft
-            // 30 degrees past the course of its leg (090, a 180-degree turn), gives the approach to expect and the altitude.
+            // 30 degrees past the course of the vector leg after the start (016, a 105-degree turn), gives the approach to
+            // expect and the altitude.
             var start = DataMgr.ATCFltPlan.DisplayRoute.First(w => w.Identifier == "APPRSTART").Position;
             Tune(125350, ATCCtlrType.Approach);
             xplane[Pos + "elevation"] = 1219.2f;
@@ -213,9 +214,9 @@ namespace WelmeDor.Tests
             ComChannelMgr.ActiveChannel.controller.RespondToFlightTrigger(FlightTrigger.ReachedVectorStartPoint);
             string call = NextCall();
             Assert.StartsWith(CallSignMgr.SpokenCallSign, call);
-            Assert.Contains("turn left heading", call);
+            Assert.Contains("turn right heading", call);
             Assert.EndsWith(" Expect vectors for RNAV approach runway 09 to Kphv Field Airport. Maintain 4,000 ft", call);
-            Assert.Equal(120, ATCMgr.AssignedHeading);
+            Assert.Equal(45, ATCMgr.AssignedHeading);
             Assert.Equal(4000, ATCMgr.AssignedAltitude);
             Assert.Equal(FlightState.IFRVectoredArrival, DataMgr.FltStateMgr.State);
         }

@@ -23,7 +23,7 @@ namespace P2ADataLinq
             DataMgr.FltStateMgr.LongHandledTriggers.Add("waypoint transition");
             IsNewWaypoint = true;
             DataMgr.FltStateMgr.IsOffApproachCourse = false;
-            if (DataMgr.ATCFltPlan.ActiveSequenceLeg.Identifier == "APPIL")
+            if (DataMgr.ATCFltPlan.ActiveSequenceLeg.IsVectorLeg && DataMgr.ATCFltPlan.NextLeg?.IsApprLeg == true)
             {
                 if (DataMgr.FltStateMgr.State == P2AEnums.FlightState.IFRVectoredArrival)
                 {
@@ -57,6 +57,8 @@ namespace P2ADataLinq
                     // The state changes only after the phrases are built, so that code reading the
                     // state sees the clearance already worded.
                     DataMgr.FltStateMgr.State = P2AEnums.FlightState.ClearedForApproach;
+                    if (!ATC.IsEquivalentType(P2AEnums.ATCCtlrType.Tower) && ATCMgr.AssignTowerController(ATCMgr.AssignedApproach._Airport))
+                        SetATCController(ATCMgr.AssignedController, ref exchange, false, true);
                 }
                 else if (DataMgr.FltStateMgr.State == P2AEnums.FlightState.VectoredVisualApproach)
                 {

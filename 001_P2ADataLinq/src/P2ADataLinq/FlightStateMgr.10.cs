@@ -45,7 +45,7 @@ namespace P2ADataLinq
             Checking_NumberOneToCross, Checking_NumberOneForDeparture, Checking_FinalForTaxiOnRunway, Checking_FinalForTakeoff,
             c7e917258c910eff8572fee152461039d;
         private int FlightStateTimerStateDetainmentCnt, DirectToWaitSecs, AltTries, vectorTurnCount, _atcCircling, _vectorWptArrivalInitial,
-            lastTurnDegrees, cc3cffc60688cbd5a5cc8f4151384ceeb;
+            lastTurnDegrees;
         private float lastTurnSeconds, c062d009ba77779336a3e249cd2e3b5b4, c0ddf5838740d3c01da9c9cca6fb9fb5f, cd418074c6534d9c7e8a0afee54341bc1;
         private double c0f627887a2a404d3c3223f6f84ac0a2f, c96bf61f36207fd5b3696d6982b7c2e93;
         private DateTime TimeLastPointInTime, TimeOfAltAssignment, LastAltTrigger, AltitudeDescentAssignedTime, DirectToWaitStartTime,

@@ -361,7 +361,7 @@ namespace P2ADataLinq
         public void CheckReachedNextVectoredApproachWaypoint()
         {
             // Update active flight plan and approach structures
-            if (!LongHandledTriggers.Contains("Reached_Next_Vectored_Approach_Waypoint")
+            if (!LongHandledTriggers.Contains("Vectors")
                 || DataMgr.ATCFltPlan == null
                 || DataMgr.ATCFltPlan.ActiveApproach == null || !DataMgr.ATCFltPlan.ActiveApproach.IsActivated)
                 return;
@@ -420,12 +420,12 @@ namespace P2ADataLinq
                 // We don't want to issue an instruction just because the user has been activated in the FMS by ATC and it so happens
                 // that the user is already loosely on the track of the procedure turn (e.g. due to an off-route heading)
                 if ((DataMgr.ATCFltPlan != null) && ((DataMgr.ATCFltPlan.ActiveSequenceLegIndex >= DataMgr.ATCFltPlan.ApproachStartLegIndex + 1 && 
-                    DataMgr.ATCFltPlan.ActiveSequenceLegIndex > cc3cffc60688cbd5a5cc8f4151384ceeb) || (DataMgr.ATCFltPlan.ActiveSequenceLegIndex == cc3cffc60688cbd5a5cc8f4151384ceeb && DataMgr.userAcft.Position.DistanceTo(DataMgr.ATCFltPlan.ActiveSequenceLeg.EndPos) < 0.5)))
+                    DataMgr.ATCFltPlan.ActiveSequenceLegIndex > _vectorWptArrivalInitial) || (DataMgr.ATCFltPlan.ActiveSequenceLegIndex == _vectorWptArrivalInitial && DataMgr.userAcft.Position.DistanceTo(DataMgr.ATCFltPlan.ActiveSequenceLeg.EndPos) < 0.5)))
                 {
                     // Storing the announced leg index keeps the same leg from being announced
                     // twice. Only a higher leg index, or nearing the end of this one, can trigger
                     // again.
-                    cc3cffc60688cbd5a5cc8f4151384ceeb = DataMgr.ATCFltPlan.ActiveSequenceLegIndex;
+                    _vectorWptArrivalInitial = DataMgr.ATCFltPlan.ActiveSequenceLegIndex;
                     ComChannelMgr.ActiveChannel.controller.RespondToFlightTrigger(P2AEnums.FlightTrigger.ReachedNextVectoredApproachWaypoint);
                 }
 

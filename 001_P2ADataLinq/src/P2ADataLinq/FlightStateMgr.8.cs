@@ -242,7 +242,7 @@ namespace P2ADataLinq
 			if (LongHandledTriggers.Contains(nameof(FlightTrigger.HoldingShortOfRunway))) return;
 			if (LongHandledTriggers.Contains(nameof(FlightTrigger.TouchAndGoEnRoute))) return;
 			if (HandledTriggers.Contains(nameof(FlightTrigger.ReachedVectorStartPoint))) return;
-			if (LongHandledTriggers.Contains(nameof(FlightTrigger.ReachedVectorStartPoint))) return; 
+			if (LongHandledTriggers.Contains("Vectors")) return; 
 			if (LongHandledTriggers.Contains(nameof(FlightTrigger.ReachedApproachStartPoint))) return; 
 
 			// The approach is deactivated and reactivated only on the first check while the flag

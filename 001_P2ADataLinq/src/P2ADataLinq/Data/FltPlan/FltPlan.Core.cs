@@ -284,7 +284,7 @@ namespace P2ADataLinq.Data.FltPlan
         public void RestartWptTracker()
         {
             foreach (var w in DisplayRoute) w.Passed = false;
-            if (LegSequencer == null) LoadLegSequencer(); else LegSequencer.Restart();
+            LoadLegSequencer();
         }
 
         /// <summary>Makes the leg ending at the waypoint the active one (the next waypoint).</summary>
