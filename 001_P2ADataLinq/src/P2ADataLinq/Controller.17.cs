@@ -23,7 +23,7 @@ namespace P2ADataLinq
             DataMgr.FltStateMgr.LongHandledTriggers.Add("waypoint transition");
             IsNewWaypoint = true;
             DataMgr.FltStateMgr.IsOffApproachCourse = false;
-            if (DataMgr.ATCFltPlan.ActiveSequenceLeg.IsVectorLeg && DataMgr.ATCFltPlan.NextLeg?.IsApprLeg == true)
+            if (DataMgr.ATCFltPlan.ActiveSequenceLeg.Identifier == "APPIL" || DataMgr.ATCFltPlan.ActiveSequenceLeg.IsVectorLeg && DataMgr.ATCFltPlan.NextLeg?.IsApprLeg == true)
             {
                 if (DataMgr.FltStateMgr.State == P2AEnums.FlightState.IFRVectoredArrival)
                 {
