@@ -255,11 +255,7 @@ namespace WelmeDor.Tests
         public void VfrFlightFollowingArrivalChecksInWithApproachIsHandedToTheTowerAndEntersThePatternForTheWind()
         {
             // The weather source has KQAR's wind from 090 (with no wind known, runway 27 comes first).
-            string wx = Path.Combine(Path.GetTempPath(), "opus-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(wx);
-            File.WriteAllText(Path.Combine(wx, "OpusAltimeter.txt"), "KQAR 131450Z 09010KT 10SM BKN035 13/06 A3001;");
-            AppSettings.OPUSWxFolder = wx;
-            DataMgr.WxMgr.CurrentWeatherSource = WeatherSource.OPUS;
+            UseOpusWeather("KQAR 131450Z 09010KT 10SM BKN035 13/06 A3001;");
             ATCMgr.Clear();
             AppSettings.CopilotChangesFreq = true;
             FilePlan(FltPlanType.VFR, 4500);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using P2ADataLinq;
@@ -82,6 +83,17 @@ namespace WelmeDor.Tests
         {
             for (int i = 0; i < seconds * 10 && !condition(); i++) Thread.Sleep(100);
             Assert.True(condition());
+        }
+
+        /// <summary>The weather source is OPUS, read from a new folder whose file holds the METAR given (none when null).</summary>
+        protected static string UseOpusWeather(string metar = null)
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "opus-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            if (metar != null) File.WriteAllText(Path.Combine(folder, "OpusAltimeter.txt"), metar);
+            AppSettings.OPUSWxFolder = folder;
+            DataMgr.WxMgr.CurrentWeatherSource = WeatherSource.OPUS;
+            return folder;
         }
 
         /// <summary>Types the call as the pilot and gives what the controller said back.</summary>

@@ -124,11 +124,7 @@ namespace WelmeDor.Tests
         [Fact]
         public void AtisReadsTheGivenMetar()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "opus-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            File.WriteAllText(Path.Combine(folder, "OpusAltimeter.txt"), "KATC 131750Z 24012G20KT 10SM FEW040 18/09 A3001;");
-            AppSettings.OPUSWxFolder = folder;
-            DataMgr.WxMgr.CurrentWeatherSource = WeatherSource.OPUS;
+            UseOpusWeather("KATC 131750Z 24012G20KT 10SM FEW040 18/09 A3001;");
             AppSettings.UnitsOfMeasure = InternationalUnitValue.US;
 
             string atis = ComChannelMgr.ActiveChannel.atisController.GetATIS(DataMgr.GetAirport("KATC"));
@@ -142,10 +138,7 @@ namespace WelmeDor.Tests
         [Fact]
         public void WeatherFromTheSourceChoosesTheRunwayAndIsReadInWords()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "opus-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            AppSettings.OPUSWxFolder = folder;
-            DataMgr.WxMgr.CurrentWeatherSource = WeatherSource.OPUS;
+            string folder = UseOpusWeather();
             AppSettings.UnitsOfMeasure = InternationalUnitValue.US;
             var apt = DataMgr.GetAirport("KATC");
             var ctlr = ComChannelMgr.ActiveChannel.controller;

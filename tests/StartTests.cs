@@ -19,11 +19,17 @@ namespace WelmeDor.Tests
         [Fact]
         public void GPSPlanExistsBeforeInit()
         {
-            var domain = AppDomain.CreateDomain("start", null, AppDomain.CurrentDomain.SetupInformation);
+            Assert.Equal("DefaultGPSPlan orig IFR, ATC DefaultATCPlan", InFreshDomain(MakeGPSPlanAsTheFltPlanPanelDoes, "plan"));
+        }
+
+        /// <summary>Runs the job in a fresh AppDomain (a DataMgr that Init has never run in) and gives what it stored under the key.</summary>
+        static object InFreshDomain(CrossAppDomainDelegate job, string key)
+        {
+            var domain = AppDomain.CreateDomain(key, null, AppDomain.CurrentDomain.SetupInformation);
             try
             {
-                domain.DoCallBack(MakeGPSPlanAsTheFltPlanPanelDoes);
-                Assert.Equal("DefaultGPSPlan orig IFR, ATC DefaultATCPlan", domain.GetData("plan"));
+                domain.DoCallBack(job);
+                return domain.GetData(key);
             }
             finally
             {
@@ -46,16 +52,7 @@ namespace WelmeDor.Tests
         [Fact]
         public void ProfilePanelEditsTheCurrentProfile()
         {
-            var domain = AppDomain.CreateDomain("profiles", null, AppDomain.CurrentDomain.SetupInformation);
-            try
-            {
-                domain.DoCallBack(EditTheCurrentProfileAsTheProfilePanelDoes);
-                Assert.Equal("in the list, saved 9500", domain.GetData("profile"));
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
+            Assert.Equal("in the list, saved 9500", InFreshDomain(EditTheCurrentProfileAsTheProfilePanelDoes, "profile"));
         }
 
         static void EditTheCurrentProfileAsTheProfilePanelDoes()
