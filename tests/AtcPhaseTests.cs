@@ -210,15 +210,20 @@ namespace WelmeDor.Tests
             MoveTo((start.Longitude - Lon - 0.01) * 60 * Math.Cos(Lat * Math.PI / 180), (start.Latitude - Lat) * 60, false, 1200);
             ATCMgr.AssignedAltitude = 4000;
             lock (atcSaid) atcSaid.Clear();
+            // The test raises the start-point trigger itself, so the handled mark keeps the flight-state timer's own check of it
+            // out, and what the call assigned is read before the timer's next-vector check, which the program's start check
+            // holds back on this leg, can go on.
             DataMgr.FltStateMgr.State = FlightState.IFRDescent;
+            DataMgr.FltStateMgr.HandledTriggers.Add(nameof(FlightTrigger.ReachedVectorStartPoint));
             ComChannelMgr.ActiveChannel.controller.RespondToFlightTrigger(FlightTrigger.ReachedVectorStartPoint);
-            string call = NextCall();
+            var assigned = (ATCMgr.AssignedHeading, ATCMgr.AssignedAltitude, DataMgr.FltStateMgr.State);
+            Until(() => { lock (atcSaid) return atcSaid.Count > 0; });
+            string call;
+            lock (atcSaid) call = atcSaid.First().DisplayPhrase;
             Assert.StartsWith(CallSignMgr.SpokenCallSign, call);
             Assert.Contains("turn right heading", call);
             Assert.EndsWith(" Expect vectors for RNAV approach runway 09 to Kphv Field Airport. Maintain 4,000 ft", call);
-            Assert.Equal(45, ATCMgr.AssignedHeading);
-            Assert.Equal(4000, ATCMgr.AssignedAltitude);
-            Assert.Equal(FlightState.IFRVectoredArrival, DataMgr.FltStateMgr.State);
+            Assert.Equal((45, 4000, FlightState.IFRVectoredArrival), assigned);
         }
     }
 }
