@@ -61,7 +61,7 @@ namespace WelmeDor.Tests
         private string NextCall(int seconds = 5)
         {
             Until(() => { lock (atcSaid) return atcSaid.Count > 0; }, seconds);
-            lock (atcSaid) { string said = atcSaid.Last().DisplayPhrase; atcSaid.Clear(); return said; }
+            lock (atcSaid) { string said = atcSaid.First().DisplayPhrase; atcSaid.Clear(); return said; }
         }
 
         /// <summary>Puts the aircraft nm east of the runway 27 threshold (negative: west of it), heading 270.</summary>
@@ -217,9 +217,7 @@ namespace WelmeDor.Tests
             DataMgr.FltStateMgr.HandledTriggers.Add(nameof(FlightTrigger.ReachedVectorStartPoint));
             ComChannelMgr.ActiveChannel.controller.RespondToFlightTrigger(FlightTrigger.ReachedVectorStartPoint);
             var assigned = (ATCMgr.AssignedHeading, ATCMgr.AssignedAltitude, DataMgr.FltStateMgr.State);
-            Until(() => { lock (atcSaid) return atcSaid.Count > 0; });
-            string call;
-            lock (atcSaid) call = atcSaid.First().DisplayPhrase;
+            string call = NextCall();
             Assert.StartsWith(CallSignMgr.SpokenCallSign, call);
             Assert.Contains("turn right heading", call);
             Assert.EndsWith(" Expect vectors for RNAV approach runway 09 to Kphv Field Airport. Maintain 4,000 ft", call);
