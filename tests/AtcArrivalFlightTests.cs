@@ -29,7 +29,7 @@ namespace WelmeDor.Tests
 
         /// <summary>
         /// KQDP (tower, departure), KQAR 96 nm east (approach, tower, ground) with an RNAV 09 from its IF and a taxiway C
-        /// from the runway's middle to A, then P to the stand of gate G1, and a center between them.
+        /// from the runway's middle to A, then P to the stand of gate G1 (and GA parking G2 beside it), and a center between them.
         /// </summary>
         private static void AddAirports(DataFixture data)
         {
@@ -56,6 +56,7 @@ namespace WelmeDor.Tests
             Path("09/27", TaxiPathType.Runway, r2, r3);
             Path("A", TaxiPathType.Taxi, a2, a3); Path("C", TaxiPathType.Taxi, r2, a2); Path("D", TaxiPathType.Taxi, r3, a3); Path("P", TaxiPathType.Taxi, a2, p1);
             data.Add(true, new Gate { AirportId = dest, Name = "G1", type = (long)ParkingAreaType.Gate_Small, PositionLatitude = Lat + 0.0047, PositionLongitude = DestLon - 0.003 });
+            data.Add(true, new Gate { AirportId = dest, Name = "G2", type = (long)ParkingAreaType.Ramp_GA_Small, PositionLatitude = Lat + 0.0047, PositionLongitude = DestLon - 0.0035 });
             DataMgr.LoadAirports();
             DataMgr.LoadATCControllers();
             if (!ComChannelMgr.ComChannels.Any())
@@ -228,11 +229,44 @@ namespace WelmeDor.Tests
             Until(() => ComChannelMgr.ActiveChannel.ATC?._Type == ATCCtlrType.Ground);
 
             // Ground taxies the flight to the gate the pilot chose, by taxiways C and P.
-            DataMgr.SelectedGate = DataMgr.GetAirport("KQAR")._Gates.Single();
+            DataMgr.SelectedGate = DataMgr.GetAirport("KQAR")._Gates.First(g => g.Name == "G1");
             Call(CallSignMgr.SpokenCallSign + " request taxi");
             Assert.Contains(" C and P", Heard("Taxi to G1"));
             Assert.Equal(FlightState.TaxiIn, DataMgr.FltStateMgr.State);
             Assert.Same(DataMgr.SelectedGate, DataMgr.userAcft.TaxiRoute.ToLocationObj);
+        }
+
+        [Fact]
+        public void CenterClearsTheDescentAtTheTopOfDescentOfAVectoredPlanFiledOnTheRamp()
+        {
+            // The route ends at a fix north of the final, so the approach is vectored (issue 35): en route with the
+            // center the ATC plan keeps one top of descent, where the center clears the descent.
+            ATCMgr.Clear();
+            DataMgr.userAcft.VFRFlightFollowingActivated = false;
+            FilePlan(FltPlanType.IFR, 7000, fp =>
+            {
+                fp.DestinationAirport.SetIFRArrivalRunway("09");
+                fp.DescentRate = 300;
+                fp.AddWpt(new Wpt(new NavFix { Identifier = "QARBW", PositionLatitude = Lat + 0.01, PositionLongitude = DestLon - 0.6, CountryCode = "US" }), AirwayType.Direct);
+                fp.AddWpt(new Wpt(new NavFix { Identifier = "QARNW", PositionLatitude = Lat + 0.15, PositionLongitude = DestLon - 0.3, CountryCode = "US" }), AirwayType.Direct);
+            });
+            FlyTo(Lon + 0.3, 7000);
+            Tune(127850, ATCCtlrType.Center);
+            ATCMgr.AssignController(ComChannelMgr.ActiveChannel.ATC);
+            ATCMgr.AssignedAltitude = 7000;
+            DataMgr.FltStateMgr.State = FlightState.EnRouteIFR;
+            Until(() => DataMgr.ATCFltPlan.isVectoredApproach && DataMgr.ATCFltPlan.TODWaypoint != null);
+            Assert.True(RouteLon("APPRSTART") < RouteLon("QARIF"));   // the vectors start outside the IF, not past it
+            GeoPoint tod = DataMgr.ATCFltPlan.TODWaypoint.Position;
+            xplane[Pos + "latitude"] = (float)tod.Latitude;
+            for (double x = Lon + 0.4; x < tod.Longitude; x += 0.1)
+            {
+                FlyTo(Math.Min(x, tod.Longitude - 0.01), 7000);
+                Assert.Equal(tod.Longitude, DataMgr.ATCFltPlan.TODWaypoint?.Position.Longitude);
+            }
+            FlyTo(tod.Longitude - 0.01, 7000);
+            Heard("and maintain");
+            Until(() => DataMgr.FltStateMgr.State == FlightState.TODDescent);
         }
 
         [Fact]
@@ -248,6 +282,23 @@ namespace WelmeDor.Tests
             Assert.Contains(" C and P", Call(CallSignMgr.SpokenCallSign + " request taxi"));
             Assert.Same(DataMgr.SelectedGate, DataMgr.userAcft.TaxiRoute.ToLocationObj);
             Assert.Equal("G1", DataMgr.SelectedGate.Name);
+        }
+
+        [Fact]
+        public void GroundTaxiesToTheGateThePilotNames()
+        {
+            // The pilot names KQAR's parking G2 ("request taxi to gate golf two"): ground selects it and taxies there by C
+            // and P (the gate he did not name, G1, is the one a taxi request without a gate gets).
+            xplane[Pos + "latitude"] = (float)(Lat + 0.0015);
+            xplane[Pos + "longitude"] = (float)DestLon;
+            Until(() => DataMgr.userAcft.NearestAirport?.IcaoCode == "KQAR");
+            Tune(121650, ATCCtlrType.Ground);
+            DataMgr.FltStateMgr.State = FlightState.TaxiIn;
+            string taxi = Call(CallSignMgr.SpokenCallSign + " request taxi to gate golf two");
+            Assert.Contains("Taxi to G2", taxi);
+            Assert.Contains(" C and P", taxi);
+            Assert.Equal("G2", DataMgr.SelectedGate.Name);
+            Assert.Same(DataMgr.SelectedGate, DataMgr.userAcft.TaxiRoute.ToLocationObj);
         }
 
         [Fact]

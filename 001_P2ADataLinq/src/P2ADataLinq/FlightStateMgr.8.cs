@@ -252,7 +252,7 @@ namespace P2ADataLinq
 				pendingActiveApproachActivation = true;
 				Data.FltPlan.FltPlan newFltPlan = DataMgr.ATCFltPlan.Clone();
 				newFltPlan.DeactivateApproach();
-				bool activated = newFltPlan.ActivateApproach(false);
+				bool activated = newFltPlan.ActivateApproach(false) || newFltPlan.ActivateApproach(ATCMgr.ApproachIsVectored);
 				DataMgr.fltPlanMgr.SetATCFltPlan(newFltPlan);					
 			}
 
@@ -262,7 +262,7 @@ namespace P2ADataLinq
             {
 				Data.FltPlan.FltPlan newFltPlan = DataMgr.ATCFltPlan.Clone();
 				newFltPlan.DeactivateApproach();
-				bool activated = newFltPlan.ActivateApproach(false);
+				bool activated = newFltPlan.ActivateApproach(false) || newFltPlan.ActivateApproach(ATCMgr.ApproachIsVectored);
 				DataMgr.fltPlanMgr.SetATCFltPlan(newFltPlan);
 			}			
 			if (DataMgr.ATCFltPlan.Type == FltPlanType.IFR)

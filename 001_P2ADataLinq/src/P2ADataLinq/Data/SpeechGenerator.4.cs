@@ -448,7 +448,6 @@ namespace P2ADataLinq.Data
                             {
                                 returnStr.Remove(returnStr.Length - 1, 1);
                                 returnStr.Append(PhoneticNum);
-                                returnStr.Append(" ");
                                 continue;
                             }
                         }
@@ -465,7 +464,6 @@ namespace P2ADataLinq.Data
                             {
                                 returnStr.Remove(returnStr.Length - 2, 2);
                                 returnStr.Append(PhoneticNum);
-                                returnStr.Append(" ");
                                 continue;
                             }
                         }
@@ -484,7 +482,6 @@ namespace P2ADataLinq.Data
                     else
                         returnStr.Append(s);
                 }
-                returnStr.Append(" ");
             }
 
             return returnStr.ToString().Trim();

@@ -168,9 +168,10 @@ namespace P2ADataLinq.Data.FltPlan
             ApproachStartWpt.Owner = ActiveApproach;
             ApproachStartWpt.OwnerType = WptOwnerType.Vector;
             // The start is moved only when the entry leg leads to the destination and the start
-            // lies within one vector leg distance of that leg's end, where the approach would be
-            // flown back out to the IF from it.
-            if (c365243701c606b7ca8d85ef66d091821.EspLeg.Identifier.Contains(DestinationAirportICAO) && ApproachStartWpt.Position.DistanceTo(c365243701c606b7ca8d85ef66d091821.EspLeg.EndPos) <= (double)acftProfile.VectorLegDistance)
+            // lies within one vector leg distance of that leg's end (a start placed exactly one
+            // vector leg back counts, whatever the rounding), where the approach would be flown
+            // back out to the IF from it.
+            if (c365243701c606b7ca8d85ef66d091821.EspLeg.Identifier.Contains(DestinationAirportICAO) && ApproachStartWpt.Position.DistanceTo(c365243701c606b7ca8d85ef66d091821.EspLeg.EndPos) <= (double)acftProfile.VectorLegDistance + global::TerminalAreaEngine.Gis.MAGIC_DIST_DELTA)
             {
                 FPLeg espLeg = c365243701c606b7ca8d85ef66d091821.EspLeg;
                 if (espLeg.StartWpt.TrackTrue != 0.0)

@@ -443,6 +443,7 @@ namespace P2ADataLinq.Data.FltPlan
             clone.State = State;
             clone.StepClimbIncrement = StepClimbIncrement;
             clone.Type = Type;
+            clone.isVectoredApproach = isVectoredApproach;
             // The profile is set before CruiseAltitude and DescentRate, so the explicit copies
             // that follow override any values the profile pushed in.
             clone.acftProfile = acftProfile;
