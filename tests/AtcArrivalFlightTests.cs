@@ -269,36 +269,24 @@ namespace WelmeDor.Tests
             Until(() => DataMgr.FltStateMgr.State == FlightState.TODDescent);
         }
 
-        [Fact]
-        public void GroundTaxiesToAGateOfTheAirportWhenNoneIsChosen()
+        [Theory]
+        [InlineData("", "G1")]
+        [InlineData(" to gate golf two", "G2")]
+        public void GroundTaxiesToTheGateNamedOrElseToAGateOfTheAirport(string toGate, string gate)
         {
-            // Taxiing in on C off KQAR's runway with no gate chosen, the pilot asks ground for taxi: ground picks the
-            // airport's gate (its only one, G1) and taxies the flight there by C and P (it gave the runway).
+            // Taxiing in on C off KQAR's runway with no gate chosen, the pilot asks ground for taxi: ground taxies the
+            // flight by C and P (it gave the runway) to the parking he names (G2, "gate golf two"), else to the airport's
+            // gate (its only one, G1), and selects it.
             xplane[Pos + "latitude"] = (float)(Lat + 0.0015);
             xplane[Pos + "longitude"] = (float)DestLon;
             Until(() => DataMgr.userAcft.NearestAirport?.IcaoCode == "KQAR");
             Tune(121650, ATCCtlrType.Ground);
             DataMgr.FltStateMgr.State = FlightState.TaxiIn;
-            Assert.Contains(" C and P", Call(CallSignMgr.SpokenCallSign + " request taxi"));
-            Assert.Same(DataMgr.SelectedGate, DataMgr.userAcft.TaxiRoute.ToLocationObj);
-            Assert.Equal("G1", DataMgr.SelectedGate.Name);
-        }
-
-        [Fact]
-        public void GroundTaxiesToTheGateThePilotNames()
-        {
-            // The pilot names KQAR's parking G2 ("request taxi to gate golf two"): ground selects it and taxies there by C
-            // and P (the gate he did not name, G1, is the one a taxi request without a gate gets).
-            xplane[Pos + "latitude"] = (float)(Lat + 0.0015);
-            xplane[Pos + "longitude"] = (float)DestLon;
-            Until(() => DataMgr.userAcft.NearestAirport?.IcaoCode == "KQAR");
-            Tune(121650, ATCCtlrType.Ground);
-            DataMgr.FltStateMgr.State = FlightState.TaxiIn;
-            string taxi = Call(CallSignMgr.SpokenCallSign + " request taxi to gate golf two");
-            Assert.Contains("Taxi to G2", taxi);
+            string taxi = Call(CallSignMgr.SpokenCallSign + " request taxi" + toGate);
+            Assert.Contains("Taxi to " + gate, taxi);
             Assert.Contains(" C and P", taxi);
-            Assert.Equal("G2", DataMgr.SelectedGate.Name);
             Assert.Same(DataMgr.SelectedGate, DataMgr.userAcft.TaxiRoute.ToLocationObj);
+            Assert.Equal(gate, DataMgr.SelectedGate.Name);
         }
 
         [Fact]
