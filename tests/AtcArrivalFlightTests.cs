@@ -259,9 +259,9 @@ namespace WelmeDor.Tests
             Assert.True(RouteLon("APPRSTART") < RouteLon("QARIF"));   // the vectors start outside the IF, not past it
             GeoPoint tod = DataMgr.ATCFltPlan.TODWaypoint.Position;
             xplane[Pos + "latitude"] = (float)tod.Latitude;
-            for (double x = Lon + 0.4; x < tod.Longitude; x += 0.1)
+            for (double x = Lon + 0.4; x < tod.Longitude - 0.01; x += 0.1)
             {
-                FlyTo(Math.Min(x, tod.Longitude - 0.01), 7000);
+                FlyTo(x, 7000);
                 Assert.Equal(tod.Longitude, DataMgr.ATCFltPlan.TODWaypoint?.Position.Longitude);
             }
             FlyTo(tod.Longitude - 0.01, 7000);
