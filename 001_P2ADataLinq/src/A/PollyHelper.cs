@@ -172,10 +172,14 @@ namespace A
         /// </summary>
         private void OnPlaybackStopped(object sender, StoppedEventArgs e)
         {
-            if (this.waveOut != null)
+            var stoppedPlayer = sender as WaveOutEvent ?? this.waveOut;
+            if (stoppedPlayer != null)
             {
-                this.waveOut.Dispose();
-                this.waveOut = null;
+                stoppedPlayer.Dispose();
+                if (ReferenceEquals(this.waveOut, stoppedPlayer))
+                {
+                    this.waveOut = null;
+                }
             }
 
             if (this.waveChannel != null)
