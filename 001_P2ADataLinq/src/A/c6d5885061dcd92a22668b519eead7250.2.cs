@@ -431,7 +431,7 @@ namespace A
                 // With a manual termination course, the entry point is where that course meets the
                 // pattern, tried against the final turn, then the base turn, then half a vector
                 // leg along the course itself.
-                if (termLeg.EndWpt.ManualTermination && termLeg.EndWpt.ManTermCourse.HasValue)
+                if (context.LastLeg.EndWpt.ManualTermination && context.LastLeg.EndWpt.ManTermCourse.HasValue)
                 {
                     GeoPoint espPos = NavMath.DirectionalInfiniteLineIntersection(
                         context.LastLeg.EndPos,
