@@ -96,6 +96,10 @@ namespace A
                     // never tried once a position is found.
                     return ewp;
                 }
+                if (ewp != null)
+                {
+                    return ewp;
+                }
             }
             return null;
         }
@@ -169,7 +173,7 @@ namespace A
                 // Without a direct-to, the last display leg is skipped and the search starts one
                 // leg earlier. With a single display leg this makes u negative, and the method
                 // returns null.
-                int u = espContext.FPDisplayLegs.Count - 1;
+                int u = espContext.FPDisplayLegs == null ? -1 : espContext.FPDisplayLegs.Count - 1;
                 if (!providedDirectTo)
                 { u -= 1; }
 
