@@ -191,21 +191,21 @@ namespace A
                             if (airportSide != 0) // if not passing on airport
                             {
                                 // Flip ESP fix around
-                                espPos = Geo.GetLatLonOfRadialDistanceNM(starLeg.EndPos,
+                                var flippedPos = Geo.GetLatLonOfRadialDistanceNM(starLeg.EndPos,
                                     NavMath.Normalize360(starLeg.TrackTrue + 180),
                                     espContext.VectorLegDistanceNm * 2);
 
-                                if (espPos != null)
+                                if (flippedPos != null)
                                 {
                                     var bearingToAnchor =
-                                        espPos.BearingToTrue(anchorPos);
+                                        flippedPos.BearingToTrue(anchorPos);
                                     if (Math.Abs(Geo.TurnToBearingDegrees(starLeg.TrackTrue,
                                             bearingToAnchor)) < searchWidth)
-                                        if (espPos.DistanceTo(anchorPos) >
+                                        if (flippedPos.DistanceTo(anchorPos) >
                                             espContext.VectorLegDistanceNm / 2)
                                             return new Wpt
                                             {
-                                                Identifier = ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(1750), Position = espPos,
+                                                Identifier = ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(1750), Position = flippedPos,
                                                 Track = starLeg.TrackMagnetic
                                             };
                                 }
