@@ -128,7 +128,7 @@ namespace A
 
                     if (context.LastLeg != null && intercept != null)
                     {
-                        if (!context.LastLeg.HasOverflyWaypoint)
+                        if (!context.LastLeg.HasOverflyWaypoint || !context.LastLeg.EndWpt.ManTermCourse.HasValue)
                         {
                             // This mutates the caller's enrouteEnd: it moves onto the downwind
                             // intercept, and the downwind point is no longer needed.
@@ -559,10 +559,9 @@ namespace A
                             {
                                 if (distanceToIF <= cdf21fc5b22208263be10c486dbe32f0b)
                                 {
-                                    // The bearing from the join to the IF must be within the
-                                    // approach type's intercept angle of the reciprocal final
-                                    // course.
-                                    if (Math.Abs(Geo.NormalizeInterceptAngle(joinPos.BearingToTrue(ifPos) - reverseCourse)) <= ce88acf3f7c8a7b0932a51210313b437e(flightPlan.ActiveApproach.Type))
+                                    // The leg's track must be within the approach type's
+                                    // intercept angle of the final course.
+                                    if (Math.Abs(Geo.NormalizeInterceptAngle(leg.TrackTrue - context.FinalCourseTrue)) <= ce88acf3f7c8a7b0932a51210313b437e(flightPlan.ActiveApproach.Type))
                                     {
                                         Wpt ifJoin = new Wpt
                                         {
