@@ -501,8 +501,8 @@ namespace P2ADataLinq
             phraseInteraction.CallSign = CallSignMgr.SpokenCallSign;
             SpeechExchange se = null;
             // A controller type plus a space is taken as an initial call. The controller name is
-            // the text before the spoken call sign, so this relies on the call sign appearing in
-            // the phrase.
+            // the text before the spoken call sign, or the whole phrase when the call sign does
+            // not appear in it.
             if (Helper.StringContainsOneOf(strSpeechEmulationPhrase.Trim(), DataModel.ATCController.spokenTypeNames.ToList(), " "))
             {
                 se = new SpeechExchange(ATCMgr.AssignedController, SpeechExchangeType.InitialContact, CallSignMgr.CallSign, CallSignMgr.SpokenCallSign, "", true);
@@ -513,7 +513,8 @@ namespace P2ADataLinq
                     InteractionTypes = new List<P2AEnums.SpeechInteractionType> { P2AEnums.SpeechInteractionType.Report },
                     Subjects = new List<PhraseSubject> { new PhraseSubject { Name = "Controller Type" } }
                 };
-                si.Subjects.Add(new PhraseSubject { Name = "Controller", Value = strSpeechEmulationPhrase.Substring(0, strSpeechEmulationPhrase.IndexOf(CallSignMgr.SpokenCallSign)).Trim() });
+                int callSignIndex = strSpeechEmulationPhrase.IndexOf(CallSignMgr.SpokenCallSign);
+                si.Subjects.Add(new PhraseSubject { Name = "Controller", Value = strSpeechEmulationPhrase.Substring(0, callSignIndex < 0 ? strSpeechEmulationPhrase.Length : callSignIndex).Trim() });
                 SpeechExchangeMgr.PublishPhrase(se, SpeechExchangeEventType.PilotSpeaking);
                 ComChannelMgr.ActiveChannel.controller.HandlePilotReport(si, ref se);
                 ComChannelMgr.ActiveChannel.controller.AddToSpeechExchange(ref se);
@@ -528,7 +529,7 @@ namespace P2ADataLinq
                     FullText = strSpeechEmulationPhrase,
                     InteractionTypes = new List<P2AEnums.SpeechInteractionType> { P2AEnums.SpeechInteractionType.Readback }
                 };
-                si.Subjects.Add(new PhraseSubject { Name = "Frequency", Value = strSpeechEmulationPhrase.Substring(strSpeechEmulationPhrase.IndexOf("radio check") + 3).Replace(CallSignMgr.SpokenCallSign, "").Trim() });
+                si.Subjects.Add(new PhraseSubject { Name = "Frequency", Value = strSpeechEmulationPhrase.Substring(strSpeechEmulationPhrase.IndexOf("radio check") + "radio check".Length).Replace(CallSignMgr.SpokenCallSign, "").Trim() });
                 SpeechExchangeMgr.PublishPhrase(se, SpeechExchangeEventType.PilotReadback);
                 ComChannelMgr.ActiveChannel.controller.HandlePilotReadback(si, ref se, false);
                 ComChannelMgr.ActiveChannel.controller.AddToSpeechExchange(ref se);
@@ -903,9 +904,11 @@ namespace P2ADataLinq
                     // EmulateRecognize matches the text directly against the loaded grammars,
                     // case-insensitively, and returns synchronously, with null when no rule
                     // matches.
+                    List<SpeechInteraction> staleInteractions = RecognizedSpeechInteractions.ToList();
                     result = RecoEng.EmulateRecognize(phrase, CompareOptions.IgnoreCase);
                     if (result != null)
                     {
+                        RecognizedSpeechInteractions.RemoveAll(x => staleInteractions.Contains(x));
                         strEmulatedSpeech = phrase;
                         blEmulatedSpeech = true;
                         _RecoEng_RecognitionResult(result);
