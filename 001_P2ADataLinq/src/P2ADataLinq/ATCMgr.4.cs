@@ -109,9 +109,9 @@ namespace P2ADataLinq
                 }
             }
 
-            // If nothing has been assigned yet, the altitude is seeded from the next waypoint,
-            // whatever the phase branch above decided.
-            if (AssignedAltitude == 0)
+            // If nothing has been assigned yet and a next waypoint exists, the altitude is seeded
+            // from it, whatever the phase branch above decided.
+            if ((AssignedAltitude == 0) && (DataMgr.ATCFltPlan?.NextWpt != null))
             {
                 NewAssignedAltitude = System.Math.Max(DataMgr.ATCFltPlan.NextWpt.MinSafeAltitude,
                                                       DataMgr.ATCFltPlan.NextWpt.TargetAltitude);
