@@ -254,12 +254,12 @@ namespace P2ADataLinq
                     return "UNKNOWN";
                 }
 
-                // The cached report and _wxcheck change only when the observation time differs,
-                // which is what GetNewATIS compares against to advance the letter.
+                // The cached report changes only when the observation time differs; _wxcheck is
+                // set here only when unset, so GetNewATIS can compare against it to advance the letter.
                 if (_metar == null || !metarATIS.ObservationTime.Equals(_metar.ObservationTime))
                 {
                     _metar = metarATIS;
-                    _wxcheck = _metar.ObservationTime;
+                    if (_wxcheck == DateTime.MinValue) _wxcheck = _metar.ObservationTime;
                 }
                 var sbTime = srbATIS.Append(SpeechGenerator.GenerateTimePhonetic(metarATIS.ObservationTime.ToUniversalTime().ToString(), false));
                 // Wind bands: under 1 knot is calm; variable direction under 5 knots is spoken
@@ -431,7 +431,8 @@ namespace P2ADataLinq
 
             if (Apt.ArrivalRunways.Count > 0 || Apt.DepartureRunways.Count > 0)
             {
-                if (Apt.ArrivalRunways.FirstOrDefault()?.Heading != Apt.DepartureRunways.FirstOrDefault()?.Heading)
+                if (DataMgr.GPSFltPlan != null &&
+                    Apt.ArrivalRunways.FirstOrDefault()?.Heading != Apt.DepartureRunways.FirstOrDefault()?.Heading)
                 {
                     if (DataMgr.GPSFltPlan.DepartureAirport != null)
                     {
