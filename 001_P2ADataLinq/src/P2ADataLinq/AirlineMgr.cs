@@ -53,8 +53,8 @@ namespace P2ADataLinq
             {
 
                 StringBuilder sb = new StringBuilder();
-                // Writes the cached list as it stands, without loading from DataMgr, so an
-                // unloaded cache rewrites the file empty.
+                // Loads the cache from DataMgr when it is empty, then writes the cached list.
+                if (_airlines.Count == 0) _airlines = DataMgr.Airlines;
                 foreach (Airline air in _airlines)
                 {
                     _=sb.AppendLine(air.ToCSV());
