@@ -88,6 +88,7 @@ namespace P2ADataLinq {
 		public static void RefreshSoundOutputDevices() {
 			try {
 				Application.Current.Dispatcher.Invoke(delegate() {
+					AppSettings.ActiveSoundOutputDevices.Clear();
 					AppSettings.LoadSelectedActiveSoundOutputDevice();
 				}
 				);
