@@ -56,10 +56,10 @@ namespace P2ADataLinq.ApproachPlanning
 				&& (sid == null || sid.NamedWpts.Count == 0))
 			{
 				UserAcft userAcft = DataMgr.userAcft;
-				// Substring(0, 4) throws if either identifier is shorter than four characters.
+				// Up to the first four characters of each identifier are compared.
 				// Equal prefixes are treated as a return to the departure airport, so the leg ends
 				// at the aircraft instead of at the destination.
-				if (departureWpt.Identifier.Substring(0, 4) == destinationWpt.Identifier.Substring(0, 4) && userAcft != null && !userAcft.Position.IsEmpty)
+				if (departureWpt != null && string.Compare(departureWpt.Identifier, 0, destinationWpt.Identifier, 0, 4, StringComparison.Ordinal) == 0 && userAcft != null && !userAcft.Position.IsEmpty)
 				{
 					leg.StartWpt = departureWpt;
 					leg.EndWpt = new Wpt(DataMgr.userAcft.Position, EncodedStrings.Get(1692), (TERPLeg)null, DataMgr.userAcft.MagVar, null);
@@ -437,9 +437,9 @@ namespace P2ADataLinq.ApproachPlanning
 			}
 			if (list.Count > 0)
 			{
-				// With a STAR, the assigned list is not used and the STAR's last enroute leg is
+				// With a STAR that has named legs, the assigned list is not used and the STAR's last enroute leg is
 				// taken instead. This assumes the STAR has at least two named legs.
-				FPLeg lastAssignedLeg = (fltPlan.ActiveSTAR == null) ? list.Last<FPLeg>() : (fltPlan.ActiveSTAR.NamedLegs.Last<FPLeg>().Identifier.Contains(fltPlan.DestinationAirportICAO) ? fltPlan.ActiveSTAR.NamedLegs.NextToLast<FPLeg>() : fltPlan.ActiveSTAR.NamedLegs.Last<FPLeg>());
+				FPLeg lastAssignedLeg = (fltPlan.ActiveSTAR == null || fltPlan.ActiveSTAR.NamedLegs.Count == 0) ? list.Last<FPLeg>() : (fltPlan.ActiveSTAR.NamedLegs.Last<FPLeg>().Identifier.Contains(fltPlan.DestinationAirportICAO) ? fltPlan.ActiveSTAR.NamedLegs.NextToLast<FPLeg>() : fltPlan.ActiveSTAR.NamedLegs.Last<FPLeg>());
 				return GetTransitionModeForLeg(lastAssignedLeg, fltPlan.ActiveApproach);
 			}
 			if (apprLocal.ActiveTransition != null)
