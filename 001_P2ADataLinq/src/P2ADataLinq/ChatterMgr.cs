@@ -315,7 +315,7 @@ namespace P2ADataLinq
                             string region = ChatterFolderName + @"\" + regionName;
                             if (Directory.Exists(region))
                             {
-                                if (Directory.GetFiles(region + "\\" + folder).Count() > 0)
+                                if (Directory.Exists(region + "\\" + folder) && Directory.GetFiles(region + "\\" + folder).Count() > 0)
                                 {
                                     ChatterFolderName = region + "\\" + folder;
                                 }
@@ -348,6 +348,7 @@ namespace P2ADataLinq
                 if (string.IsNullOrEmpty(ChatterFolderName) || !Directory.Exists(ChatterFolderName))
                 {
                     logger.Info("Chatter failed, no files in given chatter folder");
+                    ActiveChatterFileNames.Clear();
                     if (AppSettings.ChatterEnabled)
                     {
                         StartOutDevice();
