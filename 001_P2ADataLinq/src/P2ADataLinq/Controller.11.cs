@@ -85,11 +85,12 @@ namespace P2ADataLinq
             }
             else
             {
+                var previousAltitude = ATCMgr.AssignedAltitude;
                 // From here on, AssignedAltitude is the final waypoint's altitude, which may be 0.
                 ATCMgr.AssignedAltitude = ATCMgr.NewAssignedAltitude;
 
                 // A target of 0, or one below the assigned altitude, is phrased as a descent.
-                if (finalWpt.TargetAltitude == 0 || finalWpt.TargetAltitude < ATCMgr.AssignedAltitude)
+                if (finalWpt.TargetAltitude == 0 || finalWpt.TargetAltitude < previousAltitude)
                 {
                     response.InitialPhrase += " , Descend to " +
                                               SpeechGenerator.GenerateAltitudePhonetic(ATCMgr.AssignedAltitude, TransitionAltitude, null, false) + 
