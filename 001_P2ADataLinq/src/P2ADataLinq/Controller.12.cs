@@ -24,9 +24,9 @@ namespace P2ADataLinq
                 // moves the active leg to the leg just after the first leg whose identifier
                 // contains "ChartedVFR".
                 int idx = DataMgr.ATCFltPlan.DisplayLegs.ToList().FindIndex(x => x.Identifier.Contains("ChartedVFR"));
-                // The check only guards against a missing match; if the "ChartedVFR" leg is the
-                // last display leg, idx + 1 is past the end of the list.
-                if (idx > -1)
+                // The check guards against a missing match and against the "ChartedVFR" leg
+                // being the last display leg, where idx + 1 would be past the end of the list.
+                if (idx > -1 && idx + 1 < DataMgr.ATCFltPlan.DisplayLegs.Count())
                     DataMgr.ATCFltPlan.LegSequencer.SetActiveSequenceLeg(DataMgr.ATCFltPlan.DisplayLegs[idx + 1], false, "========> HandleReachedVectorStartPoint", "VectorMgr");
                 // Re-checked after the resequence: if the active leg is still not one of the four,
                 // the trigger stays unhandled and active so the handler can run again later.
