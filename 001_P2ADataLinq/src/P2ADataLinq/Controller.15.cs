@@ -79,7 +79,7 @@ namespace P2ADataLinq
                 {
                     // In IFR descent, a lower target at the next waypoint takes precedence over
                     // the computed step.
-                    if (DataMgr.ATCFltPlan.NextWpt.TargetAltitude < ATCMgr.NextAssignedAltitude)
+                    if (DataMgr.ATCFltPlan.NextWpt != null && DataMgr.ATCFltPlan.NextWpt.TargetAltitude < ATCMgr.NextAssignedAltitude)
                         ATCMgr.NewAssignedAltitude = DataMgr.ATCFltPlan.NextWpt.TargetAltitude;
                     else
                         ATCMgr.NewAssignedAltitude = ATCMgr.NextAssignedAltitude;
