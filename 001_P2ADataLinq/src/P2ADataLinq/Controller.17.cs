@@ -194,6 +194,11 @@ namespace P2ADataLinq
                 if (ATCMgr.AssignedAltitude - ATCMgr.VectoredTargetAltitude < 5000)
                 {
                     ca68edbde606289e7f3600d0caf262ce3 = (int)Helper.RoundAltitude(ATCMgr.AssignedAltitude - ATCMgr.VectoredTargetAltitude, 1000, DataMgr.userAcft.CurrentTransitionAltitude);
+                    // A gap that rounds to zero is taken whole in one step.
+                    if (ca68edbde606289e7f3600d0caf262ce3 == 0)
+                    {
+                        ca68edbde606289e7f3600d0caf262ce3 = ATCMgr.AssignedAltitude - ATCMgr.VectoredTargetAltitude;
+                    }
                 }
                 else
                 {
