@@ -82,8 +82,8 @@ namespace P2ADataLinq
 					// is swapped for the display leg found by IsDisplayLeg.
 					if (scope.Leg.TrackDistance < (double)DataMgr.userAcft.acftProfile.VectorLegDistance * 0.5)
 					{
-						// FindDisplayLeg may return null. The visual branch checks for that, but
-						// the non-visual branch dereferences scope.Leg without a check.
+						// FindDisplayLeg may return null. Both the visual and the non-visual
+						// branch check for that before using scope.Leg.
 						scope.Leg = DataMgr.ATCFltPlan.FindDisplayLeg(IsDisplayLeg);
 						usedDisplayLeg = true;
 					}
@@ -272,7 +272,7 @@ namespace P2ADataLinq
 				}
 				else
 				{
-					if (DataMgr.FltStateMgr.State == FlightState.ClearedForApproach)
+					if (scope.Leg == null || DataMgr.FltStateMgr.State == FlightState.ClearedForApproach)
 					{
 						return;
 					}
