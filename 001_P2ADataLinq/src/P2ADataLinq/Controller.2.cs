@@ -49,9 +49,8 @@ namespace P2ADataLinq
 				DataModel.Airport DepAirport;
 				if (subj != null)
 				{
-					// This guard keeps the first-contact reply to once per pass, because
-					// HandledCalls is not cleared on the path that returns at the end of this
-					// block.
+					// This guard keeps the first-contact reply to once per pass; HandledCalls
+					// is cleared before each return on this path.
 					if (!HandledCalls.Contains("IcaoCode"))
 					{
 
@@ -109,7 +108,7 @@ namespace P2ADataLinq
 								if (ATCMgr.AssignCenterController(Airport)) ctrlr = ATCMgr.AssignedController;
 								else ctrlr = ATC;
 							}
-							else ctrlr = ATC;
+							else if (ctrlr == null) ctrlr = ATC;
 
 							// The chosen controller is stored even when it is null, so the null
 							// check below can fall back to SetATCCenter.
@@ -167,6 +166,7 @@ namespace P2ADataLinq
 										}
 										exch.Type = SpeechExchangeType.ControllerChange;
 									}
+									HandledCalls.Clear();
 									return;
 								}
 							}
@@ -202,6 +202,7 @@ namespace P2ADataLinq
 								// on the new controller after this exchange ends.
 								SaveSetting("ATCFreqStr", ATCMgr.AssignedFreq.ToString());
 								SaveSetting("ATCCtrlrName", ATCMgr.AssignedController.SpokenTypeName);
+								HandledCalls.Clear();
 								return;
 							}
 						}
@@ -265,6 +266,7 @@ namespace P2ADataLinq
 								break;
 						}
 					}
+					HandledCalls.Clear();
 					return;
 				}
 				else
@@ -641,9 +643,8 @@ namespace P2ADataLinq
 						}
 					}
 				}
-				// HandledCalls is emptied only after the per-subject loop; the IcaoCode path
-				// returns first, so its entries carry over until a later call without an IcaoCode
-				// subject reaches this line.
+				// HandledCalls is emptied after the per-subject loop; the IcaoCode path
+				// empties it before each of its returns.
 				HandledCalls.Clear();
 			}
 		}
