@@ -65,7 +65,10 @@ namespace P2ADataLinq
                 {
                     // The value is stored before it is spoken, so repeat calls with the same
                     // setting stay silent until it changes.
-                    Data.DataMgr.userAcft.LastReportedAltimeter = fromFeelsLikeFlightLevel;
+                    if (Data.DataMgr.userAcft != null)
+                    {
+                        Data.DataMgr.userAcft.LastReportedAltimeter = fromFeelsLikeFlightLevel;
+                    }
 
                     // Only a positive reading is announced. A negative value reaches the "not
                     // available" branch, and only on the initial call.
