@@ -109,9 +109,9 @@ namespace P2ADataLinq
                     else
                     {
                         MassMessage.InitialPhrase += P2AConstants.SpeechSpace + "report right traffic" + P2AConstants.SpeechSpace + ATCMgr.AssignedApproach._Runway.PatternDir + "pattern entry.";
-                        MassMessage.ResponsePhrase = "Report the three-mile final for" + P2AConstants.SpeechSpace + ATCMgr.AssignedApproach._Runway.PatternDir + "pattern entry.";
+                        MassMessage.ResponsePhrase = "Report right traffic" + P2AConstants.SpeechSpace + ATCMgr.AssignedApproach._Runway.PatternDir + "pattern entry.";
                         MassMessage.DisplayPhrase += P2AConstants.SpeechSpace + "report right traffic" + P2AConstants.SpeechSpace + ATCMgr.AssignedApproach._Runway.PatternDir + "pattern entry.";
-                        MassMessage.DisplayResponsePhrase = "Report the three-mile final for" + P2AConstants.SpeechSpace + ATCMgr.AssignedApproach._Runway.PatternDir + "pattern entry.";
+                        MassMessage.DisplayResponsePhrase = "Report right traffic" + P2AConstants.SpeechSpace + ATCMgr.AssignedApproach._Runway.PatternDir + "pattern entry.";
                     }
                 }
                 else
@@ -211,12 +211,12 @@ namespace P2ADataLinq
                 MassMessage.DisplayPhrase += P2AConstants.SpeechSpace + "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.RwyName + P2AConstants.SpeechPeriod;
                 MassMessage.DisplayResponsePhrase = "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.RwyName + P2AConstants.SpeechPeriod;
                 DataMgr.FltStateMgr.State = FlightState.ClearedForApproach;
-                // Each phrase gets a period when the approach has an active transition, and a
-                // comma plus the transition name otherwise.
-                MassMessage.InitialPhrase += ATCMgr.AssignedApproach.ActiveTransition != null ? P2AConstants.SpeechPeriod : "," + ATCMgr.AssignedApproach.ActiveTransitionName + P2AConstants.SpeechPeriod;
-                MassMessage.ResponsePhrase += ATCMgr.AssignedApproach.ActiveTransition != null ? P2AConstants.SpeechPeriod : "," + ATCMgr.AssignedApproach.ActiveTransitionName + P2AConstants.SpeechPeriod;
-                MassMessage.DisplayPhrase += ATCMgr.AssignedApproach.ActiveTransition != null ? P2AConstants.SpeechPeriod : "," + ATCMgr.AssignedApproach.ActiveTransitionName + P2AConstants.SpeechPeriod;
-                MassMessage.DisplayResponsePhrase += ATCMgr.AssignedApproach.ActiveTransition != null ? P2AConstants.SpeechPeriod : "," + ATCMgr.AssignedApproach.ActiveTransitionName + P2AConstants.SpeechPeriod;
+                // Each phrase gets a comma plus the transition name when the approach has an
+                // active transition, and a period otherwise.
+                MassMessage.InitialPhrase += ATCMgr.AssignedApproach.ActiveTransition == null ? P2AConstants.SpeechPeriod : "," + ATCMgr.AssignedApproach.ActiveTransitionName + P2AConstants.SpeechPeriod;
+                MassMessage.ResponsePhrase += ATCMgr.AssignedApproach.ActiveTransition == null ? P2AConstants.SpeechPeriod : "," + ATCMgr.AssignedApproach.ActiveTransitionName + P2AConstants.SpeechPeriod;
+                MassMessage.DisplayPhrase += ATCMgr.AssignedApproach.ActiveTransition == null ? P2AConstants.SpeechPeriod : "," + ATCMgr.AssignedApproach.ActiveTransitionName + P2AConstants.SpeechPeriod;
+                MassMessage.DisplayResponsePhrase += ATCMgr.AssignedApproach.ActiveTransition == null ? P2AConstants.SpeechPeriod : "," + ATCMgr.AssignedApproach.ActiveTransitionName + P2AConstants.SpeechPeriod;
 
                 // When the pilot is already with tower, a traffic-to-follow call is promised and a
                 // CallFltFollowing trigger is queued to deliver it later.
