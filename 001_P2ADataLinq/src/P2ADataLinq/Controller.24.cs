@@ -262,7 +262,7 @@ namespace P2ADataLinq
 									transmission.DisplayPhrase = transmission.DisplayPhrase + "Altimeter " + num.ToString() + ".";
 									transmission.ResponsePhrase = transmission.ResponsePhrase + "set " + SpeechGenerator.GenerateAltimeterPhonetic(num) + ".";
 									transmission.DisplayResponsePhrase = transmission.DisplayResponsePhrase + "set " + num.ToString() + ".";
-									this.updatedControllerData("inhg", item);
+									this.updatedControllerData("inhg", num.ToString(System.Globalization.CultureInfo.InvariantCulture));
 									transmission.ResponsePhrase += item;
 								}
 								else
@@ -272,7 +272,7 @@ namespace P2ADataLinq
 									transmission.DisplayPhrase = transmission.DisplayPhrase + "Altimeter " + num.ToString() + ".";
 									transmission.ResponsePhrase = transmission.ResponsePhrase + "set " + SpeechGenerator.GenerateAltimeterPhonetic(num) + ".";
 									transmission.DisplayResponsePhrase = transmission.DisplayResponsePhrase + "set " + num.ToString() + ".";
-									this.updatedControllerData("inhg", item2);
+									this.updatedControllerData("inhg", num.ToString(System.Globalization.CultureInfo.InvariantCulture));
 									transmission.ResponsePhrase += item2;
 								}
 								transmission.ATCInfos.Add(num.ToString().ToATCInfo());
