@@ -381,14 +381,17 @@ namespace P2ADataLinq {
                         }
                         return;
                     } else if (type == ATCCtlrType.Information && airport != null) {
-                        // The chosen type is only assigned and the method returns, so an
-                        // Information request adds nothing to se.
+                        // An Information request goes to Tower when the airport has a tower or
+                        // ground controller, and to FSS otherwise.
                         if (airport.Controllers.ToList().Find(ctlr => {
                              return ctlr._Type == ATCCtlrType.Tower || ctlr._Type == ATCCtlrType.Ground;
                         }) == null) {
-                            type = ATCCtlrType.Tower;
-                        } else {
                             type = ATCCtlrType.FSS;
+                        } else {
+                            type = ATCCtlrType.Tower;
+                        }
+                        if (ATCMgr.AssignController(type, airport)) {
+                            SetATCController(ATCMgr.AssignedController, ref se, false, true);
                         }
                         return;
                     } else {
