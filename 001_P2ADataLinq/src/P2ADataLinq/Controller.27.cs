@@ -25,9 +25,9 @@ namespace P2ADataLinq
         {
             cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Checking prefilled speech fields");
 
-            // A pending frequency check is marked good before the controller field is even
-            // checked, so a readback can clear it without this handler matching anything itself.
-            if (cb11731dcc9f05d71826673cff2a4c58c.ContainsKey("frequency"))
+            // A pending frequency check is marked good here only when the controller field is
+            // missing, since there is then nothing to compare the readback against.
+            if (cb11731dcc9f05d71826673cff2a4c58c.ContainsKey("frequency") && !c0a9390903aa5bf383bdc8f75a3fba3b4.ContainsKey("frequency"))
                 checkForPreFilledGoodReadback("frequency");
 
             // Without the controller's frequency there is nothing to compare against, so the whole
@@ -222,9 +222,9 @@ namespace P2ADataLinq
                 {
                     if (c49ab1023ef02fa046b173647381ec070 || c83b4c563eb464b6a67e7d7be4ae69ffa)
                     {
-                        // The spoken code is turned into an integer and then a string, so a code
-                        // with leading zeros may not equal AssignedSquawkCode in its string form.
-                        if (ATCMgr.AssignedSquawkCode == SpeechGenerator.SpokenNumberToInteger(transponderCode.Value.ToUpper()).ToString())
+                        // Both codes are turned into integers before comparing, so leading zeros
+                        // do not affect the match.
+                        if (SpeechGenerator.SpokenNumberToInteger(ATCMgr.SpokenAssignedSquawkCode.ToUpper()) == SpeechGenerator.SpokenNumberToInteger(transponderCode.Value.ToUpper()))
                         {
                             checkForPreFilledGoodReadback("transponder_code");
 
