@@ -215,10 +215,11 @@ namespace P2ADataLinq
                         // airport, or when the aircraft is nearer the departure than the
                         // destination. For example, 5 nm from departure and 80 nm from destination
                         // means departure. The distance test runs whenever the first test fails,
-                        // and it reads the plan's airports without any null checks.
+                        // and only when the plan and both its airports are present.
                         if ((DataMgr.ATCFltPlan != null && DataMgr.ATCFltPlan.DepartureAirport != null && DataMgr.ATCFltPlan.DestinationAirport != null && Airport != null
                                 && (Airport.IcaoCode ?? "") == (DataMgr.ATCFltPlan.DepartureAirport.IcaoCode ?? ""))
-                            || DataMgr.userAcft.Position.DistanceTo(DataMgr.ATCFltPlan.DepartureAirport.Position) < DataMgr.userAcft.Position.DistanceTo(DataMgr.ATCFltPlan.DestinationAirport.Position))
+                            || (DataMgr.ATCFltPlan != null && DataMgr.ATCFltPlan.DepartureAirport != null && DataMgr.ATCFltPlan.DestinationAirport != null
+                                && DataMgr.userAcft.Position.DistanceTo(DataMgr.ATCFltPlan.DepartureAirport.Position) < DataMgr.userAcft.Position.DistanceTo(DataMgr.ATCFltPlan.DestinationAirport.Position)))
                         {
                             HandleDepartureAndApproachTypeRadarControl(speech, ref spex);
                             if (DataMgr.FltStateMgr.State == FlightState.TakeoffIFR)
