@@ -96,7 +96,7 @@ namespace P2ADataLinq
                                         // climb-out procedure.
                                         if (c49ab1023ef02fa046b173647381ec070)
                                         {
-                                            c83b4c563eb464b6a67e7d7be4ae69ffa = false;
+                                            c49ab1023ef02fa046b173647381ec070 = false;
                                             Proc_Vectors(interaction, ref exchange);
                                             return;
                                         }
