@@ -64,7 +64,7 @@ namespace P2ADataLinq
                 if (DataMgr.ATCFltPlan != null && DataMgr.ATCFltPlan.Type == FltPlanType.IFR)
                 {
                     //find the route waypoint we are currently closest to
-                    var nearRteIndex = DataMgr.ATCFltPlan.DisplayRoute.FindIndex(rtePt => DataMgr.userAcft.DistanceToWptNM(rtePt) < 15);
+                    var nearRteIndex = DataMgr.ATCFltPlan.DisplayRoute?.FindIndex(rtePt => DataMgr.userAcft.DistanceToWptNM(rtePt) < 15) ?? -1;
 
                     //decide what phase of flight we are in
                     if (DataMgr.userAcft.RadarContact // if we are in radar contact on the route we are en route IFR
@@ -190,15 +190,15 @@ namespace P2ADataLinq
                     ATCMgr.AssignedSTAR = DataMgr.ATCFltPlan.ActiveSTAR;
                 if (ATCMgr.AssignedSTAR != null)
                 {
-                    //they are above the assigned arrival alt and we give descent clearance here
-                    if (DataMgr.userAcft.AltMSLRoundedToNearest(100) > ATCMgr.AssignedAltitude)
+                    //they are at or below the assigned arrival alt and we tell them to maintain here
+                    if (DataMgr.userAcft.AltMSLRoundedToNearest(100) <= ATCMgr.AssignedAltitude)
                     {
                         speechExchange.InitialPhrase += "Maintain " + ATCMgr.AssignedSTAR.SpokenName + ".";
                         speechExchange.ResponsePhrase = "Maintaining " + ATCMgr.AssignedSTAR.SpokenName + ".";
                         speechExchange.DisplayPhrase += "Maintain " + ATCMgr.AssignedSTAR.SpokenName + ".";
                         speechExchange.DisplayResponsePhrase = "Maintaining " + ATCMgr.AssignedSTAR.SpokenName + ".";
                     }
-                    else // they are following on a STAR and the aircraft is already at or below the assigned arrival alt 
+                    else // they are following on a STAR and the aircraft is above the assigned arrival alt, so we give descent clearance
                     {
                         speechExchange.InitialPhrase += "Descend via the " + ATCMgr.AssignedSTAR.SpokenName + ".";
                         speechExchange.ResponsePhrase = "Descending via the " + ATCMgr.AssignedSTAR.SpokenName + ".";
