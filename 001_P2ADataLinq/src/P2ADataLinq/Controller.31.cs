@@ -412,9 +412,9 @@ namespace P2ADataLinq
                         if (airport != null)
                         {
 
-                            // CurrentWeather is read without a null test, unlike the winds and
-                            // altimeter cases.
-                            string metar = airport.CurrentWeather.FullString;
+                            // Missing weather is handled the same as a report marked "No
+                            // Weather".
+                            string metar = airport.CurrentWeather != null ? airport.CurrentWeather.FullString : "No Weather";
                             // A report whose text contains "No Weather" is treated as missing
                             // weather.
                             if (metar.Contains("No Weather"))
@@ -489,10 +489,10 @@ namespace P2ADataLinq
                             exch.DisplayPhrase += ", the phonetic spelling says " + Location;
                             return;
                         }
-                        else if (airport.VFRArrivalRunway != null)
+                        else if (airport.VFRArrivalRunway != null && airport.VFRArrivalRunway.PatternAltitude.HasValue)
                         {
-                            // PatternAltitude is read through Value, so a runway with no pattern
-                            // altitude set would throw here. The altitude is cast to int, which
+                            // PatternAltitude is read through Value only once it is known to hold
+                            // a value. The altitude is cast to int, which
                             // drops any fraction, and the transition altitude passed is 0, which
                             // makes the result read as an altitude in feet.
                             exch.InitialPhrase += "Their VFR traffic pattern altitude is " + SpeechGenerator.GenerateAltitudePhonetic((int)airport.VFRArrivalRunway.PatternAltitude.Value, 0);
@@ -515,11 +515,11 @@ namespace P2ADataLinq
                 case "atc_ground":
                 case "6":
                     {
-                        // When already on a tower-type controller and the target is another
-                        // airport, or none was resolved, the current controller is named instead.
+                        // When already on a tower-type controller and the target is this same
+                        // airport, the current controller is named instead.
                         // The short-circuit means Airport.IcaoCode is read only when airport is
                         // not null.
-                        if (ATC.IsEquivalentType(P2AEnums.ATCCtlrType.Tower, false) && (airport == null || airport.IcaoCode != Airport.IcaoCode))
+                        if (ATC.IsEquivalentType(P2AEnums.ATCCtlrType.Tower, false) && (airport != null && airport.IcaoCode == Airport.IcaoCode))
                         {
                             exch.InitialPhrase += "You're already talking to " + ATC.SpokenName + " on " + ATC.SpokenFrequency;
                             exch.DisplayPhrase += "You're already talking to " + ATC.SpokenName + " on " + ATC.FrequencyStr;
@@ -542,13 +542,13 @@ namespace P2ADataLinq
                             exch.InitialPhrase += "The " + airport.TowerControllers[0].SpokenTypeName + " ";
                             // The target ICAO code is added only when asking about a field other
                             // than this controller's own, so local requests stay short.
-                            if (airport.IcaoCode != Airport.IcaoCode)
+                            if (Airport == null || airport.IcaoCode != Airport.IcaoCode)
                             {
                                 exch.InitialPhrase += " for " + airport.SpokenIcaoCode;
                             }
                             exch.InitialPhrase += " frequency is " + airport.TowerControllers[0].SpokenFreq;
                             exch.DisplayPhrase += "The " + airport.TowerControllers[0].SpokenTypeName + " ";
-                            if (airport.IcaoCode != Airport.IcaoCode)
+                            if (Airport == null || airport.IcaoCode != Airport.IcaoCode)
                             {
                                 exch.DisplayPhrase += " for " + airport.IcaoCode;
                             }
@@ -586,13 +586,13 @@ namespace P2ADataLinq
                             AddControllerLog("atc_controller", airport.ATISControllers[0].Freq.ToString());
 
                             exch.InitialPhrase += "The " + airport.ATISControllers[0].SpokenTypeName + " ";
-                            if (airport.IcaoCode != Airport.IcaoCode)
+                            if (Airport == null || airport.IcaoCode != Airport.IcaoCode)
                             {
                                 exch.InitialPhrase += " for " + airport.SpokenIcaoCode;
                             }
                             exch.InitialPhrase += " frequency is " + airport.ATISControllers[0].SpokenFreq;
                             exch.DisplayPhrase += "The " + airport.ATISControllers[0].SpokenTypeName + " ";
-                            if (airport.IcaoCode != Airport.IcaoCode)
+                            if (Airport == null || airport.IcaoCode != Airport.IcaoCode)
                             {
                                 exch.DisplayPhrase += " for " + airport.IcaoCode;
                             }
@@ -704,13 +704,13 @@ namespace P2ADataLinq
                                 AddControllerLog("atc_controller", airport.DepartureControllers[0].Freq.ToString());
 
                                 exch.InitialPhrase += "The " + airport.DepartureControllers[0].SpokenTypeName + " ";
-                                if (airport.IcaoCode != Airport.IcaoCode)
+                                if (Airport == null || airport.IcaoCode != Airport.IcaoCode)
                                 {
                                     exch.InitialPhrase += " for " + airport.SpokenIcaoCode;
                                 }
                                 exch.InitialPhrase += " frequency is " + airport.DepartureControllers[0].SpokenFreq;
                                 exch.DisplayPhrase += "The " + airport.DepartureControllers[0].SpokenTypeName + " ";
-                                if (airport.IcaoCode != Airport.IcaoCode)
+                                if (Airport == null || airport.IcaoCode != Airport.IcaoCode)
                                 {
                                     exch.DisplayPhrase += " for " + airport.IcaoCode;
                                 }
@@ -748,13 +748,13 @@ namespace P2ADataLinq
                                 AddControllerLog("atc_controller", airport.ApproachControllers[0].Freq.ToString());
 
                                 exch.InitialPhrase += "The " + airport.ApproachControllers[0].SpokenTypeName + " ";
-                                if (airport.IcaoCode != Airport.IcaoCode)
+                                if (Airport == null || airport.IcaoCode != Airport.IcaoCode)
                                 {
                                     exch.InitialPhrase += " for " + airport.SpokenIcaoCode;
                                 }
                                 exch.InitialPhrase += " frequency is " + airport.ApproachControllers[0].SpokenFreq;
                                 exch.DisplayPhrase += "The " + airport.ApproachControllers[0].SpokenTypeName + " ";
-                                if (airport.IcaoCode != Airport.IcaoCode)
+                                if (Airport == null || airport.IcaoCode != Airport.IcaoCode)
                                 {
                                     exch.DisplayPhrase += " for " + airport.IcaoCode;
                                 }
@@ -795,13 +795,13 @@ namespace P2ADataLinq
                                 AddControllerLog("atc_controller", airport.ClearanceDeliveryControllers[0].Freq.ToString());
 
                                 exch.InitialPhrase += "The " + airport.ClearanceDeliveryControllers[0].SpokenTypeName + " ";
-                                if (airport.IcaoCode != Airport.IcaoCode)
+                                if (Airport == null || airport.IcaoCode != Airport.IcaoCode)
                                 {
                                     exch.InitialPhrase += " for " + airport.SpokenIcaoCode;
                                 }
                                 exch.InitialPhrase += " frequency is " + airport.ClearanceDeliveryControllers[0].SpokenFreq;
                                 exch.DisplayPhrase += "The " + airport.ClearanceDeliveryControllers[0].SpokenTypeName + " ";
-                                if (airport.IcaoCode != Airport.IcaoCode)
+                                if (Airport == null || airport.IcaoCode != Airport.IcaoCode)
                                 {
                                     exch.DisplayPhrase += " for " + airport.IcaoCode;
                                 }
@@ -850,13 +850,13 @@ namespace P2ADataLinq
                                     AddControllerLog("atc_controller", airport.GroundControllers[0].Freq.ToString());
 
                                     exch.InitialPhrase += "The " + airport.GroundControllers[0].SpokenTypeName + " ";
-                                    if (airport.IcaoCode != Airport.IcaoCode)
+                                    if (Airport == null || airport.IcaoCode != Airport.IcaoCode)
                                     {
                                         exch.InitialPhrase += " for " + airport.SpokenIcaoCode;
                                     }
                                     exch.InitialPhrase += " frequency is " + airport.GroundControllers[0].SpokenFreq;
                                     exch.DisplayPhrase += "The " + airport.GroundControllers[0].SpokenTypeName + " ";
-                                    if (airport.IcaoCode != Airport.IcaoCode)
+                                    if (Airport == null || airport.IcaoCode != Airport.IcaoCode)
                                     {
                                         exch.DisplayPhrase += " for " + airport.IcaoCode;
                                     }
