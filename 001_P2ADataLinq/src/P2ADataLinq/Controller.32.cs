@@ -325,7 +325,7 @@ namespace P2ADataLinq
                     }
                     else if (Data.DataMgr.FltStateMgr.LongHandledTriggers.Contains(
                                  "What is your route of flight") &&
-                             Data.DataMgr.ATCFltPlan.DestinationAirport.ActiveArrivalRunway(
+                             connAirport.ActiveArrivalRunway(
                                  P2AEnums.FltPlanType.IFR) != null)
                     {
                         ATCMgr.ForceArrRwy = true;
@@ -346,7 +346,7 @@ namespace P2ADataLinq
                             se.DisplayPhrase += " THIS IS MOI APPROACH";
                             se.ATCInfos.Add(ATCMgr.AssignedController.ToATCInfo());
                         }
-                        else if ((rwyName ?? "") != (ATCMgr.AssignedRunway.Name ?? ""))
+                        else if (ATCMgr.AssignedRunway == null || (rwyName ?? "") != (ATCMgr.AssignedRunway.Name ?? ""))
                         {
                             if (Data.DataMgr.userAcft != null && !Data.DataMgr.userAcft.OnGround)
                             {
