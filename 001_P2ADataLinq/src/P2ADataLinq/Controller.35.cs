@@ -267,7 +267,7 @@ namespace P2ADataLinq
 					return;
 				}
 			}
-			if (DataMgr.userAcft != null && DataMgr.GPSFltPlan.DestinationAirport != null)
+			if (DataMgr.userAcft != null && ((DataMgr.GPSFltPlan != null && DataMgr.GPSFltPlan.DestinationAirport != null) || DataMgr.ATCFltPlan == null))
 			{
 				// A new VFR plan is created only when none exists or its destination differs from
 				// the GPS plan's, so an existing matching plan keeps its settings.
