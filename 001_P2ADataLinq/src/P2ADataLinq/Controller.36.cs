@@ -41,9 +41,9 @@ namespace P2ADataLinq
 
             // A destination counts as read back correctly if it was spelled phonetically and its
             // letters match the plan's destination ICAO. The second clause instead compares the
-            // raw spoken text with the departure ICAO.
+            // raw spoken text with the destination ICAO.
             if (text2 == E.c60fbdbb56e063fbc60f0148e1d6aa6c4("\u0011", 0x2926c2a1479b660cL) && (SpeechGenerator.SpokenPhoneticAlphaToLetterString(text.Trim()) ?? "") == DataMgr.ATCFltPlan.DestinationAirportICAO.Trim().ToUpper()
-    || (text2 == E.c60fbdbb56e063fbc60f0148e1d6aa6c4("\u0010", 0x2926c2a1479b660cL) && text == DataMgr.ATCFltPlan.DepartureAirportICAO.Trim().ToUpper()))
+    || (text2 == E.c60fbdbb56e063fbc60f0148e1d6aa6c4("\u0010", 0x2926c2a1479b660cL) && text == DataMgr.ATCFltPlan.DestinationAirportICAO.Trim().ToUpper()))
             {
                 flag = true;
             }
@@ -103,10 +103,11 @@ namespace P2ADataLinq
                 else
                     airport = DataMgr.userAcft.NearestAirport;
 
-                // The chosen airport is stored so that CompleteFlightPlanReadback hands off at the
-                // same field the frequency was checked against.
-                ca81daeb0ccf5c9e2253aee0f4b3deb04 = airport;
             }
+
+            // The chosen airport is stored so that CompleteFlightPlanReadback hands off at the
+            // same field the frequency was checked against.
+            ca81daeb0ccf5c9e2253aee0f4b3deb04 = airport;
 
             //is there a delivered flight plan for a valid call sign?
             if (!(
@@ -204,7 +205,7 @@ namespace P2ADataLinq
                 // int.Parse("0421").
                 if (!string.IsNullOrEmpty(b12) && SpeechGenerator.SpokenSmallNumberToDecimal(subject3.Value) != int.Parse(b12))
                 {
-                    c130a6e98b6c50b013994a07e521c62c6(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("O", 0x2926c2a1479b660cL), E.c60fbdbb56e063fbc60f0148e1d6aa6c4(",", 0x2926c2a1479b660cL) + SpeechGenerator.GenerateSmallNumberPhonetic(Conversions.ToDouble(DataMgr.userAcft.SquawkCode)));
+                    c130a6e98b6c50b013994a07e521c62c6(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("O", 0x2926c2a1479b660cL), E.c60fbdbb56e063fbc60f0148e1d6aa6c4(",", 0x2926c2a1479b660cL) + SpeechGenerator.GenerateSmallNumberPhonetic(Conversions.ToDouble(b12)));
                 }
             }
 
