@@ -18,7 +18,7 @@ namespace P2ADataLinq
         /// <summary>
         /// Handles a spoken direct-to request: resolves the target from the spoken waypoint type
         /// and name, falling back to the flight plan destination when no type is given. A route
-        /// waypoint ahead of the aircraft gets only the plan trimmed in front of it; anything else
+        /// waypoint ahead of the aircraft is the target, with the plan trimmed in front of it; anything else
         /// is treated as an airport. Phrases are always appended to se, never replaced, except the
         /// default response set when it is blank.
         /// </summary>
@@ -54,6 +54,7 @@ namespace P2ADataLinq
 
                             if (onRouteAhead)
                             {
+                                icao = waypointName;
                                 var waypoint = DataMgr.ATCFltPlan.DisplayRoute.Find(w => w.Identifier == waypointName);
                                 if (waypoint != null)
                                 {
@@ -104,7 +105,7 @@ namespace P2ADataLinq
             }
             else
             {
-                icao = DataMgr.ATCFltPlan.DestinationAirportICAO;
+                icao = DataMgr.ATCFltPlan?.DestinationAirportICAO;
             }
             // An airport given as a spoken ICAO code has only icao set at this point, so the
             // Airport object is looked up by code here.
