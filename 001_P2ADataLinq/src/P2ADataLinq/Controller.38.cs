@@ -1119,7 +1119,7 @@ namespace P2ADataLinq
 							// the last hold is already at the opposite end of the same runway.
 							if (Data.DataMgr.userAcft.TaxiRoute.HoldPoints.Count == 0 || (ATCMgr.AssignedRunway != null && Data.DataMgr.userAcft.TaxiRoute.HoldPoints.Count > 0 && Data.DataMgr.userAcft.TaxiRoute.HoldPoints.Last().RunwayName != ATCMgr.AssignedRunway.Name && Data.DataMgr.userAcft.TaxiRoute.HoldPoints.Last().Position.DistanceTo(ATCMgr.AssignedRunway.Position) > 0.100000))
 							{
-								if (taxiDestination.StartsWith("Runway"))
+								if (taxiDestination.StartsWith("Runway", StringComparison.OrdinalIgnoreCase))
 								{
 									if (Data.DataMgr.userAcft.TaxiRoute.HoldPoints.Count == 0 || !Data.DataMgr.userAcft.TaxiRoute.HoldPoints.Last().Runway.Matches(ATCMgr.AssignedRunway.OppositeRunway))
 									{
