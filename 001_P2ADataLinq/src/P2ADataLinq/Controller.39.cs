@@ -176,7 +176,7 @@ namespace P2ADataLinq
                                     if (!ATCMgr.AssignedRunway.RwyName.Contains("not "))//no need to read back if it says not a runway assignment (hold short, crossing etc)
                                     {
                                         speechExchange.InitialPhrase += " " + ATCMgr.AssignedRunway.SpokenName;
-                                        speechExchange.InitialPhrase += " " + ATCMgr.AssignedRunway.RwyName;
+                                        speechExchange.DisplayPhrase += " " + ATCMgr.AssignedRunway.RwyName;
                                     }
                                 }
                             }
@@ -311,9 +311,9 @@ namespace P2ADataLinq
                     //We do only a simple text scan as this is rarely used and only used to announce taxiways to destination
                     if (speechInteraction.FullText.Contains("destination"))
                     {
-                        // The offset of 5 is shorter than "destination" (11 characters). For
-                        // "destination KILO", the substring starts at "ation KILO".
-                        speechRecognitionResultTaxiPath = speechInteraction.FullText.Substring(speechInteraction.FullText.IndexOf("destination") + 5);
+                        // The offset skips the whole word "destination". For
+                        // "destination KILO", the substring starts at " KILO".
+                        speechRecognitionResultTaxiPath = speechInteraction.FullText.Substring(speechInteraction.FullText.IndexOf("destination") + "destination".Length);
                         if (CallSignMgr.PhraseContainsValidCallSign(speechRecognitionResultTaxiPath)) CallSignMgr.ExtractCallSignFromPhrase(speechRecognitionResultTaxiPath, "");
                         // IndexOf is done on the lower-cased text, but Contains checks the
                         // original case. An upper-case "TAKEOFF" is not cut, and a mixed-case
@@ -343,11 +343,9 @@ namespace P2ADataLinq
                                     if (!string.IsNullOrEmpty(aiSpeechRecognitionResultTaxiPath))
                                     {
 
-                                        // If "destination" is missing, IndexOf is -1 and the start
-                                        // is 4. The text then loses only its first four
-                                        // characters.
+                                        // If "destination" is missing, the whole text is kept.
                                         string aiSpeechRecognitionResultTaxiPathSpokenTargetName =
-                                            aiSpeechRecognitionResultTaxiPath.Substring(aiSpeechRecognitionResultTaxiPath.IndexOf("destination") + 5);
+                                            aiSpeechRecognitionResultTaxiPath.IndexOf("destination") < 0 ? aiSpeechRecognitionResultTaxiPath : aiSpeechRecognitionResultTaxiPath.Substring(aiSpeechRecognitionResultTaxiPath.IndexOf("destination") + "destination".Length);
                                         if (aiSpeechRecognitionResultTaxiPathSpokenTargetName.Trim().ToLower().StartsWith("target"))
                                             aiSpeechRecognitionResultTaxiPathSpokenTargetName = aiSpeechRecognitionResultTaxiPathSpokenTargetName.Replace("use ", "", StringComparison.OrdinalIgnoreCase).Replace("target", "", StringComparison.OrdinalIgnoreCase).Trim();
 
