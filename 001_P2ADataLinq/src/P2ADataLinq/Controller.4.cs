@@ -65,15 +65,15 @@ namespace P2ADataLinq
                         break;
 
                     case "POINTOUTREQUEST":
+                        bool contactBeforePointOut = HandledCalls.Contains(nameof(PhraseSubject.INITIALCONTACT));
                         HandledCalls.Add(nameof(PhraseSubject.INITIALCONTACT));
                         if (HandledCalls.Contains(nameof(ValueCode.POINTOUT)))
                             continue;
 
                         // A point-out made away from a Tower-equivalent controller is not
                         // processed. The pilot is sent to Tower, then CTAF, then UNICOM, whichever
-                        // can be assigned first. Each of these returns leaves the method before
-                        // the reset at its end, so HandledCalls and InitialContactComplete keep
-                        // their values from this utterance.
+                        // can be assigned first. Each of these returns first resets
+                        // HandledCalls and InitialContactComplete.
                         if (!ATC.IsEquivalentType(ATCCtlrType.Tower))
                         {
                             if (ATCMgr.AssignTowerController(Airport))
@@ -82,6 +82,8 @@ namespace P2ADataLinq
                                 se.InitialPhrase += $" Contact Tower";
                                 se.DisplayPhrase += $" Contact Tower";
                                 se.ATCInfos.Add(ATCMgr.AssignedController);
+                                HandledCalls.Clear();
+                                InitialContactComplete = false;
                                 return;
                             }
                             else if (ATCMgr.AssignController(ATCCtlrType.CTAF, Airport))
@@ -91,6 +93,8 @@ namespace P2ADataLinq
                                 se.InitialPhrase += $" that's correct - Contact " + ATCMgr.AssignedController.SpokenTypeName + " at: " + ATCMgr.SpokenAssignedFreq + ".  Good Day.";
                                 se.DisplayPhrase += $" that's correct - Contact " + ATCMgr.AssignedController.SpokenTypeName + " at: " + ATCMgr.AssignedController.FrequencyStr + ".  Good Day.";
                                 se.ATCInfos.Add(ATCMgr.AssignedController);
+                                HandledCalls.Clear();
+                                InitialContactComplete = false;
                                 return;
                             }
                             else if (ATCMgr.AssignController(ATCCtlrType.UNICOM, Airport))
@@ -101,6 +105,8 @@ namespace P2ADataLinq
                             }
                             // The method also returns when no controller could be assigned, and no
                             // reply text is added.
+                            HandledCalls.Clear();
+                            InitialContactComplete = false;
                             return;
                         }
 
@@ -147,7 +153,7 @@ namespace P2ADataLinq
                             case nameof(ValueCode.REPORT):
                                 // REPORT acts as an initial contact, and it is ignored if one was
                                 // already handled.
-                                if (HandledCalls.Contains(nameof(PhraseSubject.INITIALCONTACT)) || InitialContactComplete || DataMgr.userAcft.OnGround)
+                                if (contactBeforePointOut || InitialContactComplete || DataMgr.userAcft.OnGround)
                                     continue;
                                 HandledCalls.Add(nameof(PhraseSubject.INITIALCONTACT));
                                 ClearReadbacks();
@@ -379,7 +385,7 @@ namespace P2ADataLinq
             }
 
             // The state is reset after each utterance, so the next call starts with nothing
-            // handled. The early returns above skip this reset.
+            // handled. The early returns above perform the same reset themselves.
             HandledCalls.Clear();
             InitialContactComplete = false;
         }
