@@ -257,7 +257,7 @@ namespace P2ADataLinq
                                             stepExchange.InitialPhrase += " Entry will be in the downwind.";
                                             stepExchange.DisplayPhrase += " Entry will be in the downwind.";
                                         }
-                                        else if (Math.Abs(userHeading - Conversions.ToDouble(subFltLvl.Value)) < 110)
+                                        else if (Math.Abs(((userHeading - Conversions.ToDouble(subFltLvl.Value)) % 360 + 540) % 360 - 180) < 110)
                                         {
                                             stepExchange.InitialPhrase += turnDir + " downwind entry.";
                                             stepExchange.DisplayPhrase += turnDir + " downwind entry.";
@@ -355,9 +355,9 @@ namespace P2ADataLinq
 
                                 int heading = 0;
                                 string turnDirection = "";
-                                // ATCFltPlan is read without a null check. An empty route ends the
-                                // reply with no pattern instructions.
-                                if (Data.DataMgr.ATCFltPlan.DisplayRoute.Count <= 0)
+                                // A missing flight plan or an empty route ends the reply with no
+                                // pattern instructions.
+                                if (Data.DataMgr.ATCFltPlan == null || Data.DataMgr.ATCFltPlan.DisplayRoute.Count <= 0)
                                     break;
 
                                 int runwayBearing = ATCMgr.AssignedRunway.RwyHeading;
@@ -416,7 +416,7 @@ namespace P2ADataLinq
                                 // Make sure to select the right direction based on spoken name
                                 // ie, runway 11L will have exact same heading as 11R
                                 if (ATCMgr.AssignedRunway.SpokenName.ToUpper().Contains("LEFT"))
-                                    ATCMgr.AssignedRunway = Airport._Runways.Where(x => x.SpokenName.ToUpper().Contains("LEFT")).FirstOrDefault();
+                                    ATCMgr.AssignedRunway = Airport._Runways.Where(x => x.SpokenName.ToUpper().Contains("LEFT") && x.RwyHeading == ATCMgr.AssignedRunway.RwyHeading).FirstOrDefault() ?? ATCMgr.AssignedRunway;
 
                                 // Remain in pattern option.
 
@@ -477,9 +477,9 @@ namespace P2ADataLinq
                         }
 
                         // With no active departure runway, or a plan that is neither activated nor
-                        // delivered, the reply is the undefined pay-grade text. ATCFltPlan must
-                        // not be null here.
-                        if (Airport.ActiveDepartureRunway(FPType) == null || new FltPlanState[] { FltPlanState.Activated, FltPlanState.Delivered }.Contains(Data.DataMgr.ATCFltPlan.State) == false)
+                        // delivered, the reply is the undefined pay-grade text. A missing plan
+                        // gives the same reply.
+                        if (Airport.ActiveDepartureRunway(FPType) == null || Data.DataMgr.ATCFltPlan == null || new FltPlanState[] { FltPlanState.Activated, FltPlanState.Delivered }.Contains(Data.DataMgr.ATCFltPlan.State) == false)
                         {
                             stepExchange.InitialPhrase += " my pay grade is still undefined.";
                             stepExchange.ResponsePhrase = "Roger.";
