@@ -87,8 +87,8 @@ namespace P2ADataLinq
 
                                     se.InitialPhrase += " make right closed traffic until " + P2ADataLinq.Data.SpeechGenerator.GenerateAltitudePhonetic(r.PatternAltFt + 500) + " " + tdir + " of runway " + dStr;
                                     se.DisplayPhrase += " make right closed traffic until " + P2ADataLinq.Data.SpeechGenerator.GenerateAltitudePhonetic(r.PatternAltFt + 500) + " " + tdir + " of runway " + dStr;
-                                    se.ResponsePhrase += " make right closed traffic until " + P2ADataLinq.Data.SpeechGenerator.GenerateAltitudePhonetic(r.PatternAltFt + 500) + " " + tdir + " of " + dStr + " Lufthansa 631";
-                                    se.DisplayResponsePhrase += " make right closed traffic until " + P2ADataLinq.Data.SpeechGenerator.GenerateAltitudePhonetic(r.PatternAltFt + 500) + " " + tdir + " of " + dStr + " Lufthansa 631";
+                                    se.ResponsePhrase += " make right closed traffic until " + P2ADataLinq.Data.SpeechGenerator.GenerateAltitudePhonetic(r.PatternAltFt + 500) + " " + tdir + " of " + dStr;
+                                    se.DisplayResponsePhrase += " make right closed traffic until " + P2ADataLinq.Data.SpeechGenerator.GenerateAltitudePhonetic(r.PatternAltFt + 500) + " " + tdir + " of " + dStr;
                                     // The same 500 ft offset is stored in ATCInfos in system
                                     // units, alongside the spoken phrase.
                                     se.ATCInfos.Add(Converter.ToSystemUnit((Double)(r.PatternAltFt + 500)));
