@@ -29,7 +29,8 @@ namespace P2ADataLinq
             }
 
             // With no airport, setup is skipped and AssignedRunway keeps whatever value it had.
-            // The pattern and winds replies below dereference it without a null check.
+            // The pattern reply below dereferences it without a null check; the winds reply
+            // returns with nothing added when it is null.
             if (Airport != null)
             {
                 // Arrival setup runs once per airport. It assigns the VFR arrival runway (for the
@@ -117,6 +118,11 @@ namespace P2ADataLinq
                     response.DisplayPhrase += Resources.Symbol_EndOfPhrase;
                     return;
                 }
+            }
+
+            if (ATCMgr.AssignedRunway == null)
+            {
+                return;
             }
 
             // Winds are spoken and displayed for Airport; this path is reached even when Airport
@@ -236,8 +242,8 @@ namespace P2ADataLinq
                 string reqRwy = phrase.GetRunwayName();
                 if (!string.IsNullOrEmpty(reqRwy))
                 {
-                    // Airport is not null-checked here, unlike in the landing handler.
-                    Runway rwy = Airport.GetRunway(reqRwy);
+                    // With no airport known, no runway is found and none is assigned.
+                    Runway rwy = Airport?.GetRunway(reqRwy);
                     if (rwy != null)
                     {
                         ATCMgr.AssignedRunway = rwy;
