@@ -320,7 +320,7 @@ namespace P2ADataLinq
       {
         airport = DataMgr.userAcft.NearestAirport;
       }
-      else if (DataMgr.ATCFltPlan != null)
+      else if (DataMgr.ATCFltPlan != null && DataMgr.ATCFltPlan.DestinationAirport != null)
       {
         if ((airport.IcaoCode ?? "") != (DataMgr.ATCFltPlan.DestinationAirport.IcaoCode ?? ""))
           airport = DataMgr.ATCFltPlan.DestinationAirport;
