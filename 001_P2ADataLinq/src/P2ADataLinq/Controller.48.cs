@@ -141,8 +141,8 @@ namespace P2ADataLinq
                                 // appended to the call.
                                 if (!DataMgr.FltStateMgr.LongHandledTriggers.Contains("reportingcheckedin"))
                                 {
-                                    sx.InitialPhrase += " Martinsburg " + ATC.Airport.SpokenName;
-                                    sx.DisplayPhrase += " Martinsburg " + ATC.Airport.SpokenName;
+                                    sx.InitialPhrase += " " + ATC.Airport.SpokenName;
+                                    sx.DisplayPhrase += " " + ATC.Airport.SpokenName;
                                 }
                             }
                         }
@@ -221,9 +221,9 @@ namespace P2ADataLinq
                         if(ATCMgr.AssignedRunway!=null)
                         {
                             // Pattern altitude is rounded to the nearest hundred feet, e.g. 1,549
-                            // gives 1,500 and 1,550 gives 1,600. Value assumes the runway has a
-                            // pattern altitude.
-                            var alt = (float)Math.Round(ATCMgr.AssignedRunway.PatternAltitude.Value / 100, 0) * 100;
+                            // gives 1,500 and 1,550 gives 1,600. A runway with no pattern altitude
+                            // set uses its default, PatternAltFt.
+                            var alt = (float)Math.Round(ATCMgr.AssignedRunway.PatternAltFt / 100d, 0) * 100;
                             var dir = ATCMgr.AssignedRunway.PatternDir;
                             // A missing pattern direction is spoken as a left pattern.
                             if (string.IsNullOrEmpty(dir)) { dir = "left"; }
@@ -295,10 +295,10 @@ namespace P2ADataLinq
                         RecordResponsiveInstruction("runway", ATCMgr.AssignedRunway.SpokenName);
                         return true;
                     }
-                    if (ATCMgr.ForcePilotRunwaySelect)
+                    if (ATCMgr.ForcePilotRunwaySelect && rwy != null)
                     {
-                        // With forced selection the spoken runway is taken as is, even if it could
-                        // not be resolved and is null.
+                        // With forced selection the spoken runway is taken as is when it resolves;
+                        // an unknown name keeps the current assignment.
                         ATCMgr.AssignedRunway = rwy;
                     }
                 }
