@@ -62,10 +62,19 @@ namespace P2ADataLinq
                 if (subj.Value.Equals("ILSonly", StringComparison.OrdinalIgnoreCase))
                     subj.Value = "ILS";
 
-                // Enum.Parse is case-sensitive and throws on a value that names no ApproachType
+                // Enum.TryParse is case-sensitive and fails on a value that names no ApproachType
                 // member, so recognized values must match the enum names exactly, as "ILSonly" is
                 // mapped to "ILS" above.
-                ApproachType apType = (ApproachType)Enum.Parse(typeof(ApproachType), subj.Value);
+                ApproachType apType;
+                if (!Enum.TryParse(subj.Value, out apType))
+                {
+                    // An intersection name is no approach type, so the assigned approach is read back.
+                    apRequest.InitialPhrase += ".Because it's  " + ATCMgr.AssignedApproach.SpokenName;
+                    apRequest.DisplayPhrase += ".Because it's  " + ATCMgr.AssignedApproach.SpokenName;
+                    apRequest.ResponsePhrase += ".Because it's  " + ATCMgr.AssignedApproach.SpokenName;
+                    apRequest.DisplayResponsePhrase += ".Because it's  " + ATCMgr.AssignedApproach.SpokenName;
+                    return;
+                }
 
                 string rwyName = subjPhrase.GetRunwayName();
 
