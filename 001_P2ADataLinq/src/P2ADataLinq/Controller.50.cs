@@ -205,10 +205,9 @@ namespace P2ADataLinq
                         {
                             if (DataMgr.ATCFltPlan.Type == FltPlanType.IFR && DataMgr.ATCFltPlan.ActiveApproach != null)
                             {
-                                // AssignedApproach is not null-checked here, unlike in the tower
-                                // block above. Only ATCFltPlan.ActiveApproach was tested before
-                                // this line.
-                                if (ATCMgr.AssignedApproach.Type != ApproachType.Visual)
+                                // With no assigned approach yet, the pilot is asked for the
+                                // approach type and runway, as for a non-visual approach.
+                                if (ATCMgr.AssignedApproach == null || ATCMgr.AssignedApproach.Type != ApproachType.Visual)
                                 {
                                     xchg.InitialPhrase += ". Aircraft acquired. on request if specified upon check in";
                                     xchg.DisplayPhrase += ". Aircraft acquired. on request if specified upon check in";
