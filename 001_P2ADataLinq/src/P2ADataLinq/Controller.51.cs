@@ -44,10 +44,9 @@ namespace P2ADataLinq
             {
                 if (_nextWpt.Identifier == "TOD")
                 {
-                    // The "TOD" entry is skipped in favour of the waypoint after it; this reads
-                    // NextWpt again rather than _nextWpt, so when _nextWpt came from the approach
-                    // list this dereferences the flight plan's NextWpt.
-                    _nextWpt = DataMgr.ATCFltPlan.NextWpt.NextWaypoint;
+                    // The "TOD" entry is skipped in favour of the waypoint after it, whether
+                    // _nextWpt came from the flight plan or the approach list.
+                    _nextWpt = _nextWpt.NextWaypoint;
                 }
             }
 
