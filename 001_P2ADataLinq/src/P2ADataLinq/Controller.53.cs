@@ -261,9 +261,9 @@ namespace P2ADataLinq
                     pathEleMSL = (int)((Math.Round(pathEleMSL / 1000d, 0) + 1) * 1000);
 
                     ATCMgr.VectoredTargetAltitude = minAlt;
-                    // The climb goes no higher than the current assignment, while the full target
-                    // is kept in VectoredTargetAltitude.
-                    ATCMgr.NewAssignedAltitude = Math.Min(ATCMgr.AssignedAltitude, Math.Max(pathEleMSL, minAlt));
+                    // The climb goes to the higher of the terrain floor and the target, while the
+                    // full target is kept in VectoredTargetAltitude.
+                    ATCMgr.NewAssignedAltitude = Math.Max(pathEleMSL, minAlt);
                     // The standing assignment is capped at the current altitude, so
                     // FinishApproachVectors keeps the lower of this and the new assignment.
                     ATCMgr.AssignedAltitude = Math.Min(ATCMgr.AssignedAltitude, DataMgr.userAcft.AltMSL);
