@@ -64,14 +64,17 @@ namespace P2ADataLinq
                     ATCMgr.AssignedApproach = Airport.GetRecommendedApproach(DataMgr.ATCFltPlan, "SetUpApproach", DataMgr.ATCFltPlan.ApproachTransName);
                 }
 
-                // Dereferences AssignedApproach without a null check; a null recommendation ends
-                // in the catch block and no phrase is added.
+                // A null recommendation adds the "no approach available" phrase and returns.
+                if (ATCMgr.AssignedApproach == null)
+                {
+                    speechExchange.InitialPhrase += ". Request approach to " + Airport.SpokenName + ", no approach available.";
+                    speechExchange.DisplayPhrase += ". Request approach to " + Airport.SpokenName + ", no approach available.";
+                    return;
+                }
                 ATCMgr.AssignedRunway = ATCMgr.AssignedApproach._Runway;
 
-                // Compares the earlier runway with the flight plan's current active approach
-                // runway, read before the new plan is stored below, not with the newly assigned
-                // runway.
-                bool runwayChanged = userRwy.Name != DataMgr.ATCFltPlan.ActiveApproach._Runway.Name;
+                // Compares the earlier runway with the newly assigned runway.
+                bool runwayChanged = userRwy.Name != ATCMgr.AssignedRunway.Name;
 
                 logger.Info("Cleared for approach");
 
