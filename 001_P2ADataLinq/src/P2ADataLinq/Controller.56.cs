@@ -35,11 +35,11 @@ namespace P2ADataLinq
             }
             else
             {
-                if (this.Airport == null)
+                if (this.Airport == null && assignedRunway1 != null)
                     ca81daeb0ccf5c9e2253aee0f4b3deb04 = assignedRunway1._Airport;    
-                // This can still leave AssignedRunway null when the airport has no VFR arrival
-                // runway; the check below covers that case.
-                ATCMgr.AssignedRunway = this.Airport.VFRArrivalRunway;
+                // This can still leave AssignedRunway null when no airport is known or the airport
+                // has no VFR arrival runway; the check below covers that case.
+                ATCMgr.AssignedRunway = this.Airport != null ? this.Airport.VFRArrivalRunway : null;
             }
 
             // This may occur if the forcePilotRunwaySelect is true but we don't have a suggested lanidng runway
