@@ -35,6 +35,9 @@ namespace P2ADataLinq
 			if (Airport == null)
 				ca81daeb0ccf5c9e2253aee0f4b3deb04 = runway?._Airport;
 
+			if (Airport == null && (runway == null || !ATCMgr.ForcePilotRunwaySelect))
+				return;
+
 			// The pilot's runway is taken only when forced selection is on; otherwise the
 			// airport's VFR arrival runway is used.
 			if (runway != null && ATCMgr.ForcePilotRunwaySelect)
@@ -51,11 +54,13 @@ namespace P2ADataLinq
 			// approach's runway when one is returned.
 			if (ATCMgr.AssignedApproach != null)
 				ATCMgr.AssignedRunway = ATCMgr.AssignedApproach._Runway;
+			else
+				return;
 
 			// Both the new and the current assigned altitude are set to pattern altitude so they
 			// agree.
-			ATCMgr.NewAssignedAltitude = (int)ATCMgr.AssignedRunway.PatternAltitude;
-			ATCMgr.AssignedAltitude = (int)ATCMgr.AssignedRunway.PatternAltitude;
+			ATCMgr.NewAssignedAltitude = ATCMgr.AssignedRunway.PatternAltFt;
+			ATCMgr.AssignedAltitude = ATCMgr.AssignedRunway.PatternAltFt;
 
 			if (!vectored)
 			{
@@ -64,7 +69,7 @@ namespace P2ADataLinq
 				// The transition altitude is read with a null-forgiving Value, so the runway's
 				// airport must have one.
 				string altitude = SpeechGenerator.GenerateAltitudePhonetic(
-					Conversions.ToInteger(ATCMgr.AssignedRunway.PatternAltitude),
+					ATCMgr.AssignedRunway.PatternAltFt,
 					(int)ATCMgr.AssignedRunway._Airport.TransitionAltitude!.Value);
 
 				// The distance threshold (5, in DistanceTo units) decides the entry point: farther
