@@ -37,10 +37,9 @@ namespace P2ADataLinq
                     exchange.DisplayPhrase += "ident";
                 }
 
-                // Math.Round uses banker's rounding by default, so an exact midpoint goes to the
-                // even hundred. For example, 3450 ft gives 34.5, which becomes 34, so the result
-                // is 3400.
-                double alt = Math.Round(ceea63caf8ddc84b3243fd1df9db43c24.Altitude / 100d, 0) * 100;
+                // The altitude is taken down to the hundred, then raised by a hundred when the
+                // remainder is above 49. For example, 3450 ft gives 3500.
+                double alt = Math.Floor(ceea63caf8ddc84b3243fd1df9db43c24.Altitude / 100d) * 100;
                 if (ceea63caf8ddc84b3243fd1df9db43c24.Altitude % 100 > 49)
                 {
                     alt += 100;
@@ -171,7 +170,7 @@ namespace P2ADataLinq
                     }
                 }
 
-                Airport apt = DataMgr.GetNearestAirport(DataMgr.userAcft.Position);
+                Airport apt = DataMgr.userAcft != null ? DataMgr.GetNearestAirport(DataMgr.userAcft.Position) : null;
                 if (apt != null)
                 {
                     if (apt.TransitionFlightLevelAltitude != 0)
