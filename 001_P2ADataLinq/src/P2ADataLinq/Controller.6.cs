@@ -109,10 +109,9 @@ namespace P2ADataLinq
 
             // NextHoldPoint is dereferenced without a null check, so this method must only be
             // called while a hold point remains.
-            if (runwayHolding.Name == userAcft.NextHoldPoint.RunwayName)
+            if (runwayHolding.Name == userAcft.NextHoldPoint.RunwayName || (runwayHolding.OppositeRunway != null && runwayHolding.OppositeRunway.Name == userAcft.NextHoldPoint.RunwayName))
             {
-                // Only the hold point matching this runway end is removed. A hold point named for
-                // the opposite end stays.
+                // The hold point is removed when it names either end of this runway.
                 userAcft.RemoveNextHoldPoint();
             }
             if (userAcft.TaxiRoute != null)
@@ -175,7 +174,7 @@ namespace P2ADataLinq
                 // Otherwise the request is ignored.
                 if (userAcft.DistanceToNextHoldPoint > 0.08)
                 {
-                    if(userAcft.NextHoldPoint.Runway.DistanceFromRunwayEdgeNM(userAcft.Position) > 0.08)
+                    if(userAcft.NextHoldPoint.Runway?.DistanceFromRunwayEdgeNM(userAcft.Position) > 0.08)
                     {
                         return;
                     }
@@ -183,7 +182,7 @@ namespace P2ADataLinq
 
                 // Within 0.08 NM, and with hold points on the route, the aircraft is told to hold
                 // short and no crossing is considered.
-                if (userAcft.DistanceToNextHoldPoint < 0.08 || userAcft.NextHoldPoint.Runway.DistanceFromRunwayEdgeNM(userAcft.Position) < 0.08)
+                if (userAcft.DistanceToNextHoldPoint < 0.08 || userAcft.NextHoldPoint.Runway?.DistanceFromRunwayEdgeNM(userAcft.Position) < 0.08)
                 {
                     if (userAcft.TaxiRoute.Paths.Any(x => x.EndPoint.HoldPoint != null))
                     {
