@@ -157,10 +157,10 @@ namespace P2ADataLinq
 					}
 					if (P2ASIM.IsConnected && ATCFltPlan.NextWpt == null)
 					{
-						// The clone is taken before SetNearestActiveWpt runs, so the plan passed
-						// to SetATCFltPlan is the copy made before the active waypoint was set.
-						var editedCopy = ATCFltPlan.Clone();
+						// The clone is taken after SetNearestActiveWpt runs, so the plan passed
+						// to SetATCFltPlan holds the active waypoint.
 						ATCFltPlan.SetNearestActiveWpt(userAcft.Position);
+						var editedCopy = ATCFltPlan.Clone();
 						fltPlanMgr.SetATCFltPlan(editedCopy);
 					}
 					// A SID leg with manual termination reached within 45 seconds needs a new
@@ -217,11 +217,9 @@ namespace P2ADataLinq
 						if (!ATC.IsEquivalentType(ATCCtlrType.Departure, false))
 						{
 							speechExchange.InitialPhrase = speechExchange.InitialPhrase + " please. " + arg;
-							// Conversions.ToInteger(true) gives -1 under Visual Basic rules, so
-							// this index is -1, not 1.
-							speechExchange.ResponsePhrase = "Hello. Pleasure to have you on frequency. " + SpeechGenerator.SpokenRandomGreeting()[Conversions.ToInteger(true)].ToString();
+							speechExchange.ResponsePhrase = "Hello. Pleasure to have you on frequency. " + SpeechGenerator.SpokenRandomGreeting();
 							speechExchange.DisplayPhrase = speechExchange.DisplayPhrase + " please. " + arg;
-							speechExchange.DisplayResponsePhrase = "Hello. Pleasure to have you on frequency. " + SpeechGenerator.SpokenRandomGreeting()[Conversions.ToInteger(true)].ToString();
+							speechExchange.DisplayResponsePhrase = "Hello. Pleasure to have you on frequency. " + SpeechGenerator.SpokenRandomGreeting();
 							FltStateMgr.State = FlightState.DepartureVFR;
 						}
 					}
