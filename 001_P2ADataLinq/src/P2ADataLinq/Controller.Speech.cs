@@ -177,8 +177,8 @@ namespace P2ADataLinq
                 exchange.DisplayResponsePhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0( 69945) + ATCMgr.AssignedSquawkCode + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0( 42984);
 
                 // Only Departure, Tower or Center types are adopted as the assigned controller.
-                // Any other type leaves AssignedController null here, and the Matches call below
-                // needs a non-null controller.
+                // Any other type leaves AssignedController null here, and the pilot is then kept
+                // on this frequency as for a matching controller.
                 if (ATCMgr.AssignedController == null)
                 {           // i.e., should not have been transmitting to the WRONG service: only the UNICOM, CTAF, or DEP frequency is acceptable for VFR Flight Following Initiation
                     if (ATC.IsEquivalentType(P2AEnums.ATCCtlrType.Departure) ||
@@ -189,7 +189,7 @@ namespace P2ADataLinq
                     }
                 }
 
-                if (ATCMgr.AssignedController.Matches(ATC))
+                if (ATCMgr.AssignedController == null || ATCMgr.AssignedController.Matches(ATC))
                 {
                     exchange.InitialPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0( 86065);
                     // stay on this freq for flight following; tx ID after 10 mins probably a good idea. tx when change from FL180 or FL230 up. tx when you vary more than 2 minutes from projected time over destination
