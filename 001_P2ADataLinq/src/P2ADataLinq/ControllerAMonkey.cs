@@ -129,9 +129,9 @@ namespace P2ADataLinq
                     }
                 }
                 // && binds tighter than ||, so this reads as "(airborne with no plan) or (VFR plan
-                // while Initialized)". When there is no plan and the aircraft is on the ground,
-                // the right-hand side reads ATCFltPlan.Type.
-                if(planPositionHandled == false && (DataMgr.userAcft.OnGround == false && DataMgr.ATCFltPlan == null || DataMgr.ATCFltPlan.Type == FltPlanType.VFR && DataMgr.FltStateMgr.State == FlightState.Initialized))
+                // while Initialized)". The right-hand side reads ATCFltPlan.Type only when a plan
+                // exists.
+                if(planPositionHandled == false && (DataMgr.userAcft.OnGround == false && DataMgr.ATCFltPlan == null || DataMgr.ATCFltPlan != null && DataMgr.ATCFltPlan.Type == FltPlanType.VFR && DataMgr.FltStateMgr.State == FlightState.Initialized))
                 {
                     DataMgr.FltStateMgr.State = FlightState.TakeoffVFR;
                 }
@@ -280,8 +280,8 @@ namespace P2ADataLinq
                 }
 
                 bool skipVisualClearance = false;
-                // This block reads ATCFltPlan.Type and expects a plan to exist by now.
-                if (DataMgr.ATCFltPlan.Type == FltPlanType.IFR)
+                // This block runs only for an IFR plan; with no plan it is skipped.
+                if (DataMgr.ATCFltPlan != null && DataMgr.ATCFltPlan.Type == FltPlanType.IFR)
                 {
                     if(new FlightState[] {FlightState.ClearedForApproach }.Contains(DataMgr.FltStateMgr.State))
                     {
@@ -326,8 +326,8 @@ namespace P2ADataLinq
                                             {
                                                 if (traffic_on_final > 0)
                                                 {
-                                                    spEx.InitialPhrase += ", There are " + traffic_on_final.ToString() + " aircraft established "+ ATCMgr.AssignedApproach.TypeStr+" approach to "+ATCMgr.AssignedRunway.SpokenName+". "; ;
-                                                    spEx.ResponsePhrase += ", There are "+ traffic_on_final.ToString() + " aircraft established " + ATCMgr.AssignedApproach.TypeStr + " approach to " + ATCMgr.AssignedRunway.SpokenName + ". "; ;
+                                                    spEx.InitialPhrase += ", There are " + traffic_on_final.ToString() + " aircraft established "+ ATCMgr.AssignedApproach.TypeStr+" approach to "+ATCMgr.AssignedApproach._Runway.SpokenName+". "; ;
+                                                    spEx.ResponsePhrase += ", There are "+ traffic_on_final.ToString() + " aircraft established " + ATCMgr.AssignedApproach.TypeStr + " approach to " + ATCMgr.AssignedApproach._Runway.SpokenName + ". "; ;
                                                     spEx.DisplayPhrase += ", There are " + traffic_on_final.ToString() + " aircraft established " + ATCMgr.AssignedApproach.TypeStr + " approach to " + ATCMgr.AssignedApproach._Runway.RwyName + ". "; ;
                                                     spEx.DisplayResponsePhrase += ", There are " + traffic_on_final.ToString() + " aircraft established " + ATCMgr.AssignedApproach.TypeStr + " approach to " + ATCMgr.AssignedApproach._Runway.RwyName + ". "; ;
                                                 }
