@@ -176,8 +176,8 @@ namespace P2ADataLinq
 								BeatlesBlog.SimConnect.SimConnect simconnect = new BeatlesBlog.SimConnect.SimConnect();
 
 								simconnect.Open("Simple Client");
-								// Only the file name is passed, not the full export path.
-								simconnect.FlightPlanLoad(TargetFMSName);
+								// The full export path of the written file is passed.
+								simconnect.FlightPlanLoad(AppSettings.FSXExportFolder + @"\" + FMSFileName);
 
 								// The connection is held open for two seconds before closing,
 								// which blocks the calling thread for that time.
