@@ -50,11 +50,11 @@ namespace P2ADataLinq
                 SetUpVFRArrival(arrivalAirport, "", DataMgr.userAcft.Position);
                 // Only flights receiving flight following are briefed on the runway and pattern.
                 // Other VFR arrivals are set up silently.
-                if (new P2AEnums.FlightState[] { P2AEnums.FlightState.VFRFlightFollowArrival, P2AEnums.FlightState.EnRouteVFRFlightFollow, P2AEnums.FlightState.DepartureVFRFlightFollowing }.Contains(DataMgr.FltStateMgr.State))
+                if (DataMgr.ATCFltPlan != null && new P2AEnums.FlightState[] { P2AEnums.FlightState.VFRFlightFollowArrival, P2AEnums.FlightState.EnRouteVFRFlightFollow, P2AEnums.FlightState.DepartureVFRFlightFollowing }.Contains(DataMgr.FltStateMgr.State))
                 {
-                    // DestinationAirport is read here without a null check, although the
-                    // flight-following states can also be reached through the null-plan condition
-                    // above.
+                    // DestinationAirport is read here only when an ATC flight plan exists, since
+                    // the flight-following states can also be reached through the null-plan
+                    // condition above.
                     var vfrArrivalRunway = DataMgr.ATCFltPlan.DestinationAirport.VFRArrivalRunway;
                     // The spoken phrases use SpokenName, while the display phrases use RwyName.
                     // Keep the two pairs in step when editing the wording.
@@ -178,7 +178,7 @@ namespace P2ADataLinq
                 }
 
                 // Set up an approach
-                string preferredArrivalRunway = (AppSettings.ForceArrRwy || AppSettings.ForcePilotRunwaySelection) ? DataMgr.ATCFltPlan.DestinationAirport.ActiveArrivalRunway(P2AEnums.FltPlanType.IFR) != null ? DataMgr.ATCFltPlan.DestinationAirport.ActiveArrivalRunway(P2AEnums.FltPlanType.IFR).Name : "" : "";
+                string preferredArrivalRunway = (AppSettings.ForceArrRwy || AppSettings.ForcePilotRunwaySelection) ? arrivalAirport.ActiveArrivalRunway(P2AEnums.FltPlanType.IFR) != null ? arrivalAirport.ActiveArrivalRunway(P2AEnums.FltPlanType.IFR).Name : "" : "";
 
                 // If we have not already planned an approach we need to plan that
                 if (!ATCMgr.AutoLoadRecommendedProcedures && DataMgr.GPSFltPlan.ActiveApproach == null)
@@ -216,9 +216,9 @@ namespace P2ADataLinq
                 if (ATCMgr.AssignedApproach != null)
                 {
                     ATCMgr.AssignedRunway = ATCMgr.AssignedApproach._Runway;
-                    // ActiveApproach on the ATC plan is read directly here. This relies on it
-                    // being set whenever an approach is assigned.
-                    if (!DataMgr.ATCFltPlan.ActiveApproach.IsActivated)
+                    // An approach already in the ATC plan is activated here. One not yet in the
+                    // plan is inserted and activated further below.
+                    if (DataMgr.ATCFltPlan.ActiveApproach != null && !DataMgr.ATCFltPlan.ActiveApproach.IsActivated)
                     {
                         var activatedFltPlan = DataMgr.ATCFltPlan.Clone();
                         activatedFltPlan.ActivateApproach();
@@ -249,7 +249,7 @@ namespace P2ADataLinq
                 // already nearer to the approach's first fix than the STAR entry is. For example,
                 // if the STAR entry is 40 away from that fix and the aircraft is 25 away, the STAR
                 // is dropped.
-                if (ATCMgr.AssignedApproach.NamedWpts.First().Position.DistanceTo(ATCMgr.AssignedSTAR.FullWpts.First().Position) > DataMgr.userAcft.Position.DistanceTo(ATCMgr.AssignedApproach.NamedWpts.First().Position))
+                if (ATCMgr.AssignedApproach != null && ATCMgr.AssignedApproach.NamedWpts.First().Position.DistanceTo(ATCMgr.AssignedSTAR.FullWpts.First().Position) > DataMgr.userAcft.Position.DistanceTo(ATCMgr.AssignedApproach.NamedWpts.First().Position))
                 {
                     ATCMgr.AssignedSTAR = null;
                 }
@@ -449,7 +449,7 @@ namespace P2ADataLinq
                     if (DataMgr.FltStateMgr.State == P2AEnums.FlightState.STARDescent | triggerWpt is null)
                     {
                     }
-                    else if ((triggerWpt.Identifier ?? "") == (ATCMgr.AssignedApproach.NamedWpts.First().Identifier ?? ""))
+                    else if (ATCMgr.AssignedApproach != null && (triggerWpt.Identifier ?? "") == (ATCMgr.AssignedApproach.NamedWpts.First().Identifier ?? ""))
                     {
                         // if a vectored approach intercts the STAR that's brings the user to the destination,
                         // don't do anything with it
