@@ -15,6 +15,7 @@ namespace P2ADataLinq.Data
             {
                 using (var dataContextTransaction = dbContext.BeginTransaction())
                 {
+                    var resetIds = new System.Collections.Generic.List<Action>();
                     try
                     {
                         var baseAirport = GetBaseAirport(airport.Id);
@@ -40,7 +41,10 @@ namespace P2ADataLinq.Data
                             // An Id of 0 marks an unsaved path. The new identity is written back
                             // so the link rows below use the real key.
                             if (tpath.Id.Equals((long)0))
+                            {
                                 tpath.Id = dbContext.InsertWithInt64Identity(tpath);
+                                resetIds.Add(() => tpath.Id = 0);
+                            }
                             else
                                 dbContext.Update(tpath);
 
@@ -51,7 +55,10 @@ namespace P2ADataLinq.Data
                                 if (pt != null)
                                 {
                                     if (pt.Id.Equals((long)0))
+                                    {
                                         pt.Id = dbContext.InsertWithInt64Identity(pt);
+                                        resetIds.Add(() => pt.Id = 0);
+                                    }
                                     else
                                     {
                                         // An existing point is updated from the airport's own
@@ -87,6 +94,8 @@ namespace P2ADataLinq.Data
                     {
                         // Rollback also restores the deleted links. The exception is swallowed, so
                         // the caller cannot tell whether the save happened.
+                        foreach (var resetId in resetIds)
+                            resetId();
                         dataContextTransaction.Rollback();
                         return;
                     }
@@ -106,6 +115,7 @@ namespace P2ADataLinq.Data
             {
                 using (var dataContextTransaction = dbContext.BeginTransaction())
                 {
+                    var resetIds = new System.Collections.Generic.List<Action>();
                     try
                     {
                         var tIds = GetBaseAirport(airport.Id)._TaxiPaths.Select(it => it.Id).ToList();
@@ -115,7 +125,10 @@ namespace P2ADataLinq.Data
                         foreach (var taxiPath in airport._TaxiPaths.Select(it => it).Distinct().ToList())
                         {
                             if (taxiPath.Id.Equals((long)0))
+                            {
                                 taxiPath.Id = dbContext.InsertWithInt64Identity(taxiPath);
+                                resetIds.Add(() => taxiPath.Id = 0);
+                            }
                             else
                                 dbContext.Update(taxiPath);
 
@@ -125,7 +138,10 @@ namespace P2ADataLinq.Data
                                 {
                                     // New points take their identity here before they are linked.
                                     if (pt.Id.Equals((long)0))
+                                    {
                                         pt.Id = dbContext.InsertWithInt64Identity(pt);
+                                        resetIds.Add(() => pt.Id = 0);
+                                    }
                                     else
                                         dbContext.Update(pt);
 
@@ -147,6 +163,8 @@ namespace P2ADataLinq.Data
                     }
                     catch (Exception)
                     {
+                        foreach (var resetId in resetIds)
+                            resetId();
                         dataContextTransaction.Rollback();
                         return;
                     }
