@@ -20,6 +20,7 @@ namespace P2ADataLinq.Data
             using (P2ADataDB context = new P2ADataDB(P2ABaseDBConnString))
             {
                 LinqToDB.Data.DataConnectionTransaction dataConnTransaction = context.BeginTransaction();
+                var resetIds = new System.Collections.Generic.List<Action>();
                 try
                 {
                     var theAirport = context.Airports.Where(item => item.Id == airport.Id).FirstOrDefault();
@@ -35,10 +36,11 @@ namespace P2ADataLinq.Data
                             {
                                 // A gate without an airport id takes the stored airport's id. If
                                 // no airport row matches, theAirport is null, the exception rolls
-                                // back every gate, and the method returns quietly.
+                                // back every gate, and it is passed on to the caller.
                                 gateObj.AirportId = theAirport.Id;
                             }
                             gateObj.Id = context.InsertWithInt64Identity(gateObj);
+                            resetIds.Add(() => gateObj.Id = 0);
                         }
                         else
                         {
@@ -52,10 +54,12 @@ namespace P2ADataLinq.Data
                 {
                     // The first failing gate cancels all the earlier inserts and updates in this
                     // call.
+                    foreach (var resetId in resetIds)
+                        resetId();
                     context.RollbackTransaction();
                     context.Close();
                     context.Dispose();
-                    return;
+                    throw;
                 }
                 context.CommitTransaction();
                 context.Close();
