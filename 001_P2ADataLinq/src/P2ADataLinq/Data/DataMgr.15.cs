@@ -33,7 +33,7 @@ namespace P2ADataLinq.Data
 
                     // Link rows go first so no TaxiPathTaxiPoints row is left pointing at a runway
                     // path or point that has been deleted.
-                    int c = db.TaxiPathTaxiPoints.Where(tpath => pId.Contains(tpath.TaxiPathsId)).Delete();
+                    int c = db.TaxiPathTaxiPoints.Where(tpath => pId.Contains(tpath.TaxiPathsId) || db.TaxiPoints.Any(tpt => tpt.Id == tpath.TaxiPointsId && tpt.AirportId == aptId && tpt.type == (long)SurfaceType.Runway)).Delete();
 
                     int c1 = db.TaxiPoints.Where(tpt => tpt.AirportId == aptId && tpt.type == (long)SurfaceType.Runway).Delete();
                     int c2 = db.TaxiPaths.Where(tpath => pId.Contains(tpath.Id)).Delete();
@@ -85,7 +85,7 @@ namespace P2ADataLinq.Data
                 // Only the links of this path are removed; the TaxiPaths row itself is never
                 // deleted here.
                 int c = db.TaxiPathTaxiPoints.Where(taxiPathPt => taxiPathPt.TaxiPathsId == path.Id).Delete();
-                int c2 = db.TaxiPoints.Where(pt => ptsToRemove.Any(tpt => tpt.Id == pt.Id)).Delete();
+                int c2 = db.TaxiPoints.Where(pt => ptsToRemove.Any(tpt => tpt.Id == pt.Id) && !db.TaxiPathTaxiPoints.Any(link => link.TaxiPointsId == pt.Id)).Delete();
             }
         }
 
