@@ -456,9 +456,9 @@ namespace P2ADataLinq.Data
 
             _database = new P2ADataDB(dataFileLocation);
             
-            // onNavigationSourcesReady is raised here before any task exists, and again at the end
-            // of the constructor, so listeners get it twice.
-            if (DataMgr.onNavigationSourcesReady != null)
+            // onNavigationSourcesReady is raised here only once nav aids and nav fixes are loaded,
+            // which no task has done yet, so listeners get it from the end of the constructor.
+            if (_hasLoadedNavAids && _hasLoadedNavFixes && DataMgr.onNavigationSourcesReady != null)
                 DataMgr.onNavigationSourcesReady(this);
 
             _navAidsPullPostTask = new PostTask("loading nav aids from database file", () =>
