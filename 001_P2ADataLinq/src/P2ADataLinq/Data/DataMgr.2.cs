@@ -347,14 +347,14 @@ namespace P2ADataLinq.Data
 
 
         /// <summary>
-        /// Entries with a null P2A_Code throw in StartsWith. Without Pos, results keep the order of
+        /// Entries with a null P2A_Code are skipped. Without Pos, results keep the order of
         /// the dynamic list followed by the base list.
         /// </summary>
         public static List<Airport> GetAirportsStartingWith(string ICAO, GeoPoint Pos, int MaxApts)
         {
-            var Apts = (from Apt in Airports where Apt.P2A_Code.StartsWith(ICAO) select Apt).ToList();
+            var Apts = (from Apt in Airports where Apt.P2A_Code != null && Apt.P2A_Code.StartsWith(ICAO) select Apt).ToList();
 
-            var baseapts = (from Apt in BaseAirports where Apt.P2A_Code.StartsWith(ICAO) select Apt).ToList();
+            var baseapts = (from Apt in BaseAirports where Apt.P2A_Code != null && Apt.P2A_Code.StartsWith(ICAO) select Apt).ToList();
 
             baseapts.ForEach(apt => apt.IsFromBaseDB = true);
             Apts.AddRange(baseapts);
