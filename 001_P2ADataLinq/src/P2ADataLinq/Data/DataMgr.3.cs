@@ -116,9 +116,9 @@ namespace P2ADataLinq.Data
 		{
 			using (var dundb = new P2ADataDB(P2ADynamicDBConnString))
 			{
-				// Runways are loaded in full before the range filter. An airport with several
-				// runways in range appears once per runway, since nothing removes duplicates.
-				var apts = dundb.Runways.Include(a => a.Airport).ToList().Where(a => Pos.DistanceTo(a.Airport.Position) <= RangeNM).Select(a => a.Airport).ToList();
+				// Runways are loaded in full before the range filter. Only hard-surface airports
+				// are kept, and each airport appears once even with several runways in range.
+				var apts = dundb.Runways.Include(a => a.Airport).ToList().Where(a => Pos.DistanceTo(a.Airport.Position) <= RangeNM && a.Airport.HasHardSurface).Select(a => a.Airport).Distinct().ToList();
 				dundb.Close();
 				dundb.Dispose();
 				return apts;
