@@ -82,12 +82,11 @@ namespace P2ADataLinq.Data
                 }
                 catch (Exception ex)
                 {
-                    // Any failure rolls back the whole delete and returns without rethrowing, so
-                    // callers cannot tell a failed delete from a successful one.
+                    // Any failure rolls back the whole delete and is rethrown to the caller.
                     db.RollbackTransaction();
                     db.Close();
                     db.Dispose();
-                    return;
+                    throw;
                 }
 
                 db.CommitTransaction();
@@ -114,7 +113,7 @@ namespace P2ADataLinq.Data
                     db.RollbackTransaction();
                     db.Close();
                     db.Dispose();
-                    return;
+                    throw;
                     }
                 db.CommitTransaction();
                 db.Close();
