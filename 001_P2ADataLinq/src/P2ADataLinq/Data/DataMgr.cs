@@ -328,6 +328,8 @@ namespace P2ADataLinq.Data
                     if (!appPath.TrimEnd('\\', '/').EndsWith(@"P2ADataLinq\".TrimEnd('\\', '/'), StringComparison.OrdinalIgnoreCase))
                         appPath = Path.Combine(appPath, @"P2ADataLinq\");
 
+                    appPath = appPath.TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
+
                     // DataDirectory and DataPath are kept pointing at the same folder, so
                     // connection strings that use |DataDirectory| and those built from DataPath
                     // open the same files.
