@@ -121,13 +121,16 @@ namespace P2ADataLinq.Data
                     }
 
                     // On a repeated airway, the previous waypoint's "X/" is removed, so only the
-                    // last fix of each airway segment stays in the string. Replace removes every
-                    // occurrence of that text, not only the latest one.
+                    // last fix of each airway segment stays in the string. Only the trailing
+                    // occurrence of that text is removed.
                     if (!eval && !String.IsNullOrEmpty(lastWpt))
                     {
                         if ((last ?? "") == (wpt.Via ?? ""))
                         {
-                            newRoute.Replace(lastWpt + "/", "");
+                            string tail = lastWpt + "/";
+                            string current = newRoute.ToString();
+                            if (current.EndsWith(tail) && (current.Length == tail.Length || current[current.Length - tail.Length - 1] == '/' || current[current.Length - tail.Length - 1] == ' '))
+                                newRoute.Length -= tail.Length;
                             eval = true;
                         }
                     }
@@ -173,8 +176,8 @@ namespace P2ADataLinq.Data
                     foreach (Wpt wpt in ActiveSTAR.FullWpts)
                     {
                         // The STAR's first fix is not repeated when the airway part already ends
-                        // on it. The check ignores the trailing "/" because of Trim.
-                        if (!newRoute.ToString().Trim().EndsWith(wpt.Identifier))
+                        // on it. The check includes the trailing "/".
+                        if (!newRoute.ToString().Trim().EndsWith(wpt.Identifier + "/"))
                         {
                             if (wpt.Identifier != "UNKN")
                                 newRoute.Append(" DCT " + wpt.Identifier + "/");
