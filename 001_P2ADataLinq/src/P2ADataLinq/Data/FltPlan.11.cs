@@ -3,6 +3,7 @@ using P2ADataLinq.DataModel;
 using P2ADataLinq.Speech;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -15,8 +16,8 @@ namespace P2ADataLinq.Data
         {
             StringBuilder sb = new StringBuilder();
             StringBuilder l1 = sb.AppendLine("1100 Version");
-            StringBuilder l2 = sb.AppendLine("CYCLE 1710");
-            StringBuilder l3 = sb.AppendLine("ADEP " + AppSettings.AIRACCycle);
+            StringBuilder l2 = sb.AppendLine("CYCLE " + AppSettings.AIRACCycle);
+            StringBuilder l3 = sb.AppendLine("ADEP " + DepartureAirportICAO);
             string departureAirportID;
             List<Wpt> Wpts = new List<Wpt>();
             // The waypoints go into a separate list, so the loop below works on a fixed snapshot
@@ -42,7 +43,7 @@ namespace P2ADataLinq.Data
                 StringBuilder l5 = sb.AppendLine("SID " + ActiveSID.Name);
                 if (!string.IsNullOrEmpty(ActiveSID.ActiveTransitionName))
                 {
-                    if (ActiveSID.EnrouteSegs.Any(a => ActiveSID.EnrouteSegs[0].TransitionName.StartsWith(ActiveSID.ActiveTransitionName)))
+                    if (ActiveSID.EnrouteSegs.Any(a => a.TransitionName.StartsWith(ActiveSID.ActiveTransitionName)))
                     {
                         StringBuilder l6 = sb.AppendLine("SIDTRANS " + ActiveSID.ActiveTransitionName);
                     }
@@ -88,7 +89,7 @@ namespace P2ADataLinq.Data
                 StringBuilder l11 = sb.AppendLine("STAR " + ActiveSTAR.Name);
                 if (!string.IsNullOrEmpty(ActiveSTAR.ActiveTransitionName))
                 {
-                    if (ActiveSTAR.EnrouteSegs.Any(a => ActiveSTAR.EnrouteSegs[0].TransitionName == ActiveSTAR.ActiveTransitionName))
+                    if (ActiveSTAR.EnrouteSegs.Any(a => a.TransitionName == ActiveSTAR.ActiveTransitionName))
                     {
                         sb.AppendLine("STARTRANS " + ActiveSTAR.ActiveTransitionName);
                     }
@@ -108,10 +109,16 @@ namespace P2ADataLinq.Data
                 }
             }
 
+            // Coordinates are written with invariant formatting so the decimal separator is always a point.
+            var previousCulture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            try
+            {
+
             int numRoutePoints = Wpts.Count;
-            // The count adds 2 to the route waypoints to cover the origin and destination airport
-            // lines written around them.
-            StringBuilder l14 = sb.AppendLine("NUMENROUTE " + (numRoutePoints + 2).ToString());
+            // The count is taken from the lines actually written, including the origin and
+            // destination airport lines around the route waypoints.
+            int enrouteStart = sb.Length;
             // The origin line is written before any route waypoint and the destination line after
             // all of them, with the airport elevation as the altitude.
             sb.AppendLine("11 " + departureAirportID + " 0 " + DepartureAirport.Elevation.ToString() + " " + DepartureAirport.Position.Latitude.ToString() + " " + DepartureAirport.Position.Longitude.ToString());
@@ -143,10 +150,12 @@ namespace P2ADataLinq.Data
 
                 // Via defaults to 0.000000. When the leg's Via text contains DIRECT in any case,
                 // that word is removed and the rest is used, so "Direct" and "DIRECT" give the
-                // same result.
+                // same result. A Via that is only DIRECT keeps 0.000000, so the field is never empty.
                 string Via = "0.000000";
                 if (Wpt.Via.ToUpper().Contains("DIRECT") == true)
-                    Via = Wpt.Via.MyReplace("DIRECT", "", System.StringComparison.OrdinalIgnoreCase);
+                    Via = Wpt.Via.MyReplace("DIRECT", "", System.StringComparison.OrdinalIgnoreCase).Trim();
+                if (Via.Length == 0)
+                    Via = "0.000000";
 
                 // Waypoints whose Via equals this exact text are left out of the file.
                 if (Via != "109.923077")
@@ -275,7 +284,15 @@ namespace P2ADataLinq.Data
                 }
             }
 
-            StringBuilder l31 = sb.AppendLine("11 " + destAirportCode + " 0 0.000000 " + DestinationAirport.Elevation.ToString() + " " + DestinationAirport.Position.Latitude.ToString() + " " + DestinationAirport.Position.Longitude.ToString());
+            StringBuilder l31 = sb.AppendLine("11 " + destAirportCode + " 0 " + DestinationAirport.Elevation.ToString() + " " + DestinationAirport.Position.Latitude.ToString() + " " + DestinationAirport.Position.Longitude.ToString());
+            numRoutePoints = sb.ToString(enrouteStart, sb.Length - enrouteStart).Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries).Length;
+            StringBuilder l14 = sb.Insert(enrouteStart, "NUMENROUTE " + numRoutePoints.ToString() + Environment.NewLine);
+
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = previousCulture;
+            }
 
             // The file is written in Windows-1252 and fully replaces any existing file at
             // FilePath.
