@@ -10,6 +10,7 @@ using P2ADataLinq;
 using NLog;
 using P2ADataLinq.Speech;
 using System.Data.Common;
+using System.Globalization;
 using P2ADataLinq.DataModel;
 
 using GMap.NET;
@@ -36,6 +37,12 @@ namespace P2ADataLinq.Data
             awSB = fltplanSB.AppendLine("600 Version - data cycle 0000, build 0000000, metadata 0000, Laminar Research, XP600, 0000, 0000, 0000, 0000");
             awSB = fltplanSB.AppendLine(" ");
             awSB = fltplanSB.AppendLine("0");
+
+            // Waypoint numbers are written with invariant formatting so the decimal separator is always a point.
+            var previousCulture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            try
+            {
 
 
             if(AppSettings.ExportSIDSTARWaypoints)
@@ -235,6 +242,12 @@ namespace P2ADataLinq.Data
                             break;
                     }
                 }
+            }
+
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = previousCulture;
             }
 
             // The "99" line closes the list and must follow the last waypoint line.
