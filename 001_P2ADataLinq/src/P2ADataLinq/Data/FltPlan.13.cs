@@ -3,6 +3,7 @@ using P2ADataLinq.P2AEnums;
 using P2ADataLinq.Speech;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using Microsoft.VisualBasic;
@@ -123,10 +124,9 @@ namespace P2ADataLinq.Data.FltPlan
                 // 2019 02 17 #141: Copy NavData from Airac to FSTrans pln file.
                 content.AppendLine($"CountryCode={CountryCode}");
 
-                // Coordinates also use the current culture, so a culture with a decimal comma
-                // writes values like 47,5.
-                content.AppendLine($"Latitude={wpt.Position.Latitude.ToString()}");
-                content.AppendLine($"Longitude={wpt.Position.Longitude.ToString()}");
+                // Coordinates use the invariant culture, so the decimal separator is always a point.
+                content.AppendLine($"Latitude={wpt.Position.Latitude.ToString(CultureInfo.InvariantCulture)}");
+                content.AppendLine($"Longitude={wpt.Position.Longitude.ToString(CultureInfo.InvariantCulture)}");
                 // Bug Fix #110: Need blank line between waypoints so FSTrans can import the plan.
                 content.AppendLine("");
                 content.AppendLine("");
