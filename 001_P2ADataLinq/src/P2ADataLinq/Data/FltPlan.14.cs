@@ -9,6 +9,7 @@ using P2ADataLinq.DataModel;
 using P2ADataLinq.Speech;
 using P2ADataLinq.P2AEnums;
 using Microsoft.VisualBasic;
+using System.Globalization;
 
 namespace P2ADataLinq.Data
 {
@@ -67,7 +68,7 @@ namespace P2ADataLinq.Data
             RteStr.AppendLine("DISCONTINUITY");
             RteStr.AppendLine("DISCONTINUITY");
 
-            if (ActiveSID != null)
+            if (ActiveSID != null && (route.Wpts.Count == 0 || ActiveSID.NamedWpts.Last().Identifier != route.Wpts.First().Identifier))
             {
                 Wpt Endpt = ActiveSID.NamedWpts.Last();
                 // Names the airway leading out of the SID end point. The name is used only if the
@@ -207,10 +208,14 @@ namespace P2ADataLinq.Data
             }
 
             // A length of 8 means no suffix was added in the loop, so the count of entries scanned
-            // becomes the suffix instead. With three entries and none free, the result ends in
-            // "03".
+            // becomes the suffix instead, raised past any suffix already in the list. With three
+            // entries and none free, the result ends in "04".
             if(FileName.Length == 8)
             {
+                while (FileNames.Contains(FileName + nMatches.ToString().PadLeft(2, '0')))
+                {
+                    nMatches += 1;
+                }
                 FileName += nMatches.ToString().PadLeft(2, '0');
             }
 
@@ -276,9 +281,9 @@ namespace P2ADataLinq.Data
                             break;
                     }
 
-                    // Latitude and longitude use the current culture's ToString. A culture with a
-                    // decimal comma would put commas into this space-separated line.
-                    msGfms.AppendLine("W" + " " + pointtype + " " + airwayLevel + " " + wpt.Identifier + " " + wpt.Position.Latitude.ToString() + " " + wpt.Position.Longitude.ToString() + " " + wpt.Via + " ");
+                    // Latitude and longitude use the invariant culture, so a decimal point is
+                    // written whatever the system culture.
+                    msGfms.AppendLine("W" + " " + pointtype + " " + airwayLevel + " " + wpt.Identifier + " " + Convert.ToString(wpt.Position.Latitude, CultureInfo.InvariantCulture) + " " + Convert.ToString(wpt.Position.Longitude, CultureInfo.InvariantCulture) + " " + wpt.Via + " ");
                 }
                 else
                 {
@@ -317,7 +322,7 @@ namespace P2ADataLinq.Data
                     // written for them.
                     if(String.IsNullOrEmpty(pointtype) == false)
                     {
-                        msGfms.AppendLine("W" + " " + pointtype + " " + wpt.Identifier + " " + wpt.Position.Latitude.ToString() + " " + wpt.Position.Longitude.ToString() + " ");
+                        msGfms.AppendLine("W" + " " + pointtype + " " + wpt.Identifier + " " + Convert.ToString(wpt.Position.Latitude, CultureInfo.InvariantCulture) + " " + Convert.ToString(wpt.Position.Longitude, CultureInfo.InvariantCulture) + " ");
                     }
                 }
             }
