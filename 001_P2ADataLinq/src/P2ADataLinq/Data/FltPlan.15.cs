@@ -95,7 +95,7 @@ namespace P2ADataLinq.Data
             StringBuilder newFileResult = new StringBuilder();
             newFileResult.Append("0" + Convert.ToString(32) + "YNEWDATA;");
             newFileResult.Append(newFileRouteName + ";" + DepartureAirportICAO + ";");
-            if (ActiveSID != null && AppSettings.ExportSIDSTARWaypoints)
+            if (ActiveSID != null && AppSettings.ExportSIDSTARWaypoints && ActiveSID.ActiveRunwayName != null && ActiveSID.FullWpts.Count() > 0)
             {
                 string depRwy = ActiveSID.ActiveRunwayName.Replace("RW", "");
                 newFileResult.Append(depRwy + ";" + ActiveSID.Name + ";");
@@ -192,7 +192,8 @@ namespace P2ADataLinq.Data
                         {
                             // two of the same identifier in a row and the same via
                             // connector see if we can replace
-                            newFileResult.Replace(lastWpt + ";", "");
+                            if (newFileResult.ToString().EndsWith(lastWpt + ";"))
+                            { newFileResult.Remove(newFileResult.Length - lastWpt.Length - 1, lastWpt.Length + 1); }
                         }
                     }
                 }
@@ -200,7 +201,7 @@ namespace P2ADataLinq.Data
                 newFileResult.Append(aWpt.Identifier + ";");
             }
 
-            if (ActiveSTAR != null)
+            if (ActiveSTAR != null && ActiveSTAR.FullWpts.Count() > 0)
             {
                 if (AppSettings.ExportSIDSTARWaypoints)
                 {
@@ -358,12 +359,12 @@ namespace P2ADataLinq.Data
                                 newFileResult.Replace(newFileRouteName, gccnewFileRouteName);
                                 newFileRouteName = gccnewFileRouteName;
                             }
-                            OldFileContents += newFileResult.ToString();
+                            OldFileContents += (OldFileContents.EndsWith("\n") ? "" : Environment.NewLine) + newFileResult.ToString();
                         }
                     }
                     else
                     {
-                        OldFileContents += newFileResult.ToString();
+                        OldFileContents += (OldFileContents.EndsWith("\n") ? "" : Environment.NewLine) + newFileResult.ToString();
                     }
                 }
                 // The whole file is rewritten from the in-memory copy, so the file ends up either
