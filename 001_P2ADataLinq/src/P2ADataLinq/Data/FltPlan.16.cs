@@ -195,8 +195,7 @@ namespace P2ADataLinq.Data.FltPlan
                             }
                         }
                         // Still on the same airway, the previous waypoint is an intermediate fix
-                        // and is removed. The replace runs on the whole row, so every identical
-                        // identifier followed by a tab is removed, not only the last one.
+                        // and is removed from the end of the row; earlier fields are left alone.
                         if (!ViaAdded && !string.IsNullOrEmpty(previousWpt))
                         {
                             string PV1 = PrevVia;
@@ -205,7 +204,8 @@ namespace P2ADataLinq.Data.FltPlan
                             if (Wpt.Via == null) Via1 = "";
                             if (PV1 == Via1) //still on the same airway, drop the intermediate waypoint
                             {
-                                var Replaced = objStrBuilder.Replace(previousWpt + "\t", "");
+                                if (objStrBuilder.ToString().EndsWith("\t" + previousWpt + "\t"))
+                                    objStrBuilder.Remove(objStrBuilder.Length - previousWpt.Length - 1, previousWpt.Length + 1);
                             }
                         }
                     }
@@ -288,10 +288,9 @@ namespace P2ADataLinq.Data.FltPlan
                     FileContents = RdrCopy.ReadToEnd();
                     RdrCopy.Close();
                 }
-                // Each character is compared with Environment.NewLine, which has two characters on
-                // Windows, so this test always passes when the file is not empty. The effect is
-                // that a "0" is appended unless the file already ends in "0".
-                if (FileContents.Length > 0 && FileContents.Last().ToString() != Environment.NewLine)
+                // When the file is not empty and does not end with a line break, a "0" is appended
+                // unless the file already ends in "0".
+                if (FileContents.Length > 0 && !FileContents.EndsWith("\n"))
                 {
                     if (FileContents.Last().ToString() != "0")
                     {
@@ -603,7 +602,7 @@ namespace P2ADataLinq.Data.FltPlan
                 NextWpt = DRCopy.Where(w => w.Passed == false && w.LatLonSet == true).FirstOrDefault();
                 if (NextWpt != null)
                 {
-                    if (NextWpt.Equals(DRCopy[0]))
+                    if (NextWpt.Equals(DRCopy[0]) && DRCopy.Count > 1)
                     {
                         NextWpt.Passed = true;
                         NextWpt = DRCopy[1];
