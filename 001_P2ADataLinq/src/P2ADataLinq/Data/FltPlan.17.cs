@@ -174,7 +174,7 @@ namespace P2ADataLinq.Data.FltPlan
                                 if (ActiveSTAR.NamedWpts.Any(w => (w.OwnerType == WptOwnerType.HOLD) ||
                                            Regex.IsMatch(w.Identifier, @"^[A-Z]+[0-9]+$")))
                                 {
-                                    vsw = ActiveSTAR.NamedWpts.Find(w => Regex.IsMatch(w.Identifier, @"^[A-Z]+[0-9]+$"));
+                                    vsw = ActiveSTAR.NamedWpts.Find(w => Regex.IsMatch(w.Identifier, @"^[A-Z]+[0-9]+$")) ?? vsw;
                                     var identifier = vsw.Identifier;
                                     // Dotted identifiers of the form X.AB12 are composite points.
                                     // They are dropped, and the fix is then re-found by
@@ -294,9 +294,9 @@ namespace P2ADataLinq.Data.FltPlan
                                     }
                                 }
 
-                                // This indexes FinalWpts[1], so the final segment needs at least
-                                // two points on this path.
-                                int finalTrack = approach.FinalWpts[1].Track;
+                                // This uses FinalWpts[1] when the final segment has two points,
+                                // otherwise the final bearing.
+                                int finalTrack = approach.FinalWpts.Count > 1 ? approach.FinalWpts[1].Track : (int)approach.FinalBearing;
                                 if (vsw.PreviousWaypoint != null)
                                 {
                                     // The track is recomputed from the previous fix because the
@@ -740,7 +740,7 @@ namespace P2ADataLinq.Data.FltPlan
                                         if (at > 0 && vectorStartWpts.Count > at)
                                         {
                                             vsw = vectorStartWpts[at - 1];
-                                            vectorStartWpts.RemoveAt(at + 1);
+                                            vectorStartWpts.RemoveAt(at);
                                         }
                                         else break;
                                     }
