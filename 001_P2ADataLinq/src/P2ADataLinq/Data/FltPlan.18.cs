@@ -36,10 +36,9 @@ namespace P2ADataLinq.Data.FltPlan
 
             if (ActiveApproach != null)
             {
-                // This mutates the active approach's own waypoint lists, not the local copy, so
-                // every later reader of the approach sees the 250-restricted points gone.
-                ActiveApproach.NamedWpts.RemoveAll(wpt => wpt.SpeedRestriction == 250);
-                ActiveApproach.FullWpts.RemoveAll(wpt => wpt.SpeedRestriction == 250);
+                // Only the local copy is filtered, so the approach's own waypoint lists keep
+                // their 250-restricted points.
+                route.RemoveAll(wpt => wpt.SpeedRestriction == 250);
             }
 
             // The start waypoint must be on the display route; otherwise an empty list is
@@ -129,14 +128,13 @@ namespace P2ADataLinq.Data.FltPlan
             var index = -1;
 
             // Once the approach is activated, 250-restricted points and CF leg placeholders are
-            // stripped so they are not measured as route legs. An emptied list falls back to the
-            // departure airport as a single point.
+            // stripped from the local list (not from the approach's own lists) so they are not
+            // measured as route legs. An emptied list falls back to the departure airport as a
+            // single point.
             if (ActiveApproach != null)
             {
                 if (ActiveApproach.IsActivated)
                 {
-                    ActiveApproach.NamedWpts.RemoveAll(wpt => wpt.SpeedRestriction == 250);
-                    ActiveApproach.FullWpts.RemoveAll(wpt => wpt.SpeedRestriction == 250);
                     wpts.RemoveAll(wpt => wpt.SpeedRestriction == 250);
                     wpts.RemoveAll(wpt => wpt.Identifier == LegType.CF.ToString());
 
@@ -663,13 +661,6 @@ namespace P2ADataLinq.Data.FltPlan
 
         public void Save(String FilePath)
         {
-            // The file is deleted first because the stream below opens with CreateNew, which fails
-            // if the file exists.
-            if (File.Exists(FilePath))
-            {
-                File.Delete(FilePath);
-            }
-
             if (String.IsNullOrEmpty(Name) || Name == "New")
             {
                 // An unnamed or "New" plan takes the file name without its .p2a extension.
@@ -677,6 +668,13 @@ namespace P2ADataLinq.Data.FltPlan
             }
 
             var sFltPlan = SerializeFltPlan();
+
+            // The file is deleted before writing because the stream below opens with CreateNew,
+            // which fails if the file exists.
+            if (File.Exists(FilePath))
+            {
+                File.Delete(FilePath);
+            }
 
             try
             {
