@@ -95,7 +95,7 @@ namespace P2ADataLinq.Data
             // the fixed-width layout.
             string wptLatLonStr = Math.Abs(Lat).ToString().PadLeft(2, '0');
 
-            if (Lon < 100)
+            if (Math.Abs(Lon) < 100)
             {
                 wptLatLonStr += Math.Abs(Lon).ToString().PadLeft(2, '0');
                 wptLatLonStr += DirStr;
@@ -103,9 +103,9 @@ namespace P2ADataLinq.Data
             else
             {
                 wptLatLonStr += DirStr;
-                // Longitudes of 100 or more print three digits, such as "50N110", and this does
-                // not round-trip as a five-character code.
-                wptLatLonStr += Math.Abs(Lon).ToString().PadLeft(2, '0');
+                // Longitudes of 100 or more print the value minus 100, such as "50N10" for 110,
+                // which keeps the five-character code.
+                wptLatLonStr += (Math.Abs(Lon) - 100).ToString().PadLeft(2, '0');
             }
 
             return wptLatLonStr;
@@ -235,9 +235,10 @@ namespace P2ADataLinq.Data
             if (double.TryParse(LatLon.Substring(0, slashIndex), out wptLat) == false)
                 return null;
 
-            // Dividing by 100 splits degrees from minutes, and rounding to two decimals keeps the
-            // minutes whole.
-            wptLat = Math.Round((double)(wptLat / 100), 2);
+            // When minutes are present, dividing by 100 splits degrees from minutes, and rounding
+            // to two decimals keeps the minutes whole.
+            if (slashIndex >= 4)
+                wptLat = Math.Round((double)(wptLat / 100), 2);
 
             if (Math.Truncate(wptLat) < wptLat)
             {
@@ -258,7 +259,11 @@ namespace P2ADataLinq.Data
             // The longitude is treated as degrees plus minutes only when it has four or more
             // digits; shorter longitudes are whole degrees.
             if (LonStr.Length >= 4)
+            {
                 wptLon = Math.Round((double)(wptLon / 100), 2);
+                double lonMinutes = Math.Round(((wptLon - Math.Truncate(wptLon)) * 100), 0);
+                wptLon = Math.Truncate(wptLon) + (lonMinutes / 60);
+            }
 
             if (LatLon.Last() == 'W')
                 wptLon *= -1;
@@ -534,7 +539,7 @@ namespace P2ADataLinq.Data
                             TransitionStr = DePArray[2];
                         }
                     }
-                    else
+                    else if (!Wpts[0].Contains("/"))
                     {
                         cad11d0b3cee2eca5b95ea45f30ce3101 = Dep;
                     }
@@ -657,7 +662,7 @@ namespace P2ADataLinq.Data
                             {
                                 if (Wpts[i].Length >= 7)
                                 {
-                                    if (Microsoft.VisualBasic.Information.IsNumeric(Wpts[i].Substring(0)) == true)
+                                    if (Microsoft.VisualBasic.Information.IsNumeric(Wpts[i].Trim().ToUpper().Replace("N", "").Replace("S", "").Replace("E", "").Replace("W", "")) == true)
                                     {
 
                                         wpt = GetNATWptFromFPDBLatLon(Wpts[i].Trim().ToUpper());
