@@ -50,7 +50,7 @@ namespace P2ADataLinq.Data
                     if (strList[startIndex].Contains("/"))
                     {
                         // For a "AIRPORT/RUNWAY" token, the first four characters are the airport
-                        // and the part from index 5 becomes the runway, so "KJFK/04L" gives
+                        // and the part after the slash becomes the runway, so "KJFK/04L" gives
                         // "RW04L".
                         cad11d0b3cee2eca5b95ea45f30ce3101 = strList[startIndex].Substring(0, 4).ToUpper();
                         // A three-letter code leaves the slash in the fourth position, so
@@ -64,7 +64,7 @@ namespace P2ADataLinq.Data
                         {
                             try
                             {
-                                DepartureAirport.SetIFRDepartureRunway("RW" + strList[startIndex].Substring(5));
+                                DepartureAirport.SetIFRDepartureRunway("RW" + strList[startIndex].Substring(strList[startIndex].IndexOf("/") + 1));
                             }
                             catch (Exception exception)
                             {
@@ -155,7 +155,7 @@ namespace P2ADataLinq.Data
                             {
                                 try
                                 {
-                                    cd00c5af7f5b00e362e5b541dab9abebc.SetIFRArrivalRunway("RW" + LastStr.Substring(5));
+                                    cd00c5af7f5b00e362e5b541dab9abebc.SetIFRArrivalRunway("RW" + LastStr.Substring(LastStr.IndexOf("/") + 1));
                                 }
                                 catch (Exception exception3)
                                 {
@@ -214,7 +214,7 @@ namespace P2ADataLinq.Data
 
                         if (LastStr.Contains("/"))
                         {
-                            approachTransition = LastStr.Substring(LastStr.IndexOf("/") + 1, LastStr.Length - LastStr.IndexOf("/"));
+                            approachTransition = LastStr.Substring(LastStr.IndexOf("/") + 1, (LastStr.Length - LastStr.IndexOf("/")) - 1);
                             approachName = LastStr.Substring(LastStr.IndexOf("/") + 1, (LastStr.Length - LastStr.IndexOf("/")) - 1);
                         }
                         else
@@ -489,10 +489,6 @@ namespace P2ADataLinq.Data
                                     // latitude/longitude 4907/5212
                                     waypoint = GetNATWptFromFPDBLatLon(strList[j].Trim().ToUpper());
                                 }
-                                else if ((!(strList[j].Trim().ToUpper() == "DCT")) && (strList[j].Trim().ToUpper() != "DIR"))
-                                {
-                                    strAirway = strList[j].Trim().ToUpper();
-                                }
                                 else if (strList[j].Length == 5 && Information.IsNumeric(strList[j].Replace("N", "").Replace("S", "").Replace("W", "").Replace("E", "")))
                                 {
                                     string NATId = strList[j];
@@ -506,6 +502,10 @@ namespace P2ADataLinq.Data
                                         if (DataMgr.GetNavFix(waypoint.Identifier) == null)
                                             waypoint.Identifier += "WY";
                                     }
+                                }
+                                else if ((!(strList[j].Trim().ToUpper() == "DCT")) && (strList[j].Trim().ToUpper() != "DIR"))
+                                {
+                                    strAirway = strList[j].Trim().ToUpper();
                                 }
                             }
 
