@@ -102,8 +102,8 @@ namespace P2ADataLinq.Data
                             {
                                 a1 = avals[0];
                                 string a2 = avals[1];
-                                alat = Math.Round(float.Parse(a1) / 100f, 0);
-                                alon = Math.Round(float.Parse(a2) / 100f, 0);
+                                alat = Math.Round(float.Parse(a1.TrimEnd('N', 'S')) / 100f, 0);
+                                alon = Math.Round(float.Parse(a2.TrimEnd('E', 'W')) / 100f, 0);
                                 // Only southern latitudes and western longitudes pass. An N or E
                                 // suffix clears islatlong, so those points are not resolved here.
                                 if (a1.Last() == 'S')
@@ -334,10 +334,14 @@ namespace P2ADataLinq.Data
                         // token. The loop increment then moves on to the next airway.
                         i += 1;
                     }
+                    else
+                    {
+                        position = route.Last().Position;
+                    }
 
                     // On the first pass, position is the departure airport's position. On later
-                    // passes where the token is not consumed as an airway, position stays null and
-                    // is passed to the lookup that way.
+                    // passes where the token is not consumed as an airway, position is the last
+                    // waypoint's position.
                     NavFix fix = DataMgr.GetNearestNavFix(parts[i], position);
                     if (fix != null)
                     {
