@@ -43,7 +43,7 @@ namespace P2ADataLinq.Data
             string ApproachName = null;
             string RNWY = "";
 
-            XmlNodeList ATCWaypoints = xmlDocument.GetElementsByTagName("ATCWaypoints");
+            XmlNodeList ATCWaypoints = xmlDocument.GetElementsByTagName("ATCWaypoint");
             XmlNodeList ICAOs = xmlDocument.GetElementsByTagName("ICAO");
             XmlNodeList Lats = xmlDocument.GetElementsByTagName("Lat");
             XmlNodeList Types = xmlDocument.GetElementsByTagName("Type");
@@ -304,7 +304,7 @@ namespace P2ADataLinq.Data
                             if (tmp != null)
                             {
                                 string app = tmp.Name;
-                                ActiveSTAR.ActiveTransitionName = STAR;
+                                ActiveApproach.ActiveTransitionName = app;
                             }
                         }
 
@@ -630,7 +630,7 @@ namespace P2ADataLinq.Data
                                 if (DataMgr.GetAirway(xmlVia.InnerText, wpt.Fix.Identifier) is null)
                                 {
                                     //Check if we are using SID, STAR etc
-                                    if (DepartureAirport.SIDExists(Via))
+                                    if (DepartureAirport != null && DepartureAirport.SIDExists(Via))
                                     {
                                         wpt = null;
                                     }
