@@ -148,9 +148,9 @@ namespace P2ADataLinq.Data
             // Check if a SID was defined by the flight plan
             List<NavFix> navFixes = new List<NavFix>();
             // These lambdas read the "type" attribute, while the route filter and the switch below
-            // read a child element named "type". A waypoint without the attribute throws here, and
-            // nothing in this method catches that.
-            List<XmlNode> SidList = WptNodeList.Cast<XmlNode>().Where(x => x.Attributes["type"].Value == "dep_vor" || x.Attributes["type"].Value == "dep_ndb").ToList();
+            // read a child element named "type". A waypoint without the attribute matches none of
+            // these lists.
+            List<XmlNode> SidList = WptNodeList.Cast<XmlNode>().Where(x => x.Attributes["type"]?.Value == "dep_vor" || x.Attributes["type"]?.Value == "dep_ndb").ToList();
             if (SidList.Count > 0)
             {
                 // The SID airport and runway come from the first departure waypoint, and the
@@ -166,13 +166,13 @@ namespace P2ADataLinq.Data
                     Transition += (Pos[0]);
                 }
                 // This uses DepartureAirport, which stays null if the airport lookup above failed.
-                ActiveSID = DepartureAirport.GetSID(sSidAirport, Transition, ProcIdentifier);
+                ActiveSID = DepartureAirport?.GetSID(sSidAirport, Transition, ProcIdentifier);
             }
             else
             {
                 // When no departure waypoints are tagged, user and intersection waypoints are
                 // used, with the airport taken from the first one's InFlightData.
-                SidList = WptNodeList.Cast<XmlNode>().Where(x => x.Attributes["type"].Value == "user" || x.Attributes["type"].Value == "intersection").ToList();
+                SidList = WptNodeList.Cast<XmlNode>().Where(x => x.Attributes["type"]?.Value == "user" || x.Attributes["type"]?.Value == "intersection").ToList();
                 if (SidList.Count > 0)
                 {
                     sSidAirport = SidList.First()["InFlightData"].InnerText;
@@ -183,12 +183,12 @@ namespace P2ADataLinq.Data
                     // This transition is "RW" plus the first ICAOIdent found in the file, not a
                     // runway number.
                     var VorIcao = "RW" + sAirport;
-                    ActiveSID = DepartureAirport.GetSID(sSidAirport, VorIcao, ICAO);
+                    ActiveSID = DepartureAirport?.GetSID(sSidAirport, VorIcao, ICAO);
                 }
             }
 
             // Check if a STAR was defined by the flight plan
-            List<XmlNode> StarList = WptNodeList.Cast<XmlNode>().Where(x => x.Attributes["type"].Value == "arr_vor" || x.Attributes["type"].Value == "arr_ndb").ToList();
+            List<XmlNode> StarList = WptNodeList.Cast<XmlNode>().Where(x => x.Attributes["type"]?.Value == "arr_vor" || x.Attributes["type"]?.Value == "arr_ndb").ToList();
             if (StarList.Count > 0)
             {
                 sStarAirport = StarList.First()["ICAOIdentifier"].InnerText;
@@ -203,11 +203,11 @@ namespace P2ADataLinq.Data
                     string Pos = StarList.First()["ATCRunwayPosition"].InnerText;
                     Transition += (Pos[0]);
                 }
-                ActiveSTAR = DestinationAirport.GetSTAR(sStarAirport, Transition, ProcIdentifier);
+                ActiveSTAR = DestinationAirport?.GetSTAR(sStarAirport, Transition, ProcIdentifier);
             }
             else
             {
-                StarList = WptNodeList.Cast<XmlNode>().Where(x => x.Attributes["type"].Value == "user" || x.Attributes["type"].Value == "intersection").ToList();
+                StarList = WptNodeList.Cast<XmlNode>().Where(x => x.Attributes["type"]?.Value == "user" || x.Attributes["type"]?.Value == "intersection").ToList();
                 if (StarList.Count > 0)
                 {
                     // The fallback STAR takes its airport from the last user or intersection
@@ -220,14 +220,14 @@ namespace P2ADataLinq.Data
                     // with 2 such ids select index 9.
                     string ICAOId = WptNodeList[WptNodeList.Count - toBeRemoved.Count() - 1]["ICAO"]["ICAOIdent"].InnerText;
                     var VorIcao = "";
-                    ActiveSTAR = DestinationAirport.GetSTAR(sStarAirport, VorIcao, ICAOId);
+                    ActiveSTAR = DestinationAirport?.GetSTAR(sStarAirport, VorIcao, ICAOId);
                 }
             }
 
 
 
             // Check if an Approach was defined by the flight plan
-            List<XmlNode> ApprList = WptNodeList.Cast<XmlNode>().Where(x => x.Attributes["type"].Value == "iaf").ToList();
+            List<XmlNode> ApprList = WptNodeList.Cast<XmlNode>().Where(x => x.Attributes["type"]?.Value == "iaf").ToList();
             if (ApprList.Count() > 0)
             {
                 string sAprAirp = ApprList.First()["ICAOIdentifier"].InnerText;
@@ -243,7 +243,7 @@ namespace P2ADataLinq.Data
                     string Pos = ApprList.First()["ATCRunwayPosition"].InnerText;
                     ApprMc += (Pos[0]);
                 }
-                ActiveApproach = DestinationAirport.GetApproach(sAprAirp, ApprMc, ApprIdent);
+                ActiveApproach = DestinationAirport?.GetApproach(sAprAirp, ApprMc, ApprIdent);
             }
 
 
