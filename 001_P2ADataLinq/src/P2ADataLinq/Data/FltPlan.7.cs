@@ -458,6 +458,7 @@ namespace P2ADataLinq.Data
                                             if (routeAirway.ToUpper() == "DIR" || routeAirway.ToUpper() == "DCT")
                                             {
                                                 newWpt.ViaType = RouteVia.viaDirect;
+                                                route.Add(newWpt);
                                             }
                                             else
                                             {
@@ -471,6 +472,7 @@ namespace P2ADataLinq.Data
                                                     {
                                                         newWpt.ViaType = RouteVia.viaAirway;
                                                         newWpt.viaName = routeAirway + " UNK";
+                                                        route.Add(newWpt);
                                                         ImportErrorMsgs.Add("Unknown Airway [" + routeAirway + "] for [" + lastWpt.Identifier + " - " + newWpt.Identifier);
                                                     }
                                                 }
@@ -479,10 +481,9 @@ namespace P2ADataLinq.Data
                                                     cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Failed to add airway: " + ex.ToString());
                                                 }
                                             }
-                                            // Unlike the other line types, an NDB waypoint is
-                                            // always added here, even after AddAirway has already
+                                            // As with the other line types, an NDB waypoint is
+                                            // added only when AddAirway has not already
                                             // inserted the airway segment ending at it.
-                                            route.Add(newWpt);
                                         }
                                     }
                                     break;
