@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using P2ADataLinq.DataModel;
 using P2ADataLinq.P2AEnums;
@@ -149,10 +150,10 @@ namespace P2ADataLinq.Data
                 }
 
                 sb.AppendLine("name=" + w.Identifier);
-                // ToString uses the current culture, so a comma decimal separator can appear in
-                // the file.
-                sb.AppendLine("lat=" + w.Position.Latitude.ToString());
-                sb.AppendLine("lon=" + w.Position.Longitude.ToString());
+                // ToString uses the invariant culture, so the decimal separator is always a point
+                // in the file.
+                sb.AppendLine("lat=" + w.Position.Latitude.ToString(CultureInfo.InvariantCulture));
+                sb.AppendLine("lon=" + w.Position.Longitude.ToString(CultureInfo.InvariantCulture));
                 sb.AppendLine("alt=0");
                 sb.AppendLine("");
                 sb.AppendLine("useDescRestrictions=0");
@@ -236,7 +237,7 @@ namespace P2ADataLinq.Data
                     // Only add departure runway name if SID sand SIDs displat is OFF.
                     sb.Append(DisplayRoute[0].Identifier + " ");
                 }
-                else if (DisplayRoute[0].Type == WptType.Airport)
+                else if (DisplayRoute[0].Type == WptType.Airport && DisplayRoute[0].Identifier != DepartureAirportICAO)
                 {
                     sb.Append(DisplayRoute[0].Identifier + " ");
                 }
@@ -296,10 +297,9 @@ namespace P2ADataLinq.Data
                 }
                 else if (wpt.Via.Trim().StartsWith("Transition="))
                 {
-                    // Strip line breaks, then drop the first six characters; a "Transition="
-                    // prefix is eleven long, so the remainder still begins with "ition=".
+                    // Strip line breaks, then drop the whole "Transition=" prefix.
                     string f = wpt.Via.Trim().Replace("\r\n", "");
-                    f = f.Substring(6);
+                    f = f.Substring("Transition=".Length);
                     sb.Append(f + " ");
                 }
                 else
@@ -313,7 +313,10 @@ namespace P2ADataLinq.Data
                     else if (!string.IsNullOrEmpty(prevTransition) && (prevVia == wpt.Via))
                     {
                         // remove filler generic airway info to combine sid transition string with airway string      
-                        sb.Replace(prevTransition + " ", "");
+                        string tail = prevTransition + " ";
+                        string current = sb.ToString();
+                        if (current.EndsWith(tail) && (current.Length == tail.Length || current[current.Length - tail.Length - 1] == ' '))
+                            sb.Length -= tail.Length;
                     }
                 }
                 //write waypoint
