@@ -48,6 +48,21 @@ namespace P2ADataLinq.Data
                     // becomes 6600.
                     wptList[i].TargetAltitude = (int)Math.Round(alt / 100d, 0) * 100;
 
+                    // Below and Between constraints of the next fix apply to this fix (see Navigraph note below)
+                    if (i < lastFAFIndx)
+                        switch (wptList[i + 1].AltitudeConstraint)
+                        {
+                            case AltitudeConstraint.BelowAltitude:
+                            case AltitudeConstraint.ATC_BelowAltitude:
+                                wptList[i].TargetAltitude = Math.Min(wptList[i].TopAltitude, wptList[i].TargetAltitude);
+                                break;
+
+                            case AltitudeConstraint.BetweenAlt1AndAlt2:
+                            case AltitudeConstraint.ATC_BetweenAlt1AndAlt2:
+                                wptList[i].TargetAltitude = Math.Min(wptList[i].TopAltitude, Math.Max(wptList[i].BottomAltitude, wptList[i].TargetAltitude));
+                                break;
+                        }
+
                     // Once the climb-back reaches cruise, every earlier fix is pinned to cruise
                     // and the whole calculation ends. Constraints on those earlier fixes are not
                     // applied.
@@ -93,9 +108,9 @@ namespace P2ADataLinq.Data
                         }
 
                         //Check if there is any step down fix before FAF - Set to its altitude if altitude calculated is more than step down fix
-                        int sDF = wptList.Take(i - 1).ToList().FindLastIndex(wpt => wpt.Type == WptType.StepDown_Fix);
-                        int NF = wptList.Take(i - 1).ToList().FindLastIndex(wpt => wpt.Type == WptType.Named_Fix);
-                        int cF = wptList.Take(i - 1).ToList().FindLastIndex(wpt => wpt.ConstraintFix == true);
+                        int sDF = wptList.Take(lastFAFIndx + 1).ToList().FindLastIndex(wpt => wpt.Type == WptType.StepDown_Fix);
+                        int NF = wptList.Take(lastFAFIndx + 1).ToList().FindLastIndex(wpt => wpt.Type == WptType.Named_Fix);
+                        int cF = wptList.Take(lastFAFIndx + 1).ToList().FindLastIndex(wpt => wpt.ConstraintFix == true);
 
                         if (sDF > i)
                             wptList[i].TargetAltitude = Math.Min(wptList[i].TargetAltitude, wptList[sDF].TopAltitude);
