@@ -201,23 +201,29 @@ namespace P2ADataLinq.Data.FltPlan
 
             if (fConstr.HasConstraint)
             {
-                // Only the four plain types are handled here, so ATC_ and UserSet_ types fall to
-                // the default band of startAltitude to endAlt.
                 switch (fConstr.Type)
                 {
+                    case P2ADataLinq.P2AEnums.AltitudeConstraint.ATC_AtAltitude:
+                    case P2ADataLinq.P2AEnums.AltitudeConstraint.UserSet_AtAlt:
                     case P2ADataLinq.P2AEnums.AltitudeConstraint.AtAltitude:
                         minAt1 = fConstr.AtAltitude;
                         maxAt1 = fConstr.AtAltitude;
                         break;
 
+                    case P2ADataLinq.P2AEnums.AltitudeConstraint.ATC_AboveAltitude:
+                    case P2ADataLinq.P2AEnums.AltitudeConstraint.UserSet_AboveAlt:
                     case P2ADataLinq.P2AEnums.AltitudeConstraint.AboveAltitude:
                         minAt1 = fConstr.MinAltitude;
                         break;
 
+                    case P2ADataLinq.P2AEnums.AltitudeConstraint.ATC_BelowAltitude:
+                    case P2ADataLinq.P2AEnums.AltitudeConstraint.UserSet_BelowAlt:
                     case P2ADataLinq.P2AEnums.AltitudeConstraint.BelowAltitude:
                         maxAt1 = fConstr.MaxAltitude;
                         break;
 
+                    case P2ADataLinq.P2AEnums.AltitudeConstraint.ATC_BetweenAlt1AndAlt2:
+                    case P2ADataLinq.P2AEnums.AltitudeConstraint.UserSet_BetweenAlt1AndAlt2:
                     case P2ADataLinq.P2AEnums.AltitudeConstraint.BetweenAlt1AndAlt2:
                         minAt1 = fConstr.MinAltitude;
                         maxAt1 = fConstr.MaxAltitude;
@@ -283,11 +289,15 @@ namespace P2ADataLinq.Data.FltPlan
 
                     switch (cConstr.Type)
                     {
+                        case P2ADataLinq.P2AEnums.AltitudeConstraint.ATC_AtAltitude:
+                        case P2ADataLinq.P2AEnums.AltitudeConstraint.UserSet_AtAlt:
                         case P2ADataLinq.P2AEnums.AltitudeConstraint.AtAltitude:
                             minAt = cConstr.AtAltitude;
                             maxAt = cConstr.AtAltitude;
                             break;
 
+                        case P2ADataLinq.P2AEnums.AltitudeConstraint.ATC_AboveAltitude:
+                        case P2ADataLinq.P2AEnums.AltitudeConstraint.UserSet_AboveAlt:
                         case P2ADataLinq.P2AEnums.AltitudeConstraint.AboveAltitude:
                             minAt = cConstr.MinAltitude;
                             // An Above constraint gets no upper limit, so the climb can go past
@@ -295,11 +305,15 @@ namespace P2ADataLinq.Data.FltPlan
                             maxAt = int.MaxValue;
                             break;
 
+                        case P2ADataLinq.P2AEnums.AltitudeConstraint.ATC_BelowAltitude:
+                        case P2ADataLinq.P2AEnums.AltitudeConstraint.UserSet_BelowAlt:
                         case P2ADataLinq.P2AEnums.AltitudeConstraint.BelowAltitude:
                             minAt = startAltitude;
                             maxAt = cConstr.MaxAltitude;
                             break;
 
+                        case P2ADataLinq.P2AEnums.AltitudeConstraint.ATC_BetweenAlt1AndAlt2:
+                        case P2ADataLinq.P2AEnums.AltitudeConstraint.UserSet_BetweenAlt1AndAlt2:
                         case P2ADataLinq.P2AEnums.AltitudeConstraint.BetweenAlt1AndAlt2:
                             minAt = cConstr.MinAltitude;
                             maxAt = cConstr.MaxAltitude;
@@ -1036,7 +1050,7 @@ namespace P2ADataLinq.Data.FltPlan
             // When anything was dropped, the waypoint just before the first kept one is put back
             // at index 0. That gives the first remaining leg a starting point. The insert needs
             // targetWpts to be non-empty and that waypoint to have a predecessor in Wpts.
-            if(trueWpts.Count < Wpts.Count)
+            if(trueWpts.Count < Wpts.Count && targetWpts.Count > 0 && Wpts.IndexOf(targetWpts.First()) > 0)
             {
 
                 int res = targetWpts.InsertAndRepairWpts(0, Wpts[Wpts.IndexOf(targetWpts.First()) - 1], false);
