@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.IO;
 using Microsoft.VisualBasic.FileIO;
@@ -238,14 +239,14 @@ namespace P2ADataLinq.Data.FltPlan
                             case "2":
                                 {
                                     // NDB ... Identifier, Via, Altitude, Lat, Lon
-                                    GeoPoint ndbPos = new GeoPoint(double.Parse(strLine.ElementAtOrDefault(4)), double.Parse(strLine.ElementAtOrDefault(5)));
+                                    GeoPoint ndbPos = new GeoPoint(double.Parse(strLine.ElementAtOrDefault(4), CultureInfo.InvariantCulture), double.Parse(strLine.ElementAtOrDefault(5), CultureInfo.InvariantCulture));
                                     P2ADataLinq.DataModel.NDB ndb = DataMgr.GetNearestNDB(loc, ndbPos);
 
                                     if (ndb != null)
                                     {
                                         // The altitude field may carry a decimal part, so it is
                                         // parsed as double and truncated; 3500.7 becomes 3500.
-                                        Wpt newWpt = new Wpt(ndb) { TargetAltitude = (int)double.Parse(strLine.ElementAtOrDefault(3)) };
+                                        Wpt newWpt = new Wpt(ndb) { TargetAltitude = (int)double.Parse(strLine.ElementAtOrDefault(3), CultureInfo.InvariantCulture) };
                                         if (newWpt != null)
                                         {
                                             // FMS altitudes below 1000 are taken as flight levels
@@ -256,6 +257,8 @@ namespace P2ADataLinq.Data.FltPlan
                                             if (via.ToUpper() == "DIRECT" || via.ToUpper() == "")
                                             {
                                                 newWpt.ViaType = RouteVia.viaDirect;
+                                                // add a NDB on to the route
+                                                this.Route.Add(newWpt);
                                             }
                                             else
                                             {
@@ -282,8 +285,6 @@ namespace P2ADataLinq.Data.FltPlan
                                                     cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("FltPlan Import ImportFromXPlane10FMSFile: Error: " + ex.ToString());
                                                 }
                                             }
-                                            // add a NDB on to the route
-                                            this.Route.Add(newWpt);
 
                                         }
                                     }
@@ -292,7 +293,7 @@ namespace P2ADataLinq.Data.FltPlan
                             case "3":
                                 {
                                     // VOR ... Identifier, Via, Altitude, Lat, Lon
-                                    GeoPoint vorPos = new GeoPoint(double.Parse(strLine.ElementAtOrDefault(4)), double.Parse(strLine.ElementAtOrDefault(5)));
+                                    GeoPoint vorPos = new GeoPoint(double.Parse(strLine.ElementAtOrDefault(4), CultureInfo.InvariantCulture), double.Parse(strLine.ElementAtOrDefault(5), CultureInfo.InvariantCulture));
                                     P2ADataLinq.DataModel.VOR vor = DataMgr.GetNearestVOR(loc, vorPos);
 
                                     if (vor != null)
@@ -300,7 +301,7 @@ namespace P2ADataLinq.Data.FltPlan
                                         Wpt newWpt = new Wpt(vor);
                                         if (newWpt != null)
                                         {
-                                            newWpt.TargetAltitude = (int)double.Parse(strLine.ElementAtOrDefault(3));
+                                            newWpt.TargetAltitude = (int)double.Parse(strLine.ElementAtOrDefault(3), CultureInfo.InvariantCulture);
                                             if (newWpt.TargetAltitude < 1000) { newWpt.TargetAltitude *= 100; }
                                             if (newWpt.Position.IsEmpty) { newWpt.Position = vorPos; }
                                             if (via.ToUpper() == "DIRECT" || via.ToUpper() == "")
@@ -340,7 +341,7 @@ namespace P2ADataLinq.Data.FltPlan
                             case "11":
                                 {
                                     // Fix ... Identifier, Via, Altitude, Lat, Lon; a 7 character identifier is a LOC
-                                    GeoPoint locPos = new GeoPoint(double.Parse(strLine.ElementAtOrDefault(4)), double.Parse(strLine.ElementAtOrDefault(5)));
+                                    GeoPoint locPos = new GeoPoint(double.Parse(strLine.ElementAtOrDefault(4), CultureInfo.InvariantCulture), double.Parse(strLine.ElementAtOrDefault(5), CultureInfo.InvariantCulture));
 
                                     // A seven-character identifier in a fix line is treated as a
                                     // localizer, and the position given in the file is not used
@@ -402,7 +403,7 @@ namespace P2ADataLinq.Data.FltPlan
                                         }
 
                                         Wpt locWpt = new Wpt(fix)
-                                        { TargetAltitude = (int)double.Parse(strLine.ElementAtOrDefault(3)) };
+                                        { TargetAltitude = (int)double.Parse(strLine.ElementAtOrDefault(3), CultureInfo.InvariantCulture) };
                                         if (locWpt.TargetAltitude < 1000) { locWpt.TargetAltitude *= 100; }
                                         if (via.ToUpper() == "DIRECT" || via.ToUpper() == "")
                                         {
@@ -441,7 +442,7 @@ namespace P2ADataLinq.Data.FltPlan
                             case "28":
                                 {
                                     // Waypoint given by position ... Identifier, Via, Altitude, Lat, Lon
-                                    GeoPoint fixPosition = new GeoPoint(double.Parse(strLine.ElementAtOrDefault(4)), double.Parse(strLine.ElementAtOrDefault(5)));
+                                    GeoPoint fixPosition = new GeoPoint(double.Parse(strLine.ElementAtOrDefault(4), CultureInfo.InvariantCulture), double.Parse(strLine.ElementAtOrDefault(5), CultureInfo.InvariantCulture));
                                     Wpt newWpt = new Wpt()
                                     {
                                         Identifier = strLine.ElementAtOrDefault(1),
@@ -526,6 +527,11 @@ namespace P2ADataLinq.Data.FltPlan
                 // A parse error on any line stops reading the rest of the file, but the waypoints
                 // already added stay in the route.
                 cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("FltPlan Import ImportFromXPlane11FMSFile: Error: " + ex.ToString()); 
+            }
+            finally
+            {
+                parser.Close();
+                parser.Dispose();
             }
             // Runs even after an import error, so the cruise value comes from the waypoints read
             // before the failure.
