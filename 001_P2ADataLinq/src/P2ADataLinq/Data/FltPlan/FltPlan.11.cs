@@ -5,6 +5,7 @@ using P2ADataLinq.P2AEnums;
 using P2ADataLinq.Speech;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -72,7 +73,7 @@ namespace P2ADataLinq.Data.FltPlan
 
             Wpt endRoutePoint = null;
 
-            List<Wpt> newFltRoute = Route.Wpts;
+            List<Wpt> newFltRoute = new List<Wpt>(Route.Wpts);
 
             //reomove all route waypoints not needed.
             int xCount = newFltRoute.RemoveAll(c => 
@@ -127,6 +128,7 @@ namespace P2ADataLinq.Data.FltPlan
                     gfpExport.Append("\r\nD " + curWpt.Identifier + (!string.IsNullOrEmpty(prevWaypointLatLon)? " " + prevWaypointLatLon : ""));
                     // A direct leg ends any airway, so the next airway leg always opens a new one.
                     curAirway = "";
+                    endRoutePoint = null;
                 }
                 else
                 {
@@ -156,9 +158,11 @@ namespace P2ADataLinq.Data.FltPlan
                     {
                         // A run of legs on the same airway collapses to its last fix: the previous
                         // exit fix's text is replaced by the current one. For example, "J5 ABC"
-                        // followed by DEF on J5 becomes "J5 DEF". Replace acts on every match in
-                        // the builder.
-                        gfpExport.Replace(prevWaypoint, curWpt.Identifier);
+                        // followed by DEF on J5 becomes "J5 DEF". Only the last occurrence in
+                        // the builder is replaced.
+                        int prevIdx = gfpExport.ToString().LastIndexOf(" " + prevWaypoint);
+                        if (prevIdx >= 0)
+                            gfpExport.Replace(prevWaypoint, curWpt.Identifier, prevIdx + 1, prevWaypoint.Length);
                     }
                     else if (curWpt.Via != "DCT" && (curWpt.viaName ?? "") != (curAirway ?? ""))
                     {
@@ -177,7 +181,7 @@ namespace P2ADataLinq.Data.FltPlan
             // ExportLatLon, the value held since the last point still decides whether anything is
             // appended.
             if (ExportLatLon)
-                prevWaypointLatLon = FormatGPXPoint(endRoutePoint);
+                prevWaypointLatLon = endRoutePoint != null ? FormatGPXPoint(endRoutePoint) : "";
 
             if (!string.IsNullOrEmpty(prevWaypointLatLon))
                 gfpExport.Append(" " + prevWaypointLatLon);
@@ -379,7 +383,7 @@ namespace P2ADataLinq.Data.FltPlan
                     continue;
 
                 flpExport.AppendLine(" [N" + N1.ToString() + "] " + aWpt.FltFactorShortIdentifier);
-                flpExport.AppendLine(" [N" + N1.ToString() + "_POS] " + aWpt.Position.Latitude.ToString() + "," + aWpt.Position.Longitude.ToString());
+                flpExport.AppendLine(" [N" + N1.ToString() + "_POS] " + aWpt.Position.Latitude.ToString(CultureInfo.InvariantCulture) + "," + aWpt.Position.Longitude.ToString(CultureInfo.InvariantCulture));
                 N1++;
             }
 
