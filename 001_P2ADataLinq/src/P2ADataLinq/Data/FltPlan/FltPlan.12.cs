@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 
@@ -205,8 +206,8 @@ namespace P2ADataLinq.Data.FltPlan
                 }
 
                 modFPL.AppendLine("      <Identifier>" + wpt.Identifier);
-                modFPL.AppendLine("      <Lat>" + wpt.Position.Latitude.ToString());
-                modFPL.AppendLine("      <Lon>" + wpt.Position.Longitude.ToString());
+                modFPL.AppendLine("      <Lat>" + wpt.Position.Latitude.ToString(CultureInfo.InvariantCulture));
+                modFPL.AppendLine("      <Lon>" + wpt.Position.Longitude.ToString(CultureInfo.InvariantCulture));
 
                 modFPL.AppendLine("      <Altitude>0</Altitude>");
                 modFPL.AppendLine("      <ATC_Airway />");
@@ -352,8 +353,8 @@ namespace P2ADataLinq.Data.FltPlan
                 }
                 else if (wpt.Via.Trim().StartsWith("VIATYPE_"))
                 {
-                    string viatype = wpt.Via.Trim().Replace("VIATYPE_", "");
-                    viatype = viatype.Substring(6);
+                    string viatype = wpt.Via.Trim();
+                    viatype = viatype.Substring("VIATYPE_".Length);
                     sb.Append(viatype + " ");
                 }
                 else
@@ -374,12 +375,11 @@ namespace P2ADataLinq.Data.FltPlan
                     }
 
                     // When the waypoint stays on the airway already written, the fix written
-                    // before it is removed, so only the airway and its latest fix remain. The
-                    // Replace acts on every occurrence of that fix followed by a space, not only
-                    // the last one.
+                    // before it is removed, so only the airway and its latest fix remain. Only
+                    // the last occurrence of that fix followed by a space is removed.
                     if (!viaAdded && !string.IsNullOrEmpty(sLastwpt))
-                        if (sVia == wpt.Via)
-                            sb.Replace(sLastwpt + " ", "");    //remove wpt before for airway
+                        if (sVia == wpt.Via && sb.ToString().LastIndexOf(sLastwpt + " ") >= 0)
+                            sb.Remove(sb.ToString().LastIndexOf(sLastwpt + " "), sLastwpt.Length + 1);    //remove wpt before for airway
                 }
 
                 sLastwpt = wpt.Identifier;
