@@ -47,7 +47,7 @@ namespace P2ADataLinq.Data.FltPlan
                         if (routeStressString.ToString().Contains(w.Identifier) == false)
                         {
                             if (DataMgr.GetNavFix(w.Identifier) != null)
-                                routeStressString.Append("DCT " + w.Identifier);
+                                routeStressString.Append((routeStressString.Length > 0 && !routeStressString.ToString().EndsWith(" ") ? " " : "") + "DCT " + w.Identifier);
                         }
                     }
 
@@ -132,7 +132,8 @@ namespace P2ADataLinq.Data.FltPlan
                             if (string.IsNullOrEmpty(lastWaypoint) == false && lastAirway == (w.Via ?? ""))
                             {
                                 //We are so remove the via from the string and continue
-                                routeStressString.Replace(lastWaypoint + " ", "");
+                                if (routeStressString.ToString().LastIndexOf(lastWaypoint + " ") >= 0)
+                                    routeStressString.Remove(routeStressString.ToString().LastIndexOf(lastWaypoint + " "), lastWaypoint.Length + 1);
                                 goto WriteWptToString;
                             }
 
