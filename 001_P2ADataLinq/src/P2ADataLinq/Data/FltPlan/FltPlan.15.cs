@@ -3,6 +3,7 @@ using P2ADataLinq.P2AEnums;
 using P2ADataLinq.Speech;
 using System;
 using System.CodeDom;
+using System.Globalization;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -23,6 +24,9 @@ namespace P2ADataLinq.Data.FltPlan
         {
             
             StringBuilder txt = new StringBuilder();
+            CultureInfo previousCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            try {
             txt.AppendLine("I");
             txt.AppendLine("425 version");
             txt.AppendLine("CYCLE 1809");
@@ -56,9 +60,9 @@ namespace P2ADataLinq.Data.FltPlan
                                     strIdent = strIdent.Remove(0, 1);
                                 }
                             }
-                            // Latitude, longitude and altitude are joined with the current
-                            // culture's number format. Under a culture that uses a decimal comma,
-                            // such as de-DE, they would be written with commas.
+                            // Latitude, longitude and altitude are joined with the invariant
+                            // culture's number format, which is set while this file is built, so
+                            // they are always written with a decimal point.
                             txt.AppendLine("1 " + strIdent + " " + fltWpt.TargetAltitude + " " + fltWpt.Position.Latitude + " " + fltWpt.Position.Longitude);
                             break;
                         case WptType.NDB:
@@ -231,6 +235,9 @@ namespace P2ADataLinq.Data.FltPlan
             using (StreamWriter outputFile = new StreamWriter(FilePath)) {
                 outputFile.Write(txt.ToString());
                 outputFile.Close();
+            }
+            } finally {
+                System.Threading.Thread.CurrentThread.CurrentCulture = previousCulture;
             }
 
             // This only writes the file. The spoken notice tells the user to load it by hand in
