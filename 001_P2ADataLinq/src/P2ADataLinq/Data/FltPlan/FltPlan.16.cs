@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -118,10 +119,10 @@ namespace P2ADataLinq.Data.FltPlan
                 }
                 sbFltPlan.AppendLine($"WpType=" + TypeStr);
                 sbFltPlan.AppendLine($"WpCountryCode=" + CountryCode);
-                // Coordinates use the current culture's ToString, so the decimal separator follows
-                // the machine's culture settings.
-                sbFltPlan.AppendLine($"Lat={wpt.Position.Latitude.ToString()}");
-                sbFltPlan.AppendLine($"Lon={wpt.Position.Longitude.ToString()}");
+                // Coordinates use the invariant culture, so the decimal separator is always a dot
+                // whatever the machine's culture settings.
+                sbFltPlan.AppendLine($"Lat={wpt.Position.Latitude.ToString(CultureInfo.InvariantCulture)}");
+                sbFltPlan.AppendLine($"Lon={wpt.Position.Longitude.ToString(CultureInfo.InvariantCulture)}");
                 sbFltPlan.AppendLine($"");
             }
             sbFltPlan.AppendLine($"[USR]");
