@@ -41,10 +41,10 @@ namespace P2ADataLinq.Data.FltPlan
                         //Process row
                         string[] fields = parser.ReadFields();
 
-                        // Every existing row must have at least two fields, or indexing field 1
-                        // throws. The match is a prefix match, so numbered names such as
+                        // Rows with fewer than two fields, such as the header row, are skipped.
+                        // The match is a prefix match, so numbered names such as
                         // "EDDFLEMD1" are collected too.
-                        if (fields[1].Trim().StartsWith(Departure))
+                        if (fields.Length > 1 && fields[1].Trim().StartsWith(Departure))
                         {
                             DepestingAirports.Add(fields[1]);
                         }
@@ -154,9 +154,8 @@ namespace P2ADataLinq.Data.FltPlan
                             {
                                 // When the point stays on the same airway, the previous point's
                                 // entry is taken out, so only the last point on that airway is
-                                // kept. Replace removes every occurrence of that text, not only
-                                // the most recent one.
-                                if (via == (wpt.Via ?? "")) FileData.Replace(LastWptName + ";", "");
+                                // kept.
+                                if (via == (wpt.Via ?? "") && FileData.ToString().EndsWith(LastWptName + ";")) FileData.Remove(FileData.Length - LastWptName.Length - 1, LastWptName.Length + 1);
                             }
 
 
@@ -186,7 +185,7 @@ namespace P2ADataLinq.Data.FltPlan
                             }
                             else if (!string.IsNullOrEmpty(LastWptName))
                             {
-                                if (via == (wpt.Via ?? "")) FileData.Replace(LastWptName + ";", "");
+                                if (via == (wpt.Via ?? "") && FileData.ToString().EndsWith(LastWptName + ";")) FileData.Remove(FileData.Length - LastWptName.Length - 1, LastWptName.Length + 1);
                             }
                         }
                     }
@@ -396,10 +395,10 @@ namespace P2ADataLinq.Data.FltPlan
                     sr.Close();
                 }
 
-                // Last() throws on an empty existing file. The inner check compares one character
+                // An empty existing file skips this check. The inner check compares one character
                 // to a two-character string, so it is never true, and the Remove result is
                 // discarded anyway.
-                if (FileContents.Last().ToString() == @"""")
+                if (FileContents.Length > 0 && FileContents.Last().ToString() == @"""")
                 {
                     if (FileContents.Last().ToString() == "\r\n")
                     {
