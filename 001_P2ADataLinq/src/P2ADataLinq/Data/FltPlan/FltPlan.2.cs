@@ -195,11 +195,13 @@ namespace P2ADataLinq.Data.FltPlan
                     // on the first leg that needs more than cruise.
                     if (this.CruiseAltitude < 20000 && minAltitude < 20000)
                     {
-                        foreach (Wpt waypoint in this.Route.Wpts)
+                        for (int w = 0; w < this.Route.Wpts.Count - 1; w++)
                         {
-                            if (null != waypoint.NextWaypoint)
+                            Wpt waypoint = this.Route.Wpts.ElementAt(w);
+                            Wpt nextRouteWpt = this.Route.Wpts.ElementAt(w + 1);
+                            if (null != waypoint && null != nextRouteWpt)
                             {
-                                double requiredMinAltitude = Geo.GetMinSafeAltitude(waypoint.Position, waypoint.NextWaypoint.Position, AppSettings.MinEnrouteAGL, true);
+                                double requiredMinAltitude = Geo.GetMinSafeAltitude(waypoint.Position, nextRouteWpt.Position, AppSettings.MinEnrouteAGL, true);
                                 if (requiredMinAltitude > minAltitude)
                                 {
                                     minAltitude = (int)requiredMinAltitude;
@@ -207,7 +209,7 @@ namespace P2ADataLinq.Data.FltPlan
                                     if (requiredMinAltitude > this.CruiseAltitude)
                                     {
                                         ValidityMessage = ValidityMessage + L._("F_30_Lst_RwyDoesNotMeetTerrainClearanceDesignCritAlt") + minAltitude.ToString() +
-                                                          L._("F_30_Lst_RwyDoesNotMeetTerrainClearanceDesignCritAlt2") + waypoint.Identifier + L._("apd_and") + waypoint.NextWaypoint.Identifier;
+                                                          L._("F_30_Lst_RwyDoesNotMeetTerrainClearanceDesignCritAlt2") + waypoint.Identifier + L._("apd_and") + nextRouteWpt.Identifier;
                                         return false;
                                     }
                                 }
@@ -217,8 +219,8 @@ namespace P2ADataLinq.Data.FltPlan
                 }
             }
 
-            // Waypoints must be linked before the terrain check can use NextWaypoint.
-            // FinalizeRoute runs here, so the check above relies on links set on an earlier call.
+            // The terrain check above takes each leg from consecutive route entries, so it does
+            // not depend on the links FinalizeRoute sets here.
             FinalizeRoute();
             try
             {
