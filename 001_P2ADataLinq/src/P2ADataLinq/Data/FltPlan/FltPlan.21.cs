@@ -124,6 +124,14 @@ namespace P2ADataLinq.Data.FltPlan
 
             cad11d0b3cee2eca5b95ea45f30ce3101 = sFltPlan.DepartureAirportICAOCode;
             DepartureAirport = DataMgr.GetAirport(DepartureAirportICAO); // this invokes the location of the airport
+            if (DepartureAirport == null)
+            {
+                MessageBox.Show(
+                    "Cannot find " + DepartureAirportICAO + " in the airport catalog. " +
+                    "Ensure your in sim scenery is adequate, or select a different departure airport.",
+                    "File Load Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
 
             c23ea9d2dc4b41e28d85f4ecabefbcb61 = sFltPlan.DestinationAirportICAOCode;
             DestinationAirport = DataMgr.GetAirport(DestinationAirportICAO); // this invokes the location of the airport
@@ -137,8 +145,7 @@ namespace P2ADataLinq.Data.FltPlan
                                                             // (Mostly because we already know the departure runway.)
                 {
                     // Nullable numeric fields default to 0 and constraints to NoRestriction.
-                    // TrackETE and the two calculated flags are cast straight from their values,
-                    // so a missing value there throws.
+                    // TrackETE defaults to zero and the two calculated flags to false.
                     Route.Wpts.Add(new Wpt()
                     {
                         Identifier = wpt1.Identifier,
@@ -154,14 +161,14 @@ namespace P2ADataLinq.Data.FltPlan
                         TargetAltitude = (int)(wpt1.TargetAltitude ?? 0),
                         Track = (int)(wpt1.Track ?? 0),
                         TrackDistance = (double)(wpt1.TrackDistance ?? 0.0),
-                        TrackETE = (TimeSpan)wpt1.TrackETE,
-                        TargetAltitudeCalculated = (bool)wpt1.TargetAltitudeCalculated,
+                        TrackETE = wpt1.TrackETE ?? TimeSpan.Zero,
+                        TargetAltitudeCalculated = wpt1.TargetAltitudeCalculated ?? false,
                         OwnerType = wpt1.OwnerType,
                         Type = wpt1.Type,
                         viaName = wpt1.Via,
                         Freq = (decimal)(wpt1.Freq ?? 0.0f),
                         MagVar = (float)(wpt1.MagVar ?? 0.0f),
-                        TargetSpeedCalculated = (bool)wpt1.TargetSpeedCalculated,
+                        TargetSpeedCalculated = wpt1.TargetSpeedCalculated ?? false,
                     });
                 }
             }
