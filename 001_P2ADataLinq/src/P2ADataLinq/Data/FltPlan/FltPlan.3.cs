@@ -251,9 +251,9 @@ namespace P2ADataLinq.Data.FltPlan
             int last_wpt_alt;
 
             // LastOrDefault can return null when every named waypoint contains the destination
-            // ICAO, and the next line dereferences it.
+            // ICAO, so the result is checked for null before use.
             Wpt lastNamedWpt = ActiveSTAR.NamedWpts.LastOrDefault(i => !i.Identifier.Contains(DestinationAirportICAO));
-            if (lastNamedWpt.Identifier.Contains(DestinationAirportICAO))
+            if (lastNamedWpt != null && lastNamedWpt.Identifier.Contains(DestinationAirportICAO))
                 lastNamedWpt = ActiveSTAR.NamedWpts.NextToLast();
             if (lastNamedWpt != null && lastNamedWpt.AltitudeConstraint != AltitudeConstraints.none && lastNamedWpt.FirstAltitude != null)
             {
