@@ -406,8 +406,8 @@ namespace P2ADataLinq.Data.FltPlan
                     if (LatLon[4] == 'S')
                         lat *= -1;
 
-                    // The four digits are divided by 100, so 5230 becomes 52.3.
-                    lat /= 100f;
+                    // The first two digits are degrees and the last two are minutes, so 5230 becomes 52.5.
+                    lat = Math.Truncate(lat / 100) + lat % 100 / 60;
                 }
 
                 if (double.TryParse(LatLon.Substring(5, 5), out var lon))
@@ -425,7 +425,7 @@ namespace P2ADataLinq.Data.FltPlan
                     if (LatLon.Last() == 'W')
                         lon *= -1;
 
-                    lon /= 100f;
+                    lon = Math.Truncate(lon / 100) + lon % 100 / 60;
                 }
 
                 return new Wpt
@@ -573,7 +573,7 @@ namespace P2ADataLinq.Data.FltPlan
             var absLat = Math.Abs(Lat).ToString().PadLeft(2, '0');
 
             // Longitudes of 100 or more put the letter before the longitude digits. For example,
-            // 52, -50 gives "5250N" and 52, -150 gives "52N150".
+            // 52, -50 gives "5250N" and 52, -150 gives "52N50".
             if (Math.Abs(Lon) < 100)
             {
                 absLat += Math.Abs(Lon).ToString().PadLeft(2, '0');
@@ -582,7 +582,7 @@ namespace P2ADataLinq.Data.FltPlan
             else
             {
                 absLat += lonDir;
-                absLat += Math.Abs(Lon).ToString().PadLeft(2, '0');
+                absLat += (Math.Abs(Lon) - 100).ToString().PadLeft(2, '0');
             }
 
             return absLat;
