@@ -77,8 +77,12 @@ namespace P2ADataLinq.Data.FltPlan
 			}
 			// The latitude arrives as degrees and minutes run together, so it is split and the
 			// minutes turned into a fraction of a degree. For example, "5230N" gives 52.30, then
-			// 30 minutes, then 52.5.
-			result = Math.Round(result / 100.0, 2);
+			// 30 minutes, then 52.5. A two-digit latitude such as "50N" is whole degrees and is
+			// not divided.
+			if (num >= 4)
+			{
+				result = Math.Round(result / 100.0, 2);
+			}
 			if (Math.Truncate(result) < result)
 			{
 				double num2 = Math.Round((result - Math.Truncate(result)) * 100.0, 0);
@@ -95,10 +99,13 @@ namespace P2ADataLinq.Data.FltPlan
 				return null;
 			}
 			// Longitude is divided by 100 only when it has four or more digits, and its fractional
-			// part is not converted from minutes. For example, "02000W" gives 20.00 and then -20.
+			// part is then converted from minutes, as for the latitude. For example, "02030W" gives
+			// 20.30, then 30 minutes, then 20.5 and -20.5; "030W" gives 30 and then -30.
 			if (text.Length >= 4)
 			{
 				result2 = Math.Round(result2 / 100.0, 2);
+				double num3 = Math.Round((result2 - Math.Truncate(result2)) * 100.0, 0);
+				result2 = Math.Truncate(result2) + num3 / 60.0;
 			}
 			if (LatLon.Last() == 'W')
 			{
@@ -341,7 +348,7 @@ namespace P2ADataLinq.Data.FltPlan
 							text4 = array[2];
 						}
 					}
-					else
+					else if (!list[0].Contains("."))
 					{
 						cad11d0b3cee2eca5b95ea45f30ce3101 = text2;
 					}
@@ -442,7 +449,7 @@ namespace P2ADataLinq.Data.FltPlan
 							}
 							else
 							{
-								if (list[i].Length >= 7 && Information.IsNumeric(list[i].Substring(0)))
+								if (list[i].Length >= 7 && Information.IsNumeric(list[i].Substring(0, 2)))
 								{
 									wpt = GetNATWptFromFPDBLatLon(list[i].Trim().ToUpper());
 								}
