@@ -56,8 +56,8 @@ namespace P2ADataLinq.Data.FltPlan
                         {
                             // Only the first four characters are kept as the ICAO code; a
                             // three-letter code written as "ABC/..." leaves a trailing slash, and
-                            // that is replaced by a "K" prefix. Substring(5) below assumes the
-                            // runway starts after a four-character code and a slash.
+                            // that is replaced by a "K" prefix. The runway below is read from
+                            // the characters after the slash.
                             cad11d0b3cee2eca5b95ea45f30ce3101 = vstrFlightPlan[X].Substring(0, 4).ToUpper();
                             if (DepartureAirportICAO.EndsWith("/"))
                                 cad11d0b3cee2eca5b95ea45f30ce3101 = "K" + DepartureAirportICAO.Substring(0, 3);
@@ -67,7 +67,7 @@ namespace P2ADataLinq.Data.FltPlan
                             {
                                 try
                                 {
-                                    DepartureAirport.SetIFRDepartureRunway("Rwy" + vstrFlightPlan[X].Substring(5));
+                                    DepartureAirport.SetIFRDepartureRunway("Rwy" + vstrFlightPlan[X].Substring(vstrFlightPlan[X].IndexOf("/") + 1));
                                 }
                                 catch (Exception exc)
                                 {
@@ -143,7 +143,7 @@ namespace P2ADataLinq.Data.FltPlan
                                 {
                                     try
                                     {
-                                        cd00c5af7f5b00e362e5b541dab9abebc.SetIFRArrivalRunway("Rwy" + strDestLine.Substring(5));
+                                        cd00c5af7f5b00e362e5b541dab9abebc.SetIFRArrivalRunway("Rwy" + strDestLine.Substring(strDestLine.IndexOf("/") + 1));
                                     }
                                     catch (Exception exc)
                                     {
