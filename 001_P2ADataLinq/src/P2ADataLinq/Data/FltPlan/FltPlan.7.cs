@@ -38,7 +38,7 @@ namespace P2ADataLinq.Data.FltPlan
             try
             {
                 Text = Text.Replace(string.Format("{0}",
-                        "\n"),
+                        "\r"),
                         "");
                 StringReader sr = new StringReader(Text);
                 string str = sr.ReadToEnd();
@@ -49,7 +49,7 @@ namespace P2ADataLinq.Data.FltPlan
                     return false;
                 }
 
-                List<string> wptNames = str.Split(new string[] { "\r\n" },
+                List<string> wptNames = str.Split(new string[] { "\n" },
                         StringSplitOptions.RemoveEmptyEntries).ToList();
 
                 // ReadToEnd has already consumed the reader, so this ReadLine returns null and the
@@ -65,7 +65,7 @@ namespace P2ADataLinq.Data.FltPlan
                     {
                         string strRW;
                         // With a slash, the airport is taken as the first four characters and the
-                        // runway as everything after index 5, e.g. "EDDF/25C" gives "EDDF" and
+                        // runway as everything after the slash, e.g. "EDDF/25C" gives "EDDF" and
                         // "RW25C".
                         if (wptNames[iOffset].Contains("/"))
                         {
@@ -81,7 +81,7 @@ namespace P2ADataLinq.Data.FltPlan
                             {
                                 try
                                 {
-                                    strRW = "RW" + wptNames[iOffset].Substring(5);
+                                    strRW = "RW" + wptNames[iOffset].Substring(wptNames[iOffset].IndexOf("/") + 1);
                                     // Runway lookup failures are only logged, so the import goes
                                     // on without a departure runway and the SID lookup below is
                                     // skipped.
@@ -169,7 +169,7 @@ namespace P2ADataLinq.Data.FltPlan
                                 {
                                     try
                                     {
-                                        strRW = "RW" + last.Substring(5);
+                                        strRW = "RW" + last.Substring(last.IndexOf("/") + 1);
                                         cd00c5af7f5b00e362e5b541dab9abebc.SetIFRArrivalRunway(strRW);
                                     }
                                     catch (Exception ex)
@@ -236,7 +236,7 @@ namespace P2ADataLinq.Data.FltPlan
                             string legs;
                             if (last.Contains("/"))
                             {
-                                legs = last.Substring(last.IndexOf("/") + 1, last.Length - last.IndexOf("/"));
+                                legs = last.Substring(last.IndexOf("/") + 1, last.Length - last.IndexOf("/") - 1);
                                 arr = last.Substring(last.IndexOf("/") + 1, last.Length - last.IndexOf("/") - 1);
                             }
                             else
@@ -299,7 +299,7 @@ namespace P2ADataLinq.Data.FltPlan
                                         wpt = this.GetNATWptFromLatLon(wptNames[i].Trim().ToUpper());
                                     }
                                     else if (wptNames[i].Length == 5 && Information.IsNumeric(wptNames[i].Replace(":", "").Replace(".", "")
-                                            .Replace("°", "").Replace("’", "")))
+                                            .Replace("°", "").Replace("’", "").Replace("N", "").Replace("S", "").Replace("E", "").Replace("W", "")))
                                     {
                                         string orgName = wptNames[i];
                                         GeoPoint position1 = CreatePositionFromNATIdentifier(orgName);
@@ -400,11 +400,11 @@ namespace P2ADataLinq.Data.FltPlan
             try
             {
                 Text = Text.Replace(string.Format("{0}",
-                        "\n"),
+                        "\r"),
                         "");
                 StringReader sr = new StringReader(Text);
                 string str = sr.ReadToEnd();
-                List<string> wptNames = str.Split(new string[] { "\r\n" },
+                List<string> wptNames = str.Split(new string[] { "\n" },
                 StringSplitOptions.RemoveEmptyEntries).ToList();
                 str = sr.ReadLine();
                 if (str == null || string.IsNullOrEmpty(str.Trim()))
@@ -468,12 +468,14 @@ namespace P2ADataLinq.Data.FltPlan
                                 // FPDB-specific helper.
                                 if (wptNames[i].Length >= 7 && Microsoft.VisualBasic.Information.IsNumeric(wptNames[i].Substring(0, 1)))
                                     wpt = this.GetNATWptFromFPDBLatLon(wptNames[i].Trim().ToUpper());
-                                else if (wptNames[i].Trim().ToUpper() != "DCT" && wptNames[i].Trim().ToUpper() != "DIRECT")
+                                else if (wptNames[i].Trim().ToUpper() != "DCT" && wptNames[i].Trim().ToUpper() != "DIRECT"
+                                        && !(wptNames[i].Length == 5 && Information.IsNumeric(wptNames[i].Replace(":", "").Replace(".", "")
+                                            .Replace("°", "").Replace("’", "").Replace("N", "").Replace("S", "").Replace("E", "").Replace("W", ""))))
                                     prevAirway = wptNames[i].Trim().ToUpper();
                                 else if (wptNames[i].Length == 5)
                                 {
                                     if (Information.IsNumeric(wptNames[i].Replace(":", "").Replace(".", "")
-                                            .Replace("°", "").Replace("’", "")))
+                                            .Replace("°", "").Replace("’", "").Replace("N", "").Replace("S", "").Replace("E", "").Replace("W", "")))
                                     {
                                         string orgName = wptNames[i];
                                         GeoPoint position1 = CreatePositionFromNATIdentifier(orgName);
