@@ -60,8 +60,8 @@ namespace P2ADataLinq.Data.FltPlan
             SIDEnrouteList = xmlDoc.GetElementsByTagName("ATCAirway");
             // Distinct ATCAirway names whose SeqNr has no '.', in document order. SID, STAR and
             // approach names are all looked up in this one list, and the first match wins. An
-            // ATCAirway without a SeqNr or Airway attribute throws here, outside any try block.
-            var STARList = SIDEnrouteList.Cast<XmlNode>().Where(n => !n.Attributes.GetNamedItem("SeqNr").Value.Contains(".")).Select(n => n.Attributes.GetNamedItem("Airway").Value).Distinct().ToList();
+            // ATCAirway without a SeqNr or Airway attribute is skipped.
+            var STARList = SIDEnrouteList.Cast<XmlNode>().Where(n => n.Attributes.GetNamedItem("SeqNr")?.Value is string seqNr && !seqNr.Contains(".")).Select(n => n.Attributes.GetNamedItem("Airway")?.Value).Where(n => n is not null).Distinct().ToList();
 
             try
             {
@@ -245,11 +245,10 @@ namespace P2ADataLinq.Data.FltPlan
                     }
 
                     ApproachName = "";
-                    if (!string.IsNullOrEmpty(ArrivalRwyName))
+                    if (!string.IsNullOrEmpty(ArrivalRwyName) && DestinationRunway is not null)
                     {
-                        // Approaches are only looked for when a runway name was read.
-                        // DestinationRunway can still be null here if GetRunway did not find that
-                        // name, and then this line throws.
+                        // Approaches are only looked for when a runway name was read and
+                        // GetRunway found that name.
                         ApproachName = STARList.Where(n => DestinationRunway.Approaches.Any(x => x.Name == n)).FirstOrDefault();
                     }
 
@@ -591,16 +590,15 @@ namespace P2ADataLinq.Data.FltPlan
                             {
                                 // A via name that is not an airway through this fix is checked
                                 // further. If it is a SID or STAR at the airports, or an approach
-                                // at the destination, the waypoint is dropped. DepartureAirport
-                                // and DestinationAirport are not null-checked here, so a missing
-                                // airport makes the rest of the route import fail.
+                                // at the destination, the waypoint is dropped. A missing airport
+                                // is not checked against.
                                 if (DataMgr.GetAirway(WPtAtcVia.InnerText, fnAirwayAssignToWpt.Fix.Identifier) is null)
                                 {
-                                    if (DepartureAirport.SIDExists(clean_via))
+                                    if (DepartureAirport?.SIDExists(clean_via) == true)
                                         fnAirwayAssignToWpt = null;
-                                    if (DestinationAirport.STARExists(clean_via))
+                                    if (DestinationAirport?.STARExists(clean_via) == true)
                                         fnAirwayAssignToWpt = null;
-                                    if (DestinationAirport.GetApproach(clean_via, "") is not null)
+                                    if (DestinationAirport?.GetApproach(clean_via, "") is not null)
                                         fnAirwayAssignToWpt = null;
                                     if (fnAirwayAssignToWpt is object)
                                     {
