@@ -377,9 +377,9 @@ namespace P2ADataLinq.Data.FltPlan
             sfp.Identifier = Identifier;
             sfp.Description = Description;
             sfp.Type = Type;
-            sfp.RouteWpts = this.Route.Wpts;
-            // The list is the same instance as Route.Wpts, so RemoveAll here also strips the
-            // excluded waypoints from this plan's own route, not only from the saved copy.
+            sfp.RouteWpts = this.Route.Wpts.ToList();
+            // The list is a copy of Route.Wpts, so RemoveAll here strips the excluded waypoints
+            // only from the saved copy, not from this plan's own route.
             sfp.RouteWpts.RemoveAll(ExcludeFromSerialization);
 
             try
