@@ -45,8 +45,7 @@ namespace P2ADataLinq.Data.Fltplan {
         Wpt finalApproachWpt = approach.IF;
         double maxInterceptAngle = FinalMaxInterceptAngle( approach.Type );
 
-        // These lookups can each return null. FINAL and TURN are checked before they are
-        // dereferenced, but TF is not.
+        // These lookups can each return null, so each is checked before it is dereferenced.
         Wpt finalTurnWpt = VectorWptPattern.Find( x => x.Identifier == "TF" );
         Wpt finalFixWpt = VectorWptPattern.Find( x => x.Identifier == "FINAL" );
         Wpt turnFixWpt = VectorWptPattern.Find( x => x.Identifier == "TURN" );
@@ -96,7 +95,7 @@ namespace P2ADataLinq.Data.Fltplan {
             }
             else if( anchortype == ESPAnchorType.TurnToBase ) {
 
-                if( turnFixWpt != null ) {
+                if( turnFixWpt != null && finalTurnWpt != null && finalFixWpt != null ) {
 
                     TurnDirection turnDirection = Geo.TurnToBearingTurnDirection(
                             turnFixWpt.Position.BearingToTrue( finalTurnWpt.Position ),
@@ -208,7 +207,10 @@ namespace P2ADataLinq.Data.Fltplan {
                                     turnFixWpt.Position,
                                     Geo.NormalizeBearing( finalTurnBput ) );
 
-                            previousDistance = finalApproachWptPos.DistanceTo( turnEndPos0 );
+                            previousDistance =
+                                turnEndPos0 == null
+                                ? previousDistance
+                                : finalApproachWptPos.DistanceTo( turnEndPos0 );
 
                         }
 
@@ -317,25 +319,26 @@ namespace P2ADataLinq.Data.Fltplan {
 
                         case ESPAnchorType.TurnToBase:
 
-                            finalDestPoint = turnFixWpt.Position;
+                            finalDestPoint = turnFixWpt?.Position;
 
                             break;
 
                         case ESPAnchorType.TurnToFinal:
 
-                            finalDestPoint = finalTurnWpt.Position;
+                            finalDestPoint = finalTurnWpt?.Position;
 
                             break;
 
                         default:
 
-                            finalDestPoint = finalFixWpt.Position;
+                            finalDestPoint = finalFixWpt?.Position;
 
                             break;
 
                     }
 
-                    if( NavMath.CrossTrackDistanceNm(
+                    if( finalDestPoint != null
+                        && NavMath.CrossTrackDistanceNm(
                         lunaLeg, finalDestPoint ) > thresholdDistance ) {
 
                         Wpt t1 = new Wpt();
@@ -386,7 +389,7 @@ namespace P2ADataLinq.Data.Fltplan {
         double alfa = IsNeededStepDown( anchortype, approach.Type );
 
         // Scan for centerLeg
-        double startLegDelta = finalWpt.Position.DistanceTo( refGeoPoint ) / legDistanceNM;
+        double startLegDelta = finalWpt.Position.DistanceTo( refGeoPoint ?? refGeoPointFrom ) / legDistanceNM;
 
         if( startLegDelta < 0 ) {
 
