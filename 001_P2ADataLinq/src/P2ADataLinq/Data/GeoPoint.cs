@@ -252,17 +252,17 @@ public class GeoPoint
 
     public double CrossTrackDistanceNm(GeoPoint B, GeoPoint C)
     {
-        // distance from A (this) → C in nautical miles
-        double distAtoC = Geo.Deg2Rad(DistanceTo(C) / 60);
+        // angular distance from B → A (this)
+        double distAtoC = Geo.Deg2Rad(B.DistanceTo(this) / 60);
 
-        // bearing A → C
-        double bearingAC = Geo.Deg2Rad(BearingToTrue(C));
+        // bearing B → A (this)
+        double bearingAC = Geo.Deg2Rad(B.BearingToTrue(this));
 
-        // bearing A → B
-        double bearingAB = Geo.Deg2Rad(BearingToTrue(B));
+        // bearing B → C
+        double bearingAB = Geo.Deg2Rad(B.BearingToTrue(C));
 
         // Cross-track angle from the spherical formula; the sign follows the side of the B-to-C
-        // course line that C is on, as seen from this point, and the result is in nautical miles.
+        // course line that this point is on, and the result is in nautical miles.
         double xte = Math.Asin(Math.Sin(distAtoC) * Math.Sin(bearingAC - bearingAB));
 
         // return positive or negative depending on side
