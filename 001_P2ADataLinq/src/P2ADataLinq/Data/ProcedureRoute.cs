@@ -222,9 +222,9 @@ namespace P2ADataLinq.Data
                                         if (prevLeg == null || ptOBStartPos == null)
                                         break;
 
-                                    // This is a true course, while prevLeg.MagCourse is magnetic.
+                                    // This is a magnetic course, like prevLeg.MagCourse.
                                     // The difference between them feeds the 90 degree test below.
-                                    var newBearing = Geo.GetTrueCourseDegrees(ptOBStartPos, leg.Position);
+                                    var newBearing = Geo.GetMagneticCourseDegrees(ptOBStartPos, leg.Position, m_OwnerApt.MagVariation);
                                     if (prevLeg.MagCourse == null || prevLeg.MagCourse == 0)
                                     {
                                         if (i > 1)
@@ -474,10 +474,9 @@ namespace P2ADataLinq.Data
                                             var ptDMEDist = m_Route.Last().Position;
 
                                             // The turn radius uses the approach speed at 3 degrees
-                                            // per second. This needs a non-null aircraft profile,
-                                            // which the earlier fallback to 220 does not
-                                            // guarantee.
-                                            var TurnRadius = Geo.TurnRadiusNM(DataMgr.userAcft.acftProfile.ApprTAS, 3);
+                                            // per second, with the earlier fallback to 220 when no
+                                            // aircraft profile is set.
+                                            var TurnRadius = Geo.TurnRadiusNM(grndSpeed, 3);
 
                                             var turnPoint = NavMath.ComputeTurnToPoint(ptDMEDist, OBCourse, leg.MagCourse.Value, leg.TurnDirection.Value, TurnRadius);
 
@@ -491,7 +490,7 @@ namespace P2ADataLinq.Data
                                                 // point.
                                                 if (Math.Abs(Geo.TurnToBearingDegrees(OBCourse, (int)leg.MagCourse.Value, leg.TurnDirection.Value)) < 140)
                                                 {
-                                                    arc = GetTurnArc(prevLeg, (int)(OBCourse + m_OwnerApt.MagVariation + 360) % 360, ptDMEDist, (int)(leg.MagCourse.Value + m_OwnerApt.MagVariation + 360) % 360, leg.TurnDirection.Value, DataMgr.userAcft.acftProfile.ClimbTAS, (float)m_OwnerApt.MagVariation, 3);
+                                                    arc = GetTurnArc(prevLeg, (int)(OBCourse + m_OwnerApt.MagVariation + 360) % 360, ptDMEDist, (int)(leg.MagCourse.Value + m_OwnerApt.MagVariation + 360) % 360, leg.TurnDirection.Value, climbSpd, (float)m_OwnerApt.MagVariation, 3);
                                                 }
                                                 else
                                                 {
@@ -631,10 +630,9 @@ namespace P2ADataLinq.Data
                                             {
                                                 if (!nextLeg.Position.IsEmpty)
                                                 {
-                                                    // The last point's Tag is cast before the "is
-                                                    // TERPLeg" check that follows, so a tag of another
-                                                    // type, or a null MagCourse, throws here.
-                                                    if (Math.Abs(Geo.TurnToBearingDegrees((int)((TERPLeg)m_Route.Last().Tag).MagCourse.Value, (int)leg.MagCourse.Value)) > 100)
+                                                    // The turn test only runs when the last point's Tag
+                                                    // is a leg with a course.
+                                                    if (m_Route.Last().Tag is TERPLeg && ((TERPLeg)m_Route.Last().Tag).MagCourse != null && Math.Abs(Geo.TurnToBearingDegrees((int)((TERPLeg)m_Route.Last().Tag).MagCourse.Value, (int)leg.MagCourse.Value)) > 100)
                                                     {
                                                         if (m_Route.Last().Tag is TERPLeg)
                                                         {
@@ -839,10 +837,9 @@ namespace P2ADataLinq.Data
                                 }
                                 var GSpeed = ownerType == WptOwnerType.SID ? climbSpd : grndSpeed;
 
-                                // This uses integer division: (alt - start) / climbRate / 60 is
-                                // truncated, so climbs shorter than 60 minutes fall to the 0.01
-                                // floor. Times speed and 0.65, that gives very short distances.
-                                var deltaAlt = (Math.Max(((int)leg.FirstAltitude.Value - useAlt) / climbRate / 60, 0.01)) * GSpeed * 0.65;
+                                // The climb time in hours, (alt - start) / climbRate / 60, has a
+                                // floor of 0.01 and is multiplied by speed and 0.65.
+                                var deltaAlt = (Math.Max((double)((int)leg.FirstAltitude.Value - useAlt) / climbRate / 60, 0.01)) * GSpeed * 0.65;
                                 Wpt newWptVA = new Wpt(leg, m_OwnerApt.MagVariation);
                                 newWptVA.Position = Geo.GetLatLonOfRadialDistanceNM(initPt, ((double)leg.MagCourse + m_OwnerApt.MagVariation + 360) % 360, deltaAlt);
 
@@ -873,6 +870,8 @@ namespace P2ADataLinq.Data
 
                             GeoPoint newPtVD = new GeoPoint(0, 0);
                             var navFixVD = DataMgr.GetNavFix((uint)leg.NavaidNavFixId);
+                            if (m_Route.Count() == 0)
+                                break;
                             // The remaining distance is the DME distance minus the current
                             // distance from the navaid, with a minimum of 1 NM. For example, DME
                             // 10 with the last point 4 NM away gives 6 NM.
@@ -908,9 +907,9 @@ namespace P2ADataLinq.Data
 
                                 //Find intersection and add this point instead of a track at the navfix
                                 var navFIXVR = DataMgr.GetNavFix((uint)leg.NavaidNavFixId);
-                                // This course and radial are used as given, without adding
-                                // variation, unlike the fallback below.
-                                var newPtVR = Geo.GetIntersectionOfRadialsDeg(m_Route.Last().Position.Latitude, m_Route.Last().Position.Longitude, (int)leg.MagCourse % 360, navFIXVR.Position.Latitude, navFIXVR.Position.Longitude, (double)leg.WptBearing);
+                                // This course and radial are converted to true by adding
+                                // variation, like the fallback below.
+                                var newPtVR = Geo.GetIntersectionOfRadialsDeg(m_Route.Last().Position.Latitude, m_Route.Last().Position.Longitude, (int)(leg.MagCourse + m_OwnerApt.MagVariation + 360) % 360, navFIXVR.Position.Latitude, navFIXVR.Position.Longitude, (int)(leg.WptBearing + navFIXVR.MagVar + 360) % 360);
                                 if (newPtVR == null)
                                 {
                                     newPtVR = Geo.GetLatLonOfRadialDistanceNM(m_Route.Last().Position, (int)(leg.MagCourse + m_OwnerApt.MagVariation + 360) % 360, 2);
@@ -954,12 +953,12 @@ namespace P2ADataLinq.Data
                                                     if (arc.Count > 0)
                                                     {
                                                         m_Route.AddRange(arc); //don't update trackdistance
-                                                    }
 
                                                      //Remove the last segment, so the arc has a terminator.
                                                     m_Route.RemoveAt(m_Route.Count - 1);
                                                     m_Route.Last().ViaType = RouteVia.viaArcComplete;
                                                     m_Route.Last().TrackDistance = arc.Sum(p => p.TrackDistance);
+                                                    }
                                                 }
                                             }
                                         }
@@ -1178,7 +1177,7 @@ namespace P2ADataLinq.Data
                             var ptCenter = Geo.GetLatLonOfRadialDistanceNM(targetFinalFix, ptBearing, Math.Max(2, 0.025 * pt_range));
                             // Faster aircraft use 2.5 degrees per second instead of 3, which
                             // widens the 180 degree turn.
-                            var newPT180 = GetTurnArc(leg, (int)ptBearing, ptCenter, (int)ptBearingOpposite, leg.TurnDirection.Value, pt_range, m_OwnerApt.MagVariation, (float)(pt_range > 200 ? 2.5 : 3));
+                            var newPT180 = GetTurnArc(leg, ((int)ptBearing == 0 ? 360 : (int)ptBearing), ptCenter, (int)ptBearingOpposite, leg.TurnDirection.Value, pt_range, m_OwnerApt.MagVariation, (float)(pt_range > 200 ? 2.5 : 3));
                             double ptTurnWidth = newPT180[0].Position.DistanceTo(newPT180.Last().Position);
 
                             var ptOutboundEnd = Geo.GetLatLonOfRadialDistanceNM(leg.Position, ((double)legs[i + 1].MagCourse.Value + 180 + m_OwnerApt.MagVariation) % 360, Math.Max(3, (double)leg.DistanceNM.Value * 0.5 + ptTurnWidth));
@@ -1486,8 +1485,7 @@ namespace P2ADataLinq.Data
 
         /// <summary>
         /// Builds arc waypoints around a center from the start point to the end point. Every
-        /// position except the first has a distance from the position before it, but the second
-        /// point's distance is left at zero because of ctr &gt; 1.
+        /// position except the first has a distance from the position before it.
         /// </summary>
         private List<Wpt> BuildTurnArc(TERPLeg leg, GeoPoint brgCenterPos, GeoPoint brgStartPos, GeoPoint brgEndPos, double turnRadius, TurnDirection turnDir, uint arcPtCount, double MagVar)
         {
@@ -1507,7 +1505,7 @@ namespace P2ADataLinq.Data
                         arcWpt.Identifier = "";
                         arcWpt.isArcSeg = true;
                         arcWpt.Position = pos;
-                        if (ctr > 1)
+                        if (ctr > 0)
                         {
                             if (ptsInArcTurn.Count > 0)
                             {
