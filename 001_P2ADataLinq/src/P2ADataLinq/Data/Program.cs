@@ -25,15 +25,15 @@ namespace P2ADataLinq.Data
         }
 
         /// <summary>
-        /// Intersects the ray's great circle with the great circle through the origin
-        /// and <paramref name="p"/>. Of the two antipodal candidates, the one whose
+        /// Intersects the ray's great circle with the great circle through
+        /// <paramref name="p"/> perpendicular to it. Of the two antipodal candidates, the one whose
         /// bearing from the origin lies within 90 degrees of the ray's bearing is chosen.
         /// </summary>
         /// <param name="p">The point to project.</param>
         /// <returns>
         /// The chosen candidate. The origin is returned when the ray's direction is
         /// degenerate, when `p` is coincident with or antipodal to the origin, or when
-        /// `p` lies on the ray's great circle.
+        /// `p` is a pole of the ray's great circle.
         /// </returns>
         public GeoPoint Project(GeoPoint p)
         {
@@ -61,9 +61,13 @@ namespace P2ADataLinq.Data
             var pNormal = Vector3d.Cross(nEcef, pEcef);
             if (pNormal.IsZero) return Origin; // p is coincident with or antipodal to the origin
 
-            // Intersection of the ray's great circle with the great circle through the origin and p.
-            var lineDir = Vector3d.Cross(rayNormal, pNormal).Normalize();
-            if (lineDir.IsZero) return Origin; // p lies on the ray's great circle; no unique projection
+            // Normal to the great circle through p perpendicular to the ray's great circle.
+            var perpNormal = Vector3d.Cross(rayNormal, pEcef);
+            if (perpNormal.IsZero) return Origin; // p is a pole of the ray's great circle
+
+            // Intersection of the ray's great circle with the great circle through p perpendicular to it.
+            var lineDir = Vector3d.Cross(rayNormal, perpNormal).Normalize();
+            if (lineDir.IsZero) return Origin; // degenerate geometry; no unique projection
 
             // A plane intersection gives a line through the centre, so both it and its antipode
             // are candidates.
