@@ -22,6 +22,7 @@ namespace P2ADataLinq.Data
 
         public void Init(Gate Gte)
         {
+            Id = (int)Gte.Id;
             Airport_Id = (int)Gte.AirportId;
             // Gte.OwnerAirport must be loaded and non-null, or this throws.
             Airport_ICAO = Gte.OwnerAirport.IcaoCode;
