@@ -24,8 +24,8 @@ namespace P2ADataLinq.Data
 
         public SerializablePath(TaxiPath Pth)
         {
-            // Init catches every exception, so a failing source leaves this copy only partly
-            // filled and the caller is not told.
+            // Init passes any exception on to the caller, so a failing source is reported
+            // rather than silently leaving this copy only partly filled.
             Init(Pth);
         }
         public List<SerializableTaxiPt> TaxiPts { get { return _TaxiPts; } set { _TaxiPts = value; } }
@@ -64,7 +64,7 @@ namespace P2ADataLinq.Data
             }
             catch (Exception e)
             {
-                e.ToString();
+                throw;
             }
         }
     }
