@@ -24,8 +24,7 @@ namespace P2ADataLinq.Data
 
         public SerializableTaxiPath(TaxiPath Pth)
         {
-            // Errors inside Init are swallowed; a half-built copy keeps whatever was set before
-            // the throw.
+            // Errors inside Init propagate to the caller.
             Init(Pth);
         }
         public List<SerializableTaxiPt> TaxiPts { get { return _TaxiPts; } set { _TaxiPts = value; } }
@@ -62,6 +61,7 @@ namespace P2ADataLinq.Data
             catch (Exception e)
             {
                 e.ToString();
+                throw;
             }
         }
     }
