@@ -59,8 +59,8 @@ namespace P2ADataLinq.Data
 
 		public void Init(TaxiPoint Pt)
 		{
-			// Any exception ends the copy at that step: fields already assigned keep their values
-			// and the rest keep their defaults. For example, a null type stops it after Id.
+			// Any exception ends the copy at that step and is passed on to the caller.
+			// For example, a null type stops it after Id.
 			try
 			{
 				this.Id = Pt.Id;
@@ -82,9 +82,9 @@ namespace P2ADataLinq.Data
 				this.Airport_ICAO = Pt.OwnerAirport.IcaoCode;
 				this.Position = Pt.Position;
 			}
-			catch(Exception ex)
+			catch(Exception)
 			{
-				ex.ToString();
+				throw;
 			}
 		}
 
@@ -209,9 +209,9 @@ namespace P2ADataLinq.Data
 				this.Airport_ICAO = Pt.OwnerAirport.IcaoCode;
 				this.Position = Pt.Position;
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
-				ex.ToString();
+				throw;
 			}
 		}
 
