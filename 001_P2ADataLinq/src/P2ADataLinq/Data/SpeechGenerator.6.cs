@@ -63,11 +63,11 @@ namespace P2ADataLinq.Data
             string str = input.ToString();
             if (str.Length == 2)
             {
-                sbPhoneSOund.Insert(0, "ze ro");
+                sbPhoneSOund.Insert(0, "zee ro ");
             }
             if (str.Length == 1)
             {
-                sbPhoneSOund.Insert(0, "zee ro zee ro");
+                sbPhoneSOund.Insert(0, "zee ro zee ro ");
             }
             return sbPhoneSOund.ToString().Trim();
         }
@@ -225,13 +225,13 @@ namespace P2ADataLinq.Data
             sb.Append(", Sky conditions ");
             sb.Append(SpokenSkyCondition(Wx.SkyCondition));
             if (Information.IsNumeric(Wx.VisibilitySM))
-                if (int.Parse(Wx.VisibilitySM) > 10)
+                if (double.Parse(Wx.VisibilitySM) > 10)
                 {
                     sb.Append(" and visibility unlimited");
                 }
                 else
                 {
-                    sb.Append(" and visibility " + GenerateSmallNumberPhonetic(int.Parse(Wx.VisibilitySM)) + " miles");
+                    sb.Append(" and visibility " + GenerateSmallNumberPhonetic(double.Parse(Wx.VisibilitySM)) + " miles");
                 }
             else if (!string.IsNullOrEmpty(Wx.VisibilitySM))
             {
@@ -239,12 +239,12 @@ namespace P2ADataLinq.Data
             }
             else
             {
-                sb.Append("with no visibility reported");
+                sb.Append(" with no visibility reported");
             }
 
             // Gusts are not passed here, so the weather readback never mentions them even when the
             // report has them.
-            sb.Append(SpokenWinds(Wx.WindDirStr, Wx.WindSpeedKts));
+            sb.Append(" " + SpokenWinds(Wx.WindDirStr, Wx.WindSpeedKts));
 
 
             // Each deck is read as its base followed by its coverage, in the order the list holds
@@ -320,7 +320,7 @@ namespace P2ADataLinq.Data
             sb.Append(", Sky conditions ");
             sb.Append(Wx.SkyCondition);
             if (Information.IsNumeric(Wx.VisibilitySM))
-                if (int.Parse(Wx.VisibilitySM) > 10)
+                if (double.Parse(Wx.VisibilitySM) > 10)
                 {
                     sb.Append(" and visibility unlimited");
                 }
@@ -334,10 +334,10 @@ namespace P2ADataLinq.Data
             }
             else
             {
-                sb.Append("with no visibility reported");
+                sb.Append(" with no visibility reported");
             }
 
-            sb.Append(DisplayWinds(Wx.WindDirStr, Wx.WindSpeedKts));
+            sb.Append(" " + DisplayWinds(Wx.WindDirStr, Wx.WindSpeedKts));
 
 
             if (Wx.CloudDecks.Count > 0)
@@ -434,7 +434,7 @@ namespace P2ADataLinq.Data
             if (Result.ToString().Length == 6 & ThreeDecimalPlaces)
             {
                 if (Result.ToString().Last() == '2' | Result.ToString().Last() == '7') // we have to check for the 2.5 and 7.5 frquecies
-                    Result = (decimal)Conversion.Val(Result.ToString() + "25");
+                    Result = (decimal)Conversion.Val(Result.ToString() + "5");
             }
             // Positive results below 100 are shifted up by 100, so 21.8 becomes 121.8. Zero and
             // negative values are returned unchanged.
