@@ -591,7 +591,7 @@ namespace P2ADataLinq.DataModel
 
             // The equivalence is tested from this controller's side. IsEquivalentType is not
             // symmetric, so a.Matches(b) can differ from b.Matches(a). Example: Tower against
-            // Gnd_Twr.
+            // Twr_FSS.
             if (IsEquivalentType(ctlr._Type))
             {
                 //check for equiv frequency (needed for non-exact match on frequency matching)
@@ -1346,11 +1346,10 @@ namespace P2ADataLinq.DataModel
         {
             get
             {
-                // Computed once from the cached _Freq. It reads _Freq, not Freq, so it stays 0
-                // until Freq has been read at least once. Example: 120.455 gives 120455.
-                if (_freqInt == 0 && _Freq != 0)
+                // Computed once from Freq. Example: 120.455 gives 120455.
+                if (_freqInt == 0 && Freq != 0)
                 {
-                    _freqInt = (int)(Math.Round(_Freq, 3) * 1000);
+                    _freqInt = (int)(Math.Round(Freq, 3) * 1000);
                 }
                 return _freqInt;
             }
