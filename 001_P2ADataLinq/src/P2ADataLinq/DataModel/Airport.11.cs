@@ -80,7 +80,7 @@ namespace P2ADataLinq.DataModel
             // Uses only hold-short points labelled with a runway name and lying within 0.15 nm of
             // that runway's edge, nearest to position first. The labelled runway is then looked up
             // again by name.
-            return TaxiPoints.Where(tp => tp.PtType == TaxiPointType.Hold_Short && Math.Abs(Runways.FirstOrDefault(r => r.Name == tp.Label).DistanceFromRunwayEdgeNM(tp.Position)) < .15f).OrderBy(tp => tp.Position.DistanceTo(position))
+            return TaxiPoints.Where(tp => tp.PtType == TaxiPointType.Hold_Short && Runways.Any(r => r.Name == tp.Label) && Math.Abs(Runways.FirstOrDefault(r => r.Name == tp.Label).DistanceFromRunwayEdgeNM(tp.Position)) < .15f).OrderBy(tp => tp.Position.DistanceTo(position))
                 .Select(rhs => Runways.Where(y => y.Name == rhs.Label).FirstOrDefault()).FirstOrDefault();
         }
 
