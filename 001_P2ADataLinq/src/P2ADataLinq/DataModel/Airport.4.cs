@@ -52,7 +52,7 @@ namespace P2ADataLinq.DataModel
             }
 
             var OrderedRunwayList = OrderedRunways.OrderBy(x => x.MaxWind).Where(x => x.IsLandplaneRunway).ToList();
-            if (OrderedRunwayList.Count > 0)
+            if (OrderedRunwayList.Count == 1)
             {
                 return OrderedRunwayList;
             }
@@ -280,7 +280,7 @@ namespace P2ADataLinq.DataModel
                     {
                         cc7cd745e2eaa3552856532f30030e5b8 = UserSelectedDepRwy;
                     }
-                    else if (P2ASIM.IsConnected && AppSettings.MatchSIMRwy && DataMgr.userAcft.NearestAirport != null && DataMgr.userAcft.NearestAirport.Equals(this))
+                    else if (P2ASIM.IsConnected && AppSettings.MatchSIMRwy && DataMgr.userAcft != null && DataMgr.userAcft.NearestAirport != null && DataMgr.userAcft.NearestAirport.Equals(this))
                     {
                         // Only the first name the simulator reports is used. An empty result
                         // leaves the runway unset, so the computed choice applies.
