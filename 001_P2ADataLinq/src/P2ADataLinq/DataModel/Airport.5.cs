@@ -54,19 +54,19 @@ namespace P2ADataLinq.DataModel
             switch (ApprType)
             {
                 case "ILS":
-                    rwyApprs = this.Approaches.Where(x => x.ProcIdUsesILS).ToList();
+                    rwyApprs = this.Approaches.Where(x => x.ProcIdUsesILS && (this.IFRArrivalRunway == null || x.RunwayId == this.IFRArrivalRunway.Id)).ToList();
                     break;
                 case "GPS":
-                    rwyApprs = this.Approaches.Where(x => x.ProcIdUsesGPS).ToList();
+                    rwyApprs = this.Approaches.Where(x => x.ProcIdUsesGPS && (this.IFRArrivalRunway == null || x.RunwayId == this.IFRArrivalRunway.Id)).ToList();
                     break;
                 case "VOR":
-                    rwyApprs = this.Approaches.Where(x => x.ProcIdUsesVOR).ToList();
+                    rwyApprs = this.Approaches.Where(x => x.ProcIdUsesVOR && (this.IFRArrivalRunway == null || x.RunwayId == this.IFRArrivalRunway.Id)).ToList();
                     break;
                 case "NDB":
-                    rwyApprs = this.Approaches.Where(x => x.ProcIdUsesNDB).ToList();
+                    rwyApprs = this.Approaches.Where(x => x.ProcIdUsesNDB && (this.IFRArrivalRunway == null || x.RunwayId == this.IFRArrivalRunway.Id)).ToList();
                     break;
                 case "RNAV":
-                    rwyApprs = this.Approaches.Where(x => x.ProcIdUsesRNAV).ToList();
+                    rwyApprs = this.Approaches.Where(x => x.ProcIdUsesRNAV && (this.IFRArrivalRunway == null || x.RunwayId == this.IFRArrivalRunway.Id)).ToList();
                     break;
                 case "VISUAL":
                     // The visual approach is rebuilt on each call, so this branch needs a non-null
@@ -317,7 +317,7 @@ namespace P2ADataLinq.DataModel
                 }
                 else if (FP.ActiveSID != null && FP.ActiveSID.ActiveRunwayName != ReqRwyName)
                 {
-                    recSID = IFRArrivalRunway.GetEquivalentSID(FP.ActiveSID.Name, FP.ActiveSID.ActiveTransitionName);
+                    recSID = IFRDepartureRunway.GetEquivalentSID(FP.ActiveSID.Name, FP.ActiveSID.ActiveTransitionName);
                     ATCMgr.PlannedSID = recSID;
                 }
                 else
@@ -426,7 +426,7 @@ namespace P2ADataLinq.DataModel
             cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Line: 355");
             // If the chosen runway is not in DepartureRunways, that list is replaced by this one
             // runway. This keeps the departure runway list consistent with the choice.
-            if (!DepartureRunways.Contains(cc7cd745e2eaa3552856532f30030e5b8))
+            if (cc7cd745e2eaa3552856532f30030e5b8 != null && !DepartureRunways.Contains(cc7cd745e2eaa3552856532f30030e5b8))
             {
                 ccf81ff8cfdbb0e3f80d0724425ccc360.Clear();
                 ccf81ff8cfdbb0e3f80d0724425ccc360.Add(cc7cd745e2eaa3552856532f30030e5b8);
