@@ -142,23 +142,22 @@ namespace P2ADataLinq.DataModel
             // maps to the first such runway. Because the match is by prefix, an approach for a
             // runway named "09" could pair with a runway named "09L".
             jetways = preferredAppr.Where(a => LandingRunways.Any(tr => tr.Name.StartsWith(a.Rwy))).Select(a => LandingRunways.Where(tr => tr.Name.StartsWith(a.Rwy)).First()).ToList();
-            // After the ascending sort by usable length, the first element is the shortest runway
-            // that passes IsGood, not the longest. Only runways that pass IsGood are kept.
-            List<Runway> longerRunways = jetways.OrderBy(r => r.GetUsableLength())
+            // After the descending sort by usable length, the first element is the longest runway
+            // that passes IsGood. Only runways that pass IsGood are kept.
+            List<Runway> longerRunways = jetways.OrderByDescending(r => r.GetUsableLength())
                                                                   .Where(a => a.IsGood()).ToList();
             if (longerRunways.Count == 0)
             {
                 // This fallback runs only when no runway passes IsGood. It accepts any open runway
                 // that has ILS.
-                longerRunways = jetways.OrderBy(r => r.GetUsableLength())
+                longerRunways = jetways.OrderByDescending(r => r.GetUsableLength())
                                 .Where(a => a.IsClosed == false && a.HasILS == true).ToList();
             }
             if (longerRunways != null && longerRunways.Count > 0)
             {
-                // The match here is exact on the name, unlike the prefix match used to build the
-                // candidate list. An approach matched only by prefix can therefore yield null here
-                // even though a runway was found for it.
-                return preferredAppr.Where(p => p.Rwy == longerRunways.First().Name).FirstOrDefault();
+                // The match here is by prefix on the name, the same as the match used to build the
+                // candidate list.
+                return preferredAppr.Where(p => longerRunways.First().Name.StartsWith(p.Rwy)).FirstOrDefault();
 
             }
             return null;
