@@ -61,10 +61,10 @@ namespace P2ADataLinq.DataModel
                             path.Score = path.LengthNM;
                         }
                         // RoutingScore 0 means unvisited, so a new candidate with a positive score
-                        // never passes this test. The point selected above always has score 0, so
-                        // in practice this branch only runs if path.Score plus the current score
-                        // is negative.
-                        if (path.Score + EvaluatedPoint.RoutingScore < point.RoutingScore)
+                        // would never be below it. An unscored point (score 0) is therefore
+                        // always taken on first visit.
+                        if (path.Score + EvaluatedPoint.RoutingScore < point.RoutingScore
+                            || point.RoutingScore == 0)
                         {
                             point.RoutingScore = path.Score + EvaluatedPoint.RoutingScore; //basically we need this.
                             // These two dictionaries, keyed by point Id, record the path and
