@@ -117,10 +117,9 @@ namespace P2ADataLinq.DataModel
             // point. It can run after the earlier insertion; in that case the first entry is ZZZZ
             // and no second point is added.
             Wpt f = NamedWpts[0];
-            if (f.Identifier == "IF")
+            if (f.Identifier == "IF" && LastFixPos != null && !LastFixPos.IsEmpty)
             {
-                // LastFixPos is dereferenced here. When it was null and no fix was taken from the
-                // arrival route, this line throws.
+                // LastFixPos is known here, either given or taken from the arrival route.
                 if (Geo.TurnToBearingDegrees((float)LastFixPos.BearingToTrue(f.Position), (float)FinalCourse) > 35f)
                 {
                     Wpt iaca = new Wpt()
@@ -240,7 +239,7 @@ namespace P2ADataLinq.DataModel
             }
 
             Wpt f = NamedWpts[0];
-            if (f.Identifier == "IF")
+            if (f.Identifier == "IF" && LastFixPos != null && !LastFixPos.IsEmpty)
             {
                 if (Geo.TurnToBearingDegrees((float)LastFixPos.BearingToTrue(f.Position), (float)FinalCourse) > 35f)
                 {
@@ -365,7 +364,7 @@ namespace P2ADataLinq.DataModel
             }
 
             Wpt f = NamedWpts[0];
-            if (f.Identifier == "IF")
+            if (f.Identifier == "IF" && LastFixPos != null && !LastFixPos.IsEmpty)
             {
                 if (Geo.TurnToBearingDegrees((float)LastFixPos.BearingToTrue(f.Position), (float)FinalCourse) > 35f)
                 {
@@ -434,7 +433,7 @@ namespace P2ADataLinq.DataModel
 
             if (star.NamedWpts.Count > 1)
             {
-                if (!star.FullWpts.Any(x => x.Track >= 90))
+                if (!star.FullWpts.Any(x => x.Track >= 540))
                 {
                     // The loop stops at index 1, so the first fix of the route is never tried.
                     // When nothing breaks out of the loop, bestfix is left as the fix at index 1,
