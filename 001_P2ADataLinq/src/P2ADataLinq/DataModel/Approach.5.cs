@@ -104,12 +104,12 @@ namespace P2ADataLinq.DataModel
                 var brg = (fafTrkRev + diff + 360) % 360;
                 left.Position = faf180.Position.GetLatLonOfRadialDistanceNM(((brg + _Airport.MagVariation + 360f) % 360), tgtDist);
                 // Terrain toward the chosen side is compared with terrain toward the mirror point.
-                // brg is flipped when it is more than 500 ft higher, but left.Position was placed
-                // before this check and is not moved.
+                // brg is flipped when it is more than 500 ft higher, and left.Position is moved to
+                // the mirror point.
                 var l = Geo.GetMaxElevationAlongPath(entryPt, left.Position, 1);
                 var revLPoint = faf180.Position.GetLatLonOfRadialDistanceNM(((brg + 180 + _Airport.MagVariation + 360f) % 360), tgtDist);
                 var re = Geo.GetMaxElevationAlongPath(entryPt, revLPoint, 1);
-                if (l - re > 500) brg = (brg + 180) % 360;
+                if (l - re > 500) { brg = (brg + 180) % 360; left.Position = revLPoint; }
                 faf180.Track = Geo.GetMagneticCourseDegrees(left.Position, faf180.Position, _Airport.MagVariation);
                 fafTrkRev = (faf180.Track + 180) % 360;
                 var revBrg = (fafTrkRev + 2 * diff + 360) % 360;
@@ -191,6 +191,7 @@ namespace P2ADataLinq.DataModel
                         right = new Wpt() { Identifier = A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(1757), ViaType = RouteVia.viaVector, Name = A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(1757), TargetAltitudeCalculated = false, TargetAltitude = left.TargetAltitude + 500, TopAltitude = left.TargetAltitude + 500, AltitudeConstraint = AltitudeConstraint.AtAltitude, MagVar = _Airport.MagVariation, OwnerType = WptOwnerType.APPR, Owner = this };
                         right.Position = left.Position.GetLatLonOfRadialDistanceNM(rightBrg, Math.Min(tgtDist, Math.Abs(rads) / 2));
 
+                        right.Track = Geo.GetMagneticCourseDegrees(entryPt, right.Position, _Airport.MagVariation);
                         right.TargetAltitude = (int)Math.Max(left.TargetAltitude, Geo.GetMaxElevationAlongPath(entryPt, right.Track, entryPt.DistanceTo(right.Position)) + AppSettings.IFRPatternAGLFt);
                         // Unlike the other points, this one is rounded up to the next 1000 ft, and
                         // an exact multiple still gains 1000.
@@ -292,7 +293,7 @@ namespace P2ADataLinq.DataModel
                 var l = Geo.GetMaxElevationAlongPath(entryPt, left.Position, 1);
                 var revLPoint = faf180.Position.GetLatLonOfRadialDistanceNM(((brg + 180 + _Airport.MagVariation + 360f) % 360), tgtDist);
                 var re = Geo.GetMaxElevationAlongPath(entryPt, revLPoint, 1);
-                if (l - re > 500) brg = (brg + 180) % 360;
+                if (l - re > 500) { brg = (brg + 180) % 360; left.Position = revLPoint; }
                 faf180.Track = Geo.GetMagneticCourseDegrees(left.Position, faf180.Position, _Airport.MagVariation);
                 fafTrkRev = (faf180.Track + 180) % 360;
                 var revBrg = (fafTrkRev + 2 * diff + 360) % 360;
@@ -354,6 +355,7 @@ namespace P2ADataLinq.DataModel
                         right = new Wpt() { Identifier = A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(1757), ViaType = RouteVia.viaVector, Name = A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(1757), TargetAltitudeCalculated = false, TargetAltitude = left.TargetAltitude + 500, TopAltitude = left.TargetAltitude + 500, AltitudeConstraint = AltitudeConstraint.AtAltitude, MagVar = _Airport.MagVariation, OwnerType = WptOwnerType.APPR, Owner = this };
                         right.Position = left.Position.GetLatLonOfRadialDistanceNM(rightBrg, Math.Min(tgtDist, Math.Abs(rads) / 2));
 
+                        right.Track = Geo.GetMagneticCourseDegrees(entryPt, right.Position, _Airport.MagVariation);
                         right.TargetAltitude = (int)Math.Max(left.TargetAltitude, Geo.GetMaxElevationAlongPath(entryPt, right.Track, entryPt.DistanceTo(right.Position)) + AppSettings.IFRPatternAGLFt);
                         right.TargetAltitude = (int)Math.Truncate(right.TargetAltitude / 1000d) * 1000 + 1000;
                         right.TopAltitude = right.TargetAltitude;
