@@ -86,7 +86,7 @@ namespace P2ADataLinq.DataModel
 			// list stays empty.
 			if ((int)index < this.Legs.Count)
 			{
-				missedApproachLegs = this.Legs.GetRange((int)index - 1, this.Legs.Count - (int)index);
+				missedApproachLegs = this.Legs.GetRange((int)index - 1, this.Legs.Count - (int)index + 1);
 			}
 			List<TERPLeg> mainApproachLegs2 = this.Legs.GetRange(0, (int)index);
 			List<Wpt> proceduralWpts = new List<Wpt>();
