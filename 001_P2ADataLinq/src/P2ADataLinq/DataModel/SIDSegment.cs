@@ -273,7 +273,7 @@ namespace P2ADataLinq.DataModel
                                     };
                                     terpLegs.Insert(1, tl);
                                 }
-                                else
+                                else if (terpLegs.Count > 1)
                                 {
                                     // Otherwise the leg after the runway leg becomes
                                     // heading-to-altitude. This indexes terpLegs[1], so it needs
