@@ -151,7 +151,7 @@ namespace P2ADataLinq
                 OffAssignedFrequency, ReachedApproachRadius, ReachedLastVectoredApproachWaypoint);
 
             CheckTriggers(VFRVectoredArrival, ReachedNextVectoredApproachWaypoint, DynamicFlightTrigger, OffApproachHeading,
-                OffApproachAltitude, OffApproachCourse, DirectToWaitOver, ReachedDestinationTowerRadius, BelowAssignedAltitude,
+                OffApproachAltitude, OffApproachCourse, ReturnedToApproachCourse, DirectToWaitOver, ReachedDestinationTowerRadius, BelowAssignedAltitude,
                 OffAssignedFrequency, ReachedLastVectoredApproachWaypoint, ReachedNextVectoredApproachWaypoint);
 
 
