@@ -195,9 +195,6 @@ namespace P2ADataLinq
             finally
             {
                 ReachedTODNextAltitudeActive = false;
-                // The finally block always removes the handled flag, so the else-if branch that
-                // removes it above never sees it set on a later call.
-                bool rem = HandledTriggers.Remove("ReachedTODNextAltitude");
             }
         }
 
@@ -430,8 +427,8 @@ namespace P2ADataLinq
 
             int MinSidClose = 0;//If close to non null value, stop checking below sid
 
-            // This reads ATCFltPlan before the null check below, so it assumes a plan exists.
-            if (DataMgr.ATCFltPlan.ActiveSID != null)
+            // With no plan loaded, the SID lookup is skipped and the null check below returns.
+            if (DataMgr.ATCFltPlan != null && DataMgr.ATCFltPlan.ActiveSID != null)
             {
                 var sidat = DataMgr.ATCFltPlan.ActiveSID.GetNextAtOrBelowAltConstrainedWpt(DataMgr.ATCFltPlan.NextWpt);
                 if (sidat != null)
@@ -585,12 +582,12 @@ namespace P2ADataLinq
                     var ntap = DataMgr.userAcft.NextATCVectoredWpt;
 
                     // A zero cross-track is not counted as a return. The aircraft must come within
-                    // half the engage factor. This clears IsOffEnrouteCourse, not
-                    // IsOffApproachCourse.
+                    // half the engage factor. IsOffApproachCourse is cleared after the response,
+                    // which acts only while it is set.
                     if (xt != 0 && Math.Abs(xt) < aptap / 2)
                     {
-                        IsOffEnrouteCourse = false;
                         ComChannelMgr.ActiveChannel.controller.RespondToFlightTrigger(P2AEnums.FlightTrigger.ReturnedToApproachCourse);
+                        IsOffApproachCourse = false;
                     }
                 }
             }
