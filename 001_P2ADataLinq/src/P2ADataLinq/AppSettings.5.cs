@@ -284,7 +284,7 @@ namespace P2ADataLinq
         {
             try
             {
-                Application.Current.Dispatcher.Invoke(LoadSelectedActiveSoundInputDevice);
+                Application.Current.Dispatcher.Invoke(() => { ActiveSoundInputDevices.Clear(); LoadSelectedActiveSoundInputDevice(); });
             }
             catch (Exception ex)
             {
