@@ -181,7 +181,7 @@ namespace P2ADataLinq
                         // Pattern altitude is rounded to the nearest hundred feet, for example
                         // 1,249 becomes 1,200 and 1,250 becomes 1,300, so the spoken and displayed
                         // altitude match.
-                        num = (float) (Math.Round((double) (ATCMgr.AssignedRunway.PatternAltitude.Value / 100.0), 0) * 100.0);
+                        num = (float) (Math.Round((double) (ATCMgr.AssignedRunway.PatternAltFt / 100.0), 0) * 100.0);
                         aPDirectionStr = ATCMgr.AssignedRunway.PatternDir;
                         // A runway with no pattern direction falls back to a default direction
                         // string so the phrase is never built with an empty direction.
