@@ -146,6 +146,7 @@ namespace P2ADataLinq.Data
                     }
                     catch (Exception ex)
                     {
+                        pt.Id = 0;
                         db.RollbackTransaction();
                         db.Close();
                         db.Dispose();
