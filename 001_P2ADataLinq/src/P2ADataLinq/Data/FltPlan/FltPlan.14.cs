@@ -3,6 +3,7 @@ using P2ADataLinq.P2AEnums;
 using P2ADataLinq.Speech;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -95,10 +96,16 @@ namespace P2ADataLinq.Data.FltPlan
                     stringBuilder.AppendLine("APPTRANS " + this.ActiveApproach.ActiveTransitionName);
                 }
             }
-            // The count is two more than the route list because the departure and destination
-            // lines are written around it, yet merged repeats, "SKIP" legs and TOD points are
-            // never written, so the count can exceed the number of lines that follow.
-            stringBuilder.AppendLine("NUMENR " + (wpts.Count + 2).ToString());
+            // NUMENR is inserted here once the enroute lines are written, and counts the lines
+            // actually written: the departure and destination lines and every route waypoint that
+            // is not a merged repeat, a "SKIP" leg or a TOD point.
+            // Latitude, longitude and elevation are joined with the invariant culture's number
+            // format, which is set while these lines are built, so they are always written with a
+            // decimal point.
+            CultureInfo previousCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            try {
+            int enrouteStart = stringBuilder.Length;
             stringBuilder.AppendLine("1 " + departureIcao + " ADEP " + this.DepartureAirport.Elevation.ToString() + " " + this.DepartureAirport.Position.Latitude.ToString() + " " + this.DepartureAirport.Position.Longitude.ToString());
             for (int i = 0; i < wpts.Count; i++)
             {
@@ -214,6 +221,11 @@ namespace P2ADataLinq.Data.FltPlan
                 }
             }
             stringBuilder.AppendLine("1 " + destinationIcao + " ADES " + this.DestinationAirport.Elevation.ToString() + " " + this.DestinationAirport.Position.Latitude.ToString() + " " + this.DestinationAirport.Position.Longitude.ToString());
+            int numEnroute = stringBuilder.ToString(enrouteStart, stringBuilder.Length - enrouteStart).Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries).Length;
+            stringBuilder.Insert(enrouteStart, "NUMENR " + numEnroute.ToString() + Environment.NewLine);
+            } finally {
+                System.Threading.Thread.CurrentThread.CurrentCulture = previousCulture;
+            }
             // ISO-8859-1 is used so each character is one byte; characters outside that set cannot
             // be stored as they are.
             using (StreamWriter writer = new StreamWriter(FilePath, false, Encoding.GetEncoding("iso-8859-1")))
