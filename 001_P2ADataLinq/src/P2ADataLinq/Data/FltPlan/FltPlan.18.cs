@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -30,8 +31,8 @@ namespace P2ADataLinq.Data.FltPlan
             if ((ActiveSID != null))
             {
                 // The SID adds a leg only when its last named waypoint is not already the first
-                // route waypoint, or when the route is empty; the SID block below is written
-                // either way, so the count and the body can differ when they share a waypoint.
+                // route waypoint, or when the route is empty; the SID block below is written under
+                // the same condition, so the count and the body agree.
                 if ((Route.Wpts.Count == 0) || (ActiveSID.NamedWpts.Last().Identifier != Route.Wpts.First().Identifier))
                     LegsCount++;
             }
@@ -67,7 +68,7 @@ namespace P2ADataLinq.Data.FltPlan
 
             // Only the last SID waypoint is written, as one leg joining the departure to the
             // route.
-            if ((ActiveSID != null))
+            if ((ActiveSID != null) && ((Route.Wpts.Count == 0) || (ActiveSID.NamedWpts.Last().Identifier != Route.Wpts.First().Identifier)))
             {
                 Wpt wpt = ActiveSID.NamedWpts.Last();
 
@@ -304,7 +305,7 @@ namespace P2ADataLinq.Data.FltPlan
                     if (!string.IsNullOrEmpty(waypointType))
                     {
                         TextLine.AppendLine("PPOS N" + " " + waypointType + " " + wPt.Identifier + " " +
-                                            wPt.Position.Latitude + " " + wPt.Position.Longitude +
+                                            wPt.Position.Latitude.ToString(CultureInfo.InvariantCulture) + " " + wPt.Position.Longitude.ToString(CultureInfo.InvariantCulture) +
                                             " ; Current Position of Aircraft - " +
                                             "updated on Clicking Evaluate button ACT Wpt");
                     }
@@ -342,7 +343,7 @@ namespace P2ADataLinq.Data.FltPlan
 
                     // Every route line uses the fixed values 25000 and "ADIZ ONLY".
                     TextLine.AppendLine("RTE N" + " " + waypointType + " " + viaType + " " + wPt.Identifier + " " +
-                                        wPt.Position.Latitude + " " + wPt.Position.Longitude + " " + "25000" + " " +
+                                        wPt.Position.Latitude.ToString(CultureInfo.InvariantCulture) + " " + wPt.Position.Longitude.ToString(CultureInfo.InvariantCulture) + " " + "25000" + " " +
                                         "ADIZ ONLY" + " " + wPt.Via);
                 }
             }
