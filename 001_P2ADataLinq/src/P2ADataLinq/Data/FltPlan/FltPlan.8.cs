@@ -76,8 +76,8 @@ namespace P2ADataLinq.Data.FltPlan {
 								var lon = wp[1];
 								// Each part is divided by 100 and rounded, so a part reading 4817
 								// gives 48 degrees (48.17 rounds down).
-								lt = Math.Round(float.Parse(lat) / 100.0f, 0);
-								ln = Math.Round(float.Parse(lon) / 100.0f, 0);
+								lt = Math.Round(float.Parse(lat.TrimEnd('N', 'S')) / 100.0f, 0);
+								ln = Math.Round(float.Parse(lon.TrimEnd('E', 'W')) / 100.0f, 0);
 								if (lat.Last()=='S') { // can't handle North
 									lt *= -1;
 								}
@@ -227,9 +227,10 @@ namespace P2ADataLinq.Data.FltPlan {
 						rte2.RemoveAt(rte2.Count() - 2);
 				//use the regular route as teh real string, but not the sid or star
 				for (int RteIx = 1, loopTo = rte2.Count() - 2; RteIx <= loopTo; RteIx++) {
-					GeoPoint lastPoint = null;
-					// Every index starts as a direct leg from an unset last point; only the first
-					// point and a short token followed by another token set it.
+					GeoPoint lastPoint = Route.Count() > 0 ? Route.Last().Position : null;
+					// Every index starts as a direct leg from the last route point; the first point
+					// starts from the departure airport, and a short token followed by another token
+					// is taken as the via to that next token.
 					string viaType = "DIRECT";
 					if (Route.Count() == 0) {
 						lastPoint = DepartureAirport.Position;
@@ -246,8 +247,9 @@ namespace P2ADataLinq.Data.FltPlan {
 
 					//see if we find a navFix with that ident
 					NavFix fix = DataMgr.GetNearestNavFix(rte2[RteIx], lastPoint);
-					// lastPoint stays null when neither branch above sets it, so a fix found here
-					// then throws and aborts the import.
+					// lastPoint is the last route point even when neither branch above sets it, so a
+					// token of seven or more characters, or the one just before the destination, is
+					// measured from there.
 					if (fix != null && (lastPoint.DistanceTo(fix.Position) < 1000.0 || 
 						lastPoint.DistanceTo(fix.Position) < 3000.0 & viaType != "DIRECT" || 
 						(new[] { "SID", "STAR", "AIRWAY", "APCH" }.Contains(viaType)))) {
