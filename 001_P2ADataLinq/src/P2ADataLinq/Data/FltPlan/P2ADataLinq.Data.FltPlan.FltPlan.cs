@@ -168,9 +168,9 @@ namespace P2ADataLinq.Data.FltPlan
                     // give "T03A". An empty letter element would make First() throw.
                     sidtransno = sidtransno + suffix.First().ToString();
                 }
-                // Requires DepartureAirport to have been resolved above. Otherwise this call
-                // throws outside any catch.
-                activesid = DepartureAirport.GetSID(sidname, departurerunway, sidtransno);
+                // When DepartureAirport was not resolved above, no SID is looked up and the
+                // active SID is left null.
+                activesid = DepartureAirport?.GetSID(sidname, departurerunway, sidtransno);
                 ActiveSID = activesid;
             }
             else                                                                                // No SWIM format SID transition
@@ -191,7 +191,7 @@ namespace P2ADataLinq.Data.FltPlan
                     // Here the transition suffix is "T" plus the first RouteATCAirway text read
                     // earlier. If that element was absent, the suffix is just "T".
                     string suffix = "T" + airway;
-                    activesid = DepartureAirport.GetSID(sidname, departurerunway, suffix);
+                    activesid = DepartureAirport?.GetSID(sidname, departurerunway, suffix);
                     ActiveSID = activesid;
                 }
             }
@@ -221,9 +221,9 @@ namespace P2ADataLinq.Data.FltPlan
                 // Unlike the SID, the STAR name comes from the first matching waypoint, not the
                 // last.
                 starname = sid_wpts.First().Attributes["id"]?.Value;                            //STAR name
-                // Requires DestinationAirport to have been resolved. The same applies to the
-                // approach lookup.
-                activestar = DestinationAirport.GetSTAR(starname, destrunway, startransuffix);
+                // When DestinationAirport was not resolved, no STAR is looked up and the active
+                // STAR is left null. The same applies to the approach lookup.
+                activestar = DestinationAirport?.GetSTAR(starname, destrunway, startransuffix);
                 ActiveSTAR = activestar;
             }
             else                                                                                // No SWIM format STAR transition
@@ -243,7 +243,7 @@ namespace P2ADataLinq.Data.FltPlan
                     // are "enroute", it reads index 10 - (2 + 1) = 7. This is why the name ends up
                     // as the STAR name argument while the suffix is passed empty.
                     startransuffix = wptattris[wptattris.Count - (enroute.Count() + 1)]["ICAO"]["ICAOIdent"].InnerText;                               // transition identifier
-                    activestar = DestinationAirport.GetSTAR(startransuffix, destrunway, "");
+                    activestar = DestinationAirport?.GetSTAR(startransuffix, destrunway, "");
                     ActiveSTAR = activestar;
                 }
             }
@@ -272,7 +272,7 @@ namespace P2ADataLinq.Data.FltPlan
                     string apprletter = appr_wpts.First()["ADRWaypoint.DepartureSIDTransitionLetterFP"]?.InnerText;
                     approachsuffix = approachsuffix + apprletter.First().ToString();
                 }
-                ActiveApproach = DestinationAirport.GetApproach(approach, approachsuffix, apprtrans);
+                ActiveApproach = DestinationAirport?.GetApproach(approach, approachsuffix, apprtrans);
             }
 
             // ***************************** DIRECT/MANUAL ROUTE **************************
