@@ -314,7 +314,7 @@ namespace P2ADataLinq.DataModel
 
             // When the chosen runway is not among the arrival runways, the list is reset to hold
             // that runway alone.
-            if (!ArrivalRunways.Contains(cc15e31615768c59ee098b2e43ec3a6ff))
+            if (cc15e31615768c59ee098b2e43ec3a6ff != null && !ArrivalRunways.Contains(cc15e31615768c59ee098b2e43ec3a6ff))
             {
                 c7099a4ca65c0fd891bf58d83a4722ce3.Clear();
                 c7099a4ca65c0fd891bf58d83a4722ce3.Add(cc15e31615768c59ee098b2e43ec3a6ff);
@@ -365,7 +365,7 @@ namespace P2ADataLinq.DataModel
             // The planned runway set earlier to IFRArrivalRunway is replaced by the runway chosen
             // in this method.
             ATCMgr.PlannedArrivalRunway = cc15e31615768c59ee098b2e43ec3a6ff;
-            if (!ArrivalRunways.Contains(cc15e31615768c59ee098b2e43ec3a6ff))
+            if (cc15e31615768c59ee098b2e43ec3a6ff != null && !ArrivalRunways.Contains(cc15e31615768c59ee098b2e43ec3a6ff))
             {
                 c7099a4ca65c0fd891bf58d83a4722ce3.Clear();
                 c7099a4ca65c0fd891bf58d83a4722ce3.Add(cc15e31615768c59ee098b2e43ec3a6ff);
