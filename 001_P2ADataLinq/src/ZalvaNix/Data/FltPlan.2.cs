@@ -5,6 +5,7 @@ using P2ADataLinq.DataModel;
 using P2ADataLinq.P2AEnums;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -92,7 +93,7 @@ namespace P2ADataLinq.Data.FltPlan
                                 }
                                 break;
                             case "11":
-                                GeoPoint tempGPT = new GeoPoint(Double.Parse(parsedFields.ElementAtOrDefault(3)), Double.Parse(parsedFields.ElementAtOrDefault(4)));
+                                GeoPoint tempGPT = new GeoPoint(Double.Parse(parsedFields.ElementAtOrDefault(3), CultureInfo.InvariantCulture), Double.Parse(parsedFields.ElementAtOrDefault(4), CultureInfo.InvariantCulture));
                                 Wpt tempROUTEWPT;
                                 // Seven-character identifiers are taken as coordinate-coded names.
                                 // They are built from the identifier text, not matched against the
@@ -139,7 +140,7 @@ namespace P2ADataLinq.Data.FltPlan
                                 }
                                 break;
                             case "28":
-                                GeoPoint _ap = new GeoPoint(Double.Parse(parsedFields.ElementAtOrDefault(3)),Double.Parse(parsedFields.ElementAtOrDefault(4)));
+                                GeoPoint _ap = new GeoPoint(Double.Parse(parsedFields.ElementAtOrDefault(3), CultureInfo.InvariantCulture),Double.Parse(parsedFields.ElementAtOrDefault(4), CultureInfo.InvariantCulture));
                                 Wpt _routewpt = new Wpt {
                                     Identifier = parsedFields.ElementAtOrDefault(1),
                                     TargetAltitude = int.Parse(parsedFields.ElementAtOrDefault(2)),
@@ -149,7 +150,7 @@ namespace P2ADataLinq.Data.FltPlan
 
                                 break;
                             case "3":
-                                GeoPoint _vor = new GeoPoint(Double.Parse(parsedFields.ElementAtOrDefault(3)), Double.Parse(parsedFields.ElementAtOrDefault(4)));
+                                GeoPoint _vor = new GeoPoint(Double.Parse(parsedFields.ElementAtOrDefault(3), CultureInfo.InvariantCulture), Double.Parse(parsedFields.ElementAtOrDefault(4), CultureInfo.InvariantCulture));
                                 VOR temp = DataMgr.GetNearestVOR(iden, _vor);
                                 if (temp == null)
                                 {
@@ -164,7 +165,7 @@ namespace P2ADataLinq.Data.FltPlan
                                 this.route.Add(_temp);
                                 break;
                             case "2":
-                                GeoPoint _ndb = new GeoPoint(Double.Parse(parsedFields.ElementAtOrDefault(3)), Double.Parse(parsedFields.ElementAtOrDefault(4)));
+                                GeoPoint _ndb = new GeoPoint(Double.Parse(parsedFields.ElementAtOrDefault(3), CultureInfo.InvariantCulture), Double.Parse(parsedFields.ElementAtOrDefault(4), CultureInfo.InvariantCulture));
                                 NDB temp2 = DataMgr.GetNearestNDB(iden, _ndb);
                                 if (temp2 == null)
                                 {
@@ -179,7 +180,7 @@ namespace P2ADataLinq.Data.FltPlan
                                 this.route.Add(_temp2);
                                 break;
                             case "25":
-                                GeoPoint _ap2 = new GeoPoint(Double.Parse(parsedFields.ElementAtOrDefault(3)), Double.Parse(parsedFields.ElementAtOrDefault(4)));
+                                GeoPoint _ap2 = new GeoPoint(Double.Parse(parsedFields.ElementAtOrDefault(3), CultureInfo.InvariantCulture), Double.Parse(parsedFields.ElementAtOrDefault(4), CultureInfo.InvariantCulture));
                                 // The first four characters of the identifier are used as the
                                 // airport code.
                                 Airport _temp3 = DataMgr.GetAirport(parsedFields.ElementAtOrDefault(1).Substring(0,4));
