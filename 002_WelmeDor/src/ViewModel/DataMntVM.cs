@@ -451,7 +451,7 @@ namespace WelmeDor.ViewModel {
         }
         private void SaveBtnClicked() {
             DataMgr.SaveTaxiPaths(airport);
-            DataMgr.SaveGates(airport);
+            SaveGateEdits();
         }
         private bool CanClickSaveBtn() {
             return true;
@@ -1580,7 +1580,11 @@ namespace WelmeDor.ViewModel {
         }
 
         public void SaveGateEdits() {
-            DataMgr.SaveGates(airport);
+            try {
+                DataMgr.SaveGates(airport);
+            } catch (Exception ex) {
+                MessageBox.Show("Unable to save the gates: " + ex.Message, "Save Error", MessageBoxButton.OK, MessageBoxImage.Error);
+            }
         }
         public bool CanSaveGateEdits() {
             return true;
