@@ -59,6 +59,8 @@ namespace WelmeDor.Tests
         {
             string cs = CallSignMgr.SpokenCallSign;
             Assert.Equal(cs + ",  Roger, ", Call("Kreq Ground, " + cs + ", with you"));
+            // A check-in without the call sign is taken as the user's own.
+            Assert.Equal(cs + ",  Roger, ", Call("Kreq Ground, with you"));
 
             Tune(120900, ATCCtlrType.ClearanceDelivery);
             string clearance = Call("Kreq Clearance Delivery, " + cs + ", with you");

@@ -148,7 +148,7 @@ namespace WelmeDor.Tests
             // also from the ramp nearer the other runway's threshold.
             xplane["sim/flightmodel/position/longitude"] = (float)(Lon + 0.005);
             Until(() => DataMgr.userAcft.Position.Longitude > Lon + 0.004);
-            foreach (var (wind, altimeter, runway, spokenRunway, type) in new[] { ("09016G27", "2987", "RW09", "zero nine", FltPlanType.IFR), ("27012", "3012", "RW27", "two seven", FltPlanType.VFR) })
+            foreach (var (wind, altimeter, runway, spokenRunway, spokenWind, type) in new[] { ("09016G27", "2987", "RW09", "zero nine", "zee ro niner zee ro", FltPlanType.IFR), ("27012", "3012", "RW27", "two seven", "too sev en zee ro", FltPlanType.VFR) })
             {
                 DataMgr.ATCFltPlan.Type = type;
                 File.WriteAllText(Path.Combine(folder, "OpusAltimeter.txt"), $"KATC 211452Z {wind}KT 7SM -SHRA BKN028 OVC070 09/04 A{altimeter};");
@@ -161,6 +161,7 @@ namespace WelmeDor.Tests
                 string atis = ComChannelMgr.ActiveChannel.atisController.GetATIS(apt);
                 Assert.Contains("Arriving runways " + spokenRunway + ",", atis);
                 Assert.Contains("two thousand eight hundred", atis);
+                Assert.Contains(" winds at " + spokenWind + " degrees ", atis);
                 Assert.Equal(Regex.Matches(atis, "<speak>").Count, Regex.Matches(atis, "</speak>").Count);
 
                 var exch = new SpeechExchange(ctlr.ATC, SpeechExchangeType.None, DataMgr.userAcft.CallSign, "", "");
@@ -168,6 +169,15 @@ namespace WelmeDor.Tests
                 Assert.Contains("Altimeter " + altimeter.Insert(2, "."), exch.DisplayPhrase);
             }
             Assert.Equal("one three right", SpeechGenerator.SpokenRunwayFromRunwayName("RW13R"));
+        }
+
+        [Fact]
+        public void MetarOfAnAirportWithNoWeatherIsSaidUnavailable()
+        {
+            var ctlr = ComChannelMgr.ActiveChannel.controller;
+            var exch = new SpeechExchange(ctlr.ATC, SpeechExchangeType.None, DataMgr.userAcft.CallSign, "", "");
+            ctlr.GetInformationResponse(ref exch, ctlr.ATC, "METAR", "KATD");
+            Assert.Contains("Weather is not avilable", exch.DisplayPhrase);
         }
 
         [Fact]

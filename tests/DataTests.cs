@@ -5,6 +5,7 @@ using System.Linq;
 using LinqToDB;
 using LinqToDB.Data;
 using P2ADataLinq.Data;
+using P2ADataLinq.Data.FltPlan;
 using P2ADataLinq.DataModel;
 using P2ADataLinq.Helpers;
 using P2ADataLinq.P2AEnums;
@@ -108,11 +109,12 @@ namespace WelmeDor.Tests
         public void ChoosesRunwaysForTheWindAndFindsProcedures()
         {
             long apt1 = data.AddApt(1011, "KBED", 42.4699, -71.289);
-            data.Add(false, DataFixture.Rwy(apt1, "KBED", "05", 50, 42.46, -71.30));
+            long rwy05 = data.Add(false, DataFixture.Rwy(apt1, "KBED", "05", 50, 42.46, -71.30));
             long rwy23 = data.Add(false, DataFixture.Rwy(apt1, "KBED", "23", 230, 42.48, -71.28));
             data.Add(false, DataFixture.Rwy(apt1, "KBED", "11", 110, 42.47, -71.30));
             data.Add(false, new Approach { AirportId = apt1, RunwayId = rwy23, ApprName = "R23", apprType = (long)ApproachType.RNAV, RunwayName = "RW23", MissedApproachStartIndex = 1 });
             data.Add(false, new Approach { AirportId = apt1, RunwayId = rwy23, ApprName = "I23", apprType = (long)ApproachType.ILS, RunwayName = "RW23", MissedApproachStartIndex = 1 });
+            data.Add(false, new Approach { AirportId = apt1, RunwayId = rwy05, ApprName = "R05", apprType = (long)ApproachType.RNAV, RunwayName = "RW05", MissedApproachStartIndex = 1 });
             data.Add(false, new SIDSegment { AirportId = apt1, Name = "BEDFD2", TransitionName = "RW23", SidSegmentType = (long)SIDSegmentType.RunwayTransition });
             DataMgr.LoadAirports();
             var apt = DataMgr.GetAirport("KBED");
@@ -127,6 +129,9 @@ namespace WelmeDor.Tests
             Assert.True(apt.SIDExists("bedfd2"));
             Assert.Equal("BEDFD2", apt.GetSID("BEDFD2", "23", "").Name);
             Assert.Null(apt.GetSID("NOSID", "23", ""));
+
+            apt.SetIFRArrivalRunway("05");   // an RNAV to each end: the one to the arrival runway is recommended
+            Assert.Equal("R05", apt.GetRecommendedApproach(new FltPlan { Type = FltPlanType.IFR, DestinationAirport = apt }, "RNAV").ApprName);
         }
 
         [Fact]

@@ -29,11 +29,11 @@ namespace WelmeDor.Tests
             data.Add(false, DataFixture.Rwy(a, "KFPA", "09", 90, 40.0, -75.01));
             data.Add(false, DataFixture.Rwy(b, "KFPB", "27", 270, 40.0, -72.99));
             long r09 = data.Add(false, DataFixture.Rwy(b, "KFPB", "09", 90, 40.0, -73.01));
-            // RNAV 09 at KFPB: IF, FAF, runway, then a missed-approach fix.
+            // RNAV 09 at KFPB: IF, FAF, runway, then a missed-approach fix; the track-to-fix legs carry their course, as the navigation data gives it.
             long appr = data.Add(false, new Approach { AirportId = b, RunwayId = r09, ApprName = "R09", apprType = (long)ApproachType.RNAV, RunwayName = "RW09", MissedApproachStartIndex = 3 });
             var legs = new[] { ("FPIAF", -73.35, 3000L, ARINC424LegType.IF_InitialFix), ("FPFAF", -73.18, 2000L, ARINC424LegType.TF_TrackToFix), ("RW09", -73.01, 100L, ARINC424LegType.TF_TrackToFix), ("FPMAP", -72.8, 3000L, ARINC424LegType.TF_TrackToFix) };
             foreach (var (id, lon, alt, type) in legs)
-                data.Add(false, new TERPLeg { FINALApproachId = appr, Identifier = id, Latitude = 40.0, Longitude = lon, type = (long)type, FirstAltitude = alt, AltitudeConstraint = (long)AltitudeConstraint.AtAltitude });
+                data.Add(false, new TERPLeg { FINALApproachId = appr, Identifier = id, Latitude = 40.0, Longitude = lon, type = (long)type, FirstAltitude = alt, AltitudeConstraint = (long)AltitudeConstraint.AtAltitude, MagCourse = type == ARINC424LegType.TF_TrackToFix ? 90 : (double?)null });
             // STAR FPSTR1 at KFPB: one common route, FPSTA to FPSTB.
             long star = data.Add(false, new STARSegment { AirportId = b, Name = "FPSTR1", StarSegmentType = (long)STARSegmentType.CommonRoute });
             foreach (var (id, lat, lon, type) in new[] { ("FPSTA", 40.05, -73.3, ARINC424LegType.IF_InitialFix), ("FPSTB", 40.0, -73.15, ARINC424LegType.TF_TrackToFix) })
@@ -53,6 +53,11 @@ namespace WelmeDor.Tests
             data.Add(true, Seg(v455, "MERDY", merdy, "PUCAN", pucan, AirwayType.Victor));
             data.Add(true, Seg(j82, "KIDRO", kidro, "PUCAN", pucan, AirwayType.Jet));
             data.Add(true, Seg(j82, "PUCAN", pucan, "SORVA", sorva, AirwayType.Jet));
+            // SID FPDEP1 at KFPC: from runway 09, climb on heading 090 to 4,100 ft.
+            long c = AddApt(2005, "KFPC", 41.5, -76.0);
+            data.Add(false, DataFixture.Rwy(c, "KFPC", "09", 90, 41.5, -76.01));
+            long sid = data.Add(false, new SIDSegment { AirportId = c, Name = "FPDEP1", TransitionName = "RW09", SidSegmentType = (long)SIDSegmentType.RunwayTransition });
+            data.Add(false, new TERPLeg { SidId = sid, type = (long)ARINC424LegType.VA_HeadingToAltitude, MagCourse = 90, FirstAltitude = 4100 });
             DataMgr.LoadAirports();
             DataMgr.LoadAirways().Wait();
         }
@@ -256,6 +261,11 @@ namespace WelmeDor.Tests
             Assert.True(text.ImportRealWorldFltPlan("KFPA\tALPHA\tDCT\tBRAVO\tDCT\tCHAPS\tKFPB"));
             Assert.Equal(route, Idents(text.Route.Wpts));
 
+            var fpdb = new FltPlan();   // pasted from the flight-plan database, one point a line
+            Assert.True(fpdb.ImportFPDBFltPlan("KFPA\r\nALPHA\r\nBRAVO\r\nCHAPS\r\nKFPB"), string.Join("\n", fpdb.ImportErrorMsgs));
+            Assert.Equal(new[] { "KFPA", "KFPB" }, new[] { fpdb.DepartureAirportICAO, fpdb.DestinationAirportICAO });
+            Assert.Equal(route, Idents(fpdb.Route.Wpts));
+
             File.WriteAllText(TempFile("simbrief.xml"), "<OFP><origin><icao_code>KFPA</icao_code></origin><destination><icao_code>KFPB</icao_code></destination>" +
                 "<general><route>ALPHA DCT BRAVO DCT CHAPS</route></general></OFP>");
             var ofp = System.Xml.Linq.XDocument.Load(TempFile("simbrief.xml")).Root;
@@ -328,6 +338,13 @@ namespace WelmeDor.Tests
             Assert.Equal(7000, ivao.CruiseAltitude);
             Assert.Equal(new[] { "ALPHA", "BRAVO", "CHAPS" }, Idents(ivao.Route.Wpts));
 
+            v2.ActiveRouteWpts = fp.Route.Wpts.Select(w => new FPWpt { Identifier = w.Identifier, Position = w.Position, Type = w.Type, Via = w.Via }).ToList();   // no times or calculated flags
+            sw = new StringWriter();
+            new System.Xml.Serialization.XmlSerializer(typeof(SerializableFltPlan)).Serialize(sw, v2);
+            var bare = new FltPlan();
+            bare.RestoreFromP2Av2XMLString("#" + sw);
+            Assert.Equal(new[] { "ALPHA", "BRAVO", "CHAPS" }, Idents(bare.Route.Wpts));
+
             File.WriteAllText(TempFile("bad.p2a"), "<SerializedFltPlan><Name>");
             var bad = new FltPlan();
             bad.Load(TempFile("bad.p2a"));   // logged, not thrown
@@ -362,6 +379,22 @@ namespace WelmeDor.Tests
         }
 
         [Fact]
+        public void LoadsASidThatClimbsOnAHeading()
+        {
+            // As the procedure panel's SID Load: FPDEP1 climbs 4,000 ft on heading 090 at 1,500 fpm, about 2.7 minutes.
+            var fp = NewPlan();
+            fp.DepartureAirport = DataMgr.GetAirport("KFPC");
+            fp.ClimbRate = 1500;
+            DataMgr.fltPlanMgr.SetGPSFltPlan(fp);
+            fp.ActiveSID = fp.DepartureAirport.GetSID("FPDEP1", "09", "");
+            fp.BuildFullAndDisplayRoutes();
+            int va = fp.DisplayRoute.FindIndex(w => w.Identifier == "VA~4100");
+            Assert.True(va > 0, string.Join(" ", Idents(fp.DisplayRoute)));
+            double climbOut = fp.DisplayRoute[va - 1].Position.DistanceTo(fp.DisplayRoute[va].Position);
+            Assert.True(climbOut > 2, climbOut + " NM");   // over 2 NM at any climb speed above 70 kt
+        }
+
+        [Fact]
         public void SetsUpAndActivatesAnApproach()
         {
             AircraftProfileMgr.CurrentAcftProfile = AircraftProfileMgr.CurrentAcftProfile ?? AircraftProfileMgr.GetFirstProfile();
@@ -372,6 +405,7 @@ namespace WelmeDor.Tests
             fp.ActiveApproach = fp.DestinationAirport.GetApproach("R09", "");
             Assert.True(fp.SetUpApproach(), "straight in");
             Assert.True(fp.ActiveApproach.IsActivated);
+            Assert.Equal(new[] { "RW09", "FPMAP" }, Idents(fp.ActiveApproach.MAWpts));   // the missed approach, to its last fix
             Assert.False(fp.ApproachStartPosition == null || fp.ApproachStartPosition.IsEmpty);
             var ids = Idents(fp.DisplayRoute);
             Assert.Equal(new[] { "APPRSTART", "FPIAF", "FPFAF" }, ids.SkipWhile(i => i != "APPRSTART").Take(3));
