@@ -377,9 +377,12 @@ namespace P2ADataLinq.Data.FltPlan
                     // When the waypoint stays on the airway already written, the fix written
                     // before it is removed, so only the airway and its latest fix remain. Only
                     // the last occurrence of that fix followed by a space is removed.
-                    if (!viaAdded && !string.IsNullOrEmpty(sLastwpt))
-                        if (sVia == wpt.Via && sb.ToString().LastIndexOf(sLastwpt + " ") >= 0)
-                            sb.Remove(sb.ToString().LastIndexOf(sLastwpt + " "), sLastwpt.Length + 1);    //remove wpt before for airway
+                    if (!viaAdded && !string.IsNullOrEmpty(sLastwpt) && sVia == wpt.Via)
+                    {
+                        int lastAt = sb.ToString().LastIndexOf(sLastwpt + " ");
+                        if (lastAt >= 0)
+                            sb.Remove(lastAt, sLastwpt.Length + 1);    //remove wpt before for airway
+                    }
                 }
 
                 sLastwpt = wpt.Identifier;

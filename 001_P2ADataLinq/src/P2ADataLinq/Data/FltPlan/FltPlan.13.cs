@@ -132,8 +132,9 @@ namespace P2ADataLinq.Data.FltPlan
                             if (string.IsNullOrEmpty(lastWaypoint) == false && lastAirway == (w.Via ?? ""))
                             {
                                 //We are so remove the via from the string and continue
-                                if (routeStressString.ToString().LastIndexOf(lastWaypoint + " ") >= 0)
-                                    routeStressString.Remove(routeStressString.ToString().LastIndexOf(lastWaypoint + " "), lastWaypoint.Length + 1);
+                                int lastAt = routeStressString.ToString().LastIndexOf(lastWaypoint + " ");
+                                if (lastAt >= 0)
+                                    routeStressString.Remove(lastAt, lastWaypoint.Length + 1);
                                 goto WriteWptToString;
                             }
 
