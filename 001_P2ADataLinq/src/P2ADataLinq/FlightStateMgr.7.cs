@@ -61,7 +61,7 @@ namespace P2ADataLinq
                             // or within the radius plus the cross-track offset, or once the second
                             // named waypoint is already passed. For example, a radius of 0.5 and
                             // an offset of 0.4 allow 0.9 nm.
-                            if (((distToApproachWaypoint <= xtMaxDist * 1.3) || ((ATCMgr.AssignedApproach.NamedWpts[1].Passed)
+                            if (((distToApproachWaypoint <= xtMaxDist * 1.3) || ((ATCMgr.AssignedApproach.NamedWpts.Count > 1 && ATCMgr.AssignedApproach.NamedWpts[1].Passed)
                                 || (distToApproachWaypoint < (xtMaxDist + c062d009ba77779336a3e249cd2e3b5b4)))))
                             {
                                 // The aircraft must also face a turn of more than 90 degrees
@@ -69,7 +69,7 @@ namespace P2ADataLinq
                                 // third named waypoint is passed, so it cannot come late.
                                 if (P2ADataLinq.Data.DataMgr.userAcft.SizeOfTurn(P2ADataLinq.Data.DataMgr.ATCFltPlan.NextWpt.Position) > 90)
                                 {
-                                    if (!ATCMgr.AssignedApproach.NamedWpts[2].Passed)
+                                    if (ATCMgr.AssignedApproach.NamedWpts.Count <= 2 || !ATCMgr.AssignedApproach.NamedWpts[2].Passed)
                                     {
                                         // We've reached waypoint 1
                                         ComChannelMgr.ActiveChannel.controller.RespondToFlightTrigger(P2AEnums.FlightTrigger.ReachedFirstVectoredApproachWaypoint);
@@ -149,22 +149,25 @@ namespace P2ADataLinq
                     {
                         // The IAF must be passed and the next ATC waypoint must be the FAF. This
                         // keeps an early pass through the FAF bearing from triggering.
-                        if ((ATCMgr.AssignedApproach.IAF.Passed && (P2ADataLinq.Data.DataMgr.userAcft.NextATCWpt.Identifier == ATCMgr.AssignedApproach.FAF.Identifier)))
+                        if (((ATCMgr.AssignedApproach.IAF == null || ATCMgr.AssignedApproach.IAF.Passed) && (P2ADataLinq.Data.DataMgr.userAcft.NextATCWpt.Identifier == ATCMgr.AssignedApproach.FAF.Identifier)))
                         {
                             int currentBearingToFAF = P2ADataLinq.Data.DataMgr.userAcft.Position.BearingToMag(ATCMgr.AssignedApproach.FAF.Position, ATCMgr.AssignedApproach.FAF.MagVar);
 
                             int inboundTrack = ATCMgr.AssignedApproach.FAF.Track;
 
+                            int bearingOffFromInbound = ((currentBearingToFAF - inboundTrack) % 360 + 540) % 360 - 180;
+                            double headingOffFromInbound = (((double)P2ADataLinq.Data.DataMgr.userAcft.MagHeading - inboundTrack) % 360 + 540) % 360 - 180;
+
                             // The aircraft must be wings nearly level, on a bearing within 5
                             // degrees of the inbound track, and heading within 15 degrees of it.
-                            // Comparisons are plain integers, so tracks near 360/0 do not wrap.
+                            // Offsets are wrapped to +/-180, so tracks near 360/0 compare correctly.
                             if (Math.Abs(P2ADataLinq.Data.DataMgr.userAcft.BankAngle) < 10)
                             {
-                                if (currentBearingToFAF > inboundTrack - 5 && currentBearingToFAF < inboundTrack + 5)
+                                if (bearingOffFromInbound > -5 && bearingOffFromInbound < 5)
                                 {
-                                    if (P2ADataLinq.Data.DataMgr.userAcft.MagHeading > inboundTrack - 15)
+                                    if (headingOffFromInbound > -15)
                                     {
-                                        if (P2ADataLinq.Data.DataMgr.userAcft.MagHeading < inboundTrack + 15)
+                                        if (headingOffFromInbound < 15)
                                         {
 
                                             LongHandledTriggers.Add("Reached_Inbound_To_FAF");
