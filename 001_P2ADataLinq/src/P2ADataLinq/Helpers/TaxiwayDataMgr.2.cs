@@ -177,13 +177,13 @@ namespace P2ADataLinq.Helpers {
                                 }
                             }
                         }
-                        // With one duplicate end the serialized copy is removed; with two, the
-                        // path holds only shared points, so its list is emptied and rebuilt from
+                        // With one duplicate end the serialized copy is removed; with two, both
+                        // serialized copies are removed and the shared points are added from
                         // ptsToAdd below.
                         if (dupPts.Count== 1) {
                             var r = newTaxiPath.TaxiPoints.Remove(dupPts[0]);
                         } else if(dupPts.Count == 2) {
-                            newTaxiPath.TaxiPoints.Clear();
+                            foreach (var dup in dupPts) { newTaxiPath.TaxiPoints.Remove(dup); }
                         }
                         newTaxiPath.TaxiPoints.AddRange(ptsToAdd);
                         apt._TaxiPaths.Add(newTaxiPath);
