@@ -78,9 +78,8 @@ namespace P2ADataLinq.Helpers
                     KeepNulls = true
                 };
 
-                // The loop stops before the last line, so the final line of the file is never
-                // imported.
-                for (int i = 0; i < Enumerable.Count(lines) - 1; i++)
+                // The loop runs over every line of the file, including the last one.
+                for (int i = 0; i < Enumerable.Count(lines); i++)
                 {
                     // Empty fields are dropped here, so field indexes can differ from the sample
                     // rows below whenever a row has blank columns. Line 90 splits without that
@@ -100,14 +99,18 @@ namespace P2ADataLinq.Helpers
                             // Skips every remaining row of an unknown or user-edited airport. Rows
                             // are assumed grouped by airport code; a code seen again later is
                             // looked up and counted again.
-                            while (i < Enumerable.Count(lines) - 1 && (lines[i].StartsWith(sAirport)))
+                            while (i < Enumerable.Count(lines) && (lines[i].StartsWith(sAirport)))
                                 i++;
+                            if (i >= Enumerable.Count(lines))
+                                break;
                             line = lines[i].Split(new[] { ',' });
                             sAirport = line[0].Trim();
                             airportLast = sAirport;
                             currAirport = GetBaseAirport(sAirport);
                             iAirportCounter++;
                         }
+                        if (i >= Enumerable.Count(lines))
+                            break;
 
                         // Point reuse is limited to one airport: a coordinate seen at an earlier
                         // airport always gets a new point.
