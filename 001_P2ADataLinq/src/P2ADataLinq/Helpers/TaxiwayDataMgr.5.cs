@@ -33,9 +33,6 @@ namespace P2ADataLinq.Helpers
 
             //if Airport was manually edited previously (ie user modified = true), return without updating Runways:
             if (AppSettings.OverwriteModifiedAirports == false && thisAirport.UserModified == true) return false;
-            //first delete existing Runway records for this Airport & then reinsert them.
-            if (AppSettings.OverwriteExistingExportFiles || thisAirport.UserModified == false)
-                ClearAptRunways(sICAO);
             // The file name is fixed. Only folderPath\TaxiPaths.rwys is read.
             string fileDir = folderPath + "\\" + "TaxiPaths" + ".rwys";
             if (!System.IO.File.Exists(fileDir))
@@ -44,6 +41,9 @@ namespace P2ADataLinq.Helpers
 
                 return false;
             }
+            //first delete existing Runway records for this Airport & then reinsert them.
+            if (AppSettings.OverwriteExistingExportFiles || thisAirport.UserModified == false)
+                ClearAptRunways(sICAO);
 
             // All four working lists are reset on every call, so points are only matched within
             // this one file.
@@ -302,8 +302,6 @@ namespace P2ADataLinq.Helpers
             //if Airport was manually edited previously (ie user modified = true), return without updating Taxiways:
             if (AppSettings.OverwriteModifiedAirports == false && thisAirport?.UserModified == true) return false;
 
-            //first delete existing Taxiway records for this Airport & then reinsert them.
-            ClearAptTaxiways(sICAO);
             string fileDir = folderPath + "\\" + "Taxiways.taxi";
             if (!System.IO.File.Exists(fileDir))
             {
@@ -332,9 +330,11 @@ namespace P2ADataLinq.Helpers
             // file contents:
             var lineList = System.IO.File.ReadAllLines(fileDir).Where(arg => arg.StartsWith("#") == false).ToList();
 
-            // An empty file returns before anything is written, but the airport's taxiways were
-            // already cleared above.
+            // An empty file returns before anything is cleared or written.
             if (lineList.Count == 0) return false;
+
+            //first delete existing Taxiway records for this Airport & then reinsert them.
+            ClearAptTaxiways(sICAO);
 
             int progress = 0;
             int count = lineList.Count;
