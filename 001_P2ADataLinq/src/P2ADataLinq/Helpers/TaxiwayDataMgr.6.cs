@@ -26,10 +26,10 @@ namespace P2ADataLinq.Helpers
                 return;
 
             //Convert Gate Data in Airportcode;OperationName;Subname;Latitude;Longitude;RampType.... into Gateelement
-            var gates = gateLine.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            var gates = gateLine.Split(new char[] { ',' }, StringSplitOptions.None);
 
-            // Fields are split on commas with empty entries dropped, so an empty field shifts all
-            // later indexes.
+            // Fields are split on commas with empty entries kept, so every field stays at its
+            // index.
             var icaoCode = gates[0].Trim();
 
             // Gate Ids come from a running counter so they are unique within the batch.
