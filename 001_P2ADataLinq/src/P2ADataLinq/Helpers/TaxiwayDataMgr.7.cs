@@ -200,13 +200,6 @@ namespace P2ADataLinq.Helpers
                     return false;
             }
 
-            if (AppSettings.OverwriteModifiedAirports
-                || baseApt.UserModified != true)
-            {
-                var cleared = ClearAptRunways(IcaoCode);
-                ClearAptTaxiways(IcaoCode);
-            }
-
             taxiPaths = [];
             AptPoints = [];
             taxiPathPoints = [];
@@ -261,6 +254,13 @@ namespace P2ADataLinq.Helpers
                 worker.ReportProgress(5);
                 if (taxiPoints.Count == 0 || taxiPathNodes.Count == 0)
                     return false;
+
+                if (AppSettings.OverwriteModifiedAirports
+                    || baseApt.UserModified != true)
+                {
+                    var clearedRwys = ClearAptRunways(IcaoCode);
+                    ClearAptTaxiways(IcaoCode);
+                }
 
                 // This clearing runs only when the airport already existed in the base table, not
                 // for one inserted above.
