@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 using System.Linq;
 using P2ADataLinq.DataModel;
 using System.Text.RegularExpressions;
@@ -49,7 +50,11 @@ namespace P2ADataLinq.Helpers
 
                         // Skips the first 28 characters of the config line and keeps the rest as
                         // the folder name under XCS_Special_XP11. A line shorter than 28
-                        // characters throws ArgumentOutOfRangeException.
+                        // characters is skipped.
+                        if (lineParent.Length < 28)
+                        {
+                            continue;
+                        }
                         addOnBglPath = xCScenerySpecialXpPath + "\\" + lineParent.Substring(28).Trim() + "\\ATC-Route_custom.bgl";
                         if (File.Exists(addOnBglPath))
                         {
@@ -115,6 +120,10 @@ namespace P2ADataLinq.Helpers
                             lineParent = denseAptFileLine + "\\";
                         }
 
+                        if (lineParent.Length < 28)
+                        {
+                            continue;
+                        }
                         string addOnBglPath = xCScenerySpecialXpPath + "\\" + lineParent.Substring(28).Trim() + "\\ATC-Route_custom.bgl";
                         if (File.Exists(addOnBglPath))
                         {
@@ -183,8 +192,12 @@ namespace P2ADataLinq.Helpers
 
             foreach (List<string> aptInfo in aptInfos)
             {
-                // Token 1 is the key, compared case-insensitively. A matched key needs at least
-                // one value token after it (two for "country"), or the indexing throws.
+                // Token 1 is the key, compared case-insensitively. A line with no value token
+                // after the key is skipped, and so is a "country" line with fewer than two.
+                if (aptInfo.Count < 3)
+                {
+                    continue;
+                }
                 switch (aptInfo[1].ToLower())
                 {
                     case "name":
@@ -203,6 +216,10 @@ namespace P2ADataLinq.Helpers
 
                     case "country":
 
+                        if (aptInfo.Count < 4)
+                        {
+                            break;
+                        }
                         apt.CountryCode = aptInfo[2];
                         apt.Country = aptInfo[3];
 
@@ -216,14 +233,14 @@ namespace P2ADataLinq.Helpers
 
                     case "latitude":
 
-                        // Double.Parse uses the current culture, so a comma-decimal locale reads
-                        // "47.5" differently or throws.
-                        apt.PositionLatitude = Double.Parse(aptInfo[2]);
+                        // Double.Parse uses the invariant culture, so "47.5" reads the same in
+                        // any locale.
+                        apt.PositionLatitude = Double.Parse(aptInfo[2], CultureInfo.InvariantCulture);
                         break;
 
                     case "longitude":
 
-                        apt.PositionLongitude = Double.Parse(aptInfo[2]);
+                        apt.PositionLongitude = Double.Parse(aptInfo[2], CultureInfo.InvariantCulture);
                         break;
 
                     case "state":
