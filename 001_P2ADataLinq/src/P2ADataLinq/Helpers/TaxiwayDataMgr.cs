@@ -43,13 +43,18 @@ namespace P2ADataLinq.Helpers
         public static bool ClearAllTaxiways()
         {
             int count = 0;
+            using (P2ADataDB db = new P2ADataDB(DataMgr.P2ABaseDBConnString))
+            {
+                count += db.TaxiPathTaxiPoints.Delete();
+                count += db.TaxiPoints.Delete();
+            }
             string updateString = "DELETE FROM taxipath";
             count += DataMgr.ExecuteNonQuery(updateString, true);
             updateString = "DELETE FROM taxipath_modifydate";
             count += DataMgr.ExecuteNonQuery(updateString, true);
             updateString = "DELETE FROM taxipoint_modifydate";
             count += DataMgr.ExecuteNonQuery(updateString, true);
-            // True if any of the three statements removed at least one row; already empty tables
+            // True if any of the statements removed at least one row; already empty tables
             // give false.
             return (count > 0);
         }//ClearAllTaxiways
@@ -69,7 +74,7 @@ namespace P2ADataLinq.Helpers
             {
                 //delete taxipaths
                 var taxiPathIDs = db.TaxiPaths
-                    .Where(tp => tp.AirportId == AptId && new long?[] { 3, 7, 1 }.Contains(tp.type))//Taxi Taxiway Ramp
+                    .Where(tp => tp.AirportId == AptId)
                     .Select(tp => tp.Id)
                     .ToList();
 
@@ -85,7 +90,7 @@ namespace P2ADataLinq.Helpers
                 // a removed path or point.
                 count += db.TaxiPathTaxiPoints.Where(tpp => taxiPathIDs.Contains(tpp.TaxiPathsId)).Delete();
 
-                // Every path of the airport is removed here, not only the types listed above.
+                // Every path of the airport is removed here, with its link rows and points above.
                 count += db.TaxiPaths.Where(tp => tp.AirportId == AptId).Delete();
 
                 count += db.TaxiPoints.Where(tp => taxiPointIDs.Contains(tp.Id)).Delete();
@@ -115,7 +120,7 @@ namespace P2ADataLinq.Helpers
                     .ToList();
 
                 // These are the points linked to paths the user has not modified, and these points
-                // are the ones deleted below.
+                // are the ones deleted below, unless a modified path still uses them.
                 var validTaxiPointIds = db.TaxiPathTaxiPoints
                     .Where(tpp => ModTaxiPathIds.Contains(tpp.TaxiPathsId) == false)
                     .Select(tpp => tpp.TaxiPointsId)
@@ -133,7 +138,8 @@ namespace P2ADataLinq.Helpers
 
                 //delete invalid taxipoint
                 count += db.TaxiPoints
-                    .Where(tp => validTaxiPointIds.Contains(tp.Id))
+                    .Where(tp => validTaxiPointIds.Contains(tp.Id)
+                        && !db.TaxiPathTaxiPoints.Any(tpp => tpp.TaxiPointsId == tp.Id))
                     .Delete();
 
                 db.Close();
