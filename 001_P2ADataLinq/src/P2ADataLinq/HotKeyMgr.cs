@@ -528,7 +528,7 @@ namespace P2ADataLinq
             // The key is then marked active in both the object and the settings.
             if (GlobalHotKey.GetHotKeyIndex(speechOutputHotKey.keyModifiers, speechOutputHotKey.Hotkey) < 0)
             {
-                speechOutputHotKey.SetHotKey(AppSettings.SpeechOutputKeyMods, AppSettings.SpeechOutputKeyCode);
+                speechOutputHotKey.SetHotKey(AppSettings.SpeechOutputKeyCode, AppSettings.SpeechOutputKeyMods);
             }
 
             // This runs whether or not the lookup found the key, so the enabled setting ends up
@@ -622,7 +622,7 @@ namespace P2ADataLinq
         {
             if (GlobalHotKey.GetHotKeyIndex(xPDRModeHotKey.keyModifiers, xPDRModeHotKey.Hotkey) < 0)
             {
-                xPDRModeHotKey.SetHotKey(AppSettings.XPDRModeKeyMods, AppSettings.XPDRModeKeyCode);
+                xPDRModeHotKey.SetHotKey(AppSettings.XPDRModeKeyCode, AppSettings.XPDRModeKeyMods);
             }
 
             xPDRModeHotKey.HotKeyActive = true;
@@ -710,7 +710,7 @@ namespace P2ADataLinq
         {
             if (GlobalHotKey.GetHotKeyIndex(playChatterHotKey.keyModifiers, playChatterHotKey.Hotkey) < 0)
             {
-                playChatterHotKey.SetHotKey(AppSettings.PlayChatterKeyMods, AppSettings.PlayChatterKeyCode);
+                playChatterHotKey.SetHotKey(AppSettings.PlayChatterKeyCode, AppSettings.PlayChatterKeyMods);
             }
 
             playChatterHotKey.HotKeyActive = true;
@@ -798,7 +798,7 @@ namespace P2ADataLinq
         {
             if (GlobalHotKey.GetHotKeyIndex(minimizeHotKey.keyModifiers, minimizeHotKey.Hotkey) < 0)
             {
-                minimizeHotKey.SetHotKey(AppSettings.MinimizeKeyMods, AppSettings.MinimizeKeyCode);
+                minimizeHotKey.SetHotKey(AppSettings.MinimizeKeyCode, AppSettings.MinimizeKeyMods);
             }
 
             minimizeHotKey.HotKeyActive = true;
