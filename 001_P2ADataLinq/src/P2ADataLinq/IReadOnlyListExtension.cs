@@ -19,19 +19,19 @@ namespace P2ADataLinq
 
         public static void RemoveLast<T>(this List<T> list, Func<T, bool> condition)
         {
-            // When no item meets the condition, LastOrDefault returns the type's default and the
+            // When no item meets the condition, FindLastIndex returns -1 and the
             // list stays unchanged.
-            var item = list.Where(condition).LastOrDefault();
-            if (item != null)
-                list.Remove(item);
+            var index = list.FindLastIndex(x => condition(x));
+            if (index >= 0)
+                list.RemoveAt(index);
         }
 
         public static void RemoveFirst<T>(this List<T> list, Func<T, bool> condition)
         {
-            // FirstOrDefault stops at the first match, so the condition is not run on later items.
-            var item = list.Where(condition).FirstOrDefault();
-            if (item != null)
-                list.Remove(item);
+            // FindIndex stops at the first match, so the condition is not run on later items.
+            var index = list.FindIndex(x => condition(x));
+            if (index >= 0)
+                list.RemoveAt(index);
         }
     }
 }
