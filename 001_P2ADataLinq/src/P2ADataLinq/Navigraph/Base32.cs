@@ -12,11 +12,11 @@ namespace P2ADataLinq.Navigraph
 
         private static string alphabet = "ABCDEFGHIJKLMNOPQRSTUVWXYZ234567";
         private static int[] decodeTable = new int[] { // char to value lookup table
-            255,255,24, 25, 26, 27, 28, 29, 30, 31,255,255,255,255,255,255,255,  0,  1,  2,  3,  4,  5,  6,
-             7,255,  8,  9, 10, 11, 12,255, 13, 14, 15, 16, 17, 18, 19, 20,
-            21, 22, 23,255,255,255,255,255,255,
-             0,  1,  2,  3,  4,  5,  6,  7,255,  8,  9, 10, 11, 12,255, 13,
-            14, 15, 16, 17, 18, 19, 20, 21, 22, 23,255,255,255,255,255
+            255,255,26, 27, 28, 29, 30, 31,255,255,255,255,255,255,255,255,255,  0,  1,  2,  3,  4,  5,  6,
+             7,  8,  9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 22,
+            23, 24, 25,255,255,255,255,255,255,
+             0,  1,  2,  3,  4,  5,  6,  7,  8,  9, 10, 11, 12, 13, 14, 15,
+            16, 17, 18, 19, 20, 21, 22, 23, 24, 25,255,255,255,255,255
         };
 
         /// <summary>
@@ -86,13 +86,13 @@ namespace P2ADataLinq.Navigraph
             int outputIndex;                    // current output byte
             int value;
 
-            // The output holds all decoded bits rounded up to whole bytes. For example, 2
-            // characters give 10 bits, so 2 bytes.
-            byte[] result = new byte[(length * 5 + 7) / 8];
+            // The output holds all decoded bits rounded down to whole bytes; the leftover bits are
+            // zero padding. For example, 2 characters give 10 bits, so 1 byte.
+            byte[] result = new byte[(length * 5) / 8];
             bitPosition = 0;
             outputIndex = 0;
 
-            while (offset < end) {
+            while (offset < end && outputIndex < result.Length) {
                 // The table is indexed from '0', so characters below it give a negative index and
                 // are ignored.
                 tableIndex = text[offset] - '0';
