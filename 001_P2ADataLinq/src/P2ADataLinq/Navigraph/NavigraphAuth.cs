@@ -25,7 +25,7 @@ namespace P2ADataLinq.Navigraph
             var userToken = GetUserToken();
             // The first poll waits the interval given with the device code, in seconds converted
             // to milliseconds; an interval of "5" gives a 5000 ms wait between polls.
-            var delay = Convert.ToInt32(userToken.DeviceAccessToken.interval) * 1000; // initial polling interval by Navigraph authorization server
+            var delay = Convert.ToInt32(userToken?.DeviceAccessToken?.interval) * 1000; // initial polling interval by Navigraph authorization server
 
             while (userToken != null
                 && !string.IsNullOrEmpty(userToken.error))
@@ -184,9 +184,18 @@ namespace P2ADataLinq.Navigraph
 
             // The code_verifier sent here has to match the challenge sent with the device request,
             // so both must come from the same HandleErrorsFirst pair.
-            var navToken = JsonConvert.DeserializeObject<NavigraphUserAccessToken>(RequestUserAccessToken(NAV_TOKEN));
+            var strContent = RequestUserAccessToken(NAV_TOKEN);
+            if (strContent == null)
+            {
+                return null;
+            }
+
+            var navToken = JsonConvert.DeserializeObject<NavigraphUserAccessToken>(strContent);
             // Keeps the device code on the result because the polling loop reads its interval.
-            navToken.DeviceAccessToken = NAV_TOKEN;
+            if (navToken != null)
+            {
+                navToken.DeviceAccessToken = NAV_TOKEN;
+            }
             return navToken;
         }
         /// <summary>
