@@ -581,8 +581,8 @@ namespace P2ADataLinq.SIM.XPConnect
 		}
 
 		/// <summary>
-		/// This property resolves to the same reference path as OperationFailuresRelConlock, so
-		/// reading or writing through it acts on that one reference, whatever its description says.
+		/// This property resolves to its own reference path, distinct from OperationFailuresRelConlock,
+		/// so reading or writing through it acts on the failure its description names.
 		/// The same holds for every failure entry from here to the end of the class.
 		/// </summary>
 		public static DataRefElement OperationFailuresRelDoorOpen
@@ -591,7 +591,7 @@ namespace P2ADataLinq.SIM.XPConnect
 			{
 				return new DataRefElement
 				{
-					DataRef = "operation/failures/rel_conlock",
+					DataRef = "operation/failures/rel_door_open",
 					Units = "fail",
 					Description = "Door open failure",
 					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
@@ -605,7 +605,7 @@ namespace P2ADataLinq.SIM.XPConnect
 			{
 				return new DataRefElement
 				{
-					DataRef = "operation/failures/rel_conlock",
+					DataRef = "operation/failures/rel_ex_power_on",
 					Units = "fail",
 					Description = "External power failure",
 					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
@@ -619,7 +619,7 @@ namespace P2ADataLinq.SIM.XPConnect
 			{
 				return new DataRefElement
 				{
-					DataRef = "operation/failures/rel_conlock",
+					DataRef = "operation/failures/rel_pass_o2_on",
 					Units = "fail",
 					Description = "Passenger oxyagen failure",
 					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
@@ -633,7 +633,7 @@ namespace P2ADataLinq.SIM.XPConnect
 			{
 				return new DataRefElement
 				{
-					DataRef = "operation/failures/rel_conlock",
+					DataRef = "operation/failures/rel_fuelcap",
 					Units = "fail",
 					Description = "Fuel capacity failure",
 					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
@@ -647,7 +647,7 @@ namespace P2ADataLinq.SIM.XPConnect
 			{
 				return new DataRefElement
 				{
-					DataRef = "operation/failures/rel_conlock",
+					DataRef = "operation/failures/rel_fuel_water",
 					Units = "fail",
 					Description = "Fuel water failure",
 					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
@@ -661,7 +661,7 @@ namespace P2ADataLinq.SIM.XPConnect
 			{
 				return new DataRefElement
 				{
-					DataRef = "operation/failures/rel_conlock",
+					DataRef = "operation/failures/rel_fuel_type",
 					Units = "fail",
 					Description = "Fuel type failure",
 					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
@@ -670,8 +670,8 @@ namespace P2ADataLinq.SIM.XPConnect
 		}
 
 		/// <summary>
-		/// The tank entries 0 to 8 differ only in their description; each still points at the
-		/// shared path above, so no tank index reaches the simulator through these entries.
+		/// The tank entries 0 to 8 differ in their description and in the tank index at the end
+		/// of their path, so each entry reaches its own tank in the simulator.
 		/// </summary>
 		public static DataRefElement OperationFailuresRelFuelBlock0
 		{
@@ -679,7 +679,7 @@ namespace P2ADataLinq.SIM.XPConnect
 			{
 				return new DataRefElement
 				{
-					DataRef = "operation/failures/rel_conlock",
+					DataRef = "operation/failures/rel_fuel_block0",
 					Units = "fail",
 					Description = "Fuel tank 0 failure",
 					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
@@ -693,7 +693,7 @@ namespace P2ADataLinq.SIM.XPConnect
 			{
 				return new DataRefElement
 				{
-					DataRef = "operation/failures/rel_conlock",
+					DataRef = "operation/failures/rel_fuel_block1",
 					Units = "fail",
 					Description = "Fuel tank 1 failure",
 					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
@@ -707,7 +707,7 @@ namespace P2ADataLinq.SIM.XPConnect
 			{
 				return new DataRefElement
 				{
-					DataRef = "operation/failures/rel_conlock",
+					DataRef = "operation/failures/rel_fuel_block2",
 					Units = "fail",
 					Description = "Fuel tank 2 failure",
 					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
@@ -721,7 +721,7 @@ namespace P2ADataLinq.SIM.XPConnect
 			{
 				return new DataRefElement
 				{
-					DataRef = "operation/failures/rel_conlock",
+					DataRef = "operation/failures/rel_fuel_block3",
 					Units = "fail",
 					Description = "Fuel tank 3 failure",
 					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
@@ -735,7 +735,7 @@ namespace P2ADataLinq.SIM.XPConnect
 			{
 				return new DataRefElement
 				{
-					DataRef = "operation/failures/rel_conlock",
+					DataRef = "operation/failures/rel_fuel_block4",
 					Units = "fail",
 					Description = "Fuel tank 4 failure",
 					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
@@ -749,7 +749,7 @@ namespace P2ADataLinq.SIM.XPConnect
 			{
 				return new DataRefElement
 				{
-					DataRef = "operation/failures/rel_conlock",
+					DataRef = "operation/failures/rel_fuel_block5",
 					Units = "fail",
 					Description = "Fuel tank 5 failure",
 					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
@@ -763,7 +763,7 @@ namespace P2ADataLinq.SIM.XPConnect
 			{
 				return new DataRefElement
 				{
-					DataRef = "operation/failures/rel_conlock",
+					DataRef = "operation/failures/rel_fuel_block6",
 					Units = "fail",
 					Description = "Fuel tank 6 failure",
 					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
@@ -777,7 +777,7 @@ namespace P2ADataLinq.SIM.XPConnect
 			{
 				return new DataRefElement
 				{
-					DataRef = "operation/failures/rel_conlock",
+					DataRef = "operation/failures/rel_fuel_block7",
 					Units = "fail",
 					Description = "Fuel tank 7 failure",
 					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
@@ -791,7 +791,7 @@ namespace P2ADataLinq.SIM.XPConnect
 			{
 				return new DataRefElement
 				{
-					DataRef = "operation/failures/rel_conlock",
+					DataRef = "operation/failures/rel_fuel_block8",
 					Units = "fail",
 					Description = "Fuel tank 8 failure",
 					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
@@ -805,7 +805,7 @@ namespace P2ADataLinq.SIM.XPConnect
 			{
 				return new DataRefElement
 				{
-					DataRef = "operation/failures/rel_conlock",
+					DataRef = "operation/failures/rel_vasi",
 					Units = "fail",
 					Description = "VASI failure",
 					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
@@ -819,7 +819,7 @@ namespace P2ADataLinq.SIM.XPConnect
 			{
 				return new DataRefElement
 				{
-					DataRef = "operation/failures/rel_conlock",
+					DataRef = "operation/failures/rel_rwy_lites",
 					Units = "fail",
 					Description = "Runway lites failure",
 					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
@@ -833,7 +833,7 @@ namespace P2ADataLinq.SIM.XPConnect
 			{
 				return new DataRefElement
 				{
-					DataRef = "operation/failures/rel_conlock",
+					DataRef = "operation/failures/rel_bird_strike",
 					Units = "fail",
 					Description = "Bird strike failure",
 					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
@@ -842,8 +842,8 @@ namespace P2ADataLinq.SIM.XPConnect
 		}
 
 		/// <summary>
-		/// The description names a gust lock while the property name names wind shear; the path is
-		/// the shared one above, and the description is only the readable label shown for it.
+		/// The description names a gust lock while the property name names wind shear; the path
+		/// follows the property name, and the description is only the readable label shown for it.
 		/// </summary>
 		public static DataRefElement OperationFailuresRelWindShear
 		{
@@ -851,7 +851,7 @@ namespace P2ADataLinq.SIM.XPConnect
 			{
 				return new DataRefElement
 				{
-					DataRef = "operation/failures/rel_conlock",
+					DataRef = "operation/failures/rel_wind_shear",
 					Units = "fail",
 					Description = "Gust lock failure",
 					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
