@@ -765,7 +765,7 @@ namespace P2ADataLinq.SIM.XPConnect
 			{
 				return new DataRefElement
 				{
-					DataRef = "sim/operation/failures/rel_ice_AOA_heat",
+					DataRef = "sim/operation/failures/rel_ice_AOA_heat2",
 					Units = "enum",
 					Description = "Left AOA heater 2=state_chang 1=jams_on 0=ok",
 					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
@@ -823,7 +823,7 @@ namespace P2ADataLinq.SIM.XPConnect
 			{
 				return new DataRefElement
 				{
-					DataRef = "sim/operation/failures/rel_ice_surface_heat",
+					DataRef = "sim/operation/failures/rel_ice_surface_heat2",
 					Units = "enum",
 					Description = "Leading edges anti-ice (left, right, stab) 2=state_chang 1=jams_on 0=ok",
 					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
