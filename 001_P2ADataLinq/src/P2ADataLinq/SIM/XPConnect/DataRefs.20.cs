@@ -26,7 +26,7 @@ namespace P2ADataLinq.SIM.XPConnect
         /// </summary>
         public static DataRefElement WorldBoatFrigateDeckHeightMtr { get => new DataRefElement
         {
-            DataRef = "sim/time/local_date_days", 
+            DataRef = "sim/world/boat/frigate_deck_height_mtr", 
             Units = "Meters", 
             Description = "Height of deck, used for rendering in flight model, setting only", 
             Frequency = FREQ
@@ -38,7 +38,7 @@ namespace P2ADataLinq.SIM.XPConnect
         /// </summary>
         public static DataRefElement WorldBoatFrigateILSOffsetXMtr { get => new DataRefElement
         {
-            DataRef = "sim/time/local_time_sec", 
+            DataRef = "sim/world/boat/frigate_ILS_offset_x_mtr", 
             Units = "Meters", 
             Description = "Offset from ILS units, right is positive, units setting only", 
             Frequency = FREQ
@@ -46,7 +46,7 @@ namespace P2ADataLinq.SIM.XPConnect
 
         public static DataRefElement WorldBoatFrigateILSOffsetZMtr { get => new DataRefElement
         {
-            DataRef = "sim/time/framerate_period", 
+            DataRef = "sim/world/boat/frigate_ILS_offset_z_mtr", 
             Units = "Meters", 
             Description = "Offset from ILS units, forward is positive, units setting only", 
             Frequency = FREQ
@@ -59,7 +59,7 @@ namespace P2ADataLinq.SIM.XPConnect
         /// </summary>
         public static DataRefElement WorldBoatCarrierDeckHeightMtr { get => new DataRefElement
         {
-            DataRef = "sim/time/paused", 
+            DataRef = "sim/world/boat/carrier_deck_height_mtr", 
             Units = "Meters", 
             Description = "Height of deck, used for rendering in flight model, setting only", 
             Frequency = FREQ
@@ -67,7 +67,7 @@ namespace P2ADataLinq.SIM.XPConnect
 
         public static DataRefElement WorldBoatCarrierILSOffsetXMtr { get => new DataRefElement
         {
-            DataRef = "sim/time/total_flight_time_sec", 
+            DataRef = "sim/world/boat/carrier_ILS_offset_x_mtr", 
             Units = "Meters", 
             Description = "Offset from ILS units, right is positive, units setting only", 
             Frequency = FREQ
@@ -75,7 +75,7 @@ namespace P2ADataLinq.SIM.XPConnect
 
         public static DataRefElement WorldBoatCarrierILSOffsetZMtr { get => new DataRefElement
         {
-            DataRef = "sim/time/total_running_time_sec", 
+            DataRef = "sim/world/boat/carrier_ILS_offset_z_mtr", 
             Units = "Meters", 
             Description = "Offset from ILS units, forward is positive, units setting only", 
             Frequency = FREQ
@@ -87,7 +87,7 @@ namespace P2ADataLinq.SIM.XPConnect
         /// </summary>
         public static DataRefElement WorldBoatCarrierApproachHeading { get => new DataRefElement
         {
-            DataRef = "sim/multiplayer/view/flight_recorder/local_date_days", 
+            DataRef = "sim/world/boat/carrier_approach_heading", 
             Units = "degrees", 
             Description = "Direction that boat expects approaching airplanes to land, for drawing tower inset, setting only", 
             Frequency = FREQ
@@ -95,7 +95,7 @@ namespace P2ADataLinq.SIM.XPConnect
 
         public static DataRefElement WorldBoatCarrierCatshotHeading { get => new DataRefElement
         {
-            DataRef = "sim/multiplayer/view/flight_recorder/local_time_sec", 
+            DataRef = "sim/world/boat/carrier_catshot_heading", 
             Units = "degrees", 
             Description = "Direction that departing catshot airplanes will point, for drawing catshot inset, setting only", 
             Frequency = FREQ
@@ -107,7 +107,7 @@ namespace P2ADataLinq.SIM.XPConnect
         /// </summary>
         public static DataRefElement WorldBoatCarrierCatshotStartXMtr { get => new DataRefElement
         {
-            DataRef = "sim/multiplayer/view/flight_recorder/multiplayer_max", 
+            DataRef = "sim/world/boat/carrier_catshot_start_x_mtr", 
             Units = "Meters", 
             Description = "Departing catshot airplane's offset when on catshot before launch, units setting only", 
             Frequency = FREQ
@@ -115,7 +115,7 @@ namespace P2ADataLinq.SIM.XPConnect
 
         public static DataRefElement WorldBoatCarrierCatshotStartZMtr { get => new DataRefElement
         {
-            DataRef = "sim/multiplayer/view/flight_recorder/multiplayer_min", 
+            DataRef = "sim/world/boat/carrier_catshot_start_z_mtr", 
             Units = "Meters", 
             Description = "Departing catshot airplane's offset when on catshot before launch, units setting only", 
             Frequency = FREQ
@@ -123,7 +123,7 @@ namespace P2ADataLinq.SIM.XPConnect
 
         public static DataRefElement WorldBoatCarrierCatshotEndXMtr { get => new DataRefElement
         {
-            DataRef = "sim/multiplayer/view/flight_recorder/stream_enable", 
+            DataRef = "sim/world/boat/carrier_catshot_end_x_mtr", 
             Units = "Meters", 
             Description = "Departing catshot airplane's offset after launch, units setting only", 
             Frequency = FREQ
@@ -131,7 +131,7 @@ namespace P2ADataLinq.SIM.XPConnect
 
         public static DataRefElement WorldBoatCarrierCatshotEndZMtr { get => new DataRefElement
         {
-            DataRef = "sim/multiplayer/view/flight_recorder/stream_disable", 
+            DataRef = "sim/world/boat/carrier_catshot_end_z_mtr", 
             Units = "Meters", 
             Description = "Departing catshot airplane's offset after launch, units setting only", 
             Frequency = FREQ
@@ -144,7 +144,7 @@ namespace P2ADataLinq.SIM.XPConnect
         /// </summary>
         public static DataRefElement WorldBoatCarrierCatshotStatus { get => new DataRefElement
         {
-            DataRef = "sim/multiplayer/view/flight_recorder/record_enable", 
+            DataRef = "sim/world/boat/carrier_catshot_status", 
             Units = "integer", 
             Description = "0 = wing, 1 = tow, 2 = retracted, 3 = extended", 
             Frequency = FREQ
@@ -156,7 +156,7 @@ namespace P2ADataLinq.SIM.XPConnect
         /// </summary>
         public static DataRefElement WorldWinchWinchRampUpTimeSec { get => new DataRefElement
         {
-            DataRef = "sim/multiplayer/view/helicopter_cam_quality_adj", 
+            DataRef = "sim/world/winch/winch_ramp_up_time_sec", 
             Units = "Seconds", 
             Description = "Time to reach full speed", 
             Frequency = FREQ
@@ -164,7 +164,7 @@ namespace P2ADataLinq.SIM.XPConnect
 
         public static DataRefElement WorldWinchWinchSpeedKnots { get => new DataRefElement
         {
-            DataRef = "sim/multiplayer/view/helicopter_stabilize", 
+            DataRef = "sim/world/winch/winch_speed_knots", 
             Units = "Knots", 
             Description = "Normal extend/retract speed", 
             Frequency = FREQ
@@ -176,7 +176,7 @@ namespace P2ADataLinq.SIM.XPConnect
         /// </summary>
         public static DataRefElement WorldWinchWinchInitialLength { get => new DataRefElement
         {
-            DataRef = "sim/multiplayer/view/helicopter_reserve60", 
+            DataRef = "sim/world/winch/winch_initial_length", 
             Units = "Meters", 
             Description = "Length of cable when retracted, the anchor portion of cable doesn't extend/retract, units setting only", 
             Frequency = FREQ
@@ -188,7 +188,7 @@ namespace P2ADataLinq.SIM.XPConnect
         /// </summary>
         public static DataRefElement WorldWinchWinchMaxBhp { get => new DataRefElement
         {
-            DataRef = "sim/multiplayer/view/helicopter_reserve61", 
+            DataRef = "sim/world/winch/winch_max_bhp", 
             Units = "Ratio", 
             Description = "Power allowed in air, used to simulate OEI", 
             Frequency = FREQ
@@ -200,7 +200,7 @@ namespace P2ADataLinq.SIM.XPConnect
         /// </summary>
         public static DataRefElement Aircraft2EngineLowIdleRatio { get => new DataRefElement
         {
-            DataRef = "sim/multiplayer/view/helicopter_weapon_fly_on", 
+            DataRef = "sim/aircraft2/engine/low_idle_ratio", 
             Units = "Ratio", 
             Description = "Low in the 'low-high' idle starting sequence.", 
             Frequency = FREQ
@@ -212,7 +212,7 @@ namespace P2ADataLinq.SIM.XPConnect
         /// </summary>
         public static DataRefElement Aircraft2EngineHighIdleRatio { get => new DataRefElement
         {
-            DataRef = "sim/multiplayer/view/helicopter_weapon_raise", 
+            DataRef = "sim/aircraft2/engine/high_idle_ratio", 
             Units = "Ratio", 
             Description = "High in the 'high-low' idle starting sequence.  Setting to 1.0, then, will result in immediately starting at high idle instead of ground idle.", 
             Frequency = FREQ
@@ -224,7 +224,7 @@ namespace P2ADataLinq.SIM.XPConnect
         /// </summary>
         public static DataRefElement Aircraft2EngineMaxPowerLimitedWatts { get => new DataRefElement
         {
-            DataRef = "sim/multiplayer/view/helicopter_weapon_move_lr", 
+            DataRef = "sim/aircraft2/engine/max_power_limited_watts", 
             Units = "Watts", 
             Description = "Max HP available (before it enters 'failed state' - the idea being that when a combat action tries to draw fuel, the fuel back-pressure doesn't allow it).", 
             Frequency = FREQ
@@ -468,7 +468,7 @@ namespace P2ADataLinq.SIM.XPConnect
 
         public static DataRefElement Cockpit2AnnunciatorsPassengerOxyOn { get => new DataRefElement
         {
-            DataRef = "sim/cockpit2/annunciators/passenger_oxygen_on", 
+            DataRef = "sim/cockpit2/annunciators/passenger_oxy_on", 
             Units = "boolean", 
             Description = "passenger oxygen on annunciator", 
             Frequency = FREQ
