@@ -967,7 +967,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRefElement dataRefElement = new DataRefElement
                 {
                     DataRef = "Cockpit2/Temperature/Transmissions_Indicators_oil_pressure",
-                    Units = "Celsius",
+                    Units = "PSI",
                     Description = SimCommon.DrefDescriptions
                         ["Cockpit2/Temperature/Transmissions_Indicators_oil_pressure"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
