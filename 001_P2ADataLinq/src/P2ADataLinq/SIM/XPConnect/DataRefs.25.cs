@@ -96,7 +96,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             // 0 means the water rudders are fully retracted into the sponsons and 1 means fully
             // deployed.
-            get { return new DataRefElement { DataRef = "flightmodel2/controls/water_rudder_handle_deploy_ratio", Units = "ratio", Description = "0 = water rudders completely retracted into the sponsons,\n" +
+            get { return new DataRefElement { DataRef = "flightmodel2/controls/water_rudder_deploy_ratio", Units = "ratio", Description = "0 = water rudders completely retracted into the sponsons,\n" +
                 "1 = completely deployed", Frequency = Hz50 }; }
         }
         #endregion
@@ -107,7 +107,7 @@ namespace P2ADataLinq.SIM.XPConnect
             // This is an array with one slot per strobe light set, not a single flag. To make a
             // strobe flash, write 1 to its slot once per flash. The sim clears it again, so a
             // value read back as 0 does not mean the write was lost.
-            get { return new DataRefElement { DataRef = "flightmodel2/misc/strobe_flash_now", Units = "bool array", Description = "enumerates each strobe light set.\n" +
+            get { return new DataRefElement { DataRef = "flightmodel2/lights/strobe_flash_now", Units = "bool array", Description = "enumerates each strobe light set.\n" +
                 "Rather than detecting flashes and trying to stay synced,\n" +
                 "simply set this to 1 each time you want to strobe to pop.\n" +
                 "XPlane will auto-clear it.", Frequency = Hz50 }; }
@@ -210,7 +210,7 @@ namespace P2ADataLinq.SIM.XPConnect
 
         public static DataRefElement Flightmodel2MiscAutoBoardInProgress
         {
-            get { return new DataRefElement { DataRef = "flightmodel2/misc/has_crashed", Units = "bool array", Description = "Makes the auto start menu item act like it was\n" +
+            get { return new DataRefElement { DataRef = "flightmodel2/misc/auto_board_in_progress", Units = "bool array", Description = "Makes the auto start menu item act like it was\n" +
                 "selected via a menu or button.  Set to 1 to display\n" +
                 "the auto start dialog until the player ‘flies away’,\n" +
                 "transfers to 3-d cockpit view, the plane crashes, the\n" +
