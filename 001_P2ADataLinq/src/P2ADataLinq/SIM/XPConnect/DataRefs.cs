@@ -235,26 +235,26 @@ namespace P2ADataLinq.SIM.XPConnect
         }
 
         /// <summary>
-        /// The path here is the same as in AircraftOverflowAcfMassShift, so both properties request
-        /// the same simulator value.
+        /// The path here is the X component of AircraftOverflowAcfMassShift, so each property
+        /// requests its own simulator value.
         /// </summary>
         public static DataRefElement AircraftOverflowAcfMassShiftDx
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_mass_shift", Units = "Float", Description = "This is set by the aircraft for X-17s that actually move their center of gravity.", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_mass_shift_dx", Units = "Float", Description = "This is set by the aircraft for X-17s that actually move their center of gravity.", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
             }
         }
 
         /// <summary>
-        /// The path is the same as in the two properties above, so a subscription keyed by path
-        /// sees all three as one entry.
+        /// The path differs from the two properties above, so a subscription keyed by path
+        /// sees all three as separate entries.
         /// </summary>
         public static DataRefElement AircraftOverflowAcfMassShiftDz
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_mass_shift", Units = "Float", Description = "This is set by the aircraft for X-17s that actually move their center of gravity.", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_mass_shift_dz", Units = "Float", Description = "This is set by the aircraft for X-17s that actually move their center of gravity.", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
             }
         }
 
