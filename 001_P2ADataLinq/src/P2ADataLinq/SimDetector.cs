@@ -54,9 +54,9 @@ namespace P2ADataLinq
 				{
 					case 4:
 						// MSFS detected
-						info.Family = SimFamily.FSX;
+						info.Family = SimFamily.MSFS;
 						info.Name = "MSFS 2024";
-						info.Type = "FSX";
+						info.Type = "MSFS";
 						info.VersionText = BuildVersionString(simVer, simPath);
 						return info;
 
