@@ -115,8 +115,10 @@ namespace P2ADataLinq.Speech
         {
             if (waveOut != null)
             {
+                waveOut.PlaybackStopped -= OnPhrasePlayStopped;
                 waveOut.Pause();
                 waveOut.Dispose();
+                Speech.SoundMgr.PauseRadioBackground();
             }
         }
 
