@@ -125,6 +125,11 @@ namespace P2ADataLinq.Speech
                 LoadPollyVoices();
             }
 
+            if (pollyVoices == null)
+            {
+                return null;
+            }
+
             var pollyVoice = pollyVoices.Where(v => v.Id.Value == IdValue).FirstOrDefault();
 
             if (pollyVoice != null)
