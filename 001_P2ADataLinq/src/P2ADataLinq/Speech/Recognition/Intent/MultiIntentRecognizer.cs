@@ -126,9 +126,11 @@ namespace P2ADataLinq.Speech.Recognition.Intent
                     {
                         recognizedIntent.Value = "ABBR " + recognizedIntent.Slots["Value"];
                     }
-                    // This assignment runs unconditionally, so Value ends up as the bare slot even
-                    // when the ABBR branch ran.
-                    recognizedIntent.Value = recognizedIntent.Slots["Value"];
+                    else
+                    {
+                        // Without the marker, Value is the bare slot.
+                        recognizedIntent.Value = recognizedIntent.Slots["Value"];
+                    }
 
                 }
                 else if (recognizedIntent.Slots.ContainsKey("Altitude"))
