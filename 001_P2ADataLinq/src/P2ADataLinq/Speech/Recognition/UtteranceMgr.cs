@@ -135,15 +135,15 @@ public class UtteranceMgr()
 
     public void LoadFromFile(string fileName)
     {
-        // Reads the fixed file "utterances.json"; fileName is used only as the WAV output path.
-        var json = File.ReadAllText("utterances.json");
-        var utterances = JsonConvert.DeserializeObject<List<Utterance>>(json);
+        // Reads the utterances from fileName; each one's audio is written to its own numbered WAV file beside it.
+        var json = File.ReadAllText(fileName);
+        utterances = JsonConvert.DeserializeObject<List<Utterance>>(json);
+        int index = 0;
 
         foreach (var u in utterances)
         {
-            // Each pass reopens and overwrites the same file, so only the last utterance's audio
-            // remains.
-            using var writer = new WaveFileWriter(fileName, new WaveFormat(16000, 16, 1));
+            // Each pass writes a separate file, numbered by the utterance's position in the list.
+            using var writer = new WaveFileWriter(Path.ChangeExtension(fileName, null) + "_" + index++ + ".wav", new WaveFormat(16000, 16, 1));
             writer.Write(u.AudioBytes, 0, u.AudioBytes.Length);
         }
     }
