@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace P2ADataLinq.Speech.Recognition.ValueParsers
@@ -46,9 +47,9 @@ namespace P2ADataLinq.Speech.Recognition.ValueParsers
             phrase = phrase.Trim().ToLowerInvariant();
             decimal value;
             value = 0M;
-            // This parse uses the current culture, so which decimal separator is accepted depends
-            // on the machine.
-            if (decimal.TryParse(phrase, out value))
+            // This parse uses the invariant culture, so the period is always the decimal separator
+            // on every machine.
+            if (decimal.TryParse(phrase, NumberStyles.Number, CultureInfo.InvariantCulture, out value))
             {
                 return value;
             }
