@@ -496,6 +496,7 @@ namespace P2ADataLinq.Speech
             {
                 se = PendingAISpeechExch[0];
                 PendingAISpeechExch.RemoveAt(0);
+                exchangeSpeaker.Speak(se);
             }
 
 
@@ -547,9 +548,9 @@ namespace P2ADataLinq.Speech
                                     sNDR += " - " + CallSignMgr.ReplaceCallSign(fChng1.ResponsePhrase.Replace(" - ", ""), "");
                             }
                             if (!string.IsNullOrEmpty(seChange.InitialPhrase))
-                                sNDA +=  CallSignMgr.ReplaceCallSign(seChange.InitialPhrase, "");
+                                sNDA += " - " + CallSignMgr.ReplaceCallSign(seChange.InitialPhrase, "");
                             if (!string.IsNullOrEmpty(seChange.ResponsePhrase))
-                                sNDR +=  CallSignMgr.ReplaceCallSign(seChange.ResponsePhrase.Replace(" - ", ""), "");
+                                sNDR += " - " + CallSignMgr.ReplaceCallSign(seChange.ResponsePhrase.Replace(" - ", ""), "");
                             // The combined response always ends with the aircraft's spoken
                             // callsign, following the readback convention used elsewhere in this
                             // class.
