@@ -202,10 +202,10 @@ namespace P2ADataLinq.Speech
                 System.DateTime dtSunrise = DateTime.Now.SunriseTime();
                 System.DateTime dtSunset = DateTime.Now.SunsetTime();
 
-                // The hour must be both before sunrise and after sunset for VisualOnly to be
+                // The hour must be either before sunrise or after sunset for VisualOnly to be
                 // cleared. This compares only the hour of UTC now against local-time sunrise and
                 // sunset.
-                if (dtNow.Hour < dtSunrise.Hour && dtNow.Hour > dtSunset.Hour)
+                if (dtNow.Hour < dtSunrise.Hour || dtNow.Hour > dtSunset.Hour)
                 {
                     // Do Night Operation
                     VisualOnly = false;
