@@ -221,7 +221,7 @@ namespace P2ADataLinq.Speech
                             // added again.
                             if (bestBetAirport == null)
                                 suggestedValue = "";
-                            else if (inputPhrase.ToLower().Contains("runway"))
+                            else if (inputPhrase.Replace("<RUNWAYIDENT>", "", StringComparison.OrdinalIgnoreCase).ToLower().Contains("runway"))
                                 suggestedValue = SpeechGenerator.SpokenRunwayFromRunwayName(bestBetAirport.RunwayNames.First());
                             else
                                 suggestedValue = "Runway " + SpeechGenerator.SpokenRunwayFromRunwayName(bestBetAirport.RunwayNames.First());
