@@ -22,10 +22,9 @@ namespace P2ADataLinq.Speech
                 }
                 else if (Name.ToUpper().Contains("[ALT"))
                 {
-                    // Letters F and L are stripped one at a time, so "FL350" and "5000FT" both
-                    // reduce to bare digits before the numeric checks; the trailing "FT" replace
-                    // then has nothing left to match.
-                    var alt = Value.ToUpper().Replace("F", "").Replace("L", "").Replace(" ", "").Replace("FT", "");
+                    // "FT" is removed first, then letters F and L are stripped one at a time, so
+                    // "FL350" and "5000FT" both reduce to bare digits before the numeric checks.
+                    var alt = Value.ToUpper().Replace("FT", "").Replace("F", "").Replace("L", "").Replace(" ", "");
                     if (Microsoft.VisualBasic.Information.IsNumeric(alt))
                     {
                         int altInt;
