@@ -24,21 +24,22 @@ namespace P2ADataLinq.Speech
 
             // Spoken phrases use the spoken ICAO form, while the on-screen phrase on line 27 uses
             // the plain ICAO code.
+            int exceptAltitude = DepartureAirport != null ? (int)DepartureAirport.TransitionAltitude.Value : DataMgr.userAcft.CurrentTransitionAltitude;
             SpeechExchange.InitialPhrase += "cleared to " + DataMgr.ATCFltPlan.DestinationAirport.SpokenIcaoCode +
-                ", climb via SID, except " + ATCMgr.SpokenAssignedAltitude((int)DepartureAirport.TransitionAltitude.Value) + ".";
+                ", climb via SID, except " + ATCMgr.SpokenAssignedAltitude(exceptAltitude) + ".";
 
             SpeechExchange.InitialPhrase += " squawk " + ATCMgr.SpokenAssignedSquawkCode + ".";
 
             SpeechExchange.DisplayPhrase += "cleared to " + DataMgr.ATCFltPlan.DestinationAirport.IcaoCode +
-                ", climb via SID, except " + SpeechGenerator.AltitudeDisplay(ATCMgr.AssignedAltitude, (int)DepartureAirport.TransitionAltitude.Value, true) + ".";
+                ", climb via SID, except " + SpeechGenerator.AltitudeDisplay(ATCMgr.AssignedAltitude, exceptAltitude, true) + ".";
 
             SpeechExchange.DisplayPhrase += " squawk " + ATCMgr.AssignedSquawkCode + ".";
 
             SpeechExchange.ResponsePhrase = "Cleared to " + DataMgr.ATCFltPlan.DestinationAirport.SpokenIcaoCode +
-                ", climb via SID, except " + ATCMgr.SpokenAssignedAltitude((int)DepartureAirport.TransitionAltitude.Value) + ", squawk " + ATCMgr.SpokenAssignedSquawkCode;
+                ", climb via SID, except " + ATCMgr.SpokenAssignedAltitude(exceptAltitude) + ", squawk " + ATCMgr.SpokenAssignedSquawkCode;
 
             SpeechExchange.DisplayResponsePhrase = "Cleared to " + DataMgr.ATCFltPlan.DestinationAirport.SpokenIcaoCode +
-                ", climb via SID, except " + SpeechGenerator.AltitudeDisplay(ATCMgr.AssignedAltitude, (int)DepartureAirport.TransitionAltitude.Value, true) + ", squawk " + ATCMgr.AssignedSquawkCode;
+                ", climb via SID, except " + SpeechGenerator.AltitudeDisplay(ATCMgr.AssignedAltitude, exceptAltitude, true) + ", squawk " + ATCMgr.AssignedSquawkCode;
 
             // The destination is converted to letters for the controller's list box.
             CTC.AddToListBox("Destination: ", SpeechGenerator.SpokenICAOToLetters(DataMgr.ATCFltPlan.DestinationAirport.SpokenIcaoCode));
@@ -149,9 +150,9 @@ namespace P2ADataLinq.Speech
             // FindIndex returns -1 when NextWpt is not on the display route. In that case the
             // distance waypoint stays NextWpt.
             int currWptDispRteIndx = dispRte.FindIndex(wpt => wpt.Matches(DataMgr.ATCFltPlan.NextWpt));
-            if (currWptDispRteIndx > -1)
+            if (currWptDispRteIndx > -1 && currWptDispRteIndx + 1 < dispRte.Count)
             {
-                // When NextWpt is on the display route, the waypoint after it is used instead.
+                // When NextWpt is on the display route and not its last entry, the waypoint after it is used instead.
                 WptToDistanceFrom = DataMgr.ATCFltPlan.DisplayRoute[currWptDispRteIndx + 1];
             }
 
