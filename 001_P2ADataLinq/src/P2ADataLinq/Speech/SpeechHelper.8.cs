@@ -175,8 +175,8 @@ namespace P2ADataLinq.Speech
         #region ATC
 
         /// <summary>
-        /// Appends a bearing call to the position of apt. The distance spoken is always to the
-        /// flight plan's destination airport, not to apt, rounded to whole units. About half the
+        /// Appends a bearing call to the position of apt. The distance spoken is to apt,
+        /// rounded to whole units. About half the
         /// calls randomly add the traffic-sharing phrase.
         /// </summary>
         public static void AirportPositionCall(ref SpeechExchange exch, Airport apt, string posDesignator = "Airport")
@@ -184,8 +184,8 @@ namespace P2ADataLinq.Speech
             var includeTraffic = Helper.RandomTrueFalse();
             var hdg2Position = DataMgr.userAcft.TurnToPosition(apt.Position);
             exch.InitialPhrase +=
-                $"{SpeechGenerator.BreakString}{posDesignator} bears {GeneratePreciseHeadingPhonetic(hdg2Position)}{SpeechGenerator.BreakString}{Math.Round(DataMgr.userAcft.DistanceToAirport(DataMgr.ATCFltPlan.DestinationAirport), 0)}{(includeTraffic ? ".Sharing traffic.." : "")}{SpeechGenerator.SentenceBreakString}";
-            exch.DisplayPhrase += $"{SpeechGenerator.BreakString}{posDesignator} bears {GeneratePreciseHeadingPhonetic(hdg2Position)}{SpeechGenerator.BreakString}{Math.Round(DataMgr.userAcft.DistanceToAirport(DataMgr.ATCFltPlan.DestinationAirport), 0)}{(includeTraffic ? ".Sharing traffic.." : "")}{SpeechGenerator.SentenceBreakString}";
+                $"{SpeechGenerator.BreakString}{posDesignator} bears {GeneratePreciseHeadingPhonetic(hdg2Position)}{SpeechGenerator.BreakString}{Math.Round(DataMgr.userAcft.DistanceToAirport(apt), 0)}{(includeTraffic ? ".Sharing traffic.." : "")}{SpeechGenerator.SentenceBreakString}";
+            exch.DisplayPhrase += $"{SpeechGenerator.BreakString}{posDesignator} bears {GeneratePreciseHeadingPhonetic(hdg2Position)}{SpeechGenerator.BreakString}{Math.Round(DataMgr.userAcft.DistanceToAirport(apt), 0)}{(includeTraffic ? ".Sharing traffic.." : "")}{SpeechGenerator.SentenceBreakString}";
         }
 
         /// <summary>
