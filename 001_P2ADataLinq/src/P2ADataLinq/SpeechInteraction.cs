@@ -220,9 +220,9 @@ namespace P2ADataLinq
             // produce; blank values are skipped and "O" is stripped as above.
             foreach (var Elem in useMsg.Semantics)
             {
-                if (Elem.Value.ToString().Trim() != "")
+                if (Convert.ToString(Elem.Value.Value).Trim() != "")
                 {
-                    Elements.Add(Elem.Key, Elem.Value.ToString().Replace("O", ""));
+                    Elements.Add(Elem.Key, Convert.ToString(Elem.Value.Value).Replace("O", ""));
                 }
             }
 
