@@ -60,8 +60,8 @@ namespace P2ADataLinq
         }
         public static async Task<string> MethodName(this Task task)
         {
-            // Throws if Task has no such private field, since GetField then returns null.
-            var f = typeof(Task).GetField("ACTION_FIELD_NAME", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(task) as Delegate;
+            // Yields an empty name if Task has no such private field, since GetField then returns null.
+            var f = typeof(Task).GetField("ACTION_FIELD_NAME", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(task) as Delegate;
             if (f != null)
             {
                 return f.Method.Name;
