@@ -350,6 +350,12 @@ namespace P2ADataLinq
                 // then center. The first successful assignment wins. ContactController is given
                 // ATCMgr.AssignedController, which the successful call set.
                 ATCController departureController = null;
+                if (DataMgr.ATCFltPlan == null)
+                {
+                    speechExchange.InitialPhrase += "You are not in my airspace.";
+                    speechExchange.DisplayPhrase += "You are not in my airspace.";
+                    return;
+                }
                 if (ATCMgr.AssignTowerController(DataMgr.ATCFltPlan.DepartureAirport))
                 {
                     departureController = ATCMgr.AssignedController;
