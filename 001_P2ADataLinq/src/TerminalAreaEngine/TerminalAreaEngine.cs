@@ -17,9 +17,9 @@ namespace TerminalAreaEngine
         internal static List<FPLeg> VectorLegPattern { get; set; } = new List<FPLeg>();
 
         /// <summary>
-        /// Set once when the class is first used, preferring the user aircraft's profile over the
-        /// GPS flight plan's. The profile passed to ComputeESP is not used for the realistic
-        /// distance limits.
+        /// Initially taken from the user aircraft's profile, or else the GPS flight plan's. Each
+        /// call to ComputeESP replaces it with the passed profile, or the flight plan's when none
+        /// is passed.
         /// </summary>
         private static AircraftProfile CurrentProfile = DataMgr.userAcft != null ? DataMgr.userAcft.acftProfile : DataMgr.GPSFltPlan?.acftProfile;
 
@@ -57,6 +57,7 @@ namespace TerminalAreaEngine
                                            UserAcft uacft = null, bool forceVectors = false, bool startAtAcft = false)
         {
             // Phase 0: Gather all common data into the context
+            CurrentProfile = profile ?? fp?.acftProfile ?? CurrentProfile;
             var ctx = BuildCommon(fp, profile, transitionMode, uacft, forceVectors, startAtAcft);
 
             // ============================================================
@@ -443,8 +444,8 @@ namespace TerminalAreaEngine
             if (ctx.LastLeg == null) return null;
             if (!TheEndWptIsTerminationSetManually(ctx.LastLeg)) return null;
             // Skipped when the STAR already ends at the approach's first named waypoint. This line
-            // also expects both the STAR and the approach to be present.
-            if (fp.ActiveSTAR.LastWpt.Matches(fp.ActiveApproach.NamedWpts.First())) return null;
+            // also expects the approach to be present.
+            if (fp.ActiveSTAR != null && fp.ActiveSTAR.LastWpt.Matches(fp.ActiveApproach.NamedWpts.First())) return null;
 
             return _leaderDirectToESP(fp, profile, ctx);
         }
