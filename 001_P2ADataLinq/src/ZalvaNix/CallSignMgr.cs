@@ -130,6 +130,7 @@ namespace P2ADataLinq
                     // example "REACH" and "01" give "REACH01".
                     currentProfile.MilitaryCallSign = airlineCode + FltNum;
                     currentProfile.TailNumber = FltNum;
+                    currentProfile.FlightNumber = FltNum;
                 }
 
                 currentProfile.IsHeavy = isHeavy;
@@ -602,7 +603,7 @@ namespace P2ADataLinq
             {
                 if (String.IsNullOrEmpty(USSpokenAirlineCallSignBase))
                 {
-                    USSpokenAirlineCallSignBase = Xlate.CleanCallSign(getAirlineCallSign(false)).Trim();
+                    USSpokenAirlineCallSignBase = Xlate.CleanCallSign(getAirlineCallSign(true)).Trim();
                 }
                 return USSpokenAirlineCallSignBase;
             }
@@ -614,7 +615,7 @@ namespace P2ADataLinq
             {
                 if (String.IsNullOrEmpty(USSpokenCallSignBase))
                 {
-                    USSpokenCallSignBase = Xlate.CleanCallSign(getPhoneticCallSign(false)).Trim();
+                    USSpokenCallSignBase = Xlate.CleanCallSign(getPhoneticCallSign(true)).Trim();
                 }
                 return USSpokenCallSignBase;
             }
@@ -626,7 +627,7 @@ namespace P2ADataLinq
             {
                 if (String.IsNullOrEmpty(USSpokenFullCallSignBase))
                 {
-                    USSpokenFullCallSignBase = Xlate.CleanCallSign(getPhoneticFullCallSign(false)).Trim();
+                    USSpokenFullCallSignBase = Xlate.CleanCallSign(getPhoneticFullCallSign(true)).Trim();
                 }
                 return USSpokenFullCallSignBase;
             }
@@ -638,7 +639,7 @@ namespace P2ADataLinq
             {
                 if (String.IsNullOrEmpty(USSpokenTailCallSignBase))
                 {
-                    USSpokenTailCallSignBase = Xlate.CleanCallSign(getPhoneticTailCallSign(false)).Trim();
+                    USSpokenTailCallSignBase = Xlate.CleanCallSign(getPhoneticTailCallSign(true)).Trim();
                 }
                 return USSpokenTailCallSignBase;
             }
@@ -650,7 +651,7 @@ namespace P2ADataLinq
             {
                 if (String.IsNullOrEmpty(USSpokenShortCallSignBase))
                 {
-                    USSpokenShortCallSignBase = Xlate.CleanCallSign(getPhoneticShortCallSign(false)).Trim();
+                    USSpokenShortCallSignBase = Xlate.CleanCallSign(getPhoneticShortCallSign(true)).Trim();
                 }
                 return USSpokenShortCallSignBase;
             }
