@@ -139,17 +139,15 @@ namespace P2ADataLinq
                 }
             }
 
-            // No altitude change. Each phrase gets an altitude-change clause after the descend-via
-            // token is rewritten, and both responses are prefixed with "Roger, ".
+            // No altitude change. Each phrase gets an altitude-change clause, and both responses
+            // are prefixed with "Roger, ".
             if (ATCMgr.AssignedAltitude == ATCMgr.NewAssignedAltitude)
             {
-                exchange.InitialPhrase = exchange.InitialPhrase.Replace("{descendvia}", ", request {descendvia}", StringComparison.OrdinalIgnoreCase);
                 exchange.InitialPhrase += SpeechGenerator.SpokenAltitudeChange(ATCMgr.AssignedAltitude, ATCMgr.NewAssignedAltitude, 100, TransitionAltitude, false) + ". ";
-                exchange.ResponsePhrase = "Roger, " + exchange.ResponsePhrase.Replace("{descendvia}", ", request {descendvia}", StringComparison.OrdinalIgnoreCase);
+                exchange.ResponsePhrase = "Roger, " + exchange.ResponsePhrase;
                 exchange.ResponsePhrase += SpeechGenerator.SpokenAltitudeChange(ATCMgr.AssignedAltitude, ATCMgr.NewAssignedAltitude, 100, TransitionAltitude, false) + ". ";
-                exchange.DisplayPhrase = exchange.DisplayPhrase.Replace("{descendvia}", ", request {descendvia}", StringComparison.OrdinalIgnoreCase);
                 exchange.DisplayPhrase += SpeechGenerator.DisplayAltitudeChange(ATCMgr.AssignedAltitude, ATCMgr.NewAssignedAltitude, 100, TransitionAltitude, false) + ". ";
-                exchange.DisplayResponsePhrase = "Roger, " + exchange.DisplayResponsePhrase.Replace("{descendvia}", ", request {descendvia}", StringComparison.OrdinalIgnoreCase);
+                exchange.DisplayResponsePhrase = "Roger, " + exchange.DisplayResponsePhrase;
                 exchange.DisplayResponsePhrase += SpeechGenerator.DisplayAltitudeChange(ATCMgr.AssignedAltitude, ATCMgr.NewAssignedAltitude, 100, TransitionAltitude, false) + ". ";
             }
             else
