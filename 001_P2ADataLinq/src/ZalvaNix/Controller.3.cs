@@ -17,7 +17,7 @@ namespace P2ADataLinq {
             // visual one is already assigned, or once the "Roll Call" trigger has been recorded.
             // The && binds tighter than ||, so the vectored test and the visual test form one
             // clause.
-            if (DataMgr.ATCFltPlan == null || ATCMgr.ApproachIsVectored && 
+            if (DataMgr.ATCFltPlan == null || ATCMgr.ApproachIsVectored && ATCMgr.AssignedApproach != null &&
                 ATCMgr.AssignedApproach.Type != ApproachType.Visual  
                 || DataMgr.FltStateMgr.LongHandledTriggers.Contains("Roll Call"))
                 return;
@@ -45,7 +45,7 @@ namespace P2ADataLinq {
                         // The approach is set up only while the aircraft is more than 10 and less
                         // than 30 distance units from the IF. Both bounds are exclusive, so
                         // exactly 10 or exactly 30 does nothing.
-                        if (DataMgr.userAcft.Position.DistanceTo(ATCMgr.AssignedApproach.IF.Position) > 10) {
+                        if (ATCMgr.AssignedApproach != null && DataMgr.userAcft.Position.DistanceTo(ATCMgr.AssignedApproach.IF.Position) > 10) {
                             if (DataMgr.userAcft.Position.DistanceTo(ATCMgr.AssignedApproach.IF.Position) < 30) {
                                 // This is always false here, so every setup call below is made as
                                 // not routed to the field.
