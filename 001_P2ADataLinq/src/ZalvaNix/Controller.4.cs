@@ -116,7 +116,7 @@ namespace P2ADataLinq
                 // Only when more than 5 units from the filed departure airport, on the ground and
                 // at a different nearest airport, is a mismatch either rejected or allowed through
                 // with the plan check skipped.
-                if (DataMgr.userAcft.Position.DistanceTo(ATCFltPlan.DepartureAirport.Position) > 5)
+                if (ATCFltPlan.DepartureAirport != null && DataMgr.userAcft.Position.DistanceTo(ATCFltPlan.DepartureAirport.Position) > 5)
                 {
                     if (DataMgr.userAcft.OnGround)
                     {
@@ -157,9 +157,9 @@ namespace P2ADataLinq
                 else
                 {
                     response.InitialPhrase += " Clear Prop. " + clr.clrFlightPlanOutOfDate;
-                    response.ResponsePhrase += " Clear Prop. " + clr.clrFileAndTryAgain;
+                    response.ResponsePhrase = " Clear Prop. " + clr.clrFileAndTryAgain;
                     response.DisplayPhrase += " Clear Prop. " + clr.clrFlightPlanOutOfDate;
-                    response.DisplayResponsePhrase += " Clear Prop. " + clr.clrFileAndTryAgain;
+                    response.DisplayResponsePhrase = " Clear Prop. " + clr.clrFileAndTryAgain;
                     // Only the readbacks are trimmed here. The leading space is removed so that
                     // the readback does not start blank.
                     response.ResponsePhrase = response.ResponsePhrase.Remove(0, 1);
@@ -323,7 +323,7 @@ namespace P2ADataLinq
                     if (ATCMgr.AssignedDepartureRunway != null)
                     {
                         // When the assigned departure runway differs from the SID's runway, the
-                        // runway wins and the SID is swapped for its equivalent.
+                        // runway wins and the SID is swapped for its equivalent, or dropped if none.
                         if (ATCMgr.AssignedDepartureRunway.Name != ATCMgr.AssignedSID.ActiveRunway.Name)
                         {
                             ATCMgr.AssignedSID = ATCMgr.AssignedDepartureRunway.GetEquivalentSID(ATCMgr.AssignedSID);
@@ -342,6 +342,9 @@ namespace P2ADataLinq
                             }
                         }
                     }
+                }
+                if (ATCMgr.AssignedSID != null)
+                {
                     ATCMgr.AssignedDepartureRunway = ATCMgr.AssignedSID.ActiveRunway;
                     // A SID with no altitude constraint, or with one constraint below the first
                     // climb, is read as "fly". Otherwise it is read as "climb via".
