@@ -34,10 +34,9 @@ namespace P2ADataLinq
             var approach = rwy.PreferredIFRApproach;
             if (approach == null)
             {
-                // The fallback is a visual approach on ATCMgr.AssignedRunway, not on rwy, so it
-                // can name a different runway than the one asked for. Build is waited on
+                // The fallback is a visual approach on rwy, the runway asked for. Build is waited on
                 // synchronously, which blocks the caller until it finishes.
-                approach = new Approach() { Name = "GPS Approach", Type = ApproachType.Visual, ActiveTransitionName = "", RwyName = ATCMgr.AssignedRunway.Name }; //Just use a Visual.  No changes to plans.
+                approach = new Approach() { Name = "GPS Approach", Type = ApproachType.Visual, ActiveTransitionName = "", RwyName = rwy.Name }; //Just use a Visual.  No changes to plans.
                 Task.WaitAll(approach.Build(false));
             }
             return approach;
