@@ -65,11 +65,11 @@ namespace P2ADataLinq
                     ATCMgr.AssignedApproach = DataMgr.ATCFltPlan.DestinationAirport.GetRecommendedApproach(DataMgr.ATCFltPlan, A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(23086), DataMgr.ATCFltPlan.ApproachTransName);
                 }
                
-                ATCMgr.AssignedRunway = ATCMgr.AssignedApproach._Runway;
+                ATCMgr.AssignedRunway = ATCMgr.AssignedApproach?._Runway;
                 // Compares against the plan's active approach as it was before the new plan is
                 // set, not the assigned approach. This flag decides whether the runway-change
                 // wording is used.
-                bool RwyIsDifferent = IFRArivalRwy.Name != DataMgr.ATCFltPlan.ActiveApproach._Runway.Name;
+                bool RwyIsDifferent = DataMgr.ATCFltPlan.ActiveApproach != null && IFRArivalRwy.Name != DataMgr.ATCFltPlan.ActiveApproach._Runway.Name;
                 Log.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(57807));
 
                 // The plan is cloned, changed and then installed through SetATCFltPlan, so the
@@ -81,8 +81,8 @@ namespace P2ADataLinq
 
                 _ = newFltPlan.ActivateApproach(ResultsIfAlreadyStarted, false) || newFltPlan.ActivateApproach(ATCMgr.ApproachIsVectored, false);
                 DataMgr.fltPlanMgr.SetATCFltPlan(newFltPlan);
-                // AssignedRunway was already read from AssignedApproach above, which would have
-                // thrown if it were null. This re-read picks up the runway after ActivateApproach
+                // AssignedRunway was already read from AssignedApproach above. This re-read
+                // picks up the runway after ActivateApproach
                 // has run.
                 if (ATCMgr.AssignedApproach != null)
                 {
