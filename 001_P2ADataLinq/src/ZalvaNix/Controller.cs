@@ -25,6 +25,10 @@ namespace P2ADataLinq
                 return;
             }
             
+            if (DataMgr.ATCFltPlan.ActiveSequenceLeg is null)
+            {
+                return;
+            }
             var offAtIndex = DataMgr.ATCFltPlan.ActiveSequenceLeg.EndWpt;
             var startWpt = DataMgr.ATCFltPlan.ActiveSequenceLeg.StartWpt;
             // Disengage is a cross-track distance in NM, despite the variable name; it is compared
@@ -227,6 +231,10 @@ namespace P2ADataLinq
                 return;
             }
 
+            if (DataMgr.ATCFltPlan.ActiveSequenceLeg is null)
+            {
+                return;
+            }
             var offAtIndex = DataMgr.ATCFltPlan.ActiveSequenceLeg.EndWpt;
             // Unlike rOnReturnedToApproachCourse, this version uses the wind-adjusted heading and
             // has no along-track limit.
@@ -282,7 +290,7 @@ namespace P2ADataLinq
                     exch.DisplayPhrase += "Please slow down to and maintain" + SpeechGenerator.DisplayASSpeed(adjustedSpeedRestriction - 10) + " knots";
                     exch.DisplayResponsePhrase = Strings.UnableRoger;
                 }
-                else if (adjustedSpeedRestriction - DataMgr.userAcft.IAS < 10)
+                else if (adjustedSpeedRestriction - DataMgr.userAcft.IAS >= 10)
                 {
                     lastIAS = 0;
                 }
@@ -293,9 +301,9 @@ namespace P2ADataLinq
                     if (Conversions.ToBoolean(Operators.ConditionalCompareObjectLess(Operators.SubtractObject(lastIAS, DataMgr.userAcft.IAS), 20, false)) 
                         |speedsChecked > 3)
                     {
-                        exch.InitialPhrase += "You are still {_distunits} above the assigned restriction, plese maintain" + SpeechGenerator.SpeakASSpeed(adjustedSpeedRestriction - 10) + " knots";
+                        exch.InitialPhrase += "You are still above the assigned restriction, plese maintain" + SpeechGenerator.SpeakASSpeed(adjustedSpeedRestriction - 10) + " knots";
                         exch.ResponsePhrase = Strings.UnableRoger;
-                        exch.DisplayPhrase += "You are still {_distunits} above the assigned restriction, plese maintain" + SpeechGenerator.DisplayASSpeed(adjustedSpeedRestriction - 10) + " knots";
+                        exch.DisplayPhrase += "You are still above the assigned restriction, plese maintain" + SpeechGenerator.DisplayASSpeed(adjustedSpeedRestriction - 10) + " knots";
                         exch.DisplayResponsePhrase = Strings.UnableRoger;
                         if (speedsChecked > 3)
                         {
@@ -344,9 +352,9 @@ namespace P2ADataLinq
                 if (Conversions.ToBoolean(Operators.ConditionalCompareObjectLess(Operators.SubtractObject(lastLongIAS, DataMgr.userAcft.IAS), 20, false))
                     |speedsChecked > 4)
                 {
-                    exch.InitialPhrase += "You are still {_distunits} above the required max speed, plase maintain" + SpeechGenerator.SpeakASSpeed(maxSpeed - 10) + " knots";
+                    exch.InitialPhrase += "You are still above the required max speed, plase maintain" + SpeechGenerator.SpeakASSpeed(maxSpeed - 10) + " knots";
                     exch.ResponsePhrase = Strings.UnableRoger;
-                    exch.DisplayPhrase += "You are still {_distunits} above the required max speed, plase maintain" + SpeechGenerator.DisplayASSpeed(maxSpeed - 10) + " knots";
+                    exch.DisplayPhrase += "You are still above the required max speed, plase maintain" + SpeechGenerator.DisplayASSpeed(maxSpeed - 10) + " knots";
                     exch.DisplayResponsePhrase = Strings.UnableRoger;
                     if (speedsChecked > 3)
                     {
