@@ -222,6 +222,7 @@ namespace P2ADataLinq.Data.FltPlan
                 {
                     this.CruiseAltitude = RouteEndWpt.TargetAltitude;
                 }
+                parser.Close();
             }
         }
 
