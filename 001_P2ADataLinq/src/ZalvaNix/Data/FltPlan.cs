@@ -351,9 +351,9 @@ namespace P2ADataLinq.Data
                             if (lastFixId.Contains("."))
                             {
                                 // The approach comes from the text after "." in a token like
-                                // "KSFO/28R.I28R". ILSId's length uses the dot's position while
-                                // its start uses the slash, so the two substrings differ.
-                                ILSId = lastFixId.Substring(lastFixId.IndexOf("/") + 1, lastFixId.Length - lastFixId.IndexOf(".") - 1);
+                                // "KSFO/28R.I28R". ILSId is the runway text between the slash
+                                // and the dot.
+                                ILSId = lastFixId.Substring(lastFixId.IndexOf("/") + 1, lastFixId.IndexOf(".") - lastFixId.IndexOf("/") - 1);
                                 ILSICAO = lastFixId.Substring(lastFixId.IndexOf(".") + 1, lastFixId.Length - lastFixId.IndexOf(".") - 1);
                             }
                             else
