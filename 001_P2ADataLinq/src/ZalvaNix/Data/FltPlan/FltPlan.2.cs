@@ -267,6 +267,7 @@ namespace P2ADataLinq.Data.FltPlan
                 {
                     CruiseAltitude = wpt.TargetAltitude;
                 }
+                textFieldParser.Close();
             }
         }
 
@@ -307,16 +308,16 @@ namespace P2ADataLinq.Data.FltPlan
             try
             {
                 // A missing CruiseAlt tag gives 0, while text that isn't a number is only logged.
-                // The value goes into cruiseAltitude_, not into CruiseAltitude.
+                // The value goes into CruiseAltitude.
                 string CruiseAlt = domDoc.GetElementsByTagName("CruiseAlt")[0]?.InnerText;
                 if (CruiseAlt != null)
                 {
-                    cruiseAltitude_ = int.Parse(CruiseAlt);
+                    CruiseAltitude = int.Parse(CruiseAlt);
 
                 }
                 else
                 {
-                    cruiseAltitude_ = 0;
+                    CruiseAltitude = 0;
                 }
             }
             catch (Exception ex)
@@ -467,9 +468,9 @@ namespace P2ADataLinq.Data.FltPlan
             for (int K = types.Count - 1, loopTo = K; i <= loopTo; i++)
             {
                 string wptName = Waypoints.Item(i).InnerText;
-                // Val reads the leading number of the WorldPosition text, and gives 0 when the
-                // text doesn't start with one.
-                double wptAlt = Microsoft.VisualBasic.Conversion.Val(Altitudes.Item(i).InnerText);
+                // Val reads the leading number of the last comma-separated part of the
+                // WorldPosition text, and gives 0 when that part doesn't start with one.
+                double wptAlt = Microsoft.VisualBasic.Conversion.Val(Altitudes.Item(i).InnerText.Split(',').Last());
                 string wptType = types.Item(i).InnerText;
                 switch (wptType)
                 {
