@@ -63,6 +63,7 @@ namespace P2ADataLinq.Data.FltPlan
                         {
                             sidWpts.RemoveAt(i);
                             firstAltIndex--;
+                            i--;
                             continue;
                         }
                     }
@@ -217,8 +218,8 @@ namespace P2ADataLinq.Data.FltPlan
         {
             // Fixes with no target altitude are dropped first. This includes the TOD from an
             // earlier run, so repeated calls do not stack TOD fixes.
-            DisplayRoute.RemoveAll(wpt => wpt.TargetAltitude == 0);
-            FullRoute.RemoveAll(wpt => wpt.TargetAltitude == 0);
+            DisplayRoute.RemoveAll(wpt => wpt.TargetAltitude == 0 || wpt.Type == WptType.TOD);
+            FullRoute.RemoveAll(wpt => wpt.TargetAltitude == 0 || wpt.Type == WptType.TOD);
             int targetAlt;
             // Outside cruise, the start altitude is raised to the aircraft's current altitude when
             // that is higher than the planned cruise.
@@ -242,9 +243,9 @@ namespace P2ADataLinq.Data.FltPlan
             }
             else
             {
-                // lastAirway is the first airway fix despite its name, because it uses FindIndex.
+                // lastAirway is the last airway fix.
                 int lastWptWithSTAR = DisplayRoute.FindLastIndex(wpt => wpt.OwnerType == WptOwnerType.STAR);
-                int lastAirway = DisplayRoute.FindIndex(wpt => wpt.OwnerType == WptOwnerType.Airway);
+                int lastAirway = DisplayRoute.FindLastIndex(wpt => wpt.OwnerType == WptOwnerType.Airway);
 
                 if (DisplayRoute.Any(wpt => wpt.OwnerType == WptOwnerType.STAR || wpt.OwnerType == WptOwnerType.APPR || wpt.OwnerType == WptOwnerType.ApprTransition))
                 {
@@ -295,7 +296,7 @@ namespace P2ADataLinq.Data.FltPlan
                 return;
 
             // Vector and approach legs keep their own altitudes and are not back-filled.
-            if (todPt.LegIndex > 0 &&
+            if (todPt.LegIndex > 0 && PlanGS > 0 &&
                 DisplayRoute[todLegIndex].OwnerType != P2AEnums.WptOwnerType.Vector &&
                 DisplayRoute[todLegIndex].OwnerType != P2AEnums.WptOwnerType.ApprTransition &&
                 DisplayRoute[todLegIndex].OwnerType != P2AEnums.WptOwnerType.APPR)
@@ -317,7 +318,7 @@ namespace P2ADataLinq.Data.FltPlan
                         continue;
                     }
 
-                    // PlanGS of zero makes ete infinite here.
+                    // PlanGS is above zero here, so ete is finite.
                     double dist = DisplayRoute[j].TrackDistance;
                     double ete = dist / PlanGS * 60;
                     double climbAlt = DescentRate * ete;
@@ -388,8 +389,8 @@ namespace P2ADataLinq.Data.FltPlan
         /// </summary>
         public void CalcDescentOriginal()
         {
-            DisplayRoute.RemoveAll(wpt => wpt.TargetAltitude == 0);
-            FullRoute.RemoveAll(wpt => wpt.TargetAltitude == 0);
+            DisplayRoute.RemoveAll(wpt => wpt.TargetAltitude == 0 || wpt.Type == WptType.TOD);
+            FullRoute.RemoveAll(wpt => wpt.TargetAltitude == 0 || wpt.Type == WptType.TOD);
             double targetAlt = (Identifier != "CRUISE" && DataMgr.userAcft != null && DataMgr.userAcft.NearestAirport != null)
               ? Math.Max(CruiseAltitude, Helper.RoundAltitude(DataMgr.userAcft.AltMSL, 100, (int)DataMgr.userAcft.NearestAirport.TransitionAltitude.Value))
               : CruiseAltitude;
@@ -402,7 +403,7 @@ namespace P2ADataLinq.Data.FltPlan
             else
             {
                 int lastWptWithSTAR = wpts.FindLastIndex(wpt => wpt.OwnerType == WptOwnerType.STAR);
-                int lastAirway = wpts.FindIndex(wpt => wpt.OwnerType == WptOwnerType.Airway);
+                int lastAirway = wpts.FindLastIndex(wpt => wpt.OwnerType == WptOwnerType.Airway);
                 if (wpts.Any(wpt => wpt.OwnerType == WptOwnerType.STAR || wpt.OwnerType == WptOwnerType.APPR || wpt.OwnerType == WptOwnerType.ApprTransition))
                 { 
                     todPoint = wpts.FindIndex(wpt => wpt.Type == WptType.TOD);
@@ -441,7 +442,7 @@ namespace P2ADataLinq.Data.FltPlan
 
             int todLegIndex = todPt.LegIndex + 1;
 
-            if (todPt.LegIndex > 0 &&
+            if (todPt.LegIndex > 0 && PlanGS > 0 &&
                 DisplayRoute[todLegIndex].OwnerType != P2AEnums.WptOwnerType.Vector &&
                 DisplayRoute[todLegIndex].OwnerType != P2AEnums.WptOwnerType.ApprTransition &&
                 DisplayRoute[todLegIndex].OwnerType != P2AEnums.WptOwnerType.APPR)
