@@ -206,7 +206,13 @@ namespace P2ADataLinq.Data
                 clone.Wpts = new List<Wpt>(Wpts.Count);
                 foreach (Wpt wpt in Wpts)
                 {
-                    clone.Wpts.Add(wpt.Clone());
+                    Wpt copy = wpt.Clone();
+                    if (clone.Wpts.Count > 0)
+                    {
+                        clone.Wpts.Last().NextWaypoint = copy;
+                        copy.PreviousWaypoint = clone.Wpts.Last();
+                    }
+                    clone.Wpts.Add(copy);
                 }
             }
 
@@ -324,7 +330,7 @@ namespace P2ADataLinq.Data
             }
             // Returns the highest target altitude on the route after distance and time have been
             // summed from zero.
-            return Wpts.Max(c => c.TargetAltitude);
+            return Wpts.Select(c => c.TargetAltitude).DefaultIfEmpty(0).Max();
         }
         public List<Wpt> AltitudeConstrainedWpts()
         {
