@@ -26,6 +26,8 @@ namespace P2ADataLinq.Data
             _Airport = Apt;
             AirportId = _Airport.Id;
             _ActiveRunway = Rwy;
+            _ActiveTransitionName = TransitionName;
+            _ActiveTransition = EnrouteSegs?.FirstOrDefault(seg => seg.TransitionName == TransitionName);
         }
 
         #endregion Constructors
@@ -305,11 +307,13 @@ namespace P2ADataLinq.Data
                         Task.WaitAll(s.BuildSegmentAsync());
                     }
                     var fix = s.ConnectWpt;
+                    string rwyName = ActiveRunway != null ? ActiveRunway.Name : ActiveRunwayName;
+                    GeoPoint rwyPos = ActiveRunway != null ? ActiveRunway.Position : Airport.Position;
                     // Each connector runs from the transition's connect fix to the runway. Its
                     // length is the sum of the segment's leg distances.
-                    cons2 = new RouteSegment($"{fix.Identifier}-{Name}-{ActiveRunway.Name}", this,
+                    cons2 = new RouteSegment($"{fix.Identifier}-{Name}-{rwyName}", this,
                             new RouteFix($"{fix.Identifier}-{Name}", fix.Position),
-                            new RouteFix($"{Airport.IcaoCode}-{ActiveRunway.Name}",ActiveRunway.Position),
+                            new RouteFix($"{Airport.IcaoCode}-{rwyName}", rwyPos),
                             s.FullWpts.Sum(d => d.TrackDistance), ProcSegmentType.EnrouteTransition, AirwayType.Terminal, AirwaySegmentDirection.Forward);
                     cons2.Owner = this;
                     _ProcConnectors.Add(cons2);
@@ -1071,7 +1075,7 @@ namespace P2ADataLinq.Data
                 else if (wpts[i].SecondSpeed != 0)
                 {
                     wpts[i].TargetSpeed = wpts[i].SecondSpeed;
-                    wpts[i].TargetAltitudeCalculated = false;
+                    wpts[i].TargetSpeedCalculated = false;
                 }
                 else if (currSpeed > 0 && wpts[i].SpeedConstraint == SpeedConstraint.NoRestriction)
                 {
