@@ -153,6 +153,11 @@ namespace P2ADataLinq.Data
                                 {
                                     {
                                         var withBlock = TP;
+                                        if (DataMgr.userAcft is null)
+                                        {
+                                            continue;
+                                        }
+
                                         firstTP = withBlock.TaxiPoints.OrderBy(ap => ap.Position.DistanceTo(DataMgr.userAcft.Position)).FirstOrDefault();
                                         lastTP = withBlock.TaxiPoints.OrderBy(ap => ap.Position.DistanceTo(DataMgr.userAcft.Position)).LastOrDefault();
                                     }
@@ -177,6 +182,10 @@ namespace P2ADataLinq.Data
                                         if (tPath.TaxiPoints.Any(ap => ap.Matches(lastTP)))
                                         {
                                             var tRwy = airport.GetRunway(TP.RwyName.Trim());
+                                            if (tRwy is null)
+                                            {
+                                                continue;
+                                            }
                                             if (tRwy is object)
                                             {
                                                 // The runway end whose takeoff position is closer to
