@@ -123,10 +123,13 @@ namespace P2ADataLinq.DataModel
             var streamGeometry = new StreamGeometry();
             using (StreamGeometryContext ctx = streamGeometry.Open())
             {
-                // The figure start is the first collected point and PolyLineTo adds it again, so
-                // an empty list throws here; the figure is neither filled nor closed.
-                ctx.BeginFigure(localPath[0], false, false);
-                ctx.PolyLineTo(localPath, true, true);
+                // The figure start is the first collected point and PolyLineTo adds it again; an
+                // empty list leaves the geometry empty; the figure is neither filled nor closed.
+                if (localPath.Count > 0)
+                {
+                    ctx.BeginFigure(localPath[0], false, false);
+                    ctx.PolyLineTo(localPath, true, true);
+                }
             }
             // Freezing makes the geometry read-only, so it can be shared across threads and drawn
             // faster.
@@ -181,16 +184,16 @@ namespace P2ADataLinq.DataModel
                             case 0:
                             case 1:
 
-                                // A straight point next to an arc (code above 2) is skipped here,
-                                // because the arc case emits its own start and end points;
-                                // skipping it again on the following side avoids a doubled vertex.
+                                // A straight point before an arc (code above 2) is skipped here,
+                                // because the arc case emits its own start point; a straight point
+                                // after an arc is added here, because the arc drops its end sample.
                                 if ((i > 0) && (i < boundaryPoints.Count - 1) && (boundaryPoints[i + 1].BoundaryVia > 2))
                                 {
                                     continue;
                                 }
                                 else if ((i > 0) && (boundaryPoints[i - 1].BoundaryVia > 2))
                                 {
-                                    continue;
+                                    path.Add(boundaryPoints[i].ToPoint);
                                 }
                                 else if ((i < boundaryPoints.Count - 1) && (boundaryPoints[i + 1].BoundaryVia > 2) &&
                                     (boundaryPoints[i + 1].BoundaryVia < 10))
@@ -280,9 +283,9 @@ namespace P2ADataLinq.DataModel
                                 {
                                     path.Add(radPt.ToWinPoint);
                                 }
-                                // Its last sample is the first point, so it is dropped; the figure
-                                // is closed by the path settings, not by a repeated vertex.
-                                path.RemoveAt(path.Count - 1);
+                                // Its last sample is the first point, so it is set to that point
+                                // exactly; the figure is closed by this repeated vertex.
+                                path[path.Count - 1] = boundaryPoints[0].ToPoint;
                                 break; ;
                             case 13:
                                 CenterPt = new GeoPoint((double)boundaryPoint.CenterPositionLatitude, (double)boundaryPoint.CenterPositionLongitude);
@@ -292,7 +295,7 @@ namespace P2ADataLinq.DataModel
                                 {
                                     path.Add(radPt.ToWinPoint);
                                 }
-                                path.RemoveAt(path.Count - 1);
+                                path[path.Count - 1] = boundaryPoints[0].ToPoint;
                                 break; ;
                         }
                     }
@@ -318,7 +321,7 @@ namespace P2ADataLinq.DataModel
                     // GraphicsPath is a single open polyline through the drawing polygon.
                     List<byte> ptTypes = new List<byte>() { 0 };
                     for (var c = 1; c < drawingPolygon.Count; c++ ) ptTypes.Add(1);
-                    _graphicsPath = new GraphicsPath(drawingPolygon.ToArray(), ptTypes.ToArray());
+                    _graphicsPath = drawingPolygon.Count == 0 ? new GraphicsPath() : new GraphicsPath(drawingPolygon.ToArray(), ptTypes.ToArray());
                 }
                 return _graphicsPath;
             }
