@@ -322,9 +322,9 @@ namespace P2ADataLinq.DataModel
                             // drops to the bearing fallback below.
                             if (this.FinalWpts.Last().Track != 0)
                             {
-                                // This reads FinalWpts[1], so a list with a single waypoint throws
-                                // here even though the Count > 0 check passed.
-                                if (this.FinalWpts.Last().Track == this.FinalWpts[1].Track)
+                                // This reads FinalWpts[1] only when there are at least two
+                                // waypoints; a single waypoint uses its own track.
+                                if (this.FinalWpts.Count == 1 || this.FinalWpts.Last().Track == this.FinalWpts[1].Track)
                                 {
                                     _FinalCourse = this.FinalWpts.Last().Track;
                                 }
