@@ -34,8 +34,8 @@ namespace P2ADataLinq.DataModel
             {
                 _airport = DataMgr.GetAirport(AirportId);
             }
-            type = Pth.type.Value;
-            SurfaceType = Pth.SurfaceType.Value;
+            type = Pth.type;
+            SurfaceType = Pth.SurfaceType;
             Width = Pth.Width;
             WeightLimit = Pth.WeightLimit;
             Name = Pth.Name;
@@ -58,10 +58,11 @@ namespace P2ADataLinq.DataModel
             WeightLimit = Pth.WeightLimit;
             Name = Pth.Name;
             UserModified = Pth.UserModified;
+            _taxiPoints = new List<TaxiPoint>();
             foreach (SerializableTaxiPt pt in Pth.TaxiPts)
             {
                 TaxiPoint npt = new TaxiPoint(pt);
-                TaxiPoints.Add(npt);
+                _taxiPoints.Add(npt);
             }
         }
         public TaxiPath(SerializablePath Pth)
@@ -162,6 +163,8 @@ namespace P2ADataLinq.DataModel
         public TaxiPath InsertTaxiPoint(TaxiPoint point)
         {
             TaxiPath newPth = new TaxiPath();
+            newPth.AirportId = AirportId;
+            newPth._airport = _airport;
             newPth.Name = Name;
             newPth.PathType = PathType;
             newPth.airport = _airport;
@@ -170,12 +173,18 @@ namespace P2ADataLinq.DataModel
             newPth.WeightLimit = WeightLimit;
             newPth.Width = Width;
             // Splits this path at point. The new path runs from point to the old second point, and
-            // this path now runs from its first point to point. _taxiPoints[1] has to be read
+            // this path now runs from its first point to point. TaxiPoints[1] has to be read
             // before RemoveAt(1) removes it.
+            TaxiPoint oldPt = TaxiPoints[1];
             newPth.TaxiPoints.Add(point);
-            newPth.TaxiPoints.Add(_taxiPoints[1]);
+            newPth.TaxiPoints.Add(oldPt);
             TaxiPoints.RemoveAt(1);
             TaxiPoints.Add(point);
+            _lengthNM = 0;
+            _midPoint = null;
+            _rwyName = null;
+            oldPt.TaxiPaths.Remove(this);
+            oldPt.TaxiPaths.Add(newPth);
             // Both halves are registered on the inserted point, so AdjacentPaths can find the link
             // in either direction.
             point.TaxiPaths.Add(newPth);
