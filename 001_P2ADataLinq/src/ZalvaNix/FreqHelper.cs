@@ -18,9 +18,9 @@ namespace P2ADataLinq
             if (decimal.TryParse(freqString, out var freq100))
             {
                 // Formats the decimal digits as hex text, then reads that text back as hex to pack
-                // it: "123.45" gives 2345, which is parsed as 0x2345. Input below 100, or with
-                // more than two decimals, makes the X4 format throw.
-                _freqBCD = ushort.Parse(((freq100 - 100) * 100).ToString("X4"), System.Globalization.NumberStyles.AllowHexSpecifier);
+                // it: "123.45" gives 2345, which is parsed as 0x2345. Input below 100 makes the
+                // parse throw; decimals past the second are dropped.
+                _freqBCD = ushort.Parse(((int)((freq100 - 100) * 100)).ToString("D4"), System.Globalization.NumberStyles.AllowHexSpecifier);
             }
             else
             {
@@ -33,7 +33,7 @@ namespace P2ADataLinq
             // Scales the value to four digits with the leading 1 dropped, so 118.7 becomes 1870,
             // packed as 0x1870.
             freqDecimal = (freqDecimal - 100) * 100;
-            _freqBCD = ushort.Parse(freqDecimal.ToString("X4"), System.Globalization.NumberStyles.AllowHexSpecifier);
+            _freqBCD = ushort.Parse(((int)freqDecimal).ToString("D4"), System.Globalization.NumberStyles.AllowHexSpecifier);
         }
         public ushort ToBCD()
         {
@@ -42,9 +42,8 @@ namespace P2ADataLinq
         public decimal ToDecimal()
         {
             var f = ToString();
-            // Parsed with the invariant culture, while ToString formats with the current culture,
-            // so this relies on the current culture using a dot for decimals.
-            var x = decimal.Parse(f, System.Globalization.CultureInfo.InvariantCulture);
+            // Parsed with the current culture, matching the culture ToString formats with.
+            var x = decimal.Parse(f, System.Globalization.CultureInfo.CurrentCulture);
             return x;
         }
         public override string ToString()
@@ -53,7 +52,7 @@ namespace P2ADataLinq
             // Puts back the dropped hundreds digit: 0x2345 gives "123.45".
             var     freqStr = "1" + freq.Substring(0,2) + "." + freq.Substring(2,2);
 
-            if (double.TryParse(freqStr, out var freq1)) {
+            if (double.TryParse(freqStr, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var freq1)) {
                 // With no aircraft profile loaded, 25 kHz snapping is the default.
                 if (AircraftProfileMgr.CurrentAcftProfile == null || AircraftProfileMgr.CurrentAcftProfile.GA25kHzComs) {
                     // 25 Khz
