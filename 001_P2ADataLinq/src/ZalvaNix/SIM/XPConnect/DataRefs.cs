@@ -809,7 +809,7 @@ namespace P2ADataLinq.SIM.XPConnect
 			{
 				DataRefElement dataRefElement = new DataRefElement();
 				dataRefElement.DataRef = "cockpit/electrical/HUD_brightness";
-				dataRefElement.Units = "pound_mass_per_hour";
+				dataRefElement.Units = "ratio";
 				dataRefElement.Description = "";
 				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
 				return dataRefElement;
