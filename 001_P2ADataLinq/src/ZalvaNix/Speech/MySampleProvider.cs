@@ -90,7 +90,7 @@ namespace P2ADataLinq.Speech
             // sample's channel.
             for (int n = 0; n < samplesRead; n++)
             {
-                buffer[offset + n] = (byte)filters[n % _channels].Transform(buffer[offset + n]);
+                buffer[offset + n] = filters[n % _channels].Transform(buffer[offset + n]);
             }
             return samplesRead;
         }
