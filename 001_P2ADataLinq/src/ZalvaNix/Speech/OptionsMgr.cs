@@ -359,7 +359,7 @@ namespace P2ADataLinq.Speech
         /// <param name="newName"></param>
         public static void RenamePilotOption(string oldName, string newName)
         {
-            var temp = GetPilotInteractionOption(oldName);
+            var temp = MgrData.PilotInteractionOptions.Where(m => (m.Name ?? "") == (oldName ?? "")).FirstOrDefault();
             temp.Name = newName;
 
         }
