@@ -66,12 +66,22 @@ namespace P2ADataLinq.Speech.Recognition.Intent
             // Only key presence is tested: a "rule" or "patterns" key holding JSON null still
             // passes, since the indexer returns a null token rather than null.
             if (obj["rule"] != null)
-                return obj.ToObject<IntentDef>(serializer);
+                return PopulateNew(obj, serializer);
             else if (obj["patterns"] != null)
-                return obj.ToObject<IntentDef>(serializer);
+                return PopulateNew(obj, serializer);
             else
                 throw new JsonSerializationException("Unexpected JSON format");
                 
+        }
+
+        private static IntentDef PopulateNew(JObject obj, JsonSerializer serializer)
+        {
+            IntentDef def = new IntentDef();
+            using (JsonReader objReader = obj.CreateReader())
+            {
+                serializer.Populate(objReader, def);
+            }
+            return def;
         }
 
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
