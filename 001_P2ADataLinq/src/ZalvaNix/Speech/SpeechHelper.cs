@@ -79,6 +79,7 @@ namespace P2ADataLinq.Speech {
             // Each pass fills the titles it knows. After the pass the phrase is scanned again, so
             // a replacement value that itself holds a placeholder gets filled on a later pass.
             while (phraseVariables.Count > 0) {
+                string phraseBeforePass = option.Phrase;
                 foreach (string phraseVariableTitle in phraseVariables) {
                     //if the title is a variable name given
                     if (option.resolvedPhraseVariables.Any(pv => pv.Title == phraseVariableTitle)) {
@@ -136,8 +137,8 @@ namespace P2ADataLinq.Speech {
                                 option.DisplayPhrase = option.DisplayPhrase.Replace(@"{AssignedSquawkCode}", ATCMgr.AssignedSquawkCode.ToString(), StringComparison.OrdinalIgnoreCase);
                                 break;
                             case "AssignedFrequency":
-                                option.Phrase = option.Phrase.Replace(@"{AssignedFrequency}", ATCMgr.AssignedController.SpokenFreq, StringComparison.OrdinalIgnoreCase);
-                                option.DisplayPhrase = option.DisplayPhrase.Replace(@"{AssignedFrequency}", ATCMgr.AssignedController.FrequencyStr, StringComparison.OrdinalIgnoreCase);
+                                option.Phrase = option.Phrase.Replace(@"{AssignedFrequency}", ATCMgr.AssignedController?.SpokenFreq ?? "", StringComparison.OrdinalIgnoreCase);
+                                option.DisplayPhrase = option.DisplayPhrase.Replace(@"{AssignedFrequency}", ATCMgr.AssignedController?.FrequencyStr ?? "", StringComparison.OrdinalIgnoreCase);
                                 break;
                             case "ControllerName":
                                 // The assigned controller is tried first, then the active
@@ -182,8 +183,8 @@ namespace P2ADataLinq.Speech {
                                     option.Phrase = option.Phrase.Replace(@"{ControllerType}", controllerTypeSpoken, StringComparison.OrdinalIgnoreCase);
                                     option.DisplayPhrase = option.DisplayPhrase.Replace(@"{ControllerType}", controllerTypeSpoken, StringComparison.OrdinalIgnoreCase);
                                 } else {
-                                    option.Phrase = option.Phrase.Replace(@"{ControllerType}", ATCMgr.AssignedController.SpokenTypeName, StringComparison.OrdinalIgnoreCase);
-                                    option.DisplayPhrase = option.DisplayPhrase.Replace(@"{ControllerType}", ATCMgr.AssignedController.SpokenTypeName, StringComparison.OrdinalIgnoreCase);
+                                    option.Phrase = option.Phrase.Replace(@"{ControllerType}", ATCMgr.AssignedController?.SpokenTypeName ?? "", StringComparison.OrdinalIgnoreCase);
+                                    option.DisplayPhrase = option.DisplayPhrase.Replace(@"{ControllerType}", ATCMgr.AssignedController?.SpokenTypeName ?? "", StringComparison.OrdinalIgnoreCase);
                                 }
                                 break;
                             case "AssignedHeading":
@@ -232,7 +233,8 @@ namespace P2ADataLinq.Speech {
 
                                 //if we are not on the ground then we will have a destination airport and we must use that
                                 //and not use the closest airport for our distance until have landed
-                                if (!DataMgr.userAcft.OnGround && airportDistance.IcaoCode != ComChannelMgr.ActiveChannel.controller.Airport.IcaoCode) {
+                                if (!DataMgr.userAcft.OnGround && (airportDistance == null || ComChannelMgr.ActiveChannel?.controller?.Airport == null ||
+                                    airportDistance.IcaoCode != ComChannelMgr.ActiveChannel.controller.Airport.IcaoCode)) {
                                     airportDistance = nearestDestinationAirport;
                                 }
 
@@ -285,14 +287,18 @@ namespace P2ADataLinq.Speech {
                                 option.DisplayPhrase = option.DisplayPhrase
                                     .Replace(@"{" + text + "}", SpeechGenerator.DisplayTime(DateTime.Now.ToUniversalTime().TimeOfDay, true), StringComparison.OrdinalIgnoreCase);
                                 break;
+                            case "ArrivalApproachType":
                             case "DestinationAirportApproachType":
-                                // This case fills the {ArrivalApproachType} placeholder. It is
+                                // This case fills the {ArrivalApproachType} and
+                                // {DestinationAirportApproachType} placeholders. It is
                                 // skipped while {ArrivalApproach} or {ApproachName} is still in
                                 // the phrase.
                                 if (ATCMgr.AssignedApproach != null && !option.Phrase.Contains(@"{ArrivalApproach}") &&
                                     !option.Phrase.Contains(@"{ApproachName}")) {
-                                    option.Phrase = option.Phrase.Replace(@"{ArrivalApproachType}", ATCMgr.AssignedApproach.TypeStr, StringComparison.OrdinalIgnoreCase);
-                                    option.DisplayPhrase = option.DisplayPhrase.Replace(@"{ArrivalApproachType}", ATCMgr.AssignedApproach.TypeStr, StringComparison.OrdinalIgnoreCase);
+                                    option.Phrase = option.Phrase.Replace(@"{ArrivalApproachType}", ATCMgr.AssignedApproach.TypeStr, StringComparison.OrdinalIgnoreCase)
+                                        .Replace(@"{DestinationAirportApproachType}", ATCMgr.AssignedApproach.TypeStr, StringComparison.OrdinalIgnoreCase);
+                                    option.DisplayPhrase = option.DisplayPhrase.Replace(@"{ArrivalApproachType}", ATCMgr.AssignedApproach.TypeStr, StringComparison.OrdinalIgnoreCase)
+                                        .Replace(@"{DestinationAirportApproachType}", ATCMgr.AssignedApproach.TypeStr, StringComparison.OrdinalIgnoreCase);
                                 }
                                 break;
                             case "ArrivalApproachRwy":
@@ -337,14 +343,14 @@ namespace P2ADataLinq.Speech {
                                 option.DisplayPhrase = option.DisplayPhrase.Replace("{" + text + "}", ATCMgr.AssignedAltitudeStr, StringComparison.OrdinalIgnoreCase);
                                 break;
                             case "CurrentTime":
-                                string spokenCurrentTime = SpeechGenerator.GenerateAltitudePhonetic(DataMgr.userAcft.AltMSL, 0);
+                                string spokenCurrentTime = SpeechGenerator.GenerateTimePhonetic(DateTime.Now.TimeOfDay.ToString(), false);
 
                                 option.Phrase = option.Phrase
                                     .Replace(@"{" + text + "}", spokenCurrentTime, StringComparison.OrdinalIgnoreCase)
                                     .Replace(@"{SpokenCurrentAltitude}", SpeechGenerator.GenerateAltitudePhonetic(DataMgr.userAcft.AltMSL, 0), StringComparison.OrdinalIgnoreCase);
 
                                 option.DisplayPhrase = option.DisplayPhrase
-                                    .Replace(@"{" + text + "}", Helper.CreateAltitudeString(DataMgr.userAcft.AltMSL, 0), StringComparison.OrdinalIgnoreCase)
+                                    .Replace(@"{" + text + "}", SpeechGenerator.DisplayTime(DateTime.Now.TimeOfDay, false), StringComparison.OrdinalIgnoreCase)
                                     .Replace(@"{SpokenCurrentAltitude}", Helper.CreateAltitudeString(DataMgr.userAcft.AltMSL, DataMgr.userAcft.CurrentTransitionAltitude), StringComparison.OrdinalIgnoreCase);
 
                                 break;
@@ -371,7 +377,7 @@ namespace P2ADataLinq.Speech {
                                 if (ATCMgr.AssignedSTAR != null) {
                                     option.Phrase = option.Phrase.Replace(@"{" + "STAR" + "}", ATCMgr.AssignedSTAR.FullName, StringComparison.OrdinalIgnoreCase);
                                     option.DisplayPhrase = option.DisplayPhrase.Replace(@"{" + "STAR" + "}", ATCMgr.AssignedSTAR.FullName, StringComparison.OrdinalIgnoreCase);
-                                } else if (DataMgr.ATCFltPlan.ActiveSTAR != null) {
+                                } else if (DataMgr.ATCFltPlan != null && DataMgr.ATCFltPlan.ActiveSTAR != null) {
                                     option.Phrase = option.Phrase.Replace(@"{" + "STAR" + "}", DataMgr.ATCFltPlan.ActiveSTAR.FullName, StringComparison.OrdinalIgnoreCase);
                                     option.DisplayPhrase = option.DisplayPhrase.Replace(@"{" + "STAR" + "}", DataMgr.ATCFltPlan.ActiveSTAR.FullName, StringComparison.OrdinalIgnoreCase);
                                 }
@@ -411,6 +417,8 @@ namespace P2ADataLinq.Speech {
                                 break;
                         }
                     }
+                    // A pass that changed nothing would repeat itself, so the loop ends here.
+                    if (option.Phrase == phraseBeforePass) break;
                 } else {
                     // Clearing the list ends the loop once no opening brace is left.
                     phraseVariables.Clear();
