@@ -38,7 +38,7 @@ namespace P2ADataLinq.Speech
             {
                 // Stays in sync with AppSettings.ATISVoice. A name change in settings replaces the
                 // cached voice on the next read.
-                if (aTISVoice == null || !AppSettings.ATISVoice.Name.Equals(aTISVoice.Name))
+                if (aTISVoice == null || (AppSettings.ATISVoice != null && !AppSettings.ATISVoice.Name.Equals(aTISVoice.Name)))
                     aTISVoice = AppSettings.ATISVoice;
                 if (aTISVoice == null)
                 {
@@ -588,8 +588,8 @@ namespace P2ADataLinq.Speech
                 if (AppSettings.CopilotVoice != null)
                 {
                     Voice copilotVoice = ActiveVoices.Find(c => c.TypeName == AppSettings.CopilotVoice.TypeName);
-                    int idx = activeChatVoices.RemoveAll(c => c.VoiceName == copilotVoice.VoiceName);
-                    if (!availableVoices.Contains(copilotVoice))
+                    int idx = activeChatVoices.RemoveAll(c => copilotVoice != null && c.VoiceName == copilotVoice.VoiceName);
+                    if (copilotVoice != null && !availableVoices.Contains(copilotVoice))
                         availableVoices.Add(copilotVoice);
                 }
 
@@ -598,8 +598,8 @@ namespace P2ADataLinq.Speech
                 if (AppSettings.ATISVoice != null)
                 {
                     Voice ATISVoice = ActiveVoices.Find(c => c.TypeName == AppSettings.ATISVoice.TypeName);
-                    int idx = activeChatVoices.RemoveAll(c => c.VoiceName == ATISVoice.VoiceName);
-                    if (!availableVoices.Contains(ATISVoice))
+                    int idx = activeChatVoices.RemoveAll(c => ATISVoice != null && c.VoiceName == ATISVoice.VoiceName);
+                    if (ATISVoice != null && !availableVoices.Contains(ATISVoice))
                         availableVoices.Add(ATISVoice);
                 }
 
