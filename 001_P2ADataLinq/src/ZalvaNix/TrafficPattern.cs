@@ -246,15 +246,27 @@ namespace P2ADataLinq
                         if (Math.Abs(Data.Geo.TurnToBearingDegrees(radial, Runway.Heading.Value)) < 95)
                             PatternEntryPoint = PatternPoints["DownwindPoint"];
                         else
-                            PatternEntryPoint = PatternPoints["RwyMid"];
+                            PatternEntryPoint = GetRwyMidPoint();
                     }
                     else
-                        PatternEntryPoint = PatternPoints["RwyMid"];
+                        PatternEntryPoint = GetRwyMidPoint();
                 }
                 else
-                    PatternEntryPoint = PatternPoints["RwyMid"];
+                    PatternEntryPoint = GetRwyMidPoint();
             }
             return PatternEntryPoint;
+        }
+
+        private PatternGeoPoint GetRwyMidPoint()
+        {
+            if (PatternPoints.TryGetValue("RwyMid", out PatternGeoPoint rwyMid))
+                return rwyMid;
+            return new PatternGeoPoint
+            {
+                Name = "RwyMid",
+                GeoPt = Runway.MidPosition,
+                MinAltitude = PatternPoints["Upwind"].MinAltitude + 500
+            };
         }
 
         private string PositionFromCenterLine(Data.GeoPoint pos)
