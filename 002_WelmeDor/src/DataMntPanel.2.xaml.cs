@@ -214,7 +214,20 @@ namespace WelmeDor
                     if (File.Exists(zipFilePath))
                     {
                         Log.Info("V2 P2ADynamicData File downloaded successfully.");
-                        ZipFile.ExtractToDirectory(zipFilePath, dataPath);
+                        using (ZipArchive archive = ZipFile.OpenRead(zipFilePath))
+                        {
+                            foreach (ZipArchiveEntry entry in archive.Entries)
+                            {
+                                string entryPath = System.IO.Path.Combine(dataPath, entry.FullName);
+                                if (string.IsNullOrEmpty(entry.Name))
+                                {
+                                    Directory.CreateDirectory(entryPath);
+                                    continue;
+                                }
+                                Directory.CreateDirectory(System.IO.Path.GetDirectoryName(entryPath));
+                                entry.ExtractToFile(entryPath, true);
+                            }
+                        }
                     }
                 }
                 catch (Exception ex)
@@ -265,6 +278,11 @@ namespace WelmeDor
                 Application.Current.Dispatcher.Invoke(new Action(() =>
                 {
                     btnNavigraphUpdate.IsEnabled = true;
+                    btnStartDBConversion.IsEnabled = true;
+                    btnSetDefaultDBFilePaths.IsEnabled = true;
+                    gbSourceDBFile.IsEnabled = true;
+                    gbTargetDBFile.IsEnabled = true;
+                    pbDBConversionProgress.IsIndeterminate = false;
                 }));
 
                 if (dataPkgDownloadAttempts < 2)
@@ -384,9 +402,19 @@ namespace WelmeDor
                 }
                 catch (Exception ex)
                 {
-                    // Errors, including download failures, are only logged here, and the controls
-                    // disabled above stay disabled.
                     Log.Error("An error occurred during Navigraph Update: " + ex.Message);
+                    Application.Current.Dispatcher.Invoke(new Action(() =>
+                    {
+                        MessageBox.Show(this, "Navigraph Update failed: " + ex.Message, "Navigraph Update Error", MessageBoxButton.OK);
+                        pbDBConversionProgress.IsIndeterminate = false;
+                        pbDBConversionProgress.Value = 0;
+                        lblDBConversionProgress.Text = "Navigraph Update Failed.";
+                        btnNavigraphUpdate.IsEnabled = true;
+                        btnStartDBConversion.IsEnabled = true;
+                        btnSetDefaultDBFilePaths.IsEnabled = true;
+                        gbSourceDBFile.IsEnabled = true;
+                        gbTargetDBFile.IsEnabled = true;
+                    }));
                 }
             }
         }
