@@ -187,12 +187,33 @@ namespace WelmeDor
                     if (File.Exists(ddZipPath))
                     {
                         Log.Info("V2 P2ADynamicData File downloaded successfully.");
-                        ZipFile.ExtractToDirectory(ddZipPath, ddPath);
+                        ExtractZipOverwrite(ddZipPath, ddPath);
                     }
                 }
                 catch (Exception ex)
                 {
                     Log.Error("An error occurred: " + ex.Message);
+                }
+            }
+        }
+
+        private static void ExtractZipOverwrite(string zipPath, string destDir)
+        {
+            string root = Path.GetFullPath(destDir).TrimEnd('\\') + "\\";
+            using (ZipArchive archive = ZipFile.OpenRead(zipPath))
+            {
+                foreach (ZipArchiveEntry entry in archive.Entries)
+                {
+                    string destPath = Path.GetFullPath(Path.Combine(destDir, entry.FullName));
+                    if (!destPath.StartsWith(root, StringComparison.OrdinalIgnoreCase))
+                        throw new IOException("Zip entry is outside the destination directory: " + entry.FullName);
+                    if (String.IsNullOrEmpty(entry.Name))
+                    {
+                        Directory.CreateDirectory(destPath);
+                        continue;
+                    }
+                    Directory.CreateDirectory(Path.GetDirectoryName(destPath));
+                    entry.ExtractToFile(destPath, true);
                 }
             }
         }
@@ -332,6 +353,18 @@ namespace WelmeDor
                 catch (Exception ex)
                 {
                     Log.Error("An error occurred during Navigraph Update: " + ex.Message);
+                    Application.Current.Dispatcher.Invoke(new Action(() =>
+                    {
+                        MessageBox.Show(this, "Navigraph Update failed: " + ex.Message, "Navigraph Update Error", MessageBoxButton.OK);
+                        pbDBConversionProgress.IsIndeterminate = false;
+                        pbDBConversionProgress.Value = 0;
+                        lblDBConversionProgress.Text = "Navigraph Update Failed.";
+                        btnNavigraphUpdate.IsEnabled = true;
+                        btnStartDBConversion.IsEnabled = true;
+                        btnSetDefaultDBFilePaths.IsEnabled = true;
+                        gbSourceDBFile.IsEnabled = true;
+                        gbTargetDBFile.IsEnabled = true;
+                    }));
                 }
             }
         }
