@@ -68,10 +68,10 @@ namespace WelmeDor.Map
             get => _heading;
             set
             {
-                // Only values above 0 and below 361 are stored. Zero, negative and larger values
-                // are ignored and the previous angle is kept. An unchanged value skips the
-                // dispatcher call.
-                if (_heading != value && value < 361 && value > 0)
+                // Only values from 0 up to below 361 are stored. Negative and larger values are
+                // ignored and the previous angle is kept. An unchanged value skips the dispatcher
+                // call.
+                if (_heading != value && value < 361 && value >= 0)
                 {
                     _heading = value;
                     RotateImageToBearing();
@@ -243,7 +243,7 @@ namespace WelmeDor.Map
                         {
                             if (AppSettings.MapTrackUp)
                             {
-                                heading = (SIMHelpers.TrackUpMapOffset + heading) % 360;
+                                heading = (SIMHelpers.TrackUpMapOffset + Convert.ToDouble(e.NewValue)) % 360;
                             }
                             else
                             {
