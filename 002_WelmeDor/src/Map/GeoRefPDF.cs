@@ -3,6 +3,7 @@ namespace WelmeDor.Map
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;
+    using System.Globalization;
     using System.IO;
     using System.Linq;
     using System.Net;
@@ -272,12 +273,12 @@ namespace WelmeDor.Map
             string[] pdfsplit = readPdf.Split(new string[] { "PARAMETER" }, StringSplitOptions.RemoveEmptyEntries);
 
             // Each piece after "PARAMETER" that starts with "[" is read as a name,value pair. A
-            // repeated name throws in Dictionary.Add, and double.Parse uses the current culture.
+            // repeated name throws in Dictionary.Add, and double.Parse uses the invariant culture.
             foreach (var param in (from s in pdfsplit where s.StartsWith("[") select s).ToList())
             {
                 string subParam = param.Substring(0, param.IndexOf("]")).Replace("[", string.Empty).Replace("],", string.Empty).Replace("\"", string.Empty);
                 string[] p = subParam.Split(',');
-                this.parameters.Add(p[0], double.Parse(p[1]));
+                this.parameters.Add(p[0], double.Parse(p[1], CultureInfo.InvariantCulture));
             }
 
             pdfsplit = readPdf.Split(new string[] { "/GPTS" }, StringSplitOptions.RemoveEmptyEntries);
@@ -288,8 +289,8 @@ namespace WelmeDor.Map
 
             // The centre is the mean of the four corners. Example: latitudes 40, 40, 41, 41 give
             // 40.5.
-            double lat = (double.Parse(corners[0]) + double.Parse(corners[2]) + double.Parse(corners[4]) + double.Parse(corners[6])) / 4;
-            double lon = (double.Parse(corners[1]) + double.Parse(corners[3]) + double.Parse(corners[5]) + double.Parse(corners[7])) / 4;
+            double lat = (double.Parse(corners[0], CultureInfo.InvariantCulture) + double.Parse(corners[2], CultureInfo.InvariantCulture) + double.Parse(corners[4], CultureInfo.InvariantCulture) + double.Parse(corners[6], CultureInfo.InvariantCulture)) / 4;
+            double lon = (double.Parse(corners[1], CultureInfo.InvariantCulture) + double.Parse(corners[3], CultureInfo.InvariantCulture) + double.Parse(corners[5], CultureInfo.InvariantCulture) + double.Parse(corners[7], CultureInfo.InvariantCulture)) / 4;
 
             this.PointLatLon = new PointLatLng(lat, lon);
             return true;
