@@ -210,6 +210,8 @@ namespace WelmeDor.Map
     bool markerSelected = false;
     private void marker_MouseUp(object sender, MouseButtonEventArgs e)
         {
+      if (e.ChangedButton == MouseButton.Right)
+        markerSelected = false;
       // A click is raised for any button when the pointer moved less than the drag threshold on
       // both axes.
       if (Math.Abs(downPt.X - e.GetPosition(this).X) < SystemParameters.MinimumHorizontalDragDistance)
