@@ -327,19 +327,14 @@ namespace WelmeDor.Map
         {
             ImageMarker mrk = null;
             
-            GPoint p = FromLatLngToLocal(gate.Position.GMapPos);
-            
             // Gates default to no offset. Taxi points default to (-6, -12).
             if (imageOffset == null)
                 imageOffset = new Point(0, 0);
             
-            // The offset is applied in screen pixels at the current zoom and then converted back
-            // to latitude and longitude. The stored marker position therefore moves by a distance
-            // that depends on the zoom at the moment of the call. The int casts drop fractions of
-            // a pixel.
-            p.Offset((long)imageOffset.Value.X, (long)imageOffset.Value.Y);
-            
-            GMapMarker gMapMarker = new GMapMarker(FromLocalToLatLng((int)p.X, (int)p.Y));
+            // The offset is applied in screen pixels as the marker's display offset, so the
+            // stored marker position stays on the gate at every zoom.
+            GMapMarker gMapMarker = new GMapMarker(gate.Position.GMapPos);
+            gMapMarker.Offset = imageOffset.Value;
 
             mrk = new ImageMarker(this, gMapMarker, pinImageName, imageOffset);
             mrk.Tag = gate;
@@ -367,10 +362,8 @@ namespace WelmeDor.Map
             if (imageOffset == null)
                 imageOffset = new Point(-6, -12);
 
-            GPoint p = FromLatLngToLocal(pt.Position.GMapPos);
-            p.Offset((long)imageOffset.Value.X, (long)imageOffset.Value.Y);
-            GMapMarker gMapMarker = new GMapMarker(FromLocalToLatLng(
-                    (int)p.X, (int)p.Y));
+            GMapMarker gMapMarker = new GMapMarker(pt.Position.GMapPos);
+            gMapMarker.Offset = imageOffset.Value;
 
             mrk = new ImageMarker(this, gMapMarker, pinImageName, imageOffset);
             mrk.Tag = pt;
@@ -1041,7 +1034,7 @@ namespace WelmeDor.Map
 
                 // The scroll panel is shown only when one was created by DisplayRoute or
                 // DisplayApproach and the caller allows it.
-                if (scrollPanel != null)
+                if (scrollPanel != null && scrollVwr != null)
                 {
                     if (DisplayScrollPanel)
                         scrollVwr.Content = scrollPanel;
@@ -1825,7 +1818,7 @@ namespace WelmeDor.Map
                             var pos5 = latLng3;
                             var pos6 = Geo.GetLatLonOfRadialDistanceNM(pos5, 360, (double)bpt.ArcDistance);
                             var pos7 = Geo.GetLatLonOfRadialDistanceNM(latLng3, 359, (double)bpt.ArcDistance);
-                            var arcPts3 = Geo.GetDMEArcRoute(latLng3, pos6, pos7, (double)bpt.ArcDistance, P2AEnums.TurnDirection.Left, 5);
+                            var arcPts3 = Geo.GetDMEArcRoute(latLng3, pos6, pos7, (double)bpt.ArcDistance, P2AEnums.TurnDirection.Right, 5);
                             foreach (var arcPt in arcPts3)
                             {
                                 rtePts.Add(arcPt.GMapPos);
@@ -2212,6 +2205,7 @@ namespace WelmeDor.Map
 
             TaxiPoint pnt = mkr.Tag as TaxiPoint;
 
+            var oldPos = mkr.mapMarker.Position;
             mkr.mapMarker.Position = pos;
 
             // Every route in the overlay must carry a TaxiPath Tag, because each one is cast
@@ -2220,11 +2214,10 @@ namespace WelmeDor.Map
             // Keep only the points that appear in every matched route, which is the dragged
             // point's old location where the paths meet. For paths A-X and X-B the shared point is
             // X, and after the loop below they become A,pos and B,pos. With a single matched route
-            // every one of its points counts as shared, so that route is left holding only the new
-            // position.
+            // only the marker's previous position is replaced.
             var pnts = rtes.SelectMany(r => r.Points, (r, p) => new { route = r, point = p }).Where(
                 a => rtes.All(rte => rte.Points.Contains(a.point)
-                )).Select(a => a.point).Distinct().ToList();
+                ) && (rtes.Count > 1 || a.point == oldPos)).Select(a => a.point).Distinct().ToList();
             foreach(GMapRoute rte in rtes)
             {
                 rte.Points.RemoveAll(p => pnts.Contains(p));
