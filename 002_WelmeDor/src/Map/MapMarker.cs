@@ -73,7 +73,7 @@ namespace WelmeDor.Map
 
                     if (!offsetPt.HasValue)
                     {
-                        marker.Offset = new Point(-Math.Round(img.Width / 2, 0), -Math.Round(img.Height / 2, 0));
+                        marker.Offset = new Point(-Math.Round(value.Width / 2, 0), -Math.Round(value.Height / 2, 0));
                     }
                     else
                     {
