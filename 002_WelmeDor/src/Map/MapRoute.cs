@@ -71,7 +71,7 @@ namespace WelmeDor.Map
                     return;
                 }
                 strokeBrush= new SolidColorBrush(value);
-                myPath.Stroke = strokeBrush;
+                if (myPath != null) myPath.Stroke = strokeBrush;
                 OnPropertyChanged(P2ADataLinq.Data.hb.Color); 
 
             }
@@ -87,7 +87,7 @@ namespace WelmeDor.Map
                 }
                 strokeWidth = value;
                 OnPropertyChanged(P2ADataLinq.Data.hb.Width);
-                myPath.Width = strokeWidth;
+                if (myPath != null) myPath.StrokeThickness = strokeWidth;
          
             }
         }
