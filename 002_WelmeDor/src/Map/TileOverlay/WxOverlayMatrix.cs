@@ -133,7 +133,7 @@ namespace WelmeDor.Map.TileOverlay
 
                 currentOverlay = Overlays[map.Zoom];
 
-                if(currentOverlay.PastTileMatrixIsLoaded == false)
+                if(currentOverlay.PastTileMatrixIsLoaded == false && wxSource != P2AEnums.WxDisplaySource.NOWRAD)
                 {
                     LoadOverlayMatrix();
                     currentOverlay.PastTileMatrixIsLoaded = true;
