@@ -50,11 +50,11 @@ namespace WelmeDor.Map.TileOverlay
 
                 // Reloads when the tile has no image or was never loaded, or when the overlay was
                 // never updated. It also reloads when the tile was loaded more than five minutes
-                // after the overlay's last update, e.g. update at minute 0, load at minute 6.
+                // before the overlay's last update, e.g. load at minute 0, update at minute 6.
                 if (tile.pureImage == null
                     || TileMatrix.Overlay.lastUpdateTime == DateTime.MinValue
                     || tile.loadTime == DateTime.MinValue
-                    || TileMatrix.Overlay.lastUpdateTime.AddMinutes(5) < tile.loadTime)
+                    || tile.loadTime.AddMinutes(5) < TileMatrix.Overlay.lastUpdateTime)
 
                     await tile.LoadImage();
             }
