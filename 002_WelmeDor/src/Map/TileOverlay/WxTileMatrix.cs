@@ -124,9 +124,9 @@ namespace WelmeDor.Map.TileOverlay
             LoadingMatrix = true;
 
             // Builds the lists once if none exist. With no timestamps there is nothing to load.
-            if (TileLists.Values.Count < 1)
+            if (TileLists == null || TileLists.Values.Count < 1)
                 InitMatrix();
-            if (TileLists.Values.Count < 1)
+            if (TileLists == null || TileLists.Values.Count < 1)
             {
                 LoadingMatrix = false;
                 return;
