@@ -124,21 +124,7 @@ namespace WelmeDor.Map.TileOverlay
 
         private void Init()
         {
-            // Keeps only the last four past stamps. With 10 stamps, RemoveRange(0, 6) leaves
-            // indexes 6 to 9. With exactly 4 nothing is removed, and 3 or fewer are kept whole.
-            this.PastTimeStamps.Clear();
-            this.PastTimeStamps.AddRange(this.Provider.PastTimeStamps);
-            if (this.PastTimeStamps.Count > 3)
-            {
-                this.PastTimeStamps.RemoveRange(0, this.PastTimeStamps.Count - 4);
-            }
-
-            this.SatelliteTimeStamps.Clear();
-            this.SatelliteTimeStamps.AddRange(this.Provider.SatelliteTimeStamps);
-            if (this.SatelliteTimeStamps.Count > 3)
-            {
-                this.SatelliteTimeStamps.RemoveRange(0, this.SatelliteTimeStamps.Count - 4);
-            }
+            this.CopyTimeStamps();
 
             // Unlike the past and satellite lists, this shares the provider's list instance, so
             // later changes to that list show up here.
@@ -155,6 +141,25 @@ namespace WelmeDor.Map.TileOverlay
             // not run until Show starts it.
             this.timer = new System.Timers.Timer(300000);
             this.timer.Elapsed += this.OnTimerFired;
+        }
+
+        private void CopyTimeStamps()
+        {
+            // Keeps only the last four past stamps. With 10 stamps, RemoveRange(0, 6) leaves
+            // indexes 6 to 9. With exactly 4 nothing is removed, and 3 or fewer are kept whole.
+            this.PastTimeStamps.Clear();
+            this.PastTimeStamps.AddRange(this.Provider.PastTimeStamps);
+            if (this.PastTimeStamps.Count > 3)
+            {
+                this.PastTimeStamps.RemoveRange(0, this.PastTimeStamps.Count - 4);
+            }
+
+            this.SatelliteTimeStamps.Clear();
+            this.SatelliteTimeStamps.AddRange(this.Provider.SatelliteTimeStamps);
+            if (this.SatelliteTimeStamps.Count > 3)
+            {
+                this.SatelliteTimeStamps.RemoveRange(0, this.SatelliteTimeStamps.Count - 4);
+            }
         }
 
         /// <summary>
@@ -347,6 +352,7 @@ namespace WelmeDor.Map.TileOverlay
                 }
                 if (update)
                 {
+                    this.CopyTimeStamps();
                     this.UpdateBounds();
                     // lastUpdateTime moves only when a change was detected, so the UpToDate checks
                     // turn false 5 minutes after the last detected change.
@@ -356,16 +362,24 @@ namespace WelmeDor.Map.TileOverlay
         }
 
         /// <summary>
-        /// The work is posted to the UI thread and not awaited. centerTileXYLocation may still hold
-        /// the previous value when this returns, and MinTileXY and MaxTileXY read it right after.
+        /// On the UI thread the work runs at once. Otherwise it is posted to the UI thread and not
+        /// awaited, so centerTileXYLocation may still hold the previous value when this returns.
         /// </summary>
         public void UpdateCenterTileXYLocation()
         {
-            System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+            Action update = new Action(() =>
             {
                 GPoint centerPixelPoint = this.Provider.Projection.FromLatLngToPixel(this.Map.Position, (int)this.Map.Zoom);
                 this.centerTileXYLocation = this.Provider.Projection.FromPixelToTileXY(centerPixelPoint);
-            }));
+            });
+            if (System.Windows.Application.Current.Dispatcher.CheckAccess())
+            {
+                update();
+            }
+            else
+            {
+                System.Windows.Application.Current.Dispatcher.BeginInvoke(update);
+            }
         }
 
         public GSize MinTileXY()
