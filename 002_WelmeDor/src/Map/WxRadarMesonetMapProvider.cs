@@ -81,18 +81,27 @@ namespace WelmeDor.Map
         protected PureImage GetTileImageHttp(string url)
         {
             PureImage piRes = null;
+            ManualResetEvent done = new ManualResetEvent(false);
             WebClient myFileDownloader = new WebClient();
             myFileDownloader.DownloadDataCompleted += new System.Net.DownloadDataCompletedEventHandler(
                        (o, e)
                        =>
                        {
-                           piRes = this.PureImageFromArray(e.Result);
+                           try
+                           {
+                               if (e.Error == null && !e.Cancelled)
+                                   piRes = this.PureImageFromArray(e.Result);
+                           }
+                           finally
+                           {
+                               done.Set();
+                           }
                        });
             myFileDownloader.DownloadDataCompleted += new System.Net.DownloadDataCompletedEventHandler(GetTileImageHttpDone);
 
-            evnts.Reset();
             myFileDownloader.DownloadDataAsync(new Uri(url));
-            evnts.WaitOne();
+            done.WaitOne();
+            done.Close();
             return piRes;
         }
         public PureImage PureImageFromArray(byte[] data)
