@@ -72,7 +72,7 @@ namespace P2ADataLinq
       if (Words.Count() > 0)
       {
         List<string> Words1 = Words.Skip(1).ToList();
-        if (Words1.Count() > 1)
+        if (Words1.Count() > 0)
         {
           return string.Join(" ", Words1);
         }
@@ -172,7 +172,7 @@ namespace P2ADataLinq
       if (index < 0)
         return inputStr;
 
-      return SearchTerm + inputStr.Substring(index + SearchTerm.Length).Replace(SearchTerm, "", StringComparison.OrdinalIgnoreCase);
+      return inputStr.Substring(0, index + SearchTerm.Length) + inputStr.Substring(index + SearchTerm.Length).Replace(SearchTerm, "", StringComparison.OrdinalIgnoreCase);
     }
 
     public static string RemoveAllButLastPhraseInList(this string inputStr, string SearchTerm)
@@ -181,7 +181,7 @@ namespace P2ADataLinq
       if (index < 0)
         return inputStr;
 
-      return SearchTerm + inputStr.Substring(0, index).Replace(SearchTerm, ",", StringComparison.OrdinalIgnoreCase);
+      return Regex.Replace(inputStr.Substring(0, index), Regex.Escape(SearchTerm), "", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant) + inputStr.Substring(index);
     }
 
     /// <summary>
