@@ -101,7 +101,8 @@ namespace WelmeDor.Panels.AptInfo
                 if (_airport != value)
                 {
                     _airport = value;
-                    lblTitleStr.Text = airport.IcaoCode + " Approaches ";
+                    if (_airport != null)
+                        lblTitleStr.Text = airport.IcaoCode + " Approaches ";
                 }
 
                 ShowApprs();
