@@ -43,7 +43,8 @@ namespace WelmeDor.Panels.AptInfo
             {
                 _airport = value;
                 ShowFreqs();
-                lblTitleStr.Content = airport.IcaoCode + " - Frequencies";
+                if (airport != null)
+                    lblTitleStr.Content = airport.IcaoCode + " - Frequencies";
             }
         }
 
@@ -52,6 +53,7 @@ namespace WelmeDor.Panels.AptInfo
             if (airport == null) { return; }
 
             StackPanel sp = new StackPanel();
+            activeCtlr = null;
             this.Ctlrs = airport.Controllers;
             // With no controllers a single placeholder button is shown; it has a null Tag and no
             // Click handler, so nothing can be selected or loaded.
