@@ -190,7 +190,8 @@ namespace WelmeDor.Panels.AptInfo
             else transitionChoiceFlyIn.FlyOut();
         }
         /// <summary>
-        /// This always redraws through approach, which must be set or this throws.
+        /// This redraws the approach when one is set and no STAR is shown, otherwise the STAR when
+        /// one is set.
         /// </summary>
         private void onTransitionSelected(object sender, EventArgs e)
         {
@@ -198,9 +199,18 @@ namespace WelmeDor.Panels.AptInfo
             transitionChoiceFlyIn.FlyOut();
             // The overlay is cleared before the redraw so only the chosen transition's route
             // remains.
-            overlayApproach.ClearOverlay();
-            approach.ActiveTransitionName = SelectedTransitionName;
-            map.DisplayApproach(approach, defaultRteColor, defaultTransColor, defaultMissedApprColor, overlayApproach, true, scrollVwr,false);
+            if (approach != null && ProcedureType != "STAR")
+            {
+                overlayApproach.ClearOverlay();
+                approach.ActiveTransitionName = SelectedTransitionName;
+                map.DisplayApproach(approach, defaultRteColor, defaultTransColor, defaultMissedApprColor, overlayApproach, true, scrollVwr,false);
+            }
+            else if (star != null)
+            {
+                overlaySTAR.ClearOverlay();
+                star.ActiveTransitionName = SelectedTransitionName;
+                map.DisplaySTAR(star, defaultTransColor, overlaySTAR, false);
+            }
         }
         #endregion
 
