@@ -56,6 +56,7 @@ namespace WelmeDor.Panels.AptInfo
                 lblTitleStr.Content = "Weather not available";
                 lblLeftWx.Content = "Weather not available.";
                 lblMETARString.Text = "METAR not available";
+                lblTAFString.Text = "";
                 return;
             }
             // Observation time is converted to UTC for the "Z" suffix, e.g. "14:35 Z".
