@@ -155,10 +155,8 @@ namespace WelmeDor.Panels.AptInfo
         {
             Airlines = apt.AssignedAirlines;
 
-            // Fills the existing list in place, so the setter is bypassed and the change is raised
-            // by hand.
-            Gates.Clear();
-            Gates.AddRange(airport.Gates.OrderBy(x => x.Name).ToList());
+            // Assigns a new list instance so bound views pick up the change.
+            Gates = airport.Gates.OrderBy(x => x.Name).ToList();
             NotifyPropertyChanged("Gates");
         }
 
