@@ -159,10 +159,13 @@ namespace WelmeDor.Panels.AptInfo
                 }
 
                 // Setup flight plan event handlers...
-                DataMgr.GPSFltPlan.P2A_PropertyChanged -= onFltPlan_PropertyChanged;
-                // The removal just above keeps this at a single subscription however often the
-                // airport is set.
-                DataMgr.GPSFltPlan.P2A_PropertyChanged += onFltPlan_PropertyChanged;
+                if (DataMgr.GPSFltPlan != null)
+                {
+                    DataMgr.GPSFltPlan.P2A_PropertyChanged -= onFltPlan_PropertyChanged;
+                    // The removal just above keeps this at a single subscription however often the
+                    // airport is set.
+                    DataMgr.GPSFltPlan.P2A_PropertyChanged += onFltPlan_PropertyChanged;
+                }
 
                 //  If we're at the departure or destination airports, enable the 'SetRwy' button, else disable it.
                 if (    (DataMgr.GPSFltPlan != null) && 
