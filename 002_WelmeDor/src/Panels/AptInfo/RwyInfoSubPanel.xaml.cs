@@ -55,10 +55,18 @@ namespace WelmeDor.Panels.AptInfo
                 NotifyPropertyChanged("BrgStr");
                 NotifyPropertyChanged("SurfaceStr");
 
-                // Only the approaches list is rebuilt on a runway change.
+                // The procedures list being shown is rebuilt on a runway change.
                 if (btnApprs.IsChecked.Value)
                 {
                     ShowApproaches();
+                }
+                else if (btnSIDs.IsChecked.Value)
+                {
+                    ShowSIDs();
+                }
+                else if (btnSTARs.IsChecked.Value)
+                {
+                    ShowSTARs();
                 }
             }
         }
@@ -186,7 +194,7 @@ namespace WelmeDor.Panels.AptInfo
         private void btnApprs_Checked(object sender, RoutedEventArgs e)
         {
             // Uncheck the last button..
-            if (currentProcBtn != null)
+            if (currentProcBtn != null && currentProcBtn != btnApprs)
                 currentProcBtn.IsChecked = false;
             currentProcBtn = btnApprs;
 
@@ -198,7 +206,7 @@ namespace WelmeDor.Panels.AptInfo
         private void btnSIDs_Checked(object sender, RoutedEventArgs e)
         {
             // Uncheck the last button..
-            if (currentProcBtn != null)
+            if (currentProcBtn != null && currentProcBtn != btnSIDs)
                 currentProcBtn.IsChecked = false;
             currentProcBtn = btnSIDs;
 
@@ -210,7 +218,7 @@ namespace WelmeDor.Panels.AptInfo
         private void btnSTARs_Checked(object sender, RoutedEventArgs e)
         {
             // Uncheck the last button..
-            if (currentProcBtn != null)
+            if (currentProcBtn != null && currentProcBtn != btnSTARs)
                 currentProcBtn.IsChecked = false;
             currentProcBtn = btnSTARs;
 
