@@ -135,8 +135,7 @@ namespace WelmeDor.Panels.FltPlanPanels
 		{
 			CheckBox chk = (CheckBox)sender;
 			// The key is the checkbox name with "chk" removed, for example "chkFS9pln" gives
-			// "FS9pln". FileNameButton_Click builds the same key by removing "txt" from the text
-			// box name, so each row's checkbox and text box must share the same suffix.
+			// "FS9pln". FileNameButton_Click builds the same key from the row's checkbox name.
 			string chkName = chk.Name.Replace("chk", "");
 
 			TextBox txt = null;
@@ -231,8 +230,8 @@ namespace WelmeDor.Panels.FltPlanPanels
 						if (chk.IsChecked.Value)
 						{
 							// This is the same key ExportType_Checked builds from the checkbox
-							// name, for example "txtPMDGrte" gives "PMDGrte".
-							string chkName = txt.Name.Replace("txt", "");
+							// name, for example "chkPMDGrte" gives "PMDGrte".
+							string chkName = chk.Name.Replace("chk", "");
 							if (CheckedExports.ContainsKey(chkName))
 							{
 								CheckedExports[chkName] = txt.Text;
