@@ -451,8 +451,9 @@ namespace WelmeDor.Panels.FltPlanPanels
             }
             catch (Exception)
             {
-                // Any exception ends planning early; finally still restores the cursor and clears
-                // IsBusy.
+                // Any exception ends planning early and discards the partly processed candidates;
+                // finally still restores the cursor and clears IsBusy.
+                Routes = new List<RouteCandidate>();
                 return;
             }
             finally
