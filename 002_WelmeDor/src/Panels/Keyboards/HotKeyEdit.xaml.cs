@@ -93,10 +93,11 @@ namespace WelmeDor.Panels.Keyboards
         /// </summary>
         private void Window_KeyDown(object sender, KeyEventArgs e)
         {
+            Key key = (e.Key == Key.System) ? e.SystemKey : e.Key;
             // if the key pressed is a modifier, just ignore it
             if (new[] {
                 Key.LeftShift, Key.RightShift, Key.LeftAlt,Key.RightAlt,
-                Key.LeftCtrl,Key.RightCtrl,  Key.RWin,Key.LWin }.Contains(e.Key))
+                Key.LeftCtrl,Key.RightCtrl,  Key.RWin,Key.LWin }.Contains(key))
             {
                 // was just a modifier -- ignore
                 KeyMod = ModifierKeys.None;
@@ -107,7 +108,7 @@ namespace WelmeDor.Panels.Keyboards
                 return;
             }
             KeyMod = e.KeyboardDevice.Modifiers;
-            Key = e.Key;
+            Key = key;
             var km = (KeyMod == ModifierKeys.None) ? string.Empty : KeyMod.ToString();
             KeyString = km + " " + Key.ToString();
         }
