@@ -69,12 +69,13 @@ namespace WelmeDor.Panels.Keyboards
             if (JoystickDeviceNames.Count > 0)
             {
                 comboJoystickDevices.ItemsSource = JoystickDeviceNames;
-                if (JoyInstanceGUID != Guid.Empty && comboJoystickDevices.SelectedIndex > -1)
+                if (JoyInstanceGUID != Guid.Empty)
                 {
                     // FindIndex gives -1 when the GUID is not among the current devices, which
                     // leaves nothing selected.
                     comboJoystickDevices.SelectedIndex = SIMMgr.JoyStickMgr.JoystickDevices.FindIndex(d => d.InstanceGuid == JoyInstanceGUID);
-                    JoyInstanceName = comboJoystickDevices.SelectedItem.ToString();
+                    if (comboJoystickDevices.SelectedItem != null)
+                        JoyInstanceName = comboJoystickDevices.SelectedItem.ToString();
                 }
                 else comboJoystickDevices.SelectedIndex = -1;
 
@@ -144,6 +145,7 @@ namespace WelmeDor.Panels.Keyboards
                     
             }
             // Shows -1, the value CanSetButton treats as no button.
+            JoyBtnNum = -1;
             lblBtnNumber.Content = "-1";
             Log.Info("SettingsPanel.comboJoystickDevices_SelectionChanged Complete");
         }
