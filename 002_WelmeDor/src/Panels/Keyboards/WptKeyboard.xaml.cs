@@ -79,6 +79,10 @@ namespace WelmeDor.Panels.Keyboards
         /// </summary>
         private void OnTxtValue_Changed(object sender, RoutedEventArgs e)
         {
+            if (this.txtValue.Text.Length > 0)
+            {
+                this.selectedWpt = null;
+            }
             if (this.txtValue.Text.Length > 7)
             {
                 this.txtValue.Text = this.txtValue.Text.Substring(0, 7);
@@ -266,7 +270,10 @@ namespace WelmeDor.Panels.Keyboards
                     this.leftListIndex = 0;
                 }
             }
-            ((ImageTextButton)this.stackWptChoices.Children[leftListIndex]).BringIntoView();
+            if (this.leftListIndex < this.stackWptChoices.Children.Count)
+            {
+                ((ImageTextButton)this.stackWptChoices.Children[leftListIndex]).BringIntoView();
+            }
         }
 
         /// <summary>
@@ -287,7 +294,10 @@ namespace WelmeDor.Panels.Keyboards
                 this.rightListIndex = this.stackWptChoices.Children.Count - 1;
                 this.leftListIndex = Math.Max(0, this.rightListIndex - 6);
             }
-            ((ImageTextButton)this.stackWptChoices.Children[rightListIndex]).BringIntoView();
+            if (this.rightListIndex >= 0 && this.rightListIndex < this.stackWptChoices.Children.Count)
+            {
+                ((ImageTextButton)this.stackWptChoices.Children[rightListIndex]).BringIntoView();
+            }
         }
     }
 }
