@@ -28,6 +28,7 @@ namespace WelmeDor.Panels
         ImageButton activeAltButton;
         decimal activeNumericValue;
         PhraseVariable activePhraseVariable;
+        List<int> phraseIndexes = new List<int>();
 
         public PilotPhraseOptionsPanel(MainWindowVM mnWindowVM)
         {
@@ -75,6 +76,7 @@ namespace WelmeDor.Panels
             // leaves the phrase list as it was.
             if (PilotOption == null || PilotOption.ValidPhraseOptions.Count == 0) return;
             StackPanel sp = new StackPanel();
+            phraseIndexes.Clear();
             for (int i = 0; i < PilotOption.ValidPhraseOptions.Count; i++)
             {
                 string phrase = PilotOption.ValidPhraseOptions.Count == 0 ? "" : PilotOption.ValidPhraseOptions[i].Phrase;
@@ -85,6 +87,7 @@ namespace WelmeDor.Panels
                     ImageButton imgButton = new ImageButton { ImageSource = "Radio-A24E_Trans64.png", Foreground = "Aqua", Tag = PilotOption, Text=phrase };
                     imgButton.Click += onOptionBtnClicked;
                     sp.Children.Add(imgButton);
+                    phraseIndexes.Add(i);
                     existing.Add(phrase);
                 }
             }
@@ -131,8 +134,8 @@ namespace WelmeDor.Panels
                     {
                         // Empty values are ignored when finding the longest entry. Its width in
                         // pixels at 12 pt sets the column width, never below 120.
-                        int maxLeng = varOptions.Where(o => !String.IsNullOrEmpty(o.Value)).Max(x => x.Value.Length);
-                        string longest = varOptions.Find(x => x.Value.Length == maxLeng).Value;
+                        int maxLeng = varOptions.Where(o => !String.IsNullOrEmpty(o.Value)).Select(x => x.Value.Length).DefaultIfEmpty(0).Max();
+                        string longest = varOptions.Where(x => x.Value != null && x.Value.Length == maxLeng).Select(x => x.Value).FirstOrDefault() ?? "";
                         System.Drawing.Font font = new System.Drawing.Font("SansSerif", 12.0F);
                         System.Drawing.Size size = System.Windows.Forms.TextRenderer.MeasureText(longest, font);
                         gb.Width = Math.Max(120, size.Width);
@@ -322,6 +325,12 @@ namespace WelmeDor.Panels
             // A phrase without placeholders is spoken as listed, with no further input.
             if (!btn.Text.Contains("<"))
             {
+                if (btn.Tag is ATCInteractionOption)
+                {
+                    ATCInteractionOption plainOption = (ATCInteractionOption)btn.Tag;
+                    plainOption.ActivePhraseIndex = phraseIndexes[((StackPanel)btn.Parent).Children.IndexOf(btn)];
+                    _PilotOption = plainOption;
+                }
                 ComChannelMgr.ActiveChannel.speechMgr.PilotPhrase = btn.Text;
                 DisplaySelectedInteractionPhrase();
                 mainWindowVM.HideAdvancedPilotOptions();
@@ -332,8 +341,8 @@ namespace WelmeDor.Panels
                 {
                     ATCInteractionOption option = (ATCInteractionOption)btn.Tag;
                     StackPanel sp = (StackPanel)btn.Parent;
-                    // Uses the button's position in the list as the index into ValidPhraseOptions.
-                    option.ActivePhraseIndex = sp.Children.IndexOf(btn);
+                    // The list skips duplicate phrases, so the button's position is mapped to its ValidPhraseOptions index.
+                    option.ActivePhraseIndex = phraseIndexes[sp.Children.IndexOf(btn)];
                     // Works on a Clone() of the list entry and clears its resolved variables, so
                     // each new selection starts with nothing resolved.
                     option.ActivePhraseOption = option.ValidPhraseOptions[option.ActivePhraseIndex].Clone();
