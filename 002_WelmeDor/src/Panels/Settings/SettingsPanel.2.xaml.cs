@@ -42,10 +42,12 @@ namespace WelmeDor.Panels.Settings
         public List<SharpDX.DirectInput.DeviceInstance> PTTJoystickDevices = new List<SharpDX.DirectInput.DeviceInstance>();
         public ObservableCollection<string> IdentJoystickDeviceNames = new ObservableCollection<string>();
         public List<SharpDX.DirectInput.DeviceInstance> IdentJoystickDevices = new List<SharpDX.DirectInput.DeviceInstance>();
-        public DependencyProperty XPDRModeKeyStringProperty = DependencyProperty.Register("XPDRModeKeyString", typeof(string), typeof(Window), new FrameworkPropertyMetadata("Not Set"));
+        private static readonly DependencyProperty s_XPDRModeKeyStringProperty = DependencyProperty.Register("XPDRModeKeyString", typeof(string), typeof(Window), new FrameworkPropertyMetadata("Not Set"));
+        public DependencyProperty XPDRModeKeyStringProperty = s_XPDRModeKeyStringProperty;
         public ObservableCollection<string> CopilotSpeakJoystickDeviceNames = new ObservableCollection<string>();
         public List<SharpDX.DirectInput.DeviceInstance> CopilotSpeakJoystickDevices = new List<SharpDX.DirectInput.DeviceInstance>();
-        public DependencyProperty CopilotSpeakKeyStringProperty = DependencyProperty.Register("CopilotSpeakKeyString", typeof(string), typeof(Window), new FrameworkPropertyMetadata("Not Set"));
+        private static readonly DependencyProperty s_CopilotSpeakKeyStringProperty = DependencyProperty.Register("CopilotSpeakKeyString", typeof(string), typeof(Window), new FrameworkPropertyMetadata("Not Set"));
+        public DependencyProperty CopilotSpeakKeyStringProperty = s_CopilotSpeakKeyStringProperty;
         public ObservableCollection<string> PlayChatterJoystickDeviceNames = new ObservableCollection<string>();
         public List<SharpDX.DirectInput.DeviceInstance> PlayChatterJoystickDevices = new List<SharpDX.DirectInput.DeviceInstance>();
         public ObservableCollection<string> MinimizeJoystickDeviceNames = new ObservableCollection<string>();
@@ -64,7 +66,7 @@ namespace WelmeDor.Panels.Settings
             _log.Info("SettingsPanel Initializing.");
 
             // Setting IsChecked raises the matching Checked handler, which writes the same unit
-            // back to AppSettings. Only US and MetricFt are matched here. Any other value leaves
+            // back to AppSettings. US, MetricFt and Metric are matched here. Any other value leaves
             // the radio group as the XAML built it.
             switch (AppSettings.UnitsOfMeasure)
             {
@@ -73,6 +75,9 @@ namespace WelmeDor.Panels.Settings
                     break;
                 case InternationalUnitValue.MetricFt:
                     this.rbUnitsMetricFt.IsChecked = true;
+                    break;
+                case InternationalUnitValue.Metric:
+                    this.rbUnitsMetric.IsChecked = true;
                     break;
             }
 
