@@ -46,8 +46,7 @@ namespace WelmeDor.Panels.Settings
             Log.Info("SettingsPanel Initializing.");
 
             // Setting IsChecked raises that button's Checked handler, which writes the same unit
-            // back to AppSettings.UnitsOfMeasure. International has no case, so this switch checks
-            // no button for it.
+            // back to AppSettings.UnitsOfMeasure.
             switch (AppSettings.UnitsOfMeasure)
             {
                 case InternationalUnitValue.USA:
@@ -55,6 +54,9 @@ namespace WelmeDor.Panels.Settings
                     break;
                 case InternationalUnitValue.MetricFeet:
                     rbUnitsMetricFt.IsChecked = true;
+                    break;
+                case InternationalUnitValue.International:
+                    rbUnitsMetric.IsChecked = true;
                     break;
             }
 
@@ -1198,7 +1200,7 @@ namespace WelmeDor.Panels.Settings
         /// "Not Set" as the default matches the text the hot-key labels show when nothing is
         /// assigned.
         /// </summary>
-        public DependencyProperty XPDRModeKeyStringProperty =
+        public static readonly DependencyProperty XPDRModeKeyStringProperty =
             DependencyProperty.Register("XPDRModeKeyString", typeof(string), typeof(Window),
                 new FrameworkPropertyMetadata("Not Set"));
 
@@ -1337,7 +1339,7 @@ namespace WelmeDor.Panels.Settings
         /// <summary>
         /// Same default as XPDRModeKeyStringProperty, so an unassigned key reads "Not Set".
         /// </summary>
-        public DependencyProperty CopilotSpeakKeyStringProperty =
+        public static readonly DependencyProperty CopilotSpeakKeyStringProperty =
             DependencyProperty.Register("CopilotSpeakKeyString", typeof(string), typeof(Window),
                 new FrameworkPropertyMetadata("Not Set"));
 
