@@ -866,11 +866,18 @@ namespace WelmeDor.Panels.Settings
     private void ReloadVoices()
     {
       VoiceMgr.LoadInstalledVoices(AppSettings.UseNonEnglishVoices);
+      _InstalledVoices.Clear();
+      foreach (var voice in VoiceMgr.InstalledVoices)
+      {
+        _InstalledVoices.Add(voice);
+      }
+      RaisePropertyChanged("InstalledVoices");
       VoiceMgr.LoadDefinedVoices();
       LoadDefinedVoices();
       VoiceMgr.LoadActiveVoices();
       LoadActiveVoices();
       LoadCopilotVoices();
+      LoadATISVoices();
       VoiceMgr.SaveVoiceDefinitions();
     }
 
