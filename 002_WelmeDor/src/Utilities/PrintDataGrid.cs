@@ -41,7 +41,7 @@ namespace WelmeDor.Utilities
                 using (XpsDocument xpsdoc = new XpsDocument(sFileName,
                                                             FileAccess.ReadWrite))
                 {
-                    XpsDocument.CreateXpsDocumentWriter(xpsdoc).Write(fdsv);
+                    XpsDocument.CreateXpsDocumentWriter(xpsdoc).Write(((IDocumentPaginatorSource)fd).DocumentPaginator);
                 }
                 using (XpsDocument xpsdoc = new XpsDocument(sFileName, System.IO.FileAccess.Read))
                 {
