@@ -87,7 +87,7 @@ namespace WelmeDor.Utilities
             try
             {
                 string path = Path.GetDirectoryName(settingsFile);
-                if (!Directory.Exists(path))
+                if (!string.IsNullOrEmpty(path) && !Directory.Exists(path))
                     Directory.CreateDirectory(path);
                 settings.Save(settingsFile);
             }
