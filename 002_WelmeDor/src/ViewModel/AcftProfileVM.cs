@@ -643,7 +643,10 @@ namespace WelmeDor.ViewModel
         private void BackBtnClicked()
         {
             // Hands over the current profile, which may be null, as the user aircraft's profile.
-            DataMgr.userAcft.acftProfile = CurrentProfile;
+            if (DataMgr.userAcft != null)
+            {
+                DataMgr.userAcft.acftProfile = CurrentProfile;
+            }
         }
 
         private bool CanClickBackBtn()
