@@ -270,10 +270,14 @@ namespace WelmeDor.ViewModel
                     stream.CopyTo(ms);
                     var src = new MoonPdfLib.MuPdf.MemorySource(ms.ToArray());
                     moonPDFPanel.Open(src);
-                    // Every successful load appends the unencoded address and moves BrowseIndex to
-                    // the newest entry. Prev and Next also come through here.
-                    this.BrowseHistory.Add(URL);
-                    this.BrowseIndex = BrowseHistory.Count - 1;
+                    // A successful load appends the unencoded address and moves BrowseIndex to
+                    // the newest entry, unless it is the entry BrowseIndex already points at, as
+                    // with Prev and Next.
+                    if (BrowseIndex >= BrowseHistory.Count || BrowseHistory[BrowseIndex] != URL)
+                    {
+                        this.BrowseHistory.Add(URL);
+                        this.BrowseIndex = BrowseHistory.Count - 1;
+                    }
                 }
             }
             catch (Exception ex)
@@ -1253,6 +1257,10 @@ namespace WelmeDor.ViewModel
                         if (File.Exists(filePath) && geoPDF != null)
                         {
                             ApprChartMarker = geoPDF.GetMapMarker(mainWindow.MainMap, filePath, 0.7);
+                        }
+                        else
+                        {
+                            ApprChartMarker = null;
                         }
 
                         if (ApprChartMarker != null)
