@@ -1339,7 +1339,7 @@ namespace WelmeDor.ViewModel
             }
             else
             {
-                mAutopilotAltitude.Value = (uint)(altitude * 3.2808399 * 65536);
+                mAutopilotAltitude.Value = (uint)(altitude * 19975.37);
             }
         }
         #endregion
@@ -1653,7 +1653,7 @@ namespace WelmeDor.ViewModel
 
         bool CanHeadingEngage()
         {
-            return true;
+            return IsConnected;
         }
 
         public BitmapImage HdgEngagedImage
@@ -2432,6 +2432,7 @@ namespace WelmeDor.ViewModel
             }
             catch (Exception)
             {
+                ReadingSIMAutoPilot = false;
             }
             // Returns true even when an exception was swallowed above. False only marks a skipped
             // overlapping call.
@@ -2650,8 +2651,8 @@ namespace WelmeDor.ViewModel
             timer = new System.Timers.Timer(500);
             timer.Elapsed += onTimerElapsed;
             timer.Start();
-            // IsConnected is set last. Every Can* check except CanHeadingEngage reads it, so those
-            // commands report unavailable until polling or subscriptions are in place.
+            // IsConnected is set last. Every Can* check reads it, so the commands report
+            // unavailable until polling or subscriptions are in place.
             IsConnected = true;
             RaisePropertyChanged("Connected");
         }
