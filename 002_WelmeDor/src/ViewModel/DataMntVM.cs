@@ -214,7 +214,7 @@ namespace WelmeDor.ViewModel {
                             if (tWay == null) {
                                 tWay = new Taxiway(value, airport);
                             }
-                            TaxiPath curPath = paths[0];
+                            TaxiPath curPath = paths.Count > 0 ? paths[0] : currentTaxiPath;
                             while (curPath != null) {
                                 curPath.Name = value;
                                 tWay.Paths.Add(curPath);
@@ -825,7 +825,7 @@ namespace WelmeDor.ViewModel {
                 dataMntPanel.mainFrame.Content = taxiwayGateImportPanel;
                 taxiwayGateImportPanel.ImportSourceName = AppSettings.TaxiwayGateImportSource;
             } else {
-                if (dataMntPanel.mainFrame.Visibility == Visibility.Collapsed) {
+                if (dataMntPanel.mainFrame.Visibility != Visibility.Visible) {
                     ImportTarget = "Taxiways";
                     dataMntPanel.mapGrid.Visibility = Visibility.Hidden;
                     dataMntPanel.mainFrame.Visibility = Visibility.Visible;
@@ -1608,7 +1608,7 @@ namespace WelmeDor.ViewModel {
                 dataMntPanel.mainFrame.Content = taxiwayGateImportPanel;
                 taxiwayGateImportPanel.ImportSourceName = AppSettings.TaxiwayGateImportSource;
             } else {
-                if (dataMntPanel.mainFrame.Visibility == Visibility.Collapsed) {
+                if (dataMntPanel.mainFrame.Visibility != Visibility.Visible) {
                     ImportTarget = "Gates";
                     dataMntPanel.mapGrid.Visibility = Visibility.Hidden;
                     dataMntPanel.mainFrame.Visibility = Visibility.Visible;
@@ -2102,8 +2102,8 @@ namespace WelmeDor.ViewModel {
         }
 
         /// <summary>
-        /// Only a left release that follows a drag gets here; a plain click leaves currentMarker
-        /// set for the next press.
+        /// A left release that follows a drag stores the new position; a plain left click releases
+        /// the marker and gives panning back to the left button.
         /// </summary>
         private void onMap_MouseUp(object sender, MouseButtonEventArgs e) {
             if (mouseMoving && e.ChangedButton == MouseButton.Left) {
@@ -2121,14 +2121,13 @@ namespace WelmeDor.ViewModel {
                     if (markerMoving) {
                         markerMoving = false;
                         if (currentMarker.Tag.GetType() == typeof(TaxiPoint)) {
-                            ((TaxiPoint)currentMarker.Tag).Position.GMapPos = pos;
+                            ((TaxiPoint)currentMarker.Tag).Position.GMapPos = currentMarker.mapMarker.Position;
                             // Redraws only the paths joined to the moved point and leaves the
                             // point markers alone, so the dragged marker is not replaced.
                             HideTaxiPaths(((TaxiPoint)currentMarker.Tag).TaxiPaths, overlayTaxiPath, true);
                             ShowTaxiPaths(((TaxiPoint)currentMarker.Tag).TaxiPaths, overlayTaxiPath, true);
                             dataMntPanel.map.UpdateLayout();
                         } else if (currentMarker.Tag.GetType() == typeof(Gate)) {
-                            pos.Offset(6, 12);
                             ((Gate)currentMarker.Tag).Position = new GeoPoint(pos);
                             HideGates();
                             ShowGates();
@@ -2139,6 +2138,9 @@ namespace WelmeDor.ViewModel {
                     mouseMoving = false;
                     currentMarker = null;
                 }
+            } else if (e.ChangedButton == MouseButton.Left && currentMarker != null) {
+                dataMntPanel.map.DragButton = MouseButton.Left;
+                currentMarker = null;
             }
         }
 
@@ -2525,8 +2527,16 @@ namespace WelmeDor.ViewModel {
                 // Otherwise if there is a current taxi path close by we add a new taxi point to the closest point on the path
                 if (currentTaxiPath != null && Math.Abs(currentTaxiPath.DistanceFromEdge(new GeoPoint(mapMousePos))) < 0.0025) {
                     GeoPoint newPathPoint = new GeoPoint(mapMousePos);
-                    newTaxiPath = InsertTaxiPointIntoPath(currentTaxiPath, newPathPoint, P2AEnums.TaxiPointType.Normal);
-                    newTaxiPoint = currentTaxiPath.TaxiPoints[0];
+                    newTaxiPoint = InsertTaxiPointIntoPath(currentTaxiPath, newPathPoint, P2AEnums.TaxiPointType.Normal).TaxiPoints[0];
+                    newTaxiPath = new TaxiPath {
+                        AirportId = airport.Id,
+                        Name = currentTaxiPath.Name,
+                        SurfaceType = currentTaxiPath.SurfaceType,
+                        Type = currentTaxiPath.Type,
+                        WeightLimit = currentTaxiPath.WeightLimit,
+                        Width = currentTaxiPath.Width
+                    };
+                    DataMgr.AddNewTaxiPathToExistingTaxiPt(ref newTaxiPath, ref newTaxiPoint);
                     currentTaxiPath = null;
                 } else {
                     GeoPoint newPathPoint = new GeoPoint(mapMousePos);
@@ -3276,10 +3286,11 @@ namespace WelmeDor.ViewModel {
             return true;
         }
         internal void StartDBConversion() {
-            // Refuses to start while dataConvesionCancelled is set. Only worker_ConvertDBDone
-            // resets it, so after a cancel the finishing handler must run before a new conversion
-            // can begin.
-            if (dataConvesionCancelled) return;
+            // Refuses to start while a cancelled run is still finishing; worker_ConvertDBDone
+            // resets the flag when that run ends. A flag left by a cancel with no run active is
+            // cleared here.
+            if (dataConvesionCancelled && bwDataConversion != null && bwDataConversion.IsBusy) return;
+            dataConvesionCancelled = false;
             Application.Current.Dispatcher.Invoke(new Action(() => {
                 dataMntPanel.lblDBConversionProgress.Text = "Data Conversion Starting.";
                 dataMntPanel.pbDBConversionProgress.Value = 0;
@@ -3380,8 +3391,8 @@ namespace WelmeDor.ViewModel {
         }
         private void worker_ConvertDB(object sender, DoWorkEventArgs e) {
             // Runs on a worker thread; UI elements are touched only through the dispatcher. Any
-            // early return still ends in worker_ConvertDBDone, which reloads data unless the run
-            // was cancelled.
+            // early return still ends in worker_ConvertDBDone, which reloads data only when the
+            // conversion ran to the end.
             if (dataConvesionCancelled) return;
             if (!File.Exists(SQLLocalDBFilePath)) {
                 MessageBox.Show("The specified Source file does not exist.  Make sure that the Source SQL Server Database File points to a valid .mdf file.", "Source File Does not Exist", MessageBoxButton.OK);
@@ -3438,6 +3449,7 @@ namespace WelmeDor.ViewModel {
             }
             // Call the library to perform the actual Conversion
             DbAccess.SqlServerToSQLite.ConvertSqlServerToSQLiteDatabase(constring, sqlitePath);
+            e.Result = true;
         }
         System.Timers.Timer bwTimer;
         public bool dataConvesionCancelled = false;
@@ -3482,7 +3494,8 @@ namespace WelmeDor.ViewModel {
                 dataMntPanel.pbDBConversionProgress.IsIndeterminate = true;
                 dataMntPanel.lblDBConversionProgress.Text = "New Data Loading.  Please wait until you see the message 'Data Conversion and Reload Complete'.";
             }));
-            if (!dataConvesionCancelled) {
+            bool conversionFailed = e.Error != null || !(e.Result is bool converted && converted);
+            if (!dataConvesionCancelled && !conversionFailed) {
                 // Clearing the flag forces DataMgr.Init to reload everything from the new database
                 // instead of returning early.
                 DataMgr.DataMgrInitialized = false;
@@ -3526,6 +3539,9 @@ namespace WelmeDor.ViewModel {
                     dataConvesionCancelled = false;
                     dataMntPanel.lblDBConversionProgress.Text = "Data Conversion cancelled by user.  You may need to restore the P2ADynamicData.db file using the backup file: P2ADynamicDataBkup.db";
                     Log.Info("Data Conversion cancelled by user.");
+                } else if (conversionFailed) {
+                    dataMntPanel.lblDBConversionProgress.Text = "Data Conversion failed.  No new data was loaded.";
+                    Log.Error("Database Conversion Error: " + (e.Error != null ? e.Error.Message : "conversion did not complete."));
                 } else {
                     dataMntPanel.lblDBConversionProgress.Text = "Data Conversion and Reload Complete.";
                 }
