@@ -174,6 +174,10 @@ namespace WelmeDor.ViewModel
                     default:
                         break;
                 }
+                if (table == null)
+                {
+                    return;
+                }
                 var v = table.Descendants("td");
                 // The list is emptied before refilling, so switching the chart type replaces the
                 // list rather than appending to it. Nothing is selected in the emptied list.
@@ -207,8 +211,8 @@ namespace WelmeDor.ViewModel
                     // .htm. For example, "…/abc.zip" becomes "abc.htm".
                     info.FileName = info.URL.Substring(info.URL.LastIndexOf("/") + 1).Replace(".zip", ".htm");
                     var path = System.IO.Path.Combine(P2ADataLinq.Helper.ExecutablePath, "TempFiles\\Charts\\" + info.FileName);
-                    // A chart whose .htm file already exists is neither downloaded nor passed to
-                    // ReadGeoTIF_HTM here.
+                    // A chart whose .htm file already exists is not downloaded again, but is still
+                    // passed to ReadGeoTIF_HTM.
                     if (!(File.Exists(path)))
                     {
                         Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
@@ -216,12 +220,19 @@ namespace WelmeDor.ViewModel
                         {
                             using (ZipArchive archive = new ZipArchive(ms))
                             {
-                                // Each archive entry's name is lowercased and compared with
-                                // FileName. The match is extracted over any existing file at path.
-                                archive.Entries.Where(e => e.Name.ToLower() == info.FileName).FirstOrDefault().ExtractToFile(path, true);
-                                info.ReadGeoTIF_HTM(path);
+                                // Each archive entry's name is lowercased and compared with the
+                                // lowercased FileName. The match is extracted over any existing file at path.
+                                var entry = archive.Entries.Where(e => e.Name.ToLower() == info.FileName.ToLower()).FirstOrDefault();
+                                if (entry != null)
+                                {
+                                    entry.ExtractToFile(path, true);
+                                }
                             }
                         }
+                    }
+                    if (File.Exists(path))
+                    {
+                        info.ReadGeoTIF_HTM(path);
                     }
                 }
 
