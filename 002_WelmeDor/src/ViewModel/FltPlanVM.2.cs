@@ -394,6 +394,7 @@ namespace WelmeDor.ViewModel
                 if (DataMgr.GPSFltPlan == null)
                 {
                     FileBtnIsChecked = false;
+                    IsBusy = false;
                     return;
                 }
 
@@ -408,6 +409,7 @@ namespace WelmeDor.ViewModel
                 {
                     // The button is unchecked again so it shows the plan as not filed.
                     FileBtnIsChecked = false;
+                    IsBusy = false;
                     return;
                 }
 
@@ -591,7 +593,8 @@ namespace WelmeDor.ViewModel
                         apprWpt.TrackDistance = fp.DisplayRoute[preInsertCount - 1].Position.DistanceTo(apprWpt.Position);
                         // Index preInsertCount + 1 exists only when the approach adds at least two
                         // waypoints. The seam check above guarantees just one.
-                        apprWpt.NextWaypoint = fp.DisplayRoute[preInsertCount + 1];
+                        if (fp.DisplayRoute.Count > preInsertCount + 1)
+                            apprWpt.NextWaypoint = fp.DisplayRoute[preInsertCount + 1];
                     }
 
 
@@ -608,7 +611,8 @@ namespace WelmeDor.ViewModel
                         apprWpt.Track = fp.FullRoute[preInsertCount - 1].Position.BearingToMag(
                             apprWpt.Position, fp.ActiveApproach.Airport.MagVar);
                         apprWpt.TrackDistance = fp.FullRoute[preInsertCount - 1].Position.DistanceTo(apprWpt.Position);
-                        apprWpt.NextWaypoint = fp.FullRoute[preInsertCount + 1];
+                        if (fp.FullRoute.Count > preInsertCount + 1)
+                            apprWpt.NextWaypoint = fp.FullRoute[preInsertCount + 1];
                     }
                 }
                 else if (fp.ApprStartWpt != null && startPoint != null)
