@@ -642,7 +642,7 @@ namespace WelmeDor.ViewModel
             }
         }
 
-        internal string ClimbRateStr
+        public string ClimbRateStr
         {
             get
             {
