@@ -101,6 +101,7 @@ namespace WelmeDor.ViewModel
                 });
 
                 int pos = DataMgr.GPSFltPlan.route.Wpts.IndexOf(SelectedWpt);
+                bool moved = pos > 0;
                 if (pos > 0)
                 {
                     DataMgr.GPSFltPlan.route.Remove(SelectedWpt);
@@ -109,17 +110,20 @@ namespace WelmeDor.ViewModel
                 DataMgr.GPSFltPlan.State = FltPlanState.Changed;
                 RaiseNewFltPlanEvents(false, false, false);
                 // After the move, index pos - 1 holds SelectedWpt itself.
-                NextWpt = DataMgr.GPSFltPlan.route.Wpts[pos - 1];
+                if (moved)
+                    NextWpt = DataMgr.GPSFltPlan.route.Wpts[pos - 1];
             }
         }
         /// <summary>
-        /// Moves the selected waypoint one place later. Unlike WptUp, it unlinks a following TOD
-        /// point by hand instead of calling RemoveTOD.
+        /// Moves the selected waypoint one place later. Like WptUp, it calls RemoveTOD, and it also
+        /// unlinks a following TOD point by hand.
         /// </summary>
         private void WptDown()
         {
             if (SelectedWpt.NextWaypoint != null)
             {
+                DataMgr.GPSFltPlan.route.RemoveTOD();
+
                 Application.Current.Dispatcher.Invoke(() =>
                 {
                     foreach (Wpt wpt in DisplayRoute.Where(w => w.Identifier == "TOD Pt").ToList())
@@ -137,6 +141,7 @@ namespace WelmeDor.ViewModel
 
                 int pos = DataMgr.GPSFltPlan.route.Wpts.IndexOf(SelectedWpt);
                 // The move happens only if the waypoint is in the list and is not already last.
+                bool movedDown = pos < (DataMgr.GPSFltPlan.route.Count() - 1) && pos > -1;
                 if (pos < (DataMgr.GPSFltPlan.route.Count() - 1) && pos > -1)
                 {
                     DataMgr.GPSFltPlan.route.Remove(SelectedWpt);
@@ -145,7 +150,8 @@ namespace WelmeDor.ViewModel
                 DataMgr.GPSFltPlan.State = FltPlanState.Changed;
                 RaiseNewFltPlanEvents(false, false, false);
                 // After the move, index pos + 1 holds SelectedWpt itself.
-                NextWpt = DataMgr.GPSFltPlan.route.Wpts[pos + 1];
+                if (movedDown)
+                    NextWpt = DataMgr.GPSFltPlan.route.Wpts[pos + 1];
             }
         }
 
@@ -206,6 +212,10 @@ namespace WelmeDor.ViewModel
                     else if (input.Last() == 'W')
                         lonString = "-" + input.Substring(3, 3);
                     else
+                        validCoordinates = false;
+
+                    int latValue, lonValue;
+                    if (!int.TryParse(latString, out latValue) || !int.TryParse(lonString, out lonValue))
                         validCoordinates = false;
 
                     if (validCoordinates)
@@ -494,7 +504,7 @@ namespace WelmeDor.ViewModel
             List<string> title = new List<string>();
             // The title has two lines, the ICAO codes and then the airport names.
             title.Add(DataMgr.GPSFltPlan.DepartureAirportICAO + " - " + DataMgr.GPSFltPlan.DestinationAirportICAO);
-            title.Add(DataMgr.GPSFltPlan.DepartureAirport.Name + " - " + DataMgr.GPSFltPlan.DestinationAirport.Name);
+            title.Add((DataMgr.GPSFltPlan.DepartureAirport != null ? DataMgr.GPSFltPlan.DepartureAirport.Name : "") + " - " + (DataMgr.GPSFltPlan.DestinationAirport != null ? DataMgr.GPSFltPlan.DestinationAirport.Name : ""));
 
             // These header texts give the printed columns in this order.
             PrintDataGrid.PrintFPL(data, title, new List<string> { "Waypoint", "Via", "Track", "Dist", "Spd Rest", "Plan GS", "ETE", "Alt Rest", "Plan ALt" });
