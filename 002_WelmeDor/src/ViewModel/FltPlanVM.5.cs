@@ -38,7 +38,7 @@ namespace WelmeDor.ViewModel
             {
                 if (string.IsNullOrEmpty(fltPlanExportPanel.txtBaseFileName.Text))
                 {
-                    string flightName = DataMgr.GPSFltPlan.DepartureAirportICAO + DataMgr.GPSFltPlan.DestinationAirportICAO;
+                    fltPlanExportPanel.txtBaseFileName.Text = DataMgr.GPSFltPlan.DepartureAirportICAO + DataMgr.GPSFltPlan.DestinationAirportICAO;
                 }
 
                 //get a list of all the checked items to export to
