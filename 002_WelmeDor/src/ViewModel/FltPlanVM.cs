@@ -133,12 +133,19 @@ namespace WelmeDor.ViewModel
             // The setter acts on DataMgr.GPSFltPlan. It applies the profile, or the stored
             // defaults when the profile is null. The lines below then overwrite altitude, speed
             // and descent rate from the profile.
+            _currentAcftProfile = null;
             currentAcftProfile = AircraftProfileMgr.CurrentAcftProfile;
             if (currentAcftProfile != null)
             {
                 DataMgr.GPSFltPlan.CruiseAltitude = currentAcftProfile.CruiseAltitude;
                 DataMgr.GPSFltPlan.PlanGS = currentAcftProfile.CruiseTAS;
                 DataMgr.GPSFltPlan.DescentRate = currentAcftProfile.DescentRate;
+            }
+            else
+            {
+                DataMgr.GPSFltPlan.CruiseAltitude = (int)AppDataMgr.GetValue("FltPlanCruiseAlt", 250);
+                DataMgr.GPSFltPlan.PlanGS = (int)AppDataMgr.GetValue("FltPlanGS", 300);
+                DataMgr.GPSFltPlan.DescentRate = (int)AppDataMgr.GetValue("FltDescentRate", 1200);
             }
         }
 
