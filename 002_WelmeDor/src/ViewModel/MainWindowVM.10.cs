@@ -99,6 +99,7 @@ namespace WelmeDor.ViewModel
                                         PointLatLng p2 = s.NavFix2.Position.GMapPos;
                                         if (s.Airway.Identifier.Length > 0)
                                         {
+                                                route = new List<PointLatLng>();
                                                 route.Add(p1);
                                                 route.Add(p2);
                                                 GMapRoute HiAirwaysRoute = new GMapRoute(route);
@@ -347,6 +348,7 @@ namespace WelmeDor.ViewModel
                                         DisplayedAirwaySegments.Add(s);
                                         PointLatLng p1 = s.NavFix1.Position.GMapPos;
                                         PointLatLng p2 = s.NavFix2.Position.GMapPos;
+                                        route = new List<PointLatLng>();
                                         route.Add(p1);
                                         route.Add(p2);
                                         GMapRoute routeMarker = new GMapRoute(route);
