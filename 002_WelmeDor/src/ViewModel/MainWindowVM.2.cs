@@ -219,7 +219,7 @@ namespace WelmeDor.ViewModel
         /// </summary>
         private void onP2ASIMPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if ((e.PropertyName == "IsConnected") && (P2ASIM.IsConnected == true) && (DisconnectingFromSIM == false))
+            if ((e.PropertyName == "IsConnected") && (P2ASIM.IsConnected == false) && (DisconnectingFromSIM == false))
             {
                 DisconnectingFromSIM = true;
                 Application.Current.Dispatcher.Invoke(
