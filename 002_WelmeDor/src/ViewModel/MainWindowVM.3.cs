@@ -465,7 +465,7 @@ namespace WelmeDor.ViewModel
                             sb.Append("     Next Wpt: ");
                         }
 
-                        sb.Append(txt.Trim());
+                        sb.Append((txt ?? string.Empty).Trim());
 
                         try
                         {
