@@ -508,7 +508,7 @@ namespace WelmeDor.ViewModel {
                     if (cm != null) {
                         // Items 0 and 1 are the departure and destination airport entries, so only
                         // airports show them.
-                        if (selectedMarker.Tag.GetType() != typeof(Airport)) { 
+                        if (selectedMarker.Tag?.GetType() != typeof(Airport)) { 
                             // Show only Add Waypoint option for waypoints              
                             ((MenuItem)cm.Items[0]).Visibility = System.Windows.Visibility.Collapsed;
                             ((MenuItem)cm.Items[1]).Visibility = System.Windows.Visibility.Collapsed;
