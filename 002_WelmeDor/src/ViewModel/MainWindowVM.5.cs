@@ -144,7 +144,7 @@ namespace WelmeDor.ViewModel
 
             } else
             {
-                wptInfoPanelFlyIn.FlyOut();
+                wptInfoPanelFlyIn?.FlyOut();
                 mnWindow.btnInfo.IsChecked = false;
             }
             
@@ -203,8 +203,11 @@ namespace WelmeDor.ViewModel
 
             // The approach text and colour are refreshed on every click, even when nothing was
             // unloaded.
-            mnWindow.fltPlanPanel.fltPlanVM.RaisePropertyChanged("AssignedApproachStr");
-            mnWindow.fltPlanPanel.fltPlanVM.RaisePropertyChanged("AssignedApproachColor");
+            if (mnWindow.fltPlanPanel != null)
+            {
+                mnWindow.fltPlanPanel.fltPlanVM.RaisePropertyChanged("AssignedApproachStr");
+                mnWindow.fltPlanPanel.fltPlanVM.RaisePropertyChanged("AssignedApproachColor");
+            }
         }
 
         private void onApprLoadBtn_Clicked(object sender, RoutedEventArgs e)
@@ -240,8 +243,11 @@ namespace WelmeDor.ViewModel
 
             }
 
-            mnWindow.fltPlanPanel.fltPlanVM.RaisePropertyChanged("AssignedApproachStr");
-            mnWindow.fltPlanPanel.fltPlanVM.RaisePropertyChanged("AssignedApproachColor");
+            if (mnWindow.fltPlanPanel != null)
+            {
+                mnWindow.fltPlanPanel.fltPlanVM.RaisePropertyChanged("AssignedApproachStr");
+                mnWindow.fltPlanPanel.fltPlanVM.RaisePropertyChanged("AssignedApproachColor");
+            }
         }
 
 
