@@ -89,6 +89,8 @@ namespace WelmeDor.ViewModel
                         Application.Current.Dispatcher.Invoke(delegate { RemoveGndTraffic(newTfc); });
                     break;
                 case "AIAirTrafficRemoved":
+                    if (e.NewValue == null)
+                        break;
                     newTfc = (List<AIAcft>)e.NewValue;
                     if (newTfc.Count > 0 && AIAirborneTrafficIsVisible)
                         Application.Current.Dispatcher.Invoke(delegate { RemoveAirTraffic(newTfc); });
@@ -114,7 +116,7 @@ namespace WelmeDor.ViewModel
                     break;
                 case "GroundTrafficVisible":
                     if (!(bool)e.NewValue)
-                        ClearGndTraffic();
+                        Application.Current.Dispatcher.Invoke(delegate { ClearGndTraffic(); });
                     else
                         ShowGroundTraffic();
                     break;
@@ -223,6 +225,7 @@ namespace WelmeDor.ViewModel
             IEnumerable<GMapMarker> markers = GndTrafficMarkers.Where(m => oldAIAcft.Any(a => a.Equals((AIAcft)m.Tag)));
             if (markers.Count() > 0)
             {
+                markers.ToList().ForEach(DetachMarker);
                 overlayAIGround.RemoveMarkerRange(markers);
                 GndTrafficMarkers.RemoveAll(m => markers.Contains(m));
             }
@@ -234,8 +237,13 @@ namespace WelmeDor.ViewModel
         private void ClearGndTraffic()
         {
             mainMap.Markers.RemoveAll(m => GndTrafficMarkers.Contains(m));
+            GndTrafficMarkers.ForEach(DetachMarker);
             GndTrafficMarkers.Clear();
             overlayAIGround.ClearOverlay();
+        }
+        private void DetachMarker(GMapMarker m)
+        {
+            ((AIAcft)m.Tag).P2A_PropertyChanged -= ((AcftMarker)m.Shape).onAIAcft_PropertyChanged;
         }
 
         private async Task AddAirTraffic(List<AIAcft> newAIAcft)
@@ -267,6 +275,7 @@ namespace WelmeDor.ViewModel
             List<GMapMarker> markers = AirTrafficMarkers.Where(m => oldAIAcft.Any(a => a.Equals((AIAcft)m.Tag))).ToList();
             if (markers.Count() > 0)
             {
+                markers.ForEach(DetachMarker);
                 overlayAIAirborne.RemoveMarkerRange(markers);
                 AirTrafficMarkers.RemoveAll(m => markers.Contains(m));
             }
@@ -278,6 +287,7 @@ namespace WelmeDor.ViewModel
             Application.Current.Dispatcher.Invoke(delegate
             {
                 mainMap.Markers.RemoveAll(m => AirTrafficMarkers.Contains(m));
+                AirTrafficMarkers.ForEach(DetachMarker);
                 AirTrafficMarkers.Clear();
                 overlayAIAirborne.ClearOverlay();
             });
