@@ -101,8 +101,8 @@ namespace WelmeDor.ViewModel
                                 // final: the bearing from its next-to-last waypoint to the first
                                 // final waypoint is within 20° of FinalBearing, and that
                                 // waypoint's track is within 100° of it.
-                                if (Math.Abs(Geo.TurnToBearingDegrees((float)wpt.Position.BearingToMag(fltPlan.ActiveApproach.FinalWpts.First().Position, fltPlan.ActiveApproach.Airport.MagVar), (float)fltPlan.ActiveApproach.FinalBearing)) < 20f
-                                    && Math.Abs(Geo.TurnToBearingDegrees((float)wpt.Track, (float)fltPlan.ActiveApproach.FinalBearing)) < 100f)
+                                if (Math.Abs(Geo.TurnToBearingDegrees((float)wpt.Position.BearingToMag(approach.FinalWpts.First().Position, approach.Airport.MagVar), (float)approach.FinalBearing)) < 20f
+                                    && Math.Abs(Geo.TurnToBearingDegrees((float)wpt.Track, (float)approach.FinalBearing)) < 100f)
                                 {
                                     // Lead distance is ApprStartLeadSeconds / 3600 * ApprTAS, for
                                     // example 120 s at 150 kt = 5.
@@ -172,7 +172,7 @@ namespace WelmeDor.ViewModel
             }
             else
             {
-                DataMgr.GPSFltPlan.DeactivateApproach();
+                DataMgr.GPSFltPlan?.DeactivateApproach();
                 ClearApprOverlay();
             }
         }
