@@ -293,13 +293,14 @@ namespace WelmeDor.ViewModel
 
         /// <summary>
         /// Subjects are distinct per controller type and interaction type. Index 0 throws when none
-        /// are defined. If the first subject matches the current one, phrases are not reloaded.
+        /// are defined. The stored phrase type is cleared first, so phrases are always reloaded.
         /// </summary>
         void SetPhraseTypes()
         {
             PhraseTypes.Clear();
             PhraseTypes.AddRange((from k in DefinedInteractionSubjects.Where(i => (i.CtlrType == SelectedControllerType) && (i.InteractionType == SelectedInteractionType)) select k.Subject).Distinct());
             RaisePropertyChanged(nameof(PhraseTypes));
+            _SelectedPhraseType = null;
             SelectedPhraseType = PhraseTypes[0];
         }
         string _SelectedPhraseType;
@@ -906,10 +907,10 @@ namespace WelmeDor.ViewModel
                         tPhrase = tPhrase.Replace("<CurrentZuluTime>",spokenCurrentTime);
                         break;
                     case "<Runway>":
-                        // The check is case-insensitive across the whole phrase and avoids saying
+                        // The check is case-insensitive across the phrase, apart from the tag itself, and avoids saying
                         // "Runway" twice. First() requires the destination to have at least one
                         // runway.
-                        if (!tPhrase.ToLower().Contains("runway"))
+                        if (!tPhrase.Replace("<Runway>", "").ToLower().Contains("runway"))
                             tPhrase = tPhrase.Replace("<Runway>", " Runway " + destAirport.Runways.First().SpokenName);
                         else
                             tPhrase = tPhrase.Replace("<Runway>", " " + destAirport.Runways.First().SpokenName);
