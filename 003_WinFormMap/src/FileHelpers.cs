@@ -30,6 +30,8 @@ namespace WinFormMap
                     return "";
                 }                
             }
+            if (Ext.First() != '.')
+                Ext = "." + Ext;
             var objF = objD.GetFiles().ToList();
 
             // strip the extension from the base name
@@ -41,7 +43,7 @@ namespace WinFormMap
             // if it doesn't exist as-is, return full path now
             if(objF.Where(f=> f.Name==BaseName + Ext).FirstOrDefault()==null)
             {
-                return FilePath + @"\" + BaseName;
+                return FilePath + @"\" + BaseName + Ext.ToLower();
             }
 
             // find files that match the naming convention
