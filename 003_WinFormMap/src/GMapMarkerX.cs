@@ -92,12 +92,11 @@ namespace WinFormMap
             get { return _Scale; }
             set 
             {
-                if (_Scale.Equals(value)) { return; }
-
                 // Clamps to 1..18; the drawing factor is value / 18, so 18 is full size and 9 is
                 // half.
                 if (value < 1) { value = 1; }
                 if (value > 18) { value = 18; }
+                if (_Scale.Equals(value)) { return; }
                 _Scale = value;
                 mScale = new PointF((float)value / 18, (float)value / 18);
 
@@ -175,8 +174,7 @@ namespace WinFormMap
 
                 _Bearing = value;
 
-                if (_Bearing != 0)
-                    RotateAndScaleImageToBearing();
+                RotateAndScaleImageToBearing();
             }
         }
 
@@ -202,13 +200,15 @@ namespace WinFormMap
                 _displayImage = new Bitmap(width, height);
 
                 // create a graphics object inside of image
-                Graphics gr = Graphics.FromImage(_displayImage);
-                // Translate, rotate, translate back: this rotates about the bitmap centre rather
-                // than its top-left corner.
-                gr.TranslateTransform((float)(width / 2d), (float)(height / 2d));
-                gr.RotateTransform((float)_Bearing);
-                gr.TranslateTransform(-(float)(width / 2d), -(float)(height / 2d));
-                gr.DrawImage(_img, 0, 0, _displayImage.Width + 1, _displayImage.Height + 1);
+                using (Graphics gr = Graphics.FromImage(_displayImage))
+                {
+                    // Translate, rotate, translate back: this rotates about the bitmap centre rather
+                    // than its top-left corner.
+                    gr.TranslateTransform((float)(width / 2d), (float)(height / 2d));
+                    gr.RotateTransform((float)_Bearing);
+                    gr.TranslateTransform(-(float)(width / 2d), -(float)(height / 2d));
+                    gr.DrawImage(_img, 0, 0, _displayImage.Width + 1, _displayImage.Height + 1);
+                }
                 this.ImageSize = _displayImage.Size;
             }
             // Objects may get disposed while rendering the marker. We'll just ignore this since the map's being destroyed anyway.
