@@ -331,7 +331,7 @@ namespace WinFormMap
                     _CurAirport = value;
 
                     SetAirportDataSource();
-                    CurAcftPosition = _CurAirport.Position;
+                    CurAcftPosition = new P2ADataLinq.Data.GeoPoint() { GMapPos = _CurAirport.Position.GMapPos };
 
                     SetAcftPosition();
                 }
@@ -609,8 +609,8 @@ namespace WinFormMap
 
         /// <summary>
         /// Button-up messages are handled here, before GMap.NET sees them, so a click that lands on
-        /// a marker reaches _OnMarkerClick even when the library's own hit test misses it. Only
-        /// clicks that hit a marker are swallowed; every other message goes on to the base class.
+        /// a marker reaches _OnMarkerClick even when the library's own hit test misses it. Every
+        /// message then goes on to the base class.
         /// </summary>
         protected override void WndProc(ref Message m)
         {
@@ -659,14 +659,12 @@ namespace WinFormMap
                     0     // delta
                 );
 
-                // When a marker is hit, the message is consumed and base.WndProc is skipped, so
-                // OnMouseUp does not run for that click and the context menu is not shown from
-                // there.
+                // When a marker is hit, the marker-click handler runs first and the message still
+                // goes on to base.WndProc, so OnMouseUp runs for that click as well.
                 if (hit != null)
                 {
                     // Dispatch into the existing marker‐click handler
                     _OnMarkerClick(hit, e);
-                    return;
                 }
             }
 
@@ -2299,11 +2297,11 @@ namespace WinFormMap
             else if (_EnteredRoute != null)         // 2)
             {
                 GeoPoint NewPtPos = new GeoPoint() { GMapPos = this._MousePosition };
-                // The split point is added to the airport here, though InsertPointIntoPath has
-                // already added it once.
+                // InsertPointIntoPath has already added the split point to the airport.
                 Pt = InsertPointIntoPath((TaxiPath?)_EnteredRoute.Tag, NewPtPos, P2AEnums.TaxiPointType.Normal);
                 Pt.AirportId = CurAirport.Id;
-                CurAirport.TaxiPts.Add(Pt);
+                if (!CurAirport.TaxiPts.Contains(Pt))
+                    CurAirport.TaxiPts.Add(Pt);
                 TaxiPath RtePth = (TaxiPath?)_EnteredRoute.Tag;
                 _NewTaxiPath = (TaxiPath)bsTaxiPaths.AddNew();
                 _NewTaxiPath.Name = RtePth.Name;
@@ -2351,6 +2349,9 @@ namespace WinFormMap
         {
             _MarkerSelected = false;
 
+            if (_NewTaxiPath == null)
+                return;
+
             TaxiPoint Pt;
 
             if (_EnteredMarker != null)
@@ -2364,7 +2365,8 @@ namespace WinFormMap
                 GeoPoint NewPtPos = new GeoPoint(_MousePosition.Lat, _MousePosition.Lng);
                 Pt = InsertPointIntoPath((TaxiPath?)_EnteredRoute.Tag, NewPtPos, P2AEnums.TaxiPointType.Normal);
                 Pt.AirportId = CurAirport.Id;
-                CurAirport.TaxiPts.Add(Pt);
+                if (!CurAirport.TaxiPts.Contains(Pt))
+                    CurAirport.TaxiPts.Add(Pt);
                 _NewTaxiPath.TaxiPoints.Add(Pt);
                 Pt.TaxiPaths.Add(_NewTaxiPath);
             }
@@ -2648,7 +2650,7 @@ namespace WinFormMap
         /// <summary>
         /// Boundary points are turned into one polyline. Direct and plain points are added as they
         /// are. Arcs and circles are expanded into short steps through GetDMEArcRoute. A circle is
-        /// drawn from radial 360 round to 359, turning left. A point with a null or unknown kind
+        /// drawn from radial 360 round to 359, turning right. A point with a null or unknown kind
         /// adds nothing.
         /// </summary>
         void DisplayBoundary(Airspace AirSpc, GMapOverlay Overlay)
@@ -2669,7 +2671,7 @@ namespace WinFormMap
                         break;
                     case (long)P2AEnums.AirspaceBoundaryVia.ClockwiseArc:
                         var tPosC = new P2ADataLinq.Data.GeoPoint((double)pt.CenterPositionLatitude, (double)pt.CenterPositionLongitude);
-                        var lstPosC = Pts.IndexOf(pt);
+                        var lstPosC = (Pts.IndexOf(pt) + 1) % Pts.Count;
                         if (lstPosC < Pts.Count)
                         {
                             var lPosC = Pts[lstPosC].Position;
@@ -2680,7 +2682,7 @@ namespace WinFormMap
                         break;
                     case (long)P2AEnums.AirspaceBoundaryVia.CcwArc:
                         var tPosCC = new P2ADataLinq.Data.GeoPoint((double)pt.CenterPositionLatitude, (double)pt.CenterPositionLongitude);
-                        var lstPosCC = Pts.IndexOf(pt);
+                        var lstPosCC = (Pts.IndexOf(pt) + 1) % Pts.Count;
                         if (lstPosCC < Pts.Count)
                         {
                             var lPosCC = Pts[lstPosCC].Position;
@@ -2693,7 +2695,7 @@ namespace WinFormMap
                         var tPosCircle = new P2ADataLinq.Data.GeoPoint((double)pt.CenterPositionLatitude, (double)pt.CenterPositionLongitude);
                         var aPosCircle = P2ADataLinq.Data.Geo.GetLatLonOfRadialDistanceNM(tPosCircle, 360, (double)pt.ArcDistance);
                         var lPosCircle = P2ADataLinq.Data.Geo.GetLatLonOfRadialDistanceNM(tPosCircle, 359, (double)pt.ArcDistance);
-                        List<P2ADataLinq.Data.GeoPoint> lstArcCircle = P2ADataLinq.Data.Geo.GetDMEArcRoute(tPosCircle, aPosCircle, lPosCircle, (double)pt.ArcDistance, P2AEnums.TurnDirection.Left, 5);
+                        List<P2ADataLinq.Data.GeoPoint> lstArcCircle = P2ADataLinq.Data.Geo.GetDMEArcRoute(tPosCircle, aPosCircle, lPosCircle, (double)pt.ArcDistance, P2AEnums.TurnDirection.Right, 5);
                         foreach (var arcPosCircle in lstArcCircle)
                             GPts.Add(arcPosCircle.GMapPos);
                         break;
