@@ -104,7 +104,7 @@ namespace P2ADataLinq.Utilities
                 // Creates the folder on first save, so that saving into a new folder does not
                 // fail.
                 string strDirectory = Path.GetDirectoryName(strSettingFile);
-                if (!Directory.Exists(strDirectory))
+                if (!string.IsNullOrEmpty(strDirectory) && !Directory.Exists(strDirectory))
                 {
                     DirectoryInfo di = Directory.CreateDirectory(strDirectory);
                 }
