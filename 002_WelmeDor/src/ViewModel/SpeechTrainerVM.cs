@@ -439,6 +439,7 @@ namespace WelmeDor.ViewModel
             RaisePropertyChanged("PhraseTypes");
             // Throws when no phrase subjects match the controller and category. Setting the phrase
             // type loads Phrases and selects the first phrase.
+            _SelectedPhraseType = null;
             SelectedPhraseType = PhraseTypes[0];
         }
 
@@ -1269,7 +1270,7 @@ namespace WelmeDor.ViewModel
                         tPhrase = tPhrase.Replace("<CurrentZuluTime>", phoneticTime);
                         break;
                     case "<Runway>":
-                        if (!tPhrase.ToLower().Contains("runway"))
+                        if (!tPhrase.Replace("<Runway>", "").ToLower().Contains("runway"))
                             tPhrase = tPhrase.Replace("<Runway>", " Runway " + ArrAirport.Runways.First().SpokenName);
                         else
                             tPhrase = tPhrase.Replace("<Runway>", " " + ArrAirport.Runways.First().SpokenName);
