@@ -231,6 +231,9 @@ namespace WelmeDor.Tests
             Assert.Equal("roger N123AB", CallSignMgr.ReplaceCallSign("roger " + cs, "N123AB"));
             Assert.True(CallSignMgr.CallSignIsValid(cs.ToUpper()));
             Assert.False(CallSignMgr.CallSignIsValid("United one two"));
+            var decoding = System.Threading.Tasks.Task.Run(() => SpeechHelper.DecodePhrase(new PhraseOption { Phrase = "request [Foo] {Bar}" }));   // an unknown variable stays as it is
+            Assert.True(decoding.Wait(5000));
+            Assert.Equal("request [Foo] {Bar}," + cs, decoding.Result.Phrase);
         }
 
         [Fact]

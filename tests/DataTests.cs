@@ -157,6 +157,11 @@ namespace WelmeDor.Tests
 
             Assert.True(TaxiwayDataMgr.ImportAptXPlaneTaxiways(xp + "/", worker, "KTXW"));
             Assert.Equal(new[] { "A", "B" }, DataMgr.GetTaxiPaths("KTXW").Select(p => p.Name).OrderBy(n => n));
+            var other = Path.Combine(data.Folder, "xp-other");   // an apt.dat without the airport leaves its paths stored
+            Directory.CreateDirectory(other);
+            File.WriteAllLines(Path.Combine(other, "apt.dat"), new[] { "I", "1100 Version", "", "1 100 0 0 KOTH Other Field", "99" });
+            Assert.False(TaxiwayDataMgr.ImportAptXPlaneTaxiways(other + "/", worker, "KTXW"));
+            Assert.Equal(new[] { "A", "B" }, DataMgr.GetTaxiPaths("KTXW").Select(p => p.Name).OrderBy(n => n));
 
             var file = Path.Combine(data.Folder, "KTXW.xml");
             Assert.True(TaxiwayDataMgr.SaveAptTaxiways(DataMgr.GetBaseAirport("KTXW"), file));

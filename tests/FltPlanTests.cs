@@ -142,6 +142,8 @@ namespace WelmeDor.Tests
             var tod = fp.DisplayRoute.Single(w => w.Type == WptType.TOD);   // top of descent, on the route at cruise altitude
             Assert.Equal(9000, tod.TargetAltitude);
             Assert.True(fp.DisplayRoute.IndexOf(tod) > 1 && fp.TODDist > 0);
+            fp.CalcDescent();   // run again when the plan changes: the old TOD goes
+            Assert.Single(fp.DisplayRoute, w => w.Type == WptType.TOD);
             Assert.Equal(100, fp.DisplayRoute.Last().TargetAltitude);
 
             fp.RemoveDisplayWptsAt(fp.DisplayRoute.FindIndex(w => w.Identifier == "BRAVO"));
