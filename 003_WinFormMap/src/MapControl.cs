@@ -2300,8 +2300,6 @@ namespace WinFormMap
                 // InsertPointIntoPath has already added the split point to the airport.
                 Pt = InsertPointIntoPath((TaxiPath?)_EnteredRoute.Tag, NewPtPos, P2AEnums.TaxiPointType.Normal);
                 Pt.AirportId = CurAirport.Id;
-                if (!CurAirport.TaxiPts.Contains(Pt))
-                    CurAirport.TaxiPts.Add(Pt);
                 TaxiPath RtePth = (TaxiPath?)_EnteredRoute.Tag;
                 _NewTaxiPath = (TaxiPath)bsTaxiPaths.AddNew();
                 _NewTaxiPath.Name = RtePth.Name;
@@ -2363,10 +2361,9 @@ namespace WinFormMap
             else if (_EnteredRoute != null)
             {
                 GeoPoint NewPtPos = new GeoPoint(_MousePosition.Lat, _MousePosition.Lng);
+                // InsertPointIntoPath has already added the split point to the airport.
                 Pt = InsertPointIntoPath((TaxiPath?)_EnteredRoute.Tag, NewPtPos, P2AEnums.TaxiPointType.Normal);
                 Pt.AirportId = CurAirport.Id;
-                if (!CurAirport.TaxiPts.Contains(Pt))
-                    CurAirport.TaxiPts.Add(Pt);
                 _NewTaxiPath.TaxiPoints.Add(Pt);
                 Pt.TaxiPaths.Add(_NewTaxiPath);
             }
@@ -2672,24 +2669,18 @@ namespace WinFormMap
                     case (long)P2AEnums.AirspaceBoundaryVia.ClockwiseArc:
                         var tPosC = new P2ADataLinq.Data.GeoPoint((double)pt.CenterPositionLatitude, (double)pt.CenterPositionLongitude);
                         var lstPosC = (Pts.IndexOf(pt) + 1) % Pts.Count;
-                        if (lstPosC < Pts.Count)
-                        {
-                            var lPosC = Pts[lstPosC].Position;
-                            List<P2ADataLinq.Data.GeoPoint> lstArcC = P2ADataLinq.Data.Geo.GetDMEArcRoute(tPosC, pt.Position, lPosC, (double)pt.ArcDistance, P2AEnums.TurnDirection.Right, 5);
-                            foreach (var arcPosC in lstArcC)
-                                GPts.Add(arcPosC.GMapPos);
-                        }
+                        var lPosC = Pts[lstPosC].Position;
+                        List<P2ADataLinq.Data.GeoPoint> lstArcC = P2ADataLinq.Data.Geo.GetDMEArcRoute(tPosC, pt.Position, lPosC, (double)pt.ArcDistance, P2AEnums.TurnDirection.Right, 5);
+                        foreach (var arcPosC in lstArcC)
+                            GPts.Add(arcPosC.GMapPos);
                         break;
                     case (long)P2AEnums.AirspaceBoundaryVia.CcwArc:
                         var tPosCC = new P2ADataLinq.Data.GeoPoint((double)pt.CenterPositionLatitude, (double)pt.CenterPositionLongitude);
                         var lstPosCC = (Pts.IndexOf(pt) + 1) % Pts.Count;
-                        if (lstPosCC < Pts.Count)
-                        {
-                            var lPosCC = Pts[lstPosCC].Position;
-                            List<P2ADataLinq.Data.GeoPoint> lstArcCC = P2ADataLinq.Data.Geo.GetDMEArcRoute(tPosCC, pt.Position, lPosCC, (double)pt.ArcDistance, P2AEnums.TurnDirection.Left, 5);
-                            foreach (var arcPosCC in lstArcCC)
-                                GPts.Add(arcPosCC.GMapPos);
-                        }
+                        var lPosCC = Pts[lstPosCC].Position;
+                        List<P2ADataLinq.Data.GeoPoint> lstArcCC = P2ADataLinq.Data.Geo.GetDMEArcRoute(tPosCC, pt.Position, lPosCC, (double)pt.ArcDistance, P2AEnums.TurnDirection.Left, 5);
+                        foreach (var arcPosCC in lstArcCC)
+                            GPts.Add(arcPosCC.GMapPos);
                         break;
                     case (long)P2AEnums.AirspaceBoundaryVia.Circle:
                         var tPosCircle = new P2ADataLinq.Data.GeoPoint((double)pt.CenterPositionLatitude, (double)pt.CenterPositionLongitude);

@@ -155,8 +155,8 @@ namespace P2ADataLinq
 
                             int inboundTrack = ATCMgr.AssignedApproach.FAF.Track;
 
-                            int bearingOffFromInbound = ((currentBearingToFAF - inboundTrack) % 360 + 540) % 360 - 180;
-                            double headingOffFromInbound = (((double)P2ADataLinq.Data.DataMgr.userAcft.MagHeading - inboundTrack) % 360 + 540) % 360 - 180;
+                            int bearingOffFromInbound = P2ADataLinq.Data.Geo.TurnToBearingDegrees(inboundTrack, currentBearingToFAF);
+                            int headingOffFromInbound = P2ADataLinq.Data.Geo.TurnToBearingDegrees(inboundTrack, P2ADataLinq.Data.DataMgr.userAcft.MagHeading);
 
                             // The aircraft must be wings nearly level, on a bearing within 5
                             // degrees of the inbound track, and heading within 15 degrees of it.

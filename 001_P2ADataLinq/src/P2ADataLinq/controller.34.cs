@@ -82,14 +82,22 @@ namespace P2ADataLinq
                     }
                 }
             }
+            // Without a flight plan, every controller type answers that the aircraft is outside
+            // its airspace.
+            if (DataMgr.ATCFltPlan == null)
+            {
+                speechExchange.InitialPhrase += "You are not in my airspace.";
+                speechExchange.DisplayPhrase += "You are not in my airspace.";
+                return;
+            }
             // Every controller type able to release an IFR departure is listed here. Any other
             // type reaches the else branch, which hands off to a departure-capable controller for
             // the flight plan's departure airport.
             if (new P2AEnums.ATCCtlrType[] { P2AEnums.ATCCtlrType.Tower, P2AEnums.ATCCtlrType.Info_Twr, P2AEnums.ATCCtlrType.Twr_Dep, P2AEnums.ATCCtlrType.Twr_Apr, P2AEnums.ATCCtlrType.Twr_Uni, P2AEnums.ATCCtlrType.Departure, P2AEnums.ATCCtlrType.Center, P2AEnums.ATCCtlrType.Approach, P2AEnums.ATCCtlrType.App_Dep, P2AEnums.ATCCtlrType.RadarControl, P2AEnums.ATCCtlrType.RadarDirector, P2AEnums.ATCCtlrType.Gnd_Twr, P2AEnums.ATCCtlrType.Clr_Gnd_Twr, P2AEnums.ATCCtlrType.Clr_Twr }.Contains(ATC._Type))
             {
-                // A missing plan, a plan not yet filed, or an invalid call sign are all rejected
-                // as outside this airspace before any state is changed.
-                if ((DataMgr.ATCFltPlan == null) || (!new P2AEnums.FltPlanState[] { P2AEnums.FltPlanState.Filed, P2AEnums.FltPlanState.Delivered, P2AEnums.FltPlanState.Activated }.Contains(DataMgr.ATCFltPlan.State) || !CallSignMgr.CallSignIsValid(speechInteraction.CallSign)))
+                // A plan not yet filed, or an invalid call sign, are both rejected as outside this
+                // airspace before any state is changed.
+                if ((!new P2AEnums.FltPlanState[] { P2AEnums.FltPlanState.Filed, P2AEnums.FltPlanState.Delivered, P2AEnums.FltPlanState.Activated }.Contains(DataMgr.ATCFltPlan.State) || !CallSignMgr.CallSignIsValid(speechInteraction.CallSign)))
                 {
                     speechExchange.InitialPhrase += "You are not in my airspace.";
                     speechExchange.DisplayPhrase += "You are not in my airspace.";
@@ -350,12 +358,6 @@ namespace P2ADataLinq
                 // then center. The first successful assignment wins. ContactController is given
                 // ATCMgr.AssignedController, which the successful call set.
                 ATCController departureController = null;
-                if (DataMgr.ATCFltPlan == null)
-                {
-                    speechExchange.InitialPhrase += "You are not in my airspace.";
-                    speechExchange.DisplayPhrase += "You are not in my airspace.";
-                    return;
-                }
                 if (ATCMgr.AssignTowerController(DataMgr.ATCFltPlan.DepartureAirport))
                 {
                     departureController = ATCMgr.AssignedController;

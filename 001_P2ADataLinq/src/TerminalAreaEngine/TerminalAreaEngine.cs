@@ -57,7 +57,6 @@ namespace TerminalAreaEngine
                                            UserAcft uacft = null, bool forceVectors = false, bool startAtAcft = false)
         {
             // Phase 0: Gather all common data into the context
-            CurrentProfile = profile ?? fp?.acftProfile ?? CurrentProfile;
             var ctx = BuildCommon(fp, profile, transitionMode, uacft, forceVectors, startAtAcft);
 
             // ============================================================
@@ -145,6 +144,7 @@ namespace TerminalAreaEngine
             // fp is dereferenced without a check here and below, so BuildCommon requires a flight
             // plan even though the approach lookup above uses a null-conditional.
             if (profile == null) profile = fp.acftProfile;
+            CurrentProfile = profile ?? CurrentProfile;
 
             var directLeg = DirectLeg(fp);
             var lastLeg = LastLeg(fp, directLeg);

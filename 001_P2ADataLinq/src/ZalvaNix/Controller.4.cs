@@ -157,13 +157,11 @@ namespace P2ADataLinq
                 else
                 {
                     response.InitialPhrase += " Clear Prop. " + clr.clrFlightPlanOutOfDate;
-                    response.ResponsePhrase = " Clear Prop. " + clr.clrFileAndTryAgain;
+                    // The readbacks are replaced, and start without the leading space so that
+                    // they do not start blank.
+                    response.ResponsePhrase = "Clear Prop. " + clr.clrFileAndTryAgain;
                     response.DisplayPhrase += " Clear Prop. " + clr.clrFlightPlanOutOfDate;
-                    response.DisplayResponsePhrase = " Clear Prop. " + clr.clrFileAndTryAgain;
-                    // Only the readbacks are trimmed here. The leading space is removed so that
-                    // the readback does not start blank.
-                    response.ResponsePhrase = response.ResponsePhrase.Remove(0, 1);
-                    response.DisplayResponsePhrase = response.DisplayResponsePhrase.Remove(0, 1);
+                    response.DisplayResponsePhrase = "Clear Prop. " + clr.clrFileAndTryAgain;
                     return;
                 }
             }

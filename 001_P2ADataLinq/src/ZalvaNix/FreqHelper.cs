@@ -17,10 +17,8 @@ namespace P2ADataLinq
         {
             if (decimal.TryParse(freqString, out var freq100))
             {
-                // Formats the decimal digits as hex text, then reads that text back as hex to pack
-                // it: "123.45" gives 2345, which is parsed as 0x2345. Input below 100 makes the
-                // parse throw; decimals past the second are dropped.
-                _freqBCD = ushort.Parse(((int)((freq100 - 100) * 100)).ToString("D4"), System.Globalization.NumberStyles.AllowHexSpecifier);
+                // Packed the same way as the decimal constructor: "123.45" gives 0x2345.
+                this = new FreqHelper(freq100);
             }
             else
             {
@@ -31,7 +29,8 @@ namespace P2ADataLinq
         public FreqHelper(decimal freqDecimal)
         {
             // Scales the value to four digits with the leading 1 dropped, so 118.7 becomes 1870,
-            // packed as 0x1870.
+            // packed as 0x1870: the decimal digits are formatted as text and read back as hex.
+            // Input below 100 makes the parse throw; decimals past the second are dropped.
             freqDecimal = (freqDecimal - 100) * 100;
             _freqBCD = ushort.Parse(((int)freqDecimal).ToString("D4"), System.Globalization.NumberStyles.AllowHexSpecifier);
         }

@@ -261,6 +261,14 @@ namespace P2ADataLinq
         {
             if (PatternPoints.TryGetValue("RwyMid", out PatternGeoPoint rwyMid))
                 return rwyMid;
+            return NewRwyMidPoint();
+        }
+
+        /// <summary>
+        /// The runway midpoint as a pattern point, 500 ft above Upwind's minimum altitude.
+        /// </summary>
+        private PatternGeoPoint NewRwyMidPoint()
+        {
             return new PatternGeoPoint
             {
                 Name = "RwyMid",
@@ -454,12 +462,7 @@ namespace P2ADataLinq
                 // PatternType before calling this method, so this lookup relies on that order.
                 var prev = PatternPoints["Upwind"];
                 var current = PatternPoints["CrosswindStart"];
-                var rwyPt = new PatternGeoPoint()
-                {
-                    Name = "RwyMid",
-                    GeoPt = Runway.MidPosition,
-                    MinAltitude = prev.MinAltitude + 500
-                };
+                var rwyPt = NewRwyMidPoint();
                 int CrosswindStartHeading = Data.Geo.GetMagneticCourseDegrees(prev.GeoPt, current.GeoPt, (float)Airport.MagVariation);
                 int downwindStartHeading = Data.Geo.GetMagneticCourseDegrees(CurPos, prev.GeoPt, (float)Airport.MagVariation);
                 // The turn point is added only when the aircraft is nearer the runway midpoint

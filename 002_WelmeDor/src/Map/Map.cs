@@ -334,7 +334,6 @@ namespace WelmeDor.Map
             // The offset is applied in screen pixels as the marker's display offset, so the
             // stored marker position stays on the gate at every zoom.
             GMapMarker gMapMarker = new GMapMarker(gate.Position.GMapPos);
-            gMapMarker.Offset = imageOffset.Value;
 
             mrk = new ImageMarker(this, gMapMarker, pinImageName, imageOffset);
             mrk.Tag = gate;
@@ -363,7 +362,6 @@ namespace WelmeDor.Map
                 imageOffset = new Point(-6, -12);
 
             GMapMarker gMapMarker = new GMapMarker(pt.Position.GMapPos);
-            gMapMarker.Offset = imageOffset.Value;
 
             mrk = new ImageMarker(this, gMapMarker, pinImageName, imageOffset);
             mrk.Tag = pt;

@@ -53,7 +53,6 @@ namespace WelmeDor.Map
             return string.Format(UrlFormat, timestamp, zoom, pos.X, pos.Y);
         }
         private static string timeStamp = "900913";
-        private readonly ManualResetEvent evnts = new ManualResetEvent(false);
 
         public async Task<PureImage> GetWxTileImage(GPoint pos, int zoom, string timestamp)
         {
@@ -97,7 +96,6 @@ namespace WelmeDor.Map
                                done.Set();
                            }
                        });
-            myFileDownloader.DownloadDataCompleted += new System.Net.DownloadDataCompletedEventHandler(GetTileImageHttpDone);
 
             myFileDownloader.DownloadDataAsync(new Uri(url));
             done.WaitOne();
@@ -168,11 +166,6 @@ namespace WelmeDor.Map
                 }
             }
             return ret;
-        }
-
-        void GetTileImageHttpDone(object sender, DownloadDataCompletedEventArgs e)
-        {
-            evnts.Set();
         }
 
         public override PureImage GetTileImage(GPoint pos, int zoom)

@@ -322,15 +322,14 @@ namespace WelmeDor.Panels
         {
             ImageButton btn = (ImageButton)sender;
             if (btn == null) return;
+            // The list skips duplicate phrases, so the button's position is mapped to its ValidPhraseOptions index.
+            if (btn.Tag is ATCInteractionOption)
+                ((ATCInteractionOption)btn.Tag).ActivePhraseIndex = phraseIndexes[((StackPanel)btn.Parent).Children.IndexOf(btn)];
             // A phrase without placeholders is spoken as listed, with no further input.
             if (!btn.Text.Contains("<"))
             {
                 if (btn.Tag is ATCInteractionOption)
-                {
-                    ATCInteractionOption plainOption = (ATCInteractionOption)btn.Tag;
-                    plainOption.ActivePhraseIndex = phraseIndexes[((StackPanel)btn.Parent).Children.IndexOf(btn)];
-                    _PilotOption = plainOption;
-                }
+                    _PilotOption = (ATCInteractionOption)btn.Tag;
                 ComChannelMgr.ActiveChannel.speechMgr.PilotPhrase = btn.Text;
                 DisplaySelectedInteractionPhrase();
                 mainWindowVM.HideAdvancedPilotOptions();
@@ -340,9 +339,6 @@ namespace WelmeDor.Panels
                 if (btn.Tag is ATCInteractionOption)
                 {
                     ATCInteractionOption option = (ATCInteractionOption)btn.Tag;
-                    StackPanel sp = (StackPanel)btn.Parent;
-                    // The list skips duplicate phrases, so the button's position is mapped to its ValidPhraseOptions index.
-                    option.ActivePhraseIndex = phraseIndexes[sp.Children.IndexOf(btn)];
                     // Works on a Clone() of the list entry and clears its resolved variables, so
                     // each new selection starts with nothing resolved.
                     option.ActivePhraseOption = option.ValidPhraseOptions[option.ActivePhraseIndex].Clone();

@@ -2512,14 +2512,7 @@ namespace WelmeDor.ViewModel {
                 if (defPath == null) {
                     defPath = currentTaxiPoint.TaxiPaths[0];
                 }
-                newTaxiPath = new TaxiPath {
-                    AirportId = airport.Id,
-                    Name = defPath.Name,
-                    SurfaceType = defPath.SurfaceType,
-                    Type = defPath.Type,
-                    WeightLimit = defPath.WeightLimit,
-                    Width = defPath.Width
-                };
+                newTaxiPath = NewTaxiPathLike(defPath);
                 TaxiPoint tPoint = currentTaxiPoint;
                 DataMgr.AddNewTaxiPathToExistingTaxiPt(ref newTaxiPath, ref tPoint);
                 currentTaxiPoint = null;
@@ -2528,14 +2521,7 @@ namespace WelmeDor.ViewModel {
                 if (currentTaxiPath != null && Math.Abs(currentTaxiPath.DistanceFromEdge(new GeoPoint(mapMousePos))) < 0.0025) {
                     GeoPoint newPathPoint = new GeoPoint(mapMousePos);
                     newTaxiPoint = InsertTaxiPointIntoPath(currentTaxiPath, newPathPoint, P2AEnums.TaxiPointType.Normal).TaxiPoints[0];
-                    newTaxiPath = new TaxiPath {
-                        AirportId = airport.Id,
-                        Name = currentTaxiPath.Name,
-                        SurfaceType = currentTaxiPath.SurfaceType,
-                        Type = currentTaxiPath.Type,
-                        WeightLimit = currentTaxiPath.WeightLimit,
-                        Width = currentTaxiPath.Width
-                    };
+                    newTaxiPath = NewTaxiPathLike(currentTaxiPath);
                     DataMgr.AddNewTaxiPathToExistingTaxiPt(ref newTaxiPath, ref newTaxiPoint);
                     currentTaxiPath = null;
                 } else {
@@ -2566,6 +2552,20 @@ namespace WelmeDor.ViewModel {
             newlyAddedTaxiPath = newTaxiPath;
             // Only the Second Taxi Point item is enabled in both menus until the path is finished.
             EnableSecondTaxiPtMenuItem();
+        }
+
+        /// <summary>
+        /// A new path for this airport with the name, surface, type, weight limit and width of src.
+        /// </summary>
+        private TaxiPath NewTaxiPathLike(TaxiPath src) {
+            return new TaxiPath {
+                AirportId = airport.Id,
+                Name = src.Name,
+                SurfaceType = src.SurfaceType,
+                Type = src.Type,
+                WeightLimit = src.WeightLimit,
+                Width = src.Width
+            };
         }
 
         /// <summary>

@@ -102,7 +102,7 @@ namespace WelmeDor.ViewModel
 
                 int pos = DataMgr.GPSFltPlan.route.Wpts.IndexOf(SelectedWpt);
                 bool moved = pos > 0;
-                if (pos > 0)
+                if (moved)
                 {
                     DataMgr.GPSFltPlan.route.Remove(SelectedWpt);
                     DataMgr.GPSFltPlan.route.Insert(pos - 1, SelectedWpt);
@@ -142,7 +142,7 @@ namespace WelmeDor.ViewModel
                 int pos = DataMgr.GPSFltPlan.route.Wpts.IndexOf(SelectedWpt);
                 // The move happens only if the waypoint is in the list and is not already last.
                 bool movedDown = pos < (DataMgr.GPSFltPlan.route.Count() - 1) && pos > -1;
-                if (pos < (DataMgr.GPSFltPlan.route.Count() - 1) && pos > -1)
+                if (movedDown)
                 {
                     DataMgr.GPSFltPlan.route.Remove(SelectedWpt);
                     DataMgr.GPSFltPlan.route.Insert(pos + 1, SelectedWpt);
@@ -214,16 +214,17 @@ namespace WelmeDor.ViewModel
                     else
                         validCoordinates = false;
 
-                    int latValue, lonValue;
-                    if (!int.TryParse(latString, out latValue) || !int.TryParse(lonString, out lonValue))
+                    bool latParsed = int.TryParse(latString, out int latValue);
+                    bool lonParsed = int.TryParse(lonString, out int lonValue);
+                    if (!latParsed || !lonParsed)
                         validCoordinates = false;
 
                     if (validCoordinates)
                     {
                         // Could be an actual Fix, with extended version of coordinates
-                        P2ADataLinq.DataModel.NavFix target = DataMgr.GetNavFix(new GeoPoint(int.Parse(latString), int.Parse(lonString)));
+                        P2ADataLinq.DataModel.NavFix target = DataMgr.GetNavFix(new GeoPoint(latValue, lonValue));
                         if (target == null)
-                            newWpt = new Wpt() { Type = P2ADataLinq.P2AEnums.WptType.Coordinate, Identifier = input, Name = input, Position = new GeoPoint(int.Parse(latString), int.Parse(lonString)) };
+                            newWpt = new Wpt() { Type = P2ADataLinq.P2AEnums.WptType.Coordinate, Identifier = input, Name = input, Position = new GeoPoint(latValue, lonValue) };
                         else
                             newWpt = new Wpt(target);
                         newWpt.ViaType = RouteVia.Direct;

@@ -109,18 +109,25 @@ namespace WelmeDor.ViewModel
                     }
                     else
                     {
-                        // With no profile, the plan falls back to stored settings, defaulting to
-                        // 250, 300 and 1200. The casts assume the stored values are ints.
-                        int cruiseAlt = (int)AppDataMgr.GetValue("FltPlanCruiseAlt", 250);
-                        int planGS = (int)AppDataMgr.GetValue("FltPlanGS", 300);
-                        int descentRate = (int)AppDataMgr.GetValue("FltDescentRate", 1200);
-
-                        DataMgr.GPSFltPlan.CruiseAltitude = cruiseAlt;
-                        DataMgr.GPSFltPlan.PlanGS = planGS;
-                        DataMgr.GPSFltPlan.DescentRate = descentRate;
+                        ApplyStoredPlanDefaults();
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// With no profile, the GPS plan falls back to stored settings, defaulting to 250, 300
+        /// and 1200. The casts assume the stored values are ints.
+        /// </summary>
+        private void ApplyStoredPlanDefaults()
+        {
+            int cruiseAlt = (int)AppDataMgr.GetValue("FltPlanCruiseAlt", 250);
+            int planGS = (int)AppDataMgr.GetValue("FltPlanGS", 300);
+            int descentRate = (int)AppDataMgr.GetValue("FltDescentRate", 1200);
+
+            DataMgr.GPSFltPlan.CruiseAltitude = cruiseAlt;
+            DataMgr.GPSFltPlan.PlanGS = planGS;
+            DataMgr.GPSFltPlan.DescentRate = descentRate;
         }
 
         internal void CreateNewGPSFltPlan()
@@ -130,9 +137,10 @@ namespace WelmeDor.ViewModel
             DataMgr.GPSFltPlan.State = P2AEnums.FltPlanState.orig;
             DataMgr.GPSFltPlan.Type = P2AEnums.FltPlanType.IFR;
             DataMgr.GPSFltPlan.P2A_PropertyChanged += onFltPlan_PropertyChanged;
-            // The setter acts on DataMgr.GPSFltPlan. It applies the profile, or the stored
-            // defaults when the profile is null. The lines below then overwrite altitude, speed
-            // and descent rate from the profile.
+            // The field is cleared so the setter always applies a non-null profile to the new
+            // DataMgr.GPSFltPlan; a null profile leaves the setter with nothing to do, so the
+            // stored defaults are applied below. With a profile, the lines below then overwrite
+            // altitude, speed and descent rate from it.
             _currentAcftProfile = null;
             currentAcftProfile = AircraftProfileMgr.CurrentAcftProfile;
             if (currentAcftProfile != null)
@@ -143,9 +151,7 @@ namespace WelmeDor.ViewModel
             }
             else
             {
-                DataMgr.GPSFltPlan.CruiseAltitude = (int)AppDataMgr.GetValue("FltPlanCruiseAlt", 250);
-                DataMgr.GPSFltPlan.PlanGS = (int)AppDataMgr.GetValue("FltPlanGS", 300);
-                DataMgr.GPSFltPlan.DescentRate = (int)AppDataMgr.GetValue("FltDescentRate", 1200);
+                ApplyStoredPlanDefaults();
             }
         }
 

@@ -89,7 +89,6 @@ namespace WelmeDor.ViewModel
                 /// </summary>
                 private void DisplayAirwaySegments2(List<AirwaySegment> Segments, MapOverlay overlay)
                 {
-                        List<PointLatLng> route = new List<PointLatLng>();
                         foreach (AirwaySegment s in Segments)
                         {
                                 if (!DisplayedAirwaySegments.Contains(s))
@@ -99,7 +98,7 @@ namespace WelmeDor.ViewModel
                                         PointLatLng p2 = s.NavFix2.Position.GMapPos;
                                         if (s.Airway.Identifier.Length > 0)
                                         {
-                                                route = new List<PointLatLng>();
+                                                List<PointLatLng> route = new List<PointLatLng>();
                                                 route.Add(p1);
                                                 route.Add(p2);
                                                 GMapRoute HiAirwaysRoute = new GMapRoute(route);
@@ -330,8 +329,6 @@ namespace WelmeDor.ViewModel
 
                 private void DisplayAirways(List<Airway> Awys, GeoPoint Pos, int range, MapOverlay overlay)
                 {
-                        List<PointLatLng> route = new List<PointLatLng>();
-
                         foreach (Airway a in Awys)
                         {
                                 // A segment is kept when either end is strictly closer than range
@@ -348,7 +345,7 @@ namespace WelmeDor.ViewModel
                                         DisplayedAirwaySegments.Add(s);
                                         PointLatLng p1 = s.NavFix1.Position.GMapPos;
                                         PointLatLng p2 = s.NavFix2.Position.GMapPos;
-                                        route = new List<PointLatLng>();
+                                        List<PointLatLng> route = new List<PointLatLng>();
                                         route.Add(p1);
                                         route.Add(p2);
                                         GMapRoute routeMarker = new GMapRoute(route);

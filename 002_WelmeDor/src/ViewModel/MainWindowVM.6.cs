@@ -220,12 +220,12 @@ namespace WelmeDor.ViewModel
         }
         private async Task RemoveGndTraffic(List<AIAcft> oldAIAcft)
         {
-            // The query is left lazy, so it is re-evaluated each time Count, RemoveMarkerRange or
-            // Contains reads it.
-            IEnumerable<GMapMarker> markers = GndTrafficMarkers.Where(m => oldAIAcft.Any(a => a.Equals((AIAcft)m.Tag)));
+            // ToList fixes the matching markers before GndTrafficMarkers is modified. RemoveAll
+            // then tests against that fixed set.
+            List<GMapMarker> markers = GndTrafficMarkers.Where(m => oldAIAcft.Any(a => a.Equals((AIAcft)m.Tag))).ToList();
             if (markers.Count() > 0)
             {
-                markers.ToList().ForEach(DetachMarker);
+                markers.ForEach(DetachMarker);
                 overlayAIGround.RemoveMarkerRange(markers);
                 GndTrafficMarkers.RemoveAll(m => markers.Contains(m));
             }

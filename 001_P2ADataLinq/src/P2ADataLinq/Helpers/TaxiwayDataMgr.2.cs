@@ -177,12 +177,9 @@ namespace P2ADataLinq.Helpers {
                                 }
                             }
                         }
-                        // With one duplicate end the serialized copy is removed; with two, both
-                        // serialized copies are removed and the shared points are added from
-                        // ptsToAdd below.
-                        if (dupPts.Count== 1) {
-                            var r = newTaxiPath.TaxiPoints.Remove(dupPts[0]);
-                        } else if(dupPts.Count == 2) {
+                        // With one or two duplicate ends the serialized copies are removed and the
+                        // shared points are added from ptsToAdd below.
+                        if (dupPts.Count == 1 || dupPts.Count == 2) {
                             foreach (var dup in dupPts) { newTaxiPath.TaxiPoints.Remove(dup); }
                         }
                         newTaxiPath.TaxiPoints.AddRange(ptsToAdd);

@@ -262,13 +262,6 @@ namespace P2ADataLinq.Helpers
                     ClearAptTaxiways(IcaoCode);
                 }
 
-                // This clearing runs only when the airport already existed in the base table, not
-                // for one inserted above.
-                if (tmpAirport == null)
-                {
-                    var cleared = ClearAptTaxiways(IcaoCode);
-                }
-
                 foreach (var aptline in taxiPathNodes)
                 {
                     taxiwaysDone++;

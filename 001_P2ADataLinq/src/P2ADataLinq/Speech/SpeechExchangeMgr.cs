@@ -527,13 +527,18 @@ namespace P2ADataLinq.Speech
                             PendingSpeechExch.RemoveAt(idx);
                             string sNDA = DataMgr.userAcft.SpokenCallSign + " - ";
                             string sNDR = " - ";
+                            // Appends one exchange's phrases, without call signs, to the combined text.
+                            void Fold(SpeechExchange x)
+                            {
+                                if (!string.IsNullOrEmpty(x.InitialPhrase))
+                                    sNDA += " - " + CallSignMgr.ReplaceCallSign(x.InitialPhrase, "");
+                                if (!string.IsNullOrEmpty(x.ResponsePhrase))
+                                    sNDR += " - " + CallSignMgr.ReplaceCallSign(x.ResponsePhrase.Replace(" - ", ""), "");
+                            }
                             var fChng = PendingSpeechExch.FindLast(st => st.InitialPhrase != null && (st.InitialPhrase.ToLower().Contains("") || st.InitialPhrase.ToLower().Contains("")));
                             if (fChng != null)
                             {
-                                if (!string.IsNullOrEmpty(fChng.InitialPhrase))
-                                    sNDA += " - " + CallSignMgr.ReplaceCallSign(fChng.InitialPhrase, "");
-                                if (!string.IsNullOrEmpty(fChng.ResponsePhrase))
-                                    sNDR += " - " + CallSignMgr.ReplaceCallSign(fChng.ResponsePhrase.Replace(" - ", ""), "");
+                                Fold(fChng);
                                 var n = PendingSpeechExch.RemoveAll(st => !string.IsNullOrEmpty(st.InitialPhrase) && (st.InitialPhrase.ToLower().Contains("") || st.InitialPhrase.ToLower().Contains("")));
                             }
                             // This loop empties the whole user queue. Every pending phrase is
@@ -542,15 +547,9 @@ namespace P2ADataLinq.Speech
                             {
                                 var fChng1 = PendingSpeechExch[0];
                                 PendingSpeechExch.RemoveAt(0);
-                                if (!string.IsNullOrEmpty(fChng1.InitialPhrase))
-                                    sNDA += " - " + CallSignMgr.ReplaceCallSign(fChng1.InitialPhrase, "");
-                                if (!string.IsNullOrEmpty(fChng1.ResponsePhrase))
-                                    sNDR += " - " + CallSignMgr.ReplaceCallSign(fChng1.ResponsePhrase.Replace(" - ", ""), "");
+                                Fold(fChng1);
                             }
-                            if (!string.IsNullOrEmpty(seChange.InitialPhrase))
-                                sNDA += " - " + CallSignMgr.ReplaceCallSign(seChange.InitialPhrase, "");
-                            if (!string.IsNullOrEmpty(seChange.ResponsePhrase))
-                                sNDR += " - " + CallSignMgr.ReplaceCallSign(seChange.ResponsePhrase.Replace(" - ", ""), "");
+                            Fold(seChange);
                             // The combined response always ends with the aircraft's spoken
                             // callsign, following the readback convention used elsewhere in this
                             // class.

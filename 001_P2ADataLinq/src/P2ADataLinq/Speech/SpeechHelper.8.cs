@@ -183,9 +183,10 @@ namespace P2ADataLinq.Speech
         {
             var includeTraffic = Helper.RandomTrueFalse();
             var hdg2Position = DataMgr.userAcft.TurnToPosition(apt.Position);
-            exch.InitialPhrase +=
-                $"{SpeechGenerator.BreakString}{posDesignator} bears {GeneratePreciseHeadingPhonetic(hdg2Position)}{SpeechGenerator.BreakString}{Math.Round(DataMgr.userAcft.DistanceToAirport(apt), 0)}{(includeTraffic ? ".Sharing traffic.." : "")}{SpeechGenerator.SentenceBreakString}";
-            exch.DisplayPhrase += $"{SpeechGenerator.BreakString}{posDesignator} bears {GeneratePreciseHeadingPhonetic(hdg2Position)}{SpeechGenerator.BreakString}{Math.Round(DataMgr.userAcft.DistanceToAirport(apt), 0)}{(includeTraffic ? ".Sharing traffic.." : "")}{SpeechGenerator.SentenceBreakString}";
+            // The spoken and the displayed call are the same text.
+            var call = $"{SpeechGenerator.BreakString}{posDesignator} bears {GeneratePreciseHeadingPhonetic(hdg2Position)}{SpeechGenerator.BreakString}{Math.Round(DataMgr.userAcft.DistanceToAirport(apt), 0)}{(includeTraffic ? ".Sharing traffic.." : "")}{SpeechGenerator.SentenceBreakString}";
+            exch.InitialPhrase += call;
+            exch.DisplayPhrase += call;
         }
 
         /// <summary>

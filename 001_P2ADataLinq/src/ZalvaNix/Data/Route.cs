@@ -206,13 +206,7 @@ namespace P2ADataLinq.Data
                 clone.Wpts = new List<Wpt>(Wpts.Count);
                 foreach (Wpt wpt in Wpts)
                 {
-                    Wpt copy = wpt.Clone();
-                    if (clone.Wpts.Count > 0)
-                    {
-                        clone.Wpts.Last().NextWaypoint = copy;
-                        copy.PreviousWaypoint = clone.Wpts.Last();
-                    }
-                    clone.Wpts.Add(copy);
+                    clone.Add(wpt.Clone());
                 }
             }
 

@@ -186,15 +186,12 @@ namespace P2ADataLinq.Data
                                             {
                                                 continue;
                                             }
-                                            if (tRwy is object)
+                                            // The runway end whose takeoff position is closer to
+                                            // the entry point is kept, so the hold records the
+                                            // direction the aircraft will face.
+                                            if (firstTP.Position.DistanceTo(tRwy.TakeoffPosition) > firstTP.Position.DistanceTo(tRwy.OppositeRunway.TakeoffPosition))
                                             {
-                                                // The runway end whose takeoff position is closer to
-                                                // the entry point is kept, so the hold records the
-                                                // direction the aircraft will face.
-                                                if (firstTP.Position.DistanceTo(tRwy.TakeoffPosition) > firstTP.Position.DistanceTo(tRwy.OppositeRunway.TakeoffPosition))
-                                                {
-                                                    tRwy = tRwy.OppositeRunway;
-                                                }
+                                                tRwy = tRwy.OppositeRunway;
                                             }
 
                                             // The runway is looked up again by its trimmed name so

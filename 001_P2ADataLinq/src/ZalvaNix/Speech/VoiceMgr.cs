@@ -588,9 +588,12 @@ namespace P2ADataLinq.Speech
                 if (AppSettings.CopilotVoice != null)
                 {
                     Voice copilotVoice = ActiveVoices.Find(c => c.TypeName == AppSettings.CopilotVoice.TypeName);
-                    int idx = activeChatVoices.RemoveAll(c => copilotVoice != null && c.VoiceName == copilotVoice.VoiceName);
-                    if (copilotVoice != null && !availableVoices.Contains(copilotVoice))
-                        availableVoices.Add(copilotVoice);
+                    if (copilotVoice != null)
+                    {
+                        int idx = activeChatVoices.RemoveAll(c => c.VoiceName == copilotVoice.VoiceName);
+                        if (!availableVoices.Contains(copilotVoice))
+                            availableVoices.Add(copilotVoice);
+                    }
                 }
 
                 // The ATIS voice is kept out of the pool for the same reason, so random voices
@@ -598,9 +601,12 @@ namespace P2ADataLinq.Speech
                 if (AppSettings.ATISVoice != null)
                 {
                     Voice ATISVoice = ActiveVoices.Find(c => c.TypeName == AppSettings.ATISVoice.TypeName);
-                    int idx = activeChatVoices.RemoveAll(c => ATISVoice != null && c.VoiceName == ATISVoice.VoiceName);
-                    if (ATISVoice != null && !availableVoices.Contains(ATISVoice))
-                        availableVoices.Add(ATISVoice);
+                    if (ATISVoice != null)
+                    {
+                        int idx = activeChatVoices.RemoveAll(c => c.VoiceName == ATISVoice.VoiceName);
+                        if (!availableVoices.Contains(ATISVoice))
+                            availableVoices.Add(ATISVoice);
+                    }
                 }
 
                 AvailableVoiceNames.AddRange(from c in activeChatVoices select c.Name);

@@ -155,9 +155,8 @@ namespace WelmeDor.Panels.AptInfo
         {
             Airlines = apt.AssignedAirlines;
 
-            // Assigns a new list instance so bound views pick up the change.
+            // Assigns a new list instance; the Gates setter raises the change.
             Gates = airport.Gates.OrderBy(x => x.Name).ToList();
-            NotifyPropertyChanged("Gates");
         }
 
         List<GMap.NET.WindowsPresentation.GMapMarker> GateMarkers = new List<GMap.NET.WindowsPresentation.GMapMarker>();

@@ -42,12 +42,10 @@ namespace WelmeDor.Panels.Settings
         public List<SharpDX.DirectInput.DeviceInstance> PTTJoystickDevices = new List<SharpDX.DirectInput.DeviceInstance>();
         public ObservableCollection<string> IdentJoystickDeviceNames = new ObservableCollection<string>();
         public List<SharpDX.DirectInput.DeviceInstance> IdentJoystickDevices = new List<SharpDX.DirectInput.DeviceInstance>();
-        private static readonly DependencyProperty s_XPDRModeKeyStringProperty = DependencyProperty.Register("XPDRModeKeyString", typeof(string), typeof(Window), new FrameworkPropertyMetadata("Not Set"));
-        public DependencyProperty XPDRModeKeyStringProperty = s_XPDRModeKeyStringProperty;
+        public static readonly DependencyProperty XPDRModeKeyStringProperty = DependencyProperty.Register("XPDRModeKeyString", typeof(string), typeof(Window), new FrameworkPropertyMetadata("Not Set"));
         public ObservableCollection<string> CopilotSpeakJoystickDeviceNames = new ObservableCollection<string>();
         public List<SharpDX.DirectInput.DeviceInstance> CopilotSpeakJoystickDevices = new List<SharpDX.DirectInput.DeviceInstance>();
-        private static readonly DependencyProperty s_CopilotSpeakKeyStringProperty = DependencyProperty.Register("CopilotSpeakKeyString", typeof(string), typeof(Window), new FrameworkPropertyMetadata("Not Set"));
-        public DependencyProperty CopilotSpeakKeyStringProperty = s_CopilotSpeakKeyStringProperty;
+        public static readonly DependencyProperty CopilotSpeakKeyStringProperty = DependencyProperty.Register("CopilotSpeakKeyString", typeof(string), typeof(Window), new FrameworkPropertyMetadata("Not Set"));
         public ObservableCollection<string> PlayChatterJoystickDeviceNames = new ObservableCollection<string>();
         public List<SharpDX.DirectInput.DeviceInstance> PlayChatterJoystickDevices = new List<SharpDX.DirectInput.DeviceInstance>();
         public ObservableCollection<string> MinimizeJoystickDeviceNames = new ObservableCollection<string>();

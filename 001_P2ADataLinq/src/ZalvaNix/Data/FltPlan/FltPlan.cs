@@ -216,8 +216,8 @@ namespace P2ADataLinq.Data.FltPlan
         /// </summary>
         public void CalcDescent()
         {
-            // Fixes with no target altitude are dropped first. This includes the TOD from an
-            // earlier run, so repeated calls do not stack TOD fixes.
+            // Fixes with no target altitude are dropped first, and so is any TOD from an earlier
+            // run, so repeated calls do not stack TOD fixes. No TOD is left in either route below.
             DisplayRoute.RemoveAll(wpt => wpt.TargetAltitude == 0 || wpt.Type == WptType.TOD);
             FullRoute.RemoveAll(wpt => wpt.TargetAltitude == 0 || wpt.Type == WptType.TOD);
             int targetAlt;
@@ -249,22 +249,14 @@ namespace P2ADataLinq.Data.FltPlan
 
                 if (DisplayRoute.Any(wpt => wpt.OwnerType == WptOwnerType.STAR || wpt.OwnerType == WptOwnerType.APPR || wpt.OwnerType == WptOwnerType.ApprTransition))
                 {
-                    todPoint = DisplayRoute.FindIndex(wpt => wpt.Type == WptType.TOD);
+                    CalcSTARDescent();
+                    todPoint = DisplayRoute.FindIndex(wpt => wpt.Type == WptType.iTOD);
                     if (todPoint == -1)
-                    {
-                        CalcSTARDescent();
-                        todPoint = DisplayRoute.FindIndex(wpt => wpt.Type == WptType.iTOD);
-                        if (todPoint == -1)
-                            todPoint = Math.Max(DisplayRoute.Count - 2, 0);
-                    }
+                        todPoint = Math.Max(DisplayRoute.Count - 2, 0);
                 }
                 else if ((lastWptWithSTAR == -1 && lastAirway == -1) || (DisplayRoute.Any(wpt => wpt.OwnerType == WptOwnerType.Direct) && Route.Count() == 0))
                 {
-                    int todWptIndex = DisplayRoute.FindIndex(wpt => wpt.Type == WptType.TOD);
-                    if (todWptIndex > -1)
-                        todPoint = todWptIndex;
-                    else
-                        todPoint = DisplayRoute.Count - 1;
+                    todPoint = DisplayRoute.Count - 1;
                 }
                 else if (lastWptWithSTAR > -1 && lastWptWithSTAR < DisplayRoute.Count - 1)
                     todPoint = Math.Max(lastWptWithSTAR + 1, 1);
@@ -406,22 +398,14 @@ namespace P2ADataLinq.Data.FltPlan
                 int lastAirway = wpts.FindLastIndex(wpt => wpt.OwnerType == WptOwnerType.Airway);
                 if (wpts.Any(wpt => wpt.OwnerType == WptOwnerType.STAR || wpt.OwnerType == WptOwnerType.APPR || wpt.OwnerType == WptOwnerType.ApprTransition))
                 { 
-                    todPoint = wpts.FindIndex(wpt => wpt.Type == WptType.TOD);
+                    CalcSTARDescent();
+                    todPoint = wpts.FindIndex(wpt => wpt.Type == WptType.iTOD);
                     if (todPoint == -1)
-                    {
-                        CalcSTARDescent();
-                        todPoint = wpts.FindIndex(wpt => wpt.Type == WptType.iTOD);
-                        if (todPoint == -1)
-                            todPoint = wpts.Count - 2;
-                    }
+                        todPoint = wpts.Count - 2;
                 }
                 else if ((lastWptWithSTAR == -1 && lastAirway == -1) || (wpts.Any(wpt => wpt.OwnerType == WptOwnerType.Direct) && Route.Count() == 0))
                 {
-                    int todWptIndex = wpts.FindIndex(wpt => wpt.Type == WptType.TOD);
-                    if (todWptIndex > -1)
-                        todPoint = todWptIndex;
-                    else
-                        todPoint = wpts.Count - 1;
+                    todPoint = wpts.Count - 1;
                 }
                 else if (lastWptWithSTAR < wpts.Count - 1)
                     todPoint = Math.Max(lastWptWithSTAR + 1, 1);

@@ -452,10 +452,6 @@ namespace P2ADataLinq.Speech.Recognition.Intent
         private static List<string> GetTypes(string phrase)
         {
 
-            // This comma-separated list is kept as a single whole string and is not used in
-            // matching.
-            string TypeAndNeed = "track,ktypq,miles,nm,mi,km,kilometers,circumference,ring,waypoint,waypoints,obstruction,obstructions,waiting,stuck,stuck,aircraft,stands,stand,taxi,need,gate,gates,get,squawking,squawk code,call,landing,runway,by,past,direction,put me,land,tube,elevated,header,parallel,clockwise,concourse,concourses,parking,user,user plane,user aircraft,user airplane,enemy plane,enemy planes,aircraft,aircraft,aircrafts,airplane,airplanes,show me,show,locate,shut down,marker,tile,hide,go to,get to,display,take me to";
-
             if (!_terms.Contains("apprtypeneed"))
             {
                 // Aircraft type names, "apprtypeneed" and the approach types are appended to the
