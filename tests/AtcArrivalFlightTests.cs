@@ -12,7 +12,7 @@ using Xunit;
 namespace WelmeDor.Tests
 {
     /// <summary>
-    /// The IFR arrival (issue 24): a plan filed on the ground at KQDP is flown east along its route to KQAR in the
+    /// The IFR arrival: a plan filed on the ground at KQDP is flown east along its route to KQAR in the
     /// X-Plane stand-in, and the flight-state manager fires the triggers from position and altitude alone.
     /// </summary>
     [Collection("Data")]
@@ -239,7 +239,7 @@ namespace WelmeDor.Tests
         [Fact]
         public void CenterClearsTheDescentAtTheTopOfDescentOfAVectoredPlanFiledOnTheRamp()
         {
-            // The route ends at a fix north of the final, so the approach is vectored (issue 35): en route with the
+            // The route ends at a fix north of the final, so the approach is vectored: en route with the
             // center the ATC plan keeps one top of descent, where the center clears the descent.
             ATCMgr.Clear();
             DataMgr.userAcft.VFRFlightFollowingActivated = false;

@@ -10,7 +10,7 @@ using Xunit;
 namespace WelmeDor.Tests
 {
     /// <summary>
-    /// The IFR arrival (issues 24, 28): en route near the destination the pilot's arrival call to approach sets up the plan's
+    /// The IFR arrival: en route near the destination the pilot's arrival call to approach sets up the plan's
     /// approach, and at the approach start point the approach is cleared (or, far from its IF, vectored), through the
     /// flight-state manager's triggers.
     /// </summary>

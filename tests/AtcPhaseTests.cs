@@ -13,7 +13,7 @@ using Xunit;
 namespace WelmeDor.Tests
 {
     /// <summary>
-    /// The flight phases (issue 14): the aircraft is moved through them in the X-Plane stand-in, the flight-state
+    /// The flight phases: the aircraft is moved through them in the X-Plane stand-in, the flight-state
     /// manager fires its triggers and the tuned controller answers with the joined handlers.
     /// </summary>
     [Collection("Data")]

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace WelmeDor.Tests
 {
-    /// <summary>The pilot's requests (issue 15): an airport with its controllers, the aircraft on its ramp in the X-Plane stand-in, COM1 on ground.</summary>
+    /// <summary>The pilot's requests: an airport with its controllers, the aircraft on its ramp in the X-Plane stand-in, COM1 on ground.</summary>
     [Collection("Data")]
     public class AtcRequestTests : AtcTestBase
     {

@@ -18,7 +18,7 @@ using Xunit;
 
 namespace WelmeDor.Tests
 {
-    /// <summary>The ATC jobs (issue 5): an airport with its controllers, the aircraft on its ramp in the X-Plane stand-in, COM1 on ground.</summary>
+    /// <summary>The ATC jobs: an airport with its controllers, the aircraft on its ramp in the X-Plane stand-in, COM1 on ground.</summary>
     [Collection("Data")]
     public class AtcTests : AtcTestBase
     {

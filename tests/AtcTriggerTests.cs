@@ -10,7 +10,7 @@ using Xunit;
 namespace WelmeDor.Tests
 {
     /// <summary>
-    /// The flight triggers that follow the controller's own instructions (issue 25): the pause after a direct-to and a descent
+    /// The flight triggers that follow the controller's own instructions: the pause after a direct-to and a descent
     /// held above high ground. The aircraft is airborne in the X-Plane stand-in, COM1 on KDYA approach.
     /// </summary>
     [Collection("Data")]

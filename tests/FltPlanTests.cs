@@ -12,7 +12,7 @@ using Xunit;
 
 namespace WelmeDor.Tests
 {
-    /// <summary>Flight-plan jobs (issue 4) on airports, fixes and airways the tests insert.</summary>
+    /// <summary>Flight-plan jobs on airports, fixes and airways the tests insert.</summary>
     [Collection("Data")]
     public class FltPlanTests
     {
@@ -44,7 +44,7 @@ namespace WelmeDor.Tests
             data.Add(true, Seg(awy, "ALPHA", f1, "BRAVO", f2));
             data.Add(true, Seg(awy, "BRAVO", f2, "CHAPS", f3));
             data.Add(true, Seg(awy, "CHAPS", f3, "DELLA", f4));
-            // Issue 16: V455 TOLIX-MERDY-PUCAN (victor) and J82 KIDRO-PUCAN-SORVA (jet) between KVQA and KVQB.
+            // Airways: V455 TOLIX-MERDY-PUCAN (victor) and J82 KIDRO-PUCAN-SORVA (jet) between KVQA and KVQB.
             data.Add(false, DataFixture.Rwy(AddApt(2003, "KVQA", 36.0, -97.0), "KVQA", "36", 360, 35.99, -97.0));
             AddApt(2004, "KVQB", 38.5, -97.0);
             long tolix = Fix("TOLIX", 36.5, -97.0), merdy = Fix("MERDY", 37.0, -97.0), pucan = Fix("PUCAN", 37.5, -97.0), kidro = Fix("KIDRO", 37.3, -97.5), sorva = Fix("SORVA", 38.0, -97.0);

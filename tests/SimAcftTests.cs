@@ -5,8 +5,8 @@ using P2ADataLinq;
 using P2ADataLinq.Data;
 using Xunit;
 
-// Issue 6 jobs through the model: the aircraft followed in DataMgr.userAcft (job 1) and the
-// FSUIPC detection (job 5).
+// Through the model: the aircraft followed in DataMgr.userAcft and the
+// FSUIPC detection.
 [Collection("AppSettings")]
 public class SimAcftTests : IDisposable
 {
