@@ -114,7 +114,7 @@ namespace P2ADataLinq
                 exch.DisplayPhrase += ". Maintain " + SpeechGenerator.AltitudeDisplay(ATCMgr.AssignedAltitude, 0, true) + ". ";
                 exch.DisplayResponsePhrase = "Maintain " + SpeechGenerator.AltitudeDisplay(ATCMgr.AssignedAltitude, 0, true) + ". ";
                 DataMgr.FltStateMgr.SIDClimbRestrictionAltitude = 0;
-                var result = DataMgr.FltStateMgr.LongHandledTriggers.Remove("SIDClimbRestriction");
+                DataMgr.FltStateMgr.LongHandledTriggers.Remove("SIDClimbRestriction");
             }
         }
 
@@ -163,7 +163,7 @@ namespace P2ADataLinq
             }
             // Runs whether or not an instruction was issued, so the departure-point trigger can
             // fire again and the SID restriction stays marked as active.
-            var result = DataMgr.FltStateMgr.HandledTriggers.Remove("AltitudeAtNextDeparturePoint");
+            DataMgr.FltStateMgr.HandledTriggers.Remove("AltitudeAtNextDeparturePoint");
             if (!DataMgr.FltStateMgr.LongHandledTriggers.Contains("SIDClimbRestriction"))
             {
                 DataMgr.FltStateMgr.LongHandledTriggers.Add("SIDClimbRestriction");
@@ -259,9 +259,9 @@ namespace P2ADataLinq
 
             // These resets run even when no heading command was pending, so the off-course state
             // and rejoin trigger are always cleared.
-            var result = DataMgr.FltStateMgr.HandledTriggers.Remove("FlightPlanRejoinAloftArrives");
+            DataMgr.FltStateMgr.HandledTriggers.Remove("FlightPlanRejoinAloftArrives");
             DataMgr.FltStateMgr.IsOffEnrouteCourse = false;
-            var result2 = DataMgr.FltStateMgr.LongHandledTriggers.Remove("ProcessingHardHeadingCommand");
+            DataMgr.FltStateMgr.LongHandledTriggers.Remove("ProcessingHardHeadingCommand");
         }
         #endregion
 

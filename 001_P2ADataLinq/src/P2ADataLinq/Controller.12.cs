@@ -37,7 +37,7 @@ namespace P2ADataLinq
             // re-entrant call returns at the guard above.
             DataMgr.FltStateMgr.HandledTriggers.Add("ReachedVectorStartPointTakeDirectApproach");
             DataMgr.FltStateMgr.LongHandledTriggers.Add("ReachedVectorStartPointTakeDirectApproach");
-            bool b= DataMgr.FltStateMgr.ActiveTriggers.Remove(FlightTrigger.ReachedVectorStartPoint);
+            DataMgr.FltStateMgr.ActiveTriggers.Remove(FlightTrigger.ReachedVectorStartPoint);
             // Fallback order for the approach: the ATC plan's active approach, then the GPS plan's
             // active approach (copied into the ATC plan as well), then a visual approach.
             if (ATCMgr.AssignedApproach == null)
@@ -70,7 +70,7 @@ namespace P2ADataLinq
                 }
             }
 
-            Runway a = ATCMgr.AssignedApproach._Runway;
+            Runway approachRunway = ATCMgr.AssignedApproach._Runway;
             // Seeds the response with a line break so the approach setup below always has a
             // non-empty phrase to append to.
             if (String.IsNullOrEmpty(se.ResponsePhrase))
@@ -91,7 +91,7 @@ namespace P2ADataLinq
                 case ApproachType.GLS:
                 case ApproachType.LocalizerOnly:
                 case ApproachType.LDA:
-                    SetUpILSApproach(ref se, a, expectVectors, true);
+                    SetUpILSApproach(ref se, approachRunway, expectVectors, true);
                     break;
                 case ApproachType.VOR_DME:
                 case ApproachType.VORTAC:
@@ -105,11 +105,11 @@ namespace P2ADataLinq
 
                 case ApproachType.GPS:
                 case ApproachType.RNAV:
-                    SetUpGPSApproach(ref se, a, expectVectors, true);
+                    SetUpGPSApproach(ref se, approachRunway, expectVectors, true);
                     break;
 
                 case ApproachType.Visual:
-                    SetUpVisualApproach(ref se, a,  expectVectors, true);
+                    SetUpVisualApproach(ref se, approachRunway,  expectVectors, true);
                     break;
             }
 
@@ -160,7 +160,7 @@ namespace P2ADataLinq
                 return;
             _pmcLog.Info("========> HandleReachedApproachStartPoint");
             DataMgr.FltStateMgr.LongHandledTriggers.Add("ReachedApproachStartPoint");
-            bool b = DataMgr.FltStateMgr.ActiveTriggers.Remove(FlightTrigger.ReachedApproachStartPoint);
+            DataMgr.FltStateMgr.ActiveTriggers.Remove(FlightTrigger.ReachedApproachStartPoint);
             Airport ap = DataMgr.ATCFltPlan.DestinationAirport;
 
             // Falls back to the planned approach; with neither, the method logs and returns, but
@@ -202,9 +202,9 @@ namespace P2ADataLinq
             // airport when it has none.
             float magVar;
             if (this.Airport != null)
-                magVar = (float)this.Airport.MagVariation;
+                magVar = this.Airport.MagVariation;
             else
-                magVar = (float)DataMgr.userAcft.NearestLandAirport.MagVariation;
+                magVar = DataMgr.userAcft.NearestLandAirport.MagVariation;
             Wpt wpt = publishedWpt.NextWaypoint;
             // Skips a hold placeholder and any arc segments so the instruction names a real next
             // fix.
@@ -225,7 +225,7 @@ namespace P2ADataLinq
             int curCourseTrackAtHotWpt = publishedWpt.Track;
             // A zero track on the fix falls back to the current magnetic heading.
             if (curCourseTrackAtHotWpt == 0)
-                curCourseTrackAtHotWpt = (int)DataMgr.userAcft.MagHeading;
+                curCourseTrackAtHotWpt = DataMgr.userAcft.MagHeading;
             int deltaTrack = Geo.GetTurnToCourseDegrees(curCourseTrackAtHotWpt, wpt.Track);
             TurnDirection turnDirection = TurnDirection.Left;
             // A positive turn delta means a right turn; zero or negative gives left. For example,
@@ -235,7 +235,7 @@ namespace P2ADataLinq
             // Spoken track is rounded to 5 degrees, for example 273 becomes 275.
             float roundedTrack = Helper.RoundedHeading(wpt.Track, 5);
             List<Wpt> turnArc =
-                Helper.GetTurnArc((int)DataMgr.userAcft.MagHeading, DataMgr.userAcft.Position, wpt.Track,
+                Helper.GetTurnArc(DataMgr.userAcft.MagHeading, DataMgr.userAcft.Position, wpt.Track,
                     turnDirection,
                     userSpeed, DataMgr.userAcft.MagVar);
             Wpt turnArcWpt = new Wpt()

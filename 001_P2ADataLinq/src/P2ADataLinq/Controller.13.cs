@@ -66,7 +66,7 @@ namespace P2ADataLinq {
                 // Stepping is done only while cruise has not yet been given out.
                 if (ATCMgr.NextAssignedAltitude < DataMgr.ATCFltPlan.CruiseAltitude)    // it has not told the pilot this is the top altitude yet
                 {
-                    bool bSuccessIgnore = DataMgr.FltStateMgr.ConditionFlags.Remove(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(59543));
+                    DataMgr.FltStateMgr.ConditionFlags.Remove(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(59543));
                     // CalcStepClimb runs only while the increment is still 0, so a value set
                     // earlier is reused on later steps.
                     if (DataMgr.ATCFltPlan.StepClimbIncrement == 0)
@@ -107,7 +107,7 @@ namespace P2ADataLinq {
                     cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(6574));
                 }
 
-                bool bSuccessRemove = DataMgr.FltStateMgr.LongHandledTriggers.Remove(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(6527));
+                DataMgr.FltStateMgr.LongHandledTriggers.Remove(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(6527));
 
                 // Set only around the CheckAssignedAltitude call and reset right after it.
                 cf87d58c424228bf1883c281f3036ffea = true;
@@ -135,7 +135,7 @@ namespace P2ADataLinq {
                 cf87d58c424228bf1883c281f3036ffea = false;
                 // The handled trigger is cleared only after the new altitude has been issued, so
                 // the next level-off can fire this handler again.
-                bool bSuccessAdd = DataMgr.FltStateMgr.HandledTriggers.Remove(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(6623));
+                DataMgr.FltStateMgr.HandledTriggers.Remove(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(6623));
             }
         }
 

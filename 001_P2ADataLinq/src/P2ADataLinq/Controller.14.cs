@@ -226,14 +226,14 @@ namespace P2ADataLinq {
               // that copy also has no altitude, the STAR and descent profiles are recalculated
               // first.
               if (nextWpt != null && nextWpt.TargetAltitude == 0) {
-                var zz = DataMgr.ATCFltPlan.DisplayRoute.Find(w => w.Identifier == nextWpt.Identifier);
-                if (zz != null) {
-                  if (zz.TargetAltitude == 0) {
+                var routeWpt = DataMgr.ATCFltPlan.DisplayRoute.Find(w => w.Identifier == nextWpt.Identifier);
+                if (routeWpt != null) {
+                  if (routeWpt.TargetAltitude == 0) {
                     DataMgr.ATCFltPlan.CalcSTARDescent();
                     DataMgr.ATCFltPlan.CalcDescent();
                   }
 
-                  nextWpt = zz;
+                  nextWpt = routeWpt;
                 }
               }
 
@@ -256,7 +256,7 @@ namespace P2ADataLinq {
 
                 DataMgr.FltStateMgr.LongHandledTriggers.Add("altitude_check");
                 DataMgr.FltStateMgr.LongHandledTriggers.Add("final_check");
-                var zzzz = DataMgr.FltStateMgr.ActiveTriggers.Remove(FlightTrigger.ReachedTODNextAltitude);
+                DataMgr.FltStateMgr.ActiveTriggers.Remove(FlightTrigger.ReachedTODNextAltitude);
                 var alt = nextWpt.TargetAltitude;
 
                 var appralt = alt;
@@ -498,7 +498,7 @@ namespace P2ADataLinq {
         // Removing "altitude_check" in finally undoes the add made before the main work, so the
         // trigger only blocks re-entry while this call runs; any later call can descend again even
         // after a thrown exception.
-        var rr = DataMgr.FltStateMgr.LongHandledTriggers.Remove("altitude_check");
+        DataMgr.FltStateMgr.LongHandledTriggers.Remove("altitude_check");
       }
     }
   }

@@ -64,9 +64,9 @@ namespace P2ADataLinq
                 }
                 else
                 {
-                    // c holds the candidate altitude for a vectored approach; it stays 0 on the
+                    // vectoredAlt holds the candidate altitude for a vectored approach; it stays 0 on the
                     // other paths.
-                    int c = 0;
+                    int vectoredAlt = 0;
                     // A STAR whose next-to-last waypoint ends manually (e.g. on a radial) with a
                     // real altitude constraint takes that altitude, never below the destination
                     // MSA. Example: MSA 3000, target 5000 gives 5000.
@@ -83,21 +83,21 @@ namespace P2ADataLinq
                         // Vectored: start from the higher of MSA and the top of the first final
                         // waypoint; a constrained STAR end with a positive top altitude overrides
                         // it.
-                        c = Math.Max(Data.DataMgr.ATCFltPlan.DestinationAirport.MSA, Data.DataMgr.ATCFltPlan.ActiveApproach.FinalWpts.First().TopAltitude);
+                        vectoredAlt = Math.Max(Data.DataMgr.ATCFltPlan.DestinationAirport.MSA, Data.DataMgr.ATCFltPlan.ActiveApproach.FinalWpts.First().TopAltitude);
                         //the above does not take into account that some approaches will have efficient approach paths from downwind to final descending, 
                         //This may not be feasible to get into STAR if STAR ends to far from decending conditions.
                         if (STAR.LastWpt.AltitudeConstraint != P2AEnums.AltitudeConstraint.None)
                         {
                             if (STAR.LastWpt.TopAltitude > 0)
                             {
-                                c = STAR.LastWpt.TopAltitude;
+                                vectoredAlt = STAR.LastWpt.TopAltitude;
                             }
                         }
                         // The candidate is only used when it sits at least 2000 ft below cruise.
-                        // Example: cruise 10000, c 7000 is assigned; c 9000 is not.
-                        if (c < Data.DataMgr.ATCFltPlan.CruiseAltitude - 2000)
+                        // Example: cruise 10000, vectoredAlt 7000 is assigned; vectoredAlt 9000 is not.
+                        if (vectoredAlt < Data.DataMgr.ATCFltPlan.CruiseAltitude - 2000)
                         {
-                            ATCMgr.NewAssignedAltitude = c;
+                            ATCMgr.NewAssignedAltitude = vectoredAlt;
                         }
                         else
                         {

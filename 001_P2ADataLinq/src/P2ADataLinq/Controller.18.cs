@@ -156,7 +156,7 @@ namespace P2ADataLinq
 					{
 						return;
 					}
-					int minApproachAglFt = (int)AppSettings.MinApproachAGLFt;
+					int minApproachAglFt = AppSettings.MinApproachAGLFt;
 					int mda = DataMgr.ATCFltPlan.ActiveApproach.MDA;
 					int entryIndex = DataMgr.ATCFltPlan.DisplayRoute.FindIndex(IsPrimaryEntryWpt);
 					int altEntryIndex = DataMgr.ATCFltPlan.DisplayRoute.FindIndex(IsAlternateEntryWpt);
@@ -286,7 +286,7 @@ namespace P2ADataLinq
 						string bearingFromAirport = DataMgr.userAcft.GetCompassBearingFromGeoPoint(ATCMgr.AssignedApproach._Airport.Position);
 						float distanceNm = (float)Math.Round(DataMgr.userAcft.DistanceToAirport(ATCMgr.AssignedApproach._Airport), 0);
 						exchange.InitialPhrase = EncodedStrings.Get(55484) + SpeechGenerator.SpokenDistance(distanceNm) + EncodedStrings.Get(55503) + bearingFromAirport + EncodedStrings.Get(63556);
-						exchange.DisplayPhrase = EncodedStrings.Get(55484) + SpeechGenerator.DisplayDistance((float)distanceNm) + EncodedStrings.Get(55503) + bearingFromAirport + EncodedStrings.Get(63556);
+						exchange.DisplayPhrase = EncodedStrings.Get(55484) + SpeechGenerator.DisplayDistance(distanceNm) + EncodedStrings.Get(55503) + bearingFromAirport + EncodedStrings.Get(63556);
 						exchange.InitialPhrase = exchange.InitialPhrase + EncodedStrings.Get(63593) + ATCMgr.AssignedApproach.ActiveTransition.NamedWpts.First().SpokenName + EncodedStrings.Get(42984);
 						exchange.DisplayPhrase = exchange.DisplayPhrase + EncodedStrings.Get(63593) + ATCMgr.AssignedApproach.ActiveTransition.NamedWpts.First().SpokenName + EncodedStrings.Get(42984);
 						exchange.ResponsePhrase = exchange.ResponsePhrase + EncodedStrings.Get(63593) + ATCMgr.AssignedApproach.ActiveTransition.NamedWpts.First().SpokenName + EncodedStrings.Get(42984);
@@ -359,7 +359,7 @@ namespace P2ADataLinq
 							string bearingFromAirport = DataMgr.userAcft.GetCompassBearingFromGeoPoint(ATCMgr.AssignedApproach._Airport.Position);
 							float distanceNm = (float)Math.Round(DataMgr.userAcft.DistanceToAirport(ATCMgr.AssignedApproach._Airport), 0);
 							exchange.InitialPhrase = EncodedStrings.Get(55484) + SpeechGenerator.SpokenDistance(distanceNm) + EncodedStrings.Get(55503) + bearingFromAirport + EncodedStrings.Get(63556);
-							exchange.DisplayPhrase = EncodedStrings.Get(55484) + SpeechGenerator.DisplayDistance((float)distanceNm) + EncodedStrings.Get(55503) + bearingFromAirport + EncodedStrings.Get(63556);
+							exchange.DisplayPhrase = EncodedStrings.Get(55484) + SpeechGenerator.DisplayDistance(distanceNm) + EncodedStrings.Get(55503) + bearingFromAirport + EncodedStrings.Get(63556);
 							exchange.InitialPhrase = exchange.InitialPhrase + EncodedStrings.Get(63773) + SpeechGenerator.GenerateHeadingPhonetic(ATCMgr.NewAssignedHeading) + EncodedStrings.Get(5270);
 							exchange.DisplayPhrase = exchange.DisplayPhrase + EncodedStrings.Get(63773) + SpeechGenerator.Heading3Dig(ATCMgr.NewAssignedHeading) + EncodedStrings.Get(5270);
 							exchange.InitialPhrase += EncodedStrings.Get(62780);

@@ -33,11 +33,11 @@ namespace P2ADataLinq
             this.cad3b720fbb2d07570fc69c9a53142002 = ATCMgr.NewAssignedHeading;
             this.c1061635439e1435d4f207d2ab2450e64 = ATCMgr.NewAssignedHeading;
             this.c289cc466e2c1a10d5e8d2feca25bd1ef = ATCMgr.NewAssignedHeading;
-            int num = DataMgr.userAcft.TurnToHeading(ATCMgr.NewAssignedHeading);
+            int headingChange = DataMgr.userAcft.TurnToHeading(ATCMgr.NewAssignedHeading);
             P2AEnums.TurnDirection turnDir = P2AEnums.TurnDirection.Left;
             // A result of zero or more from TurnToHeading is read as a right turn, so a zero
             // difference is spoken as a right turn.
-            if (num >= 0)
+            if (headingChange >= 0)
             {
                 turnDir = P2AEnums.TurnDirection.Right;
             }
@@ -133,11 +133,9 @@ namespace P2ADataLinq
                     }
                     // SpeechExchange is passed by ref and copied into a local before appending, so
                     // the text already in sx is kept and the new part added after it.
-                    SpeechExchange exchange = sx;
-                    sx.InitialPhrase = exchange.InitialPhrase + SpeechGenerator.SpokenWinds(this.Airport) + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64135) + ATCMgr.AssignedRunway.SpokenName + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64198);
+                    sx.InitialPhrase += SpeechGenerator.SpokenWinds(this.Airport) + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64135) + ATCMgr.AssignedRunway.SpokenName + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64198);
                     sx.ResponsePhrase = A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64239) + ATCMgr.AssignedRunway.SpokenName + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(42984);
-                    exchange = sx;
-                    sx.DisplayPhrase = exchange.DisplayPhrase + SpeechGenerator.DisplayWinds(this.Airport) + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64135) + ATCMgr.AssignedRunway.RwyName + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64198);
+                    sx.DisplayPhrase += SpeechGenerator.DisplayWinds(this.Airport) + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64135) + ATCMgr.AssignedRunway.RwyName + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64198);
                     sx.DisplayResponsePhrase = A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64239) + ATCMgr.AssignedRunway.RwyName + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(42984);
                 }
                 else
@@ -151,10 +149,8 @@ namespace P2ADataLinq
                     // A non-tower controller clears the aircraft to land itself, so the state
                     // changes here, not after a tower handoff.
                     DataMgr.FltStateMgr.State = P2AEnums.FlightState.ClearedToLand;
-                    SpeechExchange exchange2 = sx;
-                    sx.InitialPhrase = exchange2.InitialPhrase + SpeechGenerator.SpokenWinds(this.Airport) + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64298);
-                    exchange2 = sx;
-                    sx.DisplayPhrase = exchange2.DisplayPhrase + SpeechGenerator.DisplayWinds(this.Airport) + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64298);
+                    sx.InitialPhrase += SpeechGenerator.SpokenWinds(this.Airport) + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64298);
+                    sx.DisplayPhrase += SpeechGenerator.DisplayWinds(this.Airport) + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64298);
                 }
             }
         }
@@ -171,7 +167,7 @@ namespace P2ADataLinq
                 DataMgr.AITrafficMgr.UpdateAITrafficOnRunway(ATCMgr.AssignedRunway);
                 if (DataMgr.AITrafficMgr.AITrafficOnRunway.Count > 0)
                 {
-                    float num;
+                    float patternAlt;
                     string aPDirectionStr;
                     // Visual and VFR pattern approaches, or a vectored visual approach, are sent
                     // into the landing pattern; every other approach type goes around as a missed
@@ -181,7 +177,7 @@ namespace P2ADataLinq
                         // Pattern altitude is rounded to the nearest hundred feet, for example
                         // 1,249 becomes 1,200 and 1,250 becomes 1,300, so the spoken and displayed
                         // altitude match.
-                        num = (float) (Math.Round((double) (ATCMgr.AssignedRunway.PatternAltFt / 100.0), 0) * 100.0);
+                        patternAlt = (float) (Math.Round((ATCMgr.AssignedRunway.PatternAltFt / 100.0), 0) * 100.0);
                         aPDirectionStr = ATCMgr.AssignedRunway.PatternDir;
                         // A runway with no pattern direction falls back to a default direction
                         // string so the phrase is never built with an empty direction.
@@ -193,11 +189,9 @@ namespace P2ADataLinq
                         {
                             DataMgr.FltStateMgr.ConditionFlags.Add(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64480));
                         }
-                        SpeechExchange exchange = sx;
-                        sx.InitialPhrase = exchange.InitialPhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64501) + aPDirectionStr + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64580) + SpeechGenerator.GenerateAltitudePhonetic(Conversions.ToInteger(num), this.TransitionAltitude, null, false) + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(42984);
+                        sx.InitialPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64501) + aPDirectionStr + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64580) + SpeechGenerator.GenerateAltitudePhonetic(Conversions.ToInteger(patternAlt), this.TransitionAltitude, null, false) + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(42984);
                         sx.ResponsePhrase = A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64643) + aPDirectionStr + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64696);
-                        exchange = sx;
-                        sx.DisplayPhrase = exchange.DisplayPhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64501) + aPDirectionStr + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64580) + SpeechGenerator.AltitudeDisplay((int) num, this.TransitionAltitude, true) + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(42984);
+                        sx.DisplayPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64501) + aPDirectionStr + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64580) + SpeechGenerator.AltitudeDisplay((int) patternAlt, this.TransitionAltitude, true) + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(42984);
                         sx.DisplayResponsePhrase = A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64643) + aPDirectionStr + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64696);
                         DataMgr.FltStateMgr.State = P2AEnums.FlightState.LandingPattern;
                     }
@@ -211,11 +205,9 @@ namespace P2ADataLinq
                         {
                             DataMgr.FltStateMgr.ConditionFlags.Add(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64480));
                         }
-                        SpeechExchange exchange2 = sx;
-                        sx.InitialPhrase = exchange2.InitialPhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64764) + ATCMgr.AssignedApproach.TypeStr + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64889) + ATCMgr.AssignedApproach._Runway.SpokenName + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(42984);
+                        sx.InitialPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64764) + ATCMgr.AssignedApproach.TypeStr + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64889) + ATCMgr.AssignedApproach._Runway.SpokenName + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(42984);
                         sx.ResponsePhrase = A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64912) + ATCMgr.AssignedApproach.TypeStr + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64889) + ATCMgr.AssignedApproach._Runway.SpokenName + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(42984);
-                        exchange2 = sx;
-                        sx.DisplayPhrase = exchange2.DisplayPhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64764) + ATCMgr.AssignedApproach.TypeStr + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64889) + ATCMgr.AssignedApproach._Runway.RwyName + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(42984);
+                        sx.DisplayPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64764) + ATCMgr.AssignedApproach.TypeStr + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64889) + ATCMgr.AssignedApproach._Runway.RwyName + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(42984);
                         sx.DisplayResponsePhrase = A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64912) + ATCMgr.AssignedApproach.TypeStr + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64889) + ATCMgr.AssignedApproach._Runway.RwyName + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(42984);
                         this.c33ac0efb06f79fa6fd94ed3e136c0e0e(ref sx);
                     }
@@ -259,10 +251,8 @@ namespace P2ADataLinq
                     // the phrase before the clearance.
                     if (airport.TowerControllers.Count == 0)
                     {
-                        SpeechExchange exchange = sx;
-                        sx.InitialPhrase = exchange.InitialPhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(62217) + DataMgr.ATCFltPlan.DestinationAirport.SpokenName + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(42984);
-                        exchange = sx;
-                        sx.DisplayPhrase = exchange.DisplayPhrase + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(62217) + DataMgr.ATCFltPlan.DestinationAirport.SpokenName + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(42984);
+                        sx.InitialPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(62217) + DataMgr.ATCFltPlan.DestinationAirport.SpokenName + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(42984);
+                        sx.DisplayPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(62217) + DataMgr.ATCFltPlan.DestinationAirport.SpokenName + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(42984);
                     }
                     // The position call is added only when the phrase does not already contain
                     // that text, so it is not repeated.
@@ -284,10 +274,8 @@ namespace P2ADataLinq
                     }
                     else
                     {
-                        SpeechExchange exchange2 = sx;
-                        sx.ResponsePhrase = exchange2.ResponsePhrase + SpeechGenerator.SpokenRandomSalutation(true) + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(42984);
-                        exchange2 = sx;
-                        sx.DisplayResponsePhrase = exchange2.DisplayResponsePhrase + SpeechGenerator.SpokenRandomSalutation(true) + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(42984);
+                        sx.ResponsePhrase += SpeechGenerator.SpokenRandomSalutation(true) + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(42984);
+                        sx.DisplayResponsePhrase += SpeechGenerator.SpokenRandomSalutation(true) + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(42984);
                     }
                 }
             }

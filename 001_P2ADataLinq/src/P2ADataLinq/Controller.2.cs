@@ -310,7 +310,7 @@ namespace P2ADataLinq
 									// in the same pass handle a circuit again. Its only job is to
 									// stop re-entry from synonyms within this loop. stop&land and
 									// stop&taxi follow the same pattern.
-									bool b = HandledCalls.Remove("circuit");
+									HandledCalls.Remove("circuit");
 								}
 								break;
 

@@ -9,7 +9,7 @@ namespace P2ADataLinq
 {
     public partial class Controller : NotifyPropertyChangedBase
     {
-        private void OnPerformWpt(ref SpeechExchange MassMessage)
+        private void OnPerformWpt(ref SpeechExchange exch)
         {
 			logger.Info("OnPerformWpt()");
 
@@ -41,7 +41,7 @@ namespace P2ADataLinq
                 // branch runs.
                 if (ATCMgr.NewAssignedAltitude > TransitionAltitude)
                     ATCMgr.NewAssignedAltitude = Helper.ConvertToFlightLevelAltitude(ATCMgr.NewAssignedAltitude, DataMgr.userAcft.NearestAirport.TransitionAltitude.Value);
-                CheckAssignedAltitude(ref MassMessage, false, true);
+                CheckAssignedAltitude(ref exch, false, true);
                 cf87d58c424228bf1883c281f3036ffea = false;
             }
 
@@ -55,12 +55,12 @@ namespace P2ADataLinq
                     // succeeds. On failure the approach controller stays assigned and nothing is
                     // added.
                     if (ATCMgr.AssignTowerController(apt))
-                        SetATCController(ATCMgr.AssignedController, ref MassMessage, false, true);
+                        SetATCController(ATCMgr.AssignedController, ref exch, false, true);
                 }
             }
         }
 
-        private void OnApproachToFinal(ref SpeechExchange MassMessage)
+        private void OnApproachToFinal(ref SpeechExchange exch)
         {
 			logger.Info("OnApproachToFinal()");
 
@@ -77,8 +77,8 @@ namespace P2ADataLinq
 
                 // The turn phrase is built from the current magnetic heading and the assigned
                 // heading, so the assigned heading must already be set before this runs.
-                MassMessage.InitialPhrase += SpeechGenerator.SpokenTurnToFix(DataMgr.userAcft.MagHeading, ATCMgr.AssignedHeading);
-                MassMessage.DisplayPhrase += SpeechGenerator.DisplayTurnToFix(DataMgr.userAcft.MagHeading, ATCMgr.AssignedHeading);
+                exch.InitialPhrase += SpeechGenerator.SpokenTurnToFix(DataMgr.userAcft.MagHeading, ATCMgr.AssignedHeading);
+                exch.DisplayPhrase += SpeechGenerator.DisplayTurnToFix(DataMgr.userAcft.MagHeading, ATCMgr.AssignedHeading);
 
                 // Here, unlike the waypoint and final-fix handlers, the target altitude is
                 // assigned without a flight-level conversion and without excluding the last named
@@ -87,7 +87,7 @@ namespace P2ADataLinq
                 {
                     cf87d58c424228bf1883c281f3036ffea = true;
                     ATCMgr.NewAssignedAltitude = DataMgr.ATCFltPlan.NextWpt.TargetAltitude;
-                    CheckAssignedAltitude(ref MassMessage, false, true);
+                    CheckAssignedAltitude(ref exch, false, true);
                     cf87d58c424228bf1883c281f3036ffea = false;
                 }
 
@@ -96,30 +96,30 @@ namespace P2ADataLinq
                     if (!ControllerIsTower())
                     {
                         if (ATCMgr.AssignTowerController(apt))
-                            SetATCController(ATCMgr.AssignedController, ref MassMessage, false, true);
+                            SetATCController(ATCMgr.AssignedController, ref exch, false, true);
 
                         // The pattern-entry report request is appended even when the tower
                         // assignment fails. ResponsePhrase and DisplayResponsePhrase are
                         // overwritten rather than appended.
-                        MassMessage.InitialPhrase += P2AConstants.SpeechSpace + "report the three-mile final for" + P2AConstants.SpeechSpace + ATCMgr.AssignedApproach._Runway.PatternDir + "pattern entry.";
-                        MassMessage.ResponsePhrase = "Report the three-mile final for" + P2AConstants.SpeechSpace + ATCMgr.AssignedApproach._Runway.PatternDir + "pattern entry.";
-                        MassMessage.DisplayPhrase += P2AConstants.SpeechSpace + "report the three-mile final for" + P2AConstants.SpeechSpace + ATCMgr.AssignedApproach._Runway.PatternDir + "pattern entry.";
-                        MassMessage.DisplayResponsePhrase = "Report the three-mile final for" + P2AConstants.SpeechSpace + ATCMgr.AssignedApproach._Runway.PatternDir + "pattern entry.";
+                        exch.InitialPhrase += P2AConstants.SpeechSpace + "report the three-mile final for" + P2AConstants.SpeechSpace + ATCMgr.AssignedApproach._Runway.PatternDir + "pattern entry.";
+                        exch.ResponsePhrase = "Report the three-mile final for" + P2AConstants.SpeechSpace + ATCMgr.AssignedApproach._Runway.PatternDir + "pattern entry.";
+                        exch.DisplayPhrase += P2AConstants.SpeechSpace + "report the three-mile final for" + P2AConstants.SpeechSpace + ATCMgr.AssignedApproach._Runway.PatternDir + "pattern entry.";
+                        exch.DisplayResponsePhrase = "Report the three-mile final for" + P2AConstants.SpeechSpace + ATCMgr.AssignedApproach._Runway.PatternDir + "pattern entry.";
                     }
                     else
                     {
-                        MassMessage.InitialPhrase += P2AConstants.SpeechSpace + "report right traffic" + P2AConstants.SpeechSpace + ATCMgr.AssignedApproach._Runway.PatternDir + "pattern entry.";
-                        MassMessage.ResponsePhrase = "Report right traffic" + P2AConstants.SpeechSpace + ATCMgr.AssignedApproach._Runway.PatternDir + "pattern entry.";
-                        MassMessage.DisplayPhrase += P2AConstants.SpeechSpace + "report right traffic" + P2AConstants.SpeechSpace + ATCMgr.AssignedApproach._Runway.PatternDir + "pattern entry.";
-                        MassMessage.DisplayResponsePhrase = "Report right traffic" + P2AConstants.SpeechSpace + ATCMgr.AssignedApproach._Runway.PatternDir + "pattern entry.";
+                        exch.InitialPhrase += P2AConstants.SpeechSpace + "report right traffic" + P2AConstants.SpeechSpace + ATCMgr.AssignedApproach._Runway.PatternDir + "pattern entry.";
+                        exch.ResponsePhrase = "Report right traffic" + P2AConstants.SpeechSpace + ATCMgr.AssignedApproach._Runway.PatternDir + "pattern entry.";
+                        exch.DisplayPhrase += P2AConstants.SpeechSpace + "report right traffic" + P2AConstants.SpeechSpace + ATCMgr.AssignedApproach._Runway.PatternDir + "pattern entry.";
+                        exch.DisplayResponsePhrase = "Report right traffic" + P2AConstants.SpeechSpace + ATCMgr.AssignedApproach._Runway.PatternDir + "pattern entry.";
                     }
                 }
                 else
-                    SpeechHelper.AddPhraseFltFollowingToNoTower(Airport, ref MassMessage);
+                    SpeechHelper.AddPhraseFltFollowingToNoTower(Airport, ref exch);
             }
         }
 
-        private void OnFinalFix(ref SpeechExchange MassMessage)
+        private void OnFinalFix(ref SpeechExchange exch)
         {
 			logger.Info("OnFinalFix()");
 
@@ -140,10 +140,10 @@ namespace P2ADataLinq
                         DataMgr.FltStateMgr.State = FlightState.ClearedForApproach;
                         // The spoken text uses the runway's SpokenName, while the display text
                         // uses RwyName.
-                        MassMessage.InitialPhrase += P2AConstants.SpeechSpace + "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.SpokenName + P2AConstants.SpeechPeriod;
-                        MassMessage.ResponsePhrase = "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.SpokenName + P2AConstants.SpeechPeriod;
-                        MassMessage.DisplayPhrase += P2AConstants.SpeechSpace + "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.RwyName + P2AConstants.SpeechPeriod;
-                        MassMessage.DisplayResponsePhrase = "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.RwyName + P2AConstants.SpeechPeriod;
+                        exch.InitialPhrase += P2AConstants.SpeechSpace + "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.SpokenName + P2AConstants.SpeechPeriod;
+                        exch.ResponsePhrase = "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.SpokenName + P2AConstants.SpeechPeriod;
+                        exch.DisplayPhrase += P2AConstants.SpeechSpace + "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.RwyName + P2AConstants.SpeechPeriod;
+                        exch.DisplayResponsePhrase = "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.RwyName + P2AConstants.SpeechPeriod;
                     }
 
                     // The tower handoff and the uncontrolled-field advisories are tied to the
@@ -155,9 +155,9 @@ namespace P2ADataLinq
                             if (!ControllerIsTower())
                             {
                                 if (ATCMgr.AssignTowerController(apt))
-                                    SetATCController(ATCMgr.AssignedController, ref MassMessage, false, true);
-                                MassMessage.InitialPhrase += " Contact tower on the ground.";
-                                MassMessage.DisplayPhrase += " Contact tower on the ground.";
+                                    SetATCController(ATCMgr.AssignedController, ref exch, false, true);
+                                exch.InitialPhrase += " Contact tower on the ground.";
+                                exch.DisplayPhrase += " Contact tower on the ground.";
                                 // The early return skips the uncontrolled-field advisories. It is
                                 // reached only when a tower exists and this controller is not yet
                                 // the tower.
@@ -168,15 +168,15 @@ namespace P2ADataLinq
                         {
                             // The advisories are added in a fixed order: flight status, then
                             // winds, then flight following.
-                            SpeechHelper.AddPhraseFltStatusToNoTower(ref MassMessage, apt);
-                            SpeechHelper.AddPhraseWindsToNoTower(ref MassMessage, false);
-                            SpeechHelper.AddPhraseFltFollowingToNoTower(apt, ref MassMessage);
+                            SpeechHelper.AddPhraseFltStatusToNoTower(ref exch, apt);
+                            SpeechHelper.AddPhraseWindsToNoTower(ref exch, false);
+                            SpeechHelper.AddPhraseFltFollowingToNoTower(apt, ref exch);
                         }
                     }
                 }
         }
 
-        private void OnFinalApproachCourse(ref SpeechExchange MassMessage)
+        private void OnFinalApproachCourse(ref SpeechExchange exch)
         {
 			logger.Info("OnFinalApproachCourse()");
 
@@ -197,7 +197,7 @@ namespace P2ADataLinq
                             ATCMgr.NewAssignedAltitude = DataMgr.ATCFltPlan.NextWpt.TargetAltitude;
                             if (ATCMgr.NewAssignedAltitude > TransitionAltitude)
                                 ATCMgr.NewAssignedAltitude = Helper.ConvertToFlightLevelAltitude(ATCMgr.NewAssignedAltitude, DataMgr.userAcft.NearestAirport.TransitionAltitude.Value);
-                            CheckAssignedAltitude(ref MassMessage, false, true);
+                            CheckAssignedAltitude(ref exch, false, true);
                             cf87d58c424228bf1883c281f3036ffea = false;
                         }
             }
@@ -206,24 +206,24 @@ namespace P2ADataLinq
             // approach even when the handler fires repeatedly.
             if (DataMgr.FltStateMgr.State != FlightState.ClearedForApproach)
             {
-                MassMessage.InitialPhrase += P2AConstants.SpeechSpace + "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.SpokenName + P2AConstants.SpeechPeriod;
-                MassMessage.ResponsePhrase = "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.SpokenName + P2AConstants.SpeechPeriod;
-                MassMessage.DisplayPhrase += P2AConstants.SpeechSpace + "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.RwyName + P2AConstants.SpeechPeriod;
-                MassMessage.DisplayResponsePhrase = "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.RwyName + P2AConstants.SpeechPeriod;
+                exch.InitialPhrase += P2AConstants.SpeechSpace + "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.SpokenName + P2AConstants.SpeechPeriod;
+                exch.ResponsePhrase = "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.SpokenName + P2AConstants.SpeechPeriod;
+                exch.DisplayPhrase += P2AConstants.SpeechSpace + "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.RwyName + P2AConstants.SpeechPeriod;
+                exch.DisplayResponsePhrase = "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.RwyName + P2AConstants.SpeechPeriod;
                 DataMgr.FltStateMgr.State = FlightState.ClearedForApproach;
                 // Each phrase gets a comma plus the transition name when the approach has an
                 // active transition, and a period otherwise.
-                MassMessage.InitialPhrase += ATCMgr.AssignedApproach.ActiveTransition == null ? P2AConstants.SpeechPeriod : "," + ATCMgr.AssignedApproach.ActiveTransitionName + P2AConstants.SpeechPeriod;
-                MassMessage.ResponsePhrase += ATCMgr.AssignedApproach.ActiveTransition == null ? P2AConstants.SpeechPeriod : "," + ATCMgr.AssignedApproach.ActiveTransitionName + P2AConstants.SpeechPeriod;
-                MassMessage.DisplayPhrase += ATCMgr.AssignedApproach.ActiveTransition == null ? P2AConstants.SpeechPeriod : "," + ATCMgr.AssignedApproach.ActiveTransitionName + P2AConstants.SpeechPeriod;
-                MassMessage.DisplayResponsePhrase += ATCMgr.AssignedApproach.ActiveTransition == null ? P2AConstants.SpeechPeriod : "," + ATCMgr.AssignedApproach.ActiveTransitionName + P2AConstants.SpeechPeriod;
+                exch.InitialPhrase += ATCMgr.AssignedApproach.ActiveTransition == null ? P2AConstants.SpeechPeriod : "," + ATCMgr.AssignedApproach.ActiveTransitionName + P2AConstants.SpeechPeriod;
+                exch.ResponsePhrase += ATCMgr.AssignedApproach.ActiveTransition == null ? P2AConstants.SpeechPeriod : "," + ATCMgr.AssignedApproach.ActiveTransitionName + P2AConstants.SpeechPeriod;
+                exch.DisplayPhrase += ATCMgr.AssignedApproach.ActiveTransition == null ? P2AConstants.SpeechPeriod : "," + ATCMgr.AssignedApproach.ActiveTransitionName + P2AConstants.SpeechPeriod;
+                exch.DisplayResponsePhrase += ATCMgr.AssignedApproach.ActiveTransition == null ? P2AConstants.SpeechPeriod : "," + ATCMgr.AssignedApproach.ActiveTransitionName + P2AConstants.SpeechPeriod;
 
                 // When the pilot is already with tower, a traffic-to-follow call is promised and a
                 // CallFltFollowing trigger is queued to deliver it later.
                 if (ControllerIsTower())
                 {
-                    MassMessage.InitialPhrase += P2AConstants.SpeechSpace + "I'll call your traffic to follow.";
-                    MassMessage.DisplayPhrase += P2AConstants.SpeechSpace + "I'll call your traffic to follow.";
+                    exch.InitialPhrase += P2AConstants.SpeechSpace + "I'll call your traffic to follow.";
+                    exch.DisplayPhrase += P2AConstants.SpeechSpace + "I'll call your traffic to follow.";
                     DataMgr.FltStateMgr.LongHandledTriggers.Add(FltStateString.CallFltFollowing);
                 }
             }
@@ -238,16 +238,16 @@ namespace P2ADataLinq
                     if (apt.TowerControllers.Count > 0)
                     {
                         if (ATCMgr.AssignTowerController(apt))
-                            SetATCController(ATCMgr.AssignedController, ref MassMessage, false, true);
+                            SetATCController(ATCMgr.AssignedController, ref exch, false, true);
                     }
                 }
 
                 if (!ControllerIsTower())
                 {
-                    MassMessage.InitialPhrase += " I'll notify you when you're on the final approach course for runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.SpokenName + P2AConstants.SpeechPeriod;
-                    MassMessage.ResponsePhrase = "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.SpokenName + P2AConstants.SpeechPeriod;
-                    MassMessage.DisplayPhrase += " I'll notify you when you're on the final approach course for runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.RwyName + P2AConstants.SpeechPeriod;
-                    MassMessage.DisplayResponsePhrase = "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.RwyName + P2AConstants.SpeechPeriod;
+                    exch.InitialPhrase += " I'll notify you when you're on the final approach course for runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.SpokenName + P2AConstants.SpeechPeriod;
+                    exch.ResponsePhrase = "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.SpokenName + P2AConstants.SpeechPeriod;
+                    exch.DisplayPhrase += " I'll notify you when you're on the final approach course for runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.RwyName + P2AConstants.SpeechPeriod;
+                    exch.DisplayResponsePhrase = "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.RwyName + P2AConstants.SpeechPeriod;
                     // CallFltFollowing is queued in LongHandledTriggers so that a later event can
                     // deliver the promised final-course notice.
                     DataMgr.FltStateMgr.LongHandledTriggers.Add(FltStateString.CallFltFollowing);
@@ -255,7 +255,7 @@ namespace P2ADataLinq
             }
         }
 
-        private void OnFinalApproachFix(ref SpeechExchange MassMessage)
+        private void OnFinalApproachFix(ref SpeechExchange exch)
         {
 			logger.Info("OnFinalApproachFix()");
 
@@ -276,7 +276,7 @@ namespace P2ADataLinq
                             ATCMgr.NewAssignedAltitude = DataMgr.ATCFltPlan.NextWpt.TargetAltitude;
                             if (ATCMgr.NewAssignedAltitude > TransitionAltitude)
                                 ATCMgr.NewAssignedAltitude = Helper.ConvertToFlightLevelAltitude(ATCMgr.NewAssignedAltitude, DataMgr.userAcft.NearestAirport.TransitionAltitude.Value);
-                            CheckAssignedAltitude(ref MassMessage, false, true);
+                            CheckAssignedAltitude(ref exch, false, true);
                             cf87d58c424228bf1883c281f3036ffea = false;
                         }
             }
@@ -285,10 +285,10 @@ namespace P2ADataLinq
             {
                 // A tower controller appends the follow phrase in place of the closing period, so
                 // the sentence ends differently depending on who is issuing it.
-                MassMessage.InitialPhrase += P2AConstants.SpeechSpace + "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.SpokenName + (ControllerIsTower() ? P2AConstants.SpeechSpace + "It's mine to follow." : P2AConstants.SpeechPeriod);
-                MassMessage.ResponsePhrase = "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.SpokenName + P2AConstants.SpeechPeriod;
-                MassMessage.DisplayPhrase += P2AConstants.SpeechSpace + "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.RwyName + (ControllerIsTower() ? P2AConstants.SpeechSpace + "It's mine to follow." : P2AConstants.SpeechPeriod);
-                MassMessage.DisplayResponsePhrase = "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.RwyName + P2AConstants.SpeechPeriod;
+                exch.InitialPhrase += P2AConstants.SpeechSpace + "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.SpokenName + (ControllerIsTower() ? P2AConstants.SpeechSpace + "It's mine to follow." : P2AConstants.SpeechPeriod);
+                exch.ResponsePhrase = "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.SpokenName + P2AConstants.SpeechPeriod;
+                exch.DisplayPhrase += P2AConstants.SpeechSpace + "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.RwyName + (ControllerIsTower() ? P2AConstants.SpeechSpace + "It's mine to follow." : P2AConstants.SpeechPeriod);
+                exch.DisplayResponsePhrase = "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.RwyName + P2AConstants.SpeechPeriod;
                 DataMgr.FltStateMgr.State = FlightState.ClearedForApproach;
                 DataMgr.FltStateMgr.LongHandledTriggers.Add(FltStateString.CallFltFollowing);
             }
@@ -301,13 +301,13 @@ namespace P2ADataLinq
                 if (apt.TowerControllers.Count > 0)
                 {
                     if (ATCMgr.AssignTowerController(apt))
-                        SetATCController(ATCMgr.AssignedController, ref MassMessage, false, true);
+                        SetATCController(ATCMgr.AssignedController, ref exch, false, true);
                     else
                     {
-                        MassMessage.InitialPhrase += P2AConstants.SpeechSpace + "Cleared to land, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.SpokenName + P2AConstants.SpeechPeriod;
-                        MassMessage.ResponsePhrase = "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.SpokenName + P2AConstants.SpeechPeriod;
-                        MassMessage.DisplayPhrase += P2AConstants.SpeechSpace + "Cleared to land, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.RwyName + P2AConstants.SpeechPeriod;
-                        MassMessage.DisplayResponsePhrase = "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.RwyName + P2AConstants.SpeechPeriod;
+                        exch.InitialPhrase += P2AConstants.SpeechSpace + "Cleared to land, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.SpokenName + P2AConstants.SpeechPeriod;
+                        exch.ResponsePhrase = "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.SpokenName + P2AConstants.SpeechPeriod;
+                        exch.DisplayPhrase += P2AConstants.SpeechSpace + "Cleared to land, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.RwyName + P2AConstants.SpeechPeriod;
+                        exch.DisplayResponsePhrase = "Cleared for approach, runway" + P2AConstants.SpeechSpace + ATCMgr.AssignedRunway.RwyName + P2AConstants.SpeechPeriod;
                         DataMgr.FltStateMgr.LongHandledTriggers.Add(FltStateString.CallFltFollowing);
                     }
                 }

@@ -42,11 +42,9 @@ namespace P2ADataLinq
                 // numbers.
                 if (DataMgr.userAcft.AltMSL <= DataMgr.ATCFltPlan.NextWpt.TargetAltitude)
                 {
-                    SpeechExchange speechExchange = exchange;
-                    speechExchange.InitialPhrase = speechExchange.InitialPhrase + "Assigned altitude is " + ATCMgr.SpokenAssignedAltitude(DataMgr.userAcft.CurrentTransitionAltitude) + " sir";
+                    exchange.InitialPhrase += "Assigned altitude is " + ATCMgr.SpokenAssignedAltitude(DataMgr.userAcft.CurrentTransitionAltitude) + " sir";
                     exchange.ResponsePhrase = "You are already cleared to " + ATCMgr.SpokenAssignedAltitude(DataMgr.userAcft.CurrentTransitionAltitude) + " sir";
-                    SpeechExchange speechExchange2 = exchange;
-                    speechExchange2.DisplayPhrase = speechExchange2.DisplayPhrase + "Assigned altitude is " + SpeechGenerator.AltitudeDisplay(ATCMgr.AssignedAltitude, 0, true) + " sir";
+                    exchange.DisplayPhrase += "Assigned altitude is " + SpeechGenerator.AltitudeDisplay(ATCMgr.AssignedAltitude, 0, true) + " sir";
                     exchange.DisplayResponsePhrase = "You are already cleared to " + SpeechGenerator.AltitudeDisplay(ATCMgr.AssignedAltitude, 0, true) + " sir";
                     return;
                 }
@@ -407,10 +405,8 @@ namespace P2ADataLinq
             {
                 // Any controller type not listed above cannot take the request, so the pilot is
                 // asked to repeat it.
-                SpeechExchange speechExchange5 = exchange;
-                speechExchange5.InitialPhrase = speechExchange5.InitialPhrase + "I'm sorry " + this.ATC.Name + "! What altitude did you want again?";
-                SpeechExchange speechExchange6 = exchange;
-                speechExchange6.DisplayPhrase = speechExchange6.DisplayPhrase + "I'm sorry " + this.ATC.Name + "! What altitude did you want again?";
+                exchange.InitialPhrase += "I'm sorry " + this.ATC.Name + "! What altitude did you want again?";
+                exchange.DisplayPhrase += "I'm sorry " + this.ATC.Name + "! What altitude did you want again?";
                 return;
             }
         }

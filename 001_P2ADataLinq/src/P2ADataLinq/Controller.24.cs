@@ -40,7 +40,7 @@ namespace P2ADataLinq
 				{
 					return;
 				}
-				int num = ATCMgr.AssignedAltitude;
+				int assignedAlt = ATCMgr.AssignedAltitude;
 				// A pending cleared_alt wins over descend_alt, and whichever is read is removed
 				// from controller data before use, so a second readback compares against
 				// ATCMgr.AssignedAltitude.
@@ -48,24 +48,24 @@ namespace P2ADataLinq
 				{
 					string value = this.c0a9390903aa5bf383bdc8f75a3fba3b4["cleared_alt"];
 					this.cleanupControllerData("cleared_alt");
-					num = Conversions.ToInteger(value);
+					assignedAlt = Conversions.ToInteger(value);
 					this.cleanupFMSWatcher("cleared_alt");
 				}
 				else if (this.c0a9390903aa5bf383bdc8f75a3fba3b4.ContainsKey("descend_alt"))
 				{
 					string value2 = this.c0a9390903aa5bf383bdc8f75a3fba3b4["descend_alt"];
 					this.cleanupControllerData("descend_alt");
-					num = Conversions.ToInteger(value2);
+					assignedAlt = Conversions.ToInteger(value2);
 					this.cleanupFMSWatcher("descend_alt");
 				}
 				// Zero means nothing is assigned, so no correction is issued.
-				if (num == 0)
+				if (assignedAlt == 0)
 				{
 					return;
 				}
 				// Stays 0 unless the next waypoint belongs to the assigned SID and a later
 				// waypoint carries an at-or-below constraint.
-				int num3 = 0;
+				int sidConstraintAlt = 0;
 				if (DataMgr.ATCFltPlan.NextWpt != null)
 				{
 					if (DataMgr.ATCFltPlan.NextWpt.OwnerType == P2AEnums.WptOwnerType.SID)
@@ -75,7 +75,7 @@ namespace P2ADataLinq
 							Wpt nextAtOrBelowAltConstrainedWpt = ATCMgr.AssignedSID.GetNextAtOrBelowAltConstrainedWpt(DataMgr.ATCFltPlan.NextWpt);
 							if (nextAtOrBelowAltConstrainedWpt != null)
 							{
-								num3 = nextAtOrBelowAltConstrainedWpt.TopAltitude;
+								sidConstraintAlt = nextAtOrBelowAltConstrainedWpt.TopAltitude;
 							}
 						}
 					}
@@ -84,27 +84,27 @@ namespace P2ADataLinq
 				{
 					if (!string.IsNullOrEmpty(subject.Value))
 					{
-						int num4 = SpeechGenerator.SpokenAltitudeToInteger(subject.Value);
+						int readbackAlt = SpeechGenerator.SpokenAltitudeToInteger(subject.Value);
 						// Spoken values under 600 are taken as hundreds of feet or a flight level,
 						// so 350 becomes 35000 before comparing.
-						if (num4 < 600)
+						if (readbackAlt < 600)
 						{
-							num4 *= 100;
+							readbackAlt *= 100;
 						}
 						// A readback is corrected only when it is positive and differs from both
 						// the assigned altitude and the next SID at-or-below constraint, so a
 						// pilot reading back the SID limit is not corrected.
-						if (num4 > 0 && num4 != num3 && num4 != num)
+						if (readbackAlt > 0 && readbackAlt != sidConstraintAlt && readbackAlt != assignedAlt)
 						{
-							string item = "Maintain " + SpeechGenerator.GenerateAltitudePhonetic(num, this.TransitionAltitude, null, false);
-							this.updatedControllerData("cleared_alt", num.ToString());
+							string item = "Maintain " + SpeechGenerator.GenerateAltitudePhonetic(assignedAlt, this.TransitionAltitude, null, false);
+							this.updatedControllerData("cleared_alt", assignedAlt.ToString());
 							this.addRequestATC("cleared_alt", item);
 							// When this flag is set the correction is still stored as a pending
 							// request but is not spoken or displayed now.
 							if (!this.c83b4c563eb464b6a67e7d7be4ae69ffa)
 							{
 								transmission.InitialPhrase += item;
-								transmission.DisplayPhrase = "Maintain " + SpeechGenerator.AltitudeDisplay(num, this.TransitionAltitude, true);
+								transmission.DisplayPhrase = "Maintain " + SpeechGenerator.AltitudeDisplay(assignedAlt, this.TransitionAltitude, true);
 							}
 						}
 					}
@@ -136,8 +136,8 @@ namespace P2ADataLinq
 						this.cleanupFMSWatcher("cleared_alt");
 						if (this.c0a9390903aa5bf383bdc8f75a3fba3b4.ContainsKey("cleared_alt"))
 						{
-							int num = SpeechGenerator.SpokenAltitudeToInteger(subject.Value);
-							int num3 = 0;
+							int readbackAlt = SpeechGenerator.SpokenAltitudeToInteger(subject.Value);
+							int sidConstraintAlt = 0;
 							// The SID constraint applies only once a takeoff trigger has fired and
 							// the setting does not tell ATC to ignore SID restrictions.
 							if (DataMgr.FltStateMgr.LongHandledTriggers.Contains("TakeoffRunway") || DataMgr.FltStateMgr.LongHandledTriggers.Contains("DepartureBeginTakeoff"))
@@ -148,25 +148,25 @@ namespace P2ADataLinq
 									{
 										if (ATCMgr.AssignedSID.AtBelowOrBetweenAltitudeConstrainedWaypoints.Count > 0)
 										{
-											num3 = ATCMgr.AssignedSID.AtBelowOrBetweenAltitudeConstrainedWaypoints[0].TargetAltitude;
+											sidConstraintAlt = ATCMgr.AssignedSID.AtBelowOrBetweenAltitudeConstrainedWaypoints[0].TargetAltitude;
 										}
 									}
 								}
 							}
-							int num4;
-							if (int.TryParse(this.c0a9390903aa5bf383bdc8f75a3fba3b4["cleared_alt"], out num4))
+							int clearedAlt;
+							if (int.TryParse(this.c0a9390903aa5bf383bdc8f75a3fba3b4["cleared_alt"], out clearedAlt))
 							{
 								// Unlike the altitude advisory, the spoken value is not scaled by
 								// 100 here, so it is compared as returned by
 								// SpokenAltitudeToInteger.
-								if (num4 != 0 && num != num4 && num3 != num)
+								if (clearedAlt != 0 && readbackAlt != clearedAlt && sidConstraintAlt != readbackAlt)
 								{
-									string item = "Cross " + SpeechGenerator.GenerateAltitudePhonetic(num4, this.TransitionFlightLevelAltitude, null, false) + ".";
-									transmission.ResponsePhrase = "Cross " + SpeechGenerator.GenerateAltitudePhonetic(num4, this.TransitionFlightLevelAltitude, null, false) + ".";
+									string item = "Cross " + SpeechGenerator.GenerateAltitudePhonetic(clearedAlt, this.TransitionFlightLevelAltitude, null, false) + ".";
+									transmission.ResponsePhrase = "Cross " + SpeechGenerator.GenerateAltitudePhonetic(clearedAlt, this.TransitionFlightLevelAltitude, null, false) + ".";
 									this.addRequestATC("cleared_alt", item);
 									transmission.InitialPhrase += item;
-									transmission.DisplayPhrase = "Cross " + SpeechGenerator.AltitudeDisplay(num4, this.TransitionFlightLevelAltitude, true) + ".";
-									transmission.DisplayResponsePhrase = "Cross " + SpeechGenerator.AltitudeDisplay(num4, this.TransitionFlightLevelAltitude, true) + ".";
+									transmission.DisplayPhrase = "Cross " + SpeechGenerator.AltitudeDisplay(clearedAlt, this.TransitionFlightLevelAltitude, true) + ".";
+									transmission.DisplayResponsePhrase = "Cross " + SpeechGenerator.AltitudeDisplay(clearedAlt, this.TransitionFlightLevelAltitude, true) + ".";
 								}
 								// The pending cleared altitude is dropped after a parseable value,
 								// whether or not a correction was issued.
@@ -197,10 +197,10 @@ namespace P2ADataLinq
 			}
 			if (this.c0a9390903aa5bf383bdc8f75a3fba3b4.ContainsKey("speed"))
 			{
-				string text = this.c0a9390903aa5bf383bdc8f75a3fba3b4["speed"];
+				string expectedSpeed = this.c0a9390903aa5bf383bdc8f75a3fba3b4["speed"];
 				this.cleanupControllerData("speed");
 				// A stored speed of zero ends the check after the entry has already been removed.
-				if (Conversions.ToDouble(text) == 0.0)
+				if (Conversions.ToDouble(expectedSpeed) == 0.0)
 				{
 					return;
 				}
@@ -209,16 +209,16 @@ namespace P2ADataLinq
 			{
 				if (!string.IsNullOrEmpty(subject.Value))
 				{
-					string text2 = subject.Value;
+					string readbackSpeed = subject.Value;
 					// Every mismatch stores the active restriction again and adds a fresh pending
 					// request.
-					if (SpeechGenerator.SpokenNumberToInteger(text2) != ATCMgr.ActiveSpeedRestriction)
+					if (SpeechGenerator.SpokenNumberToInteger(readbackSpeed) != ATCMgr.ActiveSpeedRestriction)
 					{
-						string text3 = "Maintain " + ATCMgr.ActiveSpeedRestriction.ToString() + " knots until 10 miles Final.";
+						string instruction = "Maintain " + ATCMgr.ActiveSpeedRestriction.ToString() + " knots until 10 miles Final.";
 						this.updatedControllerData("speed", ATCMgr.ActiveSpeedRestriction.ToString());
-						this.addRequestATC("speed", text3);
-						transmission.InitialPhrase += text3;
-						transmission.DisplayPhrase += text3;
+						this.addRequestATC("speed", instruction);
+						transmission.InitialPhrase += instruction;
+						transmission.DisplayPhrase += instruction;
 					}
 				}
 			}
@@ -233,15 +233,15 @@ namespace P2ADataLinq
 				{
 					if (this.c0a9390903aa5bf383bdc8f75a3fba3b4.ContainsKey("inhg"))
 					{
-						decimal d = SpeechGenerator.SpokenAltimeterToDecimal(subject.Value);
+						decimal readbackAltimeter = SpeechGenerator.SpokenAltimeterToDecimal(subject.Value);
 						// Val reads the leading number of the stored text, so text that does not
 						// start with digits yields 0 and skips the correction.
-						float num = Conversions.ToSingle(Conversion.Val(this.c0a9390903aa5bf383bdc8f75a3fba3b4["inhg"]));
-						if (num > 0f)
+						float expectedAltimeter = Conversions.ToSingle(Conversion.Val(this.c0a9390903aa5bf383bdc8f75a3fba3b4["inhg"]));
+						if (expectedAltimeter > 0f)
 						{
 							// Both values are compared as float, so the decimal readback must
 							// convert to exactly the same float as the stored setting.
-							if (Conversions.ToSingle(d) != num)
+							if (Conversions.ToSingle(readbackAltimeter) != expectedAltimeter)
 							{
 								// A response phrase already present is extended instead of getting
 								// a second "Altimeter" prefix.
@@ -253,29 +253,29 @@ namespace P2ADataLinq
 								// Values below 60 are treated as inches of mercury and larger ones
 								// as hectopascals; both branches currently produce the same
 								// phrases.
-								if (num < 60f)
+								if (expectedAltimeter < 60f)
 								{
-									string item = "Altimeter " + SpeechGenerator.GenerateAltimeterPhonetic(num) + ".";
+									string item = "Altimeter " + SpeechGenerator.GenerateAltimeterPhonetic(expectedAltimeter) + ".";
 									// InitialPhrase is replaced, not appended, so earlier text
 									// from other advisories in this transmission is lost.
 									transmission.InitialPhrase = item;
-									transmission.DisplayPhrase = transmission.DisplayPhrase + "Altimeter " + num.ToString() + ".";
-									transmission.ResponsePhrase = transmission.ResponsePhrase + "set " + SpeechGenerator.GenerateAltimeterPhonetic(num) + ".";
-									transmission.DisplayResponsePhrase = transmission.DisplayResponsePhrase + "set " + num.ToString() + ".";
-									this.updatedControllerData("inhg", num.ToString(System.Globalization.CultureInfo.InvariantCulture));
+									transmission.DisplayPhrase = transmission.DisplayPhrase + "Altimeter " + expectedAltimeter.ToString() + ".";
+									transmission.ResponsePhrase = transmission.ResponsePhrase + "set " + SpeechGenerator.GenerateAltimeterPhonetic(expectedAltimeter) + ".";
+									transmission.DisplayResponsePhrase = transmission.DisplayResponsePhrase + "set " + expectedAltimeter.ToString() + ".";
+									this.updatedControllerData("inhg", expectedAltimeter.ToString(System.Globalization.CultureInfo.InvariantCulture));
 									transmission.ResponsePhrase += item;
 								}
 								else
 								{
-									string item2 = "Altimeter " + SpeechGenerator.GenerateAltimeterPhonetic(num) + ".";
+									string item2 = "Altimeter " + SpeechGenerator.GenerateAltimeterPhonetic(expectedAltimeter) + ".";
 									transmission.InitialPhrase = item2;
-									transmission.DisplayPhrase = transmission.DisplayPhrase + "Altimeter " + num.ToString() + ".";
-									transmission.ResponsePhrase = transmission.ResponsePhrase + "set " + SpeechGenerator.GenerateAltimeterPhonetic(num) + ".";
-									transmission.DisplayResponsePhrase = transmission.DisplayResponsePhrase + "set " + num.ToString() + ".";
-									this.updatedControllerData("inhg", num.ToString(System.Globalization.CultureInfo.InvariantCulture));
+									transmission.DisplayPhrase = transmission.DisplayPhrase + "Altimeter " + expectedAltimeter.ToString() + ".";
+									transmission.ResponsePhrase = transmission.ResponsePhrase + "set " + SpeechGenerator.GenerateAltimeterPhonetic(expectedAltimeter) + ".";
+									transmission.DisplayResponsePhrase = transmission.DisplayResponsePhrase + "set " + expectedAltimeter.ToString() + ".";
+									this.updatedControllerData("inhg", expectedAltimeter.ToString(System.Globalization.CultureInfo.InvariantCulture));
 									transmission.ResponsePhrase += item2;
 								}
-								transmission.ATCInfos.Add(num.ToString().ToATCInfo());
+								transmission.ATCInfos.Add(expectedAltimeter.ToString().ToATCInfo());
 								// Returning here keeps the pending altimeter entry and watcher so
 								// the next readback is checked again.
 								return;

@@ -27,8 +27,8 @@ namespace P2ADataLinq
             // than one built from the user aircraft's call sign.
             if (Trigger == P2AEnums.FlightTrigger.AircraftLiftoff)
             {
-                var xa = (SpeechExchange)null;
-                OnAircraftLiftoff(ref xa);
+                SpeechExchange exch = null;
+                OnAircraftLiftoff(ref exch);
             }
             else
             {
@@ -36,7 +36,7 @@ namespace P2ADataLinq
                 var flightStates = GetFlightStates_ByControllerType(ATC._Type);
                 // The exchange is built before the state check, so the call-sign check after the
                 // switch runs even when the state filter rejects the event.
-                var xa = new SpeechExchange(ATC, SpeechExchangeType.None, DataMgr.userAcft.CallSign, DataMgr.userAcft.SpokenCallSign, null, true);
+                var exch = new SpeechExchange(ATC, SpeechExchangeType.None, DataMgr.userAcft.CallSign, DataMgr.userAcft.SpokenCallSign, null, true);
                 // A controller whose list holds FlightState.All accepts events in every flight
                 // state.
                 if (flightStates.Contains(DataMgr.FltStateMgr.State) || flightStates.Contains(P2AEnums.FlightState.All))
@@ -46,239 +46,239 @@ namespace P2ADataLinq
                     switch (Trigger)
                     {
                         case P2AEnums.FlightTrigger.AircraftLiftoff:
-                        OnAircraftLiftoff(ref xa);
+                        OnAircraftLiftoff(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.ClearOfActiveRunway:
-                        OnClearOfActiveRunway(ref xa);
+                        OnClearOfActiveRunway(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.OffAssignedFrequency:
-                        OnOffAssignedFrequency(ref xa);
+                        OnOffAssignedFrequency(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.LineUpPositionClear:
-                        OnLineUpPositionClear(ref xa);
+                        OnLineUpPositionClear(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.NumberOneForDeparture:
-                        OnNumberOneForDeparture(ref xa);
+                        OnNumberOneForDeparture(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.NumberOneToCross:
-                        OnNumberOneToCross(ref xa);
+                        OnNumberOneToCross(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.RunwayClearForTaxi:
-                        OnRunwayClearForTaxi(ref xa);
+                        OnRunwayClearForTaxi(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.RunwayClearToCross:
-                        OnRunwayClearToCross(ref xa);
+                        OnRunwayClearToCross(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.FinalClearForTaxiOnRunway:
-                        OnTaxiOntoRunway(ref xa);
+                        OnTaxiOntoRunway(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.FinalClearForTakeoff:
-                        OnFinalClearForTakeoff(ref xa);
+                        OnFinalClearForTakeoff(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.RunwayClearForTakeoff:
-                        OnRunwayClearForTakeoff(ref xa);
+                        OnRunwayClearForTakeoff(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.AboveSIDAltitudeRestriction:
-                        rOnAboveSIDAltitudeRestriction(ref xa);
+                        rOnAboveSIDAltitudeRestriction(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.PastLastSIDAltitudeRestriction:
-                        rOnPastLastSIDAltitudeRestriction(ref xa);
+                        rOnPastLastSIDAltitudeRestriction(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.AboveAssignedAltitude:
-                        rOnAboveAssignedAltitude(ref xa);
+                        rOnAboveAssignedAltitude(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.BelowAssignedAltitude:
-                        rOnBelowAssignedAltitude(ref xa);
+                        rOnBelowAssignedAltitude(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.ReachedApproachDelayedDescent:
-                        OnReachedApproachDelayedDescent(ref xa);
+                        OnReachedApproachDelayedDescent(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.ClearedToCrossRunway:
-                        OnClearedToCrossRunway(ref xa);
+                        OnClearedToCrossRunway(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.ReachedApproachInitialFix:
-                        OnReachedApproachInitialFix(ref xa);
+                        OnReachedApproachInitialFix(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.ReachedInboundToFAF:
-                        OnReachedInboundToFAF(ref xa);
+                        OnReachedInboundToFAF(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.DynamicFlightTrigger:
-                        OnDynamicFlightTrigger(ref xa);
+                        OnDynamicFlightTrigger(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.DirectToWaitOver:
-                        OnDirectToWaitOver(ref xa);
+                        OnDirectToWaitOver(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.ReachedArrivalSetup:
-                        OnReachedArrivalSetup(ref xa);
+                        OnReachedArrivalSetup(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.ReachedDepartureManualTermination:
-                        OnReachedDepartureManualTermination(ref xa);
+                        OnReachedDepartureManualTermination(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.ReachedApproachStartPoint:
-                        OnReachedApproachStartPoint(ref xa);
+                        OnReachedApproachStartPoint(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.ReachedVectorStartPoint:
-                        OnReachedVectorStartPoint(ref xa);
+                        OnReachedVectorStartPoint(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.ReachedVectoredApproachTODDistance:
-                        OnReachedVectoredApproachTODDistance(ref xa);
+                        OnReachedVectoredApproachTODDistance(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.ReachedFirstVectoredApproachWaypoint:
-                        OnReachedFirstVectoredApproachWaypoint(ref xa);
+                        OnReachedFirstVectoredApproachWaypoint(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.ReachedNextVectoredApproachWaypoint:
-                        OnReachedNextVectoredApproachWaypoint(ref xa);
+                        OnReachedNextVectoredApproachWaypoint(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.ReachedLastVectoredApproachWaypoint:
-                        OnReachedLastVectoredApproachWaypoint(ref xa);
+                        OnReachedLastVectoredApproachWaypoint(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.ReachedNextVectoredApproachAltitude:
-                        OnReachedNextVectoredApproachAltitude(ref xa);
+                        OnReachedNextVectoredApproachAltitude(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.ReachedNextFltPlanWaypoint:
-                        OnReachedNextFltPlanWaypoint(ref xa);
+                        OnReachedNextFltPlanWaypoint(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.ReachedNextClimbAltitude:
-                        rOnReachedNextClimbAltitude(ref xa);
+                        rOnReachedNextClimbAltitude(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.ArrivedAtCrossRunwayHoldPt:
-                        OnArrivedAtCrossRunwayHoldPt(ref xa);
+                        OnArrivedAtCrossRunwayHoldPt(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.ArriveAtDepartureRunway:
-                        OnArrivedAtDepartureRunway(ref xa);
+                        OnArrivedAtDepartureRunway(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.ArrivedAtTakeoffPoint:
-                        OnArrivedAtTakeoffPoint(ref xa);
+                        OnArrivedAtTakeoffPoint(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.LandingTouchdown:
-                        OnLandingTouchdown(ref xa);
+                        OnLandingTouchdown(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.ReachedTowerRadius:
-                        OnReachedTowerRadius(ref xa);
+                        OnReachedTowerRadius(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.ReachedDestinationTowerRadius:
-                        OnReachedDestinationTowerRadius(ref xa);
+                        OnReachedDestinationTowerRadius(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.ReachedApproachRadius:
-                        OnReachedApproachRadius(ref xa);
+                        OnReachedApproachRadius(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.ReachedDepartureRadius:
-                        OnReachedDepartureRadius(ref xa);
+                        OnReachedDepartureRadius(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.ReachedFirstSTARWaypoint:
-                        OnReachedFirstSTARWaypoint(ref xa);
+                        OnReachedFirstSTARWaypoint(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.ReachedLastSTARWaypoint:
-                        OnReachedLastSTARWaypoint(ref xa);
+                        OnReachedLastSTARWaypoint(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.ReachedNextApproachWaypoint:
-                        OnReachedNextApproachWaypoint(ref xa);
+                        OnReachedNextApproachWaypoint(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.ReachedLastApproachWaypoint:
-                        OnReachedLastApproachWaypoint(ref xa);
+                        OnReachedLastApproachWaypoint(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.OffEnRouteCourse:
-                        rOnOffEnrouteCourse(ref xa);
+                        rOnOffEnrouteCourse(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.OffAssignedHeading:
-                        rOnOffAssignedHeading(ref xa);
+                        rOnOffAssignedHeading(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.OffEnRouteAltitude:
-                        rOnOffEnrouteAltitude(ref xa);
+                        rOnOffEnrouteAltitude(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.OffApproachCourse:
-                        rOnOffApproachCourse(ref xa);
+                        rOnOffApproachCourse(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.OffRestrictedSpeed:
-                        rOnOffRestrictedSpeed(ref xa);
+                        rOnOffRestrictedSpeed(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.OffAltitudeSpeed:
-                        rOnOffAltitudeSpeed(ref xa);
+                        rOnOffAltitudeSpeed(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.ReturnedToApproachCourse:
-                        rOnReturnedToApproachCourse(ref xa);
+                        rOnReturnedToApproachCourse(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.OffApproachHeading:
-                        rOnOffApproachHeading(ref xa);
+                        rOnOffApproachHeading(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.OffApproachAltitude:
-                        rOnOffApproachAltitude(ref xa);
+                        rOnOffApproachAltitude(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.ReturnedToCourse:
-                        OnReturnedToCourse(ref xa);
+                        OnReturnedToCourse(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.ReachedTOD:
-                        OnReachedTOD(ref xa);
+                        OnReachedTOD(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.ReachedTODNextAltitude:
-                        OnReachedTODNextAltitude(ref xa);
+                        OnReachedTODNextAltitude(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.ReachedCenterRadius:
-                        OnReachedCenterRadius(ref xa);
+                        OnReachedCenterRadius(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.Reached2MileFinal:
-                        OnReached2MileFinal(ref xa);
+                        OnReached2MileFinal(ref exch);
                         break;
 
                     case P2AEnums.FlightTrigger.Reached1MileFinal:
-                        OnReached1MileFinal(ref xa);
+                        OnReached1MileFinal(ref exch);
                         break;
 
 
@@ -287,8 +287,8 @@ namespace P2ADataLinq
 
                 // This check runs on whatever InitialPhrase the handler left, and on the untouched
                 // new exchange when no handler ran.
-                if (!CallSignMgr.CallSignIsValid(xa.InitialPhrase))
-                    CorrectCallsigns(ref xa, true);
+                if (!CallSignMgr.CallSignIsValid(exch.InitialPhrase))
+                    CorrectCallsigns(ref exch, true);
             }
         }
 

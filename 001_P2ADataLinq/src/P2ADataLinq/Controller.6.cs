@@ -221,15 +221,15 @@ namespace P2ADataLinq
                         if (traffic.Count > 0)
                         {
                             // Only a nearest inbound numbered above 1 produces a hold-short
-                            // instruction. With k of 1 or less, no phrase is set and the state
+                            // instruction. With a number of 1 or less, no phrase is set and the state
                             // does not change.
-                            int k = TrafficNearNumber(traffic);
-                            if (k > 1)
+                            int trafficNumber = TrafficNearNumber(traffic);
+                            if (trafficNumber > 1)
                             {
-                                exch.InitialPhrase += " Hold short of number " + k.ToString() + " traffic, " + hldRwy.SpokenName + ".";
-                                exch.ResponsePhrase = "Holding short of number " + k.ToString() + " traffic, " + hldRwy.SpokenName + ".";
-                                exch.DisplayPhrase += " Hold short of number " + k.ToString() + " traffic, " + hldRwy.RwyName;
-                                exch.DisplayResponsePhrase = "Holding short of number " + k.ToString() + " traffic, " + hldRwy.RwyName;
+                                exch.InitialPhrase += " Hold short of number " + trafficNumber.ToString() + " traffic, " + hldRwy.SpokenName + ".";
+                                exch.ResponsePhrase = "Holding short of number " + trafficNumber.ToString() + " traffic, " + hldRwy.SpokenName + ".";
+                                exch.DisplayPhrase += " Hold short of number " + trafficNumber.ToString() + " traffic, " + hldRwy.RwyName;
+                                exch.DisplayResponsePhrase = "Holding short of number " + trafficNumber.ToString() + " traffic, " + hldRwy.RwyName;
                                 FltStateMgr.RunwayToCross = hldRwy;
                                 DataMgr.FltStateMgr.State = P2AEnums.FlightState.WaitingForNumberOneToCross;
                             }

@@ -90,8 +90,8 @@ namespace P2ADataLinq
 					if (ATCMgr.AssignedController != null && ATCMgr.AssignedController.IsEquivalentType(ATCCtlrType.Departure, false) && FltStateMgr.State == FlightState.TakeoffIFR && (FltStateMgr.LongHandledTriggers.Contains("SwitchToDepartureCtlr") || FltStateMgr.LongHandledTriggers.Contains("TakeoffClearedAssignDepartureCtlr")))
 					{
 						FltStateMgr.State = FlightState.DepartureIFR;
-						bool flag = FltStateMgr.LongHandledTriggers.Remove("SwitchToDepartureCtlr");
-						bool flag2 = FltStateMgr.LongHandledTriggers.Remove("TakeoffClearedAssignDepartureCtlr");
+						FltStateMgr.LongHandledTriggers.Remove("SwitchToDepartureCtlr");
+						FltStateMgr.LongHandledTriggers.Remove("TakeoffClearedAssignDepartureCtlr");
 						nextCtlr = ATCMgr.AssignedController;
 					}
 					else
@@ -108,20 +108,20 @@ namespace P2ADataLinq
 						}
 						else
 						{
-							bool flag4;
+							bool seekDepartureCtlr;
 							// A departure controller is sought only near the departure airport
 							// (within tower radius plus 2) or while on a tower-equivalent channel.
 							// The search is skipped when the active controller already counts as
 							// departure.
 							if (userAcft.DistanceTo(ATCFltPlan.DepartureAirport.Position, true) < ATCMgr.TowerRadius + 2.0 || ATC.IsEquivalentType(ATCCtlrType.Tower, false))
 							{
-								flag4 = !ATC.IsEquivalentType(ATCCtlrType.Departure, false);
+								seekDepartureCtlr = !ATC.IsEquivalentType(ATCCtlrType.Departure, false);
 							}
 							else
 							{
-								flag4 = false;
+								seekDepartureCtlr = false;
 							}
-							if (flag4)
+							if (seekDepartureCtlr)
 							{
 								if (ATCMgr.AssignDepartureController(ATCFltPlan.DepartureAirport))
 								{

@@ -214,8 +214,8 @@ namespace P2ADataLinq
                     { 
                         if (!DataMgr.FltStateMgr.LongHandledTriggers.Contains(AppSettings.GiveSuggestedApproachATCsTrigger))
                         {
-                            bool fl = DataMgr.FltStateMgr.ActiveTriggers.Remove(FlightTrigger.ReachedCenterRadius);
-                            bool fn = DataMgr.FltStateMgr.ActiveTriggers.Remove(FlightTrigger.ReachedApproachRadius);
+                            DataMgr.FltStateMgr.ActiveTriggers.Remove(FlightTrigger.ReachedCenterRadius);
+                            DataMgr.FltStateMgr.ActiveTriggers.Remove(FlightTrigger.ReachedApproachRadius);
                             SetAirportController(ref exch);
                             return;
                         }

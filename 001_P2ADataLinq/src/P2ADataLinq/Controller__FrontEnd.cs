@@ -52,10 +52,10 @@ namespace P2ADataLinq
             { switch (_kFltTriggerProcess ?? "")
                 {
                     case nameof(DynamicsFlightTriggerName.ControllerAltitudeClampDown):
-                        int i = DataMgr.ATCFltPlan.FlightMinAltitude;
+                        int flightMinAlt = DataMgr.ATCFltPlan.FlightMinAltitude;
                         // If the flight minimum altitude is below the desired descent altitude,
                         // the desired altitude is assigned as is and the check below still runs.
-                        if (i < DataMgr.FltStateMgr.DesiredDescendToAltitude)
+                        if (flightMinAlt < DataMgr.FltStateMgr.DesiredDescendToAltitude)
                         {
                             ATCMgr.NewAssignedAltitude = DataMgr.FltStateMgr.DesiredDescendToAltitude;
                         }
@@ -65,12 +65,12 @@ namespace P2ADataLinq
                             CheckAssignedAltitude (ref eSpeechExchange, false, true, false, false);
                             return;
                         }
-                        else if ((ATCMgr.AssignedAltitude - i) > 3000)
+                        else if ((ATCMgr.AssignedAltitude - flightMinAlt) > 3000)
                         {
                             // This inner 500 ft test always holds once the outer 3000 ft test has
                             // passed.
-                            if ((ATCMgr.AssignedAltitude - i) > 500)
-                                ATCMgr.NewAssignedAltitude = Helper.CalculateBearingBasedAltitude (i, DataMgr.ATCFltPlan.RouteBearing,
+                            if ((ATCMgr.AssignedAltitude - flightMinAlt) > 500)
+                                ATCMgr.NewAssignedAltitude = Helper.CalculateBearingBasedAltitude (flightMinAlt, DataMgr.ATCFltPlan.RouteBearing,
                                                                                                    DataMgr.ATCFltPlan.Type == FltPlanType.VFR, true);
                         }
                         // Runs for every ControllerAltitudeClampDown trigger unless the approach branch returned

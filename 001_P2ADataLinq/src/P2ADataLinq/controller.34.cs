@@ -219,12 +219,12 @@ namespace P2ADataLinq
                                 DataMgr.ATCFltPlan.DepartureAirport.Position,
                                 turnToWpt.Position,
                                 (double)DataMgr.ATCFltPlan.DepartureAirport.MagVariation), 5);
-                        int heading2 = _departureHeading;
+                        int clearedHeading = _departureHeading;
                         // These are 30 degrees right and left of the course to the first waypoint,
                         // wrapped into 0..359. Example: 350 gives 20 and 320. Adding 330 instead
                         // of subtracting 30 keeps the modulo operand non-negative.
-                        int heading3 = (_departureHeading + 30) % 360;
-                        int heading4 = (_departureHeading + 330) % 360;
+                        int rightOffsetHeading = (_departureHeading + 30) % 360;
+                        int leftOffsetHeading = (_departureHeading + 330) % 360;
                         TimeSpan readyTime;
                         TimeSpan clearedTime;
                         string readyTimePhonetic;
@@ -242,21 +242,21 @@ namespace P2ADataLinq
                                 if (Math.Abs(Conversions.ToInteger(_departureHeading - _departureRunway.RwyHeading)) > 10)
                                 {
                                     turnToHeading = true;
-                                    int turnToHdgDir = Geo.TurnToBearingDegrees(_departureRunway.RwyHeading, heading2);
+                                    int turnToHdgDir = Geo.TurnToBearingDegrees(_departureRunway.RwyHeading, clearedHeading);
                                     P2AEnums.TurnDirection direction = P2AEnums.TurnDirection.Right;
                                     // The assigned heading is the course offset 30 degrees toward
                                     // the turn side. The sign from TurnToBearingDegrees picks left
                                     // when negative. _departureHeading is overwritten so the
                                     // stored heading is the one spoken.
-                                    heading2 = heading3;
+                                    clearedHeading = rightOffsetHeading;
                                     if (turnToHdgDir < 0)
                                     {
                                         direction = P2AEnums.TurnDirection.Left;
-                                        heading2 = heading4;
+                                        clearedHeading = leftOffsetHeading;
                                     }
                                     string turnDir = (direction == P2AEnums.TurnDirection.Right) ? "right" : "left";
                                     string shortWptPhonetic;
-                                    _departureHeading = heading2;
+                                    _departureHeading = clearedHeading;
                                     // Waypoint identifiers can carry a suffix after an underscore.
                                     // Only the part before the first underscore is spoken.
                                     if (turnToWpt.Identifier.Contains("_"))
@@ -267,10 +267,10 @@ namespace P2ADataLinq
                                     {
                                         shortWptPhonetic = SpeechGenerator.GeneratePhonetic(turnToWpt.Identifier);
                                     }
-                                    speechExchange.InitialPhrase += "and then make a climbing " + turnDir + " turn to heading " + SpeechGenerator.GenerateHeadingPhonetic(heading2) + " toward " + shortWptPhonetic + " ";
-                                    speechExchange.ResponsePhrase += "and then make a climbing " + turnDir + " turn to heading " + SpeechGenerator.GenerateHeadingPhonetic(heading2) + " toward " + shortWptPhonetic + " ";
-                                    speechExchange.DisplayPhrase += "and then make a climbing " + turnDir + " turn to heading " + SpeechGenerator.HeadingToSpokenHeading23(heading2) + " toward " + shortWptPhonetic + " ";
-                                    speechExchange.DisplayResponsePhrase += "and then make a climbing " + turnDir + " turn to heading " + SpeechGenerator.HeadingToSpokenHeading23(heading2) + " toward " + shortWptPhonetic + " ";
+                                    speechExchange.InitialPhrase += "and then make a climbing " + turnDir + " turn to heading " + SpeechGenerator.GenerateHeadingPhonetic(clearedHeading) + " toward " + shortWptPhonetic + " ";
+                                    speechExchange.ResponsePhrase += "and then make a climbing " + turnDir + " turn to heading " + SpeechGenerator.GenerateHeadingPhonetic(clearedHeading) + " toward " + shortWptPhonetic + " ";
+                                    speechExchange.DisplayPhrase += "and then make a climbing " + turnDir + " turn to heading " + SpeechGenerator.HeadingToSpokenHeading23(clearedHeading) + " toward " + shortWptPhonetic + " ";
+                                    speechExchange.DisplayResponsePhrase += "and then make a climbing " + turnDir + " turn to heading " + SpeechGenerator.HeadingToSpokenHeading23(clearedHeading) + " toward " + shortWptPhonetic + " ";
                                 }
                             }
                             if (!turnToHeading)
@@ -301,7 +301,7 @@ namespace P2ADataLinq
                         }
                         // Even when a SID is assigned, the heading sent is the course to the first
                         // waypoint. It is only the offset heading when a turn was issued.
-                        SetP2ACommand("FlightPlan-Departure_Heading", heading2.ToString());
+                        SetP2ACommand("FlightPlan-Departure_Heading", clearedHeading.ToString());
                         speechExchange.InitialPhrase += "proceed as filed, maintain " + ATCMgr.SpokenAssignedAltitude(DataMgr.userAcft.CurrentTransitionAltitude) + " ";
                         speechExchange.ResponsePhrase += "proceed as filed, maintain " + ATCMgr.SpokenAssignedAltitude(DataMgr.userAcft.CurrentTransitionAltitude) + " ";
                         speechExchange.DisplayPhrase += "proceed as filed, maintain " + SpeechGenerator.AltitudeDisplay(ATCMgr.AssignedAltitude, DataMgr.userAcft.CurrentTransitionAltitude, true) + " ";
