@@ -97,14 +97,14 @@ namespace P2ADataLinq {
             // sequence.
             Random random = new Random();
             // The upper bound of Random.Next is exclusive, so the first digit is 3 to 6.
-            int num = random.Next(3, 7);
-            stringBuilder.Append(num.ToString());
+            int digit = random.Next(3, 7);
+            stringBuilder.Append(digit.ToString());
             for (int i = 0; i <= 2; i++)
             {
                 // The other three digits are 0 to 6, so every code uses digits below 8 and never
                 // starts with 0, 1, 2 or 7.
-                num = random.Next(0, 7);
-                stringBuilder.Append(num.ToString());
+                digit = random.Next(0, 7);
+                stringBuilder.Append(digit.ToString());
             }
             AssignedSquawkCode = stringBuilder.ToString();
             // A code ending in "00" gets its last digit replaced by 1 to 6, so "4300" becomes,
@@ -388,10 +388,9 @@ namespace P2ADataLinq {
             {
                 return false;
             }
-            string text = Purpose;
             // Clearance falls back from delivery to ground to tower. It returns false only when
             // the airport has none of these.
-            if (text == "Clearance")
+            if (Purpose == "Clearance")
             {
                 if (Apt.ClearanceDeliveryControllers.Count > 0)
                 {
@@ -408,7 +407,7 @@ namespace P2ADataLinq {
                 return false;
             }
             // Takeoff prefers ground over tower, since taxi comes before takeoff.
-            if (text == "Takeoff")
+            if (Purpose == "Takeoff")
             {
                 if (Apt.GroundControllers.Count > 0)
                 {
@@ -420,7 +419,7 @@ namespace P2ADataLinq {
                 }
                 return false;
             }
-            if (text == "Control")
+            if (Purpose == "Control")
             {
                 // An explicit controller is taken only if it is center, approach or tower. Any
                 // other type falls through to the airport-based choice.

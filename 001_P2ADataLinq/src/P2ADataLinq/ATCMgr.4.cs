@@ -317,7 +317,7 @@ namespace P2ADataLinq
             else
             {
                 // Any airport not in the plan clears AssignedRunway.
-                AssignedRunway = (Runway)null;
+                AssignedRunway = null;
             }
             // Returns false when no plan exists or no runway could be resolved for the airport.
             return AssignedRunway != null;

@@ -23,24 +23,24 @@ namespace P2ADataLinq
 				{
 					return;
 				}
-				bool flag = DataMgr.FltStateMgr.LongHandledTriggers.Remove("TowerFollowingRunway");
+				DataMgr.FltStateMgr.LongHandledTriggers.Remove("TowerFollowingRunway");
 				Dictionary<string, string> dictionary = new Dictionary<string, string>();
 				PhraseSubject subject = MatchedPhrase.GetSubject("Runway");
 				if (subject != null && !string.IsNullOrEmpty(subject.Value))
 				{
-					string text = SpeechGenerator.SpokenRunwayToRunwayName(subject.Value, true);
-					if (text == null)
+					string readbackRunwayName = SpeechGenerator.SpokenRunwayToRunwayName(subject.Value, true);
+					if (readbackRunwayName == null)
 					{
-						text = "";
+						readbackRunwayName = "";
 					}
-					string text2 = ca216e2aa5d691e89dade1288042793d5.Name.ToUpper();
-					if (text2 == null)
+					string runwayName = ca216e2aa5d691e89dade1288042793d5.Name.ToUpper();
+					if (runwayName == null)
 					{
-						text2 = "";
+						runwayName = "";
 					}
 					// Both sides default to "" when null, so a missing converted name and a
 					// missing runway name compare equal and raise no correction.
-					if (text != text2)
+					if (readbackRunwayName != runwayName)
 					{
 						dictionary.Add("Runway", "Departure " + ca216e2aa5d691e89dade1288042793d5.SpokenName);
 						UpdateReadback("Runway", ca216e2aa5d691e89dade1288042793d5.SpokenName);
@@ -72,7 +72,7 @@ namespace P2ADataLinq
 							// and none.
 							if (Math.Abs(Conversions.ToInteger(c529f7e4794ba14a73ace05cd59af30a3 - ca216e2aa5d691e89dade1288042793d5.RwyHeading)) > 5)
 							{
-								string turnDirection = Helper.GetTurnDirection(Conversions.ToInteger(ca216e2aa5d691e89dade1288042793d5.RwyHeading), c529f7e4794ba14a73ace05cd59af30a3);
+								string turnDirection = Helper.GetTurnDirection(ca216e2aa5d691e89dade1288042793d5.RwyHeading, c529f7e4794ba14a73ace05cd59af30a3);
 								dictionary.Add("Heading", "fly heading " + turnDirection + " " + SpeechGenerator.GenerateHeadingPhonetic(c529f7e4794ba14a73ace05cd59af30a3) + ".");
 							}
 							else
@@ -88,7 +88,7 @@ namespace P2ADataLinq
 					{
 						if (Math.Abs(Conversions.ToInteger(c529f7e4794ba14a73ace05cd59af30a3 - ca216e2aa5d691e89dade1288042793d5.RwyHeading)) > 5)
 						{
-							string turnDirection2 = Helper.GetTurnDirection(Conversions.ToInteger(ca216e2aa5d691e89dade1288042793d5.RwyHeading), c529f7e4794ba14a73ace05cd59af30a3);
+							string turnDirection2 = Helper.GetTurnDirection(ca216e2aa5d691e89dade1288042793d5.RwyHeading, c529f7e4794ba14a73ace05cd59af30a3);
 							dictionary.Add("Heading", "fly heading " + turnDirection2 + " " + SpeechGenerator.GenerateHeadingPhonetic(c529f7e4794ba14a73ace05cd59af30a3) + ".");
 						}
 						else
@@ -115,14 +115,10 @@ namespace P2ADataLinq
 				// runway before heading.
 				foreach (KeyValuePair<string, string> current in cb11731dcc9f05d71826673cff2a4c58c)
 				{
-					SpeechExchange speechExchange = RTCExchange;
-					speechExchange.InitialPhrase += " " + current.Value;
-					SpeechExchange speechExchange2 = RTCExchange;
-					speechExchange2.ResponsePhrase += " " + current.Value;
-					SpeechExchange speechExchange3 = RTCExchange;
-					speechExchange3.DisplayPhrase += " " + current.Value;
-					SpeechExchange speechExchange4 = RTCExchange;
-					speechExchange4.DisplayResponsePhrase += " " + current.Value;
+					RTCExchange.InitialPhrase += " " + current.Value;
+					RTCExchange.ResponsePhrase += " " + current.Value;
+					RTCExchange.DisplayPhrase += " " + current.Value;
+					RTCExchange.DisplayResponsePhrase += " " + current.Value;
 				}
 			}
 			else
@@ -143,7 +139,7 @@ namespace P2ADataLinq
 						// With no departure controllers at the airport, Center is assigned here
 						// and its readback items are added before the pilot is told to contact
 						// Center.
-						bool flag2 = ATCMgr.AssignController(ATCCtlrType.Center, Airport);
+						ATCMgr.AssignController(ATCCtlrType.Center, Airport);
 						RTCExchange.InitialPhrase += "readback correct, no Departure Controllers are active.";
 						RTCExchange.DisplayPhrase += "readback correct, no Departure Controllers are active.";
 						UpdateRTCReadbacks(ATCMgr.AssignedController, ref RTCExchange, false, true);
@@ -232,12 +228,10 @@ namespace P2ADataLinq
 					// plan itself.
 					if (atc != null && atc._Type != ATC._Type)
 					{
-						SpeechExchange speechExchange = RTCExchange;
-						speechExchange.InitialPhrase = speechExchange.InitialPhrase + " " + StringExtensions.Replace(
+						RTCExchange.InitialPhrase = RTCExchange.InitialPhrase + " " + StringExtensions.Replace(
 							StringExtensions.Replace(Resources.atcAssignATC, "{controller}", ATCMgr.SpokenAssignedController, StringComparison.CurrentCultureIgnoreCase),
 							"{frequency}", ATCMgr.SpokenAssignedFreq, StringComparison.CurrentCultureIgnoreCase) + Resources.clrForIFRClearance + ".";
-						speechExchange = RTCExchange;
-						speechExchange.DisplayPhrase = speechExchange.DisplayPhrase + " " + StringExtensions.Replace(
+						RTCExchange.DisplayPhrase = RTCExchange.DisplayPhrase + " " + StringExtensions.Replace(
 							StringExtensions.Replace(Resources.atcAssignATC, "{controller}", ATCMgr.SpokenAssignedController, StringComparison.CurrentCultureIgnoreCase),
 							"{frequency}", ATCMgr.AssignedController.FrequencyStr, StringComparison.CurrentCultureIgnoreCase) + Resources.clrForIFRClearance + ".";
 						UpdateReadback("ContactController", ATCMgr.AssignedFreq.ToString());
@@ -282,10 +276,10 @@ namespace P2ADataLinq
 					}
 					else
 					{
-						Airport airport2 = DataMgr.GetAirport(SpeechGenerator.SpokenICAOToLetters(subject.Value));
-						if (airport2 != null)
+						Airport destinationAirport = DataMgr.GetAirport(SpeechGenerator.SpokenICAOToLetters(subject.Value));
+						if (destinationAirport != null)
 						{
-							DataMgr.ATCFltPlan.DestinationAirport = airport2;
+							DataMgr.ATCFltPlan.DestinationAirport = destinationAirport;
 						}
 					}
 				}
@@ -302,7 +296,7 @@ namespace P2ADataLinq
 			{
 				// The airport picks its departure runway only when none is assigned yet; the VFR
 				// departure runway is taken either way.
-				bool flag = airport.SetUpForDeparture(DataMgr.ATCFltPlan, true, "", false);
+				airport.SetUpForDeparture(DataMgr.ATCFltPlan, true, "", false);
 			}
 			ATCMgr.AssignedRunway = airport.VFRDepartureRunway;
 			subject = MatchedPhrase.GetSubject("Altitude");
@@ -330,7 +324,7 @@ namespace P2ADataLinq
 			// code, so the flight gets a discrete code.
 			if (string.IsNullOrEmpty(ATCMgr.AssignedSquawkCode) || ATCMgr.AssignedSquawkCode == ATCMgr.VFRSquawkCode)
 			{
-				string text = ATCMgr.SetAssignedSquawkCode(true);
+				ATCMgr.SetAssignedSquawkCode(true);
 			}
 			// The mis-tuned flag is added once; it stays set until cleared elsewhere.
 			if (DataMgr.userAcft.SquawkCode != ATCMgr.AssignedSquawkCode && !DataMgr.FltStateMgr.ConditionFlags.Contains("MisTunedTransponder"))

@@ -18,55 +18,55 @@ namespace P2ADataLinq
         {
             // The primary key is tried first and the alternative only when the primary is empty.
             // The same applies to the qualifier below.
-            string text = interaction.GetSubjectValue(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("D", 0x2926c2a1479b660cL));
-            bool flag = false;
-            if (string.IsNullOrEmpty(text))
+            string destinationValue = interaction.GetSubjectValue(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("D", 0x2926c2a1479b660cL));
+            bool isCorrect = false;
+            if (string.IsNullOrEmpty(destinationValue))
             {
-                text = interaction.GetSubjectValue(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("\u0007", 0x2926c2a1479b660cL));
+                destinationValue = interaction.GetSubjectValue(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("\u0007", 0x2926c2a1479b660cL));
             }
 
-            string text2 = interaction.GetSubjectValue(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("\u0006", 0x2926c2a1479b660cL));
-            if (string.IsNullOrEmpty(text2))
+            string qualifier = interaction.GetSubjectValue(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("\u0006", 0x2926c2a1479b660cL));
+            if (string.IsNullOrEmpty(qualifier))
             {
-                text2 = interaction.GetSubjectValue(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("\t", 0x2926c2a1479b660cL));
+                qualifier = interaction.GetSubjectValue(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("\t", 0x2926c2a1479b660cL));
             }
 
             // If no destination value is found under either key, the result is false, so the
             // caller reports it as an error. This differs from altitude, frequency and squawk,
             // where an absent value is simply not checked.
-            if (string.IsNullOrEmpty(text))
+            if (string.IsNullOrEmpty(destinationValue))
             {
-                return flag;
+                return isCorrect;
             }
 
             // A destination counts as read back correctly if it was spelled phonetically and its
             // letters match the plan's destination ICAO. The second clause instead compares the
             // raw spoken text with the destination ICAO.
-            if (text2 == E.c60fbdbb56e063fbc60f0148e1d6aa6c4("\u0011", 0x2926c2a1479b660cL) && (SpeechGenerator.SpokenPhoneticAlphaToLetterString(text.Trim()) ?? "") == DataMgr.ATCFltPlan.DestinationAirportICAO.Trim().ToUpper()
-    || (text2 == E.c60fbdbb56e063fbc60f0148e1d6aa6c4("\u0010", 0x2926c2a1479b660cL) && text == DataMgr.ATCFltPlan.DestinationAirportICAO.Trim().ToUpper()))
+            if (qualifier == E.c60fbdbb56e063fbc60f0148e1d6aa6c4("\u0011", 0x2926c2a1479b660cL) && (SpeechGenerator.SpokenPhoneticAlphaToLetterString(destinationValue.Trim()) ?? "") == DataMgr.ATCFltPlan.DestinationAirportICAO.Trim().ToUpper()
+    || (qualifier == E.c60fbdbb56e063fbc60f0148e1d6aa6c4("\u0010", 0x2926c2a1479b660cL) && destinationValue == DataMgr.ATCFltPlan.DestinationAirportICAO.Trim().ToUpper()))
             {
-                flag = true;
+                isCorrect = true;
             }
-            else if (text2 == E.c60fbdbb56e063fbc60f0148e1d6aa6c4("\v", 0x2926c2a1479b660cL))
+            else if (qualifier == E.c60fbdbb56e063fbc60f0148e1d6aa6c4("\v", 0x2926c2a1479b660cL))
             {
-                if ((SpeechGenerator.SpokenPhoneticAlphaToLetterString(text.Trim()) ?? "") == DataMgr.ATCFltPlan.DestinationAirportICAO.Trim().ToUpper())
+                if ((SpeechGenerator.SpokenPhoneticAlphaToLetterString(destinationValue.Trim()) ?? "") == DataMgr.ATCFltPlan.DestinationAirportICAO.Trim().ToUpper())
                 {
-                    flag = true;
+                    isCorrect = true;
                 }
             }
-            else if (text2 == E.c60fbdbb56e063fbc60f0148e1d6aa6c4("*", 0x2926c2a1479b660cL) || text2 == A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(70485))
+            else if (qualifier == E.c60fbdbb56e063fbc60f0148e1d6aa6c4("*", 0x2926c2a1479b660cL) || qualifier == A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(70485))
             {
                 // A destination given by name is resolved through the airport lookup. A null
                 // result, or an airport whose ICAO differs from the plan's destination, leaves the
                 // readback marked wrong.
-                Airport airport = DataMgr.GetAirport(text, 0.0);
+                Airport airport = DataMgr.GetAirport(destinationValue, 0.0);
                 if (airport != null && DataMgr.ATCFltPlan.DestinationAirportICAO == airport.IcaoCode)
                 {
-                    flag = true;
+                    isCorrect = true;
                 }
             }
 
-            return flag;
+            return isCorrect;
         }
 
         /// <summary>
@@ -161,24 +161,24 @@ namespace P2ADataLinq
             {
                 // When no expected value is stored, the check is skipped. A stored value that is
                 // not an integer makes int.Parse throw.
-                string b10 = c8b1fb48c636c5b85752fcb0b5b1c0fe2(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("1", 0x2926c2a1479b660cL));
-                if (!string.IsNullOrEmpty(b10) && SpeechGenerator.SpokenAltitudeToInteger(subject.Value) != int.Parse(b10))
+                string expectedAltitude = c8b1fb48c636c5b85752fcb0b5b1c0fe2(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("1", 0x2926c2a1479b660cL));
+                if (!string.IsNullOrEmpty(expectedAltitude) && SpeechGenerator.SpokenAltitudeToInteger(subject.Value) != int.Parse(expectedAltitude))
                 {
                     c130a6e98b6c50b013994a07e521c62c6(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("1", 0x2926c2a1479b660cL), E.c60fbdbb56e063fbc60f0148e1d6aa6c4("c", 0x2926c2a1479b660cL) + SpeechGenerator.GenerateAltitudePhonetic(ATCMgr.AssignedAltitude, TransitionFlightLevelAltitude, null, false));
                 }
             }
 
             //verify initial frequency
-            PhraseSubject subject2 = interaction.GetSubject(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("N", 0x2926c2a1479b660cL));
+            PhraseSubject freqSubject = interaction.GetSubject(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("N", 0x2926c2a1479b660cL));
             // The departure frequency is only checked on the ground and only when the airport has
             // a departure controller. If it is airborne, or there is no such controller, any
             // spoken frequency is ignored.
-            if (subject2 != null && !string.IsNullOrEmpty(subject2.Value) && DataMgr.userAcft.OnGround && airport != null && airport.DepartureControllers.Count > 0 && airport.DepartureControllers[0] != null)
+            if (freqSubject != null && !string.IsNullOrEmpty(freqSubject.Value) && DataMgr.userAcft.OnGround && airport != null && airport.DepartureControllers.Count > 0 && airport.DepartureControllers[0] != null)
             {
-                string b11 = c8b1fb48c636c5b85752fcb0b5b1c0fe2(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("N", 0x2926c2a1479b660cL));
+                string expectedFreq = c8b1fb48c636c5b85752fcb0b5b1c0fe2(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("N", 0x2926c2a1479b660cL));
                 // The comparison is decimal, so "one two four point five" and a stored "124.50"
                 // are equal.
-                if (!string.IsNullOrEmpty(b11) && SpeechGenerator.SpokenFreqToDecimal(subject2.Value, false) != decimal.Parse(b11))
+                if (!string.IsNullOrEmpty(expectedFreq) && SpeechGenerator.SpokenFreqToDecimal(freqSubject.Value, false) != decimal.Parse(expectedFreq))
                 {
                     string subjectValue = interaction.GetSubjectValue(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("p", 0x2926c2a1479b660cL));
                     // The phrasing of the correction depends on the spoken qualifier. With none, a
@@ -191,7 +191,7 @@ namespace P2ADataLinq
                     {
                         subjectValue = E.c60fbdbb56e063fbc60f0148e1d6aa6c4("W", 0x2926c2a1479b660cL);
                     }
-                    c130a6e98b6c50b013994a07e521c62c6(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("N", 0x2926c2a1479b660cL), subjectValue + E.c60fbdbb56e063fbc60f0148e1d6aa6c4(")", 0x2926c2a1479b660cL) + SpeechGenerator.GenerateFrequecyPhonetic(double.Parse(b11)));
+                    c130a6e98b6c50b013994a07e521c62c6(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("N", 0x2926c2a1479b660cL), subjectValue + E.c60fbdbb56e063fbc60f0148e1d6aa6c4(")", 0x2926c2a1479b660cL) + SpeechGenerator.GenerateFrequecyPhonetic(double.Parse(expectedFreq)));
                 }
             }
 
@@ -199,13 +199,13 @@ namespace P2ADataLinq
             PhraseSubject subject3 = interaction.GetSubject(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("O", 0x2926c2a1479b660cL));
             if (subject3 != null && !string.IsNullOrWhiteSpace(subject3.Value))
             {
-                string b12 = c8b1fb48c636c5b85752fcb0b5b1c0fe2(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("O", 0x2926c2a1479b660cL));
+                string expectedNumber = c8b1fb48c636c5b85752fcb0b5b1c0fe2(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("O", 0x2926c2a1479b660cL));
                 // The squawk is compared as a number on both sides, so leading zeros do not
                 // matter. For example, a spoken "zero four two one" gives 421, and so does
                 // int.Parse("0421").
-                if (!string.IsNullOrEmpty(b12) && SpeechGenerator.SpokenSmallNumberToDecimal(subject3.Value) != int.Parse(b12))
+                if (!string.IsNullOrEmpty(expectedNumber) && SpeechGenerator.SpokenSmallNumberToDecimal(subject3.Value) != int.Parse(expectedNumber))
                 {
-                    c130a6e98b6c50b013994a07e521c62c6(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("O", 0x2926c2a1479b660cL), E.c60fbdbb56e063fbc60f0148e1d6aa6c4(",", 0x2926c2a1479b660cL) + SpeechGenerator.GenerateSmallNumberPhonetic(Conversions.ToDouble(b12)));
+                    c130a6e98b6c50b013994a07e521c62c6(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("O", 0x2926c2a1479b660cL), E.c60fbdbb56e063fbc60f0148e1d6aa6c4(",", 0x2926c2a1479b660cL) + SpeechGenerator.GenerateSmallNumberPhonetic(Conversions.ToDouble(expectedNumber)));
                 }
             }
 

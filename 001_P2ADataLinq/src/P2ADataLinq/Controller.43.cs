@@ -277,7 +277,7 @@ namespace P2ADataLinq
                                         // The entry side is the turn from the runway heading to
                                         // the track of the second route leg, for example runway
                                         // 090 and leg track 180.
-                                        string clsedPatternEntryDir = Helper.GetTurnDirection(Conversions.ToInteger(ATCMgr.AssignedRunway.RwyHeading), Convert.ToInt32(Data.DataMgr.ATCFltPlan.DisplayRoute[1].Track));
+                                        string clsedPatternEntryDir = Helper.GetTurnDirection(ATCMgr.AssignedRunway.RwyHeading, Convert.ToInt32(Data.DataMgr.ATCFltPlan.DisplayRoute[1].Track));
 
                                         stepExchange.InitialPhrase += " Fly pattern altitude " + SpeechGenerator.GenerateAltitudePhonetic(closedPatternEntryAltFt, TransitionAltitude, null, false) + ", report established for the " + clsedPatternEntryDir + " base entry.";
                                         stepExchange.ResponsePhrase += " Fly pattern altitude " + SpeechGenerator.GenerateAltitudePhonetic(closedPatternEntryAltFt, TransitionAltitude, null, false) + " until advised by Tower.";

@@ -177,8 +177,8 @@ namespace P2ADataLinq
         // Reactions to the flight triggers RespondToFlightTrigger passes on. Leaving the airport
         // area hands the pilot on (OutboundATC), approaching the destination hands the pilot to
         // its controllers (InboundATC), top of descent starts the descent. The ground, runway and
-        // approach triggers go to the handlers of the other parts (Controller.6, .7, .17, .19, .21,
-        // .53); the triggers left empty have no handler in this version: the controller says nothing.
+        // approach triggers go to the handlers of the other parts (runway crossing, takeoff and
+        // landing events, approach waypoints and final); the triggers left empty have no handler in this version: the controller says nothing.
         private void OnReachedDepartureRadius(ref SpeechExchange xa) => OutboundATC(ref xa);
         private void OnReachedTowerRadius(ref SpeechExchange xa) => OutboundATC(ref xa);
         private void OnReachedCenterRadius(ref SpeechExchange xa) => OutboundATC(ref xa);

@@ -188,7 +188,7 @@ namespace P2ADataLinq
         private readonly List<string> items = new List<string>();
 
         private int descentStepAltitude;
-        /// <summary>The step of a controller's further descent (Controller.15): the descent step worked out at top of descent.</summary>
+        /// <summary>The step of a controller's further descent (AssignControllerRequestedAltitude): the descent step worked out at top of descent.</summary>
         private int ctrlAltitudeUpdate_ => descentStepAltitude;
         /// <summary>Set while a controller's further-descent request is being worked out.</summary>
         private bool request_confirmed_;

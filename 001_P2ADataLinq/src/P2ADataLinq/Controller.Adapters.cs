@@ -4,8 +4,8 @@ using P2ADataLinq.Speech;
 namespace P2ADataLinq
 {
     /// <summary>
-    /// Names the STAR clearance (ZalvaNix Controller.2), the altitude-change and altitude-request
-    /// replies (Controller.22, .23) and the departure standby replies (Controller.42) use but the
+    /// Names the STAR clearance (HandleSTARClearance), the altitude-change and altitude-request
+    /// replies (PreapareChangeAltitudePhraseInMotion, CheckAltitudeRequest) and the departure standby replies (AreYouReadyInSimulatorFor...) use but the
     /// other parts declare nowhere.
     /// </summary>
     public partial class Controller

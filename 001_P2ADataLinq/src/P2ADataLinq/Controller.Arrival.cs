@@ -12,9 +12,9 @@ namespace P2ADataLinq
 {
     /// <summary>
     /// Names the arrival handlers use but the other parts declare nowhere: the pilot's arrival call
-    /// (ZalvaNix Controller_OnArrival), the approach start point and arrival set-up (Controller.12),
-    /// the non-vectored approach and the ILS set-up (Controller.54) and the instrument approach
-    /// set-up (ZalvaNix Controller.6).
+    /// (OnArrival), the approach start point and arrival set-up (HandleReachedApproachStartPoint...),
+    /// the non-vectored approach and the ILS set-up (StartNonVectoredApproach, SetUpILSApproach) and the instrument approach
+    /// set-up (SetUpInstrumentApproach).
     /// </summary>
     public partial class Controller
     {
@@ -217,7 +217,7 @@ namespace P2ADataLinq
         }
         #endregion
 
-        #region Arrival set-up and vector start point (Controller.12)
+        #region Arrival set-up and vector start point
         /// <summary>Puts the pilot's call sign at the head of the controller's call.</summary>
         private void AddCallSignToExchange(ref SpeechExchange se, bool spoken, Airport airport, bool namesAirport)
         {

@@ -7,7 +7,7 @@ using P2ADataLinq.DataModel;
 namespace P2ADataLinq
 {
     /// <summary>
-    /// What the IFR clearance read-out (ApprovedClrncReq, ZalvaNix Controller.4) uses but the
+    /// What the IFR clearance read-out (ApprovedClrncReq) uses but the
     /// other parts declare nowhere: the items of the clearance shown to the pilot, the flight's
     /// flags and watches it resets, and the export of the cleared plan.
     /// </summary>

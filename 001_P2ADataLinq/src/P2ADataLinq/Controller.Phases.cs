@@ -9,8 +9,8 @@ using P2ADataLinq.Speech;
 namespace P2ADataLinq
 {
     /// <summary>
-    /// Names the flight-phase handlers (Controller.6 runway crossing, Controller.7 takeoff,
-    /// touchdown and taxi-in, Controller.17/.19/.21/.53 the approach) use but the other
+    /// Names the flight-phase handlers (runway crossing, takeoff,
+    /// touchdown and taxi-in, the approach) use but the other
     /// parts declare nowhere.
     /// </summary>
     public partial class Controller

@@ -10,9 +10,9 @@ namespace P2ADataLinq
 {
     /// <summary>
     /// Names the pilot-request handlers use but the other parts declare nowhere: the approach
-    /// request (Controller.49), the VFR flight-following request (Controller.Speech), the direct-to
-    /// and runway requests (Controller.37), the position report and ground request (Controller.40)
-    /// and the departure check-in (Controller.29).
+    /// request, the VFR flight-following request, the direct-to
+    /// and runway requests, the position report and ground request
+    /// and the departure check-in.
     /// </summary>
     public partial class Controller
     {
