@@ -75,10 +75,10 @@ namespace P2ADataLinq.Helpers
                                 string versionFilePath = Path.Combine(xplanePath, "Resources", "plugins", "DataRefs.txt");
                                 if (!string.IsNullOrEmpty(versionFilePath))
                                 {
-                                    var tempversion = ReadVersionFromXPP(versionFilePath);
-                                    if (!string.IsNullOrEmpty(tempversion))
+                                    var version = ReadVersionFromXPP(versionFilePath);
+                                    if (!string.IsNullOrEmpty(version))
                                     {
-                                        results.Add(new XPInstance { ProcessId = process.Id, RootPath = xplanePath, VersionString = tempversion  });
+                                        results.Add(new XPInstance { ProcessId = process.Id, RootPath = xplanePath, VersionString = version  });
                                     } 
                                 }
                             }
@@ -100,18 +100,17 @@ namespace P2ADataLinq.Helpers
         /// </summary>
         private static string ReadVersionFromXPP(string vpath)
         {
-            string xp12Version = "";
             if(!File.Exists(vpath))
             {
-                return xp12Version; 
+                return ""; 
             }
-            using (var fileStreamXPPlaneXPP = new FileStream(vpath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))   
+            using (var fileStream = new FileStream(vpath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))   
             {
-                using (var file = new StreamReader(fileStreamXPPlaneXPP, Encoding.UTF8))
+                using (var reader = new StreamReader(fileStream, Encoding.UTF8))
                 {
                     // ReadLine returns null on an empty file, making Contains throw; the caller's
                     // catch then logs and skips that process.
-                    string firstLine = file.ReadLine(); // Read just the first line
+                    string firstLine = reader.ReadLine(); // Read just the first line
                     // Order matters: this check must precede the broader "XP" test, which would
                     // otherwise report XP12 for this line too.
                     if(firstLine.Contains( "XP1130OF2" ))

@@ -21,15 +21,13 @@ namespace P2ADataLinq.SIM.XPConnect
                 // The Description lookup key is the same string as DataRef. If the path is
                 // renamed, both strings must change together, or the description comes from a
                 // different key than the one subscribed.
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Switches/DumpFuel",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/DumpFuel"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -41,15 +39,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Switches/PuffersOn",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/PuffersOn"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -61,15 +57,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Switches/PropSyncOn",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/PropSyncOn"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -85,15 +79,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Switches/JetSyncMode",
                     Units = "Enum",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/JetSyncMode"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -198,15 +190,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Switches/HUDOn",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/HUDOn"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -218,15 +208,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Switches/ParachuteDeploy",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/ParachuteDeploy"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -238,15 +226,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Switches/JatoOn",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/JatoOn"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -258,15 +244,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Switches/TailhookDeploy",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/TailhookDeploy"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -278,15 +262,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Switches/CanopyOpen",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/CanopyOpen"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -298,15 +280,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Switches/WaterScoopDeploy",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/WaterScoopDeploy"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -318,15 +298,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Switches/DumpWater",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/DumpWater"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -338,15 +316,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Switches/NoSmoking",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/NoSmoking"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -358,15 +334,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Switches/FastenSeatBelts",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/FastenSeatBelts"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -382,15 +356,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Switches/TotalEnergyAudio",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/TotalEnergyAudio"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -409,15 +381,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "sim/cockpit2/switches/HSI_is_arc",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["sim/cockpit2/switches/HSI_is_arc"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -435,15 +405,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Switches/AutoBrakeLevel",
                     Units = "Enum",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/AutoBrakeLevel"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -455,15 +423,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Switches/AutoReverseOn",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/AutoReverseOn"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -479,15 +445,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Switches/PropFeatherMode",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/PropFeatherMode"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -503,15 +467,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Switches/PreRotateLevel",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/PreRotateLevel"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -523,15 +485,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Switches/ClutchEngage",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/ClutchEngage"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -547,15 +507,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Switches/RotorBrake",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/RotorBrake"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -567,15 +525,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Switches/RotorBrake_ratio",
                     Units = "Ratio",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/RotorBrake_ratio"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -587,15 +543,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Switches/Clutch_ratio",
                     Units = "Ratio",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/Clutch_ratio"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -610,15 +564,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Switches/RocketMode",
                     Units = "Enum",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/RocketMode"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -633,15 +585,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Switches/BurnerLevel",
                     Units = "Enum",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/BurnerLevel"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -657,15 +607,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Switches/AlternateStaticAir_ratio",
                     Units = "Ratio",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/AlternateStaticAir_ratio"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -680,15 +628,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Switches/WiperSpeed",
                     Units = "Enum",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/WiperSpeed"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -704,15 +650,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Switches/HUDBrightness_ratio",
                     Units = "Ratio",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/HUDBrightness_ratio"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -724,15 +668,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Switches/CameraPowerOn",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/CameraPowerOn"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -746,15 +688,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Switches/TotalEnergyAudioOn",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/TotalEnergyAudioOn"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
         #endregion
@@ -773,15 +713,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Temperature/OutsideAir_Temp_deg",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Temperature/OutsideAir_Temp_deg"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -794,15 +732,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Temperature/OutsideAir_Temp_degc",
                     Units = "C",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Temperature/OutsideAir_Temp_degc"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -817,15 +753,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Temperature/OutsideAir_Temp_degf",
                     Units = "F",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Temperature/OutsideAir_Temp_degf"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };  
-
-                return dataRefElement;
             }
         }
 
@@ -843,15 +777,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Temperature/OutsideAir_LE_temp_deg",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Temperature/OutsideAir_LE_temp_deg"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -864,15 +796,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Temperature/OutsideAir_LE_temp_degc",
                     Units = "C",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Temperature/OutsideAir_LE_temp_degc"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -887,15 +817,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Temperature/OutsideAir_LE_temp_degf",
                     Units = "F",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Temperature/OutsideAir_LE_temp_degf"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -913,15 +841,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Temperature/OutsideAir_Temp_is_metric",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Temperature/OutsideAir_Temp_is_metric"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -940,15 +866,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Temperature/Transmissions_Indicators_oil_temperature",
                     Units = "Celsius",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Temperature/Transmissions_Indicators_oil_temperature"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -964,7 +888,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Temperature/Transmissions_Indicators_oil_pressure",
                     Units = "PSI",
@@ -972,8 +896,6 @@ namespace P2ADataLinq.SIM.XPConnect
                         ["Cockpit2/Temperature/Transmissions_Indicators_oil_pressure"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -994,14 +916,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Weapons/WeaponSelectionConsoleIndex",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Weapons/WeaponSelectionConsoleIndex"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-                return dataRefElement;
             }
         }
 
@@ -1012,15 +933,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Weapons/FireMode",
                     Units = "Enum",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Weapons/FireMode"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -1032,14 +951,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Weapons/FireRate",
                     Units = "Enum",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Weapons/FireRate"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-                return dataRefElement;
             }
         }
 
@@ -1050,15 +968,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Weapons/WeaponSelected",
                     Units = "Enum",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Weapons/WeaponSelected"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -1070,15 +986,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Weapons/Gun_Offset_Heading_ratio",
                     Units = "Ratio",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Weapons/Gun_Offset_Heading_ratio"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -1089,15 +1003,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Cockpit2/Weapons/Gun_Offset_Pitch_ratio",
                     Units = "Ratio",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Weapons/Gun_Offset_Pitch_ratio"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -1113,15 +1025,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Flightmodel2/Controls/pitch_ratio",
                     Units = "Ratio",
                     Description = SimCommon.DrefDescriptions["Flightmodel2/Controls/pitch_ratio"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -1132,15 +1042,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Flightmodel2/Controls/roll_ratio",
                     Units = "Ratio",
                     Description = SimCommon.DrefDescriptions["Flightmodel2/Controls/roll_ratio"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-
-                return dataRefElement;
             }
         }
 
@@ -1151,14 +1059,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Flightmodel2/Controls/heading_ratio",
                     Units = "Ratio",
                     Description = SimCommon.DrefDescriptions["Flightmodel2/Controls/heading_ratio"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-                return dataRefElement;
             }
         }
 
@@ -1170,14 +1077,13 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                DataRefElement dataRefElement = new DataRefElement
+                return new DataRefElement
                 {
                     DataRef = "Flightmodel2/Controls/speedbrake_ratio",
                     Units = "Ratio",
                     Description = SimCommon.DrefDescriptions["Flightmodel2/Controls/speedbrake_ratio"],
                     Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
                 };
-                return dataRefElement;
             }
         }
 

@@ -73,8 +73,7 @@ namespace P2ADataLinq.SIM.XPConnect
         /// </summary>
         public void Add(String value)
         {
-            var s = value;
-            foreach(var c in s)
+            foreach(var c in value)
             {
                 Bytes.Add((byte)c);
             }
