@@ -295,7 +295,7 @@ namespace TerminalAreaEngine
             double trackDist = startPt.DistanceTo(endPt);
             // Legs under 0.1 NM are rejected, because the d / trackDist fractions blow up and the
             // bearings become meaningless.
-            if (trackDist < 0.1)
+            if (trackDist < Gis.MAGIC_DIST_DELTA)
                 return null;
             double increment = 1.0;
             // Scans offsets d from 2× to 8× the vector leg distance in 1 NM steps, testing a point
@@ -306,16 +306,16 @@ namespace TerminalAreaEngine
                 // Fraction along the leg for a point d NM back from the end. Example: trackDist
                 // 20, d 6 gives 1 - 6/20 = 0.7; it is negative, and skipped, once d exceeds the
                 // leg length.
-                double num = increment - d / trackDist;
-                if (num >= 0.0)
+                double backFraction = increment - d / trackDist;
+                if (backFraction >= 0.0)
                 {
-                    GeoPoint geoPoint = LegHelper.InterpolateAlongLeg(startPt, endPt, num);
-                    double num2 = geoPoint.DistanceTo(targetPt);
+                    GeoPoint backPoint = LegHelper.InterpolateAlongLeg(startPt, endPt, backFraction);
+                    double distToTarget = backPoint.DistanceTo(targetPt);
                     // A candidate must lie 2× to 8× the vector leg distance from the transition
                     // start, and its bearing to that start must differ from the end-to-target
                     // bearing by no more than the allowed divergence.
-                    if (num2 >= NearestRealisticESPDistanceNm && num2 <= FarthestRealisticESPDistanceNm && Math.Abs(Geo.NormalizeInterceptAngle(geoPoint.BearingToTrue(targetPt) - bearing)) <= maxDivergenceDegrees)
-                        return new P2ADataLinq.Data.Wpt(StringTable.Get(1750), geoPoint, P2AEnums.WptType.Waypoint, "")
+                    if (distToTarget >= NearestRealisticESPDistanceNm && distToTarget <= FarthestRealisticESPDistanceNm && Math.Abs(Geo.NormalizeInterceptAngle(backPoint.BearingToTrue(targetPt) - bearing)) <= maxDivergenceDegrees)
+                        return new P2ADataLinq.Data.Wpt(StringTable.Get(1750), backPoint, P2AEnums.WptType.Waypoint, "")
                         {
                             Track = leg.TrackMagnetic
                         };
@@ -323,13 +323,13 @@ namespace TerminalAreaEngine
                 // Fraction for a point d NM past the start of the leg. Example: trackDist 20, d 6
                 // gives 1.3, which exceeds 1.0 and is skipped, so this branch only yields a point
                 // once the fraction is at most 1.0.
-                double num3 = increment + d / trackDist;
-                if (num3 <= 1.0)
+                double forwardFraction = increment + d / trackDist;
+                if (forwardFraction <= 1.0)
                 {
-                    GeoPoint geoPoint2 = LegHelper.InterpolateAlongLeg(startPt, endPt, num3);
-                    double num4 = geoPoint2.DistanceTo(targetPt);
-                    if (num4 >= NearestRealisticESPDistanceNm && num4 <= FarthestRealisticESPDistanceNm && Math.Abs(Geo.NormalizeInterceptAngle(geoPoint2.BearingToTrue(targetPt) - bearing)) <= maxDivergenceDegrees)
-                        return new P2ADataLinq.Data.Wpt(StringTable.Get(1750), geoPoint2, P2AEnums.WptType.Waypoint, "")
+                    GeoPoint forwardPoint = LegHelper.InterpolateAlongLeg(startPt, endPt, forwardFraction);
+                    double forwardDistToTarget = forwardPoint.DistanceTo(targetPt);
+                    if (forwardDistToTarget >= NearestRealisticESPDistanceNm && forwardDistToTarget <= FarthestRealisticESPDistanceNm && Math.Abs(Geo.NormalizeInterceptAngle(forwardPoint.BearingToTrue(targetPt) - bearing)) <= maxDivergenceDegrees)
+                        return new P2ADataLinq.Data.Wpt(StringTable.Get(1750), forwardPoint, P2AEnums.WptType.Waypoint, "")
                         {
                             Track = leg.TrackMagnetic
                         };

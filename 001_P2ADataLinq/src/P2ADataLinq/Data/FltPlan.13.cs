@@ -73,7 +73,7 @@ namespace P2ADataLinq.Data.FltPlan
                         }
                         else
                         {
-                            // Hack for #561
+                            // Other waypoints take the country code of the airport with the same identifier, if any.
                             Airport tmpApt = DataMgr.GetAirport(wpt.Identifier);
                             if (tmpApt != null)
                             {
@@ -121,13 +121,13 @@ namespace P2ADataLinq.Data.FltPlan
                 }
                 content.AppendLine($"FSTrans Type={strWptType}");
 
-                // 2019 02 17 #141: Copy NavData from Airac to FSTrans pln file.
+                // The country code comes from the navigation data, so FSTrans gets it in the pln file.
                 content.AppendLine($"CountryCode={CountryCode}");
 
                 // Coordinates use the invariant culture, so the decimal separator is always a point.
                 content.AppendLine($"Latitude={wpt.Position.Latitude.ToString(CultureInfo.InvariantCulture)}");
                 content.AppendLine($"Longitude={wpt.Position.Longitude.ToString(CultureInfo.InvariantCulture)}");
-                // Bug Fix #110: Need blank line between waypoints so FSTrans can import the plan.
+                // FSTrans needs a blank line between waypoints to import the plan.
                 content.AppendLine("");
                 content.AppendLine("");
             }
@@ -162,7 +162,7 @@ namespace P2ADataLinq.Data.FltPlan
                         }
                         else
                         {
-                            // Hack for #561
+                            // Other waypoints take the country code of the airport with the same identifier, if any.
                             Airport tmpApt = DataMgr.GetAirport(wpt.Identifier);
                             if (tmpApt != null)
                             {

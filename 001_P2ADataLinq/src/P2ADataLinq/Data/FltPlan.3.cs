@@ -59,7 +59,7 @@ namespace P2ADataLinq.Data
                         {
                             cad11d0b3cee2eca5b95ea45f30ce3101 = "K" + DepartureAirportICAO.Substring(0, 3);
                         }
-                        c1810c3b7d84ac1aa92846d122ce978d4 = (Airport)DataMgr.GetAirport(DepartureAirportICAO);
+                        c1810c3b7d84ac1aa92846d122ce978d4 = DataMgr.GetAirport(DepartureAirportICAO);
                         if (DepartureAirport != null)
                         {
                             try
@@ -81,7 +81,7 @@ namespace P2ADataLinq.Data
                         {
                             cad11d0b3cee2eca5b95ea45f30ce3101 = "K" + DepartureAirportICAO;
                         }
-                        c1810c3b7d84ac1aa92846d122ce978d4 = (Airport)DataMgr.GetAirport(DepartureAirportICAO);
+                        c1810c3b7d84ac1aa92846d122ce978d4 = DataMgr.GetAirport(DepartureAirportICAO);
                         if (DepartureAirport != null)
                         {
                             try
@@ -148,7 +148,7 @@ namespace P2ADataLinq.Data
                         {
                             c23ea9d2dc4b41e28d85f4ecabefbcb61 = "K" + c23ea9d2dc4b41e28d85f4ecabefbcb61.Substring(0, 3);
                         }
-                        cd00c5af7f5b00e362e5b541dab9abebc = (Airport)DataMgr.GetAirport(DestinationAirportICAO);
+                        cd00c5af7f5b00e362e5b541dab9abebc = DataMgr.GetAirport(DestinationAirportICAO);
                         if (cd00c5af7f5b00e362e5b541dab9abebc != null)
                         {
                             if (LastStr.Length > 4)
@@ -172,7 +172,7 @@ namespace P2ADataLinq.Data
                         {
                             c23ea9d2dc4b41e28d85f4ecabefbcb61 = "K" + c23ea9d2dc4b41e28d85f4ecabefbcb61;
                         }
-                        cd00c5af7f5b00e362e5b541dab9abebc = (Airport)DataMgr.GetAirport(c23ea9d2dc4b41e28d85f4ecabefbcb61);
+                        cd00c5af7f5b00e362e5b541dab9abebc = DataMgr.GetAirport(c23ea9d2dc4b41e28d85f4ecabefbcb61);
                         if (cd00c5af7f5b00e362e5b541dab9abebc != null)
                         {
                             try

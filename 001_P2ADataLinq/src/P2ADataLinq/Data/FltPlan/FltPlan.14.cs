@@ -72,7 +72,7 @@ namespace P2ADataLinq.Data.FltPlan
                 // the STARRWY line is left out.
                 if (this.DestinationAirport.IFRArrivalRunway == null)
                 {
-                    bool flag = this.DestinationAirport.SetUpForArrival(this, false, "", false);
+                    this.DestinationAirport.SetUpForArrival(this, false, "", false);
                 }
                 if (this.DestinationAirport.IFRArrivalRunway != null)
                 {

@@ -70,36 +70,36 @@ namespace P2ADataLinq.Data.FltPlan
             {
                 return;
             }
-            int num = FullRoute.FindIndex((Wpt e) => e.OwnerType == WptOwnerType.DirectorOrVector);
-            if (num > -1)
+            int vectorIndex = FullRoute.FindIndex((Wpt e) => e.OwnerType == WptOwnerType.DirectorOrVector);
+            if (vectorIndex > -1)
             {
-                Wpt wpt = FullRoute[num];
+                Wpt vectorWpt = FullRoute[vectorIndex];
                 // A vector waypoint in last place has no successor to absorb its distance and is
                 // left as it is. Otherwise its PreviousWaypoint must be non-null.
-                if (num < FullRoute.Count() - 1)
+                if (vectorIndex < FullRoute.Count() - 1)
                 {
-                    Wpt wpt2 = FullRoute[num + 1];
-                    wpt2.TrackDistance += wpt.TrackDistance;
-                    wpt2.PreviousWaypoint = wpt.PreviousWaypoint;
-                    wpt.PreviousWaypoint.NextWaypoint = wpt2;
+                    Wpt nextWpt = FullRoute[vectorIndex + 1];
+                    nextWpt.TrackDistance += vectorWpt.TrackDistance;
+                    nextWpt.PreviousWaypoint = vectorWpt.PreviousWaypoint;
+                    vectorWpt.PreviousWaypoint.NextWaypoint = nextWpt;
                 }
             }
             if (DisplayRoute == null || DisplayRoute.Count() == 0)
             {
                 return;
             }
-            num = DisplayRoute.FindIndex((Wpt e) => e.OwnerType == WptOwnerType.DirectorOrVector);
-            if (num <= -1)
+            vectorIndex = DisplayRoute.FindIndex((Wpt e) => e.OwnerType == WptOwnerType.DirectorOrVector);
+            if (vectorIndex <= -1)
             {
                 return;
             }
-            Wpt wpt3 = DisplayRoute[num];
-            if (num < DisplayRoute.Count() - 1)
+            Wpt vectorDisplayWpt = DisplayRoute[vectorIndex];
+            if (vectorIndex < DisplayRoute.Count() - 1)
             {
-                Wpt wpt4 = DisplayRoute[num + 1];
-                wpt4.TrackDistance += wpt3.TrackDistance;
-                wpt4.PreviousWaypoint = wpt3.PreviousWaypoint;
-                wpt3.PreviousWaypoint.NextWaypoint = wpt4;
+                Wpt nextDisplayWpt = DisplayRoute[vectorIndex + 1];
+                nextDisplayWpt.TrackDistance += vectorDisplayWpt.TrackDistance;
+                nextDisplayWpt.PreviousWaypoint = vectorDisplayWpt.PreviousWaypoint;
+                vectorDisplayWpt.PreviousWaypoint.NextWaypoint = nextDisplayWpt;
             }
         }
 
@@ -224,11 +224,11 @@ namespace P2ADataLinq.Data.FltPlan
             }
             // Earlier vector points and APPRSTART are removed before inserting, so repeated calls
             // do not stack duplicates.
-            int num = ActiveApproach.NamedWpts.RemoveAll((Wpt e) => e.OwnerType == WptOwnerType.Vector || e.Identifier == "APPRSTART");
-            int num2 = ActiveApproach.FullWpts.RemoveAll((Wpt e) => e.Identifier == "APPRSTART");
+            ActiveApproach.NamedWpts.RemoveAll((Wpt e) => e.OwnerType == WptOwnerType.Vector || e.Identifier == "APPRSTART");
+            ActiveApproach.FullWpts.RemoveAll((Wpt e) => e.Identifier == "APPRSTART");
             ActiveApproach.ActiveTransitionName = "";
-            int num3 = ActiveApproach.NamedWpts.InsertAndRepairWpts(0, list, DestinationAirport.MagVariation);
-            int num4 = ActiveApproach.FullWpts.InsertAndRepairWpts(0, list, DestinationAirport.MagVariation);
+            ActiveApproach.NamedWpts.InsertAndRepairWpts(0, list, DestinationAirport.MagVariation);
+            ActiveApproach.FullWpts.InsertAndRepairWpts(0, list, DestinationAirport.MagVariation);
             // The descent is recalculated only after the new start is in place, because it depends
             // on the inserted points.
             CalcApproachDescent();
@@ -255,12 +255,12 @@ namespace P2ADataLinq.Data.FltPlan
                     }
                     // Any previous APPRSTART and arrival entry points are removed from both lists
                     // before the new start goes in at index 0.
-                    int num = ActiveApproach.NamedWpts.RemoveAll((Wpt e) => e.Identifier == "APPRSTART");
-                    int num2 = ActiveApproach.NamedWpts.RemoveAll((Wpt e) => e.OwnerType == WptOwnerType.ArrivalEntryPoint);
-                    int num3 = ActiveApproach.NamedWpts.InsertAndRepairWpts(0, ApproachStartWpt);
-                    int num4 = ActiveApproach.FullWpts.RemoveAll((Wpt e) => e.Identifier == "APPRSTART");
-                    int num5 = ActiveApproach.FullWpts.RemoveAll((Wpt e) => e.OwnerType == WptOwnerType.ArrivalEntryPoint);
-                    int num6 = ActiveApproach.FullWpts.InsertAndRepairWpts(0, ApproachStartWpt);
+                    ActiveApproach.NamedWpts.RemoveAll((Wpt e) => e.Identifier == "APPRSTART");
+                    ActiveApproach.NamedWpts.RemoveAll((Wpt e) => e.OwnerType == WptOwnerType.ArrivalEntryPoint);
+                    ActiveApproach.NamedWpts.InsertAndRepairWpts(0, ApproachStartWpt);
+                    ActiveApproach.FullWpts.RemoveAll((Wpt e) => e.Identifier == "APPRSTART");
+                    ActiveApproach.FullWpts.RemoveAll((Wpt e) => e.OwnerType == WptOwnerType.ArrivalEntryPoint);
+                    ActiveApproach.FullWpts.InsertAndRepairWpts(0, ApproachStartWpt);
                 }
             }
         }

@@ -14,41 +14,41 @@ namespace P2ADataLinq.Data.FltPlan
 	{
 		private Wpt GetACMIWpt(string LatLon)
 		{
-			int num = LatLon.IndexOf('N');
-			if (num < 2)
+			int hemiIndex = LatLon.IndexOf('N');
+			if (hemiIndex < 2)
 			{
-				num = LatLon.IndexOf('S');
+				hemiIndex = LatLon.IndexOf('S');
 			}
-			int.TryParse(LatLon.Substring(0, num), out int result);
+			int.TryParse(LatLon.Substring(0, hemiIndex), out int lat);
 			// A parse that fails or reads zero becomes 1, so the lookup never uses 0.
-			if (result == 0)
+			if (lat == 0)
 			{
-				result = 1;
+				lat = 1;
 			}
-			if (LatLon[num] == 'S')
+			if (LatLon[hemiIndex] == 'S')
 			{
-				result *= -1;
+				lat *= -1;
 			}
-			string text = LatLon.Substring(num + 1);
-			text = text.Substring(0, text.Length - 1);
-			int.TryParse(text, out int result2);
-			if (result2 == 0)
+			string lonText = LatLon.Substring(hemiIndex + 1);
+			lonText = lonText.Substring(0, lonText.Length - 1);
+			int.TryParse(lonText, out int lon);
+			if (lon == 0)
 			{
-				result2 = 1;
+				lon = 1;
 			}
 			if (LatLon.Last() == 'W')
 			{
-				result2 *= -1;
+				lon *= -1;
 			}
-			NavFix navFix = DataMgr.GetNavFix(new GeoPoint(result, result2));
+			NavFix navFix = DataMgr.GetNavFix(new GeoPoint(lat, lon));
 			Wpt wpt;
 			if (navFix == null)
 			{
-				if ((decimal)result != Math.Round((decimal)result, 0) || (decimal)result2 != Math.Round((decimal)result2, 0))
+				if ((decimal)lat != Math.Round((decimal)lat, 0) || (decimal)lon != Math.Round((decimal)lon, 0))
 				{
 					return null;
 				}
-				wpt = CreateNATWptFromLatLon(result, result2);
+				wpt = CreateNATWptFromLatLon(lat, lon);
 			}
 			else
 			{
@@ -60,18 +60,18 @@ namespace P2ADataLinq.Data.FltPlan
 
 		public Wpt GetNATWptFromFPDBLatLon(string LatLon)
 		{
-			int num = LatLon.IndexOf('N');
+			int hemiIndex = LatLon.IndexOf('N');
 			// An 'N' before index 2 is not taken as the hemisphere letter, so the search falls
 			// back to 'S'.
-			if (num < 2)
+			if (hemiIndex < 2)
 			{
-				num = LatLon.IndexOf('S');
+				hemiIndex = LatLon.IndexOf('S');
 			}
-			if (num == -1)
+			if (hemiIndex == -1)
 			{
 				return null;
 			}
-			if (!double.TryParse(LatLon.Substring(0, num), out double result))
+			if (!double.TryParse(LatLon.Substring(0, hemiIndex), out double lat))
 			{
 				return null;
 			}
@@ -79,49 +79,49 @@ namespace P2ADataLinq.Data.FltPlan
 			// minutes turned into a fraction of a degree. For example, "5230N" gives 52.30, then
 			// 30 minutes, then 52.5. A two-digit latitude such as "50N" is whole degrees and is
 			// not divided.
-			if (num >= 4)
+			if (hemiIndex >= 4)
 			{
-				result = Math.Round(result / 100.0, 2);
+				lat = Math.Round(lat / 100.0, 2);
 			}
-			if (Math.Truncate(result) < result)
+			if (Math.Truncate(lat) < lat)
 			{
-				double num2 = Math.Round((result - Math.Truncate(result)) * 100.0, 0);
-				result = Math.Truncate(result) + num2 / 60.0;
+				double latMinutes = Math.Round((lat - Math.Truncate(lat)) * 100.0, 0);
+				lat = Math.Truncate(lat) + latMinutes / 60.0;
 			}
-			if (LatLon[num] == 'S')
+			if (LatLon[hemiIndex] == 'S')
 			{
-				result *= -1.0;
+				lat *= -1.0;
 			}
-			string text = LatLon.Substring(num + 1);
-			text = text.Substring(0, text.Length - 1);
-			if (!double.TryParse(text, out double result2))
+			string lonText = LatLon.Substring(hemiIndex + 1);
+			lonText = lonText.Substring(0, lonText.Length - 1);
+			if (!double.TryParse(lonText, out double lon))
 			{
 				return null;
 			}
 			// Longitude is divided by 100 only when it has four or more digits, and its fractional
 			// part is then converted from minutes, as for the latitude. For example, "02030W" gives
 			// 20.30, then 30 minutes, then 20.5 and -20.5; "030W" gives 30 and then -30.
-			if (text.Length >= 4)
+			if (lonText.Length >= 4)
 			{
-				result2 = Math.Round(result2 / 100.0, 2);
-				double num3 = Math.Round((result2 - Math.Truncate(result2)) * 100.0, 0);
-				result2 = Math.Truncate(result2) + num3 / 60.0;
+				lon = Math.Round(lon / 100.0, 2);
+				double lonMinutes = Math.Round((lon - Math.Truncate(lon)) * 100.0, 0);
+				lon = Math.Truncate(lon) + lonMinutes / 60.0;
 			}
 			if (LatLon.Last() == 'W')
 			{
-				result2 *= -1.0;
+				lon *= -1.0;
 			}
-			NavFix navFix = DataMgr.GetNavFix(new GeoPoint(result, result2));
+			NavFix navFix = DataMgr.GetNavFix(new GeoPoint(lat, lon));
 			Wpt wpt;
 			// With no navigation fix at the point, only whole-degree positions become waypoints;
 			// any other position makes the method return null.
 			if (navFix == null)
 			{
-				if (result != Math.Round(result, 0) || result2 != Math.Round(result2, 0))
+				if (lat != Math.Round(lat, 0) || lon != Math.Round(lon, 0))
 				{
 					return null;
 				}
-				wpt = CreateNATWptFromLatLon(result, result2);
+				wpt = CreateNATWptFromLatLon(lat, lon);
 			}
 			else
 			{
@@ -323,86 +323,86 @@ namespace P2ADataLinq.Data.FltPlan
 				{
 					// The first token has the form DEP.RWY:SID:TRANSITION, and every part after
 					// the airport is optional.
-					string text2 = list[0].Trim().ToUpper();
-					string text3 = "";
+					string depToken = list[0].Trim().ToUpper();
+					string depRwy = "";
 					string depSIDFull = "";
-					string text4 = "";
-					if (text2.Contains("."))
+					string sidTransition = "";
+					if (depToken.Contains("."))
 					{
-						cad11d0b3cee2eca5b95ea45f30ce3101 = text2.Substring(0, text2.IndexOf('.'));
-						text2 = text2.Substring(text2.IndexOf('.') + 1);
+						cad11d0b3cee2eca5b95ea45f30ce3101 = depToken.Substring(0, depToken.IndexOf('.'));
+						depToken = depToken.Substring(depToken.IndexOf('.') + 1);
 					}
-					if (text2.Contains(":"))
+					if (depToken.Contains(":"))
 					{
-						string[] array = text2.Split(':');
-						text3 = array[0];
+						string[] array = depToken.Split(':');
+						depRwy = array[0];
 						// Runway names are stored with an "RW" prefix, so a bare number such as
 						// "27L" becomes "RW27L".
-						if (!string.IsNullOrEmpty(text3) && !text3.StartsWith("RW"))
+						if (!string.IsNullOrEmpty(depRwy) && !depRwy.StartsWith("RW"))
 						{
-							text3 = string.Concat("RW", text3);
+							depRwy = string.Concat("RW", depRwy);
 						}
 						if (array.Count() > 2)
 						{
 							depSIDFull = array[1];
-							text4 = array[2];
+							sidTransition = array[2];
 						}
 					}
 					else if (!list[0].Contains("."))
 					{
-						cad11d0b3cee2eca5b95ea45f30ce3101 = text2;
+						cad11d0b3cee2eca5b95ea45f30ce3101 = depToken;
 					}
 					DepartureAirport = DataMgr.GetAirport(cad11d0b3cee2eca5b95ea45f30ce3101);
-					string text5 = list.Last().Trim().ToUpper();
-					string text6 = "";
+					string destToken = list.Last().Trim().ToUpper();
+					string destRwy = "";
 					string staFull = "";
-					string text7 = "";
-					if (text5.Contains("."))
+					string starTransition = "";
+					if (destToken.Contains("."))
 					{
-						c23ea9d2dc4b41e28d85f4ecabefbcb61 = text5.Substring(0, text5.IndexOf('.'));
+						c23ea9d2dc4b41e28d85f4ecabefbcb61 = destToken.Substring(0, destToken.IndexOf('.'));
 						// The last token has the form DEST.TRANSITION:STAR:RWY, and the runway is
 						// always the final part after the colon.
-						string[] array2 = text5.Substring(text5.IndexOf('.') + 1).Split(':');
-						text6 = array2.Last();
-						if (text6.Contains("-"))
+						string[] destParts = destToken.Substring(destToken.IndexOf('.') + 1).Split(':');
+						destRwy = destParts.Last();
+						if (destRwy.Contains("-"))
 						{
 							// Anything after '-' in the runway part is dropped before the runway
 							// is looked up.
-							text6 = text6.Substring(0, text6.IndexOf('-'));
+							destRwy = destRwy.Substring(0, destRwy.IndexOf('-'));
 						}
-						if (!string.IsNullOrEmpty(text6) && !text6.StartsWith("RW"))
+						if (!string.IsNullOrEmpty(destRwy) && !destRwy.StartsWith("RW"))
 						{
-							text6 = string.Concat("RW", text6);
+							destRwy = string.Concat("RW", destRwy);
 						}
-						if (array2.Count() == 3)
+						if (destParts.Count() == 3)
 						{
-							staFull = array2[1];
-							text7 = array2[0];
+							staFull = destParts[1];
+							starTransition = destParts[0];
 						}
 					}
 					else
 					{
-						c23ea9d2dc4b41e28d85f4ecabefbcb61 = text5;
+						c23ea9d2dc4b41e28d85f4ecabefbcb61 = destToken;
 					}
 					DestinationAirport = DataMgr.GetAirport(c23ea9d2dc4b41e28d85f4ecabefbcb61);
-					Runway runway = DepartureAirport.GetRunway(text3);
+					Runway runway = DepartureAirport.GetRunway(depRwy);
 					if (!string.IsNullOrEmpty(depSIDFull))
 					{
-						SID sID = runway.GetSID(depSIDFull);
-						if (sID != null)
+						SID sid = runway.GetSID(depSIDFull);
+						if (sid != null)
 						{
-							ActiveSID = sID;
-							ActiveSID.Init(text3, text4, false);
+							ActiveSID = sid;
+							ActiveSID.Init(depRwy, sidTransition, false);
 						}
 					}
-					Runway runway2 = DestinationAirport.GetRunway(text6);
+					Runway destRunway = DestinationAirport.GetRunway(destRwy);
 					if (!string.IsNullOrEmpty(staFull))
 					{
-						STAR sTAR = runway2.GetSTAR(staFull);
-						if (sTAR != null)
+						STAR star = destRunway.GetSTAR(staFull);
+						if (star != null)
 						{
-							ActiveSTAR = sTAR;
-							ActiveSTAR.Init(text6, text7);
+							ActiveSTAR = star;
+							ActiveSTAR.Init(destRwy, starTransition);
 						}
 					}
 					string viaIdent = null;
@@ -551,23 +551,23 @@ namespace P2ADataLinq.Data.FltPlan
 			{
 				return;
 			}
-			double num = TopWpt.GetDistanceTo(DestinationAirport.Position);
+			double topDistToDest = TopWpt.GetDistanceTo(DestinationAirport.Position);
 			int bearing = TopWpt.Position.BearingToTrue(DestinationAirport.Position);
-			bool flag = false;
+			bool removed = false;
 			// The loop walks back from the end and removes waypoints until the first one that must
 			// be kept.
-			for (int num2 = Route.Wpts.Count() - 1; num2 > 0; num2--)
+			for (int i = Route.Wpts.Count() - 1; i > 0; i--)
 			{
 				// A waypoint is removed if it is nearer the destination than TopWpt and within 40
 				// degrees of TopWpt's bearing to the destination, if it matches the destination,
 				// or if its identifier is part of the destination runway's identifier.
-				if ((Route.Wpts[num2].GetDistanceTo(DestinationAirport.Position) < num && Math.Abs(Geo.TurnToBearingDegrees(Route.Wpts[num2].Position.BearingToTrue(DestinationAirport.Position), bearing)) < 40.0) || Route.Wpts[num2].Matches(DestinationWpt) || (DestinationWpt.Type == WptType.Runway && DestinationWpt.Identifier.Contains(Route.Wpts[num2].Identifier)))
+				if ((Route.Wpts[i].GetDistanceTo(DestinationAirport.Position) < topDistToDest && Math.Abs(Geo.TurnToBearingDegrees(Route.Wpts[i].Position.BearingToTrue(DestinationAirport.Position), bearing)) < 40.0) || Route.Wpts[i].Matches(DestinationWpt) || (DestinationWpt.Type == WptType.Runway && DestinationWpt.Identifier.Contains(Route.Wpts[i].Identifier)))
 				{
 					// The waypoint is removed from every route list so that they stay consistent.
-					DisplayRoute.Remove(Route.Wpts[num2]);
-					FullRoute.Remove(Route.Wpts[num2]);
-					Route.Wpts.RemoveAt(num2);
-					flag = true;
+					DisplayRoute.Remove(Route.Wpts[i]);
+					FullRoute.Remove(Route.Wpts[i]);
+					Route.Wpts.RemoveAt(i);
+					removed = true;
 				}
 				else
 				{
@@ -575,7 +575,7 @@ namespace P2ADataLinq.Data.FltPlan
 				}
 			}
 			// Legs are rebuilt only when something was removed.
-			if (flag)
+			if (removed)
 			{
 				BuildDisplayLegs();
 			}

@@ -27,12 +27,12 @@ namespace P2ADataLinq.Data.FltPlan
         //     用地球半径、经纬度等参数，通过哈弗辛公式计算两点之间的海里距离
         public static double HaversineDistance(double lat1, double lon1, double lat2, double lon2)
         {
-            double num = DegreesToRadians(lat2 - lat1);
-            double num2 = DegreesToRadians(lon2 - lon1);
-            double num3 = Math.Sin(num / 2.0) * Math.Sin(num / 2.0) + Math.Cos(DegreesToRadians(lat1)) * Math.Cos(DegreesToRadians(lat2)) * Math.Sin(num2 / 2.0) * Math.Sin(num2 / 2.0);
-            double num4 = 2.0 * Math.Atan2(Math.Sqrt(num3), Math.Sqrt(1.0 - num3));
+            double dLat = DegreesToRadians(lat2 - lat1);
+            double dLon = DegreesToRadians(lon2 - lon1);
+            double a = Math.Sin(dLat / 2.0) * Math.Sin(dLat / 2.0) + Math.Cos(DegreesToRadians(lat1)) * Math.Cos(DegreesToRadians(lat2)) * Math.Sin(dLon / 2.0) * Math.Sin(dLon / 2.0);
+            double centralAngle = 2.0 * Math.Atan2(Math.Sqrt(a), Math.Sqrt(1.0 - a));
             // Earth's radius in nautical miles; one degree of latitude gives about 60.04 nm.
-            return 3440.065 * num4;
+            return Geo.EarthRadiusNM * centralAngle;
         }
 
         //
