@@ -195,7 +195,7 @@ public class GeoPoint
 
         // Arc length divided by radius gives the central angle in radians; 60 NM is about 0.01744
         // rad.
-        double centralAngle = distanceNm / 3440.065; // Earth radius in NM
+        double centralAngle = distanceNm / Geo.EarthRadiusNM;
 
         var dest = new Vector3d(
             start.X * Math.Cos(centralAngle) + tangent.X * Math.Sin(centralAngle),

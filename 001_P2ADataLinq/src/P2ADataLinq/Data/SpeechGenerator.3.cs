@@ -22,7 +22,7 @@ namespace P2ADataLinq.Data {
             // ones logic below only ever sees values of zero or more.
             if (input < 0)
             {
-                StringBuilder _0 = b.Append(PhraseologyResources.numMinus + Strings.Chr(32));
+                b.Append(PhraseologyResources.numMinus + Strings.Chr(32));
                 input *= -1;
             }
 
@@ -35,98 +35,97 @@ namespace P2ADataLinq.Data {
                     switch (input)
                     {
                         case 1:
-                            StringBuilder _1 = b.Append(PhraseologyResources.num1 + Strings.Chr(32));
+                            b.Append(PhraseologyResources.num1 + Strings.Chr(32));
                             break;
                         case 2:
-                            StringBuilder _2 = b.Append(PhraseologyResources.num2 + Strings.Chr(32));
+                            b.Append(PhraseologyResources.num2 + Strings.Chr(32));
                             break;
                         case 3:
-                            StringBuilder _3 = b.Append(PhraseologyResources.num3 + Strings.Chr(32));
+                            b.Append(PhraseologyResources.num3 + Strings.Chr(32));
                             break;
                         case 4:
-                            StringBuilder _4 = b.Append(PhraseologyResources.num4 + Strings.Chr(32));
+                            b.Append(PhraseologyResources.num4 + Strings.Chr(32));
                             break;
                         case 5:
-                            StringBuilder _5 = b.Append(PhraseologyResources.num5 + Strings.Chr(32));
+                            b.Append(PhraseologyResources.num5 + Strings.Chr(32));
                             break;
                         case 6:
-                            StringBuilder _6 = b.Append(PhraseologyResources.num6 + Strings.Chr(32));
+                            b.Append(PhraseologyResources.num6 + Strings.Chr(32));
                             break;
                         case 7:
-                            StringBuilder _7 = b.Append(PhraseologyResources.num7 + Strings.Chr(32));
+                            b.Append(PhraseologyResources.num7 + Strings.Chr(32));
                             break;
                         case 8:
-                            StringBuilder _8 = b.Append(PhraseologyResources.num8 + Strings.Chr(32));
+                            b.Append(PhraseologyResources.num8 + Strings.Chr(32));
                             break;
                         case 9:
-                            StringBuilder _9 = b.Append(PhraseologyResources.num9 + Strings.Chr(32));
+                            b.Append(PhraseologyResources.num9 + Strings.Chr(32));
                             break;
                         case 0:
-                            StringBuilder _10 = b.Append(PhraseologyResources.num0 + Strings.Chr(32));
+                            b.Append(PhraseologyResources.num0 + Strings.Chr(32));
                             break;
                     }
 
                     break;
                 case 1.0:
-                    int num = RoundToNearest(input, 1);
-                    switch (num)
+                    switch (RoundToNearest(input, 1))
                     {
                         case 10:
-                            StringBuilder _11 = b.Append(PhraseologyResources.num10 + Strings.Chr(32));
+                            b.Append(PhraseologyResources.num10 + Strings.Chr(32));
                             break;
                         case 11:
-                            StringBuilder _12 = b.Append(PhraseologyResources.num11 + Strings.Chr(32));
+                            b.Append(PhraseologyResources.num11 + Strings.Chr(32));
                             break;
                         case 12:
-                            StringBuilder _13 = b.Append(PhraseologyResources.num12 + Strings.Chr(32));
+                            b.Append(PhraseologyResources.num12 + Strings.Chr(32));
                             break;
                         case 13:
-                            StringBuilder _14 = b.Append(PhraseologyResources.num13 + Strings.Chr(32));
+                            b.Append(PhraseologyResources.num13 + Strings.Chr(32));
                             break;
                         case 14:
-                            StringBuilder _15 = b.Append(PhraseologyResources.num14 + Strings.Chr(32));
+                            b.Append(PhraseologyResources.num14 + Strings.Chr(32));
                             break;
                         case 15:
-                            StringBuilder _16 = b.Append(PhraseologyResources.num15 + Strings.Chr(32));
+                            b.Append(PhraseologyResources.num15 + Strings.Chr(32));
                             break;
                         case 16:
-                            StringBuilder _17 = b.Append(PhraseologyResources.num16 + Strings.Chr(32));
+                            b.Append(PhraseologyResources.num16 + Strings.Chr(32));
                             break;
                         case 17:
-                            StringBuilder _18 = b.Append(PhraseologyResources.num17 + Strings.Chr(32));
+                            b.Append(PhraseologyResources.num17 + Strings.Chr(32));
                             break;
                         case 18:
-                            StringBuilder _19 = b.Append(PhraseologyResources.num18 + Strings.Chr(32));
+                            b.Append(PhraseologyResources.num18 + Strings.Chr(32));
                             break;
                         case 19:
-                            StringBuilder _20 = b.Append(PhraseologyResources.num19 + Strings.Chr(32));
+                            b.Append(PhraseologyResources.num19 + Strings.Chr(32));
                             break;
                     }
 
                     break;
                 case 2.0:
-                    StringBuilder _21 = b.Append(PhraseologyResources.num20 + Strings.Chr(32));
+                    b.Append(PhraseologyResources.num20 + Strings.Chr(32));
                     break;
                 case 3.0:
-                    StringBuilder _22 = b.Append(PhraseologyResources.num30 + Strings.Chr(32));
+                    b.Append(PhraseologyResources.num30 + Strings.Chr(32));
                     break;
                 case 4.0:
-                    StringBuilder _23 = b.Append(PhraseologyResources.num40 + Strings.Chr(32));
+                    b.Append(PhraseologyResources.num40 + Strings.Chr(32));
                     break;
                 case 5.0:
-                    StringBuilder _24 = b.Append(PhraseologyResources.num50 + Strings.Chr(32));
+                    b.Append(PhraseologyResources.num50 + Strings.Chr(32));
                     break;
                 case 6.0:
-                    StringBuilder _25 = b.Append(PhraseologyResources.num60 + Strings.Chr(32));
+                    b.Append(PhraseologyResources.num60 + Strings.Chr(32));
                     break;
                 case 7.0:
-                    StringBuilder _26 = b.Append(PhraseologyResources.num70 + Strings.Chr(32));
+                    b.Append(PhraseologyResources.num70 + Strings.Chr(32));
                     break;
                 case 8.0:
-                    StringBuilder _27 = b.Append(PhraseologyResources.num80 + Strings.Chr(32));
+                    b.Append(PhraseologyResources.num80 + Strings.Chr(32));
                     break;
                 case 9.0:
-                    StringBuilder _28 = b.Append(PhraseologyResources.num90 + Strings.Chr(32));
+                    b.Append(PhraseologyResources.num90 + Strings.Chr(32));
                     break;
             }
 
@@ -140,31 +139,31 @@ namespace P2ADataLinq.Data {
                 switch (Conversions.ToInteger(Conversion.Val(input.ToString().Last())))
                 {
                     case 1:
-                        StringBuilder _29 = b.Append(PhraseologyResources.num1 + Strings.Chr(32));
+                        b.Append(PhraseologyResources.num1 + Strings.Chr(32));
                         break;
                     case 2:
-                        StringBuilder _30 = b.Append(PhraseologyResources.num2 + Strings.Chr(32));
+                        b.Append(PhraseologyResources.num2 + Strings.Chr(32));
                         break;
                     case 3:
-                        StringBuilder _31 = b.Append(PhraseologyResources.num3 + Strings.Chr(32));
+                        b.Append(PhraseologyResources.num3 + Strings.Chr(32));
                         break;
                     case 4:
-                        StringBuilder _32 = b.Append(PhraseologyResources.num4 + Strings.Chr(32));
+                        b.Append(PhraseologyResources.num4 + Strings.Chr(32));
                         break;
                     case 5:
-                        StringBuilder _33 = b.Append(PhraseologyResources.num5 + Strings.Chr(32));
+                        b.Append(PhraseologyResources.num5 + Strings.Chr(32));
                         break;
                     case 6:
-                        StringBuilder _34 = b.Append(PhraseologyResources.num6 + Strings.Chr(32));
+                        b.Append(PhraseologyResources.num6 + Strings.Chr(32));
                         break;
                     case 7:
-                        StringBuilder _35 = b.Append(PhraseologyResources.num7 + Strings.Chr(32));
+                        b.Append(PhraseologyResources.num7 + Strings.Chr(32));
                         break;
                     case 8:
-                        StringBuilder _36 = b.Append(PhraseologyResources.num8 + Strings.Chr(32));
+                        b.Append(PhraseologyResources.num8 + Strings.Chr(32));
                         break;
                     case 9:
-                        StringBuilder _37 = b.Append(PhraseologyResources.num9 + Strings.Chr(32));
+                        b.Append(PhraseologyResources.num9 + Strings.Chr(32));
                         break;
                 }
             }

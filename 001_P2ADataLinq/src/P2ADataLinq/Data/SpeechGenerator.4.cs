@@ -332,10 +332,9 @@ namespace P2ADataLinq.Data
             for (int i = 0; i < parts.Length; i++)
             {
                 string part = parts[i];
-                int num;
 
                 // 1. If the part is already a pure number, just numberize it.
-                if (int.TryParse(part, out num))
+                if (int.TryParse(part, out _))
                 {
                     convertedParts.Add(digitNumberizer(part));
                     continue;

@@ -284,10 +284,10 @@ namespace P2ADataLinq.DataModel
                     {
                         // Only the first name the simulator reports is used. An empty result
                         // leaves the runway unset, so the computed choice applies.
-                        string text = DataMgr.AITrafficMgr.SIMDepartureRunwayNames(IcaoCode).FirstOrDefault();
-                        if (!string.IsNullOrEmpty(text))
+                        string simRunwayName = DataMgr.AITrafficMgr.SIMDepartureRunwayNames(IcaoCode).FirstOrDefault();
+                        if (!string.IsNullOrEmpty(simRunwayName))
                         {
-                            cc7cd745e2eaa3552856532f30030e5b8 = _Runways.Where(x => x.Name == text).FirstOrDefault();
+                            cc7cd745e2eaa3552856532f30030e5b8 = _Runways.Where(x => x.Name == simRunwayName).FirstOrDefault();
                         }
                     }
                     else if (DataMgr.userAcft != null && DataMgr.userAcft.NearestAirport != null && DataMgr.userAcft.NearestAirport.Equals(this) && DataMgr.userAcft.NearestRunway(null) != null && DataMgr.userAcft.NearestRunway(null).PositionOverRunway(DataMgr.userAcft.Position))

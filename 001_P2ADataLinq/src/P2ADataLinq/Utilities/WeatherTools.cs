@@ -90,27 +90,17 @@ internal class WeatherTools
 		List<string> list = new List<string>();
 		if (File.Exists(wxMgr.ASNWeatherFolder + "MetarCache.txt"))
 		{
-			string[] array = File.ReadAllLines(wxMgr.ASNWeatherFolder + "MetarCache.txt");
-			foreach (string text in array)
+			string[] lines = File.ReadAllLines(wxMgr.ASNWeatherFolder + "MetarCache.txt");
+			foreach (string line in lines)
 			{
-				int num = text.IndexOf(" ");
-				if (num > 2 && num < 5)
+				int spaceIndex = line.IndexOf(" ");
+				if (spaceIndex > 2 && spaceIndex < 5)
 				{
-					string text2 = text.Substring(0, num);
-					string text3 = text.Substring(num + 2, text2.Length);
-					string text4 = text2;
-					if (text2 == null)
+					string station = line.Substring(0, spaceIndex);
+					string repeatedStation = line.Substring(spaceIndex + 2, station.Length);
+					if ((station ?? "") == (repeatedStation ?? ""))
 					{
-						text4 = "";
-					}
-					string text5 = text3;
-					if (text3 == null)
-					{
-						text5 = "";
-					}
-					if (text4 == text5)
-					{
-						list.Add(text2);
+						list.Add(station);
 					}
 				}
 			}
@@ -134,16 +124,16 @@ internal class WeatherTools
 			string text = FileSystem.ReadAllText(wxMgr.ASNWeatherFolder + "MetarCache.txt");
 			if (!string.IsNullOrEmpty(text))
 			{
-				int num = text.IndexOf(icaoCode);
-				if (num < 0)
+				int stationIndex = text.IndexOf(icaoCode);
+				if (stationIndex < 0)
 				{
 					logger.Info("Station not found in ASN cache: " + icaoCode);
 					return null;
 				}
-				int startIndex = text.IndexOf(icaoCode, num + 1);
-				int num2 = text.IndexOf(" ", startIndex + 1);
+				int startIndex = text.IndexOf(icaoCode, stationIndex + 1);
+				int metarEnd = text.IndexOf(" ", startIndex + 1);
 				string timestamp = text.Substring(checked(text.IndexOf(" ", startIndex) + 1), 7);
-				string metarText = text.Substring(startIndex, num2 - startIndex);
+				string metarText = text.Substring(startIndex, metarEnd - startIndex);
 				return wxMgr.DecodeMETARString(timestamp, metarText);
 			}
 			logger.Error("ASN cache file is empty, can't read weather data.");
@@ -165,17 +155,17 @@ internal class WeatherTools
 			string text = FileSystem.ReadAllText(wxMgr.ASNWeatherFolder + "MetarCache.txt");
 			if (!string.IsNullOrEmpty(text))
 			{
-				int num = text.IndexOf(icaoCode);
-				if (num < 0)
+				int stationIndex = text.IndexOf(icaoCode);
+				if (stationIndex < 0)
 				{
 					return result;
 				}
-				num = text.IndexOf(icaoCode, num + 1);
-				int num2 = text.IndexOf(" " + icaoCode, num + 1);
-				int num3 = text.IndexOf(" ", num2 + 1);
-				if (num2 < num3 && num2 > -1)
+				stationIndex = text.IndexOf(icaoCode, stationIndex + 1);
+				int entryStart = text.IndexOf(" " + icaoCode, stationIndex + 1);
+				int entryEnd = text.IndexOf(" ", entryStart + 1);
+				if (entryStart < entryEnd && entryStart > -1)
 				{
-					result = text.Substring(num2, num3 - num2);
+					result = text.Substring(entryStart, entryEnd - entryStart);
 				}
 			}
 		}
@@ -187,13 +177,13 @@ internal class WeatherTools
 		List<string> list = new List<string>();
 		if (File.Exists(wxMgr.FSGRWFolder + "cache.txt"))
 		{
-			string[] array = File.ReadAllLines(wxMgr.FSGRWFolder + "cache.txt");
-			foreach (string text in array)
+			string[] lines = File.ReadAllLines(wxMgr.FSGRWFolder + "cache.txt");
+			foreach (string line in lines)
 			{
-				int num = text.IndexOf(" ");
-				if (num > 1)
+				int spaceIndex = line.IndexOf(" ");
+				if (spaceIndex > 1)
 				{
-					string item = text.Substring(0, num);
+					string item = line.Substring(0, spaceIndex);
 					list.Add(item);
 				}
 			}
@@ -215,18 +205,18 @@ internal class WeatherTools
 			string text = FileSystem.ReadAllText(wxMgr.FSGRWFolder + "cache.txt");
 			if (!string.IsNullOrEmpty(text))
 			{
-				int num = text.IndexOf(icaoCode);
-				if (num < 0)
+				int stationIndex = text.IndexOf(icaoCode);
+				if (stationIndex < 0)
 				{
 					return null;
 				}
-				int num2 = text.IndexOf(" EMPT", num + 1);
-				if (num2 < 0)
+				int metarEnd = text.IndexOf(" EMPT", stationIndex + 1);
+				if (metarEnd < 0)
 				{
 					return null;
 				}
-				string timestamp = text.Substring(checked(text.IndexOf(" ", num) + 1), 7);
-				string metarText = text.Substring(num, num2 - num);
+				string timestamp = text.Substring(checked(text.IndexOf(" ", stationIndex) + 1), 7);
+				string metarText = text.Substring(stationIndex, metarEnd - stationIndex);
 				return wxMgr.DecodeMETARString(timestamp, metarText);
 			}
 			Interaction.MsgBox("FlightSimulatorGlobalRealWeather weather data is empty.  No weather data found to use.  Switching to backup NOAA weather source", MsgBoxStyle.OkOnly, "Weather Source");
@@ -243,13 +233,13 @@ internal class WeatherTools
 		List<string> list = new List<string>();
 		if (File.Exists(wxMgr.OPUSWeatherFolder + "OpusAltimeter.txt"))
 		{
-			string[] array = File.ReadAllLines(wxMgr.OPUSWeatherFolder + "OpusAltimeter.txt");
-			foreach (string text in array)
+			string[] lines = File.ReadAllLines(wxMgr.OPUSWeatherFolder + "OpusAltimeter.txt");
+			foreach (string line in lines)
 			{
-				int num = text.IndexOf(" ");
-				if (num > 1 && num < 5)
+				int spaceIndex = line.IndexOf(" ");
+				if (spaceIndex > 1 && spaceIndex < 5)
 				{
-					string item = text.Substring(0, num);
+					string item = line.Substring(0, spaceIndex);
 					list.Add(item);
 				}
 			}
@@ -271,29 +261,29 @@ internal class WeatherTools
 			string text = FileSystem.ReadAllText(wxMgr.OPUSWeatherFolder + "OpusAltimeter.txt");
 			if (!string.IsNullOrEmpty(text))
 			{
-				int num = text.IndexOf(icaoCode);
-				if (num < 0)
+				int stationIndex = text.IndexOf(icaoCode);
+				if (stationIndex < 0)
 				{
 					return null;
 				}
-				int num2 = text.IndexOf(";", checked(num + 1));
-				string text2 = text.Substring(checked(text.IndexOf(" ", num) + 1), 7);
-				if (text2.Length > 3 && !Information.IsNumeric(text2.Substring(0, 4)))
+				int metarEnd = text.IndexOf(";", checked(stationIndex + 1));
+				string timestamp = text.Substring(checked(text.IndexOf(" ", stationIndex) + 1), 7);
+				if (timestamp.Length > 3 && !Information.IsNumeric(timestamp.Substring(0, 4)))
 				{
-					num = text.IndexOf(icaoCode, num2);
-					if (num < 0)
+					stationIndex = text.IndexOf(icaoCode, metarEnd);
+					if (stationIndex < 0)
 					{
 						return null;
 					}
-					num2 = text.IndexOf(";", checked(num + 1));
-					text2 = text.Substring(checked(text.IndexOf(" ", num) + 1), 7);
+					metarEnd = text.IndexOf(";", checked(stationIndex + 1));
+					timestamp = text.Substring(checked(text.IndexOf(" ", stationIndex) + 1), 7);
 				}
-				if (text2.Length > 3 && !Information.IsNumeric(text2.Substring(0, 4)))
+				if (timestamp.Length > 3 && !Information.IsNumeric(timestamp.Substring(0, 4)))
 				{
 					return null;
 				}
-				string metarText = text.Substring(num, num2 - num);
-				return wxMgr.DecodeMETARString(text2, metarText);
+				string metarText = text.Substring(stationIndex, metarEnd - stationIndex);
+				return wxMgr.DecodeMETARString(timestamp, metarText);
 			}
 			Interaction.MsgBox("OPUS weather data is empty.  Switching to backup NOAA weather source", MsgBoxStyle.OkOnly, "Weather Source");
 			wxMgr.CurrentWeatherSource = P2AEnums.WeatherSource.NOAA;
@@ -312,13 +302,13 @@ internal class WeatherTools
 			string text = FileSystem.ReadAllText(wxMgr.OPUSWeatherFolder + "OpusAltimeter.txt");
 			if (!string.IsNullOrEmpty(text))
 			{
-				int num = text.IndexOf(";" + icaoCode);
-				if (num < 0)
+				int stationIndex = text.IndexOf(";" + icaoCode);
+				if (stationIndex < 0)
 				{
 					return result;
 				}
-				int num2 = text.IndexOf(";", num + 1);
-				result = text.Substring(num, num2 - num);
+				int entryEnd = text.IndexOf(";", stationIndex + 1);
+				result = text.Substring(stationIndex, entryEnd - stationIndex);
 			}
 		}
 		return result;
@@ -388,47 +378,47 @@ internal class WeatherTools
 				int observationHour = 0;
 				if (xmlNode != null)
 				{
-					METAR mETAR = new METAR();
+					METAR metar = new METAR();
 					foreach (XmlNode xmlNode2 in xmlNode.ChildNodes)
 					{
 						switch (xmlNode2.Name)
 						{
 						case "raw_text":
-							mETAR.FullString = xmlNode2.InnerText;
-							string[] array = mETAR.FullString.Split(' ');
-							mETAR.ObservationTime = wxMgr.GenerateMETARDateTimeFromString(array[1], observationDay, observationHour);
+							metar.FullString = xmlNode2.InnerText;
+							string[] metarParts = metar.FullString.Split(' ');
+							metar.ObservationTime = wxMgr.GenerateMETARDateTimeFromString(metarParts[1], observationDay, observationHour);
 							break;
 						case "station_id":
-							mETAR.IcaoCode = xmlNode2.InnerText;
+							metar.IcaoCode = xmlNode2.InnerText;
 							break;
 						case "temp_c":
-							mETAR.Temperature = Conversions.ToInteger(xmlNode2.InnerText);
+							metar.Temperature = Conversions.ToInteger(xmlNode2.InnerText);
 							break;
 						case "dewpoint_c":
-							mETAR.DewPoint = Conversions.ToInteger(xmlNode2.InnerText);
+							metar.DewPoint = Conversions.ToInteger(xmlNode2.InnerText);
 							break;
 						case "wind_dir_degrees":
-							mETAR.WindDirection = (int)(Conversion.Val(xmlNode2.InnerText) + 360.0);
+							metar.WindDirection = (int)(Conversion.Val(xmlNode2.InnerText) + 360.0);
 							break;
 						case "wind_speed_kt":
-							mETAR.WindSpeedKts = Conversions.ToInteger(xmlNode2.InnerText);
+							metar.WindSpeedKts = Conversions.ToInteger(xmlNode2.InnerText);
 							break;
 						case "wx_gust":
-							mETAR.WindGustKts = Conversions.ToInteger(xmlNode2.InnerText);
+							metar.WindGustKts = Conversions.ToInteger(xmlNode2.InnerText);
 							break;
 						case "vis_string":
-							mETAR.VisibilitySM = xmlNode2.InnerText;
+							metar.VisibilitySM = xmlNode2.InnerText;
 							break;
 						case "altim":
 							if (Conversions.ToDouble(xmlNode2.InnerText) > 500.0)
 							{
-								mETAR.QNH = Conversions.ToSingle(Math.Round(decimal.Parse(xmlNode2.InnerText), 0));
-								mETAR.Altimeter = Conversions.ToSingle(Math.Round((double)mETAR.QNH * 0.0295301, 2));
+								metar.QNH = Conversions.ToSingle(Math.Round(decimal.Parse(xmlNode2.InnerText), 0));
+								metar.Altimeter = Conversions.ToSingle(Math.Round((double)metar.QNH * 0.0295301, 2));
 							}
 							else
 							{
-								mETAR.Altimeter = Conversions.ToSingle(Math.Round(decimal.Parse(xmlNode2.InnerText), 2));
-								mETAR.QNH = Conversions.ToSingle(Math.Round((double)mETAR.Altimeter / 0.0295301, 0));
+								metar.Altimeter = Conversions.ToSingle(Math.Round(decimal.Parse(xmlNode2.InnerText), 2));
+								metar.QNH = Conversions.ToSingle(Math.Round((double)metar.Altimeter / 0.0295301, 0));
 							}
 							break;
 						case "sky1":
@@ -442,46 +432,46 @@ internal class WeatherTools
 							{
 							case "CLR":
 							case "SKC":
-								if (mETAR.CloudDecks.Count == 0)
+								if (metar.CloudDecks.Count == 0)
 								{
-									mETAR.SkyCondition = P2AEnums.SkyCondition.CLR;
+									metar.SkyCondition = P2AEnums.SkyCondition.CLR;
 								}
 								break;
 							case "NSC":
-								mETAR.SkyCondition = P2AEnums.SkyCondition.MCLR;
-								mETAR.CloudDecks.Add(new CloudDeck
+								metar.SkyCondition = P2AEnums.SkyCondition.MCLR;
+								metar.CloudDecks.Add(new CloudDeck
 								{
 									BaseInFeet = Conversions.ToInteger(cloudBase),
 									CloudCoverage = P2AEnums.SkyCondition.MCLR
 								});
 								break;
 							case "FEW":
-								mETAR.SkyCondition = P2AEnums.SkyCondition.FEW;
-								mETAR.CloudDecks.Add(new CloudDeck
+								metar.SkyCondition = P2AEnums.SkyCondition.FEW;
+								metar.CloudDecks.Add(new CloudDeck
 								{
 									BaseInFeet = Conversions.ToInteger(cloudBase),
 									CloudCoverage = P2AEnums.SkyCondition.FEW
 								});
 								break;
 							case "BKN":
-								mETAR.SkyCondition = P2AEnums.SkyCondition.BKN;
-								mETAR.CloudDecks.Add(new CloudDeck
+								metar.SkyCondition = P2AEnums.SkyCondition.BKN;
+								metar.CloudDecks.Add(new CloudDeck
 								{
 									BaseInFeet = Conversions.ToInteger(cloudBase),
 									CloudCoverage = P2AEnums.SkyCondition.BKN
 								});
 								break;
 							case "SCT":
-								mETAR.SkyCondition = P2AEnums.SkyCondition.SCT;
-								mETAR.CloudDecks.Add(new CloudDeck
+								metar.SkyCondition = P2AEnums.SkyCondition.SCT;
+								metar.CloudDecks.Add(new CloudDeck
 								{
 									BaseInFeet = Conversions.ToInteger(cloudBase),
 									CloudCoverage = P2AEnums.SkyCondition.SCT
 								});
 								break;
 							case "OVC":
-								mETAR.SkyCondition = P2AEnums.SkyCondition.OVC;
-								mETAR.CloudDecks.Add(new CloudDeck
+								metar.SkyCondition = P2AEnums.SkyCondition.OVC;
+								metar.CloudDecks.Add(new CloudDeck
 								{
 									BaseInFeet = Conversions.ToInteger(cloudBase),
 									CloudCoverage = P2AEnums.SkyCondition.OVC
@@ -489,8 +479,8 @@ internal class WeatherTools
 								break;
 							case "CAV":
 							case "CAVOK":
-								mETAR.SkyCondition = P2AEnums.SkyCondition.CAVOK;
-								mETAR.CloudDecks.Add(new CloudDeck
+								metar.SkyCondition = P2AEnums.SkyCondition.CAVOK;
+								metar.CloudDecks.Add(new CloudDeck
 								{
 									BaseInFeet = Conversions.ToInteger(cloudBase),
 									CloudCoverage = P2AEnums.SkyCondition.CAVOK
@@ -500,7 +490,7 @@ internal class WeatherTools
 							break;
 						}
 					}
-					return mETAR;
+					return metar;
 				}
 				return null;
 			}
@@ -518,13 +508,13 @@ internal class WeatherTools
 		List<string> list = new List<string>();
 		if (File.Exists(wxMgr.XplaneRootWXFolder + "METAR.rwx"))
 		{
-			string[] array = File.ReadAllLines(wxMgr.XplaneRootWXFolder + "METAR.rwx");
-			foreach (string text in array)
+			string[] lines = File.ReadAllLines(wxMgr.XplaneRootWXFolder + "METAR.rwx");
+			foreach (string line in lines)
 			{
-				int num = text.IndexOf(" ");
-				if (num > 1 && num < 5)
+				int spaceIndex = line.IndexOf(" ");
+				if (spaceIndex > 1 && spaceIndex < 5)
 				{
-					string item = text.Substring(0, num);
+					string item = line.Substring(0, spaceIndex);
 					list.Add(item);
 				}
 			}
@@ -535,37 +525,37 @@ internal class WeatherTools
 
 	public METAR GetXWXWeather(string icaoCode)
 	{
-		METAR mETAR = new METAR();
+		METAR metar = new METAR();
 		if (IsXplane)
 		{
-			XPInstance xPInstance = XPVersionDetector.DetectFirstRunningXPlane();
-			if (xPInstance == null || string.IsNullOrEmpty(xPInstance.RootPath))
+			XPInstance xpInstance = XPVersionDetector.DetectFirstRunningXPlane();
+			if (xpInstance == null || string.IsNullOrEmpty(xpInstance.RootPath))
 			{
 				return null;
 			}
-			string text = "";
-			string[] files = Directory.GetFiles(Path.Combine(xPInstance.RootPath, "Output\\real weather\\"));
+			string wxFile = "";
+			string[] files = Directory.GetFiles(Path.Combine(xpInstance.RootPath, "Output\\real weather\\"));
 			if (wxMgr.CurrentWeatherSource == P2AEnums.WeatherSource.SIM)
 			{
-				text = ((xPInstance.VersionString == "X-Plane 12") ? files.Where((string f) => f.ToUpper().Contains("METAR")).LastOrDefault((string f) => f.EndsWith(".rwx")) : files.Where((string f) => f.ToLower() == "metar.rwx").LastOrDefault());
+				wxFile = ((xpInstance.VersionString == "X-Plane 12") ? files.Where((string f) => f.ToUpper().Contains("METAR")).LastOrDefault((string f) => f.EndsWith(".rwx")) : files.Where((string f) => f.ToLower() == "metar.rwx").LastOrDefault());
 			}
 			else if (!string.IsNullOrEmpty(AppSettings.XPWxFile) && File.Exists(AppSettings.XPWxFile))
 			{
-				text = AppSettings.XPWxFile;
+				wxFile = AppSettings.XPWxFile;
 			}
-			if (File.Exists(text))
+			if (File.Exists(wxFile))
 			{
-				string text2 = FileSystem.ReadAllText(text);
-				if (!string.IsNullOrEmpty(text2))
+				string wxText = FileSystem.ReadAllText(wxFile);
+				if (!string.IsNullOrEmpty(wxText))
 				{
-					int num = text2.IndexOf(icaoCode);
-					if (num < 0)
+					int stationIndex = wxText.IndexOf(icaoCode);
+					if (stationIndex < 0)
 					{
 						return null;
 					}
-					int num2 = text2.IndexOf(";", num);
-					string metarText = text2.Substring(num, num2 - num);
-					string timestamp = text2.Substring(checked(text2.IndexOf(" ", num) + 1), 7);
+					int metarEnd = wxText.IndexOf(";", stationIndex);
+					string metarText = wxText.Substring(stationIndex, metarEnd - stationIndex);
+					string timestamp = wxText.Substring(checked(wxText.IndexOf(" ", stationIndex) + 1), 7);
 					return wxMgr.DecodeMETARString(timestamp, metarText);
 				}
 				Interaction.MsgBox("X-Plane weather file data is empty.  Switching to backup NOAA weather source", MsgBoxStyle.OkOnly, "Weather Source");
@@ -593,8 +583,8 @@ internal class WeatherTools
 						FS2020wx = FS2020wxSvcs.GetWeatherAtLocation(airport.Position.Latitude, airport.Position.Longitude);
 						if (FS2020wx != null)
 						{
-							mETAR.InitFromSimWX(FS2020wx, icaoCode);
-							return mETAR;
+							metar.InitFromSimWX(FS2020wx, icaoCode);
+							return metar;
 						}
 					}
 					catch (Exception)
@@ -604,16 +594,16 @@ internal class WeatherTools
 							FS2020wx = FS2020wxSvcs.GetGlobalWeather();
 							if (FS2020wx != null)
 							{
-								mETAR.InitFromSimWX(FS2020wx, icaoCode);
-								return mETAR;
+								metar.InitFromSimWX(FS2020wx, icaoCode);
+								return metar;
 							}
 						}
 						catch (Exception)
 						{
-							string text3 = FS2020wxSvcs.GetMetarAtLocation(icaoCode);
-							if (!string.IsNullOrEmpty(text3))
+							string simMetar = FS2020wxSvcs.GetMetarAtLocation(icaoCode);
+							if (!string.IsNullOrEmpty(simMetar))
 							{
-								return wxMgr.DecodeMETARString("", text3);
+								return wxMgr.DecodeMETARString("", simMetar);
 							}
 						}
 					}
@@ -638,31 +628,21 @@ internal class WeatherTools
 			return new List<string>();
 		}
 		List<string> list = new List<string>();
-		string text = "";
+		string responseStation = "";
 		offs_X_METAR_RequestStation.Value = icaoCode;
 		offs_X_METAR_RequestCommand.Value = Conversions.ToInteger(objValue);
 		FSUIPCConnection.Process("XPFC");
-		uint value = offs_X_METAR_ReadCycle.Value;
-		uint num = value;
-		while (num == value)
+		uint startCycle = offs_X_METAR_ReadCycle.Value;
+		uint readCycle = startCycle;
+		while (readCycle == startCycle)
 		{
 			FSUIPCConnection.Process("XPFCResponse");
-			num = offs_X_METAR_ReadCycle.Value;
-			text = offs_X_METAR_ResponseID.Value;
+			readCycle = offs_X_METAR_ReadCycle.Value;
+			responseStation = offs_X_METAR_ResponseID.Value;
 		}
 		offs_X_METAR_RequestCommand.Value = 0;
 		FSUIPCConnection.Process("XPFC");
-		string text2 = text;
-		if (text == null)
-		{
-			text2 = "";
-		}
-		string text3 = icaoCode;
-		if (icaoCode == null)
-		{
-			text3 = "";
-		}
-		if (text2 == text3)
+		if ((responseStation ?? "") == (icaoCode ?? ""))
 		{
 			list.Add(GetCloudTypeString(offs_X_METAR_SkyCondition.Value[0], offs_X_METAR_SkyCondition.Value[1]));
 			list.Add(GetCloudTypeString(offs_X_METAR_SkyCondition.Value[2], offs_X_METAR_SkyCondition.Value[3]));
