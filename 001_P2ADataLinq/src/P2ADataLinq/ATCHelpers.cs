@@ -47,7 +47,7 @@ namespace P2ADataLinq
 
 namespace A
 {
-    // Helpers the code names by hashed names: the same as StringTools, TurnPhrases and ATCManager.
+    // Forwarders kept for the callers that use these names: they do the same as StringTools, TurnPhrases and ATCManager.
     public static class c3ac4e6cf8662a5ec1d12f79d9fa57ee1
     {
         public static string c36e70388eb2ccc53bf34569f54b47045(string s, string oldValue, string newValue, System.StringComparison comparison) =>

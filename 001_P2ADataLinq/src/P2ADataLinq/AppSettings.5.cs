@@ -22,7 +22,7 @@ namespace P2ADataLinq
     {
         private static readonly Logger cef5bf1aa2bfbcf4c8c2bb7930bdf68c2 = LogManager.GetCurrentClassLogger();
 
-        // Backing fields of AppSettings.2.
+        // Backing fields of the PropertyChanged event and of settings that LoadSettings/SaveSettings handle.
         private static PropertyChangedEventHandler c3924ca03025a716bedfda55f0c46a495;
         private static string c0862de18c62cefcb11cb3f09ec84c0c9;
         private static bool c8543f6038d0efc7903b784c2868b1ba5;
@@ -32,7 +32,7 @@ namespace P2ADataLinq
         private static bool ce8c5f908f90ff39d1a505a809965cfa9;
         private static string cf957f4056c8cae6eb5dd9ac94b326e66 = "Nautical Miles";
 
-        // Backing fields of AppSettings.4.
+        // Backing fields of the sound-device, alert-tone and joystick-GUID settings.
         private static ObservableCollection<CoreAudioDevice> c14c91566e70a47722009ec36c6700713 = new ObservableCollection<CoreAudioDevice>();
         private static string cb5166035a4eca6d2291e6c1a5aef9bc2;
         private static string c2964144b1915d6f6e9ddb9598f9f3586, c36689a45b5eee62114a6bfe0600f5dae, cdd9c3ec19719f9b2fb22e9a5b5c131e2;

@@ -401,7 +401,7 @@ namespace P2ADataLinq
 
             // The setting is a percentage with a floor of 0.1. For example, 5 gives 0.05, which is
             // raised to 0.1.
-            ChatterVolume = (float)Math.Max(AppSettings.ChatterVolume / 100f, 0.1f);
+            ChatterVolume = Math.Max(AppSettings.ChatterVolume / 100f, 0.1f);
         }
 
         /// <summary>
@@ -504,7 +504,7 @@ namespace P2ADataLinq
                             // The two percentage settings are multiplied, with 0.1 as the floor.
                             // For example, 80 and 50 give 0.8 * 0.5 = 0.4, while 20 and 20 give
                             // 0.04, which is raised to 0.1.
-                            vocStream.Volume = (float)Math.Max(AppSettings.DefaultVoiceVolume/100f * ((float)AppSettings.ChatterVolume / 100f), 0.1f);
+                            vocStream.Volume = Math.Max(AppSettings.DefaultVoiceVolume/100f * (AppSettings.ChatterVolume / 100f), 0.1f);
 
                             remoteLoop = true;
 
@@ -601,7 +601,7 @@ namespace P2ADataLinq
 
                         // Unlike remote playback, this volume is the raw setting with a floor of
                         // 0.1 and is not divided by 100.
-                        audioLoopStream.Volume = (float)Math.Max(AppSettings.ChatterVolume, 0.1f);
+                        audioLoopStream.Volume = Math.Max(AppSettings.ChatterVolume, 0.1f);
 
                         localLoop = true;
 

@@ -367,8 +367,8 @@ namespace P2ADataLinq
                                 {
                                     if ((DateTime.Now.Subtract(TimeOfAltAssignment).TotalSeconds > ATCMgr.OffAltitudewarningsSec))
                                     {
-                                        if ((DataMgr.userAcft.IndicatedAltitude < sidwptalt.TopAltitude - ATCMgr.AllowedAltVariance && (float)DataMgr.userAcft.VerticalSpeed < ATCMgr.MinVerticalSpeedFPM) ||
-                                            (DataMgr.userAcft.IndicatedAltitude > sidwptalt.TopAltitude + ATCMgr.AllowedAltVariance && (float)DataMgr.userAcft.VerticalSpeed > -ATCMgr.MinVerticalSpeedFPM))
+                                        if ((DataMgr.userAcft.IndicatedAltitude < sidwptalt.TopAltitude - ATCMgr.AllowedAltVariance && DataMgr.userAcft.VerticalSpeed < ATCMgr.MinVerticalSpeedFPM) ||
+                                            (DataMgr.userAcft.IndicatedAltitude > sidwptalt.TopAltitude + ATCMgr.AllowedAltVariance && DataMgr.userAcft.VerticalSpeed > -ATCMgr.MinVerticalSpeedFPM))
                                         {
                                             HandledTriggers.Add("AboveSIDAltitudeRestriction");
                                             TimeOfAltAssignment = DateTime.Now;
@@ -390,8 +390,8 @@ namespace P2ADataLinq
                                 {
                                     if ((DateTime.Now.Subtract(TimeOfAltAssignment).TotalSeconds > ATCMgr.OffAltitudewarningsSec))
                                     {
-                                        if ((DataMgr.userAcft.IndicatedAltitude < sidwptalt.BottomAltitude - ATCMgr.AllowedAltVariance && (float)DataMgr.userAcft.VerticalSpeed < ATCMgr.MinVerticalSpeedFPM) ||
-                                            (DataMgr.userAcft.IndicatedAltitude > sidwptalt.BottomAltitude + ATCMgr.AllowedAltVariance && (float)DataMgr.userAcft.VerticalSpeed > -ATCMgr.MinVerticalSpeedFPM))
+                                        if ((DataMgr.userAcft.IndicatedAltitude < sidwptalt.BottomAltitude - ATCMgr.AllowedAltVariance && DataMgr.userAcft.VerticalSpeed < ATCMgr.MinVerticalSpeedFPM) ||
+                                            (DataMgr.userAcft.IndicatedAltitude > sidwptalt.BottomAltitude + ATCMgr.AllowedAltVariance && DataMgr.userAcft.VerticalSpeed > -ATCMgr.MinVerticalSpeedFPM))
                                         {
                                             HandledTriggers.Add("AboveSIDAltitudeRestriction");
                                             TimeOfAltAssignment = DateTime.Now;
@@ -441,7 +441,7 @@ namespace P2ADataLinq
                 return;
             else if (TimeOfAltAssignment != DateTime.MinValue && DateTime.Now.Subtract(TimeOfAltAssignment).TotalSeconds < DataMgr.userAcft.acftProfile.AltChangeLeadTimeSecs)
                 return;
-            else if (DataMgr.ATCFltPlan != null && ATCMgr.AssignedAltitude != DataMgr.ATCFltPlan.CruiseAltitude && (float)Math.Abs(DataMgr.userAcft.VerticalSpeed) > ATCMgr.MinVerticalSpeedFPM)
+            else if (DataMgr.ATCFltPlan != null && ATCMgr.AssignedAltitude != DataMgr.ATCFltPlan.CruiseAltitude && Math.Abs(DataMgr.userAcft.VerticalSpeed) > ATCMgr.MinVerticalSpeedFPM)
                 return;
 
             // Suppresses the warning while the aircraft is still below a SID ceiling, within the
@@ -472,8 +472,8 @@ namespace P2ADataLinq
                 {
                     if ((DateTime.Now.Subtract(LastAltTrigger).TotalSeconds > ATCMgr.OffAltitudewarningsSec))
                     {
-                        if ((DataMgr.userAcft.IndicatedAltitude < ATCMgr.AssignedAltitude - ATCMgr.AllowedAltVariance && (float)DataMgr.userAcft.VerticalSpeed < ATCMgr.MinVerticalSpeedFPM) ||
-                            (DataMgr.userAcft.IndicatedAltitude > ATCMgr.AssignedAltitude + ATCMgr.AllowedAltVariance && (float)DataMgr.userAcft.VerticalSpeed > -ATCMgr.MinVerticalSpeedFPM))
+                        if ((DataMgr.userAcft.IndicatedAltitude < ATCMgr.AssignedAltitude - ATCMgr.AllowedAltVariance && DataMgr.userAcft.VerticalSpeed < ATCMgr.MinVerticalSpeedFPM) ||
+                            (DataMgr.userAcft.IndicatedAltitude > ATCMgr.AssignedAltitude + ATCMgr.AllowedAltVariance && DataMgr.userAcft.VerticalSpeed > -ATCMgr.MinVerticalSpeedFPM))
                         {
                             // The deviation must be seen on more than 10 checks after the warning
                             // interval before the report is sent. The counter resets when it
@@ -515,7 +515,7 @@ namespace P2ADataLinq
                 {
                     if ((DataMgr.userAcft.IndicatedAltitude < ATCMgr.AssignedAltitude - ATCMgr.AllowedAltVariance))
                     {
-                        if ((float)DataMgr.userAcft.VerticalSpeed < ATCMgr.MinVerticalSpeedFPM)
+                        if (DataMgr.userAcft.VerticalSpeed < ATCMgr.MinVerticalSpeedFPM)
                         {
                             TimeOfAltAssignment = DateTime.Now;
                             ComChannelMgr.ActiveChannel.controller.RespondToFlightTrigger(P2AEnums.FlightTrigger.BelowAssignedAltitude);
@@ -555,7 +555,7 @@ namespace P2ADataLinq
                         // the warning needs more than 5400.
                         if ((DataMgr.userAcft.IndicatedAltitude > ATCMgr.AssignedAltitude + Math.Max(400, ATCMgr.AllowedAltVariance)))
                         {
-                            if ((float)DataMgr.userAcft.VerticalSpeed > -ATCMgr.MinVerticalSpeedFPM)
+                            if (DataMgr.userAcft.VerticalSpeed > -ATCMgr.MinVerticalSpeedFPM)
                             {
                                 TimeOfAltAssignment = DateTime.Now;
                                 ComChannelMgr.ActiveChannel.controller.RespondToFlightTrigger(P2AEnums.FlightTrigger.AboveAssignedAltitude);

@@ -211,7 +211,7 @@ namespace P2ADataLinq
 				}
 			} catch (Exception)
 			{
-				bool result = HandledTriggers.Remove(nameof(FlightTrigger.ReachedArrivalSetup));
+				HandledTriggers.Remove(nameof(FlightTrigger.ReachedArrivalSetup));
 			}
 		}
 
@@ -342,7 +342,7 @@ namespace P2ADataLinq
 						// after a go-around.
 						if (DataMgr.userAcft.Position.DistanceTo(ATCMgr.AssignedRunway.Position) > 3.1)
 						{
-							bool result = HandledTriggers.Remove(nameof(FlightTrigger.Reached2MileFinal));
+							HandledTriggers.Remove(nameof(FlightTrigger.Reached2MileFinal));
 						}
 
 					}
@@ -380,7 +380,7 @@ namespace P2ADataLinq
 					{
 						if (DataMgr.userAcft.Position.DistanceTo(ATCMgr.AssignedRunway.Position) > 1.0)
 						{
-							bool result = HandledTriggers.Remove(nameof(FlightTrigger.Reached1MileFinal));
+							HandledTriggers.Remove(nameof(FlightTrigger.Reached1MileFinal));
 						}
 					}
 				}

@@ -416,9 +416,9 @@ namespace P2ADataLinq
                 {
                     // Both values are already strings, so ToString returns them unchanged. A null
                     // code here would throw before the empty check in the overload.
-                    string tmp = AppSettings.CopilotSpeakKeyCode.ToString();
-                    string tmp2 = AppSettings.CopilotSpeakKeyMods.ToString();
-                    InitCopilotSpeakKey(tmp, tmp2);
+                    string keyCode = AppSettings.CopilotSpeakKeyCode.ToString();
+                    string keyMods = AppSettings.CopilotSpeakKeyMods.ToString();
+                    InitCopilotSpeakKey(keyCode, keyMods);
                 }
             }
         }

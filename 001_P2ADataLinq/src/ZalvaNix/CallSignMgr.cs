@@ -143,9 +143,8 @@ namespace P2ADataLinq
                 
                 return CallSign;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string tmp = ex.Message;
                 return "";
             }
         }

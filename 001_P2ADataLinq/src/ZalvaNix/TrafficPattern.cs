@@ -463,8 +463,8 @@ namespace P2ADataLinq
                 var prev = PatternPoints["Upwind"];
                 var current = PatternPoints["CrosswindStart"];
                 var rwyPt = NewRwyMidPoint();
-                int CrosswindStartHeading = Data.Geo.GetMagneticCourseDegrees(prev.GeoPt, current.GeoPt, (float)Airport.MagVariation);
-                int downwindStartHeading = Data.Geo.GetMagneticCourseDegrees(CurPos, prev.GeoPt, (float)Airport.MagVariation);
+                int CrosswindStartHeading = Data.Geo.GetMagneticCourseDegrees(prev.GeoPt, current.GeoPt, Airport.MagVariation);
+                int downwindStartHeading = Data.Geo.GetMagneticCourseDegrees(CurPos, prev.GeoPt, Airport.MagVariation);
                 // The turn point is added only when the aircraft is nearer the runway midpoint
                 // than CrosswindStart. It also needs the course to Upwind to differ by more than
                 // 100° from the Upwind-to-CrosswindStart course.
@@ -602,7 +602,7 @@ namespace P2ADataLinq
                 {
                     if (NextPatternPt == PatternEntryPoint)
                     {
-                        int radial = Data.Geo.GetMagneticCourseDegrees(CurPosition, NextPatternPt.GeoPt, (double)Apt.MagVariation);
+                        int radial = Data.Geo.GetMagneticCourseDegrees(CurPosition, NextPatternPt.GeoPt, Apt.MagVariation);
                         float distance = (float)CurPosition.DistanceTo(NextPatternPt.GeoPt);
                         // The highest terrain on the direct path is rounded to the nearest 100 ft
                         // before MinApproachAGL is added.
@@ -620,7 +620,7 @@ namespace P2ADataLinq
                 int minElev = 0;
                 if (finalAppravhMinAlt == int.MinValue)
                 {
-                    int radial = Data.Geo.GetMagneticCourseDegrees(CurPosition, Apt.Position, (double)Apt.MagVariation);
+                    int radial = Data.Geo.GetMagneticCourseDegrees(CurPosition, Apt.Position, Apt.MagVariation);
                     float distance = (float)CurPosition.DistanceTo(Apt.Position);
                     minElev = (int)(Math.Round(Data.Geo.GetMaxElevationAlongPath(CurPosition, radial, distance, 1) / 100.0, 0) * 100);
                 }
@@ -637,13 +637,13 @@ namespace P2ADataLinq
         {
             if (NextPatternPt == null)
                 SetNextPatternPt(CurPosition);
-            int trueBearing = Data.Geo.GetMagneticCourseDegrees(CurPosition, NextPatternPt.GeoPt, (double)Apt.MagVariation);
+            int trueBearing = Data.Geo.GetMagneticCourseDegrees(CurPosition, NextPatternPt.GeoPt, Apt.MagVariation);
             float deltaHeading = Data.Geo.TurnToBearingDegrees((float)Heading, (float)trueBearing);
             // This is a lead point that assumes a 3° per second turn. Turning delta degrees takes
             // delta/3 seconds, covering Speed × seconds / 3600 NM; a 90° turn at 120 kt gives 30 s
             // and 1 NM. The bearing is then taken from the point ahead on the current heading.
             trueBearing = Data.Geo.GetMagneticCourseDegrees(Data.Geo.GetLatLonOfRadialDistanceNM(CurPosition.Latitude, CurPosition.Longitude,
-                                    Heading, (deltaHeading / 3 * Speed / 3600)), NextPatternPt.GeoPt, (double)Apt.MagVariation);
+                                    Heading, (deltaHeading / 3 * Speed / 3600)), NextPatternPt.GeoPt, Apt.MagVariation);
 
             return trueBearing;
         }
@@ -652,7 +652,7 @@ namespace P2ADataLinq
         {
             if (SubsequentPatternPt != null && NextPatternPt != null)
             {
-                int m_course = Data.Geo.GetMagneticCourseDegrees(NextPatternPt.GeoPt, SubsequentPatternPt.GeoPt, (float)Apt.MagVariation);
+                int m_course = Data.Geo.GetMagneticCourseDegrees(NextPatternPt.GeoPt, SubsequentPatternPt.GeoPt, Apt.MagVariation);
                 var dff = Math.Abs(Data.Geo.TurnToBearingDegrees(Heading, m_course));
                 // Uses the same 3° per second turn model. For a 60° change at 180 kt it returns 20
                 // s × 180 / 3600 = 1 NM.

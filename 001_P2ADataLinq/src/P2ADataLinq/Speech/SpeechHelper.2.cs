@@ -190,7 +190,7 @@ namespace P2ADataLinq.Speech
                                     // 3600 gives seconds; 30 nm at 120 kts is 0.25 h, 900 s. The
                                     // variable holds seconds despite its name. With GS of 0 the
                                     // division yields infinity or NaN.
-                                    double hoursToWpt = nearestWpt.NextWaypoint.TrackDistance / (float)DataMgr.userAcft.GS * 3600d;
+                                    double hoursToWpt = nearestWpt.NextWaypoint.TrackDistance / DataMgr.userAcft.GS * 3600d;
                                     // The sum can pass midnight; TimeSpan then holds a day
                                     // component, which changes the text passed on.
                                     timeToWpt = timeToWpt.Add(new TimeSpan(0, 0, (int)Math.Round(hoursToWpt)));

@@ -280,8 +280,8 @@ namespace P2ADataLinq.Speech
         {
             // This changes the stored option object itself, so the new name is kept by the next
             // SaveOptions.
-            var temp = GetATCInteractionOption(oldName);
-            temp.Name = newName;
+            var option = GetATCInteractionOption(oldName);
+            option.Name = newName;
 
         }
 
@@ -359,8 +359,8 @@ namespace P2ADataLinq.Speech
         /// <param name="newName"></param>
         public static void RenamePilotOption(string oldName, string newName)
         {
-            var temp = MgrData.PilotInteractionOptions.Where(m => (m.Name ?? "") == (oldName ?? "")).FirstOrDefault();
-            temp.Name = newName;
+            var option = MgrData.PilotInteractionOptions.Where(m => (m.Name ?? "") == (oldName ?? "")).FirstOrDefault();
+            option.Name = newName;
 
         }
 

@@ -62,17 +62,17 @@ namespace P2ADataLinq.Speech.Recognition.Intent
             var regex = new Regex(pattern, RegexOptions.IgnoreCase);
             // Runs of whitespace collapse to one space so patterns can assume single spaces
             // between words.
-            var temp = Regex.Replace(transcript, "\\s+", " ").Trim(); ;
+            var normalizedTranscript = Regex.Replace(transcript, "\\s+", " ").Trim();
             MatchCollection matches = null;
             var _matches = new List<Match>();
             try
             {
-                matches = regex.Matches(temp);
+                matches = regex.Matches(normalizedTranscript);
                 // With no match from Matches, the same pattern is run once more with Regex.Match
                 // on the same text.
                 if (matches.Count == 0)
                 {
-                    Match _match = Regex.Match(temp, pattern, RegexOptions.IgnoreCase);
+                    Match _match = Regex.Match(normalizedTranscript, pattern, RegexOptions.IgnoreCase);
                     if (_match.Success) _matches.Add(_match);
 
                 }
@@ -214,10 +214,8 @@ namespace P2ADataLinq.Speech.Recognition.Intent
             var escapedWords = String.Join("|", parsedWords.Select(Regex.Escape));
 
             // Replace instances of stop words inside the regex
-            var result = Regex.Replace(pattern, @"(?<=[\(\|])(" + escapedWords + @")(?=[\|\)])", m =>
+            return Regex.Replace(pattern, @"(?<=[\(\|])(" + escapedWords + @")(?=[\|\)])", m =>
                 "(?:" + m.Groups[1].Value + "|" + escapedWords + ")");
-
-            return result;
         }
 
 
