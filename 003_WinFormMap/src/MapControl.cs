@@ -694,13 +694,13 @@ namespace WinFormMap
 
                 if (_EnteredMarker.Tag is TaxiPoint && SelectedTaxiPt != null)
                 {
-                    if (SelectedTaxiPt.Matches((TaxiPoint)(object)_EnteredMarker.Tag))
+                    if (SelectedTaxiPt.Matches((TaxiPoint)_EnteredMarker.Tag))
                         this.GMapSetContextMenuStrip(cmTaxiPt);
 
                 }
                 else if (_EnteredMarker.Tag is Gate && SelectedGate != null)
                 {
-                    if (SelectedGate.Equals((Gate)(object)_EnteredMarker.Tag))
+                    if (SelectedGate.Equals((Gate)_EnteredMarker.Tag))
                         this.GMapSetContextMenuStrip(cmGate);
                 }
             }
@@ -732,11 +732,11 @@ namespace WinFormMap
             _EnteredMarker = item;
             if (item.Tag is TaxiPoint)
             {
-                if (SelectedTaxiPt == null || !SelectedTaxiPt.Matches((TaxiPoint)(object)item.Tag))
+                if (SelectedTaxiPt == null || !SelectedTaxiPt.Matches((TaxiPoint)item.Tag))
                 {
                     if (SelectedTaxiPt != null)
                         ClearTaxiPtSelect(SelectedTaxiPt);
-                    SelectTaxiPt((TaxiPoint)(object)item.Tag);
+                    SelectTaxiPt((TaxiPoint)item.Tag);
                 }
             }
             else if (item.Tag is Gate)
@@ -767,9 +767,9 @@ namespace WinFormMap
             Point aPoint = this.PointToClient(Control.MousePosition);   // Current mouse position
             // Both coordinates come from the same screen point. The conversion is simply done
             // twice.
-            PointLatLng tPt = new PointLatLng(this.GMapFromLocalXYToPtLatLng((int)Math.Round(aPoint.X - ((MapRoute)item).Name.Length * 12 / 2.0 - 12), aPoint.Y + 15).Lat,
-                              this.GMapFromLocalXYToPtLatLng((int)Math.Round(aPoint.X - ((MapRoute)item).Name.Length * 12 / 2.0 - 12), aPoint.Y + 15).Lng);
-            _RouteNameTip = new GMapMarkerText(tPt, ((MapRoute)item).Name, new Font("Arial", 12, FontStyle.Bold), Brushes.Black, true, Color.White);
+            PointLatLng tPt = new PointLatLng(this.GMapFromLocalXYToPtLatLng((int)Math.Round(aPoint.X - item.Name.Length * 12 / 2.0 - 12), aPoint.Y + 15).Lat,
+                              this.GMapFromLocalXYToPtLatLng((int)Math.Round(aPoint.X - item.Name.Length * 12 / 2.0 - 12), aPoint.Y + 15).Lng);
+            _RouteNameTip = new GMapMarkerText(tPt, item.Name, new Font("Arial", 12, FontStyle.Bold), Brushes.Black, true, Color.White);
             this.GMapAddMarkerToOverlay(mTaxiTipOverlay, _RouteNameTip);
             this.Refresh();
 
@@ -2228,7 +2228,7 @@ namespace WinFormMap
         {
             if (mAirplaneMarker is null)
             {
-                mAirplaneMarker = new GMapMarkerX(CurAcftPosition.GMapPos, mAirplane, 18, (double)mCurAcftHdg);
+                mAirplaneMarker = new GMapMarkerX(CurAcftPosition.GMapPos, mAirplane, 18, mCurAcftHdg);
                 this.GMapAddMarkerToOverlay(mAirplaneOverlay, mAirplaneMarker);
                 this.GMapAddOverlay(mAirplaneOverlay);
             }
@@ -2424,7 +2424,7 @@ namespace WinFormMap
             bsTaxiPoints.Add(Pt);
             CurAirport.TaxiPts.Add(Pt);
 
-            TaxiPoint Pt2 = (TaxiPoint?)Path.TaxiPoints.Last();
+            TaxiPoint Pt2 = Path.TaxiPoints.Last();
             Pt2.TaxiPaths.Remove(Path);
             Path.TaxiPoints.Remove(Pt2);
             Path.TaxiPoints.Add(Pt);

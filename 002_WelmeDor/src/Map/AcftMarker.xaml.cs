@@ -281,7 +281,7 @@ namespace WelmeDor.Map
         {
             // A tooltip is shown only for markers tagged with an AIAcft. The text is read on
             // hover, so it reflects current data.
-            if (this.mapMarker.Tag != null && ((Type)this.mapMarker.Tag.GetType()) == typeof(AIAcft))
+            if (this.mapMarker.Tag != null && this.mapMarker.Tag.GetType() == typeof(AIAcft))
             {
                 AIAcft acft = (AIAcft)this.mapMarker.Tag;
                 this.ToolTip = acft.ToolTipText;

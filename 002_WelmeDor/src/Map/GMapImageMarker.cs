@@ -69,7 +69,7 @@ public MarkerImage mkrImage;
         public void onPropertyChanged(object sender, P2A_PropertyChangedEventArgs e)
         {
             // Watch for changes to the properties
-            switch (((PropertyChangedEventArgs)e).PropertyName)
+            switch (e.PropertyName)
             {
                 case "TrueHeading":
                     Bearing = (uint)e.NewValue;

@@ -1512,7 +1512,7 @@ namespace WelmeDor.Map
             // instead.
             List<TERPLeg> MALegs = (approach.MissedApproachStartIndex < approach.Legs.Count) ? approach.Legs.GetRange((int)approach.MissedApproachStartIndex - 1, approach.Legs.Count - (int)approach.MissedApproachStartIndex + 1) :
                 new List<TERPLeg>();
-            List<TERPLeg> Legs = (approach.MissedApproachStartIndex < approach.Legs.Count) ? approach.Legs.GetRange((int)0, (int)approach.MissedApproachStartIndex) :
+            List<TERPLeg> Legs = (approach.MissedApproachStartIndex < approach.Legs.Count) ? approach.Legs.GetRange(0, (int)approach.MissedApproachStartIndex) :
                 new List<TERPLeg>();
 
             List<Wpt> tempWpts = new List<Wpt>();

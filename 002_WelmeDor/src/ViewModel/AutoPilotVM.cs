@@ -1467,7 +1467,7 @@ namespace WelmeDor.ViewModel
             }
             else
             {
-                mAutopilotVS.Value = (short)vs;
+                mAutopilotVS.Value = vs;
             }
         }
         #endregion

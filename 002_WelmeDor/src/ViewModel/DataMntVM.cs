@@ -2539,8 +2539,8 @@ namespace WelmeDor.ViewModel {
                         Name = "New Taxi Path",
                         SurfaceType = 0,
                         Type = P2AEnums.TaxiPathType.Taxiway,
-                        WeightLimit = (double)500000,
-                        Width = (double)50
+                        WeightLimit = 500000,
+                        Width = 50
                     };
                     DataMgr.AddNewTaxiPathWithNewTaxiPt(ref newTaxiPath, ref newTaxiPoint);
                     // Selections are cleared so the Second Taxi Point step decides its end point

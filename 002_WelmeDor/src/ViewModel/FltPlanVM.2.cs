@@ -179,13 +179,13 @@ namespace WelmeDor.ViewModel
 
         public VMCommand AutoRouteCommand
         {
-            get { return tv; }
+            get { return _AutoRouteCommand; }
             set
             {
                 // Skips PropertyChanged when the command is unchanged.
-                if (Equals(tv, value)) return;
+                if (Equals(_AutoRouteCommand, value)) return;
 
-                tv = value;
+                _AutoRouteCommand = value;
                 RaisePropertyChanged("AutoRouteCommand");
             }
         }
@@ -306,12 +306,12 @@ namespace WelmeDor.ViewModel
 
         public VMCommand GenProcsCommand
         {
-            get { return tw; }
+            get { return _GenProcsCommand; }
             set
             {
-                if (Equals(tw, value)) return;
+                if (Equals(_GenProcsCommand, value)) return;
 
-                tw = value;
+                _GenProcsCommand = value;
                 RaisePropertyChanged("GenProcsCommand");
             }
         }
@@ -343,12 +343,12 @@ namespace WelmeDor.ViewModel
 
         public VMCommand fileCommand
         {
-            get { return tx; }
+            get { return _fileCommand; }
             set
             {
-                if (Equals(tx, value)) return;
+                if (Equals(_fileCommand, value)) return;
 
-                tx = value;
+                _fileCommand = value;
                 RaisePropertyChanged("fileCommand");
             }
         }
@@ -361,12 +361,12 @@ namespace WelmeDor.ViewModel
 
         public bool FileBtnIsChecked
         {
-            get { return ty; }
+            get { return _FileBtnIsChecked; }
             set
             {
-                if (ty == value) return;
+                if (_FileBtnIsChecked == value) return;
 
-                ty = value;
+                _FileBtnIsChecked = value;
                 RaisePropertyChanged("FileBtnIsChecked");
             }
         }
@@ -517,12 +517,12 @@ namespace WelmeDor.ViewModel
 
         public VMCommand ActivateApproachCommand
         {
-            get { return tz; }
+            get { return _ActivateApproachCommand; }
             set
             {
-                if (Equals(tz, value)) return;
+                if (Equals(_ActivateApproachCommand, value)) return;
 
-                tz = value;
+                _ActivateApproachCommand = value;
                 RaisePropertyChanged("ActivateApproachCommand");
             }
         }
@@ -531,12 +531,12 @@ namespace WelmeDor.ViewModel
 
         public bool ApproachIsActivated
         {
-            get { return ua; }
+            get { return _ApproachIsActivated; }
             set
             {
-                if (ua == value) return;
+                if (_ApproachIsActivated == value) return;
 
-                ua = value;
+                _ApproachIsActivated = value;
                 RaisePropertyChanged("ApproachIsActivated");
             }
         }

@@ -27,13 +27,13 @@ namespace WelmeDor.ViewModel
 
         public VMCommand validateCommand
         {
-            get => ub;
+            get => _validateCommand;
             set
             {
                 // An unchanged command raises no notification; the other setters follow the same
                 // rule.
-                if (Equals(ub, value)) return;
-                ub = value;
+                if (Equals(_validateCommand, value)) return;
+                _validateCommand = value;
                 RaisePropertyChanged();
             }
         }
@@ -116,12 +116,12 @@ namespace WelmeDor.ViewModel
         {
             get
             {
-                return uc;
+                return _newFltPlanCommand;
             }
             set
             {
-                if (Equals(uc, value)) return;
-                uc = value;
+                if (Equals(_newFltPlanCommand, value)) return;
+                _newFltPlanCommand = value;
                 RaisePropertyChanged();
 
             }
@@ -475,7 +475,7 @@ namespace WelmeDor.ViewModel
                     return "- - -";
                 }
 
-                int alt = (int)fltPlan.CruiseAltitude;
+                int alt = fltPlan.CruiseAltitude;
                 if (alt == 0)
                 {
                     return "- - -";
@@ -599,22 +599,22 @@ namespace WelmeDor.ViewModel
 
         public Visibility ApprFinalBrgVisibility
         {
-            get => ud;
+            get => _ApprFinalBrgVisibility;
             set
             {
-                if (ud == value) return;
-                ud = value;
+                if (_ApprFinalBrgVisibility == value) return;
+                _ApprFinalBrgVisibility = value;
                 RaisePropertyChanged();
             }
         }
 
         public string ApprFinalBrgLabelText
         {
-            get => ue;
+            get => _ApprFinalBrgLabelText;
             set
             {
-                if (String.Equals(ue, value)) return;
-                ue = value;
+                if (String.Equals(_ApprFinalBrgLabelText, value)) return;
+                _ApprFinalBrgLabelText = value;
                 RaisePropertyChanged();
             }
         }
@@ -622,22 +622,22 @@ namespace WelmeDor.ViewModel
 
         public Visibility ApprFreqVisibility
         {
-            get => uf;
+            get => _ApprFreqVisibility;
             set
             {
-                if (uf == value) return;
-                uf = value;
+                if (_ApprFreqVisibility == value) return;
+                _ApprFreqVisibility = value;
                 RaisePropertyChanged();
             }
         }
 
         public string ApprFreqLabelText
         {
-            get => ug;
+            get => _ApprFreqLabelText;
             set
             {
-                if (String.Equals(ug, value)) return;
-                ug = value;
+                if (String.Equals(_ApprFreqLabelText, value)) return;
+                _ApprFreqLabelText = value;
                 RaisePropertyChanged();
             }
         }
@@ -780,11 +780,11 @@ namespace WelmeDor.ViewModel
 
         public VMCommand SetCruiseAltCommand
         {
-            get => uh;
+            get => _SetCruiseAltCommand;
             set
             {
-                if (Equals(uh, value)) return;
-                uh = value;
+                if (Equals(_SetCruiseAltCommand, value)) return;
+                _SetCruiseAltCommand = value;
                 RaisePropertyChanged();
 
             }
@@ -818,11 +818,11 @@ namespace WelmeDor.ViewModel
 
         public VMCommand SetPlanGSCommand
         {
-            get => ui;
+            get => _SetPlanGSCommand;
             set
             {
-                if (Equals(ui, value)) return;
-                ui = value;
+                if (Equals(_SetPlanGSCommand, value)) return;
+                _SetPlanGSCommand = value;
                 RaisePropertyChanged();
 
             }
@@ -853,11 +853,11 @@ namespace WelmeDor.ViewModel
 
         public VMCommand SetDescentRateCommand
         {
-            get => uj;
+            get => _SetDescentRateCommand;
             set
             {
-                if (Equals(uj, value)) return;
-                uj = value;
+                if (Equals(_SetDescentRateCommand, value)) return;
+                _SetDescentRateCommand = value;
                 RaisePropertyChanged();
 
             }
@@ -888,11 +888,11 @@ namespace WelmeDor.ViewModel
 
         public VMCommand AddWptCommand
         {
-            get => uk;
+            get => _AddWptCommand;
             set
             {
-                if (Equals(uk, value)) return;
-                uk = value;
+                if (Equals(_AddWptCommand, value)) return;
+                _AddWptCommand = value;
                 RaisePropertyChanged();
 
             }
@@ -900,11 +900,11 @@ namespace WelmeDor.ViewModel
 
         public VMCommand DeleteWptCommand
         {
-            get => ul;
+            get => _DeleteWptCommand;
             set
             {
-                if (Equals(ul, value)) return;
-                ul = value;
+                if (Equals(_DeleteWptCommand, value)) return;
+                _DeleteWptCommand = value;
                 RaisePropertyChanged();
 
             }
@@ -912,11 +912,11 @@ namespace WelmeDor.ViewModel
 
         public VMCommand WptUpCommand
         {
-            get => um;
+            get => _WptUpCommand;
             set
             {
-                if (Equals(um, value)) return;
-                um = value;
+                if (Equals(_WptUpCommand, value)) return;
+                _WptUpCommand = value;
                 RaisePropertyChanged();
 
             }
@@ -924,11 +924,11 @@ namespace WelmeDor.ViewModel
 
         public VMCommand WptDownCommand
         {
-            get => un;
+            get => _WptDownCommand;
             set
             {
-                if (Equals(un, value)) return;
-                un = value;
+                if (Equals(_WptDownCommand, value)) return;
+                _WptDownCommand = value;
                 RaisePropertyChanged();
 
             }

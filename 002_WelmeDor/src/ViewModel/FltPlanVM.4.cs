@@ -352,16 +352,16 @@ namespace WelmeDor.ViewModel
         {
             get
             {
-                return uo;
+                return _ExportFltPlanCommand;
             }
 
             set
             {
                 // An unchanged value raises no PropertyChanged.
-                if (Equals(uo, value))
+                if (Equals(_ExportFltPlanCommand, value))
                     return;
 
-                uo = value;
+                _ExportFltPlanCommand = value;
                 RaisePropertyChanged("ExportFltPlanCommand");
             }
         }
@@ -415,15 +415,15 @@ namespace WelmeDor.ViewModel
         {
             get
             {
-                return up;
+                return _ImportFltPlanCommand;
             }
 
             set
             {
-                if (Equals(up, value))
+                if (Equals(_ImportFltPlanCommand, value))
                     return;
 
-                up = value;
+                _ImportFltPlanCommand = value;
                 RaisePropertyChanged("ImportFltPlanCommand");
             }
         }
@@ -482,15 +482,15 @@ namespace WelmeDor.ViewModel
         {
             get
             {
-                return uq;
+                return _PrintFltPlanCommand;
             }
 
             set
             {
-                if (Equals(uq, value))
+                if (Equals(_PrintFltPlanCommand, value))
                     return;
 
-                uq = value;
+                _PrintFltPlanCommand = value;
                 RaisePropertyChanged("PrintFltPlanCommand");
             }
         }

@@ -609,14 +609,14 @@ namespace WelmeDor.ViewModel
         //new bindings
         public string SimBriefPilotId
         {
-            get => ur;
+            get => _SimBriefPilotId;
             set
             {
                 // Ordinal comparison, so a change in letter case counts as a new value. An equal
                 // value returns before notifying, which keeps bindings from looping.
-                if (string.Equals(ur, value, StringComparison.Ordinal))
+                if (string.Equals(_SimBriefPilotId, value, StringComparison.Ordinal))
                     return;
-                ur = value;
+                _SimBriefPilotId = value;
                 RaisePropertyChanged(nameof(SimBriefPilotId));
             }
         }

@@ -723,15 +723,15 @@ namespace WelmeDor.ViewModel
         {
             get
             {
-                return us;
+                return _RefreshFltPlanCommand;
             }
             set
             {
                 // Change is raised only when the value actually differs.
-                if (Object.Equals(us, value))
+                if (Object.Equals(_RefreshFltPlanCommand, value))
                     return;
 
-                us = value;
+                _RefreshFltPlanCommand = value;
                 RaisePropertyChanged("RefreshFltPlanCommand");
             }
         }
@@ -837,14 +837,14 @@ namespace WelmeDor.ViewModel
         {
             get
             {
-                return ut;
+                return _EditProceduresCommand;
             }
             set
             {
-                if (Object.Equals(ut, value))
+                if (Object.Equals(_EditProceduresCommand, value))
                     return;
 
-                ut = value;
+                _EditProceduresCommand = value;
                 // Change is raised only when the value actually differs.
                 RaisePropertyChanged("EditProceduresCommand");
             }

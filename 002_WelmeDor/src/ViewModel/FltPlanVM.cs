@@ -58,11 +58,11 @@ namespace WelmeDor.ViewModel
         private Airport SelectedApt;
         private AptProcDetailPanel aptProcDetailPanel;
         private ControlFlyIn aptProcDetailPanelFlyIn;
-        // Backing fields of the command and state properties in the other parts (hashed names kept).
-        private VMCommand tv, tw, tx, tz, ub, uc, uh, ui, uj, uk, ul, um, un, uo, up, uq, us, ut;
-        private bool ty, ua;
-        private Visibility ud, uf;
-        private string ue, ug, ur;
+        // Backing fields of the command and state properties in the other parts.
+        private VMCommand _AutoRouteCommand, _GenProcsCommand, _fileCommand, _ActivateApproachCommand, _validateCommand, _newFltPlanCommand, _SetCruiseAltCommand, _SetPlanGSCommand, _SetDescentRateCommand, _AddWptCommand, _DeleteWptCommand, _WptUpCommand, _WptDownCommand, _ExportFltPlanCommand, _ImportFltPlanCommand, _PrintFltPlanCommand, _RefreshFltPlanCommand, _EditProceduresCommand;
+        private bool _FileBtnIsChecked, _ApproachIsActivated;
+        private Visibility _ApprFinalBrgVisibility, _ApprFreqVisibility;
+        private string _ApprFinalBrgLabelText, _ApprFreqLabelText, _SimBriefPilotId;
         internal static AptProcPanel aptProcPanel;
         private Approach selectedAppr;
         private SID selectedSID;

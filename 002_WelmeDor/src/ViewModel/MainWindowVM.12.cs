@@ -24,7 +24,6 @@ namespace WelmeDor.ViewModel
     /// </summary>
     internal async Task Init(MainWindow window)
     {
-      MainWindowVM vm = this;
       try
       {
         DataMgr.P2AVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString() + "_EarlyAccess" + "  0.2.7";
@@ -34,8 +33,7 @@ namespace WelmeDor.ViewModel
         // directory.
         string cycle = Helper.GetAIRACCycleFromJSONFile(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\Data\\" + "P2AV3cycle.json");
         MainWindowVM.Log.Info("AIRAC Cycle: " + cycle);
-        MainWindow mainWindow = window;
-        MainWindowVM.mnWindow = mainWindow;
+        MainWindowVM.mnWindow = window;
         MainWindowVM.mainMap = window.MainMap;
         try
         {
@@ -43,7 +41,7 @@ namespace WelmeDor.ViewModel
           // and the Topmost state are in place before the rest of startup goes on.
           Application.Current.Dispatcher.Invoke(() =>
           {
-            vm.InitWxOverlays();
+            this.InitWxOverlays();
             if (AppSettings.MainWindowOnTop)
             {
               MainWindowVM.mnWindow.Topmost = true;
@@ -52,7 +50,7 @@ namespace WelmeDor.ViewModel
             {
               MainWindowVM.mnWindow.Topmost = false;
             }
-            vm.DisplayStaticATCInfos(new List<ATCInfo>());
+            this.DisplayStaticATCInfos(new List<ATCInfo>());
           });
           // The flight state panel stays hidden at startup.
           Application.Current.Dispatcher.Invoke(() => { MainWindowVM.mnWindow.panelFltState.Visibility = Visibility.Hidden; });
@@ -61,9 +59,8 @@ namespace WelmeDor.ViewModel
         {
           ex.ToString();
         }
-        Grid gridMain = window.gridMain;
-        vm.gridMain = gridMain;
-        AppSettings.PropertyChanged += vm.onAppSettingsPropertyChanged;
+        this.gridMain = window.gridMain;
+        AppSettings.PropertyChanged += this.onAppSettingsPropertyChanged;
         // The old conversation log is archived only when logging is enabled, a file name is
         // set and clearing on startup is requested.
         if (AppSettings.ConversationTextFileEnabled == true && !string.IsNullOrEmpty(AppSettings.ConversationTextFileName) && AppSettings.ClearConversationTextFileOnStartup == true)
@@ -93,24 +90,24 @@ namespace WelmeDor.ViewModel
             file.Dispose();
           }//file exists
         }
-        vm.overlayUserAcft = new MapOverlay(MainWindowVM.mainMap, "overlayUserAcft");
-        vm.overlayFltPlanRoute = new MapOverlay(MainWindowVM.mainMap, "overlayFltPlanRoute");
-        vm.overlayActiveAppr = new MapOverlay(MainWindowVM.mainMap, "overlayActiveAppr");
-        vm.overlayTaxiRoute = new MapOverlay(MainWindowVM.mainMap, "overlayTaxiRoute");
-        vm.overlayAIAirborne = new MapOverlay(MainWindowVM.mainMap, "overlayAIAirborne");
-        vm.overlayAIGround = new MapOverlay(MainWindowVM.mainMap, "overlayAIGround");
-        vm.overlayApproach = new MapOverlay(MainWindowVM.mainMap, "overlayApproach");
-        vm.overlayVOR = new MapOverlay(MainWindowVM.mainMap, "overlayVOR");
-        vm.overlayNDB = new MapOverlay(MainWindowVM.mainMap, "overlayNDB");
-        vm.overlayNavFix = new MapOverlay(MainWindowVM.mainMap, "overlayNavFix");
-        vm.overlayApt = new MapOverlay(MainWindowVM.mainMap, "overlayApt");
-        vm.overlayAirspaces = new MapOverlay(MainWindowVM.mainMap, "overlayAirspaces");
-        vm.overlayHiAirways = new MapOverlay(MainWindowVM.mainMap, "overlayHiAirways");
-        vm.overlayLoAirways = new MapOverlay(MainWindowVM.mainMap, "overlayLoAirways");
-        DataMgr.AITrafficMgr.P2A_PropertyChanged += vm.OnAITrafficPropertyChanged;
+        this.overlayUserAcft = new MapOverlay(MainWindowVM.mainMap, "overlayUserAcft");
+        this.overlayFltPlanRoute = new MapOverlay(MainWindowVM.mainMap, "overlayFltPlanRoute");
+        this.overlayActiveAppr = new MapOverlay(MainWindowVM.mainMap, "overlayActiveAppr");
+        this.overlayTaxiRoute = new MapOverlay(MainWindowVM.mainMap, "overlayTaxiRoute");
+        this.overlayAIAirborne = new MapOverlay(MainWindowVM.mainMap, "overlayAIAirborne");
+        this.overlayAIGround = new MapOverlay(MainWindowVM.mainMap, "overlayAIGround");
+        this.overlayApproach = new MapOverlay(MainWindowVM.mainMap, "overlayApproach");
+        this.overlayVOR = new MapOverlay(MainWindowVM.mainMap, "overlayVOR");
+        this.overlayNDB = new MapOverlay(MainWindowVM.mainMap, "overlayNDB");
+        this.overlayNavFix = new MapOverlay(MainWindowVM.mainMap, "overlayNavFix");
+        this.overlayApt = new MapOverlay(MainWindowVM.mainMap, "overlayApt");
+        this.overlayAirspaces = new MapOverlay(MainWindowVM.mainMap, "overlayAirspaces");
+        this.overlayHiAirways = new MapOverlay(MainWindowVM.mainMap, "overlayHiAirways");
+        this.overlayLoAirways = new MapOverlay(MainWindowVM.mainMap, "overlayLoAirways");
+        DataMgr.AITrafficMgr.P2A_PropertyChanged += this.OnAITrafficPropertyChanged;
         // Keyboard hotkeys and joystick buttons share one connect handler.
-        SIMMgr.HotKeyMgr.SIMConnectKeyPressed += vm.onSIMConnectBtnPressed;
-        SIMMgr.JoyStickMgr.SIMConnectButtonPressed += vm.onSIMConnectBtnPressed;
+        SIMMgr.HotKeyMgr.SIMConnectKeyPressed += this.onSIMConnectBtnPressed;
+        SIMMgr.JoyStickMgr.SIMConnectButtonPressed += this.onSIMConnectBtnPressed;
         // The saved SIM-connect key is hooked on the UI thread, whose message loop the hook needs.
         Application.Current.Dispatcher.Invoke(() => SIMMgr.HotKeyMgr.InitSIMConnectKey());
         MainWindowVM.Log.Info("Pilot2ATC® starting initialization.", "MainWindowVM");
@@ -122,29 +119,29 @@ namespace WelmeDor.ViewModel
         {
           MainWindowVM.Log.Error("CultureInfo.CurrentCulture is null.");
         }
-        vm.radioStack = P2ASIM.radioStack;
+        this.radioStack = P2ASIM.radioStack;
         DataMgr.WxMgr.Start();
         FltPlanVM.map = MainWindowVM.mainMap;
         // The flight plan view reuses the route and approach overlays, so they must already
         // exist here.
-        FltPlanVM.overlayFltPlan = vm.overlayFltPlanRoute;
-        FltPlanVM.overlayAppr = vm.overlayActiveAppr;
-        FltPlanVM.routeZIndex = vm.routeZIndex;
+        FltPlanVM.overlayFltPlan = this.overlayFltPlanRoute;
+        FltPlanVM.overlayAppr = this.overlayActiveAppr;
+        FltPlanVM.routeZIndex = this.routeZIndex;
         FltPlanVM.defaultMissedApprColor = Colors.Red;
         FltPlanVM.fltPlanPanel = MainWindowVM.mnWindow.fltPlanPanel;
-        FltPlanVM.mainWindowVM = vm;
+        FltPlanVM.mainWindowVM = this;
         // The aircraft profiles are loaded (a default one on a clean machine) before the
         // notifications below; connecting needs a current profile.
         AircraftProfileMgr.Init("AircraftProfiles.xml");
         // These notifications refresh bindings that were evaluated before setup had finished.
-        vm.RaisePropertyChanged("CurrentAcftProfile");
-        vm.RaisePropertyChanged("UserAcftImageName");
-        vm.RaisePropertyChanged("ConnectBtnText");
-        vm.RaisePropertyChanged("ConnectBtnImage");
-        vm.RaisePropertyChanged("ConnectBtnForecolor");
-        vm.RaisePropertyChanged("UseAdvancedPilotInteractions");
+        this.RaisePropertyChanged("CurrentAcftProfile");
+        this.RaisePropertyChanged("UserAcftImageName");
+        this.RaisePropertyChanged("ConnectBtnText");
+        this.RaisePropertyChanged("ConnectBtnImage");
+        this.RaisePropertyChanged("ConnectBtnForecolor");
+        this.RaisePropertyChanged("UseAdvancedPilotInteractions");
         AppSettings.onAircraftProfileChanged(null);
-        DataMgr.userAcft.PropertyChanged += vm.onUserAcftPropertyChanged;
+        DataMgr.userAcft.PropertyChanged += this.onUserAcftPropertyChanged;
         SoundMgr.Init();
         ComChannelMgr.Init();
         // The main grid is enabled last, so the user can act only after setup has finished; if

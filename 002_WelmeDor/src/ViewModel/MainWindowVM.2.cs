@@ -577,7 +577,7 @@ namespace WelmeDor.ViewModel
                     {
                         // NewValue must be a boxed int: the cast unboxes rather than converts. The
                         // bearing is in whole degrees.
-                        mainMap.Bearing = (float)((int)e.NewValue);
+                        mainMap.Bearing = (int)e.NewValue;
                     }));
                 }
             }

@@ -521,19 +521,19 @@ namespace WelmeDor.ViewModel
         {
             get
             {
-                return ye;
+                return _CurrentATCInteraction;
             }
             set
             {
-                if (object.Equals(ye, value))
+                if (object.Equals(_CurrentATCInteraction, value))
                 {
                     return;
                 }
-                ye = value;
+                _CurrentATCInteraction = value;
                 this.RaisePropertyChanged("CurrentATCInteraction");
             }
         }
-        private ATCInteraction ye;
+        private ATCInteraction _CurrentATCInteraction;
         #endregion
 
         /// <summary>

@@ -281,10 +281,10 @@ namespace WelmeDor.ViewModel {
         }
         
         public bool ComMonitorIsChecked { 
-            get { return yi; }
-            set { if (yi == value) { return; } yi = value; RaisePropertyChanged("ComMonitorIsChecked"); }
+            get { return _ComMonitorIsChecked; }
+            set { if (_ComMonitorIsChecked == value) { return; } _ComMonitorIsChecked = value; RaisePropertyChanged("ComMonitorIsChecked"); }
         }
-        private bool yi;
+        private bool _ComMonitorIsChecked;
 
         public VMCommandT MonitorBtnPressedCommand {
             get { return _MonitorBtnPressedCommand; }

@@ -73,9 +73,9 @@ namespace WelmeDor.ViewModel
                         break;
                     // A mixed batch is split by Airborne. Ground traffic goes to the ground
                     // overlay and airborne traffic to the airborne overlay.
-                    List<AIAcft> tmp = (List<AIAcft>)e.NewValue;
-                    List<AIAcft> GndTrfc = tmp.Where(a => !a.Airborne).ToList();
-                    List<AIAcft> AirTrfc = tmp.Where(a => a.Airborne).ToList();
+                    List<AIAcft> tfcBatch = (List<AIAcft>)e.NewValue;
+                    List<AIAcft> GndTrfc = tfcBatch.Where(a => !a.Airborne).ToList();
+                    List<AIAcft> AirTrfc = tfcBatch.Where(a => a.Airborne).ToList();
                     if (GndTrfc.Count() > 0 && AIGndTrafficIsVisible)
                         Application.Current.Dispatcher.Invoke(delegate { AddGndTraffic(GndTrfc); });
                     if (AirTrfc.Count > 0 && AIAirborneTrafficIsVisible)
@@ -84,23 +84,23 @@ namespace WelmeDor.ViewModel
                 case "AIGndTrafficRemoved":
                     if (e.NewValue == null)
                         break;
-                    List<AIAcft> newTfc = (List<AIAcft>)e.NewValue;
-                    if (newTfc.Count() > 0 && AIGndTrafficIsVisible)
-                        Application.Current.Dispatcher.Invoke(delegate { RemoveGndTraffic(newTfc); });
+                    List<AIAcft> removedTfc = (List<AIAcft>)e.NewValue;
+                    if (removedTfc.Count() > 0 && AIGndTrafficIsVisible)
+                        Application.Current.Dispatcher.Invoke(delegate { RemoveGndTraffic(removedTfc); });
                     break;
                 case "AIAirTrafficRemoved":
                     if (e.NewValue == null)
                         break;
-                    newTfc = (List<AIAcft>)e.NewValue;
-                    if (newTfc.Count > 0 && AIAirborneTrafficIsVisible)
-                        Application.Current.Dispatcher.Invoke(delegate { RemoveAirTraffic(newTfc); });
+                    removedTfc = (List<AIAcft>)e.NewValue;
+                    if (removedTfc.Count > 0 && AIAirborneTrafficIsVisible)
+                        Application.Current.Dispatcher.Invoke(delegate { RemoveAirTraffic(removedTfc); });
                     break;
                 case "AITrafficRemoved":
                     if (e.NewValue == null)
                         break;
-                    tmp = (List<AIAcft>)e.NewValue;
-                    GndTrfc = tmp.Where(a => !a.Airborne).ToList();
-                    AirTrfc = tmp.Where(a => a.Airborne).ToList();
+                    tfcBatch = (List<AIAcft>)e.NewValue;
+                    GndTrfc = tfcBatch.Where(a => !a.Airborne).ToList();
+                    AirTrfc = tfcBatch.Where(a => a.Airborne).ToList();
                     if (GndTrfc.Count() > 0 && AIGndTrafficIsVisible)
                         Application.Current.Dispatcher.Invoke(delegate { RemoveGndTraffic(GndTrfc); });
                     if (AirTrfc.Count > 0 && AIAirborneTrafficIsVisible)

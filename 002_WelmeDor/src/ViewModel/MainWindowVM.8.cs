@@ -273,17 +273,17 @@ namespace WelmeDor.ViewModel
         {
             get
             {
-                return zo;
+                return _XPDRIdentBtnForeground;
             }
             set
             {
-                if (Equals(zo, value))
+                if (Equals(_XPDRIdentBtnForeground, value))
                     return;
-                zo = value;
+                _XPDRIdentBtnForeground = value;
                 RaisePropertyChanged("XPDRIdentBtnForeground");
             }
         }
-        private Brush zo;
+        private Brush _XPDRIdentBtnForeground;
         private async void SquawkIdent(object sender, EventArgs args)
         {
             // Ident is passed to the active controller only in ON or ALT. In any other mode the
@@ -375,16 +375,16 @@ namespace WelmeDor.ViewModel
         }
         public GeoPoint RightMouseMapPos
         {
-            get { return zq; }
+            get { return _RightMouseMapPos; }
             set
             {
-                if (Equals(zq, value))
+                if (Equals(_RightMouseMapPos, value))
                     return;
-                zq = value;
+                _RightMouseMapPos = value;
                 RaisePropertyChanged("RightMouseMapPos");
             }
         }
-        private GeoPoint zq;
+        private GeoPoint _RightMouseMapPos;
         public VMCommand MapAddDepAptCommand
         {
             get { return _MapAddDepAptCommand; }
@@ -482,16 +482,16 @@ namespace WelmeDor.ViewModel
         }
         public bool IsInfoModeOn
         {
-            get { return zu; }
+            get { return _IsInfoModeOn; }
             set
             {
-                if (zu == value)
+                if (_IsInfoModeOn == value)
                     return;
-                zu = value;
+                _IsInfoModeOn = value;
                 RaisePropertyChanged("IsInfoModeOn");
             }
         }
-        private bool zu;
+        private bool _IsInfoModeOn;
         public VMCommand TaxiDisplayCommand
         {
             get { return _TaxiDisplayCommand; }
@@ -505,16 +505,16 @@ namespace WelmeDor.ViewModel
         }
         public bool TaxiBtnIsChecked
         {
-            get { return zw; }
+            get { return _TaxiBtnIsChecked; }
             set
             {
-                if (zw == value)
+                if (_TaxiBtnIsChecked == value)
                     return;
-                zw = value;
+                _TaxiBtnIsChecked = value;
                 RaisePropertyChanged("TaxiBtnIsChecked");
             }
         }
-        private bool zw;
+        private bool _TaxiBtnIsChecked;
         private void TaxiDisplay()
         {
             if (mnWindow.btnTaxiRte.IsChecked == true)
@@ -589,28 +589,28 @@ namespace WelmeDor.ViewModel
         }
         public bool AirspacesBtnIsChecked
         {
-            get { return zy; }
+            get { return _AirspacesBtnIsChecked; }
             set
             {
-                if (zy == value)
+                if (_AirspacesBtnIsChecked == value)
                     return;
-                zy = value;
+                _AirspacesBtnIsChecked = value;
                 RaisePropertyChanged("AirspacesBtnIsChecked");
             }
         }
-        private bool zy;
+        private bool _AirspacesBtnIsChecked;
         public bool AirspaceBtnRightClicked
         {
-            get { return zz; }
+            get { return _AirspaceBtnRightClicked; }
             set
             {
-                if (zz == value)
+                if (_AirspaceBtnRightClicked == value)
                     return;
-                zz = value;
+                _AirspaceBtnRightClicked = value;
                 RaisePropertyChanged("AirspaceBtnRightClicked");
             }
         }
-        private bool zz;
+        private bool _AirspaceBtnRightClicked;
         internal void DisplayAirspaces()
         {
             List<Airport> airportsList = new List<Airport>();

@@ -643,9 +643,7 @@ namespace WelmeDor.ViewModel
 
         private bool CanShowMapPanel()
         {
-            bool res = true;
-
-            return res;
+            return true;
         }
 
         private bool CanShowAirwayOverlays()
@@ -840,9 +838,7 @@ namespace WelmeDor.ViewModel
 
         private bool CanRefreshMapTiles()
         {
-            bool res = true;
-
-            return res;
+            return true;
 
         }
 

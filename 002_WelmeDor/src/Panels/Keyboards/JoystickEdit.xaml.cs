@@ -159,8 +159,7 @@ namespace WelmeDor.Panels.Keyboards
         private void btnEditSet_Click(object sender, RoutedEventArgs e)
         {
             // Set acts like Cancel unless the CanSetButton conditions hold.
-            bool fSet = JoyInstanceGUID != Guid.Empty && JoyBtnNum > -1;
-            if (fSet) DialogResult = true; else DialogResult = false;
+            if (JoyInstanceGUID != Guid.Empty && JoyBtnNum > -1) DialogResult = true; else DialogResult = false;
             Close();
         }
 
