@@ -285,7 +285,7 @@ namespace P2ADataLinq {
                 c28b42f62963276699a9678461ddb501a?.Invoke(ATCEventType.AssignedRunwayChanged, value);
                 if (value != null)
                 {
-                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Assigned runway changed to " + value.Name + " ");
+                    classLogger.Info("Assigned runway changed to " + value.Name + " ");
                 }
             }
         }
@@ -362,7 +362,7 @@ namespace P2ADataLinq {
                 cb30abbda33aacfcde15a494035e8059c = value;
                 P2A_NotifyGlobalPropertyChanged("AssignedController", "AssignedController");
                 c28b42f62963276699a9678461ddb501a?.Invoke(ATCEventType.AssignedControllerChanged, value);
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Assigned controller changed to " + ((value == null) ? "(NONE)" : (value.Name + " " + value.FrequencyStr)));
+                classLogger.Info("Assigned controller changed to " + ((value == null) ? "(NONE)" : (value.Name + " " + value.FrequencyStr)));
             }
         }
 

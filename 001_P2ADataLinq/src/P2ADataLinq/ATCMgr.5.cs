@@ -15,8 +15,8 @@ namespace P2ADataLinq
     /// </summary>
     public partial class ATCMgr
     {
-        private static readonly Logger cef5bf1aa2bfbcf4c8c2bb7930bdf68c2 = LogManager.GetCurrentClassLogger();
-        private static Logger ev_logger => cef5bf1aa2bfbcf4c8c2bb7930bdf68c2;
+        private static readonly Logger classLogger = LogManager.GetCurrentClassLogger();
+        private static Logger ev_logger => classLogger;
 
         #region ATC event
         public delegate void ATCEventHandler(ATCEventType type, object o);

@@ -97,7 +97,7 @@ namespace P2ADataLinq {
 				// MessageBox.Show blocks until the user closes it, so the log entry is only
 				// written after that.
 				MessageBox.Show("Error in RefreshSoundOutputDevices() : " + exception.ToString());
-				AppSettings.cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Error in RefreshSoundOutputDevices() : " + exception.ToString());
+				AppSettings.classLogger.Error("Error in RefreshSoundOutputDevices() : " + exception.ToString());
 			}
 		}
 

@@ -20,7 +20,7 @@ namespace P2ADataLinq
     /// </summary>
     public partial class AppSettings
     {
-        private static readonly Logger cef5bf1aa2bfbcf4c8c2bb7930bdf68c2 = LogManager.GetCurrentClassLogger();
+        private static readonly Logger classLogger = LogManager.GetCurrentClassLogger();
 
         // Backing fields of the PropertyChanged event and of settings that LoadSettings/SaveSettings handle.
         private static PropertyChangedEventHandler c3924ca03025a716bedfda55f0c46a495;
@@ -288,7 +288,7 @@ namespace P2ADataLinq
             }
             catch (Exception ex)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Error in RefreshSoundInputDevices() : " + ex);
+                classLogger.Error("Error in RefreshSoundInputDevices() : " + ex);
             }
         }
 

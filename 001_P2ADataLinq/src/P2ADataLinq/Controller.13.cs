@@ -25,14 +25,14 @@ namespace P2ADataLinq {
 		/// </summary>
 		public void rOnReachedNextClimbAltitude(ref SpeechExchange exch)
 		{
-			cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(59260) + ATCMgr.AssignedAltitude.ToString() + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(59337) + DataMgr.userAcft.AltMSL.ToString() + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(59358) + DataMgr.userAcft.VerticalSpeed.ToString() + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(59373) + DataMgr.ATCFltPlan?.CruiseAltitude.ToString());
+			classLogger.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(59260) + ATCMgr.AssignedAltitude.ToString() + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(59337) + DataMgr.userAcft.AltMSL.ToString() + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(59358) + DataMgr.userAcft.VerticalSpeed.ToString() + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(59373) + DataMgr.ATCFltPlan?.CruiseAltitude.ToString());
 
             // With no flight plan there is nothing to step toward, and once the cruise-reached
             // trigger is in LongHandledTriggers cruise has already been assigned; either way the
             // pending handled trigger is cleared and nothing is issued.
             if (DataMgr.ATCFltPlan == null || DataMgr.FltStateMgr.LongHandledTriggers.Contains(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(6574)))
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(59400));
+                classLogger.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(59400));
                 DataMgr.FltStateMgr.HandledTriggers.Remove(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(6623));
                 return;
             }
@@ -48,7 +48,7 @@ namespace P2ADataLinq {
             // waypoint's target rather than from a step climb.
             if (!DataMgr.ATCFltPlan.PastLastClimbAltRestriction && !AppSettings.ATCIgnoresSIDAltitudeRestrictions)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(59482));
+                classLogger.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(59482));
                 // Only a waypoint target above the current assignment is used; otherwise a
                 // condition flag is raised and NextAssignedAltitude is left unchanged, so no climb
                 // is issued below.
@@ -86,9 +86,9 @@ namespace P2ADataLinq {
                     {
                         ATCMgr.NextAssignedAltitude = DataMgr.ATCFltPlan.CruiseAltitude;
                         DataMgr.FltStateMgr.LongHandledTriggers.Add(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(6574));
-                        cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(6574));
+                        classLogger.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(6574));
                     }
-                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(59610) + ATCMgr.NextAssignedAltitude.ToString() + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(59659) + ATCMgr.AssignedAltitude.ToString());
+                    classLogger.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(59610) + ATCMgr.NextAssignedAltitude.ToString() + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(59659) + ATCMgr.AssignedAltitude.ToString());
                 }
             }
 
@@ -104,7 +104,7 @@ namespace P2ADataLinq {
                 {
                     ATCMgr.NextAssignedAltitude = DataMgr.ATCFltPlan.CruiseAltitude;
                     DataMgr.FltStateMgr.LongHandledTriggers.Add(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(6574));
-                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(6574));
+                    classLogger.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(6574));
                 }
 
                 DataMgr.FltStateMgr.LongHandledTriggers.Remove(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(6527));
@@ -112,7 +112,7 @@ namespace P2ADataLinq {
                 // Set only around the CheckAssignedAltitude call and reset right after it.
                 cf87d58c424228bf1883c281f3036ffea = true;
                 ATCMgr.NewAssignedAltitude = ATCMgr.NextAssignedAltitude;
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(59704) + ATCMgr.NextAssignedAltitude.ToString() + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(59659) + ATCMgr.AssignedAltitude.ToString());
+                classLogger.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(59704) + ATCMgr.NextAssignedAltitude.ToString() + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(59659) + ATCMgr.AssignedAltitude.ToString());
 
                 if (ATCMgr.NewAssignedAltitude > ATCMgr.AssignedAltitude)
                 {

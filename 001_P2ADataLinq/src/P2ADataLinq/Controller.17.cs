@@ -19,7 +19,7 @@ namespace P2ADataLinq
             }
             // The log entry records the leg that is now active, which is the leg being flown after
             // the transition.
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Received waypoint transition indication - "+DataMgr.ATCFltPlan.ActiveSequenceLeg.Identifier);
+            classLogger.Info("Received waypoint transition indication - "+DataMgr.ATCFltPlan.ActiveSequenceLeg.Identifier);
             DataMgr.FltStateMgr.LongHandledTriggers.Add("waypoint transition");
             IsNewWaypoint = true;
             DataMgr.FltStateMgr.IsOffApproachCourse = false;
@@ -154,7 +154,7 @@ namespace P2ADataLinq
 
         private void OnApproachEstablished(ref SpeechExchange exchange)
         {
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Pilot established the approach - " + DateTime.Now.ToLongTimeString());
+            classLogger.Info("Pilot established the approach - " + DateTime.Now.ToLongTimeString());
             int descentAltitude = DataMgr.FltStateMgr.ApproachInitialDescentAltitude;
             // Terrain clearance is the highest elevation along the assigned heading, converted to
             // true by adding the destination's magnetic variation, out to the next waypoint, plus
@@ -211,7 +211,7 @@ namespace P2ADataLinq
             {
                 ATCMgr.NewAssignedAltitude = ATCMgr.VectoredTargetAltitude;
             }
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Lowering assigned altitude to approach final altitude vectoredTargetAltitude=" + ATCMgr.VectoredTargetAltitude.ToString() + " assignedAltitude=" + ATCMgr.AssignedAltitude.ToString() + " newAssignedAltitude=" + ATCMgr.NewAssignedAltitude.ToString());
+            classLogger.Info("Lowering assigned altitude to approach final altitude vectoredTargetAltitude=" + ATCMgr.VectoredTargetAltitude.ToString() + " assignedAltitude=" + ATCMgr.AssignedAltitude.ToString() + " newAssignedAltitude=" + ATCMgr.NewAssignedAltitude.ToString());
             CheckAssignedAltitude(ref exchange, true, true, false, false);
         }
     }

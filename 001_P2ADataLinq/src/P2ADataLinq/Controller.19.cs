@@ -25,7 +25,7 @@ namespace P2ADataLinq
 	{
         private void IssueVectorToNextWaypoint(ref SpeechExchange sx)
         {
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(63938));
+            classLogger.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(63938));
             DataMgr.FltStateMgr.IsOffApproachCourse = false;
             // The next waypoint's track is rounded to a multiple of 5 degrees before it is
             // assigned.
@@ -80,7 +80,7 @@ namespace P2ADataLinq
                     DataMgr.ATCFltPlan.SetNearestActiveWpt(DataMgr.userAcft.Position);
                     DataMgr.fltPlanMgr.SetATCFltPlan(flt);
                 }
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64015) + DataMgr.ATCFltPlan.NextWpt.Identifier);
+                classLogger.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64015) + DataMgr.ATCFltPlan.NextWpt.Identifier);
                 // The tower handoff is offered at most once per flight: the long-lived trigger is
                 // added before AssignTowerController runs, so a failed assignment is not retried
                 // from here.
@@ -112,7 +112,7 @@ namespace P2ADataLinq
 
         private void IssueFinalApproachClearance(ref SpeechExchange sx)
         {
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64080));
+            classLogger.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64080));
             // The final trigger is recorded up front so CheckApproachWaypointProgress stops
             // running even when no clearance is spoken.
             DataMgr.FltStateMgr.LongHandledTriggers.Add(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(8333));
@@ -158,7 +158,7 @@ namespace P2ADataLinq
 
         private void CheckRunwayTrafficOnFinal(ref SpeechExchange sx)
         {
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64428));
+            classLogger.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64428));
             DataMgr.FltStateMgr.HandledTriggers.Add(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(9330));
             // The handled trigger is added before this check, so the method runs once per trigger
             // cycle even when not under tower control or not cleared.
@@ -223,7 +223,7 @@ namespace P2ADataLinq
 
         private void HandleTowerHandoffOrLandingClearance(ref SpeechExchange sx)
         {
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64975));
+            classLogger.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64975));
             DataMgr.FltStateMgr.HandledTriggers.Add(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(9295));
             if (!this.ControllerIsTower() && (DataMgr.FltStateMgr.State != P2AEnums.FlightState.ClearedToLand))
             {

@@ -21,7 +21,7 @@ namespace P2ADataLinq
         /// </summary>
         private void SpeakAssignment(ref SpeechExchange speechExchange, bool isInitial, Airport ctlrAirport = null, bool isEastwest = false, bool isSway = false)
         {
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("SpeakAssignment");
+            classLogger.Info("SpeakAssignment");
 
             float currentAlt = 0;
             string initPhrase = "";
@@ -180,7 +180,7 @@ namespace P2ADataLinq
         /// </summary>
         private void ClearForApproach(ref SpeechExchange speechExchange)
         {
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("ClearForApproach");
+            classLogger.Info("ClearForApproach");
 
             if (ATCMgr.AssignedApproach == null)
             {
@@ -339,7 +339,7 @@ namespace P2ADataLinq
         /// </summary>
         private void SpeakTowerHandoff(ref SpeechExchange speechExchange)
         {
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("SpeakTowerHandoff");
+            classLogger.Info("SpeakTowerHandoff");
 
             if (ATCMgr.AssignedApproach == null)
             {

@@ -10,7 +10,7 @@ namespace P2ADataLinq {
         private void PreapareChangeAltitudePhraseInMotion(SpeechInteraction st, ref SpeechExchange sx) {
             //We might end here without changing initial or response phrases, and we need at least something.
 
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("CreateChangeAltitudePhrase");
+            classLogger.Info("CreateChangeAltitudePhrase");
             // A response phrase is needed before the switch appends to it; an empty one becomes
             // "Roger" so later clauses read as ", descend via..." after an acknowledgement, and
             // states outside the switch still leave a spoken reply.
@@ -90,7 +90,7 @@ namespace P2ADataLinq {
                             // Within 30 seconds of the arrival setup point, that phrase is
                             // appended now rather than waiting for its trigger; otherwise only the
                             // altitude changes.
-                            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Barfing out to _ReachedArrivalSetup");
+                            classLogger.Info("Barfing out to _ReachedArrivalSetup");
                             PreapareReachedArrivalSetupInMotion(ref sx);
                         }
                     }

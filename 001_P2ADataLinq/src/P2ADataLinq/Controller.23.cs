@@ -18,7 +18,7 @@ namespace P2ADataLinq
         /// </summary>
         private void CheckAltitudeRequest(SpeechInteraction interaction, ref SpeechExchange exchange)
         {
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("CheckAltitudeRequest: action=" + interaction.GetElementValue("action"));
+            classLogger.Info("CheckAltitudeRequest: action=" + interaction.GetElementValue("action"));
             // Nothing is done unless the interaction carries at least one of the two altitude
             // subjects.
             if (interaction.GetSubject("AltSubject") == null)

@@ -14,7 +14,7 @@ namespace P2ADataLinq
 	{
 		private void AdviseAltitudeMethod(SpeechInteraction request, ref Speech.SpeechExchange transmission, bool lenientCategoryMatch)
 		{
-			cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("AdviseAltitudeMethod");
+			classLogger.Info("AdviseAltitudeMethod");
 			if (new P2AEnums.ATCCtlrType[] {P2AEnums.ATCCtlrType.Tower, P2AEnums.ATCCtlrType.Ground, P2AEnums.ATCCtlrType.Info_Twr, P2AEnums.ATCCtlrType.Twr_Dep, P2AEnums.ATCCtlrType.Twr_Apr, P2AEnums.ATCCtlrType.Twr_Uni, P2AEnums.ATCCtlrType.Departure, P2AEnums.ATCCtlrType.ClearanceDelivery, P2AEnums.ATCCtlrType.Approach, P2AEnums.ATCCtlrType.Center, P2AEnums.ATCCtlrType.RadarControl, P2AEnums.ATCCtlrType.RadarDirector, P2AEnums.ATCCtlrType.App_Dep, P2AEnums.ATCCtlrType.Clr_Gnd_Twr, P2AEnums.ATCCtlrType.Clr_Twr, P2AEnums.ATCCtlrType.Gnd_Twr, P2AEnums.ATCCtlrType.Operations, P2AEnums.ATCCtlrType.Clr_Gnd}.Contains(ATC._Type))
 			{
 				// Subjects are tried in a fixed order and the first one present is used; with none
@@ -113,7 +113,7 @@ namespace P2ADataLinq
 		}
 		private void AdviseClimbDescentMethod(SpeechInteraction request, ref Speech.SpeechExchange transmission)
 		{
-			cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("AdviseClimbDescentMethod");
+			classLogger.Info("AdviseClimbDescentMethod");
 			// Besides the listed controller types, a delivered flight plan with a cleared_alt
 			// entry in this dictionary also gets the check.
 			if (new P2AEnums.ATCCtlrType[] {P2AEnums.ATCCtlrType.Center, P2AEnums.ATCCtlrType.RadarControl, P2AEnums.ATCCtlrType.RadarDirector, P2AEnums.ATCCtlrType.Tower, P2AEnums.ATCCtlrType.Info_Twr, P2AEnums.ATCCtlrType.Twr_Apr, P2AEnums.ATCCtlrType.Twr_Uni, P2AEnums.ATCCtlrType.Twr_Dep, P2AEnums.ATCCtlrType.Departure, P2AEnums.ATCCtlrType.ClearanceDelivery, P2AEnums.ATCCtlrType.Approach, P2AEnums.ATCCtlrType.App_Dep, P2AEnums.ATCCtlrType.Operations, P2AEnums.ATCCtlrType.Clr_Gnd, P2AEnums.ATCCtlrType.Clr_Gnd_Twr, P2AEnums.ATCCtlrType.Clr_Twr, P2AEnums.ATCCtlrType.Gnd_Twr}.Contains(ATC._Type) || (DataMgr.FltStateMgr.State == P2AEnums.FlightState.FlightPlanDelivered && this.cb11731dcc9f05d71826673cff2a4c58c.ContainsKey("cleared_alt")))
@@ -225,7 +225,7 @@ namespace P2ADataLinq
 		}
 		private void AdviseAltimeterMethod(SpeechInteraction request, ref Speech.SpeechExchange transmission)
 		{
-			cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("AdviseAltimeterMethod");
+			classLogger.Info("AdviseAltimeterMethod");
 			PhraseSubject subject = request.GetSubject("inhg");
 			if (subject != null)
 			{
@@ -295,7 +295,7 @@ namespace P2ADataLinq
 		}
 		private void AdviseHeadingMethod(SpeechInteraction request, ref Speech.SpeechExchange transmission)
 		{
-			cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("AdviseHeadingMethod " + ATCMgr.AssignedHeading.ToString());
+			classLogger.Info("AdviseHeadingMethod " + ATCMgr.AssignedHeading.ToString());
 			// Zero means no heading is assigned.
 			if (ATCMgr.AssignedHeading == 0)
 			{

@@ -16,7 +16,7 @@ namespace P2ADataLinq
 
         public void CheckAssignedAltitude(ref SpeechExchange exch, bool EnforceMinAltitude, bool IsAppr = false, bool MaintainAlt = false, bool Force = false)
         {
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Aircraft Check: " + DataMgr.userAcft.AltIndicatedStr + ", Assigned:" + ATCMgr.AssignedAltitude.ToString() + ", New Assigned:" + ATCMgr.NewAssignedAltitude.ToString() + ", AllowedVarFt: " + AppSettings.AllowedAltVarianceFt.ToString() + ", EnforceMinAlt: " + EnforceMinAltitude.ToString());
+            classLogger.Info("Aircraft Check: " + DataMgr.userAcft.AltIndicatedStr + ", Assigned:" + ATCMgr.AssignedAltitude.ToString() + ", New Assigned:" + ATCMgr.NewAssignedAltitude.ToString() + ", AllowedVarFt: " + AppSettings.AllowedAltVarianceFt.ToString() + ", EnforceMinAlt: " + EnforceMinAltitude.ToString());
 
             // Re-entrancy guard: while a check is already running, a nested call returns at once
             // and does nothing.
@@ -183,7 +183,7 @@ namespace P2ADataLinq
             }
             catch(Exception e)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("CheckAssignedAltitude error: " + e.ToString());
+                classLogger.Error("CheckAssignedAltitude error: " + e.ToString());
             }
             finally
             {
@@ -354,7 +354,7 @@ namespace P2ADataLinq
 
         private bool DoEventOnChange(ref SpeechExchange exch, bool AssignNewCodeOnDupOrInvalid = true, bool ignoreLastXPDRCode = false)
         {
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Entered DoEventOnChange");
+            classLogger.Info("Entered DoEventOnChange");
 
             // By default a new squawk is chosen first, for example when the current code is a
             // duplicate or invalid.

@@ -23,7 +23,7 @@ namespace P2ADataLinq
         /// </summary>
         internal void handleATCResponseSpeech(SpeechInteraction acftTransmission, ref SpeechExchange userResponse, bool overrideFreqToBeValidated = false)
         {
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Checking prefilled speech fields");
+            classLogger.Info("Checking prefilled speech fields");
 
             // A pending frequency check is marked good here only when the controller field is
             // missing, since there is then nothing to compare the readback against.
@@ -34,7 +34,7 @@ namespace P2ADataLinq
             // readback check is skipped.
             if (!c0a9390903aa5bf383bdc8f75a3fba3b4.ContainsKey("frequency"))
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Speech fields are missing from controller");
+                classLogger.Info("Speech fields are missing from controller");
                 return;
             }
 
@@ -64,7 +64,7 @@ namespace P2ADataLinq
                 // the same shortened 25 kHz form and not on the raw doubles.
                 if (!string.IsNullOrEmpty(acftReadbackFreq) && Helper.ShortGA25kHzFreq((double)SpeechGenerator.SpokenFreqToDecimal(acftReadbackFreq, true)) == Helper.ShortGA25kHzFreq(controllerComFreq))
                 {
-                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Freq is matched");
+                    classLogger.Info("Freq is matched");
 
                     checkForPreFilledGoodReadback("frequency");
 
@@ -89,7 +89,7 @@ namespace P2ADataLinq
                 {
                     if (Helper.ShortGA25kHzFreq((double)SpeechGenerator.SpokenFreqToDecimal(acftReadbackFreq, true)) != Helper.ShortGA25kHzFreq(controllerComFreq))
                     {
-                        cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Freq not matched: " + Helper.ShortGA25kHzFreq((double)SpeechGenerator.SpokenFreqToDecimal(acftReadbackFreq, true)).ToString());
+                        classLogger.Info("Freq not matched: " + Helper.ShortGA25kHzFreq((double)SpeechGenerator.SpokenFreqToDecimal(acftReadbackFreq, true)).ToString());
 
                         // This is set before the correction is queued, so the correction is not
                         // held back by the speech pause check.
@@ -132,7 +132,7 @@ namespace P2ADataLinq
                         return;
                     }
 
-                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Freq not checked and neither bad readback has come");
+                    classLogger.Info("Freq not checked and neither bad readback has come");
 
                     // Acknowledgements such as "roger" are not handed to the CTAF assistant. The
                     // hand-off also happens only when neither of the two mode flags is set.
@@ -155,7 +155,7 @@ namespace P2ADataLinq
                             acftReadbackFreq = SpeechGenerator.GenerateFrequecyPhonetic(controllerComFreq);
                     }
 
-                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Speech freq not matched, literally freq not checked: " + acftReadbackFreq);
+                    classLogger.Info("Speech freq not matched, literally freq not checked: " + acftReadbackFreq);
 
                     string allFields = "";
 
@@ -164,7 +164,7 @@ namespace P2ADataLinq
                         allFields += item.Name + ";";
                     }
 
-                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Subjects: " + allFields.ToString());
+                    classLogger.Info("Subjects: " + allFields.ToString());
 
                     var readbackFacilityPhrase = AgentPhraseGenerator.ContextPhraseOpener;
 
@@ -212,7 +212,7 @@ namespace P2ADataLinq
         /// </summary>
         private void handleATCResponseTransponder(SpeechInteraction acftTransmission, ref SpeechExchange userResponse, bool overrideFreqToBeValidated)
         {
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Checking prefilled transponder fields");
+            classLogger.Info("Checking prefilled transponder fields");
 
             PhraseSubject transponderCode = acftTransmission.GetSubject("transponder_code");
 
@@ -329,7 +329,7 @@ namespace P2ADataLinq
         /// </summary>
         private void handleATCResponseUndefined(SpeechInteraction acftTransmission, ref SpeechExchange userResponse)
         {
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Handling undefined transmission");
+            classLogger.Info("Handling undefined transmission");
 
             userResponse.InitialPhrase = Channel.speechMgr.LastTransmissions.ContainsKey(DataMgr.userAcft.CallSign) 
                 ? Channel.speechMgr.LastTransmissions[DataMgr.userAcft.CallSign] : "";

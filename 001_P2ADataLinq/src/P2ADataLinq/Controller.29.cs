@@ -37,7 +37,7 @@ namespace P2ADataLinq {
 		/// only seeded when empty so earlier handlers keep their wording.
 		/// </summary>
 		private void HandleControllerDepartRequested(SpeechInteraction request, ref Speech.SpeechExchange speechExch) {
-			cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Entering.");
+			classLogger.Info("Entering.");
 
 			var speechSubject = request.GetSubject("Departure");
 			if (speechSubject != null) {
@@ -48,7 +48,7 @@ namespace P2ADataLinq {
 					// When this controller is not centre-equivalent, the request is only
 					// acknowledged and no flight state or altitude is touched.
 					if(this.ATC.IsEquivalentType(ATCCtlrType.Center, false) == false) {
-						cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Handling a request to departure control.");
+						classLogger.Info("Handling a request to departure control.");
 						speechExch.InitialPhrase += " Contacting " + this.ATC.FullName + ".";
 						speechExch.DisplayPhrase += " Contacting " + this.ATC.FullName + ".";
 						return;
@@ -306,7 +306,7 @@ namespace P2ADataLinq {
 		/// type are only acknowledged.
 		/// </summary>
 		private void HandleDepartControllerReqReceived(SpeechInteraction request, ref Speech.SpeechExchange speechExch) {
-			cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Entering.");
+			classLogger.Info("Entering.");
 
 			var speechSubject = request.GetSubject("Departure");
 			if (speechSubject != null) {
@@ -315,7 +315,7 @@ namespace P2ADataLinq {
 					if (new[] { ATCCtlrType.Departure, ATCCtlrType.Twr_Dep, ATCCtlrType.App_Dep, ATCCtlrType.RadarDirector, ATCCtlrType.RadarControl, ATCCtlrType.Approach }.Contains(expectedCtlrType) == false) {
 						speechExch.InitialPhrase += " Contacting " + this.ATC.FullName + ".";
 						speechExch.DisplayPhrase += " Contacting " + this.ATC.FullName + ".";
-						cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Exiting.  Request forwarded to appropriate departure station.");
+						classLogger.Info("Exiting.  Request forwarded to appropriate departure station.");
 						return;
 					}
 				}

@@ -20,7 +20,7 @@ namespace P2ADataLinq
         /// </summary>
         void HandleFlightFollowingArrival(SpeechInteraction speechMatch, ref SpeechExchange speechExchange)
         {
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("HandleArrivalTrigger");
+            classLogger.Info("HandleArrivalTrigger");
 
             //handle arrival by another ATC - ignores arrival at final destination
             if (DataMgr.ATCFltPlan != null // flight plan exists (IFR or VFR)
@@ -174,7 +174,7 @@ namespace P2ADataLinq
                     // accordingly.
                     if (DataMgr.FltStateMgr.SecondsTo(FlightTrigger.ReachedArrivalSetup) < 30)//maybe handover is imminent
                     {
-                        cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Arrival Message too early");
+                        classLogger.Info("Arrival Message too early");
                         HandleEnRouteTrigger(ref speechExchange);
                         return;
                     }

@@ -9,7 +9,7 @@ namespace P2ADataLinq
     {
         private void LoadSubjectAirport(SpeechInteraction si, ref Speech.SpeechExchange se)
         {
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("LoadSubjectAirport: Enter");
+            classLogger.Info("LoadSubjectAirport: Enter");
 
             DataModel.Airport ap = null;
             PhraseSubject sub = si.GetSubject("laa");
@@ -101,7 +101,7 @@ namespace P2ADataLinq
             switch (sub.Name ?? "")
             {                
                 case "lrwy":
-                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("loading... ROI: runway " + rwyName);
+                    classLogger.Info("loading... ROI: runway " + rwyName);
                     var ap = Data.DataMgr.userAcft.NearestAirport;
                     if (ap == null)
                     {
@@ -157,7 +157,7 @@ namespace P2ADataLinq
                             Data.DataMgr.fltPlanMgr.SetATCFltPlan(Data.DataMgr.GPSFltPlan.Clone());
                             Data.DataMgr.ATCFltPlan.Identifier = "ATC";
                             Data.DataMgr.ATCFltPlan.Validate();
-                            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Departure Runway has been re-calculated.");
+                            classLogger.Info("Departure Runway has been re-calculated.");
                             Data.DataMgr.globalEvents.gOnATCFlightPlanChanged(Data.DataMgr.ATCFltPlan);
                             Data.DataMgr.ATCFltPlan.SetNearestActiveWpt(Data.DataMgr.userAcft.Position);
                             Data.DataMgr.ATCFltPlan.State = P2AEnums.FltPlanState.Filed;
@@ -262,7 +262,7 @@ namespace P2ADataLinq
                     break;
 
                 case "connrwy":
-                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("loading... MOI: runway " + tmp_sub.Value);
+                    classLogger.Info("loading... MOI: runway " + tmp_sub.Value);
                     DataModel.Airport connAirport;
                     if (Data.DataMgr.ATCFltPlan != null && Data.DataMgr.ATCFltPlan.DestinationAirport != null)
                     {
@@ -334,7 +334,7 @@ namespace P2ADataLinq
                         Data.DataMgr.ATCFltPlan.CloningFlightPlan = false;
                         c39c7737943ce2db2e2ba15113aaea66b = true;
 
-                        cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info($"Arrival Runway has been re-calculated.");
+                        classLogger.Info($"Arrival Runway has been re-calculated.");
                         LoadSpeechWithControllerInfo(ref se);
                     }
                     else if (ATCMgr.AssignControllerFor(connAirport, "Approach", null))
@@ -356,7 +356,7 @@ namespace P2ADataLinq
                                     connAirport.ChangeArrivalRunway(Data.DataMgr.ATCFltPlan, rwyName, true);
                                     Data.DataMgr.ATCFltPlan.CloningFlightPlan = false;
                                     c39c7737943ce2db2e2ba15113aaea66b = true;
-                                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info($"Arrival Runway has been re-calculated.");
+                                    classLogger.Info($"Arrival Runway has been re-calculated.");
                                     LoadSpeechWithControllerInfo(ref se);
                                 }
                             }

@@ -16,7 +16,7 @@ namespace P2ADataLinq
 	{
 		internal void DepartureIFRReadback(SpeechInteraction MatchedPhrase, ref SpeechExchange RTCExchange)
 		{
-			cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Departure IFR Readback");
+			classLogger.Info("Departure IFR Readback");
 			if (MatchedPhrase != null)
 			{
 				if (ca216e2aa5d691e89dade1288042793d5 == null)
@@ -176,7 +176,7 @@ namespace P2ADataLinq
 		/// </summary>
 		private void DepartureVFRReadback(SpeechInteraction MatchedPhrase, ref SpeechExchange RTCExchange)
 		{
-			cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Departure VFR Readback");
+			classLogger.Info("Departure VFR Readback");
 			if (ATCMgr.AssignedController == null)
 			{
 				ATCMgr.AssignedController = ATC;

@@ -76,7 +76,7 @@ namespace P2ADataLinq
         /// </summary>
         internal void ProcessFlightPlanReadback(SpeechInteraction interaction, ref SpeechExchange exchange)
         {
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("W", 0x2926c2a1479b660cL));
+            classLogger.Info(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("W", 0x2926c2a1479b660cL));
 
             //reset error list
             cb11731dcc9f05d71826673cff2a4c58c.Clear();

@@ -24,7 +24,7 @@ namespace P2ADataLinq
         /// </summary>
         private void ProcessDirectToRequest(SpeechInteraction si, ref SpeechExchange se)
         {
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(D.cc97828ee225aff5703698cdaf12b4cb0(88671));
+            classLogger.Info(D.cc97828ee225aff5703698cdaf12b4cb0(88671));
             if (string.IsNullOrEmpty(se.ResponsePhrase.Trim()))
             {
                 se.ResponsePhrase = D.cc97828ee225aff5703698cdaf12b4cb0(9743);

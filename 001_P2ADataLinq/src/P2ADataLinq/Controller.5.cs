@@ -20,7 +20,7 @@ namespace P2ADataLinq
             if (!P2ASIM.IsConnected)
                 return;
 
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("TriggerEvent: " + Enum.GetName(Trigger.GetType(), Trigger));
+            classLogger.Info("TriggerEvent: " + Enum.GetName(Trigger.GetType(), Trigger));
 
             // Liftoff is handled ahead of the flight-state filter, so it reacts whatever this
             // controller's type or the current flight state. It is passed a null exchange rather
@@ -41,7 +41,7 @@ namespace P2ADataLinq
                 // state.
                 if (flightStates.Contains(DataMgr.FltStateMgr.State) || flightStates.Contains(P2AEnums.FlightState.All))
                 {
-                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("TriggerEvent:" + Enum.GetName(Trigger.GetType(), Trigger));
+                    classLogger.Info("TriggerEvent:" + Enum.GetName(Trigger.GetType(), Trigger));
 
                     switch (Trigger)
                     {
@@ -431,7 +431,7 @@ namespace P2ADataLinq
             // Read once, so the log line, the deviation test and the phrase wording all use the
             // same heading.
             int curHeading = DataMgr.userAcft.MagHeading;
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(52076) + ATCMgr.NewAssignedHeading + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(52119) + curHeading);
+            classLogger.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(52076) + ATCMgr.NewAssignedHeading + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(52119) + curHeading);
 
             // If heading assignment hasn't changed, leave
             if ((ATCMgr.NewAssignedHeading == 0) || ((ATCMgr.NewAssignedHeading == ATCMgr.AssignedHeading) && !force)) return;

@@ -26,7 +26,7 @@ namespace P2ADataLinq
         {
             try
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Inside positive check");
+                classLogger.Info("Inside positive check");
                 //if airport is known, pass it to the ATC manager
                 if (Airport != null)
                 {
@@ -52,7 +52,7 @@ namespace P2ADataLinq
                     // backup phrase and no further handling.
                     if ((AppSettings.InfoActsAsTower == false || ATC.IsInfo == false) && (AppSettings.FSSActsAsTower == false || ATC.IsFSS == false))
                     {
-                        cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("ATC is not tower or approach and info as atc settings are done say the backup phrase");
+                        classLogger.Info("ATC is not tower or approach and info as atc settings are done say the backup phrase");
                         xchg.InitialPhrase += ", Airport is " + ATC.FullName + " contact ATC, ";
                         xchg.DisplayPhrase += ", Airport is " + ATC.FullName + " contact ATC, ";
                         return;
@@ -288,7 +288,7 @@ namespace P2ADataLinq
             }
             catch (Exception exc)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("***Failed to build the positive check: " + exc.ToString());
+                classLogger.Error("***Failed to build the positive check: " + exc.ToString());
             }
         }
     }

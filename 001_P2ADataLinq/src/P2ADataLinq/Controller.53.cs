@@ -12,7 +12,7 @@ namespace P2ADataLinq
         {
             if (ATCMgr.AssignedApproach == null || ATCMgr.AssignedApproach.NamedWpts.Count == 0 || ATCMgr.AssignedApproach.FullWpts.Count == 0)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Approach not yet defined");
+                classLogger.Error("Approach not yet defined");
                 return;
             }
 
@@ -23,7 +23,7 @@ namespace P2ADataLinq
                 DataMgr.FltStateMgr.LongHandledTriggers.Add("Vectors");
             }
 
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info($"Received vectors to Final Approach Course for runway {ATCMgr.AssignedApproach._Airport.IcaoCode}-{ATCMgr.AssignedApproach.DisplayName}");
+            classLogger.Info($"Received vectors to Final Approach Course for runway {ATCMgr.AssignedApproach._Airport.IcaoCode}-{ATCMgr.AssignedApproach.DisplayName}");
 
             DataMgr.FltStateMgr.HandledTriggers.Clear();
 
@@ -39,7 +39,7 @@ namespace P2ADataLinq
             DataMgr.ATCFltPlan.ActiveApproach = ATCMgr.AssignedApproach;
             if (DataMgr.userAcft.NextATCWpt != null)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("New waypoint is waypoint " + DataMgr.userAcft.NextATCWpt.Identifier);
+                classLogger.Info("New waypoint is waypoint " + DataMgr.userAcft.NextATCWpt.Identifier);
             }
 
             DataMgr.FltStateMgr.SetWaypointSpeedRestriction(DataMgr.userAcft.NextATCWpt);
@@ -301,11 +301,11 @@ namespace P2ADataLinq
 
         public void SetUpNonVectoredApproach()
         {
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info($"Setting up nonvectored approach...");
+            classLogger.Info($"Setting up nonvectored approach...");
 
             if (ATCMgr.AssignedApproach == null || ATCMgr.AssignedApproach.NamedWpts == null || ATCMgr.AssignedApproach.NamedWpts.Count == 0)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Specified approach not found");
+                classLogger.Error("Specified approach not found");
                 return;
             }
 

@@ -23,7 +23,7 @@ namespace P2ADataLinq
           bool reportNearTraffic)
         {
             // If given a specific runway and the pilot's runway selection is forced, ensure it is applied
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108392));
+            classLogger.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108392));
             // The caller's runway is used only when one is given and pilot runway selection is
             // forced; in every other case the airport's own VFR arrival runway is used instead.
             if (assignedRunway1 != null && ATCMgr.ForcePilotRunwaySelect)
@@ -69,7 +69,7 @@ namespace P2ADataLinq
             }
 
             // Assign the appriate series of waypoints to the Flightplan
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(57807));
+            classLogger.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(57807));
             // The approach is attached to the plan before the plan is pointed at one of its
             // waypoints.
             DataMgr.ATCFltPlan.ActiveApproach = ATCMgr.AssignedApproach;
@@ -78,7 +78,7 @@ namespace P2ADataLinq
             DataMgr.ATCFltPlan.cb21b3aa830dd371388d02127437a41c8(ATCMgr.AssignedApproach.NextWaypoint, false);
 
             // The log line is skipped when no next waypoint was set.
-            if (DataMgr.ATCFltPlan.NextWpt != null) cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108466) + DataMgr.ATCFltPlan.NextWpt.Identifier + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(5202) + DateTime.Now.ToLongTimeString());
+            if (DataMgr.ATCFltPlan.NextWpt != null) classLogger.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108466) + DataMgr.ATCFltPlan.NextWpt.Identifier + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(5202) + DateTime.Now.ToLongTimeString());
 
             // Create the verbal instruction to the pilot
             string patternDir = ATCMgr.AssignedApproach._Runway.PatternDir;
@@ -161,7 +161,7 @@ namespace P2ADataLinq
                 // contain at least one entry, or First() throws InvalidOperationException.
                 DataMgr.ATCFltPlan.cb21b3aa830dd371388d02127437a41c8(assignedApproach1.FinalWpts.First(), false);
 
-                if (DataMgr.ATCFltPlan.NextWpt != null) cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108466) + DataMgr.ATCFltPlan.NextWpt.Identifier + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(5202) + DateTime.Now.ToLongTimeString());
+                if (DataMgr.ATCFltPlan.NextWpt != null) classLogger.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108466) + DataMgr.ATCFltPlan.NextWpt.Identifier + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(5202) + DateTime.Now.ToLongTimeString());
                 // Far from the airport or not talking to a tower: ask for a report on entry;
                 // otherwise go straight to the runway assignment message
                 if (DataMgr.userAcft.DistanceToAirport(this.Airport) > 10 || !ControllerIsTower())

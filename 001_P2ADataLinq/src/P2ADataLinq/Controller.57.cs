@@ -25,7 +25,7 @@ namespace P2ADataLinq
 			Runway? runway, bool vectored
 		)
 		{
-			cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info($"Handling VFR ({(vectored ? "Vectored" : "Overhead")}) Arrival. Event Marker: {Environment.NewLine}09B41BA3-62A8-4EE7-A9E1-B272BBF07DF3");
+			classLogger.Info($"Handling VFR ({(vectored ? "Vectored" : "Overhead")}) Arrival. Event Marker: {Environment.NewLine}09B41BA3-62A8-4EE7-A9E1-B272BBF07DF3");
 
 
 			//get a selected VFR Arrival runway
@@ -95,7 +95,7 @@ namespace P2ADataLinq
 
 					DataMgr.ATCFltPlan.AddToFlightPlan(ATCMgr.AssignedApproach.NamedWpts.First());
 
-					cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Approach Next Wpt: " +
+					classLogger.Info("Approach Next Wpt: " +
 					            DataMgr.ATCFltPlan.NextWpt.Identifier +
 					            ", Assign at : " + DateTime.Now.ToLongTimeString());
 
@@ -120,7 +120,7 @@ namespace P2ADataLinq
 
 				DataMgr.ATCFltPlan.AddToFlightPlan(ATCMgr.AssignedApproach.NamedWpts[1]);
 
-				cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Approach Next Wpt: " + DataMgr.ATCFltPlan.NextWpt.Identifier +
+				classLogger.Info("Approach Next Wpt: " + DataMgr.ATCFltPlan.NextWpt.Identifier +
 				            ", Assign at : " + DateTime.Now.ToLongTimeString());
 			}
 			else
@@ -149,7 +149,7 @@ namespace P2ADataLinq
 
 					DataMgr.ATCFltPlan.AddToFlightPlan(ATCMgr.AssignedApproach.NamedWpts.First());
 
-					cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Approach Next Wpt: " +
+					classLogger.Info("Approach Next Wpt: " +
 					            DataMgr.ATCFltPlan.NextWpt.Identifier +
 					            ", Assign at : " + DateTime.Now.ToLongTimeString());
 
@@ -174,7 +174,7 @@ namespace P2ADataLinq
 
 				DataMgr.ATCFltPlan.AddToFlightPlan(ATCMgr.AssignedApproach.NamedWpts[1]);
 
-				cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Approach Next Wpt: " + DataMgr.ATCFltPlan.NextWpt.Identifier +
+				classLogger.Info("Approach Next Wpt: " + DataMgr.ATCFltPlan.NextWpt.Identifier +
 				            ", Assign at : " + DateTime.Now.ToLongTimeString());
 			}
 		}
@@ -292,7 +292,7 @@ namespace P2ADataLinq
 													    || ai.Groundspeed > DataMgr.userAcft.GS)
 													)
 													{
-														cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Too close - contacting " +
+														classLogger.Info("Too close - contacting " +
 														            ai.Name);
 
 														ceea63caf8ddc84b3243fd1df9db43c24 = ai;
@@ -328,7 +328,7 @@ namespace P2ADataLinq
 								}
 								catch (Exception ex)
 								{
-									cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(ex, ex.StackTrace);
+									classLogger.Info(ex, ex.StackTrace);
 								}
 								finally
 								{
@@ -375,7 +375,7 @@ namespace P2ADataLinq
 							    .Contains(ai.ClockBearingFromUserAcft()
 								    .Trim()))
 						{
-							cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Stacking - re-contacting " + ai.Name);
+							classLogger.Info("Stacking - re-contacting " + ai.Name);
 
 							ceea63caf8ddc84b3243fd1df9db43c24 = ai;
 
@@ -406,7 +406,7 @@ namespace P2ADataLinq
 				}
 				catch (Exception ex)
 				{
-					cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(ex, ex.StackTrace);
+					classLogger.Info(ex, ex.StackTrace);
 				}
 			}
 
@@ -423,7 +423,7 @@ namespace P2ADataLinq
 
 		private void HandleNoJoySquawks(SpeechInteraction speechInteraction)
 		{
-			cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info($"Evaluating No Joy Responses. Event Marker: {Environment.NewLine}53C2E29B-6C6A-465F-B466-5BD6EA5A7DD0");
+			classLogger.Info($"Evaluating No Joy Responses. Event Marker: {Environment.NewLine}53C2E29B-6C6A-465F-B466-5BD6EA5A7DD0");
 
 			PhraseSubject? joySubject = speechInteraction.GetSubject("Joy");
 

@@ -19,7 +19,7 @@ namespace P2ADataLinq
                 return;
             }
 
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Controller is processing speech");
+            classLogger.Info("Controller is processing speech");
 
             // Without a traffic target, both phrases are left unchanged.
             if (ceea63caf8ddc84b3243fd1df9db43c24 != null)

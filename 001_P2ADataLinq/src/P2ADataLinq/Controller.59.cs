@@ -26,10 +26,10 @@ namespace P2ADataLinq
         public ComChannel Channel { get; }
 
         #region Loggers
-        private static readonly Logger cef5bf1aa2bfbcf4c8c2bb7930bdf68c2 = LogManager.GetCurrentClassLogger();
-        private static Logger MyLogger => cef5bf1aa2bfbcf4c8c2bb7930bdf68c2;
-        private static Logger mylog => cef5bf1aa2bfbcf4c8c2bb7930bdf68c2;
-        private static Logger Logger => cef5bf1aa2bfbcf4c8c2bb7930bdf68c2;
+        private static readonly Logger classLogger = LogManager.GetCurrentClassLogger();
+        private static Logger MyLogger => classLogger;
+        private static Logger mylog => classLogger;
+        private static Logger Logger => classLogger;
         #endregion
 
         #region State
@@ -113,7 +113,7 @@ namespace P2ADataLinq
         /// <summary>Records a step the controller took on its own (gate chosen, frequency changed...).</summary>
         internal void IntegrateSpeechExchange(string action, string value)
         {
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(action + ": " + value);
+            classLogger.Info(action + ": " + value);
             SetAssignmentsForUser(action, value);
         }
 

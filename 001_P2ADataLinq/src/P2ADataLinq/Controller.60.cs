@@ -180,9 +180,9 @@ namespace P2ADataLinq
         #region Handler helpers
         private Airport GetAirport(SpeechInteraction si, string initialPhraseKey) => FindAirport(si, initialPhraseKey);
 
-        private void SendCallToCOMM(string message, string value) => cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(message + value);
+        private void SendCallToCOMM(string message, string value) => classLogger.Info(message + value);
 
-        private void AddControllerLog(string key, string value) => cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(key + ": " + value);
+        private void AddControllerLog(string key, string value) => classLogger.Info(key + ": " + value);
 
         /// <summary>Topics of information the controller gave.</summary>
         private readonly List<string> items = new List<string>();

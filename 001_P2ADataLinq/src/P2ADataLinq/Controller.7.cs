@@ -22,7 +22,7 @@ namespace P2ADataLinq
                         FlightState.WaitingForLineUpPositionClear }.Contains(FltStateMgr.State))
             {
                 FltStateMgr.LongHandledTriggers.Add(nameof(txFltStateMgr_AwaitingTakeOffClearanceEvent));
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(
+                classLogger.Info(
                     $"{nameof(txFltStateMgr_AwaitingTakeOffClearanceEvent)}: Assigned Runway status Reported...");
                 if (ATCMgr.AssignedRunway.IsRunwayClear() && ATCMgr.AssignedRunway.IsFinalClear())
                 {
@@ -52,7 +52,7 @@ namespace P2ADataLinq
 
         private void txFltStateMgr_HoldingInPositionEvent(ref SpeechExchange spkXch)
         {
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info($"{nameof(txFltStateMgr_HoldingInPositionEvent)}");
+            classLogger.Info($"{nameof(txFltStateMgr_HoldingInPositionEvent)}");
             FltStateMgr.LongHandledTriggers.Add(nameof(txFltStateMgr_HoldingInPositionEvent));
             // Contains matches any entry whose text includes this handler's name, not only an
             // exact match.
@@ -63,7 +63,7 @@ namespace P2ADataLinq
 
         private void txFltStateMgr_TakingOff(ref SpeechExchange spkXch)
         {
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info($"{nameof(txFltStateMgr_TakingOff)}");
+            classLogger.Info($"{nameof(txFltStateMgr_TakingOff)}");
             // Only a line-up-and-wait clearance moves to AtTakeoffPoint; any other state leaves
             // the state unchanged and says nothing.
             if (FltStateMgr.State == FlightState.ClearedToLineUpAndWait)
@@ -106,7 +106,7 @@ namespace P2ADataLinq
 
         private void txFltStateMgr_LandingEvent(ref SpeechExchange spkXch)
         {
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info($"{nameof(txFltStateMgr_LandingEvent)}");
+            classLogger.Info($"{nameof(txFltStateMgr_LandingEvent)}");
 
             // Touchdown is only handled while a tower-type controller is active.
             if (!ATC.IsEquivalentType(ATCCtlrType.Tower)) return;

@@ -18,8 +18,8 @@ namespace P2ADataLinq
     /// </summary>
     public partial class Controller
     {
-        private static Logger _pmcLog => cef5bf1aa2bfbcf4c8c2bb7930bdf68c2;
-        private static Logger _logger => cef5bf1aa2bfbcf4c8c2bb7930bdf68c2;
+        private static Logger _pmcLog => classLogger;
+        private static Logger _logger => classLogger;
 
         #region The arrival call
         /// <summary>

@@ -13,7 +13,7 @@ namespace P2ADataLinq
     /// </summary>
     public partial class Controller
     {
-        private static Logger log => cef5bf1aa2bfbcf4c8c2bb7930bdf68c2;
+        private static Logger log => classLogger;
 
         /// <summary>The controller's airport when its station has none (e.g. a center): the filed departure.</summary>
         private Airport _airport;

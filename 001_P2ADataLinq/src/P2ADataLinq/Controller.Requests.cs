@@ -16,8 +16,8 @@ namespace P2ADataLinq
     /// </summary>
     public partial class Controller
     {
-        private static Logger _log => cef5bf1aa2bfbcf4c8c2bb7930bdf68c2;
-        private static Logger NLogLogger => cef5bf1aa2bfbcf4c8c2bb7930bdf68c2;
+        private static Logger _log => classLogger;
+        private static Logger NLogLogger => classLogger;
 
         /// <summary>String helpers of the approach request.</summary>
         private static class StringMgr

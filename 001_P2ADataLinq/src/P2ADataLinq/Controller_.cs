@@ -78,7 +78,7 @@ namespace P2ADataLinq
 					// counts as success.
 					if (File.Exists(AppSettings.P3DExportFolder + @"\" + FMSFileName) == false)
 					{
-						cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("___XXXX Failed to export Flight Plan XXXX___");
+						classLogger.Info("___XXXX Failed to export Flight Plan XXXX___");
 						MsgBoxResult res = Interaction.MsgBox("Looks like FS Pilot Assistant is not permitted to write to the following folder.\n\n" + AppSettings.P3DExportFolder + "\n\nThe folder is either Read Only or permissions denied. Please change permissions.", MsgBoxStyle.OkOnly, "___Flight Plan Write Failure___");
 					}
 				}
@@ -113,7 +113,7 @@ namespace P2ADataLinq
 					}
 					catch (Exception ex)
 					{
-						cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("___XXXX MSFS Failed to export Flight Plan XXXX___==>" + ex.ToString());
+						classLogger.Info("___XXXX MSFS Failed to export Flight Plan XXXX___==>" + ex.ToString());
 						MsgBoxResult e = Interaction.MsgBox("___XXXX MSFS Failed to export Flight Plan XXXX___==>" + ex.ToString(), MsgBoxStyle.OkOnly, "___MSFS Flight Plan Failure___");
 					}
 				}
@@ -132,7 +132,7 @@ namespace P2ADataLinq
 					}
 					if (File.Exists(AppSettings.P3DExportFolder + @"\" + FMSFileName) == false)
 					{
-						cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("___XXXX Failed to export Flight Plan XXXX___");
+						classLogger.Info("___XXXX Failed to export Flight Plan XXXX___");
 						MsgBoxResult res = Interaction.MsgBox("Looks like FS Pilot Assistant is not permitted to write to the following folder.\n\n" + AppSettings.P3DExportFolder + "\n\nThe folder is either Read Only or permissions denied. Please change permissions.", MsgBoxStyle.OkOnly, "___Flight Plan Write Failure___");
 					}
 					else
@@ -149,7 +149,7 @@ namespace P2ADataLinq
 						}
 						catch (Exception ex)
 						{
-							cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Failed to Import FLT into P3DV4 with exception==>" + ex.ToString());
+							classLogger.Error("Failed to Import FLT into P3DV4 with exception==>" + ex.ToString());
 						}
 					}
 				}
@@ -164,7 +164,7 @@ namespace P2ADataLinq
 					string status = fp.ExportToP3DFile(AppSettings.FSXExportFolder + @"\" + FMSFileName);
 					if (File.Exists(AppSettings.FSXExportFolder + @"\" + FMSFileName) == false)
 					{
-						cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Warn("___XXXX Failed to load Flight Plan XXXX___");
+						classLogger.Warn("___XXXX Failed to load Flight Plan XXXX___");
 						MsgBoxResult res = Interaction.MsgBox("Looks like FS Pilot Assistant is not permitted to write to the following folder.\n\n" + AppSettings.FSXExportFolder + "\n\nThe folder is either Read Only or permissions denied. Please change permissions.", MsgBoxStyle.OkOnly, "___Flight Plan Write Failure___");
 					}
 					else
@@ -188,7 +188,7 @@ namespace P2ADataLinq
 						}
 						catch (Exception ex)
 						{
-							cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Failed to Import FLT into FSX with exception==>" + ex.ToString());
+							classLogger.Error("Failed to Import FLT into FSX with exception==>" + ex.ToString());
 						}
 					}
 				}
@@ -197,12 +197,12 @@ namespace P2ADataLinq
 
         private void PreCannedMessage_IFRReadBackCorrectionRefused(SpeechInteraction interaction, ref P2ADataLinq.Speech.SpeechExchange speechExchange)
         {
-			cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info($"ControllerVM.PreCannedMessage_IFRReadBackCorrectionRefused: Aircraft says 'unable'");
+			classLogger.Info($"ControllerVM.PreCannedMessage_IFRReadBackCorrectionRefused: Aircraft says 'unable'");
         }
 
 		private void PreCannedMessage_IFRReadBackCorrection(SpeechInteraction interaction, ref P2ADataLinq.Speech.SpeechExchange speechExchange)
 		{
-			cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info($"ControllerVM.PreCannedMessage_IFRReadBackCorrection: Aircraft says 'negative' and indicates readback problems!!!");
+			classLogger.Info($"ControllerVM.PreCannedMessage_IFRReadBackCorrection: Aircraft says 'negative' and indicates readback problems!!!");
 			c83b4c563eb464b6a67e7d7be4ae69ffa = true;
 			// Errors from earlier attempts are discarded so that only this attempt's mismatches
 			// are reported.
@@ -226,7 +226,7 @@ namespace P2ADataLinq
 			// success path runs without comparing anything.
 			if (ComChannelMgr.speechRecognizer.SpeechEmulated == true)
 			{
-				cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("ControllerVM.PreCannedMessage_IFRReadBackCorrection (Emulated): By default readback corrections will be ACCEPTED in speech emulation mode.");
+				classLogger.Info("ControllerVM.PreCannedMessage_IFRReadBackCorrection (Emulated): By default readback corrections will be ACCEPTED in speech emulation mode.");
 				c83b4c563eb464b6a67e7d7be4ae69ffa = false;
 				c49ab1023ef02fa046b173647381ec070 = false;
 				string response = IFRReadbackSuccess(ref speechExchange);

@@ -44,7 +44,7 @@ namespace P2ADataLinq
 
         private void MakeSpeechExchange__FollowRunwayProcOut (ref SpeechExchange eSpeechExchange)
         {
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info ("Controller");
+            classLogger.Info ("Controller");
 
             // Null trigger names are mapped to an empty string so the switch never sees null; only
             // ControllerAltitudeClampDown is acted on.
@@ -122,7 +122,7 @@ namespace P2ADataLinq
         
         private void MakeSpeechExchange__FollowClearedOnToTaxiwayEntryPoint (ref SpeechExchange eSpeechExchange)
         {
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info ("Controller");
+            classLogger.Info ("Controller");
             
             // The crossing notice is added only when hold points lie ahead and the taxi route has
             // neither a hold-short nor a runway-crossing path, so crossings already in the route
@@ -335,7 +335,7 @@ namespace P2ADataLinq
             // RunwayToCross must be set before this and the two methods after it are called; none
             // of them checks it for null.
             var activerwy = DataMgr.FltStateMgr.RunwayToCross;
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info ("Controller");
+            classLogger.Info ("Controller");
             if (activerwy.IsFinalClear (1))
                 ClearedWhenFinalClearSpeech (activerwy, ref eSpeechExchange);
             else
@@ -345,7 +345,7 @@ namespace P2ADataLinq
         private void MakeHeadingTaxiToRunwaySpeech (ref SpeechExchange eSpeechExchange)
         {
             var activerwy = DataMgr.FltStateMgr.RunwayToCross;
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info ("Controller");
+            classLogger.Info ("Controller");
             if (activerwy.IsFinalClear (1))
                 AircraftCanTaxiSpeech (activerwy, ref eSpeechExchange);
             else

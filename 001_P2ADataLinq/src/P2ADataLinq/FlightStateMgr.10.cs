@@ -14,9 +14,9 @@ namespace P2ADataLinq
     /// </summary>
     public partial class FlightStateMgr
     {
-        private static readonly Logger cef5bf1aa2bfbcf4c8c2bb7930bdf68c2 = LogManager.GetCurrentClassLogger();
-        private static Logger logger => cef5bf1aa2bfbcf4c8c2bb7930bdf68c2;
-        private static Logger AppLogMgr => cef5bf1aa2bfbcf4c8c2bb7930bdf68c2;
+        private static readonly Logger classLogger = LogManager.GetCurrentClassLogger();
+        private static Logger logger => classLogger;
+        private static Logger AppLogMgr => classLogger;
 
         /// <summary>Seconds to each trigger at the current speed; float.MaxValue when not known.</summary>
         public class TriggerSeconds : Dictionary<FlightTrigger, float>

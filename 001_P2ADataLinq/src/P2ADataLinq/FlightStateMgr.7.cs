@@ -336,7 +336,7 @@ namespace P2ADataLinq
             catch (Exception)
             {
                 // Don't let this thread crash for whatever reason
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Error in FlightStateMgr.CheckReachedNextVectoredApproachWaypoint: ");
+                classLogger.Error("Error in FlightStateMgr.CheckReachedNextVectoredApproachWaypoint: ");
             }
         }
 
@@ -533,7 +533,7 @@ namespace P2ADataLinq
             catch (Exception)
             {
                 // Don't let this thread crash for whatever reason
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Error in FlightStateMgr.CheckReachedNextApproachWaypoint: ");
+                classLogger.Error("Error in FlightStateMgr.CheckReachedNextApproachWaypoint: ");
             }
             finally
             {

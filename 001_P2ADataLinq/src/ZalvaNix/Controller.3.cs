@@ -11,7 +11,7 @@ namespace P2ADataLinq {
     public partial class Controller : NotifyPropertyChangedBase {
 
         private void OnApproachClearance(ref SpeechExchange info) {
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Checking for Approach Clearance");
+            classLogger.Info("Checking for Approach Clearance");
 
             // Nothing is checked without a flight plan, or when a vectored approach other than a
             // visual one is already assigned, or once the "Roll Call" trigger has been recorded.
@@ -400,7 +400,7 @@ namespace P2ADataLinq {
         }
 
         private void DoDescentClearance(ref SpeechExchange info) {
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Checking for Descent Clearance");
+            classLogger.Info("Checking for Descent Clearance");
 
             if (DataMgr.ATCFltPlan == null)
                 return;
@@ -411,7 +411,7 @@ namespace P2ADataLinq {
             if (!DataMgr.FltStateMgr.LongHandledTriggers.Contains("In Vectors IF")) {
                 // The result of Remove is ignored; a missing entry is not an error.
                 var rem = DataMgr.FltStateMgr.LongHandledTriggers.Remove("Ready To Descend?");
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Don't ask");
+                classLogger.Info("Don't ask");
                 IssueDescentClearance(ref info);
             } else {
                 DataMgr.FltStateMgr.LongHandledTriggers.Add("Ready To Descend?");
@@ -419,7 +419,7 @@ namespace P2ADataLinq {
         }
 
         private void GiveHoldingInstructions(ref P2ADataLinq.Speech.SpeechExchange info) {
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Giving Holding Instructions");
+            classLogger.Info("Giving Holding Instructions");
 
             if (DataMgr.ATCFltPlan == null)
                 return;
@@ -429,7 +429,7 @@ namespace P2ADataLinq {
         }
 
         private void EngageVerticalNav(ref P2ADataLinq.Speech.SpeechExchange info) {
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Engaging Vertical Nav");
+            classLogger.Info("Engaging Vertical Nav");
 
             // This flag is set only for the duration of the altitude check and is reset
             // afterwards. An exception thrown from the check would leave it set.

@@ -44,7 +44,7 @@ namespace P2ADataLinq
 
             if (ap == null)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("No Arrival Airport");
+                classLogger.Info("No Arrival Airport");
                 se.InitialPhrase = "I don't see that airport in my database.";
                 se.ResponsePhrase = "";
                 se.DisplayPhrase = "I don't see that airport in my database.";
@@ -55,7 +55,7 @@ namespace P2ADataLinq
                 return;
             }
 
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Arrival Airport: ");
+            classLogger.Info("Arrival Airport: ");
 
             string icaoCode = ap.IcaoCode;
             ClearReadbacks();
@@ -94,7 +94,7 @@ namespace P2ADataLinq
             rwy = GetArrivalRunway(si, St.IFR, ap);
             if(rwy != null)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("OnArrival: " + icaoCode + " Arrival " + arrRwy + " " + (rwy?.ToString() == null ? "" : rwy.Name + " - " + isVectored.ToString()));
+                classLogger.Info("OnArrival: " + icaoCode + " Arrival " + arrRwy + " " + (rwy?.ToString() == null ? "" : rwy.Name + " - " + isVectored.ToString()));
             }
 
             #region Assign arrival controller

@@ -20,7 +20,7 @@ namespace P2ADataLinq.Data
     public partial class DataMgr
     {
         private static readonly Logger Log = LogManager.GetLogger("DataMgr");
-        private static readonly Logger cef5bf1aa2bfbcf4c8c2bb7930bdf68c2 = Log;
+        private static readonly Logger classLogger = Log;
 
         /// <summary>Navaid frequencies cache (NavFreqs).</summary>
         private static List<NavFreq> c5eff0597793b9f6e320f787657a10327 = new List<NavFreq>();

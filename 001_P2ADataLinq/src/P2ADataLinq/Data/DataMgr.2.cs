@@ -43,7 +43,7 @@ namespace P2ADataLinq.Data
                     }
                     catch (Exception ex)
                     {
-                        cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Error Saving Airlines: " + ex.ToString());
+                        classLogger.Error("Error Saving Airlines: " + ex.ToString());
                     }
                 }
             }

@@ -709,7 +709,7 @@ namespace P2ADataLinq.Data.FltPlan
                 {
                     // Load failures are only logged, leaving the plan partly restored, and the
                     // aircraft profile fallback below still runs.
-                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error(ex, $"Error during Load from XML{ex.ToString()}");
+                    classLogger.Error(ex, $"Error during Load from XML{ex.ToString()}");
                 }
                 finally
                 {

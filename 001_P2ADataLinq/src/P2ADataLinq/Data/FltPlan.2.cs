@@ -441,7 +441,7 @@ namespace P2ADataLinq.Data
                                     catch (Exception ex)
                                     {
 
-                                        cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("ImportPFPXFltPlan: " + ex.ToString());
+                                        classLogger.Error("ImportPFPXFltPlan: " + ex.ToString());
                                     }
 
                                 }
@@ -470,7 +470,7 @@ namespace P2ADataLinq.Data
             }
             catch (Exception ex)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("ImportPFPXFltPlan: " + ex.ToString());
+                classLogger.Error("ImportPFPXFltPlan: " + ex.ToString());
                 ImportErrorMsgs.Add("Error: " + ex.ToString());
                 return false;
             }
@@ -738,7 +738,7 @@ namespace P2ADataLinq.Data
                                             catch (Exception ex)
                                             {
 
-                                                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("ImportP2ARouteFltPlan airway: " + ex.ToString());
+                                                classLogger.Error("ImportP2ARouteFltPlan airway: " + ex.ToString());
                                             }
 
 
@@ -782,7 +782,7 @@ namespace P2ADataLinq.Data
             }
             catch (Exception ex)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("ImportP2ARouteFltPlan: " + ex.ToString());
+                classLogger.Error("ImportP2ARouteFltPlan: " + ex.ToString());
                 ImportErrorMsgs.Add("Error: " + ex.ToString());
                 return false;
             }

@@ -34,7 +34,7 @@ namespace P2ADataLinq.Data
                 if (String.IsNullOrEmpty(str))
                 {
                     DialogResult result = MessageBox.Show("Cannot read data from ClipBoard!");
-                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Cannot read data from ClipBoard!");
+                    classLogger.Error("Cannot read data from ClipBoard!");
                     return false;
                 }
 
@@ -68,7 +68,7 @@ namespace P2ADataLinq.Data
                             }
                             catch (Exception exception)
                             {
-                                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Error in setting departure runway: " + exception.ToString());
+                                classLogger.Error("Error in setting departure runway: " + exception.ToString());
                             }
                         }
                     }
@@ -90,7 +90,7 @@ namespace P2ADataLinq.Data
                             }
                             catch (Exception exception2)
                             {
-                                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Exception in setting DepartureAirport.Setup: " + exception2.ToString());
+                                classLogger.Error("Exception in setting DepartureAirport.Setup: " + exception2.ToString());
                             }
                         }
                     }
@@ -98,7 +98,7 @@ namespace P2ADataLinq.Data
                     if (DepartureAirport == null)
                     {
                         DialogResult result = MessageBox.Show("Departure airport not found!");
-                        cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Departure airport not found!");
+                        classLogger.Error("Departure airport not found!");
                         return false;
                     }
 
@@ -159,7 +159,7 @@ namespace P2ADataLinq.Data
                                 }
                                 catch (Exception exception3)
                                 {
-                                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Exception  in setting DestAirport.IFRrunway: " + exception3.ToString());
+                                    classLogger.Error("Exception  in setting DestAirport.IFRrunway: " + exception3.ToString());
                                 }
                             }
                         }
@@ -181,7 +181,7 @@ namespace P2ADataLinq.Data
                             }
                             catch (Exception exception4)
                             {
-                                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("In DestinationAirport.Setup: " + exception4.ToString());
+                                classLogger.Error("In DestinationAirport.Setup: " + exception4.ToString());
                             }
                         }
                     }
@@ -189,7 +189,7 @@ namespace P2ADataLinq.Data
                     if (DestinationAirport == null)
                     {
                         MessageBox.Show("Destination airport not found!");
-                        cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Destination airport not found!");
+                        classLogger.Error("Destination airport not found!");
                         return false;
                     }
 
@@ -354,7 +354,7 @@ namespace P2ADataLinq.Data
                                             }
                                             catch (Exception exception)
                                             {
-                                                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Exception in ImportFltPlan from ClipBoard: " + exception.ToString());
+                                                classLogger.Error("Exception in ImportFltPlan from ClipBoard: " + exception.ToString());
                                             }
                                         }
                                     }
@@ -380,7 +380,7 @@ namespace P2ADataLinq.Data
             {
                 // Any exception ends the import with false. It is both logged and recorded in
                 // ImportErrorMsgs.
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Exception in  ImportFltPlan: " + ex.ToString());
+                classLogger.Error("Exception in  ImportFltPlan: " + ex.ToString());
                 ImportErrorMsgs.Add("Exception: " + ex.ToString());
                 return false;
             }
@@ -544,7 +544,7 @@ namespace P2ADataLinq.Data
                                             }
                                             catch (Exception exception)
                                             {
-                                                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Exception in ImportFltPlan from ClipBoard: " + exception.ToString());
+                                                classLogger.Error("Exception in ImportFltPlan from ClipBoard: " + exception.ToString());
                                             }
                                         }
                                     }
@@ -567,7 +567,7 @@ namespace P2ADataLinq.Data
             {
                 // Any exception ends the import with false. It is logged and recorded in
                 // ImportErrorMsgs.
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Exception in  ImportFltPlan: " + ex.ToString());
+                classLogger.Error("Exception in  ImportFltPlan: " + ex.ToString());
                 ImportErrorMsgs.Add("Exception: " + ex.ToString());
                 return false;
             }

@@ -38,7 +38,7 @@ namespace P2ADataLinq.Data
             }
             catch (Exception ex)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Failed to import flight plan: " + ex.ToString());
+                classLogger.Error("Failed to import flight plan: " + ex.ToString());
                 // In case the file is in use
                 Microsoft.VisualBasic.Interaction.MsgBox("Failed to import flight plan: " + ex.Message, MsgBoxStyle.MsgBoxSetForeground);
             }
@@ -67,7 +67,7 @@ namespace P2ADataLinq.Data
             }
             catch (Exception ex)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Failed to retrieve flight palne's cruising altitude: " + ex.ToString());
+                classLogger.Error("Failed to retrieve flight palne's cruising altitude: " + ex.ToString());
             }
 
             // Get Flight Plan IFR or VFR
@@ -78,7 +78,7 @@ namespace P2ADataLinq.Data
             }
             catch (Exception ex)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Failed to get flight plan IFR/VFR: " + ex.ToString());
+                classLogger.Error("Failed to get flight plan IFR/VFR: " + ex.ToString());
             }
 
             // Get flight plan name
@@ -88,7 +88,7 @@ namespace P2ADataLinq.Data
             }
             catch (Exception ex)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Failed to get flight plan name: " + ex.ToString()); ;
+                classLogger.Error("Failed to get flight plan name: " + ex.ToString()); ;
             }
 
             // Get flight plan type IFR or VFR
@@ -107,7 +107,7 @@ namespace P2ADataLinq.Data
             }
             catch (Exception ex)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Failed to get flight plan type: " + ex.ToString());
+                classLogger.Error("Failed to get flight plan type: " + ex.ToString());
             }
 
             // Get Airports ICAO
@@ -142,7 +142,7 @@ namespace P2ADataLinq.Data
             }
             catch (Exception ex)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Failed to get flight plan departure/destination airports: " + ex.ToString());
+                classLogger.Error("Failed to get flight plan departure/destination airports: " + ex.ToString());
             }
 
             // Check if a SID was defined by the flight plan
@@ -433,7 +433,7 @@ namespace P2ADataLinq.Data
 
                 }
             }
-            catch (Exception ex) { cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Failed to import flight plan: " + ex.ToString()); }
+            catch (Exception ex) { classLogger.Error("Failed to import flight plan: " + ex.ToString()); }
 
 
 

@@ -274,7 +274,7 @@ namespace P2ADataLinq.Data
                                         }
                                         catch (Exception ex)
                                         {
-                                            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Failed to add airway: " + ex.ToString());
+                                            classLogger.Error("Failed to add airway: " + ex.ToString());
                                         }
                                     }
                                     break;
@@ -312,7 +312,7 @@ namespace P2ADataLinq.Data
                                             }
                                             catch (Exception ex)
                                             {
-                                                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Failed to add airway: " + ex.ToString());
+                                                classLogger.Error("Failed to add airway: " + ex.ToString());
                                             }
                                         }
                                     }
@@ -357,7 +357,7 @@ namespace P2ADataLinq.Data
                                             }
                                             catch (Exception ex)
                                             {
-                                                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Failed to add airway: " + ex.ToString());
+                                                classLogger.Error("Failed to add airway: " + ex.ToString());
                                             }
                                         }
                                     }
@@ -395,7 +395,7 @@ namespace P2ADataLinq.Data
                                         }
                                         catch (Exception ex)
                                         {
-                                            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Failed to add airway: " + ex.ToString());
+                                            classLogger.Error("Failed to add airway: " + ex.ToString());
                                         }
                                     }
                                     break;
@@ -438,7 +438,7 @@ namespace P2ADataLinq.Data
                                         }
                                         catch (Exception ex)
                                         {
-                                            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Failed to add airway: " + ex.ToString());
+                                            classLogger.Error("Failed to add airway: " + ex.ToString());
                                         }
                                     }
                                     break;
@@ -478,7 +478,7 @@ namespace P2ADataLinq.Data
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Failed to add airway: " + ex.ToString());
+                                                    classLogger.Error("Failed to add airway: " + ex.ToString());
                                                 }
                                             }
                                             // As with the other line types, an NDB waypoint is
@@ -524,7 +524,7 @@ namespace P2ADataLinq.Data
             {
                 // A parse error anywhere stops the rest of the import, but the waypoints already
                 // added and the cruise-altitude step below are kept.
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Failed to import X-Plane 11 FMS file:" + ex.ToString());
+                classLogger.Error("Failed to import X-Plane 11 FMS file:" + ex.ToString());
             }
             // The highest target altitude in the route becomes the stored cruise value; it is left
             // unchanged when every altitude is zero or less.

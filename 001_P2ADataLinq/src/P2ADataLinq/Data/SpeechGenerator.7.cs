@@ -31,10 +31,10 @@ namespace P2ADataLinq.Data
             // Hours 0 to 24 are treated as a set sim time. Any other value is logged as unset.
             if (P2ASIM.mLocalTimeHr >= 0 && P2ASIM.mLocalTimeHr < 25)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("time in sim local time(hrs): " + P2ASIM.mLocalTimeHr);
+                classLogger.Info("time in sim local time(hrs): " + P2ASIM.mLocalTimeHr);
             } else
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("time in sim local time(hrs): unset");
+                classLogger.Info("time in sim local time(hrs): unset");
             }
 
 

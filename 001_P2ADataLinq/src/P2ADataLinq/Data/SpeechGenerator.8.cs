@@ -16,7 +16,7 @@ namespace P2ADataLinq.Data
     /// </summary>
     public partial class SpeechGenerator
     {
-        private static readonly NLog.Logger cef5bf1aa2bfbcf4c8c2bb7930bdf68c2 = NLog.LogManager.GetCurrentClassLogger();
+        private static readonly NLog.Logger classLogger = NLog.LogManager.GetCurrentClassLogger();
 
         /// <summary>A pause inside a sentence, and the end of one.</summary>
         public static string BreakString => ", ";

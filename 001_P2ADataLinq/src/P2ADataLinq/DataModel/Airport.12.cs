@@ -16,9 +16,9 @@ namespace P2ADataLinq.DataModel
     /// </summary>
     public partial class Airport : NotifyPropertyChangedBase
     {
-        private static readonly Logger cef5bf1aa2bfbcf4c8c2bb7930bdf68c2 = LogManager.GetCurrentClassLogger();
-        private static readonly Logger Logger = cef5bf1aa2bfbcf4c8c2bb7930bdf68c2;
-        private static readonly Logger log = cef5bf1aa2bfbcf4c8c2bb7930bdf68c2;
+        private static readonly Logger classLogger = LogManager.GetCurrentClassLogger();
+        private static readonly Logger Logger = classLogger;
+        private static readonly Logger log = classLogger;
 
         #region Cached runway choices (cleared by ClearRunwaySelections)
         private Runway cc15e31615768c59ee098b2e43ec3a6ff;   // IFR arrival runway

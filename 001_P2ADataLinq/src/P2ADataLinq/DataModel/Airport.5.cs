@@ -189,7 +189,7 @@ namespace P2ADataLinq.DataModel
         private Approach GetBestApproachForRunway(string runwayName, string approachType)
         {
             Approach Appr = null;
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info($"{"Start: GetRecommendedApproach() at "}{DateTime.Now.ToLongTimeString()}");
+            classLogger.Info($"{"Start: GetRecommendedApproach() at "}{DateTime.Now.ToLongTimeString()}");
 
             var Rwy = GetRunway(runwayName);
             List<Approach> rwyApprs = null;
@@ -322,7 +322,7 @@ namespace P2ADataLinq.DataModel
                 }
                 else
                 {
-                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Not updating FP.ActiveSID");
+                    classLogger.Info("Not updating FP.ActiveSID");
                     SetUpForIFRDeparture(FP, updateFPL, ReqRwyName, ForceDepRwy || AppSettings.ForceDepRwy);
                     recSID = ATCMgr.PlannedSID;
                 }
@@ -398,7 +398,7 @@ namespace P2ADataLinq.DataModel
             SID recSID;
             if (flightPlan.ActiveSID != null && cc7cd745e2eaa3552856532f30030e5b8 != null)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Using FP-Selected SID");
+                classLogger.Info("Using FP-Selected SID");
                 // A SID chosen in the flight plan for another runway is swapped for the equivalent
                 // SID on the chosen runway, keeping the same name and transition.
                 if (flightPlan.ActiveSID.ActiveRunway.Name == cc7cd745e2eaa3552856532f30030e5b8.Name)
@@ -423,7 +423,7 @@ namespace P2ADataLinq.DataModel
             }
             ATCMgr.PlannedSID = recSID;
             ATCMgr.PlannedDepRunway = IFRDepartureRunway;
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Line: 355");
+            classLogger.Info("Line: 355");
             // If the chosen runway is not in DepartureRunways, that list is replaced by this one
             // runway. This keeps the departure runway list consistent with the choice.
             if (cc7cd745e2eaa3552856532f30030e5b8 != null && !DepartureRunways.Contains(cc7cd745e2eaa3552856532f30030e5b8))

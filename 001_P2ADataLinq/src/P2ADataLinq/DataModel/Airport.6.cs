@@ -22,7 +22,7 @@ namespace P2ADataLinq.DataModel
                 RwyName = IFRDepartureRunway.Name;
 
             else cc7cd745e2eaa3552856532f30030e5b8 = GetRunway(RwyName);
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("GetRecommendedSID" + IFRDepartureRunway.Name);
+            classLogger.Info("GetRecommendedSID" + IFRDepartureRunway.Name);
 
             Wpt StarEntryFix = null;
 

@@ -160,7 +160,7 @@ namespace P2ADataLinq.DataModel
         /// </summary>
         internal void GenerateRoutePoints2(GeoPoint LastFixPos, int customStart, STAR star)
         {
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("DRAWING APCH LEGS." + Name + "generated at " + DateTime.Now.ToLongTimeString());
+            classLogger.Info("DRAWING APCH LEGS." + Name + "generated at " + DateTime.Now.ToLongTimeString());
             int alt = 0;
             int vectorlen = (int)AircraftProfileMgr.CurrentAcftProfile.VectorLegDistance;
             double intercept = AircraftProfileMgr.CurrentAcftProfile.ExtFinalDistance;
@@ -283,7 +283,7 @@ namespace P2ADataLinq.DataModel
         /// </summary>
         private void GenerateRoutePoints3(GeoPoint LastFixPos, int customStart, STAR star)
         {
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("DRAWING APCH LEGS." + Name + "generated at " + DateTime.Now.ToLongTimeString());
+            classLogger.Info("DRAWING APCH LEGS." + Name + "generated at " + DateTime.Now.ToLongTimeString());
             int alt = 0;
             int vectorlen = (int)AircraftProfileMgr.CurrentAcftProfile.VectorLegDistance;
             double intercept = AircraftProfileMgr.CurrentAcftProfile.ExtFinalDistance;

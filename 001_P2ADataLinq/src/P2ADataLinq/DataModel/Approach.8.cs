@@ -11,7 +11,7 @@ namespace P2ADataLinq.DataModel
     /// <summary>Approach: the fields behind its cached lists, the build that fills them, and its procedure-id reading.</summary>
     public partial class Approach
     {
-        private static readonly Logger cef5bf1aa2bfbcf4c8c2bb7930bdf68c2 = LogManager.GetCurrentClassLogger();
+        private static readonly Logger classLogger = LogManager.GetCurrentClassLogger();
 
         private NavFreq c96d6dfeddbf827f0998bd7caa56de059;
         private string c715acc9038e408a3ce230232a1338cf4;

@@ -6,7 +6,7 @@ namespace P2ADataLinq.Speech
     /// <summary>Phrases for uncontrolled fields and landings that the controllers call but the other parts declare nowhere.</summary>
     public partial class SpeechHelper
     {
-        private static readonly NLog.Logger cef5bf1aa2bfbcf4c8c2bb7930bdf68c2 = NLog.LogManager.GetCurrentClassLogger();
+        private static readonly NLog.Logger classLogger = NLog.LogManager.GetCurrentClassLogger();
 
         /// <summary>The check-in after a hand-off has been given.</summary>
         private static bool c673fc466d755533364bbb25b21ccc848;

@@ -22,7 +22,7 @@ namespace P2ADataLinq.Speech
         /// </summary>
         internal static string BuildAtisText(ref SpeechExchange exch, Airport dest, List<ATCInfo> plainTextATIS)
         {
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("Called from: " + nameof(BuildAtisText));
+            classLogger.Info("Called from: " + nameof(BuildAtisText));
 
             var origin = dest;
             if (exch == null)
@@ -238,7 +238,7 @@ namespace P2ADataLinq.Speech
             // Turn direction and the 3 degree check compare against the magnetic heading. The
             // assigned heading is derived from a wind-adjusted bearing.
             var currHdg = DataMgr.userAcft.MagHeading;
-            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info("GOT NEW HEADING: " + ATCMgr.NewAssignedHeading.ToString() + ",, CURR HEADING:" + currHdg.ToString());
+            classLogger.Info("GOT NEW HEADING: " + ATCMgr.NewAssignedHeading.ToString() + ",, CURR HEADING:" + currHdg.ToString());
             // Because && binds tighter than ||, a zero NewAssignedHeading always returns with
             // nothing spoken and no ATCInfos entry. A heading equal to the current assignment
             // returns only when FlowAssignments is false, so flow assignments repeat the same

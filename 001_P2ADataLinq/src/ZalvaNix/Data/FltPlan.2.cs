@@ -210,7 +210,7 @@ namespace P2ADataLinq.Data.FltPlan
             }
             catch (Exception ex)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Exception in ImportFromXPlane10FMSFile(). " + ex.ToString());
+                classLogger.Error("Exception in ImportFromXPlane10FMSFile(). " + ex.ToString());
             }
             finally
             {
@@ -245,7 +245,7 @@ namespace P2ADataLinq.Data.FltPlan
             }
             catch (Exception ex)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Exception loading DFT file: " + ex.ToString());
+                classLogger.Error("Exception loading DFT file: " + ex.ToString());
                 // After a load failure the method goes on with an empty document. Each lookup
                 // below then fails and is logged by its own catch block.
                 MsgBoxResult result = Microsoft.VisualBasic.Interaction.MsgBox("ERROR could not load file: " + filePath + "\nMake sure file exists and it is a .DFT type file\n\n" + ex.Message, MsgBoxStyle.MsgBoxSetForeground);
@@ -266,7 +266,7 @@ namespace P2ADataLinq.Data.FltPlan
             }
             catch(Exception ex)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Exception converting DFT cruiseAltitude to Int: " + ex.ToString());
+                classLogger.Error("Exception converting DFT cruiseAltitude to Int: " + ex.ToString());
             }
             try
             {
@@ -283,7 +283,7 @@ namespace P2ADataLinq.Data.FltPlan
             }
             catch (Exception ex)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Exception getting DFT depart/dest airports: " + ex.ToString());
+                classLogger.Error("Exception getting DFT depart/dest airports: " + ex.ToString());
             }
             waypoints = dftDoc.GetElementsByTagName("Item");
 
@@ -373,7 +373,7 @@ namespace P2ADataLinq.Data.FltPlan
             }
             catch (Exception ex)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Exception processing DFT ROUTE waypoints: " + ex.ToString());
+                classLogger.Error("Exception processing DFT ROUTE waypoints: " + ex.ToString());
             }
 
         }

@@ -212,7 +212,7 @@ namespace P2ADataLinq.Data.FltPlan
                     }
                     catch (Exception ex)
                     {
-                        cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error(@"Error exporting FS waypoint: " + ex.ToString());
+                        classLogger.Error(@"Error exporting FS waypoint: " + ex.ToString());
                     }
                 }
             }

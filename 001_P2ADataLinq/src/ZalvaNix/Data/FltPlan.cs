@@ -120,7 +120,7 @@ namespace P2ADataLinq.Data
                 if (string.IsNullOrEmpty(fpRin))
                 {
                     MessageBox.Show("No Filed Route found");
-                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("No Filed Route found");
+                    classLogger.Error("No Filed Route found");
 
                     return false;
                 }
@@ -162,7 +162,7 @@ namespace P2ADataLinq.Data
                                 }
                                 catch (Exception ex)
                                 {
-                                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Error selecting departure Runway: " + ex.ToString());
+                                    classLogger.Error("Error selecting departure Runway: " + ex.ToString());
                                 }
                             }
 
@@ -183,7 +183,7 @@ namespace P2ADataLinq.Data
                                 }
                                 catch (Exception ex)
                                 {
-                                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Error assigning Departure Airport: " + ex.ToString());
+                                    classLogger.Error("Error assigning Departure Airport: " + ex.ToString());
                                 }
                             }
                         }
@@ -192,7 +192,7 @@ namespace P2ADataLinq.Data
                             DialogResult R;
                             R = MessageBox.Show("Flight plan departure airport error, import of VFR flight plan abandoned");
 
-                            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Flight plan departure airport error, import of VFR flight plan abandoned");
+                            classLogger.Error("Flight plan departure airport error, import of VFR flight plan abandoned");
 
                             return false;
               
@@ -275,7 +275,7 @@ namespace P2ADataLinq.Data
                                     }
                                     catch (Exception ex)
                                     {
-                                        cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Error selecting Arrival Runway: " + ex.ToString());
+                                        classLogger.Error("Error selecting Arrival Runway: " + ex.ToString());
                                     }
                                 }
                             }
@@ -295,7 +295,7 @@ namespace P2ADataLinq.Data
                                 }
                                 catch (Exception ex)
                                 {
-                                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Error selecting Arrival Airport: " + ex.ToString());
+                                    classLogger.Error("Error selecting Arrival Airport: " + ex.ToString());
                                 }
                             }
 
@@ -305,7 +305,7 @@ namespace P2ADataLinq.Data
                         {
                             DialogResult R;
                             R = MessageBox.Show("Invalid Destination Airport received from SimBrief");
-                            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Invalid Destination Airport received from SimBrief");
+                            classLogger.Error("Invalid Destination Airport received from SimBrief");
 
                             return false;
                         }
@@ -504,7 +504,7 @@ namespace P2ADataLinq.Data
                                             }
                                             catch (System.Exception ex)
                                             {
-                                                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Failed to load: " + ex.ToString());
+                                                classLogger.Error("Failed to load: " + ex.ToString());
                                             }
 
                                         }
@@ -539,7 +539,7 @@ namespace P2ADataLinq.Data
             {
                 // Any exception aborts the import, and partial state from earlier steps stays in
                 // place.
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Failed to load: " + ex.ToString());
+                classLogger.Error("Failed to load: " + ex.ToString());
                 ImportErrorMsgs.Add("Error Loading FlightPlan: " + ex.ToString());
                 return false;
             }

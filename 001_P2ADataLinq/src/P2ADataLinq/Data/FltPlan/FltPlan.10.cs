@@ -229,7 +229,7 @@ namespace P2ADataLinq.Data.FltPlan
                                                 }
                                             } catch (Exception ex)  
                                             {
-                                                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("FltPlan Import ImportFromXPlane10FMSFile: Error: " + ex.ToString());
+                                                classLogger.Error("FltPlan Import ImportFromXPlane10FMSFile: Error: " + ex.ToString());
                                             }
 
                                         }
@@ -282,7 +282,7 @@ namespace P2ADataLinq.Data.FltPlan
                                                     }
                                                 } catch (Exception ex)
                                                 {
-                                                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("FltPlan Import ImportFromXPlane10FMSFile: Error: " + ex.ToString());
+                                                    classLogger.Error("FltPlan Import ImportFromXPlane10FMSFile: Error: " + ex.ToString());
                                                 }
                                             }
 
@@ -331,7 +331,7 @@ namespace P2ADataLinq.Data.FltPlan
                                                     }
                                                 } catch (Exception ex)
                                                 {
-                                                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("FltPlan Import ImportFromXPlane10FMSFile: Error: " + ex.ToString());
+                                                    classLogger.Error("FltPlan Import ImportFromXPlane10FMSFile: Error: " + ex.ToString());
                                                 }
                                             }
                                         }
@@ -378,7 +378,7 @@ namespace P2ADataLinq.Data.FltPlan
                                                     }
                                                 } catch (Exception ex)  
                                                 {
-                                                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("FltPlan Import ImportFromXPlane10FMSFile: Error: " + ex.ToString());
+                                                    classLogger.Error("FltPlan Import ImportFromXPlane10FMSFile: Error: " + ex.ToString());
                                                 }
                                             }
                                         }
@@ -432,7 +432,7 @@ namespace P2ADataLinq.Data.FltPlan
                                                 }
                                             } catch (Exception ex)  
                                             {
-                                                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("FltPlan Import ImportFromXPlane10FMSFile: Error: " + ex.ToString());
+                                                classLogger.Error("FltPlan Import ImportFromXPlane10FMSFile: Error: " + ex.ToString());
                                             }
                                         }
                                     }
@@ -479,7 +479,7 @@ namespace P2ADataLinq.Data.FltPlan
                                         }
                                         catch (Exception ex)
                                         {
-                                            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("FltPlan Import ImportFromXPlane10FMSFile: Error: " + ex.ToString());
+                                            classLogger.Error("FltPlan Import ImportFromXPlane10FMSFile: Error: " + ex.ToString());
                                         }
                                     }
                                     break;
@@ -526,7 +526,7 @@ namespace P2ADataLinq.Data.FltPlan
             {
                 // A parse error on any line stops reading the rest of the file, but the waypoints
                 // already added stay in the route.
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("FltPlan Import ImportFromXPlane11FMSFile: Error: " + ex.ToString()); 
+                classLogger.Error("FltPlan Import ImportFromXPlane11FMSFile: Error: " + ex.ToString()); 
             }
             finally
             {

@@ -219,7 +219,7 @@ namespace P2ADataLinq.Data.FltPlan
                     }
                     catch (Exception ex)
                     {
-                        cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Exception in FPL Export: " + ex.ToString());
+                        classLogger.Error("Exception in FPL Export: " + ex.ToString());
                     }
                 }
             }

@@ -464,7 +464,7 @@ namespace P2ADataLinq.Data.FltPlan
             }
             catch (Exception exception)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error($"Altitude.CalculateClimb: {exception}");
+                classLogger.Error($"Altitude.CalculateClimb: {exception}");
             }
         }
 

@@ -265,7 +265,7 @@ namespace P2ADataLinq.Data.FltPlan
 								}
 								catch (Exception ex)
 								{
-									cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("\nFILE:\tFltPlan.cs\nFUNCTION: ImportPFPXFltPlan\nMSG:" + ex);
+									classLogger.Error("\nFILE:\tFltPlan.cs\nFUNCTION: ImportPFPXFltPlan\nMSG:" + ex);
 								}
 							}
 						}
@@ -299,7 +299,7 @@ namespace P2ADataLinq.Data.FltPlan
 			}
 			catch (Exception ex2)
 			{
-				cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("\nFILE:\tFltPlan.cs\nFUNCTION: ImportPFPXFltPlan\nMSG:" + ex2);
+				classLogger.Error("\nFILE:\tFltPlan.cs\nFUNCTION: ImportPFPXFltPlan\nMSG:" + ex2);
 				ImportErrorMsgs.Add("\nImportPFPXFltPlan error!\n\nMessage:" + ex2);
 				return false;
 			}
@@ -509,7 +509,7 @@ namespace P2ADataLinq.Data.FltPlan
 								}
 								catch (Exception ex)
 								{
-									cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("\nFILE:\tFltPlan.cs\nFUNCTION: ImportP2ARouteFltPlan\nMSG:" + ex);
+									classLogger.Error("\nFILE:\tFltPlan.cs\nFUNCTION: ImportP2ARouteFltPlan\nMSG:" + ex);
 								}
 							}
 							viaIdent = null;
@@ -538,7 +538,7 @@ namespace P2ADataLinq.Data.FltPlan
 			}
 			catch (Exception ex2)
 			{
-				cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("\nFILE:\tFltPlan.cs\nFUNCTION: ImportP2ARouteFltPlan\nMSG:" + ex2);
+				classLogger.Error("\nFILE:\tFltPlan.cs\nFUNCTION: ImportP2ARouteFltPlan\nMSG:" + ex2);
 				ImportErrorMsgs.Add("\nImportP2ARouteFltPlan error!\n\nMessage:" + ex2);
 				return false;
 			}

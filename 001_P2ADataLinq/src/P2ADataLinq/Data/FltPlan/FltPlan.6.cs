@@ -38,7 +38,7 @@ namespace P2ADataLinq.Data.FltPlan
                 if (string.IsNullOrEmpty(strFlightPlan))
                 {
                     DialogResult result = MessageBox.Show("");
-                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("");
+                    classLogger.Error("");
                     return false;
                 }
 
@@ -71,7 +71,7 @@ namespace P2ADataLinq.Data.FltPlan
                                 }
                                 catch (Exception exc)
                                 {
-                                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("" + exc.ToString());
+                                    classLogger.Error("" + exc.ToString());
                                 }
                             }
                         }
@@ -92,7 +92,7 @@ namespace P2ADataLinq.Data.FltPlan
                                 }
                                 catch (Exception exc)
                                 {
-                                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("" + exc.ToString());
+                                    classLogger.Error("" + exc.ToString());
                                 }
                             }
                         }
@@ -100,7 +100,7 @@ namespace P2ADataLinq.Data.FltPlan
                         if (DepartureAirport == null)
                         {
                             MessageBox.Show("");
-                            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("");
+                            classLogger.Error("");
 
                             return false;
                         }
@@ -147,7 +147,7 @@ namespace P2ADataLinq.Data.FltPlan
                                     }
                                     catch (Exception exc)
                                     {
-                                        cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("" + exc.ToString());
+                                        classLogger.Error("" + exc.ToString());
                                     }
                                 }
                             }
@@ -166,7 +166,7 @@ namespace P2ADataLinq.Data.FltPlan
                                 }
                                 catch (Exception exc)
                                 {
-                                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("" + exc.ToString());
+                                    classLogger.Error("" + exc.ToString());
                                 }
                             }
                         }
@@ -174,7 +174,7 @@ namespace P2ADataLinq.Data.FltPlan
                         if (DestinationAirport == null)
                         {
                             DialogResult result = MessageBox.Show("");
-                            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("");
+                            classLogger.Error("");
                             return false;
                         }
 
@@ -362,7 +362,7 @@ namespace P2ADataLinq.Data.FltPlan
                                                 }
                                                 catch (Exception exc)
                                                 {
-                                                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("" + exc.ToString());
+                                                    classLogger.Error("" + exc.ToString());
                                                 }
                                             }
                                             else if (i == 2) // from departure airport
@@ -399,7 +399,7 @@ namespace P2ADataLinq.Data.FltPlan
                                                 }
                                                 catch (Exception exc)
                                                 {
-                                                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("" + exc.ToString());
+                                                    classLogger.Error("" + exc.ToString());
                                                 }
                                             }
                                         }
@@ -426,7 +426,7 @@ namespace P2ADataLinq.Data.FltPlan
             }
             catch (Exception ex)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("" + ex.ToString());
+                classLogger.Error("" + ex.ToString());
                 ImportErrorMsgs.Add("" + ex.ToString());
                 return false;
             }

@@ -45,7 +45,7 @@ namespace P2ADataLinq.Data.FltPlan
                 if (String.IsNullOrEmpty(str))
                 {
                     DialogResult result = System.Windows.Forms.MessageBox.Show("Err: FilePlan is empty");
-                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Err: FilePlan is empty");
+                    classLogger.Error("Err: FilePlan is empty");
                     return false;
                 }
 
@@ -89,7 +89,7 @@ namespace P2ADataLinq.Data.FltPlan
                                 }
                                 catch (Exception ex)
                                 {
-                                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Err: IFRDepartureRunway is null:" + ex.ToString());
+                                    classLogger.Error("Err: IFRDepartureRunway is null:" + ex.ToString());
                                 }
                             }
                         }
@@ -111,14 +111,14 @@ namespace P2ADataLinq.Data.FltPlan
                                 }
                                 catch (Exception ex)
                                 {
-                                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Err: SetUpForDeparture is null:" + ex.ToString());
+                                    classLogger.Error("Err: SetUpForDeparture is null:" + ex.ToString());
                                 }
                             }
                         }
                         if (DepartureAirport == null)
                         {
                             DialogResult result = System.Windows.Forms.MessageBox.Show("Err: DepartureAirport cannot not be empty");
-                            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Err: DepartureAirport cannot not be empty");
+                            classLogger.Error("Err: DepartureAirport cannot not be empty");
                             return false;
                         }
                         // The SID is read only when a departure runway is known, because GetSID
@@ -174,7 +174,7 @@ namespace P2ADataLinq.Data.FltPlan
                                     }
                                     catch (Exception ex)
                                     {
-                                        cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Err: IFRArrivalRunway is null:" + ex.ToString());
+                                        classLogger.Error("Err: IFRArrivalRunway is null:" + ex.ToString());
                                     }
                                 }
                             }
@@ -199,14 +199,14 @@ namespace P2ADataLinq.Data.FltPlan
                                 }
                                 catch (Exception ex)
                                 {
-                                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Err: SetUpForArrival is null:" + ex.ToString());
+                                    classLogger.Error("Err: SetUpForArrival is null:" + ex.ToString());
                                 }
                             }
                         }
                         if (DestinationAirport == null)
                         {
                             DialogResult result = System.Windows.Forms.MessageBox.Show("Err: Destination airport cannot not be empty");
-                            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Err: Destination Airport cannot not be empty");
+                            classLogger.Error("Err: Destination Airport cannot not be empty");
                             return false;
                         }
                         // The STAR and approach are only resolved once an arrival runway is set,
@@ -357,7 +357,7 @@ namespace P2ADataLinq.Data.FltPlan
                                             }
                                             catch (Exception ex)
                                             {
-                                                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Err: DataMgr.GetAirway:" + ex.ToString());
+                                                classLogger.Error("Err: DataMgr.GetAirway:" + ex.ToString());
                                             }
                                         }
                                         // Clearing the airway makes it apply only to the fix that
@@ -383,7 +383,7 @@ namespace P2ADataLinq.Data.FltPlan
             }
             catch (Exception ex)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Err: DataMgr.GetAirway:" + ex.ToString());
+                classLogger.Error("Err: DataMgr.GetAirway:" + ex.ToString());
                 ImportErrorMsgs.Add("Err: ImportNavigraphFltPlan:" + ex.ToString());
                 return false;
             }
@@ -524,7 +524,7 @@ namespace P2ADataLinq.Data.FltPlan
                                         }
                                         catch (Exception ex)
                                         {
-                                            cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Err: DataMgr.GetAirway:" + ex.ToString());
+                                            classLogger.Error("Err: DataMgr.GetAirway:" + ex.ToString());
                                         }
                                     }
                                     prevAirway = null;
@@ -549,7 +549,7 @@ namespace P2ADataLinq.Data.FltPlan
             {
                 // Any exception is both logged and added to ImportErrorMsgs, and the plan stays in
                 // whatever partial state it had reached.
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("Err: DataMgr.GetAirway:" + ex.ToString());
+                classLogger.Error("Err: DataMgr.GetAirway:" + ex.ToString());
                 ImportErrorMsgs.Add("Err: ImportNavigraphFltPlan:" + ex.ToString());
                 return false;
             }

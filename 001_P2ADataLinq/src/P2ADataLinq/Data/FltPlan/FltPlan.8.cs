@@ -152,7 +152,7 @@ namespace P2ADataLinq.Data.FltPlan {
 										}
 									}
 									catch (Exception exAwy) {
-										cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("ImportFlightAwareFltPlan.Error: " + exAwy.ToString());
+										classLogger.Error("ImportFlightAwareFltPlan.Error: " + exAwy.ToString());
 									}
 								}
 							}
@@ -177,7 +177,7 @@ namespace P2ADataLinq.Data.FltPlan {
 				return true;
 			}
 			catch (Exception ex) {
-				cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("ImportFlightAwareFltPlan.Error: " + ex.ToString());
+				classLogger.Error("ImportFlightAwareFltPlan.Error: " + ex.ToString());
 				ImportErrorMsgs.Add("Import aborted - flightplan probably formatted badly: " + ex.ToString());
 				return false;
 			}
@@ -264,7 +264,7 @@ namespace P2ADataLinq.Data.FltPlan {
 											AddAirway(hi.Fix, fix, awy);
 									}
 									catch (Exception exAwy) {
-										cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("ermrwRouteerr!: " + exAwy.ToString());
+										classLogger.Error("ermrwRouteerr!: " + exAwy.ToString());
 									}
 								}
 							}
@@ -302,7 +302,7 @@ namespace P2ADataLinq.Data.FltPlan {
 				return true;
 			}
 			catch (Exception ex) {
-				cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("ermrwRouteerr!: " + ex.ToString());
+				classLogger.Error("ermrwRouteerr!: " + ex.ToString());
 				ImportErrorMsgs.Add("Import aborted - flightplan probably formatted badly: " + ex.ToString());
 				return false;
 			}

@@ -11,7 +11,7 @@ namespace P2ADataLinq.Data.FltPlan
     // those fields, and the route, leg and sequencing helpers.
     public partial class FltPlan
     {
-        static NLog.Logger cef5bf1aa2bfbcf4c8c2bb7930bdf68c2 => log;
+        static NLog.Logger classLogger => log;
         static NLog.Logger NLogger => log;
 
         #region Other names of the backing fields

@@ -45,7 +45,7 @@ namespace P2ADataLinq.Data.FltPlan
             }
             catch (Exception ex)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("File import failed: " + ex.ToString());
+                classLogger.Error("File import failed: " + ex.ToString());
                 _ = Microsoft.VisualBasic.Interaction.MsgBox("File import failed: " + ex.Message, Microsoft.VisualBasic.MsgBoxStyle.MsgBoxSetForeground);
             }
 
@@ -69,7 +69,7 @@ namespace P2ADataLinq.Data.FltPlan
             }
             catch (Exception ex)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("unable to read cruising altitude: " + ex.ToString());
+                classLogger.Error("unable to read cruising altitude: " + ex.ToString());
             }
 
             try
@@ -78,7 +78,7 @@ namespace P2ADataLinq.Data.FltPlan
             }
             catch (Exception ex)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("unable to read Route Type: " + ex.ToString());
+                classLogger.Error("unable to read Route Type: " + ex.ToString());
             }
 
             try
@@ -87,7 +87,7 @@ namespace P2ADataLinq.Data.FltPlan
             }
             catch (Exception ex)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("unable to read Title: " + ex.ToString());
+                classLogger.Error("unable to read Title: " + ex.ToString());
             }
 
             try
@@ -104,7 +104,7 @@ namespace P2ADataLinq.Data.FltPlan
             }
             catch (Exception ex)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("unable to read FPType: " + ex.ToString());
+                classLogger.Error("unable to read FPType: " + ex.ToString());
             }
 
             try
@@ -143,7 +143,7 @@ namespace P2ADataLinq.Data.FltPlan
             }
             catch (Exception ex)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("unable to read departure or destination airports: " + ex.ToString());
+                classLogger.Error("unable to read departure or destination airports: " + ex.ToString());
             }
 
             // ************************** STANDARD INSTRUMENT DEPARTURE ***********************
@@ -604,7 +604,7 @@ namespace P2ADataLinq.Data.FltPlan
             }
             catch (Exception ex)
             {
-                cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Error("File import failed: " + ex.ToString());
+                classLogger.Error("File import failed: " + ex.ToString());
             }
 
             // ****************** Check for unresolved Waypoints *****************

@@ -20,7 +20,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "multiplayer/position/plane19/speedbrake_ratio",
 					Units = "back",
 					Description = "Speed Brakes",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -34,7 +34,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "multiplayer/position/plane19/sla1_ratio",
 					Units = "back",
 					Description = "Slats",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -48,7 +48,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "multiplayer/position/plane19/wing_sweep",
 					Units = "back",
 					Description = "Backward Wing Sweep",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -62,7 +62,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "multiplayer/position/plane19/yolk_pitch",
 					Units = "back",
 					Description = "Aft Yoke Position",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -76,7 +76,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "multiplayer/position/plane19/yolk_roll",
 					Units = "back",
 					Description = "Right Yoke Position",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -94,7 +94,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "multiplayer/position/plane19/yolk_yaw",
 					Units = "back",
 					Description = "Right Yoke Position",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -112,7 +112,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "multiplayer/position/plane19/lat",
 					Units = "degrees",
 					Description = "Position Latitude degrees plane19",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -126,7 +126,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "multiplayer/position/plane19/lon",
 					Units = "degrees",
 					Description = "Position Longitude degrees",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -140,7 +140,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "multiplayer/position/plane19/el",
 					Units = "meter",
 					Description = "position elevation above MSL",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -158,7 +158,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "multiplayer/position/plane19/v_x",
 					Units = "meters/sec",
 					Description = "Velocity Local X",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -172,7 +172,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "multiplayer/position/plane19/v_y",
 					Units = "meters/sec",
 					Description = "Velocity Local Y",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -186,7 +186,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "multiplayer/position/plane19/v_z",
 					Units = "meters/sec",
 					Description = "Velocity Local Z",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -200,7 +200,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/network/dataout/network_data_rate",
 					Units = "Hz",
 					Description = "network_data_rate",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -218,7 +218,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/network/dataout/dump_parts_props",
 					Units = "none",
 					Description = "down frequency",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -232,7 +232,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/network/dataout/dump_parts_wings",
 					Units = "none",
 					Description = "down frequency",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -246,7 +246,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/network/dataout/dump_parts_vstabs",
 					Units = "none",
 					Description = "down frequency",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -260,7 +260,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/network/dataout/is_external_visual",
 					Units = "none",
 					Description = "is_external_visual",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -274,7 +274,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/network/dataout/is_multiplayer_session",
 					Units = "none",
 					Description = "is_multiplayer_session",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -288,7 +288,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/network/dataout/is_instructor_station",
 					Units = "none",
 					Description = "is_instructor_station",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -305,7 +305,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/network/misc/opentransport_inited",
 					Units = "none",
 					Description = "opentransport_inited",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -319,7 +319,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/network/misc/network_time_sec",
 					Units = "sec",
 					Description = "network_time_sec",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -337,7 +337,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/physics/earth_mu",
 					Units = "lbs/m²",
 					Description = "Air viscosity sea level",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -351,7 +351,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/physics/earth_radius_m",
 					Units = "meter",
 					Description = "earth radius",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -369,7 +369,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/physics/earth_temperature_percent",
 					Units = "tslabs/tslab_std",
 					Description = "sea level temp",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -383,7 +383,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/physics/earth_pressure_p",
 					Units = "Pa",
 					Description = "Standard pressure sea level",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -397,7 +397,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/physics/rho_sealevel",
 					Units = "kg/m³",
 					Description = "Standard air density sea level",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -411,7 +411,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/physics/g_sealevel",
 					Units = "m/s²",
 					Description = "gravity",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -425,7 +425,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/physics/rho_water",
 					Units = "kg/m³",
 					Description = "Var density",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -443,7 +443,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/physics/metric_temp",
 					Units = "none",
 					Description = "temperature outside kelvin",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -457,7 +457,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/physics/metric_press",
 					Units = "none",
 					Description = "pressure outside",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -471,7 +471,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "operation/failures/rel_hydpmp_cap",
 					Units = "frac",
 					Description = "hydraulic pressure ratio",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -489,7 +489,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "operation/failures/rel_hydpmp_cap",
 					Units = "frac",
 					Description = "hydraulic pressure ratio",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -507,7 +507,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "operation/failures/rel_rand_fail",
 					Units = "none",
 					Description = "Enable random failures",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -525,7 +525,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "operation/failures/rel_rand_fail",
 					Units = "none",
 					Description = "Enable random failures",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -543,7 +543,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "operation/failures/mtbf_rand",
 					Units = "irish_wolfhounds",
 					Description = "Mean time between failures",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -557,7 +557,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "operation/failures/rel_ram",
 					Units = "none",
 					Description = "Ram air turbine failure",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -575,7 +575,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "operation/failures/rel_conlock",
 					Units = "fail",
 					Description = "stop()",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -594,7 +594,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "operation/failures/rel_door_open",
 					Units = "fail",
 					Description = "Door open failure",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -608,7 +608,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "operation/failures/rel_ex_power_on",
 					Units = "fail",
 					Description = "External power failure",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -622,7 +622,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "operation/failures/rel_pass_o2_on",
 					Units = "fail",
 					Description = "Passenger oxyagen failure",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -636,7 +636,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "operation/failures/rel_fuelcap",
 					Units = "fail",
 					Description = "Fuel capacity failure",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -650,7 +650,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "operation/failures/rel_fuel_water",
 					Units = "fail",
 					Description = "Fuel water failure",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -664,7 +664,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "operation/failures/rel_fuel_type",
 					Units = "fail",
 					Description = "Fuel type failure",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -682,7 +682,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "operation/failures/rel_fuel_block0",
 					Units = "fail",
 					Description = "Fuel tank 0 failure",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -696,7 +696,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "operation/failures/rel_fuel_block1",
 					Units = "fail",
 					Description = "Fuel tank 1 failure",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -710,7 +710,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "operation/failures/rel_fuel_block2",
 					Units = "fail",
 					Description = "Fuel tank 2 failure",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -724,7 +724,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "operation/failures/rel_fuel_block3",
 					Units = "fail",
 					Description = "Fuel tank 3 failure",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -738,7 +738,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "operation/failures/rel_fuel_block4",
 					Units = "fail",
 					Description = "Fuel tank 4 failure",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -752,7 +752,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "operation/failures/rel_fuel_block5",
 					Units = "fail",
 					Description = "Fuel tank 5 failure",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -766,7 +766,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "operation/failures/rel_fuel_block6",
 					Units = "fail",
 					Description = "Fuel tank 6 failure",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -780,7 +780,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "operation/failures/rel_fuel_block7",
 					Units = "fail",
 					Description = "Fuel tank 7 failure",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -794,7 +794,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "operation/failures/rel_fuel_block8",
 					Units = "fail",
 					Description = "Fuel tank 8 failure",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -808,7 +808,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "operation/failures/rel_vasi",
 					Units = "fail",
 					Description = "VASI failure",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -822,7 +822,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "operation/failures/rel_rwy_lites",
 					Units = "fail",
 					Description = "Runway lites failure",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -836,7 +836,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "operation/failures/rel_bird_strike",
 					Units = "fail",
 					Description = "Bird strike failure",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}
@@ -854,7 +854,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "operation/failures/rel_wind_shear",
 					Units = "fail",
 					Description = "Gust lock failure",
-					Frequency = DataRefs.c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DataRefs.DefaultFrequency
 				};
 			}
 		}

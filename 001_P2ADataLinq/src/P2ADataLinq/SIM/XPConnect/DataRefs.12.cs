@@ -20,7 +20,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_lagear2",
 					Units = "enum",
 					Description = "The left main gear eats it.  6=jammed 5=doesn't_extend1of3 4=doesn't_extend2of3 3=doesn't_extend_3of3 2=doesn't_retract 1=broken 0=ok",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -34,7 +34,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_lagear3",
 					Units = "enum",
 					Description = "The Center main gear eats it.  6=jammed 5=doesn't_extend1of3 4=doesn't_extend2of3 3=doesn't_extend_3of3 2=doesn't_retract 1=broken 0=ok",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -48,7 +48,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_lagear4",
 					Units = "enum",
 					Description = "The Right main gear eats it.  6=jammed 5=doesn't_extend1of3 4=doesn't_extend2of3 3=doesn't_extend_3of3 2=doesn't_retract 1=broken 0=ok",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -62,7 +62,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_lagear5",
 					Units = "enum",
 					Description = "The gear doors eats it (can't close) 6=jammed 5=doesn't_extend1of3 4=doesn't_extend2of3 3=doesn't_extend_3of3 2=doesn't_retract 1=broken 0=ok",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -79,7 +79,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_collapse1",
 					Units = "enum",
 					Description = "LE flap actuator.  6=jam_occasion 5=jammed 4=jams_down 3=jams_up 2=floats_up_w/hydr 1=broken 0=ok",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -93,7 +93,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_collapse2",
 					Units = "enum",
 					Description = "Inboard flaps 6=jam_occasion 5=jammed 4=jams_down 3=jams_up 2=floats_up_w/hydr 1=broken 0=ok",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -109,7 +109,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_collapse3",
 					Units = "enum",
 					Description = "Inboard flaps 6=jam_occasion 5=jammed 4=jams_down 3=jams_up 2=floats_up_w/hydr 1=broken 0=ok",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -123,7 +123,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_collapse4",
 					Units = "enum",
 					Description = "Outboard flaps 6=jam_occasion 5=jammed 4=jams_down 3=jams_up 2=floats_up_w/hydr 1=broken 0=ok",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -137,7 +137,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_collapse5",
 					Units = "enum",
 					Description = "Outboard flaps 6=jam_occasion 5=jammed 4=jams_down 3=jams_up 2=floats_up_w/hydr 1=broken 0=ok",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -151,7 +151,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_collapse6",
 					Units = "enum",
 					Description = "Outboard flaps 6=jam_occasion 5=jammed 4=jams_down 3=jams_up 2=floats_up_w/hydr 1=broken 0=ok",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -165,7 +165,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_collapse7",
 					Units = "enum",
 					Description = "Inboard flaps 6=jam_occasion 5=jammed 4=jams_down 3=jams_up 2=floats_up_w/hydr 1=broken 0=ok",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -179,7 +179,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_collapse8",
 					Units = "enum",
 					Description = "Centre flap actuator 6=jam_occasion 5=jammed 4=jams_down 3=jams_up 2=floats_up_w/hydr 1=broken 0=ok",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -193,7 +193,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_collapse9",
 					Units = "enum",
 					Description = "Outboard flaps 6=jam_occasion 5=jammed 4=jams_down 3=jams_up 2=floats_up_w/hydr 1=broken 0=ok",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -207,7 +207,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_collapse10",
 					Units = "enum",
 					Description = "Outboard flaps 6=jam_occasion 5=jammed 4=jams_down 3=jams_up 2=floats_up_w/hydr 1=broken 0=ok",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -224,7 +224,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_tire1",
 					Units = "enum",
 					Description = "Failure of nose tire: 6=tls_20 5=tls_30 4=tls_40 3=tls_50 2=tls_60 1=blowout 0=fine",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -238,7 +238,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_tire2",
 					Units = "enum",
 					Description = "Failure of left main tire: 6=tls_20 5=tls_30 4=tls_40 3=tls_50 2=tls_60 1=blowout 0=fine",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -252,7 +252,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_tire3",
 					Units = "enum",
 					Description = "Failure of centre main tire: 6=tls_20 5=tls_30 4=tls_40 3=tls_50 2=tls_60 1=blowout 0=fine",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -266,7 +266,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_tire4",
 					Units = "enum",
 					Description = "Failure of right main tire: 6=tls_20 5=tls_30 4=tls_40 3=tls_50 2=tls_60 1=blowout 0=fine",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -282,7 +282,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_tire5",
 					Units = "enum",
 					Description = "Antiskid brakes eat it: 6=tls_20 5=tls_30 4=tls_40 3=tls_50 2=tls_60 1=blowout 0=fine",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -298,7 +298,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_HVAC",
 					Units = "enum",
 					Description = "Failure of temp control in cockpit: 2=jammed: temps in cockpit stabilish on last setting  1=heat: temps in the cockpit are always HIGH  0=fine",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -312,7 +312,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_bleed_air_lft",
 					Units = "enum",
 					Description = "Left engine bleed air: 2=xbleeds 1=blocked 0=fine",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -326,7 +326,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_bleed_air_rgt",
 					Units = "enum",
 					Description = "Right engine bleed air: 2=xbleeds 1=blocked 0=fine",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -343,7 +343,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_APU_press",
 					Units = "enum",
 					Description = "APU (air supply) pressurization.  This is in case the \"APU dies.\" 0=fine 1=bleed1 2=bleed2 3=bleed3",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -359,7 +359,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_depres_slow",
 					Units = "enum",
 					Description = "Cabin depress slowly.  0=fine 1=lose50% 2=lose90% 3=lose 100%",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -373,7 +373,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_depres_fast",
 					Units = "enum",
 					Description = "Cabin depress fast.  0=fine 1=lose50% 2=lose90% 3=lose 100%",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -390,7 +390,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_hydpmp_ele",
 					Units = "enum",
 					Description = "Hydraulic electric pump.  6=32%_0 5=32%_T 4=50%__0 3=50%__T 2=70%_0 1=70%_T 0=ok  T = tail hook side",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -406,7 +406,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_hydpmp",
 					Units = "enum",
 					Description = "Engine driven hydraulic pump.  6=32%_0 5=32%_T 4=50%__0 3=50%__T 2=70%_0 1=70%_T 0=ok  T = tail hook side",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -420,7 +420,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_hydpmp2",
 					Units = "enum",
 					Description = "Engine driven hydraulic pump.  6=32%_0 5=32%_T 4=50%__0 3=50%__T 2=70%_0 1=70%_T 0=ok  T = tail hook side",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -434,7 +434,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_hydpmp3",
 					Units = "enum",
 					Description = "Engine driven hydraulic pump.  6=32%_0 5=32%_T 4=50%__0 3=50%__T 2=70%_0 1=70%_T 0=ok  T = tail hook side",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -448,7 +448,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_hydpmp4",
 					Units = "enum",
 					Description = "Engine driven hydraulic pump.  6=32%_0 5=32%_T 4=50%__0 3=50%__T 2=70%_0 1=70%_T 0=ok  T = tail hook side",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -462,7 +462,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_hydpmp5",
 					Units = "enum",
 					Description = "Engine driven hydraulic pump.  6=32%_0 5=32%_T 4=50%__0 3=50%__T 2=70%_0 1=70%_T 0=ok  T = tail hook side",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -476,7 +476,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_hydpmp6",
 					Units = "enum",
 					Description = "Engine driven hydraulic pump.  6=32%_0 5=32%_T 4=50%__0 3=50%__T 2=70%_0 1=70%_T 0=ok  T = tail hook side",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -490,7 +490,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_hydpmp7",
 					Units = "enum",
 					Description = "Engine driven hydraulic pump.  6=32%_0 5=32%_T 4=50%__0 3=50%__T 2=70%_0 1=70%_T 0=ok  T = tail hook side",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -504,7 +504,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_hydpmp8",
 					Units = "enum",
 					Description = "Engine driven hydraulic pump.  6=32%_0 5=32%_T 4=50%__0 3=50%__T 2=70%_0 1=70%_T 0=ok  T = tail hook side",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -520,7 +520,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_hydleak",
 					Units = "enum",
 					Description = "Hydraulic leak causes pressure low all systems, gradually leaks away 2=slow 1=fast 0=fine",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -534,7 +534,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_hydleak2",
 					Units = "enum",
 					Description = "Hydraulic leak causes pressure low all systems, gradually leaks away 2=slow 1=fast 0=fine",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -550,7 +550,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_hydoverp",
 					Units = "enum",
 					Description = "Hydraulic pressure goes too high, the system keeps working",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -564,7 +564,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_hydoverp2",
 					Units = "enum",
 					Description = "Hydraulic hose burts - all systems die immediately, you can't get them back",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -580,7 +580,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_throt_lo",
 					Units = "enum",
 					Description = "Throttle gets stuck low, then fuel controls.  6=i_o4 5=i_o3 4=i_o2 3=i_t4 2=i_t3 1=i_t2 0=i",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -594,7 +594,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_throt_hi",
 					Units = "enum",
 					Description = "Throttle gets stuck high, then fuel controls.  6=i_o4 5=i_o3 4=i_o2 3=i_t4 2=i_t3 1=i_t2 0=i",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -608,7 +608,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_fc_thr",
 					Units = "enum",
 					Description = "Fuel control: throttle eats it  6=jammed 5=doesn't_respond 4=lazy 3=much_lag 2=reverse 1=jam_cutoff 0=ok",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -622,7 +622,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_prop_sync",
 					Units = "enum",
 					Description = "Prop Sync.  6=i_slow1 5=i_slow2 4=i_slow3 3=i_slow4 2=i_hi1 1=i_hi2 0=ok",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -636,7 +636,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_feather",
 					Units = "enum",
 					Description = "Propeller che eats it.  6=stk_fine 5=min_deg_30 4=min_deg_39 3=min_deg_51 2=high_deg 1=no_reverse 0=ok",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -653,7 +653,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_trotor",
 					Units = "enum",
 					Description = "Turbine or compressor wheel is fucked.  6=i2 5=i1 4=1 3=2 2=4 1=8 0=0",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -668,7 +668,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_antice",
 					Units = "enum",
 					Description = "Anti-icing system of wing gets fucked.  6=_________ 5=inflight_on 4=inflight_off 3=onground_on 2=onground_off 1=on_off_stuck 0=ok",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -682,7 +682,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_ice_detect",
 					Units = "enum",
 					Description = "Ice detectorpoints the other way",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -698,7 +698,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_ice_pitot_heat1",
 					Units = "enum",
 					Description = "Left alternate pitot tube heater 2=state_chang 1=jams_on 0=ok",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -712,7 +712,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_ice_pitot_heat2",
 					Units = "enum",
 					Description = "Right alternate pitot tube heater 2=state_chang 1=jams_on 0=ok",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -726,7 +726,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_ice_static_heat",
 					Units = "enum",
 					Description = "Left alternate static port heaters 2=state_chang 1=jams_on 0=ok",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -740,7 +740,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_ice_static_heat2",
 					Units = "enum",
 					Description = "Right alternate static port heaters 2=state_chang 1=jams_on 0=ok",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -754,7 +754,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_ice_AOA_heat",
 					Units = "enum",
 					Description = "Left AOA heater 2=state_chang 1=jams_on 0=ok",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -768,7 +768,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_ice_AOA_heat2",
 					Units = "enum",
 					Description = "Left AOA heater 2=state_chang 1=jams_on 0=ok",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -782,7 +782,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_ice_window_heat",
 					Units = "enum",
 					Description = "Left window heater 2=state_chang 1=jams_on 0=ok",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -798,7 +798,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_ice_surface_boot",
 					Units = "enum",
 					Description = "Rubber boot/ice shield rivets are gnawed by moths, plane shimmies 2=left 1=right 0=fine",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -812,7 +812,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_ice_surface_heat",
 					Units = "enum",
 					Description = "Leading edges anti-ice (left, right, stab) 2=state_chang 1=jams_on 0=ok",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 		}
@@ -826,7 +826,7 @@ namespace P2ADataLinq.SIM.XPConnect
 					DataRef = "sim/operation/failures/rel_ice_surface_heat2",
 					Units = "enum",
 					Description = "Leading edges anti-ice (left, right, stab) 2=state_chang 1=jams_on 0=ok",
-					Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+					Frequency = DefaultFrequency
 				};
 			}
 

@@ -14,7 +14,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_EPR_ind1",
                 Units = "enum",
                 Description = "rel_EPR_ind1 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         /// <summary>
@@ -28,7 +28,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_CHT_ind0",
                 Units = "enum",
                 Description = "rel_CHT_ind0 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         /// <summary>
@@ -43,7 +43,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_CHT_ind1",
                 Units = "enum",
                 Description = "rel_CHT_ind1 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         /// <summary>
@@ -58,7 +58,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_ITT_ind0",
                 Units = "enum",
                 Description = "rel_ITT_ind0 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         /// <summary>
@@ -73,7 +73,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_ITT_ind1",
                 Units = "enum",
                 Description = "rel_ITT_ind1 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         /// <summary>
@@ -88,7 +88,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_EGT_ind0",
                 Units = "enum",
                 Description = "rel_EGT_ind0 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         /// <summary>
@@ -103,7 +103,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_EGT_ind1",
                 Units = "enum",
                 Description = "rel_EGT_ind1 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         /// <summary>
@@ -118,7 +118,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_FF_ind0",
                 Units = "enum",
                 Description = "rel_FF_ind0 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         /// <summary>
@@ -133,7 +133,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_FF_ind1",
                 Units = "enum",
                 Description = "rel_FF_ind1 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         /// <summary>
@@ -147,7 +147,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_fp_ind0",
                 Units = "enum",
                 Description = "rel_fp_ind0 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         public static DataRefElement
@@ -157,7 +157,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_fp_ind1",
                 Units = "enum",
                 Description = "rel_fp_ind1 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         /// <summary>
@@ -171,7 +171,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_oilp_ind0",
                 Units = "enum",
                 Description = "rel_oilp_ind0 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         public static DataRefElement
@@ -181,7 +181,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_oilp_ind1",
                 Units = "enum",
                 Description = "rel_oilp_ind1 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         /// <summary>
@@ -195,7 +195,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_oilt_ind0",
                 Units = "enum",
                 Description = "rel_oilt_ind0 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         /// <summary>
@@ -208,7 +208,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_oilt_ind1",
                 Units = "enum",
                 Description = "rel_oilt_ind1 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         /// <summary>
@@ -222,7 +222,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_G430_gps1",
                 Units = "enum",
                 Description = "rel_G430_gps1 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         public static DataRefElement
@@ -232,7 +232,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_G430_gps2",
                 Units = "enum",
                 Description = "rel_G430_gps2 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         /// <summary>
@@ -246,7 +246,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_G430_rad1_tune",
                 Units = "enum",
                 Description = "rel_G430_rad1_tune failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         public static DataRefElement
@@ -256,7 +256,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_G430_rad2_tune",
                 Units = "enum",
                 Description = "rel_G430_rad2_tune failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         /// <summary>
@@ -270,7 +270,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_g_gia1",
                 Units = "enum",
                 Description = "rel_g_gia1 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         public static DataRefElement
@@ -280,7 +280,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_g_gia2",
                 Units = "enum",
                 Description = "rel_g_gia2 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         public static DataRefElement
@@ -290,7 +290,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_g_gea",
                 Units = "enum",
                 Description = "rel_g_gea failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         /// <summary>
@@ -304,7 +304,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_adc_comp",
                 Units = "enum",
                 Description = "rel_adc_comp failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         public static DataRefElement
@@ -314,7 +314,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_g_arthorz",
                 Units = "enum",
                 Description = "rel_g_arthorz failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         public static DataRefElement
@@ -324,7 +324,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_g_asi",
                 Units = "enum",
                 Description = "rel_g_asi failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         public static DataRefElement
@@ -334,7 +334,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_g_alt",
                 Units = "enum",
                 Description = "rel_g_alt failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         public static DataRefElement
@@ -344,7 +344,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_g_magmtr",
                 Units = "enum",
                 Description = "rel_g_magmtr failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         public static DataRefElement
@@ -354,7 +354,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_g_vvi",
                 Units = "enum",
                 Description = "rel_g_vvi failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         /// <summary>
@@ -368,7 +368,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_g_navrad1",
                 Units = "enum",
                 Description = "rel_g_navrad1 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         public static DataRefElement
@@ -378,7 +378,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_g_navrad2",
                 Units = "enum",
                 Description = "rel_g_navrad2 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         public static DataRefElement
@@ -388,7 +388,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_g_comrad1",
                 Units = "enum",
                 Description = "rel_g_comrad1 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         public static DataRefElement
@@ -398,7 +398,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_g_comrad2",
                 Units = "enum",
                 Description = "rel_g_comrad2 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         public static DataRefElement
@@ -408,7 +408,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_g_xpndr",
                 Units = "enum",
                 Description = "rel_g_xpndr failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         /// <summary>
@@ -422,7 +422,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_g_gen1",
                 Units = "enum",
                 Description = "rel_g_gen1 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         public static DataRefElement
@@ -432,7 +432,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_g_gen2",
                 Units = "enum",
                 Description = "rel_g_gen2 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         public static DataRefElement
@@ -442,7 +442,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_g_bat1",
                 Units = "enum",
                 Description = "rel_g_bat1 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         public static DataRefElement
@@ -452,7 +452,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_g_bat2",
                 Units = "enum",
                 Description = "rel_g_bat2 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         public static DataRefElement
@@ -462,7 +462,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_g_bus1",
                 Units = "enum",
                 Description = "rel_g_bus1 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         public static DataRefElement
@@ -472,7 +472,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_g_bus2",
                 Units = "enum",
                 Description = "rel_g_bus2 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         public static DataRefElement
@@ -482,7 +482,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_g_mfd",
                 Units = "enum",
                 Description = "rel_g_mfd failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         /// <summary>
@@ -496,7 +496,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_g_pfd",
                 Units = "enum",
                 Description = "rel_g_pfd failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         public static DataRefElement
@@ -506,7 +506,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_g_pfd2",
                 Units = "enum",
                 Description = "rel_g_pfd2 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         /// <summary>
@@ -520,7 +520,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_mag_lft0",
                 Units = "enum",
                 Description = "rel_mag_lft0 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         public static DataRefElement
@@ -530,7 +530,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_mag_lft1",
                 Units = "enum",
                 Description = "rel_mag_lft1 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         public static DataRefElement
@@ -540,7 +540,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_mag_lft2",
                 Units = "enum",
                 Description = "rel_mag_lft2 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         public static DataRefElement
@@ -550,7 +550,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_mag_lft3",
                 Units = "enum",
                 Description = "rel_mag_lft3 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         public static DataRefElement
@@ -560,7 +560,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_mag_lft4",
                 Units = "enum",
                 Description = "rel_mag_lft4 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         public static DataRefElement
@@ -570,7 +570,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_mag_lft5",
                 Units = "enum",
                 Description = "rel_mag_lft5 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         public static DataRefElement
@@ -580,7 +580,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_mag_lft6",
                 Units = "enum",
                 Description = "rel_mag_lft6 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         /// <summary>
@@ -594,7 +594,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_mag_lft7",
                 Units = "enum",
                 Description = "rel_mag_lft7 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         /// <summary>
@@ -608,7 +608,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_mag_rgt0",
                 Units = "enum",
                 Description = "rel_mag_rgt0 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         public static DataRefElement
@@ -618,7 +618,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_mag_rgt1",
                 Units = "enum",
                 Description = "rel_mag_rgt1 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         public static DataRefElement
@@ -628,7 +628,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_mag_rgt2",
                 Units = "enum",
                 Description = "rel_mag_rgt2 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         public static DataRefElement
@@ -638,7 +638,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_mag_rgt3",
                 Units = "enum",
                 Description = "rel_mag_rgt3 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         public static DataRefElement
@@ -648,7 +648,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_mag_rgt4",
                 Units = "enum",
                 Description = "rel_mag_rgt4 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         /// <summary>
@@ -662,7 +662,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/operation/failures/rel_mag_rgt5",
                 Units = "enum",
                 Description = "rel_mag_rgt5 failure setting (1 failure,0 normal)",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
     }
 }

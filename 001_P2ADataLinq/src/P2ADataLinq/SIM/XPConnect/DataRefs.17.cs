@@ -12,7 +12,7 @@ namespace P2ADataLinq.SIM.XPConnect
 			    // The bracket text "mp6" is part of the path string exactly as written, unlike the
 			    // plain numeric index used by the pitch, shaft, seize and reverser entries below.
 			    // Keep it character for character, because the path is the lookup key.
-			    return new DataRefElement {DataRef = "operation/failures/rel_oilp[mp6]", Units = "ratio", Description = "total lube oil pressure pump 6", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_oilp[mp6]", Units = "ratio", Description = "total lube oil pressure pump 6", Frequency = DefaultFrequency};
             }
         }
 		/// <summary>
@@ -21,7 +21,7 @@ namespace P2ADataLinq.SIM.XPConnect
 		/// </summary>
 		public static DataRefElement OperationFailuresRelOilpmp7 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_oilp[mp7]", Units = "ratio", Description = "total lube oil pressure pump 7", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_oilp[mp7]", Units = "ratio", Description = "total lube oil pressure pump 7", Frequency = DefaultFrequency};
             }
         }
 		/// <summary>
@@ -34,42 +34,42 @@ namespace P2ADataLinq.SIM.XPConnect
 			    // All entries share the one Frequency constant, so changing that constant changes
 			    // the polling rate of every element here at once. Give an entry its own value only
 			    // if it needs a different rate.
-			    return new DataRefElement {DataRef = "operation/failures/rel_chip[de0]", Units = "ratio", Description = "engine 0 chip detector", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_chip[de0]", Units = "ratio", Description = "engine 0 chip detector", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelChipde1 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_chip[de1]", Units = "ratio", Description = "engine 1 chip detector", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_chip[de1]", Units = "ratio", Description = "engine 1 chip detector", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelChipde2 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_chip[de2]", Units = "ratio", Description = "engine 2 chip detector", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_chip[de2]", Units = "ratio", Description = "engine 2 chip detector", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelChipde3 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_chip[de3]", Units = "ratio", Description = "engine 3 chip detector", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_chip[de3]", Units = "ratio", Description = "engine 3 chip detector", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelChipde4 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_chip[de4]", Units = "ratio", Description = "engine 4 chip detector", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_chip[de4]", Units = "ratio", Description = "engine 4 chip detector", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelChipde5 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_chip[de5]", Units = "ratio", Description = "engine 5 chip detector", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_chip[de5]", Units = "ratio", Description = "engine 5 chip detector", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelChipde6 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_chip[de6]", Units = "ratio", Description = "engine 6 chip detector", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_chip[de6]", Units = "ratio", Description = "engine 6 chip detector", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelChipde7 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_chip[de7]", Units = "ratio", Description = "engine 7 chip detector", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_chip[de7]", Units = "ratio", Description = "engine 7 chip detector", Frequency = DefaultFrequency};
             }
         }
 		/// <summary>
@@ -82,42 +82,42 @@ namespace P2ADataLinq.SIM.XPConnect
 			    // The description carries no index, so all eight fine pitch entries have identical
 			    // text. Only the DataRef path tells them apart, and anything keyed on Description
 			    // alone will see duplicates.
-			    return new DataRefElement {DataRef = "operation/failures/rel_prpfin[0]", Units = "ratio", Description = "fine pitch", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_prpfin[0]", Units = "ratio", Description = "fine pitch", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelPrpfin1 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_prpfin[1]", Units = "ratio", Description = "fine pitch", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_prpfin[1]", Units = "ratio", Description = "fine pitch", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelPrpfin2 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_prpfin[2]", Units = "ratio", Description = "fine pitch", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_prpfin[2]", Units = "ratio", Description = "fine pitch", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelPrpfin3 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_prpfin[3]", Units = "ratio", Description = "fine pitch", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_prpfin[3]", Units = "ratio", Description = "fine pitch", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelPrpfin4 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_prpfin[4]", Units = "ratio", Description = "fine pitch", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_prpfin[4]", Units = "ratio", Description = "fine pitch", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelPrpfin5 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_prpfin[5]", Units = "ratio", Description = "fine pitch", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_prpfin[5]", Units = "ratio", Description = "fine pitch", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelPrpfin6 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_prpfin[6]", Units = "ratio", Description = "fine pitch", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_prpfin[6]", Units = "ratio", Description = "fine pitch", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelPrpfin7 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_prpfin[7]", Units = "ratio", Description = "fine pitch", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_prpfin[7]", Units = "ratio", Description = "fine pitch", Frequency = DefaultFrequency};
             }
         }
 		/// <summary>
@@ -126,42 +126,42 @@ namespace P2ADataLinq.SIM.XPConnect
 		/// </summary>
 		public static DataRefElement OperationFailuresRelPrpcrs0 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_prpcrs[0]", Units = "ratio", Description = "coarse pitch", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_prpcrs[0]", Units = "ratio", Description = "coarse pitch", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelPrpcrs1 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_prpcrs[1]", Units = "ratio", Description = "coarse pitch", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_prpcrs[1]", Units = "ratio", Description = "coarse pitch", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelPrpcrs2 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_prpcrs[2]", Units = "ratio", Description = "coarse pitch", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_prpcrs[2]", Units = "ratio", Description = "coarse pitch", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelPrpcrs3 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_prpcrs[3]", Units = "ratio", Description = "coarse pitch", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_prpcrs[3]", Units = "ratio", Description = "coarse pitch", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelPrpcrs4 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_prpcrs[4]", Units = "ratio", Description = "coarse pitch", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_prpcrs[4]", Units = "ratio", Description = "coarse pitch", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelPrpcrs5 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_prpcrs[5]", Units = "ratio", Description = "coarse pitch", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_prpcrs[5]", Units = "ratio", Description = "coarse pitch", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelPrpcrs6 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_prpcrs[6]", Units = "ratio", Description = "coarse pitch", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_prpcrs[6]", Units = "ratio", Description = "coarse pitch", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelPrpcrs7 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_prpcrs[7]", Units = "ratio", Description = "coarse pitch", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_prpcrs[7]", Units = "ratio", Description = "coarse pitch", Frequency = DefaultFrequency};
             }
         }
 		/// <summary>
@@ -170,42 +170,42 @@ namespace P2ADataLinq.SIM.XPConnect
 		/// </summary>
 		public static DataRefElement OperationFailuresRelPshaft0 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_pshaft[0]", Units = "ratio", Description = "propeller shaft", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_pshaft[0]", Units = "ratio", Description = "propeller shaft", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelPshaft1 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_pshaft[1]", Units = "ratio", Description = "propeller shaft", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_pshaft[1]", Units = "ratio", Description = "propeller shaft", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelPshaft2 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_pshaft[2]", Units = "ratio", Description = "propeller shaft", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_pshaft[2]", Units = "ratio", Description = "propeller shaft", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelPshaft3 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_pshaft[3]", Units = "ratio", Description = "propeller shaft", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_pshaft[3]", Units = "ratio", Description = "propeller shaft", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelPshaft4 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_pshaft[4]", Units = "ratio", Description = "propeller shaft", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_pshaft[4]", Units = "ratio", Description = "propeller shaft", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelPshaft5 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_pshaft[5]", Units = "ratio", Description = "propeller shaft", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_pshaft[5]", Units = "ratio", Description = "propeller shaft", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelPshaft6 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_pshaft[6]", Units = "ratio", Description = "propeller shaft", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_pshaft[6]", Units = "ratio", Description = "propeller shaft", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelPshaft7 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_pshaft[7]", Units = "ratio", Description = "propeller shaft", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_pshaft[7]", Units = "ratio", Description = "propeller shaft", Frequency = DefaultFrequency};
             }
         }
 		/// <summary>
@@ -214,42 +214,42 @@ namespace P2ADataLinq.SIM.XPConnect
 		/// </summary>
 		public static DataRefElement OperationFailuresRelSeize0 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_seize[0]", Units = "ratio", Description = "seized engine", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_seize[0]", Units = "ratio", Description = "seized engine", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelSeize1 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_seize[1]", Units = "ratio", Description = "seized engine", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_seize[1]", Units = "ratio", Description = "seized engine", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelSeize2 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_seize[2]", Units = "ratio", Description = "seized engine", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_seize[2]", Units = "ratio", Description = "seized engine", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelSeize3 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_seize[3]", Units = "ratio", Description = "seized engine", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_seize[3]", Units = "ratio", Description = "seized engine", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelSeize4 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_seize[4]", Units = "ratio", Description = "seized engine", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_seize[4]", Units = "ratio", Description = "seized engine", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelSeize5 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_seize[5]", Units = "ratio", Description = "seized engine", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_seize[5]", Units = "ratio", Description = "seized engine", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelSeize6 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_seize[6]", Units = "ratio", Description = "seized engine", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_seize[6]", Units = "ratio", Description = "seized engine", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelSeize7 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_seize[7]", Units = "ratio", Description = "seized engine", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_seize[7]", Units = "ratio", Description = "seized engine", Frequency = DefaultFrequency};
             }
         }
 		/// <summary>
@@ -259,42 +259,42 @@ namespace P2ADataLinq.SIM.XPConnect
 		/// </summary>
 		public static DataRefElement OperationFailuresRelRevers0 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_revers[0]", Units = "ratio", Description = "reverser", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_revers[0]", Units = "ratio", Description = "reverser", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelRevers1 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_revers[1]", Units = "ratio", Description = "reverser", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_revers[1]", Units = "ratio", Description = "reverser", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelRevers2 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_revers[2]", Units = "ratio", Description = "reverser", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_revers[2]", Units = "ratio", Description = "reverser", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelRevers3 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_revers[3]", Units = "ratio", Description = "reverser", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_revers[3]", Units = "ratio", Description = "reverser", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelRevers4 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_revers[4]", Units = "ratio", Description = "reverser", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_revers[4]", Units = "ratio", Description = "reverser", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelRevers5 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_revers[5]", Units = "ratio", Description = "reverser", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_revers[5]", Units = "ratio", Description = "reverser", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelRevers6 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_revers[6]", Units = "ratio", Description = "reverser", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_revers[6]", Units = "ratio", Description = "reverser", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelRevers7 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_revers[7]", Units = "ratio", Description = "reverser", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_revers[7]", Units = "ratio", Description = "reverser", Frequency = DefaultFrequency};
             }
         }
 		/// <summary>
@@ -304,34 +304,34 @@ namespace P2ADataLinq.SIM.XPConnect
 		/// </summary>
 		public static DataRefElement OperationFailuresRelRevdep0 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_revdep[0]", Units = "ratio", Description = "reverser deploy", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_revdep[0]", Units = "ratio", Description = "reverser deploy", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelRevdep1 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_revdep[1]", Units = "ratio", Description = "reverser deploy", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_revdep[1]", Units = "ratio", Description = "reverser deploy", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelRevdep2 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_revdep[2]", Units = "ratio", Description = "reverser deploy", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_revdep[2]", Units = "ratio", Description = "reverser deploy", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelRevdep3 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_revdep[3]", Units = "ratio", Description = "reverser deploy", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_revdep[3]", Units = "ratio", Description = "reverser deploy", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelRevdep4 {
 		    get {
-			    return new DataRefElement {DataRef = "operation/failures/rel_revdep[4]", Units = "ratio", Description = "reverser deploy", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_revdep[4]", Units = "ratio", Description = "reverser deploy", Frequency = DefaultFrequency};
             }
         }
 		public static DataRefElement OperationFailuresRelRevdep5 {
 		    get {
 			    // Every entry gives Units as "ratio". A consumer reading these values should treat
 			    // them as ratios, with no unit conversion, to match how they are declared here.
-			    return new DataRefElement {DataRef = "operation/failures/rel_revdep[5]", Units = "ratio", Description = "reverser deploy", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf};
+			    return new DataRefElement {DataRef = "operation/failures/rel_revdep[5]", Units = "ratio", Description = "reverser deploy", Frequency = DefaultFrequency};
             }
         }
 	}

@@ -22,7 +22,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/autopilot/vnav_status",
                     Units = @"enum",
                     Description = @"Vertical navigation available = 1, active/control = 2",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -39,7 +39,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/autopilot/fms_vnav",
                     Units = @"boolean",
                     Description = @"0/1: VNAV follow in use",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -56,7 +56,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/autopilot/TOGA_status",
                     Units = @"enum",
                     Description = @"take off/go around status, 0=off, 1=pitch, 2=lat",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -73,7 +73,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/autopilot/approach_status",
                     Units = @"enum",
                     Description = @"0: previously armed but lost the ILS or whatever...",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -90,7 +90,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/camera/camera_offset_pitch",
                     Units = @"degrees",
                     Description = @"This is the current pitch offset of the unchained camera",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -106,7 +106,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/camera/camera_offset_heading",
                     Units = @"degrees",
                     Description = @"This is the current heading offset of the unchained camera",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -122,7 +122,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/camera/camera_offset_roll",
                     Units = @"degrees",
                     Description = @"This is the current roll offset of the unchained camera",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -140,7 +140,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     Units = @"degrees",
                     Description = @"This is the vertical field of view of the 3-d cockpit (in degrees" + 
                         "), when the view type is set to 3-d",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -158,7 +158,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/clock_timer/elapsed_time_hours",
                     Units = @"hours",
                     Description = @"Elapsed time on the dash.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -175,7 +175,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/clock_timer/elapsed_time_minutes",
                     Units = @"minutes",
                     Description = @"Elapsed time on the dash.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -191,7 +191,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/clock_timer/elapsed_time_seconds",
                     Units = @"seconds",
                     Description = @"Elapsed time on the dash.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -208,7 +208,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/clock_timer/zulu_time_hours",
                     Units = @"hours",
                     Description = @"Zulu time on the dash.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -224,7 +224,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/clock_timer/zulu_time_minutes",
                     Units = @"minutes",
                     Description = @"Zulu time on the dash.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -240,7 +240,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/clock_timer/zulu_time_seconds",
                     Units = @"seconds",
                     Description = @"Zulu time on the dash.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -256,7 +256,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/clock_timer/local_time_hours",
                     Units = @"hours",
                     Description = @"Local time on the dash.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -272,7 +272,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/clock_timer/local_time_minutes",
                     Units = @"minutes",
                     Description = @"Local time on the dash.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -288,7 +288,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/clock_timer/local_time_seconds",
                     Units = @"seconds",
                     Description = @"Local time on the dash.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -304,7 +304,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/clock_timer/hobbs_time_hours",
                     Units = @"hours",
                     Description = @"Hobbs time on the dash.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -320,7 +320,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/clock_timer/hobbs_time_minutes",
                     Units = @"minutes",
                     Description = @"Hobbs time on the dash.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -336,7 +336,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/clock_timer/hobbs_time_seconds",
                     Units = @"seconds",
                     Description = @"Hobbs time on the dash.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -353,7 +353,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/clock_timer/timer_running",
                     Units = @"bool",
                     Description = @"timer running flag",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -369,7 +369,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/clock_timer/timer_is_GMT",
                     Units = @"bool",
                     Description = @"is GMT flag",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -385,7 +385,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/clock_timer/date_is_showing",
                     Units = @"bool",
                     Description = @"date is showing flag",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -402,7 +402,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/clock_timer/current_day",
                     Units = @"day_of_month",
                     Description = @"Local day on the clock.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -419,7 +419,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/clock_timer/current_month",
                     Units = @"month_of_year",
                     Description = @"Local month on the clock.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -436,7 +436,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/clock_timer/timer_mode",
                     Units = @"enum",
                     Description = @"0 is stopped, 1 is counting, 2 is flight recording",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -455,7 +455,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     Description = @"This is the physical location of the control, which may differ due" + 
                         " to model overrides or by the fact that we know pitch has no load. Treat " +
                         "this as read-only.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -474,7 +474,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     Description = @"This is the physical location of the control, which may differ due" + 
                         " to model overrides or by the fact that we know pitch has no load. Treat " +
                         "this as read-only.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -492,7 +492,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     Description = @"This is the physical location of the control, which may differ due" + 
                         " to model overrides or by the fact that we know pitch has no load. Treat " +
                         "this as read-only.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -510,7 +510,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     Units = @"0..1",
                     Description = @"This is the physical location of the control, which may differ du" + 
                         "e to model overrides.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -527,7 +527,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     Units = @"0..1",
                     Description = @"This is the physical location of the control, which may differ du" + 
                         "e to model overrides.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -544,7 +544,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     Units = @"0..1",
                     Description = @"This is the physical location of the control, which may differ du" + 
                         "e to model overrides.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -561,7 +561,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     Units = @"0..1",
                     Description = @"This is the physical location of the control, which may differ du" + 
                         "e to model overrides.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -578,7 +578,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     Units = @"0..1",
                     Description = @"This is the physical location of the control, which may differ du" + 
                         "e to model overrides.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -595,7 +595,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     Units = @"0..1",
                     Description = @"This is the physical location of the control, which may differ du" + 
                         "e to model overrides.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -613,7 +613,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     Units = @"0..1",
                     Description = @"This is the physical location of the control, which may differ du" + 
                         "e to model overrides.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -631,7 +631,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     Units = @"0..1",
                     Description = @"This is the physical location of the control, which may differ du" + 
                         "e to model overrides.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -648,7 +648,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     Units = @"0..1",
                     Description = @"This is the physical location of the control, which may differ du" + 
                         "e to model overrides.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -665,7 +665,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     Units = @"0..1",
                     Description = @"This is the physical location of the control, which may differ du" + 
                         "e to model overrides.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -682,7 +682,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/controls/gear_handle_down",
                     Units = @"bool",
                     Description = @"true if gear up, false if gear down.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -700,7 +700,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     Description = @"false means that NWS is disconnected by the rudder pedals.  In a s" + 
                         "imple aircraft this is equivalent to parking brake.  In a sophisticated ai" + 
                         "rcraft, this might have no effect.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -718,7 +718,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     Units = @"0..1",
                     Description = @"Tailwheel lock - 0=directionally free, 1=locked to wheel direction" + 
                         ".",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -734,7 +734,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/controls/aileron_trim",
                     Units = @"-1..1",
                     Description = @"Trims. Currently Not Supported!",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -750,7 +750,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/controls/elevator_trim",
                     Units = @"-1..1",
                     Description = @"Trims. Currently Not Supported!",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -766,7 +766,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/controls/rudder_trim",
                     Units = @"-1..1",
                     Description = @"Trims. Currently Not Supported!",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -782,7 +782,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/controls/rotor_trim",
                     Units = @"-1..1",
                     Description = @"Trims. Currently Not Supported!",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -798,7 +798,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/controls/water_rudder_handle_ratio",
                     Units = @"0..1",
                     Description = @"This is the rotation knob for the water rudder.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -815,7 +815,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/controls/flap_handle_deploy_ratio",
                     Units = @"0..1",
                     Description = @"When this value equals 1.0 (or close) we are white-knuckling it.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -832,7 +832,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/EFIS/map_mode",
                     Units = @"enum",
                     Description = @"Set to MAP to show the map.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -849,7 +849,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     Units = @"boolean",
                     Description = @"Where is the multi-function display?  Override cockpit or pilot pl" + 
                         "ane?",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -867,7 +867,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     Units = @"enum",
                     Description = @"Index into menus.  Follow map_range_modes for menu in original nauti" + 
                         "cal miles.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -883,7 +883,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/EFIS/ARGUS_mode",
                     Units = @"enum",
                     Description = @"Set to ARGUS to show argus.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -899,7 +899,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/EFIS/ecam_mode",
                     Units = @"enum",
                     Description = @"index into ECAM modes",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -915,7 +915,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/EFIS/EFIS_weather_on",
                     Units = @"boolean",
                     Description = @"is weather turned on?",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -931,7 +931,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/EFIS/EFIS_tcas_on",
                     Units = @"boolean",
                     Description = @"is TCAS turned on?",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -947,7 +947,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = @"sim/cockpit2/EFIS/EFIS_airport_on",
                     Units = @"boolean",
                     Description = @"is airport mode turned on?",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }

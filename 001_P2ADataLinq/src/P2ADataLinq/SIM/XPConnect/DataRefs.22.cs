@@ -16,7 +16,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/actuators/adf2_right_frequency_hz",
                 Units = "MHz",
                 Description = "ADF2 active frequency, right-side display driven by first officer/copilot",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -35,7 +35,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/actuators/DME_right_frequency_hz",
                 Units = "MHz",
                 Description = "DME right (copilot's) frequency setting, 0=NAV1 2=NAV3",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -52,7 +52,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/actuators/nav1_right_is_selected",
                 Units = "enum",
                 Description = "NAV1 is active on the right (copilot)'s instruments ",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -63,7 +63,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/actuators/nav2_right_is_selected",
                 Units = "enum",
                 Description = "NAV2 is active on the right (copilot)'s instruments",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -74,7 +74,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/actuators/com1_right_is_selected",
                 Units = "enum",
                 Description = "COM1 is active on the right (copilot)'s instruments",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -85,7 +85,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/actuators/com2_right_is_selected",
                 Units = "enum",
                 Description = "COM2 is active on the right (copilot)'s instruments",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -96,7 +96,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/actuators/adf1_right_is_selected",
                 Units = "enum",
                 Description = "ADF1 is active on the right (copilot)'s instruments",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -107,7 +107,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/actuators/adf2_right_is_selected",
                 Units = "enum",
                 Description = "ADF2 is active on the right (copilot)'s instruments",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -122,7 +122,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/actuators/DME_right_is_selected",
                 Units = "enum",
                 Description = "DME right (copilot's) is selected",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -138,7 +138,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/nav1_bearing_deg_mag",
                 Units = "degrees",
                 Description = "Actual bearing to NAV1's station",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -149,7 +149,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/nav2_bearing_deg_mag",
                 Units = "degrees",
                 Description = "Actual bearing to NAV2's station",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -160,7 +160,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/adf1_bearing_deg_mag",
                 Units = "degrees",
                 Description = "Actual bearing to ADF1's station",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -171,7 +171,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/adf2_bearing_deg_mag",
                 Units = "degrees",
                 Description = "Actual bearing to ADF2's station",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -186,7 +186,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/gps_bearing_deg_mag",
                 Units = "degrees",
                 Description = "GPS bearing",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+                Frequency = DefaultFrequency,
             };
         }
 
@@ -197,7 +197,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/gps2_bearing_deg_mag",
                 Units = "degrees",
                 Description = "GPS 2 bearing",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -212,7 +212,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/nav1_relative_bearing_deg",
                 Units = "degrees",
                 Description = "nav 1 angle off the aircraft nose, 0-360, clockwise",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -223,7 +223,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/nav2_relative_bearing_deg",
                 Units = "degrees",
                 Description = "nav 2 angle off the aircraft nose, 0-360, clockwise",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -234,7 +234,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/adf1_relative_bearing_deg",
                 Units = "degrees",
                 Description = "adf 1 angle off the aircraft nose, 0-360, clockwise",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -245,7 +245,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/adf2_relative_bearing_deg",
                 Units = "degrees",
                 Description = "adf 2 angle off the aircraft nose, 0-360, clockwise",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -256,7 +256,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/gps_relative_bearing_deg",
                 Units = "degrees",
                 Description = "GPS relative bearing",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -267,7 +267,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/gps2_relative_bearing_deg",
                 Units = "degrees",
                 Description = "GPS 2 relative bearing",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -282,7 +282,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/nav1_flag_from_to_pilot",
                 Units = "flag",
                 Description = "TRUE if the nav flag is showing 'TO' on the pilot's HSI",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -293,7 +293,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/nav2_flag_from_to_pilot",
                 Units = "flag",
                 Description = "TRUE if the nav flag is showing 'TO' on the pilot's HSI",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -304,7 +304,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/nav1_flag_from_to_copilot",
                 Units = "flag",
                 Description = "TRUE if the nav flag is showing 'TO' on the copilot's HSI",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -315,7 +315,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/nav2_flag_from_to_copilot",
                 Units = "flag",
                 Description = "TRUE if the nav flag is showing 'TO' on the copilot's HSI",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -330,7 +330,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/nav1_flag_glideslope",
                 Units = "enum",
                 Description = "TRUE if the nav flag is showing off scale on the glideslope, FALSE if it's not",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -341,7 +341,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/nav2_flag_glideslope",
                 Units = "enum",
                 Description = "TRUE if the nav flag is showing off scale on the glideslope, FALSE if it's not",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -356,7 +356,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/nav1_display_horizontal",
                 Units = "enum",
                 Description = "0 = off, 1 = NAV1, 2 = ILS1",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
         
@@ -367,7 +367,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/nav2_display_horizontal",
                 Units = "enum",
                 Description = "0 = off, 1 = NAV2, 2 = ILS2",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -388,7 +388,7 @@ namespace P2ADataLinq.SIM.XPConnect
                               "2 = use ILS 1 for glideslope" +
                               "3 = use ILS 2 for glideslope" +
                               "4 = use MLS for glideslope",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -410,7 +410,7 @@ namespace P2ADataLinq.SIM.XPConnect
                               "2 = use ILS 1 for glideslope" +
                               "3 = use ILS 2 for glideslope" +
                               "4 = use MLS for glideslope",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -425,7 +425,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/nav1_hdef_dots_pilot",
                 Units = "dots",
                 Description = "Horizontal deviation needle on pilot's HSI",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -436,7 +436,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/nav2_hdef_dots_pilot",
                 Units = "dots",
                 Description = "Horizontal deviation needle on pilot's HSI",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -451,7 +451,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/gps_hdef_dots_pilot",
                 Units = "dots",
                 Description = "Horizontal deviation needle on pilot's EFIS",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -462,7 +462,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/gps2_hdef_dots_pilot",
                 Units = "dots",
                 Description = "Horizontal deviation needle on pilot's EFIS",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -473,7 +473,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/nav1_hdef_dots_copilot",
                 Units = "dots",
                 Description = "Horizontal deviation needle on copilot's HSI",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -484,7 +484,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/nav2_hdef_dots_copilot",
                 Units = "dots",
                 Description = "Horizontal deviation needle on copilot's HSI",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -495,7 +495,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/gps_hdef_dots_copilot",
                 Units = "dots",
                 Description = "Horizontal deviation needle on copilot's EFIS",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -506,7 +506,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/gps2_hdef_dots_copilot",
                 Units = "dots",
                 Description = "Horizontal deviation needle on copilot's EFIS",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -521,7 +521,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/nav1_vdef_dots_pilot",
                 Units = "dots",
                 Description = "Vertical deivation on the pilot's HSI",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -532,7 +532,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/nav2_vdef_dots_pilot",
                 Units = "dots",
                 Description = "Vertical deivation on the pilot's HSI",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -543,7 +543,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/nav1_vdef_dots_copilot",
                 Units = "dots",
                 Description = "Vertical deivation on the copilot's HSI",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -554,7 +554,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/nav2_vdef_dots_copilot",
                 Units = "dots",
                 Description = "Vertical deivation on the copilot's HSI",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -569,7 +569,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/nav1_has_dme",
                 Units = "enum",
                 Description = "TRUE if nav has a DME at its transmitter",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -580,7 +580,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/nav2_has_dme",
                 Units = "enum",
                 Description = "TRUE if nav has a DME at its transmitter",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -591,7 +591,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/adf1_has_dme",
                 Units = "enum",
                 Description = "TRUE if nav has a DME at its transmitter",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -602,7 +602,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/adf2_has_dme",
                 Units = "enum",
                 Description = "TRUE if nav has a DME at its transmitter",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -613,7 +613,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/gps_has_dme",
                 Units = "enum",
                 Description = "TRUE if nav has a DME at its transmitter",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -624,7 +624,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/gps2_has_dme",
                 Units = "enum",
                 Description = "TRUE if nav has a DME at its transmitter",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -639,7 +639,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/dme_has_dme",
                 Units = "enum",
                 Description = "TRUE if nav has a DME at its transmitter",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -654,7 +654,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/nav1_dme_distance_nm",
                 Units = "nm",
                 Description = "Distance to NAV1's station via localized DME",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
         
@@ -665,7 +665,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/nav2_dme_distance_nm",
                 Units = "nm",
                 Description = "Distance to NAV2's station via localized DME",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -679,7 +679,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/adf1_dme_distance_nm",
                 Units = "nm",
                 Description = "Distance to ADF1's station via localized DME",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
 
@@ -690,7 +690,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "sim/cockpit2/radios/indicators/adf2_dme_distance_nm",
                 Units = "nm",
                 Description = "Distance to ADF2's station via localized DME",
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
         }
     }

@@ -26,7 +26,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Switches/DumpFuel",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/DumpFuel"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -44,7 +44,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Switches/PuffersOn",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/PuffersOn"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -62,7 +62,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Switches/PropSyncOn",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/PropSyncOn"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -84,7 +84,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Switches/JetSyncMode",
                     Units = "Enum",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/JetSyncMode"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -103,7 +103,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "Cockpit2/Switches/ElectricHydraulicPumpOn",
                 Units = "Index",
                 Description = SimCommon.DrefDescriptions["Cockpit2/Switches/ElectricHydraulicPumpOn"],
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         #endregion
@@ -120,7 +120,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "Cockpit2/Switches/RamAirTurbineOn",
                 Units = "Index",
                 Description = SimCommon.DrefDescriptions["Cockpit2/Switches/RamAirTurbineOn"],
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         #endregion
@@ -138,7 +138,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "Cockpit2/Switches/YawDamperOn",
                 Units = "Index",
                 Description = SimCommon.DrefDescriptions["Cockpit2/Switches/YawDamperOn"],
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         /// <summary>
@@ -151,7 +151,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "Cockpit2/Switches/ArtificialStabilityOn",
                 Units = "Index",
                 Description = SimCommon.DrefDescriptions["Cockpit2/Switches/ArtificialStabilityOn"],
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         /// <summary>
@@ -163,7 +163,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "Cockpit2/Switches/ArtificialStabilityPitchOn",
                 Units = "Index",
                 Description = SimCommon.DrefDescriptions["Cockpit2/Switches/ArtificialStabilityPitchOn"],
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         /// <summary>
@@ -175,7 +175,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 DataRef = "Cockpit2/Switches/ArtificialStabilityRollOn",
                 Units = "Index",
                 Description = SimCommon.DrefDescriptions["Cockpit2/Switches/ArtificialStabilityRollOn"],
-                Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                Frequency = DefaultFrequency
             };
 
         #endregion
@@ -195,7 +195,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Switches/HUDOn",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/HUDOn"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -213,7 +213,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Switches/ParachuteDeploy",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/ParachuteDeploy"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -231,7 +231,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Switches/JatoOn",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/JatoOn"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -249,7 +249,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Switches/TailhookDeploy",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/TailhookDeploy"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -267,7 +267,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Switches/CanopyOpen",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/CanopyOpen"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -285,7 +285,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Switches/WaterScoopDeploy",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/WaterScoopDeploy"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -303,7 +303,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Switches/DumpWater",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/DumpWater"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -321,7 +321,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Switches/NoSmoking",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/NoSmoking"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -339,7 +339,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Switches/FastenSeatBelts",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/FastenSeatBelts"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -361,7 +361,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Switches/TotalEnergyAudio",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/TotalEnergyAudio"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -386,7 +386,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/cockpit2/switches/HSI_is_arc",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["sim/cockpit2/switches/HSI_is_arc"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -410,7 +410,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Switches/AutoBrakeLevel",
                     Units = "Enum",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/AutoBrakeLevel"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -428,7 +428,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Switches/AutoReverseOn",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/AutoReverseOn"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -450,7 +450,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Switches/PropFeatherMode",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/PropFeatherMode"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -472,7 +472,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Switches/PreRotateLevel",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/PreRotateLevel"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -490,7 +490,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Switches/ClutchEngage",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/ClutchEngage"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -512,7 +512,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Switches/RotorBrake",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/RotorBrake"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -530,7 +530,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Switches/RotorBrake_ratio",
                     Units = "Ratio",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/RotorBrake_ratio"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -548,7 +548,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Switches/Clutch_ratio",
                     Units = "Ratio",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/Clutch_ratio"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -569,7 +569,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Switches/RocketMode",
                     Units = "Enum",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/RocketMode"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -590,7 +590,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Switches/BurnerLevel",
                     Units = "Enum",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/BurnerLevel"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -612,7 +612,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Switches/AlternateStaticAir_ratio",
                     Units = "Ratio",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/AlternateStaticAir_ratio"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -633,7 +633,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Switches/WiperSpeed",
                     Units = "Enum",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/WiperSpeed"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -655,7 +655,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Switches/HUDBrightness_ratio",
                     Units = "Ratio",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/HUDBrightness_ratio"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -673,7 +673,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Switches/CameraPowerOn",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/CameraPowerOn"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -693,7 +693,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Switches/TotalEnergyAudioOn",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Switches/TotalEnergyAudioOn"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -718,7 +718,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Temperature/OutsideAir_Temp_deg",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Temperature/OutsideAir_Temp_deg"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -737,7 +737,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Temperature/OutsideAir_Temp_degc",
                     Units = "C",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Temperature/OutsideAir_Temp_degc"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -758,7 +758,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Temperature/OutsideAir_Temp_degf",
                     Units = "F",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Temperature/OutsideAir_Temp_degf"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };  
             }
         }
@@ -782,7 +782,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Temperature/OutsideAir_LE_temp_deg",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Temperature/OutsideAir_LE_temp_deg"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -801,7 +801,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Temperature/OutsideAir_LE_temp_degc",
                     Units = "C",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Temperature/OutsideAir_LE_temp_degc"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -822,7 +822,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Temperature/OutsideAir_LE_temp_degf",
                     Units = "F",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Temperature/OutsideAir_LE_temp_degf"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -846,7 +846,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Temperature/OutsideAir_Temp_is_metric",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Temperature/OutsideAir_Temp_is_metric"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -871,7 +871,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Temperature/Transmissions_Indicators_oil_temperature",
                     Units = "Celsius",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Temperature/Transmissions_Indicators_oil_temperature"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -894,7 +894,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     Units = "PSI",
                     Description = SimCommon.DrefDescriptions
                         ["Cockpit2/Temperature/Transmissions_Indicators_oil_pressure"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -921,7 +921,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Weapons/WeaponSelectionConsoleIndex",
                     Units = "Index",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Weapons/WeaponSelectionConsoleIndex"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -938,7 +938,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Weapons/FireMode",
                     Units = "Enum",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Weapons/FireMode"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -956,7 +956,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Weapons/FireRate",
                     Units = "Enum",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Weapons/FireRate"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -973,7 +973,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Weapons/WeaponSelected",
                     Units = "Enum",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Weapons/WeaponSelected"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -991,7 +991,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Weapons/Gun_Offset_Heading_ratio",
                     Units = "Ratio",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Weapons/Gun_Offset_Heading_ratio"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -1008,7 +1008,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Cockpit2/Weapons/Gun_Offset_Pitch_ratio",
                     Units = "Ratio",
                     Description = SimCommon.DrefDescriptions["Cockpit2/Weapons/Gun_Offset_Pitch_ratio"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -1030,7 +1030,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Flightmodel2/Controls/pitch_ratio",
                     Units = "Ratio",
                     Description = SimCommon.DrefDescriptions["Flightmodel2/Controls/pitch_ratio"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -1047,7 +1047,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Flightmodel2/Controls/roll_ratio",
                     Units = "Ratio",
                     Description = SimCommon.DrefDescriptions["Flightmodel2/Controls/roll_ratio"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -1064,7 +1064,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Flightmodel2/Controls/heading_ratio",
                     Units = "Ratio",
                     Description = SimCommon.DrefDescriptions["Flightmodel2/Controls/heading_ratio"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -1082,7 +1082,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "Flightmodel2/Controls/speedbrake_ratio",
                     Units = "Ratio",
                     Description = SimCommon.DrefDescriptions["Flightmodel2/Controls/speedbrake_ratio"],
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }

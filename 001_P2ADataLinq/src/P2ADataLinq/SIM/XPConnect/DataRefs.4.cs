@@ -13,7 +13,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/anti_ice_automatic", 
 		Units = "number", 
 		Description = "Position of the Automatic Ice Detect switch:\n0=Off, 1=On", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	/// <summary>
@@ -26,7 +26,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/autobrake_switch_0", 
 		Units = "ENUM", 
 		Description = "Position of the Autobrake switch:\n0=Off, 1=RTO, 2=Disarm, 3=1, 4=2, 5=3, 6=4, 7=Max", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	/// <summary>
@@ -38,7 +38,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/auto_feather_mode", 
 		Units = "ENUM", 
 		Description = "Position of the Auto Feather switch:\n0=Off, 1=Left engine, 2=Right engine, 3=On", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	public static DataRefElement CockpitSwitchesYawDamperOn => new DataRefElement
@@ -46,7 +46,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/autopilot_yaw_damper", 
 		Units = "ENUM", 
 		Description = "Position of the Yaw Damper switch:\n0=Off, 1=On", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	public static DataRefElement CockpitSwitchesArtStabOn => new DataRefElement
@@ -54,7 +54,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/ART_STAB_position", 
 		Units = "ENUM", 
 		Description = "Position of the FBW Auto Relax switch:\n0=Off, 1=On", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	/// <summary>
@@ -66,7 +66,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/PRE_ROTATE_position", 
 		Units = "ENUM", 
 		Description = "ENUM", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	public static DataRefElement CockpitSwitchesParachuteOn => new DataRefElement
@@ -74,7 +74,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/parachute", 
 		Units = "ENUM", 
 		Description = "Position of the Parachute switch\n0=off, 1=on", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	public static DataRefElement CockpitSwitchesJatoOn => new DataRefElement
@@ -82,7 +82,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/jato", 
 		Units = "ENUM", 
 		Description = "Position of the JATO switch\n0=off, 1=on", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	public static DataRefElement CockpitSwitchesPropSyncOn => new DataRefElement
@@ -90,7 +90,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/prop_sync_on", 
 		Units = "ENUM", 
 		Description = "Position of the Propeller Sync switch\n0=off, 1=on", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	public static DataRefElement CockpitSwitchesPuffersOn => new DataRefElement
@@ -98,7 +98,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/puffers", 
 		Units = "ENUM", 
 		Description = "Position of the Puffers switch\n0=off, 1=on", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	/// <summary>
@@ -110,7 +110,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/water_scoop_position", 
 		Units = "ENUM", 
 		Description = "Position of the Water Scoop switch\n0=Cooling, 1=Take-off mode", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	/// <summary>
@@ -122,7 +122,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/Arresting_position", 
 		Units = "ENUM", 
 		Description = "Position of the Arresting Gear switch\n0=Off, 1=Climb, 2=Armed, 3=Arrested", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	/// <summary>
@@ -133,7 +133,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/canopy_request", 
 		Units = "ENUM", 
 		Description = "Position of the Canopy Request switch\n0=Close, 1=Neutral, 2=Open", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	/// <summary>
@@ -145,7 +145,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/fuel_dump_position", 
 		Units = "ENUM", 
 		Description = "Position of the Fuel Dump switch\n0=Off, 1=Jettison, 2=Transfer", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	/// <summary>
@@ -156,7 +156,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/tot_ener_audio_position", 
 		Units = "ENUM", 
 		Description = "ENUM", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	/// <summary>
@@ -167,7 +167,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/ND_mode", 
 		Units = "ENUM", 
 		Description = "Position of the EFIS Map Mode selector:\n0=CTR, 1=ARC, 2=RGE, 3=PLAN, 4=APP, 5=VOR, 6=TAKEOFF", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	/// <summary>
@@ -179,7 +179,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/ND_submode", 
 		Units = "number", 
 		Description = "Position of the EFIS Map Submode selector:\nIRS->VOR: 0-5 Unused, 6=ILS, 7=VAR\nVOR->ADF: 0=Unused, 1=VOR, 2=ILS, 3=ADF, 4-7=Unused ", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	/// <summary>
@@ -191,7 +191,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/ND_range", 
 		Units = "ENUM", 
 		Description = "Position of the EFIS Map Range selector:\n0=FULL, 1=640, 2=320, 3=160, 4=80, 5=40, 6=20, 7=10", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	/// <summary>
@@ -203,7 +203,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/ECAM_mode", 
 		Units = "ENUM", 
 		Description = "Position of the ECAM Mode selector:\n0=TO, 1=ENG, 2=BLEED...", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	public static DataRefElement CockpitSwitchesGearHandleStatus => new DataRefElement
@@ -211,7 +211,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/gear_deploy", 
 		Units = "boolean", 
 		Description = "Position of the Landing Gear handle:\n0=Up, 1=Down", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	/// <summary>
@@ -223,7 +223,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/show_weather", 
 		Units = "boolean", 
 		Description = "Position of the pb to show vor/ils/weather in FO's EFIS:\n0=Off, 1=On", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	/// <summary>
@@ -234,7 +234,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/show_weather_copt", 
 		Units = "boolean", 
 		Description = "Position of the pb to show vor/ils/weather in CPT's EFIS:\n0=Off, 1=On", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	/// <summary>
@@ -246,7 +246,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/ND_show_alpha", 
 		Units = "degrees", 
 		Description = "EFIS weather alpha", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	/// <summary>
@@ -258,7 +258,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/show_tcas", 
 		Units = "boolean", 
 		Description = "Position of the pb to show TCAS of FO's EFIS:\n0=Off, 1=On", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	public static DataRefElement CockpitSwitchesEFISShowsAirports => new DataRefElement
@@ -266,7 +266,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/show_arpts", 
 		Units = "boolean", 
 		Description = "Position of the pb to show airports of FO's EFIS:\n0=Off, 1=On", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	public static DataRefElement CockpitSwitchesEFISShowsWaypoints => new DataRefElement
@@ -274,7 +274,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/show_waypoints", 
 		Units = "boolean", 
 		Description = "Position of the pb to show fix/wpt of FO's EFIS:\n0=Off, 1=On", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	public static DataRefElement CockpitSwitchesEFISShowsVORs => new DataRefElement
@@ -282,7 +282,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/show_nav_aids", 
 		Units = "boolean", 
 		Description = "Position of the pb to show VOR of FO's EFIS:\n0=Off, 1=On", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	public static DataRefElement CockpitSwitchesEFISShowsNDBs => new DataRefElement
@@ -290,7 +290,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/show_ndbs", 
 		Units = "boolean", 
 		Description = "Position of the pb to show NDB of FO's EFIS:\n0=Off, 1=On", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	/// <summary>
@@ -302,7 +302,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/armu_source", 
 		Units = "number", 
 		Description = "Position of the ARGUS source selector:\n0=Mixed, 1=Left, 2=Right", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	/// <summary>
@@ -314,7 +314,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/no_smoking_sign", 
 		Units = "boolean", 
 		Description = "Position of the No Smoking switch (-1=AUTO, 0=OFF, 1=ON)", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	/// <summary>
@@ -325,7 +325,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/fasten_seatbelts_sign", 
 		Units = "boolean", 
 		Description = "Position of the Fasten Seatbelt switch (-1=AUTO, 0=OFF, 1=ON)", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	/// <summary>
@@ -337,7 +337,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/master_caution_timer", 
 		Units = "seconds", 
 		Description = "Countdown timer of the Master Caution Light", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	/// <summary>
@@ -349,7 +349,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/master_caution_l", 
 		Units = "boolean", 
 		Description = "Illumination of the Master Caution Light:\n0=Off, 1=On", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	public static DataRefElement CockpitWarningsMasterWarningOn => new DataRefElement
@@ -357,7 +357,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/master_warning_l", 
 		Units = "boolean", 
 		Description = "Illumination of the Master Warning Light:\n0=Off, 1=On", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	public static DataRefElement CockpitWarningsMasterAcceptOn => new DataRefElement
@@ -365,7 +365,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/master_accept_l", 
 		Units = "boolean", 
 		Description = "Illumination of the Master Accept Light:\n0=Off, 1=On", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	/// <summary>
@@ -376,7 +376,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/annunciator_test_timer", 
 		Units = "seconds", 
 		Description = "Countdown timer of the Annunciator lights", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	/// <summary>
@@ -388,7 +388,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/annunciator_test_pressed", 
 		Units = "boolean", 
 		Description = "Test of all the Master Warning and Accept buttons Anun lights", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	public static DataRefElement CockpitWarningsAutopilotTestBeeping => new DataRefElement
@@ -396,7 +396,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/autopilot_light_test_beeping", 
 		Units = "boolean", 
 		Description = "Test of the Ap beeping tone", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	public static DataRefElement CockpitWarningsAutopilotTestModesLit => new DataRefElement
@@ -404,7 +404,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/autopilot_light_test_modes_lit", 
 		Units = "boolean", 
 		Description = "Test of the Ap mode lights", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	/// <summary>
@@ -416,7 +416,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/autopilot_light_test_trim_ail_lit", 
 		Units = "boolean", 
 		Description = "Test of the Ap Electric Trim light", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	/// <summary>
@@ -428,7 +428,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/autopilot_battery_light_test", 
 		Units = "boolean", 
 		Description = "Test of the Ap Low Battery light", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	/// <summary>
@@ -440,7 +440,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/master_caution_anun", 
 		Units = "boolean", 
 		Description = "Illumination of the Master Caution Light:\n0=Off, 1=On", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	public static DataRefElement CockpitWarningsAnnunciatorsMasterWarning => new DataRefElement
@@ -448,7 +448,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/master_warning_anun", 
 		Units = "boolean", 
 		Description = "Illumination of the Master Warning Light:\n0=Off, 1=On", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	public static DataRefElement CockpitWarningsAnnunciatorsMasterAccept => new DataRefElement
@@ -456,7 +456,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/master_accept_anun", 
 		Units = "boolean", 
 		Description = "Illumination of the Master Accept Light:\n0=Off, 1=On", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	public static DataRefElement CockpitWarningsAnnunciatorsAutopilotDisconnect => new DataRefElement
@@ -464,7 +464,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/autopilot_disconnect_anun", 
 		Units = "boolean", 
 		Description = "Illumination of the Ap Disconnect Light:\n0=Off, 1=On", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	public static DataRefElement CockpitWarningsAnnunciatorsLowVacuum => new DataRefElement
@@ -472,7 +472,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/low_vacuum_anun", 
 		Units = "boolean", 
 		Description = "Illumination of the Low Vacuum Light:\n0=Off, 1=On", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	public static DataRefElement CockpitWarningsAnnunciatorsLowVoltage => new DataRefElement
@@ -480,7 +480,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/low_voltage_anun", 
 		Units = "boolean", 
 		Description = "Illumination of the Low Voltage Light:\n0=Off, 1=On", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	public static DataRefElement CockpitWarningsAnnunciatorsFuelQuantity => new DataRefElement
@@ -488,7 +488,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/fuel_quantity_anun", 
 		Units = "boolean", 
 		Description = "Illumination of the Fuel Quantity Light:\n0=Off, 1=On", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	public static DataRefElement CockpitWarningsAnnunciatorsHydraulicPressure => new DataRefElement
@@ -496,7 +496,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/hydraulic_pressure_anun", 
 		Units = "boolean", 
 		Description = "Illumination of the Hydraulic Press Light:\n0=Off, 1=On", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	public static DataRefElement CockpitWarningsAnnunciatorsSpeedbrake => new DataRefElement
@@ -504,7 +504,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/speedbrake_anun", 
 		Units = "boolean", 
 		Description = "Illumination of the Speedbrake Light:\n0=Off, 1=On", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	public static DataRefElement CockpitWarningsAnnunciatorsGPWS => new DataRefElement
@@ -512,7 +512,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/gpws_anun", 
 		Units = "boolean", 
 		Description = "Illumination of the GPWS Light:\n0=Off, 1=On", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	public static DataRefElement CockpitWarningsAnnunciatorsIce => new DataRefElement
@@ -520,7 +520,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/ice_anun", 
 		Units = "boolean", 
 		Description = "Illumination of the Ice Light:\n0=Off, 1=On", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	/// <summary>
@@ -531,7 +531,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/lo_rotor_anun", 
 		Units = "boolean", 
 		Description = "Illumination of the Lo Rotor Light:\n0=Off, 1=On", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	public static DataRefElement CockpitWarningsAnnunciatorsHiRotor => new DataRefElement
@@ -539,7 +539,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/hi_rotor_anun", 
 		Units = "boolean", 
 		Description = "Illumination of the Hi Rotor Light:\n0=Off, 1=On", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	public static DataRefElement CockpitWarningsAnnunciatorsPitotHeatOff => new DataRefElement
@@ -547,7 +547,7 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/pitot_heat_off_anun", 
 		Units = "boolean", 
 		Description = "Illumination of the Pitot Heat Off Light:\n0=Off, 1=On", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 	
 	public static DataRefElement CockpitWarningsAnnunciatorsTransonic => new DataRefElement
@@ -555,6 +555,6 @@ public sealed partial class DataRefs
 		DataRef = "0xthranda/airliners/transonic_anun", 
 		Units = "boolean", 
 		Description = "Illumination of the Transonic Light:\n0=Off, 1=On", 
-		Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+		Frequency = DefaultFrequency
 	};
 }

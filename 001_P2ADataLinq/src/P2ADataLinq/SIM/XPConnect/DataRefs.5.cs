@@ -18,9 +18,9 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.Units = "enum";
                 d.Description = "Slats are extern - warning";
                 // All elements in this class share the update rate held in
-                // c8f4c5766afd2a0791990b5cd2dd412cf; changing that one value changes the rate for
+                // DefaultFrequency; changing that one value changes the rate for
                 // every data point here at once.
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -37,7 +37,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/annunciators/flight_director";
                 d.Units = "enum";
                 d.Description = "flight director is on";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -50,7 +50,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/annunciators/autopilot";
                 d.Units = "enum";
                 d.Description = "Autopilot is on";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -63,7 +63,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/annunciators/yaw_damper";
                 d.Units = "enum";
                 d.Description = "Yaw damper is on";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -76,7 +76,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/annunciators/hvac";
                 d.Units = "enum";
                 d.Description = "HVAC is on";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -89,7 +89,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/annunciators/battery_charge_hi";
                 d.Units = "enum";
                 d.Description = "battery is charging";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -102,7 +102,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/annunciators/cabin_altitude_12500";
                 d.Units = "enum";
                 d.Description = "Cabin altitude above 12,500 feet";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -115,7 +115,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/annunciators/autopilot_trim_fail";
                 d.Units = "enum";
                 d.Description = "Autopilot trim is set incorrectly";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -128,7 +128,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/annunciators/electric_trim_off";
                 d.Units = "enum";
                 d.Description = "Electric trim is off";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -141,7 +141,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/annunciators/crossfeed_on";
                 d.Units = "enum";
                 d.Description = "Cross-feeding between tanks is on";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -154,7 +154,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/annunciators/landing_taxi_lite";
                 d.Units = "enum";
                 d.Description = "Landing / Taxi lights are on";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -167,7 +167,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/annunciators/cabin_door_open";
                 d.Units = "enum";
                 d.Description = "Cabin door is not closed or locked";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -180,7 +180,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/annunciators/external_power_on";
                 d.Units = "enum";
                 d.Description = "External power is on";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -193,7 +193,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/annunciators/passenger_oxy_on";
                 d.Units = "enum";
                 d.Description = "Passenger oxygen is flowing";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -206,7 +206,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/annunciators/gear_unsafe";
                 d.Units = "enum";
                 d.Description = "Gear is not locked down, or lever does not match gear position";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -219,7 +219,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/annunciators/autopilot_trim_down";
                 d.Units = "enum";
                 d.Description = "Autopilot trim is moving down";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -232,7 +232,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/annunciators/autopilot_trim_up";
                 d.Units = "enum";
                 d.Description = "Autopilot trim is moving up";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -245,7 +245,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/annunciators/autopilot_bank_limit";
                 d.Units = "enum";
                 d.Description = "Autopilot bank limit has reached maximum";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -258,7 +258,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/annunciators/autopilot_soft_ride";
                 d.Units = "enum";
                 d.Description = "Soft-ride mode is on";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -271,7 +271,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/annunciators/no_inverters";
                 d.Units = "enum";
                 d.Description = "Power problem!  Not enough inverters are on";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -290,7 +290,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 // "enum" annunciators above, even though the path is in the same group.
                 d.Units = "text";
                 d.Description = "Fuel pressure is low";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -303,7 +303,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/annunciators/oil_pressure";
                 d.Units = "text";
                 d.Description = "Oil pressure is low";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -316,7 +316,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/annunciators/oil_temperature";
                 d.Units = "text";
                 d.Description = "Oil temperature is too high";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -329,7 +329,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/annunciators/generator";
                 d.Units = "text";
                 d.Description = "The generators are off; problem in the electrical system";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -342,7 +342,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/annunciators/chip_detect";
                 d.Units = "text";
                 d.Description = "The chip detector is lit, indicating a dangerous particle is in the oil";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -355,7 +355,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/annunciators/engine_fire";
                 d.Units = "text";
                 d.Description = "An engine is on fire!!!";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -368,7 +368,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/annunciators/auto_ignition";
                 d.Units = "text";
                 d.Description = "The ignition system is automatically and repeatedly igniting.";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -381,7 +381,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/annunciators/reverse";
                 d.Units = "text";
                 d.Description = "At least one engine is running in reverse.";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -394,7 +394,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/annunciators/afterburners_on";
                 d.Units = "text";
                 d.Description = "Afterburners are on!";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -407,7 +407,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/annunciators/inverter";
                 d.Units = "text";
                 d.Description = "The main inverters are on AND the backup inverters failed!  What an ugly combination!";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -424,7 +424,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/weapons/guns_armed";
                 d.Units = "boolean";
                 d.Description = "Guns are switched to armed";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -437,7 +437,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/weapons/rockets_armed";
                 d.Units = "boolean";
                 d.Description = "Rockets are switched to armed";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -450,7 +450,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/weapons/missiles_armed";
                 d.Units = "boolean";
                 d.Description = "Missiles are switched to armed";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -463,7 +463,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/weapons/bombs_armed";
                 d.Units = "boolean";
                 d.Description = "Bombs are switched to armed";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -480,7 +480,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/weapons/firing_mode";
                 d.Units = "boolean";
                 d.Description = "The firing mode for guns";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -494,7 +494,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.Units = "boolean";
                 // This Description is the same text as the firing mode element above.
                 d.Description = "The firing mode for guns";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -511,7 +511,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/weapons/plane_target_indices";
                 d.Units = "boolean";
                 d.Description = "Target index for a plane";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -528,7 +528,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/weapons/chaff_now";
                 d.Units = "count/s";
                 d.Description = "Dropping chaff right now";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -541,7 +541,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/weapons/flare_now";
                 d.Units = "count/s";
                 d.Description = "Dropping flares right now";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -554,7 +554,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/cockpit2/weapons/wpn_sel_console";
                 d.Units = "boolean";
                 d.Description = "Weapons selection console; errors indicate onboard issues.";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -571,7 +571,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/flightmodel/controls/sbrkrat";
                 d.Units = "ratio";
                 d.Description = "Airbrake ratio requested";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -589,7 +589,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 // This unit is "flap_ratio", not the plain "ratio" the airbrake element uses.
                 d.Units = "flap_ratio";
                 d.Description = "Flap ratio requested";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -603,7 +603,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 // "param_ratio" is a unit used only by this element in this class.
                 d.Units = "param_ratio";
                 d.Description = "Param Input 1 - tail hold down";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -617,7 +617,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 // Aileron and elevator trim are marked "dimensionless" rather than "ratio".
                 d.Units = "dimensionless";
                 d.Description = "Trim ratio - aileron";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -632,7 +632,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 // middle of that range.
                 d.Units = "each";
                 d.Description = "Distance control input - -1 worst, 1 - best";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -645,7 +645,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/flightmodel/controls/elv_trim";
                 d.Units = "dimensionless";
                 d.Description = "Trim ratio - elevator";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -658,7 +658,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/flightmodel/controls/flaprat";
                 d.Units = "flap_ratio";
                 d.Description = "Flap ratio achieved";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -671,7 +671,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/flightmodel/controls/flap2rat";
                 d.Units = "flap_ratio";
                 d.Description = "Flap 2 ratio achieved";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -688,7 +688,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/flightmodel/controls/l_brake_add";
                 d.Units = "flap_ratio";
                 d.Description = "Additional brake pressure applied to left wheel";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -701,7 +701,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/flightmodel/controls/r_brake_add";
                 d.Units = "flap_ratio";
                 d.Description = "Additional brake pressure applied to right wheel";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -718,7 +718,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/flightmodel/controls/lail1def";
                 d.Units = "deg";
                 d.Description = "Additional on-runout deflection to add to left aileron";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -735,7 +735,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/flightmodel/controls/lail2def";
                 d.Units = "deg";
                 d.Description = "Additional on-runout deflection to add to left aileron 2";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -748,7 +748,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/flightmodel/controls/rail1def";
                 d.Units = "deg";
                 d.Description = "Additional on-runout deflection to add to right aileron";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -761,7 +761,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/flightmodel/controls/rail2def";
                 d.Units = "deg";
                 d.Description = "Additional on-runout deflection to add to right aileron 2";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }
@@ -778,7 +778,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 d.DataRef = "sim/flightmodel/controls/ldruddef";
                 d.Units = "deg";
                 d.Description = "Additional on-runout deflection to add to left rudder";
-                d.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                d.Frequency = DefaultFrequency;
                 return d;
             }
         }

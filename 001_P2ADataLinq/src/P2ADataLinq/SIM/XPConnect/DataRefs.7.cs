@@ -26,7 +26,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelMiscLiftFanTotalPower.Description = "Dmls";
                 // All entries read the same shared Frequency member, so changing that one value
                 // changes the polling rate of every variable listed here at once.
-                FlightmodelMiscLiftFanTotalPower.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelMiscLiftFanTotalPower.Frequency = DefaultFrequency;
                 return FlightmodelMiscLiftFanTotalPower;
             }
         }
@@ -42,7 +42,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 // Units is "Dmls" while Description says "boolean". A consumer reading this value
                 // should treat it as an on/off flag even though it has no physical unit.
                 FlightmodelMiscStabPtchTest.Description = "boolean";
-                FlightmodelMiscStabPtchTest.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelMiscStabPtchTest.Frequency = DefaultFrequency;
                 return FlightmodelMiscStabPtchTest;
             }
         }
@@ -56,7 +56,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelMiscStabHdngTest.DataRef = "flight_model/misc/stab_hdng_test";
                 FlightmodelMiscStabHdngTest.Units = "Dmls";
                 FlightmodelMiscStabHdngTest.Description = "boolean";
-                FlightmodelMiscStabHdngTest.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelMiscStabHdngTest.Frequency = DefaultFrequency;
                 return FlightmodelMiscStabHdngTest;
             }
         }
@@ -72,7 +72,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 // not to the meter-based entries further down.
                 FlightmodelMiscCgzRefToDefault.Units = "ft";
                 FlightmodelMiscCgzRefToDefault.Description = "float";
-                FlightmodelMiscCgzRefToDefault.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelMiscCgzRefToDefault.Frequency = DefaultFrequency;
                 return FlightmodelMiscCgzRefToDefault;
             }
         }
@@ -88,7 +88,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelMiscCM.DataRef = "flight_model/misc/Cm";
                 FlightmodelMiscCM.Units = "Dmls";
                 FlightmodelMiscCM.Description = "Dmls";
-                FlightmodelMiscCM.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelMiscCM.Frequency = DefaultFrequency;
                 return FlightmodelMiscCM;
             }
         }
@@ -104,7 +104,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelMiscCN.DataRef = "flight_model/misc/Cn";
                 FlightmodelMiscCN.Units = "Dmls";
                 FlightmodelMiscCN.Description = "Dmls";
-                FlightmodelMiscCN.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelMiscCN.Frequency = DefaultFrequency;
                 return FlightmodelMiscCN;
             }
         }
@@ -118,7 +118,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelMiscClOverall.DataRef = "flight_model/misc/Cl_overall";
                 FlightmodelMiscClOverall.Units = "Dmls";
                 FlightmodelMiscClOverall.Description = "Dmls";
-                FlightmodelMiscClOverall.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelMiscClOverall.Frequency = DefaultFrequency;
                 return FlightmodelMiscClOverall;
             }
         }
@@ -132,7 +132,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelMiscCdOverall.DataRef = "flight_model/misc/Cd_overall";
                 FlightmodelMiscCdOverall.Units = "Dmls";
                 FlightmodelMiscCdOverall.Description = "Dmls";
-                FlightmodelMiscCdOverall.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelMiscCdOverall.Frequency = DefaultFrequency;
                 return FlightmodelMiscCdOverall;
             }
         }
@@ -148,7 +148,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelMiscLOD.DataRef = "flight_model/misc/L/D";
                 FlightmodelMiscLOD.Units = "Dmls";
                 FlightmodelMiscLOD.Description = "Dmls";
-                FlightmodelMiscLOD.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelMiscLOD.Frequency = DefaultFrequency;
                 return FlightmodelMiscLOD;
             }
         }
@@ -164,7 +164,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 // 10 lbf is about 44.5 N.
                 FlightmodelMiscActFrcPtchLb.Units = "Pound-force (lbf)";
                 FlightmodelMiscActFrcPtchLb.Description = "Pound-force (lbf)";
-                FlightmodelMiscActFrcPtchLb.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelMiscActFrcPtchLb.Frequency = DefaultFrequency;
                 return FlightmodelMiscActFrcPtchLb;
             }
         }
@@ -178,7 +178,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelMiscActFrcRollLb.DataRef = "flight_model/misc/act_frc_roll_lb";
                 FlightmodelMiscActFrcRollLb.Units = "Pound-force (lbf)";
                 FlightmodelMiscActFrcRollLb.Description = "Pound-force (lbf)";
-                FlightmodelMiscActFrcRollLb.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelMiscActFrcRollLb.Frequency = DefaultFrequency;
                 return FlightmodelMiscActFrcRollLb;
             }
         }
@@ -192,7 +192,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelMiscActFrcHdngLb.DataRef = "flight_model/misc/act_frc_hdng_lb";
                 FlightmodelMiscActFrcHdngLb.Units = "Pound-force (lbf)";
                 FlightmodelMiscActFrcHdngLb.Description = "Pound-force (lbf)";
-                FlightmodelMiscActFrcHdngLb.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelMiscActFrcHdngLb.Frequency = DefaultFrequency;
                 return FlightmodelMiscActFrcHdngLb;
             }
         }
@@ -208,7 +208,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelMiscActFrcLbrkLb.DataRef = "flight_model/misc/act_frc_lbrk_lb";
                 FlightmodelMiscActFrcLbrkLb.Units = "Pound-force (lbf)";
                 FlightmodelMiscActFrcLbrkLb.Description = "Pound-force (lbf)";
-                FlightmodelMiscActFrcLbrkLb.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelMiscActFrcLbrkLb.Frequency = DefaultFrequency;
                 return FlightmodelMiscActFrcLbrkLb;
             }
         }
@@ -222,7 +222,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelMiscActFrcRbrkLb.DataRef = "flight_model/misc/act_frc_rbrk_lb";
                 FlightmodelMiscActFrcRbrkLb.Units = "Pound-force (lbf)";
                 FlightmodelMiscActFrcRbrkLb.Description = "Pound-force (lbf)";
-                FlightmodelMiscActFrcRbrkLb.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelMiscActFrcRbrkLb.Frequency = DefaultFrequency;
                 return FlightmodelMiscActFrcRbrkLb;
             }
         }
@@ -238,7 +238,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelMiscSlungLoadX.DataRef = "flight_model/misc/slung_load_x";
                 FlightmodelMiscSlungLoadX.Units = "ft";
                 FlightmodelMiscSlungLoadX.Description = "float";
-                FlightmodelMiscSlungLoadX.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelMiscSlungLoadX.Frequency = DefaultFrequency;
                 return FlightmodelMiscSlungLoadX;
             }
         }
@@ -252,7 +252,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelMiscSlungLoadY.DataRef = "flight_model/misc/slung_load_y";
                 FlightmodelMiscSlungLoadY.Units = "ft";
                 FlightmodelMiscSlungLoadY.Description = "float";
-                FlightmodelMiscSlungLoadY.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelMiscSlungLoadY.Frequency = DefaultFrequency;
                 return FlightmodelMiscSlungLoadY;
             }
         }
@@ -266,7 +266,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelMiscSlungLoadZ.DataRef = "flight_model/misc/slung_load_z";
                 FlightmodelMiscSlungLoadZ.Units = "ft";
                 FlightmodelMiscSlungLoadZ.Description = "float";
-                FlightmodelMiscSlungLoadZ.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelMiscSlungLoadZ.Frequency = DefaultFrequency;
                 return FlightmodelMiscSlungLoadZ;
             }
         }
@@ -282,7 +282,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelMovingpartsGear1def.DataRef = "flight_model/movingparts/gear1def";
                 FlightmodelMovingpartsGear1def.Units = "Dmls";
                 FlightmodelMovingpartsGear1def.Description = "Dmls";
-                FlightmodelMovingpartsGear1def.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelMovingpartsGear1def.Frequency = DefaultFrequency;
                 return FlightmodelMovingpartsGear1def;
             }
         }
@@ -296,7 +296,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelMovingpartsGear2def.DataRef = "flight_model/movingparts/gear2def";
                 FlightmodelMovingpartsGear2def.Units = "Dmls";
                 FlightmodelMovingpartsGear2def.Description = "Dmls";
-                FlightmodelMovingpartsGear2def.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelMovingpartsGear2def.Frequency = DefaultFrequency;
                 return FlightmodelMovingpartsGear2def;
             }
         }
@@ -310,7 +310,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelMovingpartsGear3def.DataRef = "flight_model/movingparts/gear3def";
                 FlightmodelMovingpartsGear3def.Units = "Dmls";
                 FlightmodelMovingpartsGear3def.Description = "Dmls";
-                FlightmodelMovingpartsGear3def.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelMovingpartsGear3def.Frequency = DefaultFrequency;
                 return FlightmodelMovingpartsGear3def;
             }
         }
@@ -324,7 +324,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelMovingpartsGear4def.DataRef = "flight_model/movingparts/gear4def";
                 FlightmodelMovingpartsGear4def.Units = "Dmls";
                 FlightmodelMovingpartsGear4def.Description = "Dmls";
-                FlightmodelMovingpartsGear4def.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelMovingpartsGear4def.Frequency = DefaultFrequency;
                 return FlightmodelMovingpartsGear4def;
             }
         }
@@ -338,7 +338,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelMovingpartsGear5def.DataRef = "flight_model/movingparts/gear5def";
                 FlightmodelMovingpartsGear5def.Units = "Dmls";
                 FlightmodelMovingpartsGear5def.Description = "Dmls";
-                FlightmodelMovingpartsGear5def.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelMovingpartsGear5def.Frequency = DefaultFrequency;
                 return FlightmodelMovingpartsGear5def;
             }
         }
@@ -355,7 +355,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 // that narrows the value to single precision loses precision on large coordinates
                 // in feet.
                 FlightmodelPositionLocalX.Description = "double";
-                FlightmodelPositionLocalX.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionLocalX.Frequency = DefaultFrequency;
                 return FlightmodelPositionLocalX;
             }
         }
@@ -369,7 +369,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelPositionLocalY.DataRef = "flight_model/position/local_y";
                 FlightmodelPositionLocalY.Units = "ft";
                 FlightmodelPositionLocalY.Description = "double";
-                FlightmodelPositionLocalY.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionLocalY.Frequency = DefaultFrequency;
                 return FlightmodelPositionLocalY;
             }
         }
@@ -383,7 +383,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelPositionLocalZ.DataRef = "flight_model/position/local_z";
                 FlightmodelPositionLocalZ.Units = "ft";
                 FlightmodelPositionLocalZ.Description = "double";
-                FlightmodelPositionLocalZ.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionLocalZ.Frequency = DefaultFrequency;
                 return FlightmodelPositionLocalZ;
             }
         }
@@ -399,7 +399,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelPositionLatRef.DataRef = "flight_model/position/lat_ref";
                 FlightmodelPositionLatRef.Units = "Decimal Degrees";
                 FlightmodelPositionLatRef.Description = "double";
-                FlightmodelPositionLatRef.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionLatRef.Frequency = DefaultFrequency;
                 return FlightmodelPositionLatRef;
             }
         }
@@ -413,7 +413,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelPositionLonRef.DataRef = "flight_model/position/lon_ref";
                 FlightmodelPositionLonRef.Units = "Decimal Degrees";
                 FlightmodelPositionLonRef.Description = "double";
-                FlightmodelPositionLonRef.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionLonRef.Frequency = DefaultFrequency;
                 return FlightmodelPositionLonRef;
             }
         }
@@ -430,7 +430,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelPositionLatitude.DataRef = "flightmodel/position/latitude";
                 FlightmodelPositionLatitude.Units = "Decimal Degrees";
                 FlightmodelPositionLatitude.Description = "double";
-                FlightmodelPositionLatitude.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionLatitude.Frequency = DefaultFrequency;
                 return FlightmodelPositionLatitude;
             }
         }
@@ -444,7 +444,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelPositionLongitude.DataRef = "flightmodel/position/longitude";
                 FlightmodelPositionLongitude.Units = "Decimal Degrees";
                 FlightmodelPositionLongitude.Description = "double";
-                FlightmodelPositionLongitude.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionLongitude.Frequency = DefaultFrequency;
                 return FlightmodelPositionLongitude;
             }
         }
@@ -460,7 +460,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 // meter-based source must be converted before it is compared with this value.
                 FlightmodelPositionElevation.Units = "ft";
                 FlightmodelPositionElevation.Description = "double";
-                FlightmodelPositionElevation.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionElevation.Frequency = DefaultFrequency;
                 return FlightmodelPositionElevation;
             }
         }
@@ -477,7 +477,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 // rad.
                 FlightmodelPositionTheta.Units = "Decimal Degrees";
                 FlightmodelPositionTheta.Description = "float";
-                FlightmodelPositionTheta.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionTheta.Frequency = DefaultFrequency;
                 return FlightmodelPositionTheta;
             }
         }
@@ -491,7 +491,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelPositionPhi.DataRef = "flightmodel/position/phi";
                 FlightmodelPositionPhi.Units = "Decimal Degrees";
                 FlightmodelPositionPhi.Description = "float";
-                FlightmodelPositionPhi.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionPhi.Frequency = DefaultFrequency;
                 return FlightmodelPositionPhi;
             }
         }
@@ -507,7 +507,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 // entries and their distinct strings.
                 FlightmodelPositionPsi.Units = "Decimal Degrees";
                 FlightmodelPositionPsi.Description = "float";
-                FlightmodelPositionPsi.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionPsi.Frequency = DefaultFrequency;
                 return FlightmodelPositionPsi;
             }
         }
@@ -523,7 +523,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelPositionMagpsi.DataRef = "flightmodel/position/magpsi";
                 FlightmodelPositionMagpsi.Units = "Decimal Degrees";
                 FlightmodelPositionMagpsi.Description = "float";
-                FlightmodelPositionMagpsi.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionMagpsi.Frequency = DefaultFrequency;
                 return FlightmodelPositionMagpsi;
             }
         }
@@ -537,7 +537,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelPositionTrueTheta.DataRef = "flightmodel/position/true_theta";
                 FlightmodelPositionTrueTheta.Units = "Decimal Degrees";
                 FlightmodelPositionTrueTheta.Description = "float";
-                FlightmodelPositionTrueTheta.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionTrueTheta.Frequency = DefaultFrequency;
                 return FlightmodelPositionTrueTheta;
             }
         }
@@ -551,7 +551,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelPositionTruePhi.DataRef = "flightmodel/position/true_phi";
                 FlightmodelPositionTruePhi.Units = "Decimal Degrees";
                 FlightmodelPositionTruePhi.Description = "float";
-                FlightmodelPositionTruePhi.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionTruePhi.Frequency = DefaultFrequency;
                 return FlightmodelPositionTruePhi;
             }
         }
@@ -565,7 +565,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelPositionTruePsi.DataRef = "flightmodel/position/true_psi";
                 FlightmodelPositionTruePsi.Units = "Decimal Degrees";
                 FlightmodelPositionTruePsi.Description = "float";
-                FlightmodelPositionTruePsi.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionTruePsi.Frequency = DefaultFrequency;
                 return FlightmodelPositionTruePsi;
             }
         }
@@ -583,7 +583,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelPositionMagPsi.DataRef = "flightmodel/position/mag_psi";
                 FlightmodelPositionMagPsi.Units = "Decimal Degrees";
                 FlightmodelPositionMagPsi.Description = "float";
-                FlightmodelPositionMagPsi.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionMagPsi.Frequency = DefaultFrequency;
                 return FlightmodelPositionMagPsi;
             }
         }
@@ -600,7 +600,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 // ft/s.
                 FlightmodelPositionLocalVx.Units = "meters/sec";
                 FlightmodelPositionLocalVx.Description = "double";
-                FlightmodelPositionLocalVx.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionLocalVx.Frequency = DefaultFrequency;
                 return FlightmodelPositionLocalVx;
             }
         }
@@ -614,7 +614,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelPositionLocalVy.DataRef = "flight_model/position/local_vy";
                 FlightmodelPositionLocalVy.Units = "meters/sec";
                 FlightmodelPositionLocalVy.Description = "double";
-                FlightmodelPositionLocalVy.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionLocalVy.Frequency = DefaultFrequency;
                 return FlightmodelPositionLocalVy;
             }
         }
@@ -628,7 +628,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelPositionLocalVz.DataRef = "flight_model/position/local_vz";
                 FlightmodelPositionLocalVz.Units = "meters/sec";
                 FlightmodelPositionLocalVz.Description = "double";
-                FlightmodelPositionLocalVz.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionLocalVz.Frequency = DefaultFrequency;
                 return FlightmodelPositionLocalVz;
             }
         }
@@ -644,7 +644,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 // 19.62 m/s^2 is about 2 g.
                 FlightmodelPositionLocalAx.Units = "m/s^2";
                 FlightmodelPositionLocalAx.Description = "float";
-                FlightmodelPositionLocalAx.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionLocalAx.Frequency = DefaultFrequency;
                 return FlightmodelPositionLocalAx;
             }
         }
@@ -658,7 +658,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelPositionLocalAy.DataRef = "flight_model/position/local_ay";
                 FlightmodelPositionLocalAy.Units = "m/s^2";
                 FlightmodelPositionLocalAy.Description = "float";
-                FlightmodelPositionLocalAy.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionLocalAy.Frequency = DefaultFrequency;
                 return FlightmodelPositionLocalAy;
             }
         }
@@ -672,7 +672,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelPositionLocalAz.DataRef = "flight_model/position/local_az";
                 FlightmodelPositionLocalAz.Units = "m/s^2";
                 FlightmodelPositionLocalAz.Description = "float";
-                FlightmodelPositionLocalAz.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionLocalAz.Frequency = DefaultFrequency;
                 return FlightmodelPositionLocalAz;
             }
         }
@@ -686,7 +686,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelPositionAlpha.DataRef = "flightmodel/position/alpha";
                 FlightmodelPositionAlpha.Units = "Decimal Degrees";
                 FlightmodelPositionAlpha.Description = "float";
-                FlightmodelPositionAlpha.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionAlpha.Frequency = DefaultFrequency;
                 return FlightmodelPositionAlpha;
             }
         }
@@ -700,7 +700,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelPositionBeta.DataRef = "flightmodel/position/beta";
                 FlightmodelPositionBeta.Units = "Decimal Degrees";
                 FlightmodelPositionBeta.Description = "float";
-                FlightmodelPositionBeta.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionBeta.Frequency = DefaultFrequency;
                 return FlightmodelPositionBeta;
             }
         }
@@ -714,7 +714,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelPositionVpath.DataRef = "flightmodel/position/vpath";
                 FlightmodelPositionVpath.Units = "Decimal Degrees";
                 FlightmodelPositionVpath.Description = "float";
-                FlightmodelPositionVpath.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionVpath.Frequency = DefaultFrequency;
                 return FlightmodelPositionVpath;
             }
         }
@@ -728,7 +728,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelPositionHpath.DataRef = "flightmodel/position/hpath";
                 FlightmodelPositionHpath.Units = "Decimal Degrees";
                 FlightmodelPositionHpath.Description = "float";
-                FlightmodelPositionHpath.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionHpath.Frequency = DefaultFrequency;
                 return FlightmodelPositionHpath;
             }
         }
@@ -744,7 +744,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 // example, 100 m/s is about 194 kt.
                 FlightmodelPositionGroundspeed.Units = "meters/sec";
                 FlightmodelPositionGroundspeed.Description = "float";
-                FlightmodelPositionGroundspeed.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionGroundspeed.Frequency = DefaultFrequency;
                 return FlightmodelPositionGroundspeed;
             }
         }
@@ -760,7 +760,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 // switches on the Units text must accept both spellings.
                 FlightmodelPositionIndicatedAirspeed.Units = "m/s";
                 FlightmodelPositionIndicatedAirspeed.Description = "float";
-                FlightmodelPositionIndicatedAirspeed.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionIndicatedAirspeed.Frequency = DefaultFrequency;
                 return FlightmodelPositionIndicatedAirspeed;
             }
         }
@@ -776,7 +776,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelPositionIndicatedAirspeed2.DataRef = "flightmodel/position/indicated_airspeed2";
                 FlightmodelPositionIndicatedAirspeed2.Units = "m/s";
                 FlightmodelPositionIndicatedAirspeed2.Description = "float";
-                FlightmodelPositionIndicatedAirspeed2.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionIndicatedAirspeed2.Frequency = DefaultFrequency;
                 return FlightmodelPositionIndicatedAirspeed2;
             }
         }
@@ -792,7 +792,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 // can go through the same conversion path.
                 FlightmodelPositionTrueAirspeed.Units = "meters/sec";
                 FlightmodelPositionTrueAirspeed.Description = "float";
-                FlightmodelPositionTrueAirspeed.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionTrueAirspeed.Frequency = DefaultFrequency;
                 return FlightmodelPositionTrueAirspeed;
             }
         }
@@ -808,7 +808,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 // heading entries in the same unit.
                 FlightmodelPositionMagneticVariation.Units = "Decimal Degrees";
                 FlightmodelPositionMagneticVariation.Description = "float";
-                FlightmodelPositionMagneticVariation.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionMagneticVariation.Frequency = DefaultFrequency;
                 return FlightmodelPositionMagneticVariation;
             }
         }
@@ -826,7 +826,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 // elevation entry uses, must convert; for example, 1 m is about 3.28 ft.
                 FlightmodelPositionM.Units = "meters";
                 FlightmodelPositionM.Description = "float";
-                FlightmodelPositionM.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionM.Frequency = DefaultFrequency;
                 return FlightmodelPositionM;
             }
         }
@@ -840,7 +840,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelPositionN.DataRef = "sim/flightmodel/position/N";
                 FlightmodelPositionN.Units = "meters";
                 FlightmodelPositionN.Description = "float";
-                FlightmodelPositionN.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionN.Frequency = DefaultFrequency;
                 return FlightmodelPositionN;
             }
         }
@@ -856,7 +856,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 FlightmodelPositionL.DataRef = "sim/flightmodel/position/L";
                 FlightmodelPositionL.Units = "meters";
                 FlightmodelPositionL.Description = "float";
-                FlightmodelPositionL.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionL.Frequency = DefaultFrequency;
                 return FlightmodelPositionL;
             }
         }
@@ -872,7 +872,7 @@ namespace P2ADataLinq.SIM.XPConnect
                 // example, 0.1 rad/s is about 5.73 degrees per second.
                 FlightmodelPositionP.Units = "radians/second";
                 FlightmodelPositionP.Description = "float";
-                FlightmodelPositionP.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+                FlightmodelPositionP.Frequency = DefaultFrequency;
                 return FlightmodelPositionP;
             }
         }

@@ -18,7 +18,7 @@ namespace P2ADataLinq.SIM.XPConnect
             {
                 // Every entry in this group uses the same Frequency field. Changing that one value
                 // changes the requested update rate for all of them at once.
-                return new DataRefElement { DataRef = "sim/aircraft/controls/acf_ailn_def_time", Units = "Float", Description = "How long it takes your aircraft to get from 0 % to 100 % maximum aileron deflection", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/controls/acf_ailn_def_time", Units = "Float", Description = "How long it takes your aircraft to get from 0 % to 100 % maximum aileron deflection", Frequency = DefaultFrequency };
             }
         }
 
@@ -30,7 +30,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/controls/acf_rudd_def_time", Units = "Float", Description = "How long it takes your aircraft to get from 0 % to 100 % maximum aileron deflection", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/controls/acf_rudd_def_time", Units = "Float", Description = "How long it takes your aircraft to get from 0 % to 100 % maximum aileron deflection", Frequency = DefaultFrequency };
             }
         }
 
@@ -38,7 +38,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/controls/acf_elev_trim_time", Units = "Float", Description = "How long it takes your aircraft to get from 0 % to 100 % horizontal stabilizer deflection", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/controls/acf_elev_trim_time", Units = "Float", Description = "How long it takes your aircraft to get from 0 % to 100 % horizontal stabilizer deflection", Frequency = DefaultFrequency };
             }
         }
 
@@ -46,7 +46,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/controls/acf_ailn_trim_time", Units = "Float", Description = "How long it takes your aircraft to get from 0 % to 100 % maximum aileron trim tab deflection", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/controls/acf_ailn_trim_time", Units = "Float", Description = "How long it takes your aircraft to get from 0 % to 100 % maximum aileron trim tab deflection", Frequency = DefaultFrequency };
             }
         }
 
@@ -54,7 +54,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/controls/acf_rudd_trim_time", Units = "Float", Description = "How long it takes your aircraft to get from 0 % to 100 % maximum rudder trim tab deflection", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/controls/acf_rudd_trim_time", Units = "Float", Description = "How long it takes your aircraft to get from 0 % to 100 % maximum rudder trim tab deflection", Frequency = DefaultFrequency };
             }
         }
 
@@ -62,7 +62,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/controls/acf_speedbrake_ext_time", Units = "Float", Description = "How long it takes your first speedbrakes to extend.", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/controls/acf_speedbrake_ext_time", Units = "Float", Description = "How long it takes your first speedbrakes to extend.", Frequency = DefaultFrequency };
             }
         }
 
@@ -70,7 +70,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/controls/acf_speedbrake_ret_time", Units = "Float", Description = "How long it takes your first speedbrakes to retract.", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/controls/acf_speedbrake_ret_time", Units = "Float", Description = "How long it takes your first speedbrakes to retract.", Frequency = DefaultFrequency };
             }
         }
 
@@ -82,7 +82,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/gear/acf_gear_retract", Units = "Boolean", Description = "if 1, the landing gear retracts (manually)", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/gear/acf_gear_retract", Units = "Boolean", Description = "if 1, the landing gear retracts (manually)", Frequency = DefaultFrequency };
             }
         }
 
@@ -94,7 +94,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/weight/acf_cg_y_original", Units = "Meters", Description = "original Y CG of the aircraft (+ backward, - forward)", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/weight/acf_cg_y_original", Units = "Meters", Description = "original Y CG of the aircraft (+ backward, - forward)", Frequency = DefaultFrequency };
             }
         }
 
@@ -102,7 +102,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/weight/acf_cg_z_original", Units = "Meters", Description = "original Y CG of the aircraft (+ backward, - forward)", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/weight/acf_cg_z_original", Units = "Meters", Description = "original Y CG of the aircraft (+ backward, - forward)", Frequency = DefaultFrequency };
             }
         }
 
@@ -114,7 +114,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/weight/acf_m_fuel_tot", Units = "Kilogram", Description = "Total Capacity of all fuel tanks - in kilos!!!! (American planes must compensate), set this and the plane calculates tank max capbacity.  This is maximum.", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/weight/acf_m_fuel_tot", Units = "Kilogram", Description = "Total Capacity of all fuel tanks - in kilos!!!! (American planes must compensate), set this and the plane calculates tank max capbacity.  This is maximum.", Frequency = DefaultFrequency };
             }
         }
 
@@ -126,7 +126,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/vtolcontrols/acf_rotor_trim_max_fwd", Units = "Degrees", Description = "Maximum forward lat trim", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/vtolcontrols/acf_rotor_trim_max_fwd", Units = "Degrees", Description = "Maximum forward lat trim", Frequency = DefaultFrequency };
             }
         }
 
@@ -134,7 +134,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/vtolcontrols/acf_rotor_trim_max_aft", Units = "Degrees", Description = "Maximum aft lat trim", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/vtolcontrols/acf_rotor_trim_max_aft", Units = "Degrees", Description = "Maximum aft lat trim", Frequency = DefaultFrequency };
             }
         }
 
@@ -142,7 +142,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_stab_delinc_to_vne", Units = "Number", Description = "Does our stab deincidence to Vne?", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_stab_delinc_to_vne", Units = "Number", Description = "Does our stab deincidence to Vne?", Frequency = DefaultFrequency };
             }
         }
 
@@ -150,7 +150,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_vyse", Units = "Float", Description = "This is the rate of climb for One Engine Inoperative", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_vyse", Units = "Float", Description = "This is the rate of climb for One Engine Inoperative", Frequency = DefaultFrequency };
             }
         }
 
@@ -158,7 +158,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_flap_arm", Units = "Float", Description = "This is the arm by which flaps deflect, in meters.", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_flap_arm", Units = "Float", Description = "This is the arm by which flaps deflect, in meters.", Frequency = DefaultFrequency };
             }
         }
 
@@ -166,7 +166,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_cg_z_aft", Units = "Float", Description = "CG z of airliner's rearward cg limit", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_cg_z_aft", Units = "Float", Description = "CG z of airliner's rearward cg limit", Frequency = DefaultFrequency };
             }
         }
 
@@ -178,7 +178,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_refuel_z", Units = "Float", Description = "This is the z coordinate of the center of the boom of this plane, from the plane's origin.  The refueling system is toward the REAR from the boom, then coming forward into the aircraft. So to calculate how far the back of the refueling system should be placed, calculate this z coordinate, plus acf_len / 2, plus 1.5.", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_refuel_z", Units = "Float", Description = "This is the z coordinate of the center of the boom of this plane, from the plane's origin.  The refueling system is toward the REAR from the boom, then coming forward into the aircraft. So to calculate how far the back of the refueling system should be placed, calculate this z coordinate, plus acf_len / 2, plus 1.5.", Frequency = DefaultFrequency };
             }
         }
 
@@ -188,7 +188,7 @@ namespace P2ADataLinq.SIM.XPConnect
             {
                 // The description warns that this value may not always be valid, so callers should
                 // not depend on it being set.
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_puff_z", Units = "Float", Description = "This is a MAGICAL value used to position the landing smoke for all jets!  As such you can't rely on it to always be valid.", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_puff_z", Units = "Float", Description = "This is a MAGICAL value used to position the landing smoke for all jets!  As such you can't rely on it to always be valid.", Frequency = DefaultFrequency };
             }
         }
 
@@ -198,7 +198,7 @@ namespace P2ADataLinq.SIM.XPConnect
             {
                 // This is a speed limit for flight with the gear extended. The label "Float"
                 // carries no unit of speed.
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_VLE", Units = "Float", Description = "Velocity Landing Extended: The Max Velocity for Landing Gear Extended.", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_VLE", Units = "Float", Description = "Velocity Landing Extended: The Max Velocity for Landing Gear Extended.", Frequency = DefaultFrequency };
             }
         }
 
@@ -206,7 +206,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_a_sh_hi_rate", Units = "Float", Description = "Vertical S/P Hi Rate. Used by ILS", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_a_sh_hi_rate", Units = "Float", Description = "Vertical S/P Hi Rate. Used by ILS", Frequency = DefaultFrequency };
             }
         }
 
@@ -214,7 +214,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_elevflaps", Units = "Float", Description = "How much does elevator deflect between flap setting 0 and flap setting 1 at 0 airspeed?  This is used to cover for non-moving horizontal stabilizers.", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_elevflaps", Units = "Float", Description = "How much does elevator deflect between flap setting 0 and flap setting 1 at 0 airspeed?  This is used to cover for non-moving horizontal stabilizers.", Frequency = DefaultFrequency };
             }
         }
 
@@ -222,7 +222,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_stall_warn_alpha", Units = "Float", Description = "alpha for stall warning. Originally it was the same as acf stall alpha", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_stall_warn_alpha", Units = "Float", Description = "alpha for stall warning. Originally it was the same as acf stall alpha", Frequency = DefaultFrequency };
             }
         }
 
@@ -230,7 +230,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_mass_shift", Units = "Float", Description = "This is set by the aircraft for X-17s that actually move their center of gravity.", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_mass_shift", Units = "Float", Description = "This is set by the aircraft for X-17s that actually move their center of gravity.", Frequency = DefaultFrequency };
             }
         }
 
@@ -242,7 +242,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_mass_shift_dx", Units = "Float", Description = "This is set by the aircraft for X-17s that actually move their center of gravity.", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_mass_shift_dx", Units = "Float", Description = "This is set by the aircraft for X-17s that actually move their center of gravity.", Frequency = DefaultFrequency };
             }
         }
 
@@ -254,7 +254,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_mass_shift_dz", Units = "Float", Description = "This is set by the aircraft for X-17s that actually move their center of gravity.", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_mass_shift_dz", Units = "Float", Description = "This is set by the aircraft for X-17s that actually move their center of gravity.", Frequency = DefaultFrequency };
             }
         }
 
@@ -262,7 +262,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_feathered_pitch", Units = "Float", Description = "Pitch of props when feathered.", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_feathered_pitch", Units = "Float", Description = "Pitch of props when feathered.", Frequency = DefaultFrequency };
             }
         }
 
@@ -270,7 +270,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_a_smaxg_hi", Units = "Float", Description = "s max G rate at max weight", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_a_smaxg_hi", Units = "Float", Description = "s max G rate at max weight", Frequency = DefaultFrequency };
             }
         }
 
@@ -281,7 +281,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_a_sh_hi_rate", Units = "Float", Description = "s max G rate at max weight", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_a_sh_hi_rate", Units = "Float", Description = "s max G rate at max weight", Frequency = DefaultFrequency };
             }
         }
 
@@ -289,7 +289,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_wing_tilt_ptch", Units = "Float", Description = "pitch of AC determinting wing tilt", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_wing_tilt_ptch", Units = "Float", Description = "pitch of AC determinting wing tilt", Frequency = DefaultFrequency };
             }
         }
 
@@ -297,7 +297,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_wing_tilt_roll", Units = "Float", Description = "pitch of AC determinting wing tilt", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_wing_tilt_roll", Units = "Float", Description = "pitch of AC determinting wing tilt", Frequency = DefaultFrequency };
             }
         }
 
@@ -305,7 +305,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_max_press_diff", Units = "Float", Description = "Max press diff", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_max_press_diff", Units = "Float", Description = "Max press diff", Frequency = DefaultFrequency };
             }
         }
 
@@ -317,7 +317,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/vtolcontrols/acf_diff_coll_with_ptch", Units = "Float", Description = "Collective controls the differential AoA of the rotors, useful for slowered VTOLs", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/vtolcontrols/acf_diff_coll_with_ptch", Units = "Float", Description = "Collective controls the differential AoA of the rotors, useful for slowered VTOLs", Frequency = DefaultFrequency };
             }
         }
 
@@ -325,7 +325,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/vtolcontrols/acf_flap_ptch", Units = "Float", Description = "If 1, we support enough pitch controls to be VTOL ship effected by flaps", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/vtolcontrols/acf_flap_ptch", Units = "Float", Description = "If 1, we support enough pitch controls to be VTOL ship effected by flaps", Frequency = DefaultFrequency };
             }
         }
 
@@ -333,7 +333,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/vtolcontrols/acf_diff_cycl_with_hdng_lat", Units = "Float", Description = "Cyclic in forward flight creates differential collective", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/vtolcontrols/acf_diff_cycl_with_hdng_lat", Units = "Float", Description = "Cyclic in forward flight creates differential collective", Frequency = DefaultFrequency };
             }
         }
 
@@ -341,7 +341,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/vtolcontrols/acf_phase_tvect_out_at_90", Units = "Float", Description = "probably obsolete, phase to use for tilt rotor calcs", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/vtolcontrols/acf_phase_tvect_out_at_90", Units = "Float", Description = "probably obsolete, phase to use for tilt rotor calcs", Frequency = DefaultFrequency };
             }
         }
 
@@ -349,7 +349,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_brake_co", Units = "Float", Description = "crack open pressure as % of commanded", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_brake_co", Units = "Float", Description = "crack open pressure as % of commanded", Frequency = DefaultFrequency };
             }
         }
 
@@ -359,7 +359,7 @@ namespace P2ADataLinq.SIM.XPConnect
             {
                 // This path begins with sim/cockpit rather than sim/aircraft, unlike its
                 // neighbours. Keep the string as shown when matching simulator names.
-                return new DataRefElement { DataRef = "sim/cockpit/overflow/acf_drive_by_wire", Units = "Float", Description = "if 1, drive entirly with a motor, the direct mechanical control wheel position is simulated.", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/cockpit/overflow/acf_drive_by_wire", Units = "Float", Description = "if 1, drive entirly with a motor, the direct mechanical control wheel position is simulated.", Frequency = DefaultFrequency };
             }
         }
 
@@ -367,7 +367,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_is_glossy", Units = "Float", Description = "This is set to 1 for aircraft that should reflect the world like a polished piece of metal if viewed in the darkness or at night.", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_is_glossy", Units = "Float", Description = "This is set to 1 for aircraft that should reflect the world like a polished piece of metal if viewed in the darkness or at night.", Frequency = DefaultFrequency };
             }
         }
 
@@ -379,7 +379,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_num_tanks", Units = "Count", Description = "the number of tanks to use in calculation of center of gravity", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_num_tanks", Units = "Count", Description = "the number of tanks to use in calculation of center of gravity", Frequency = DefaultFrequency };
             }
         }
 
@@ -387,7 +387,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_has_refuel", Units = "Float", Description = "has refueling system", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_has_refuel", Units = "Float", Description = "has refueling system", Frequency = DefaultFrequency };
             }
         }
 
@@ -395,7 +395,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_jett_is_slung", Units = "Float", Description = "is jettison underneath? (at bottom of acf)", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_jett_is_slung", Units = "Float", Description = "is jettison underneath? (at bottom of acf)", Frequency = DefaultFrequency };
             }
         }
 
@@ -403,7 +403,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/vtolcontrols/acf_phase_tvect_out_at_00", Units = "Float", Description = "phase to use for tilt rotor calcs", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/vtolcontrols/acf_phase_tvect_out_at_00", Units = "Float", Description = "phase to use for tilt rotor calcs", Frequency = DefaultFrequency };
             }
         }
 
@@ -414,7 +414,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_auto_trim_EQ", Units = "Boolean", Description = "Auto Trim EQ", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_auto_trim_EQ", Units = "Boolean", Description = "Auto Trim EQ", Frequency = DefaultFrequency };
             }
         }
 
@@ -422,7 +422,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_has_DCFd", Units = "Float", Description = "DCF damper", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_has_DCFd", Units = "Float", Description = "DCF damper", Frequency = DefaultFrequency };
             }
         }
 
@@ -430,7 +430,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_flaps_with_gear_EQ", Units = "Float", Description = "Flaps With Gear EQ", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_flaps_with_gear_EQ", Units = "Float", Description = "Flaps With Gear EQ", Frequency = DefaultFrequency };
             }
         }
 
@@ -438,7 +438,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_rev_on_touchdown", Units = "Float", Description = "Reverers deploy on Touchdown", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_rev_on_touchdown", Units = "Float", Description = "Reverers deploy on Touchdown", Frequency = DefaultFrequency };
             }
         }
 
@@ -448,7 +448,7 @@ namespace P2ADataLinq.SIM.XPConnect
             {
                 // The path contains a nested vtolcontrols segment. It must be sent exactly as
                 // written, since the simulator matches the whole string.
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_flaps_with_vtolcontrols/acf_EQ", Units = "Float", Description = "Flaps With VTOL EQ", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_flaps_with_vtolcontrols/acf_EQ", Units = "Float", Description = "Flaps With VTOL EQ", Frequency = DefaultFrequency };
             }
         }
 
@@ -456,7 +456,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_warn_2_EQ", Units = "Float", Description = "Critical Alert", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_warn_2_EQ", Units = "Float", Description = "Critical Alert", Frequency = DefaultFrequency };
             }
         }
 
@@ -468,7 +468,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_num_thrustpoints", Units = "Float", Description = "This is the number of points of thrust emitted by the engines, mostly used for efficiency calcs.  This can be higher than the # of engines to model differential efficiencies between engines.", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_num_thrustpoints", Units = "Float", Description = "This is the number of points of thrust emitted by the engines, mostly used for efficiency calcs.  This can be higher than the # of engines to model differential efficiencies between engines.", Frequency = DefaultFrequency };
             }
         }
 
@@ -476,7 +476,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_nosewheel_K", Units = "Float", Description = "Constant on front wheel for steering angle", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_nosewheel_K", Units = "Float", Description = "Constant on front wheel for steering angle", Frequency = DefaultFrequency };
             }
         }
 
@@ -484,7 +484,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/vtolcontrols/acf_vectarm_y", Units = "Float", Description = "The arm for vectoring the engine, earlier flight model code will use the linear position, not the arm, this is probably a bug....", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/vtolcontrols/acf_vectarm_y", Units = "Float", Description = "The arm for vectoring the engine, earlier flight model code will use the linear position, not the arm, this is probably a bug....", Frequency = DefaultFrequency };
             }
         }
 
@@ -492,7 +492,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/vtolcontrols/acf_hide_prop_at_90_vect", Units = "Float", Description = "This hides the prop at 90 degree vectored thrust", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/vtolcontrols/acf_hide_prop_at_90_vect", Units = "Float", Description = "This hides the prop at 90 degree vectored thrust", Frequency = DefaultFrequency };
             }
         }
 
@@ -500,7 +500,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_has_fuel_all", Units = "Float", Description = "Fuel Indicator (exposes difference between models and real)", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_has_fuel_all", Units = "Float", Description = "Fuel Indicator (exposes difference between models and real)", Frequency = DefaultFrequency };
             }
         }
 
@@ -512,7 +512,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_has_fuel_any", Units = "Boolean", Description = "Fuel Indicator (exposes difference between models and real)", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_has_fuel_any", Units = "Boolean", Description = "Fuel Indicator (exposes difference between models and real)", Frequency = DefaultFrequency };
             }
         }
 
@@ -524,7 +524,7 @@ namespace P2ADataLinq.SIM.XPConnect
         {
             get
             {
-                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_has_HSI", Units = "Float", Description = "Float", Frequency = c8f4c5766afd2a0791990b5cd2dd412cf };
+                return new DataRefElement { DataRef = "sim/aircraft/overflow/acf_has_HSI", Units = "Float", Description = "Float", Frequency = DefaultFrequency };
             }
         }
     }

@@ -19,7 +19,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/failures/rel_pyl3a",
                     Units = "0/1",
                     Description = "resource",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -38,7 +38,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/failures/rel_pyl4a",
                     Units = "0/1",
                     Description = "not_installed",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -52,7 +52,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/failures/rel_pyl5a",
                     Units = "0/1",
                     Description = "not_installed",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -66,7 +66,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/failures/rel_pyl6a",
                     Units = "0/1",
                     Description = "not_installed",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -80,7 +80,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/failures/rel_pyl7a",
                     Units = "0/1",
                     Description = "not_installed",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -94,7 +94,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/failures/rel_pyl8a",
                     Units = "0/1",
                     Description = "not_installed",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -112,7 +112,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/failures/rel_pyl1b",
                     Units = "0/1",
                     Description = "not_installed",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -126,7 +126,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/failures/rel_pyl2b",
                     Units = "0/1",
                     Description = "not_installed",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -140,7 +140,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/failures/rel_pyl3b",
                     Units = "0/1",
                     Description = "not_installed",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -154,7 +154,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/failures/rel_pyl4b",
                     Units = "0/1",
                     Description = "not_installed",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -168,7 +168,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/failures/rel_pyl5b",
                     Units = "0/1",
                     Description = "not_installed",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -182,7 +182,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/failures/rel_pyl6b",
                     Units = "0/1",
                     Description = "not_installed",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -196,7 +196,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/failures/rel_pyl7b",
                     Units = "0/1",
                     Description = "not_installed",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -210,7 +210,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/failures/rel_pyl8b",
                     Units = "0/1",
                     Description = "not_installed",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -229,7 +229,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/failures/rel_geneleng",
                     Units = "0/1",
                     Description = "generator_electrical_engine system",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -247,7 +247,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/failures/rel_genavion",
                     Units = "0/1",
                     Description = "generator_avionics",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -265,7 +265,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/misc/debug_network",
                     Units = "enum",
                     Description = "special",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -283,7 +283,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/misc/frame_rate_period",
                     Units = "s",
                     Description = "time since last frame period",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -301,7 +301,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/misc/time_ratio",
                     Units = "s",
                     Description = "time_ratio",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -320,7 +320,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_joystick",
                     Units = "enum",
                     Description = "bool dude!",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -338,7 +338,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_artstab",
                     Units = "enum",
                     Description = "override artificial stability?",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -356,7 +356,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_flightcontrol",
                     Units = "enum",
                     Description = "turn off all flight control surface motions.",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -374,7 +374,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_gearbrake",
                     Units = "enum",
                     Description = "bool override_gearbrake",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -392,7 +392,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_navneedles",
                     Units = "enum",
                     Description = "bool override_navneedles",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -410,7 +410,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_nav1_needles",
                     Units = "enum",
                     Description = "bool override_nav1_needles",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -424,7 +424,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_nav2_needles",
                     Units = "enum",
                     Description = "bool override_nav2_needles",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -438,7 +438,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_adf",
                     Units = "enum",
                     Description = "bool override_adf",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -452,7 +452,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_dme",
                     Units = "enum",
                     Description = "bool override_dme",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -466,7 +466,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_gps",
                     Units = "enum",
                     Description = "bool override_gps",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -480,7 +480,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_nav_heading",
                     Units = "enum",
                     Description = "bool override_nav_heading",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -498,7 +498,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_flightdir",
                     Units = "enum",
                     Description = "boolean override flight director values",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -516,7 +516,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_flightdir_ptch",
                     Units = "enum",
                     Description = "bool override_flightdir_ptch",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -530,7 +530,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_flightdir_roll",
                     Units = "enum",
                     Description = "bool override_flightdir_roll",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -544,7 +544,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_camera",
                     Units = "enum",
                     Description = "override camera controls?",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -558,7 +558,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_annunciators",
                     Units = "enum",
                     Description = "bool override_annunciators",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -572,7 +572,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_autopilot",
                     Units = "enum",
                     Description = "bool override_autopilot",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -590,7 +590,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_joystick_heading",
                     Units = "enum",
                     Description = "bool override_joystick_heading",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -604,7 +604,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_joystick_pitch",
                     Units = "enum",
                     Description = "bool override_joystick_pitch",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -618,7 +618,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_joystick_roll",
                     Units = "enum",
                     Description = "bool override_joystick_roll",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -632,7 +632,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_throttles",
                     Units = "enum",
                     Description = "bool override_throttles",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -646,7 +646,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_prop_pitch",
                     Units = "enum",
                     Description = "bool override_prop_pitch",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -660,7 +660,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_prop_mode",
                     Units = "enum",
                     Description = "bool override_prop_mode",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -674,7 +674,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_mixture",
                     Units = "enum",
                     Description = "bool override_mixture",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -688,7 +688,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_fms_advance",
                     Units = "enum",
                     Description = "bool override_fms_advance",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -702,7 +702,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_fuel_flow",
                     Units = "enum",
                     Description = "bool override_fuel_flow",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -720,7 +720,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_itt_egt",
                     Units = "enum",
                     Description = "does int override_itt_egt",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -734,7 +734,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_control_surfaces",
                     Units = "enum",
                     Description = "bool override_control_surfaces",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -748,7 +748,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_engines",
                     Units = "enum",
                     Description = "bool override_engines",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -762,7 +762,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_forces",
                     Units = "enum",
                     Description = "bool override_forces",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -776,7 +776,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_clouds",
                     Units = "enum",
                     Description = "bool override_clouds",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -790,7 +790,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_wheel_steer",
                     Units = "enum",
                     Description = "bool override_wheel_steer",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -804,7 +804,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_airport_lites",
                     Units = "enum",
                     Description = "bool override_airport_lites",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -822,7 +822,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_fuel_system",
                     Units = "enum",
                     Description = "does override_fuel_system",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -840,7 +840,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_TCAS",
                     Units = "enum",
                     Description = "bool override_TCAS",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -854,7 +854,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_toe_brakes",
                     Units = "enum",
                     Description = "bool override_toe_brakes",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }
@@ -868,7 +868,7 @@ namespace P2ADataLinq.SIM.XPConnect
                     DataRef = "sim/operation/override/override_ground_trucks",
                     Units = "enum",
                     Description = "bool override_ground_trucks",
-                    Frequency = c8f4c5766afd2a0791990b5cd2dd412cf
+                    Frequency = DefaultFrequency
                 };
             }
         }

@@ -381,7 +381,7 @@ namespace P2ADataLinq.Data.FltPlan
                 }
                 else
                 {
-                    cef5bf1aa2bfbcf4c8c2bb7930bdf68c2.Info(Identifier + " failed to activate using ActivateApproach_Internal");
+                    classLogger.Info(Identifier + " failed to activate using ActivateApproach_Internal");
                     return false;
                 }
             }

@@ -17,7 +17,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/forces/Maero",
           Units = "none",
           Description = "Total aero moments (up around CG force (Newton Meters))",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -35,7 +35,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/forces/Naero",
           Units = "none",
           Description = "Total aero moments (right around CG force (Newton Meters))",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -53,7 +53,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/forces/L_prop",
           Units = "none",
           Description = "Total total propeller moments (Newton Meters)",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -71,7 +71,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/forces/M_prop",
           Units = "none",
           Description = "N wing Pitching force, (should always be somewhat positive, but this is NOT",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -85,7 +85,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/forces/N_prop",
           Units = "none",
           Description = "Total propeller moments (Newton Meters)",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -103,7 +103,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/forces/L_gear",
           Units = "none",
           Description = "Total landing gear moments (Newton Meters)",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -117,7 +117,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/forces/M_gear",
           Units = "none",
           Description = "Finding At-Altitude Pitch/Taxi Trim, pitching nose-up is a ground-trim strategy for motorgliders",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -131,7 +131,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/forces/N_gear",
           Units = "none",
           Description = "Total landing gear moments (Newton Meters)",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -145,7 +145,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/forces/L_mass",
           Units = "none",
           Description = "Total mass moments (Newton Meters)",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -159,7 +159,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/forces/M_mass",
           Units = "none",
           Description = "pitching the nose up/rotating aft left forward are all pitch-up moments",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -173,7 +173,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/forces/N_mass",
           Units = "none",
           Description = "Total mass moments (Newton Meters)",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -191,7 +191,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/forces/L_total",
           Units = "none",
           Description = "Total total moments (all in newton-meters, meaning this is a torque measurement)",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -205,7 +205,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/forces/M_total",
           Units = "none",
           Description = "N *total moments (always a bit positive, unless the taildragger plane isn't taxiing, yet)",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -219,7 +219,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/forces/N_total",
           Units = "none",
           Description = "Total total moments (all in newton-meters, meaning this is a torque measurement)",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -238,7 +238,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/forces/fside_plug_acf",
           Units = "kgm",
           Description = "plugin-provided side-force, pushing right {N} *do not use f_plug_acf",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -252,7 +252,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/forces/fnrml_plug_acf",
           Units = "kgm",
           Description = "land gear normal forces (compression on each tire), for aircraft with weight offload",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -266,7 +266,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/forces/faxil_plug_acf",
           Units = "kgm",
           Description = "plugin-provided axial forces, pointing forward left, these numbers are {N} *kept for warlock",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -284,7 +284,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/forces/L_plug_acf",
           Units = "none",
           Description = "plugins provide some (not all) forces, they are not considered to be within acf loc",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -298,7 +298,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/forces/M_plug_acf",
           Units = "none",
           Description = "plugin-provided torque, (only available outside of MAIN in external plugins)",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -312,7 +312,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/forces/N_plug_acf",
           Units = "none",
           Description = "Total plugin-provided moments (newton meters)",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -330,7 +330,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/forces/g_nrml",
           Units = "m/s2",
           Description = "measured, prorated, and also infronted with honorable Gs ~(telemetry has shake applied)",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -344,7 +344,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/forces/g_axil",
           Units = "m/s2",
           Description = "measured, appropriated, and bejewled with honorable Gs ~(telemetry has shake applied)",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -358,7 +358,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/forces/g_side",
           Units = "m/s2",
           Description = "technically defined as SPECIFIC-FORCE, which will typically hover between 1 Gs and -1 Gs",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -376,7 +376,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/forces/vX_air_on_acf",
           Units = "none",
           Description = "With pitch grossly non-zero, (~> 20deg), this number becomes decreasingly useful",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -390,7 +390,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/forces/vY_air_on_acf",
           Units = "none",
           Description = "With pitch grossly non-zero, (~> 20deg), this number becomes decreasingly useful",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -404,7 +404,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/forces/vZ_air_on_acf",
           Units = "none",
           Description = "With pitch grossly non-zero, (~> 20deg), this number becomes decreasingly useful",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -422,7 +422,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/forces/vX_acf_axis",
           Units = "none",
           Description = "body coordinates, not local 3D space (OGL style), not world coordinates",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -436,7 +436,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/forces/vY_acf_axis",
           Units = "none",
           Description = "body coordinates, not local 3D space (OGL style), not world coordinates",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -450,7 +450,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/forces/vZ_acf_axis",
           Units = "none",
           Description = "body coordinates, not local 3D space (OGL style), not world coordinates",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -468,7 +468,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/forces/lift_path_axis",
           Units = "none",
           Description = "none",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -482,7 +482,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/forces/drag_path_axis",
           Units = "none",
           Description = "none",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -496,7 +496,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/forces/side_path_axis",
           Units = "none",
           Description = "none",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -514,7 +514,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/misc/E3Cs",
           Units = "none",
           Description = "the length of the E3Cs tails, manipulate with caution",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -531,7 +531,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/misc/jett_size",
           Units = "none",
           Description = "the size of the jet stream effect, manipulate with caution",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -545,7 +545,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/misc/jett_len",
           Units = "none",
           Description = "the length of the jet stream effect, manipulate with caution",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -562,7 +562,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/misc/g_total",
           Units = "none",
           Description = "none",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -576,7 +576,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/misc/nosewheel_speed_ratio",
           Units = "none",
           Description = "How fast the nosewheel is spinning, typically is a ratio of above 1 for A320 on approach",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -590,7 +590,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/misc/wing_tilt_ptch",
           Units = "none",
           Description = "none",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -604,7 +604,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/misc/wing_tilt_roll",
           Units = "none",
           Description = "none",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -618,7 +618,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/misc/jato_left",
           Units = "none",
           Description = "none",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -632,7 +632,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/misc/displace_rat",
           Units = "none",
           Description = "none",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -650,7 +650,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/misc/h_ind",
           Units = "ft",
           Description = "primary altitude as displayed on screen, 'cus im too lazy to make the test mission remote-friendly",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -667,7 +667,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/misc/h_ind2",
           Units = "ft",
           Description = "primary altitude as displayed on screen, 'cus im too lazy to make the test mission remote-friendly",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -681,7 +681,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/misc/h_ind_copilot",
           Units = "ft",
           Description = "primary altitude as displayed on screen, 'cus im too lazy to make the test mission remote-friendly",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -698,7 +698,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/misc/h_ind_copilot2",
           Units = "ft",
           Description = "primary altitude as displayed on screen, 'cus im too lazy to make the test mission remote-friendly",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -712,7 +712,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/misc/machno",
           Units = "none",
           Description = "none",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -729,7 +729,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/misc/Qstatic",
           Units = "Pa",
           Description = "calculated inside client as an example of your need to make a after-ENABLE_POINT plugin",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -743,7 +743,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/misc/turnrate_roll",
           Units = "none",
           Description = "none",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -761,7 +761,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/misc/turnrate_roll_h",
           Units = "none",
           Description = "none",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -775,7 +775,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/misc/turnrate_noroll",
           Units = "none",
           Description = "none",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -793,7 +793,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/misc/turnrate_noroll_h",
           Units = "none",
           Description = "none",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -807,7 +807,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/misc/slip",
           Units = "none",
           Description = "none",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -825,7 +825,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/misc/rocket_mode",
           Units = "none",
           Description = "none",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -839,7 +839,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/misc/rocket_timeout",
           Units = "none",
           Description = "none",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -853,7 +853,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/misc/prop_ospeed_test_timeout",
           Units = "none",
           Description = "none",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }
@@ -871,7 +871,7 @@ namespace P2ADataLinq.SIM.XPConnect
           DataRef = "sim/flightmodel/misc/blown_flap_engage_rat",
           Units = "none",
           Description = "none",
-          Frequency = c8f4c5766afd2a0791990b5cd2dd412cf,
+          Frequency = DefaultFrequency,
         };
       }
     }

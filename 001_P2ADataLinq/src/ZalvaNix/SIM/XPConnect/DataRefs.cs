@@ -22,7 +22,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				// Every entry in this file sets the same Frequency member. Changing that member
 				// changes the poll rate of all of them at once. To give one entry its own rate,
 				// assign a different value here instead.
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -35,7 +35,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "aircraft/overflow/hasLitemapTex2";
 				dataRefElement.Units = "bool";
 				dataRefElement.Description = "bool";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -48,7 +48,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "aircraft/overflow/hasTransonicAudio";
 				dataRefElement.Units = "bool";
 				dataRefElement.Description = "bool";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -61,7 +61,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "aircraft/overflow/hasPreRotate";
 				dataRefElement.Units = "bool";
 				dataRefElement.Description = "bool";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -80,7 +80,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "aircraft/overflow/SFCAltLoPRP";
 				dataRefElement.Units = "ft_msl";
 				dataRefElement.Description = "bool";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -93,7 +93,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "aircraft/overflow/SFCHalfLoPRP";
 				dataRefElement.Units = "bool";
 				dataRefElement.Description = "bool";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -106,7 +106,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "aircraft/overflow/SFCFullLoPRP";
 				dataRefElement.Units = "bool";
 				dataRefElement.Description = "bool";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -119,7 +119,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "aircraft/overflow/SFCAltHiPRP";
 				dataRefElement.Units = "ft_msl";
 				dataRefElement.Description = "bool";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -132,7 +132,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "aircraft/overflow/SFCHalfHiPRP";
 				dataRefElement.Units = "bool";
 				dataRefElement.Description = "bool";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -145,7 +145,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "aircraft/overflow/SFCFullHiPRP";
 				dataRefElement.Units = "bool";
 				dataRefElement.Description = "bool";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -162,7 +162,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "aircraft/overflow/FfRatIdlePRP";
 				dataRefElement.Units = "pound_mass_per_hour";
 				dataRefElement.Description = "bool";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -179,7 +179,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "aircraft/overflow/SFCAltLoJET";
 				dataRefElement.Units = "ft_msl";
 				dataRefElement.Description = "bool";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -192,7 +192,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "aircraft/overflow/SFCHalfLoJET";
 				dataRefElement.Units = "bool";
 				dataRefElement.Description = "bool";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -205,7 +205,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "aircraft/overflow/SFCFullLoJET";
 				dataRefElement.Units = "bool";
 				dataRefElement.Description = "bool";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -218,7 +218,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "aircraft/overflow/SFCAltHiJET";
 				dataRefElement.Units = "ft_msl";
 				dataRefElement.Description = "bool";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -231,7 +231,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "aircraft/overflow/SFCHalfHiJET";
 				dataRefElement.Units = "bool";
 				dataRefElement.Description = "bool";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -244,7 +244,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "aircraft/overflow/SFCFullHiJET";
 				dataRefElement.Units = "bool";
 				dataRefElement.Description = "bool";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -257,7 +257,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "aircraft/overflow/FfRatIdleJET";
 				dataRefElement.Units = "pound_mass_per_hour";
 				dataRefElement.Description = "bool";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -277,7 +277,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				// airplane is stationary and has not moved since the last frame. The code here
 				// stores that text without checking it.
 				dataRefElement.Description = "Roll/pitch servos cannot be engaged when airplane is stationary (e.g. on ground) and has not moved since last frame";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -296,7 +296,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				// must map the codes themselves.
 				dataRefElement.Units = "enum";
 				dataRefElement.Description = "";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -309,7 +309,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/autopilot/airspeed_mode";
 				dataRefElement.Units = "enum";
 				dataRefElement.Description = "";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -322,7 +322,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/autopilot/heading_mode";
 				dataRefElement.Units = "enum";
 				dataRefElement.Description = "";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -335,7 +335,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/autopilot/altitude_mode";
 				dataRefElement.Units = "enum";
 				dataRefElement.Description = "";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -352,7 +352,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/autopilot/backcourse_on";
 				dataRefElement.Units = "frames";
 				dataRefElement.Description = "";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -369,7 +369,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/autopilot/altitude";
 				dataRefElement.Units = "ft_msl";
 				dataRefElement.Description = "";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -382,7 +382,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/autopilot/current_altitude";
 				dataRefElement.Units = "ft_msl";
 				dataRefElement.Description = "";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -395,7 +395,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/autopilot/vertical_velocity";
 				dataRefElement.Units = "fpm";
 				dataRefElement.Description = "";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -408,7 +408,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/autopilot/airspeed";
 				dataRefElement.Units = "knots";
 				dataRefElement.Description = "";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -421,7 +421,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/autopilot/heading";
 				dataRefElement.Units = "degrees";
 				dataRefElement.Description = "";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -438,7 +438,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/autopilot/heading_mag";
 				dataRefElement.Units = "degrees_magnetic";
 				dataRefElement.Description = "";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -451,7 +451,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/autopilot/heading_mag2";
 				dataRefElement.Units = "degrees_magnetic";
 				dataRefElement.Description = "";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -468,7 +468,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/autopilot/airspeed_is_mach";
 				dataRefElement.Units = "frames";
 				dataRefElement.Description = "";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -481,7 +481,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/autopilot/flight_director_pitch";
 				dataRefElement.Units = "degrees";
 				dataRefElement.Description = "";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -494,7 +494,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/autopilot/flight_director_roll";
 				dataRefElement.Units = "degrees";
 				dataRefElement.Description = "";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -511,7 +511,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/autopilot/autopilot_state";
 				dataRefElement.Units = "flags";
 				dataRefElement.Description = "";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -524,7 +524,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/autopilot/heading_roll_mode";
 				dataRefElement.Units = "enum";
 				dataRefElement.Description = "";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -537,7 +537,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/autopilot/mode_hnav";
 				dataRefElement.Units = "enum";
 				dataRefElement.Description = "";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -550,7 +550,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/autopilot/mode_gls";
 				dataRefElement.Units = "enum";
 				dataRefElement.Description = "";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -563,7 +563,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/autopilot/syn_hold_deg";
 				dataRefElement.Units = "degrees";
 				dataRefElement.Description = "";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -580,7 +580,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/autopilot/nav_steer_deg_mag";
 				dataRefElement.Units = "degrees";
 				dataRefElement.Description = "";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -597,7 +597,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/avidyne/lft_hil";
 				dataRefElement.Units = "bool";
 				dataRefElement.Description = "bool";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -610,7 +610,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/avidyne/rgt_hil";
 				dataRefElement.Units = "bool";
 				dataRefElement.Description = "bool";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -623,7 +623,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/avidyne/alt_hil";
 				dataRefElement.Units = "bool";
 				dataRefElement.Description = "bool";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -636,7 +636,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/avidyne/hsi_mode";
 				dataRefElement.Units = "bool";
 				dataRefElement.Description = "bool";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -649,7 +649,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/avidyne/map_range_sel";
 				dataRefElement.Units = "bool";
 				dataRefElement.Description = "bool";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -668,7 +668,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				// The description speaks of 12V power. The value read is still just the bool flag,
 				// so no voltage comes from this path.
 				dataRefElement.Description = "1 if the batteries are providing 12V power";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -686,7 +686,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/electrical/battery_EQ";
 				dataRefElement.Units = "bool";
 				dataRefElement.Description = "";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -699,7 +699,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/electrical/avionics_on";
 				dataRefElement.Units = "bool";
 				dataRefElement.Description = "1 if the avionics switch is on";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -712,7 +712,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/electrical/avionics_EQ";
 				dataRefElement.Units = "bool";
 				dataRefElement.Description = "";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -725,7 +725,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/electrical/generator_EQ";
 				dataRefElement.Units = "bool";
 				dataRefElement.Description = "";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -738,7 +738,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/electrical/generator_apu_on";
 				dataRefElement.Units = "bool";
 				dataRefElement.Description = "1 if the APU is connected to the electrical bus";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -751,7 +751,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/electrical/gpu_on";
 				dataRefElement.Units = "bool";
 				dataRefElement.Description = "1 if the EGPU is proiding power";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -768,7 +768,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/electrical/generator_apu_amps";
 				dataRefElement.Units = "amps";
 				dataRefElement.Description = "";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -781,7 +781,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/electrical/gpu_amps";
 				dataRefElement.Units = "amps";
 				dataRefElement.Description = "";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -794,7 +794,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/electrical/HUD_on";
 				dataRefElement.Units = "bool";
 				dataRefElement.Description = "1 if the hud is on";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
@@ -811,7 +811,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				dataRefElement.DataRef = "cockpit/electrical/HUD_brightness";
 				dataRefElement.Units = "ratio";
 				dataRefElement.Description = "";
-				dataRefElement.Frequency = c8f4c5766afd2a0791990b5cd2dd412cf;
+				dataRefElement.Frequency = DefaultFrequency;
 				return dataRefElement;
 			}
 		}
