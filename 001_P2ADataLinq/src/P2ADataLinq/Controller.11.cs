@@ -13,7 +13,7 @@ namespace P2ADataLinq
         /// into the approach descent state. The spoken phrases and the displayed phrases are built
         /// separately, so any wording change has to be made in all four.
         /// </summary>
-        void ApproachCW(ref Speech.SpeechExchange response, bool AddCallsign)
+        void AddApproachClearedPhrases(ref Speech.SpeechExchange response, bool AddCallsign)
         {
             #region null checks
             // The callsign branch appends to the response phrases, so they need a starting

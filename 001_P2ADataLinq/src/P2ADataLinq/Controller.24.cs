@@ -44,16 +44,16 @@ namespace P2ADataLinq
 				// A pending cleared_alt wins over descend_alt, and whichever is read is removed
 				// from controller data before use, so a second readback compares against
 				// ATCMgr.AssignedAltitude.
-				if (this.c0a9390903aa5bf383bdc8f75a3fba3b4.ContainsKey("cleared_alt"))
+				if (this._expectedReadback.ContainsKey("cleared_alt"))
 				{
-					string value = this.c0a9390903aa5bf383bdc8f75a3fba3b4["cleared_alt"];
+					string value = this._expectedReadback["cleared_alt"];
 					this.cleanupControllerData("cleared_alt");
 					assignedAlt = Conversions.ToInteger(value);
 					this.cleanupFMSWatcher("cleared_alt");
 				}
-				else if (this.c0a9390903aa5bf383bdc8f75a3fba3b4.ContainsKey("descend_alt"))
+				else if (this._expectedReadback.ContainsKey("descend_alt"))
 				{
-					string value2 = this.c0a9390903aa5bf383bdc8f75a3fba3b4["descend_alt"];
+					string value2 = this._expectedReadback["descend_alt"];
 					this.cleanupControllerData("descend_alt");
 					assignedAlt = Conversions.ToInteger(value2);
 					this.cleanupFMSWatcher("descend_alt");
@@ -101,7 +101,7 @@ namespace P2ADataLinq
 							this.addRequestATC("cleared_alt", item);
 							// When this flag is set the correction is still stored as a pending
 							// request but is not spoken or displayed now.
-							if (!this.c83b4c563eb464b6a67e7d7be4ae69ffa)
+							if (!this._correctingReadback)
 							{
 								transmission.InitialPhrase += item;
 								transmission.DisplayPhrase = "Maintain " + SpeechGenerator.AltitudeDisplay(assignedAlt, this.TransitionAltitude, true);
@@ -116,7 +116,7 @@ namespace P2ADataLinq
 			classLogger.Info("AdviseClimbDescentMethod");
 			// Besides the listed controller types, a delivered flight plan with a cleared_alt
 			// entry in this dictionary also gets the check.
-			if (new P2AEnums.ATCCtlrType[] {P2AEnums.ATCCtlrType.Center, P2AEnums.ATCCtlrType.RadarControl, P2AEnums.ATCCtlrType.RadarDirector, P2AEnums.ATCCtlrType.Tower, P2AEnums.ATCCtlrType.Info_Twr, P2AEnums.ATCCtlrType.Twr_Apr, P2AEnums.ATCCtlrType.Twr_Uni, P2AEnums.ATCCtlrType.Twr_Dep, P2AEnums.ATCCtlrType.Departure, P2AEnums.ATCCtlrType.ClearanceDelivery, P2AEnums.ATCCtlrType.Approach, P2AEnums.ATCCtlrType.App_Dep, P2AEnums.ATCCtlrType.Operations, P2AEnums.ATCCtlrType.Clr_Gnd, P2AEnums.ATCCtlrType.Clr_Gnd_Twr, P2AEnums.ATCCtlrType.Clr_Twr, P2AEnums.ATCCtlrType.Gnd_Twr}.Contains(ATC._Type) || (DataMgr.FltStateMgr.State == P2AEnums.FlightState.FlightPlanDelivered && this.cb11731dcc9f05d71826673cff2a4c58c.ContainsKey("cleared_alt")))
+			if (new P2AEnums.ATCCtlrType[] {P2AEnums.ATCCtlrType.Center, P2AEnums.ATCCtlrType.RadarControl, P2AEnums.ATCCtlrType.RadarDirector, P2AEnums.ATCCtlrType.Tower, P2AEnums.ATCCtlrType.Info_Twr, P2AEnums.ATCCtlrType.Twr_Apr, P2AEnums.ATCCtlrType.Twr_Uni, P2AEnums.ATCCtlrType.Twr_Dep, P2AEnums.ATCCtlrType.Departure, P2AEnums.ATCCtlrType.ClearanceDelivery, P2AEnums.ATCCtlrType.Approach, P2AEnums.ATCCtlrType.App_Dep, P2AEnums.ATCCtlrType.Operations, P2AEnums.ATCCtlrType.Clr_Gnd, P2AEnums.ATCCtlrType.Clr_Gnd_Twr, P2AEnums.ATCCtlrType.Clr_Twr, P2AEnums.ATCCtlrType.Gnd_Twr}.Contains(ATC._Type) || (DataMgr.FltStateMgr.State == P2AEnums.FlightState.FlightPlanDelivered && this._readbackErrors.ContainsKey("cleared_alt")))
 			{
 				PhraseSubject subject = request.GetSubject("cleared_alt");
 				if (subject == null)
@@ -134,7 +134,7 @@ namespace P2ADataLinq
 						// The watcher is removed as soon as any altitude value is heard, even if
 						// no cleared altitude is pending.
 						this.cleanupFMSWatcher("cleared_alt");
-						if (this.c0a9390903aa5bf383bdc8f75a3fba3b4.ContainsKey("cleared_alt"))
+						if (this._expectedReadback.ContainsKey("cleared_alt"))
 						{
 							int readbackAlt = SpeechGenerator.SpokenAltitudeToInteger(subject.Value);
 							int sidConstraintAlt = 0;
@@ -154,7 +154,7 @@ namespace P2ADataLinq
 								}
 							}
 							int clearedAlt;
-							if (int.TryParse(this.c0a9390903aa5bf383bdc8f75a3fba3b4["cleared_alt"], out clearedAlt))
+							if (int.TryParse(this._expectedReadback["cleared_alt"], out clearedAlt))
 							{
 								// Unlike the altitude advisory, the spoken value is not scaled by
 								// 100 here, so it is compared as returned by
@@ -191,13 +191,13 @@ namespace P2ADataLinq
 				return;
 			}
 			PhraseSubject subject = request.GetSubject("speed");
-			if (this.cb11731dcc9f05d71826673cff2a4c58c.ContainsKey("speed"))
+			if (this._readbackErrors.ContainsKey("speed"))
 			{
 				this.cleanupFMSWatcher("speed");
 			}
-			if (this.c0a9390903aa5bf383bdc8f75a3fba3b4.ContainsKey("speed"))
+			if (this._expectedReadback.ContainsKey("speed"))
 			{
-				string expectedSpeed = this.c0a9390903aa5bf383bdc8f75a3fba3b4["speed"];
+				string expectedSpeed = this._expectedReadback["speed"];
 				this.cleanupControllerData("speed");
 				// A stored speed of zero ends the check after the entry has already been removed.
 				if (Conversions.ToDouble(expectedSpeed) == 0.0)
@@ -231,12 +231,12 @@ namespace P2ADataLinq
 			{
 				if (!string.IsNullOrEmpty(subject.Value))
 				{
-					if (this.c0a9390903aa5bf383bdc8f75a3fba3b4.ContainsKey("inhg"))
+					if (this._expectedReadback.ContainsKey("inhg"))
 					{
 						decimal readbackAltimeter = SpeechGenerator.SpokenAltimeterToDecimal(subject.Value);
 						// Val reads the leading number of the stored text, so text that does not
 						// start with digits yields 0 and skips the correction.
-						float expectedAltimeter = Conversions.ToSingle(Conversion.Val(this.c0a9390903aa5bf383bdc8f75a3fba3b4["inhg"]));
+						float expectedAltimeter = Conversions.ToSingle(Conversion.Val(this._expectedReadback["inhg"]));
 						if (expectedAltimeter > 0f)
 						{
 							// Both values are compared as float, so the decimal readback must

@@ -27,12 +27,12 @@ namespace P2ADataLinq
 
             // A pending frequency check is marked good here only when the controller field is
             // missing, since there is then nothing to compare the readback against.
-            if (cb11731dcc9f05d71826673cff2a4c58c.ContainsKey("frequency") && !c0a9390903aa5bf383bdc8f75a3fba3b4.ContainsKey("frequency"))
+            if (_readbackErrors.ContainsKey("frequency") && !_expectedReadback.ContainsKey("frequency"))
                 checkForPreFilledGoodReadback("frequency");
 
             // Without the controller's frequency there is nothing to compare against, so the whole
             // readback check is skipped.
-            if (!c0a9390903aa5bf383bdc8f75a3fba3b4.ContainsKey("frequency"))
+            if (!_expectedReadback.ContainsKey("frequency"))
             {
                 classLogger.Info("Speech fields are missing from controller");
                 return;
@@ -40,7 +40,7 @@ namespace P2ADataLinq
 
             // Conversion.Val reads the leading number and returns 0 for text it cannot parse, so a
             // bad field becomes 0 here rather than throwing.
-            double controllerComFreq = Conversions.ToDouble(Conversion.Val(c0a9390903aa5bf383bdc8f75a3fba3b4["frequency"]));
+            double controllerComFreq = Conversions.ToDouble(Conversion.Val(_expectedReadback["frequency"]));
             string acftReadbackFreq = acftTransmission.GetSubjectValue("frequency");
 
             if (string.IsNullOrEmpty(acftReadbackFreq))
@@ -55,10 +55,10 @@ namespace P2ADataLinq
 
             // The override replaces any facility the pilot named, so the correction always names
             // the facility the controller set.
-            if (c0a9390903aa5bf383bdc8f75a3fba3b4.ContainsKey("cleared_facility_override"))
-                cleared_facility = new PhraseSubject("cleared_facility", c0a9390903aa5bf383bdc8f75a3fba3b4["cleared_facility_override"]);
+            if (_expectedReadback.ContainsKey("cleared_facility_override"))
+                cleared_facility = new PhraseSubject("cleared_facility", _expectedReadback["cleared_facility_override"]);
 
-            if (cb11731dcc9f05d71826673cff2a4c58c.ContainsKey("frequency"))
+            if (_readbackErrors.ContainsKey("frequency"))
             {
                 // Both sides go through ShortGA25kHzFreq before comparing, so they are matched on
                 // the same shortened 25 kHz form and not on the raw doubles.
@@ -70,11 +70,11 @@ namespace P2ADataLinq
 
                     // The success command is only published once every pending check has been
                     // cleared; other fields still waiting keep it back.
-                    if (cb11731dcc9f05d71826673cff2a4c58c.Count == 0)
+                    if (_readbackErrors.Count == 0)
                     {
-                        if (c49ab1023ef02fa046b173647381ec070)
+                        if (_readingBackFlightPlan)
                             PublishControllerCommand(ref userResponse);
-                        else if (c83b4c563eb464b6a67e7d7be4ae69ffa)
+                        else if (_correctingReadback)
                             IFRReadbackSuccess(ref userResponse);
                     }
 
@@ -83,7 +83,7 @@ namespace P2ADataLinq
             }
 
 
-            if (c0a9390903aa5bf383bdc8f75a3fba3b4.ContainsKey("frequency"))
+            if (_expectedReadback.ContainsKey("frequency"))
             {
                 if (!string.IsNullOrEmpty(acftReadbackFreq))
                 {
@@ -105,7 +105,7 @@ namespace P2ADataLinq
                         // In these two modes the correction names the facility and goes out
                         // through publishBadReadbackCorrection. Without a facility it falls
                         // through to the inline spoken correction below.
-                        if (c83b4c563eb464b6a67e7d7be4ae69ffa || c49ab1023ef02fa046b173647381ec070)
+                        if (_correctingReadback || _readingBackFlightPlan)
                         {
                             if (cleared_facility != null)
                             {
@@ -136,7 +136,7 @@ namespace P2ADataLinq
 
                     // Acknowledgements such as "roger" are not handed to the CTAF assistant. The
                     // hand-off also happens only when neither of the two mode flags is set.
-                    if (!acftTransmission.FullText.ToLower().ContainsAny(new List<string> { "ops normal", "roger", "will do", "thank you"}, true) && !c49ab1023ef02fa046b173647381ec070 && !c83b4c563eb464b6a67e7d7be4ae69ffa)
+                    if (!acftTransmission.FullText.ToLower().ContainsAny(new List<string> { "ops normal", "roger", "will do", "thank you"}, true) && !_readingBackFlightPlan && !_correctingReadback)
                     {
                         // A controller frequency of 0, as when Val could not parse the field,
                         // falls back to the assigned controller's frequency.
@@ -195,7 +195,7 @@ namespace P2ADataLinq
                         userResponse.DisplayResponsePhrase = "Ops normal.";
                     }
 
-                    if (!c83b4c563eb464b6a67e7d7be4ae69ffa && !c49ab1023ef02fa046b173647381ec070)
+                    if (!_correctingReadback && !_readingBackFlightPlan)
                     {
                         userResponse.InitialPhrase += readbackFacilityPhrase + SpeechGenerator.GenerateFrequecyPhonetic(controllerComFreq) + AgentPhraseGenerator.ContenxtSpokenDelimiterCloser;
                         userResponse.ResponsePhrase += readbackFacilityPhrase + SpeechGenerator.GenerateFrequecyPhonetic(controllerComFreq) + AgentPhraseGenerator.ContenxtSpokenResponseCloser;
@@ -216,11 +216,11 @@ namespace P2ADataLinq
 
             PhraseSubject transponderCode = acftTransmission.GetSubject("transponder_code");
 
-            if (cb11731dcc9f05d71826673cff2a4c58c.ContainsKey("transponder_code") && transponderCode != null)
+            if (_readbackErrors.ContainsKey("transponder_code") && transponderCode != null)
             {
                 if (!string.IsNullOrWhiteSpace(transponderCode.Value))
                 {
-                    if (c49ab1023ef02fa046b173647381ec070 || c83b4c563eb464b6a67e7d7be4ae69ffa)
+                    if (_readingBackFlightPlan || _correctingReadback)
                     {
                         // Both codes are turned into integers before comparing, so leading zeros
                         // do not affect the match.
@@ -228,11 +228,11 @@ namespace P2ADataLinq
                         {
                             checkForPreFilledGoodReadback("transponder_code");
 
-                            if (cb11731dcc9f05d71826673cff2a4c58c.Count == 0)
+                            if (_readbackErrors.Count == 0)
                             {
-                                if (c49ab1023ef02fa046b173647381ec070)
+                                if (_readingBackFlightPlan)
                                     PublishControllerCommand(ref userResponse);
-                                else if (c83b4c563eb464b6a67e7d7be4ae69ffa)
+                                else if (_correctingReadback)
                                     IFRReadbackSuccess(ref userResponse);
                             }
 
@@ -272,7 +272,7 @@ namespace P2ADataLinq
 
                         // In these modes the published correction is the whole reply, so the user
                         // response is left untouched.
-                        if (c49ab1023ef02fa046b173647381ec070 || c83b4c563eb464b6a67e7d7be4ae69ffa)
+                        if (_readingBackFlightPlan || _correctingReadback)
                             return;
 
                         userResponse.InitialPhrase += squawkPhrase;

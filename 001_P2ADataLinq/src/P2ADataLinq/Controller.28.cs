@@ -117,13 +117,13 @@ namespace P2ADataLinq
             // The greeting is added only on the first call on a new frequency, and only outside
             // the landing states. Storing the frequency afterwards keeps repeat calls on the same
             // frequency from being greeted again.
-            if (cc96fafddb7bb879b419f0af3afc4e77c != this.ATC.Freq)
+            if (_greetedFreq != this.ATC.Freq)
             {
                 if (!new FlightState[] { FlightState.ClearedToLand, FlightState.ClearedTouchAndGo, FlightState.LandingPattern }.Contains(DataMgr.FltStateMgr.State))
                 {
                     spex.InitialPhrase += ", " + SpeechGenerator.SpokenRandomGreeting() + ".";
                     spex.DisplayPhrase += ", " + SpeechGenerator.SpokenRandomGreeting() + ".";
-                    cc96fafddb7bb879b419f0af3afc4e77c = this.ATC.Freq;
+                    _greetedFreq = this.ATC.Freq;
                 }
             }
             else

@@ -94,9 +94,9 @@ namespace P2ADataLinq
                                         // When this flag is set it is cleared and vectors are
                                         // given. Otherwise a vectors request falls through to the
                                         // climb-out procedure.
-                                        if (c49ab1023ef02fa046b173647381ec070)
+                                        if (_readingBackFlightPlan)
                                         {
-                                            c49ab1023ef02fa046b173647381ec070 = false;
+                                            _readingBackFlightPlan = false;
                                             Proc_Vectors(interaction, ref exchange);
                                             return;
                                         }
@@ -382,7 +382,7 @@ namespace P2ADataLinq
                                 // On the ground, when this dictionary already holds ATIS
                                 // information, the call is answered with the diversion readback
                                 // instead of the ATIS readback.
-                                if (DataMgr.userAcft.OnGround && cb11731dcc9f05d71826673cff2a4c58c.ContainsKey(P2ADataLinq.Constants.atisInformation))
+                                if (DataMgr.userAcft.OnGround && _readbackErrors.ContainsKey(P2ADataLinq.Constants.atisInformation))
                                 {
                                     DiversionReadback(interaction, ref exchange, false);
                                     break;

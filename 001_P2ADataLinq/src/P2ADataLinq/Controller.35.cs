@@ -46,7 +46,7 @@ namespace P2ADataLinq
 						UpdateReadback("Runway", ca216e2aa5d691e89dade1288042793d5.SpokenName);
 					}
 				}
-				else if (cb11731dcc9f05d71826673cff2a4c58c.ContainsKey("Runway"))
+				else if (_readbackErrors.ContainsKey("Runway"))
 				{
 					dictionary.Add("Runway", "Departure " + ca216e2aa5d691e89dade1288042793d5.SpokenName);
 					UpdateReadback("Runway", ca216e2aa5d691e89dade1288042793d5.SpokenName);
@@ -84,7 +84,7 @@ namespace P2ADataLinq
 							UpdateReadback("Heading", c529f7e4794ba14a73ace05cd59af30a3.ToString());
 						}
 					}
-					else if (cb11731dcc9f05d71826673cff2a4c58c.ContainsKey("Heading"))
+					else if (_readbackErrors.ContainsKey("Heading"))
 					{
 						if (Math.Abs(Conversions.ToInteger(c529f7e4794ba14a73ace05cd59af30a3 - ca216e2aa5d691e89dade1288042793d5.RwyHeading)) > 5)
 						{
@@ -101,11 +101,11 @@ namespace P2ADataLinq
 				// Replaces the pending corrections with only those still wrong now; an item read
 				// back correctly this time is dropped, so the next call re-checks just the
 				// remaining ones.
-				cb11731dcc9f05d71826673cff2a4c58c = dictionary;
+				_readbackErrors = dictionary;
 			}
 			// With a null phrase the pending corrections from the previous call are reused
 			// unchanged, so a repeated request replays the same "Readback Incorrect" list.
-			if (cb11731dcc9f05d71826673cff2a4c58c.Count > 0)
+			if (_readbackErrors.Count > 0)
 			{
 				RTCExchange.InitialPhrase += "Rodger, ";
 				RTCExchange.ResponsePhrase = "Readback Incorrect.";
@@ -113,7 +113,7 @@ namespace P2ADataLinq
 				RTCExchange.DisplayResponsePhrase = "Readback Incorrect.";
 				// Every pending correction is appended to all four phrases in dictionary order,
 				// runway before heading.
-				foreach (KeyValuePair<string, string> current in cb11731dcc9f05d71826673cff2a4c58c)
+				foreach (KeyValuePair<string, string> current in _readbackErrors)
 				{
 					RTCExchange.InitialPhrase += " " + current.Value;
 					RTCExchange.ResponsePhrase += " " + current.Value;

@@ -79,7 +79,7 @@ namespace P2ADataLinq
             classLogger.Info(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("W", 0x2926c2a1479b660cL));
 
             //reset error list
-            cb11731dcc9f05d71826673cff2a4c58c.Clear();
+            _readbackErrors.Clear();
 
             //map to airport
             Airport airport = ATC.Airport;
@@ -129,8 +129,8 @@ namespace P2ADataLinq
 
             // These flags are set before any check so that they hold whether the readback passes
             // or fails. CompleteFlightPlanReadback clears the first one.
-            c49ab1023ef02fa046b173647381ec070 = true;
-            c83b4c563eb464b6a67e7d7be4ae69ffa = false;
+            _readingBackFlightPlan = true;
+            _correctingReadback = false;
 
             //verify destination airport
             if (!ReadbackDestinationIsCorrect(interaction, DataMgr.ATCFltPlan.DestinationAirport))
@@ -210,7 +210,7 @@ namespace P2ADataLinq
             }
 
             //parse errors
-            if (cb11731dcc9f05d71826673cff2a4c58c.Count > 0)
+            if (_readbackErrors.Count > 0)
             {
                 // Any error leaves the plan in ReadbackErrors and returns before activation. The
                 // pilot must read back again, and that readback is accepted because ReadbackErrors
@@ -222,7 +222,7 @@ namespace P2ADataLinq
                 exchange.DisplayResponsePhrase = E.c60fbdbb56e063fbc60f0148e1d6aa6c4("6", 0x2926c2a1479b660cL);
                 // The errors are appended to all four phrases in the dictionary's enumeration
                 // order, one after another with no separator added here.
-                foreach (KeyValuePair<string, string> keyValuePair in cb11731dcc9f05d71826673cff2a4c58c)
+                foreach (KeyValuePair<string, string> keyValuePair in _readbackErrors)
                 {
                     exchange.InitialPhrase += keyValuePair.Value;
                     exchange.ResponsePhrase += keyValuePair.Value;
@@ -253,7 +253,7 @@ namespace P2ADataLinq
         }
         internal void CompleteFlightPlanReadback(ref SpeechExchange exchange)
         {
-            c49ab1023ef02fa046b173647381ec070 = false;
+            _readingBackFlightPlan = false;
             Airport airport = ca81daeb0ccf5c9e2253aee0f4b3deb04;
 
             // The call sign is only prefixed when nothing has been said yet. Otherwise it would be

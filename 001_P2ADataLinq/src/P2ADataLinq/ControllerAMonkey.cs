@@ -19,7 +19,7 @@ namespace P2ADataLinq
         /// type and runway, then appends traffic, approach or landing phrases to spEx. Most paths
         /// return early, so the order of the blocks below decides which answer is given.
         /// </summary>
-        void ATCIsAMonkeyTalking(SpeechInteraction spCom, ref SpeechExchange spEx )
+        void HandleArrivalApproachRequest(SpeechInteraction spCom, ref SpeechExchange spEx )
         {
             if (Airport == null) return;
             // Once the aircraft is cleared to land, cleared for touch-and-go or in the pattern,
@@ -59,7 +59,7 @@ namespace P2ADataLinq
 
             try
             {
-                mainlog.Info(nameof(ATCIsAMonkeyTalking));
+                mainlog.Info(nameof(HandleArrivalApproachRequest));
                 bool planPositionHandled = false;
                 if (DataMgr.ATCFltPlan != null)
                 {

@@ -203,10 +203,10 @@ namespace P2ADataLinq
 		private void PreCannedMessage_IFRReadBackCorrection(SpeechInteraction interaction, ref P2ADataLinq.Speech.SpeechExchange speechExchange)
 		{
 			classLogger.Info($"ControllerVM.PreCannedMessage_IFRReadBackCorrection: Aircraft says 'negative' and indicates readback problems!!!");
-			c83b4c563eb464b6a67e7d7be4ae69ffa = true;
+			_correctingReadback = true;
 			// Errors from earlier attempts are discarded so that only this attempt's mismatches
 			// are reported.
-			cb11731dcc9f05d71826673cff2a4c58c.Clear();
+			_readbackErrors.Clear();
 
 			// A correction is only judged while the ATC plan is Delivered, Activated or already in
 			// ReadbackErrors, and only for a valid call sign; anything else gets the "not
@@ -227,20 +227,20 @@ namespace P2ADataLinq
 			if (ComChannelMgr.speechRecognizer.SpeechEmulated == true)
 			{
 				classLogger.Info("ControllerVM.PreCannedMessage_IFRReadBackCorrection (Emulated): By default readback corrections will be ACCEPTED in speech emulation mode.");
-				c83b4c563eb464b6a67e7d7be4ae69ffa = false;
-				c49ab1023ef02fa046b173647381ec070 = false;
+				_correctingReadback = false;
+				_readingBackFlightPlan = false;
 				string response = IFRReadbackSuccess(ref speechExchange);
 				return;
 			}
 
 			// With no expected readback items, the method returns without setting any response
 			// phrases.
-			if (c0a9390903aa5bf383bdc8f75a3fba3b4 == null || c0a9390903aa5bf383bdc8f75a3fba3b4.Count == 0)
+			if (_expectedReadback == null || _expectedReadback.Count == 0)
 			{
 				return;
 			}
 
-			if (c0a9390903aa5bf383bdc8f75a3fba3b4.ContainsKey("FlightDestination") == true)
+			if (_expectedReadback.ContainsKey("FlightDestination") == true)
 			{
 
 				string subject = interaction.GetSubjectValue("FlightDestinationSubject");
@@ -250,7 +250,7 @@ namespace P2ADataLinq
 				Airport callsignAirport = null;
 
 				// The error list is emptied again before the item checks begin.
-				cb11731dcc9f05d71826673cff2a4c58c.Clear();
+				_readbackErrors.Clear();
 				if (string.IsNullOrEmpty(callSignMsgLetters) == false)
 				{
 					if (subject == "DestinationLetters" || subject == "Destination")
@@ -299,9 +299,9 @@ namespace P2ADataLinq
 
 			}
 
-			if (c0a9390903aa5bf383bdc8f75a3fba3b4.ContainsKey("AlphaCode") == true)
+			if (_expectedReadback.ContainsKey("AlphaCode") == true)
 			{
-				string flightIDAlphaPhrase = c0a9390903aa5bf383bdc8f75a3fba3b4["AlphaCode"];
+				string flightIDAlphaPhrase = _expectedReadback["AlphaCode"];
 
 				if (string.IsNullOrEmpty(flightIDAlphaPhrase) == false)
 				{
@@ -310,7 +310,7 @@ namespace P2ADataLinq
 					{
 						if (string.IsNullOrEmpty(alphaCode.Value) == false)
 						{
-							if (cb11731dcc9f05d71826673cff2a4c58c.ContainsKey("AlphaCode") == true)
+							if (_readbackErrors.ContainsKey("AlphaCode") == true)
 							{
 								UpdateReadBackMsg("AlphaCode");
 							}
@@ -336,9 +336,9 @@ namespace P2ADataLinq
 					speechExchange.DisplayPhrase += phonetic;
 				}
 
-				if (c0a9390903aa5bf383bdc8f75a3fba3b4.ContainsKey("AlphaCodeInsert") == true)
+				if (_expectedReadback.ContainsKey("AlphaCodeInsert") == true)
 				{
-					string flightIDAlphaPhraseInsert = c0a9390903aa5bf383bdc8f75a3fba3b4["AlphaCodeInsert"];
+					string flightIDAlphaPhraseInsert = _expectedReadback["AlphaCodeInsert"];
 					if (string.IsNullOrEmpty(flightIDAlphaPhraseInsert) == false)
 					{
 						PhraseSubject alphaCodeInsert = interaction.GetSubject("AlphaCodeInsert");
@@ -346,7 +346,7 @@ namespace P2ADataLinq
 						{
 							if (string.IsNullOrEmpty(alphaCodeInsert.Value) == false)
 							{
-								if (cb11731dcc9f05d71826673cff2a4c58c.ContainsKey("AlphaCodeInsert") == true)
+								if (_readbackErrors.ContainsKey("AlphaCodeInsert") == true)
 								{
 									UpdateReadBackMsg("AlphaCodeInsert");
 								}
@@ -374,29 +374,29 @@ namespace P2ADataLinq
 
 			// Either numeric key triggers the flight level check; the check's own mismatch entry
 			// is then given the insert text only when it starts with the prefix.
-			if (c0a9390903aa5bf383bdc8f75a3fba3b4.ContainsKey("Numerics") == true || c0a9390903aa5bf383bdc8f75a3fba3b4.ContainsKey("NumericsAddSub") == true)
+			if (_expectedReadback.ContainsKey("Numerics") == true || _expectedReadback.ContainsKey("NumericsAddSub") == true)
 			{
 				NewFlightLevelAssignmentMessage(interaction, ref speechExchange, false);
-				if (cb11731dcc9f05d71826673cff2a4c58c.ContainsKey("Numerics") == true)
+				if (_readbackErrors.ContainsKey("Numerics") == true)
 				{
-					if (cb11731dcc9f05d71826673cff2a4c58c["Numerics"].StartsWith("[numerics prefix]"))
+					if (_readbackErrors["Numerics"].StartsWith("[numerics prefix]"))
 					{
-						cb11731dcc9f05d71826673cff2a4c58c["Numerics"] = cb11731dcc9f05d71826673cff2a4c58c["Numerics"].Insert(0, "[numerics insert]");
+						_readbackErrors["Numerics"] = _readbackErrors["Numerics"].Insert(0, "[numerics insert]");
 					}
 				}
 			}
 
-			if (c0a9390903aa5bf383bdc8f75a3fba3b4.ContainsKey("ReadBackItemA") == true)
+			if (_expectedReadback.ContainsKey("ReadBackItemA") == true)
 			{
 				ProcessReadBackItemA(interaction, ref speechExchange, false);
 			}
 
-			if (c0a9390903aa5bf383bdc8f75a3fba3b4.ContainsKey("ReadBackItemB") == true)
+			if (_expectedReadback.ContainsKey("ReadBackItemB") == true)
 			{
 				ProcessReadBackItemB(interaction, ref speechExchange, false);
 			}
 
-			if (cb11731dcc9f05d71826673cff2a4c58c.Count > 0)
+			if (_readbackErrors.Count > 0)
 			{
 				List<string> handled = new List<string>();
 				// Any collected error puts the plan into ReadbackErrors, which keeps it eligible
@@ -406,12 +406,12 @@ namespace P2ADataLinq
 				// added to InitialPhrase and DisplayPhrase is replaced by the error summary.
 				speechExchange.InitialPhrase = "You have the following readback errors. ";
 				speechExchange.DisplayPhrase = "You have the following readback errors. ";
-				if (cb11731dcc9f05d71826673cff2a4c58c.Count > 0)
+				if (_readbackErrors.Count > 0)
 				{
-					c83b4c563eb464b6a67e7d7be4ae69ffa = true;
+					_correctingReadback = true;
 					speechExchange.ResponsePhrase = "[readback errors response]";
 					speechExchange.DisplayResponsePhrase = "[readback errors response]";
-					foreach (KeyValuePair<string, string> fpMessage in cb11731dcc9f05d71826673cff2a4c58c)
+					foreach (KeyValuePair<string, string> fpMessage in _readbackErrors)
 					{
 						speechExchange.InitialPhrase += " " + fpMessage.Value;
                         speechExchange.DisplayPhrase += " " + fpMessage.Value;
@@ -426,14 +426,14 @@ namespace P2ADataLinq
 					Dictionary<string, string> remainingErrors = new Dictionary<string, string>();
 					foreach (string key in handled)
 					{
-						if (c0a9390903aa5bf383bdc8f75a3fba3b4.ContainsKey(key))
+						if (_expectedReadback.ContainsKey(key))
 						{
-							remainingErrors.Add(key, c0a9390903aa5bf383bdc8f75a3fba3b4[key]);
+							remainingErrors.Add(key, _expectedReadback[key]);
 						}
 					}
 
-					c0a9390903aa5bf383bdc8f75a3fba3b4.Clear();
-					c0a9390903aa5bf383bdc8f75a3fba3b4 = remainingErrors;
+					_expectedReadback.Clear();
+					_expectedReadback = remainingErrors;
 					return;
 				}
 			}
