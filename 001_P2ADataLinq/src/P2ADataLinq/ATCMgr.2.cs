@@ -143,11 +143,11 @@ namespace P2ADataLinq {
         {
             get
             {
-                return c04caa1f87eb2a54419f424edc6fffce5;
+                return _LastReportedAltitude;
             }
             set
             {
-                c04caa1f87eb2a54419f424edc6fffce5 = value;
+                _LastReportedAltitude = value;
             }
         }
 
@@ -155,11 +155,11 @@ namespace P2ADataLinq {
         {
             get
             {
-                return c165b2ff9209753f5913bee7066dc25af;
+                return _LastReportedHeading;
             }
             set
             {
-                c165b2ff9209753f5913bee7066dc25af = value;
+                _LastReportedHeading = value;
             }
         }
 
@@ -171,7 +171,7 @@ namespace P2ADataLinq {
             AssignedApproach = null;
             AssignedSTAR = null;
             AssignedSID = null;
-            c1ee4ae4a963622860b1230beb6b5af78 = 0;
+            _AssignedAltitude = 0;
             NewAssignedAltitude = 0;
             AssignedController = null;
             AssignedRunway = null;
@@ -198,11 +198,11 @@ namespace P2ADataLinq {
         {
             get
             {
-                return c53f3f6b53811b5128260eeb694e9a7a4;
+                return _IFRArrivalSetupComplete;
             }
             set
             {
-                c53f3f6b53811b5128260eeb694e9a7a4 = value;
+                _IFRArrivalSetupComplete = value;
             }
         }
 
@@ -210,11 +210,11 @@ namespace P2ADataLinq {
         {
             get
             {
-                return c9a1e342ee0aeff5b8fdcb08cded68af4;
+                return _ApprovedDepartureDirection;
             }
             set
             {
-                c9a1e342ee0aeff5b8fdcb08cded68af4 = value;
+                _ApprovedDepartureDirection = value;
             }
         }
 
@@ -222,11 +222,11 @@ namespace P2ADataLinq {
         {
             get
             {
-                return ca1be54c0430d800f58c7e57e7ab731b2;
+                return _ApprovedTurnoutDirection;
             }
             set
             {
-                ca1be54c0430d800f58c7e57e7ab731b2 = value;
+                _ApprovedTurnoutDirection = value;
             }
         }
 
@@ -235,11 +235,11 @@ namespace P2ADataLinq {
         {
             get
             {
-                return c6708542ae878ca2a094b1b8bc1eae39f;
+                return _AssignedDepartureRunway;
             }
             set
             {
-                c6708542ae878ca2a094b1b8bc1eae39f = value;
+                _AssignedDepartureRunway = value;
             }
         }
 
@@ -248,11 +248,11 @@ namespace P2ADataLinq {
         {
             get
             {
-                return cd08e274320dba6fdf4935104ca662549;
+                return _AssignedArrivalRunway;
             }
             set
             {
-                cd08e274320dba6fdf4935104ca662549 = value;
+                _AssignedArrivalRunway = value;
             }
         }
 
@@ -276,13 +276,13 @@ namespace P2ADataLinq {
         {
             get
             {
-                return c90d47161a6d832f1066bd741d078c163;
+                return _AssignedRunway;
             }
             // The event fires even for null, but a null runway is not logged.
             set
             {
-                c90d47161a6d832f1066bd741d078c163 = value;
-                c28b42f62963276699a9678461ddb501a?.Invoke(ATCEventType.AssignedRunwayChanged, value);
+                _AssignedRunway = value;
+                _ATCEvent?.Invoke(ATCEventType.AssignedRunwayChanged, value);
                 if (value != null)
                 {
                     classLogger.Info("Assigned runway changed to " + value.Name + " ");
@@ -315,12 +315,12 @@ namespace P2ADataLinq {
         {
             get
             {
-                return c29a42e1e0ed8a3696ff7edebbfc2e368;
+                return _RequestedRunway;
             }
             set
             {
-                c29a42e1e0ed8a3696ff7edebbfc2e368 = value;
-                c28b42f62963276699a9678461ddb501a?.Invoke(ATCEventType.RequestedRunwayChanged, value);
+                _RequestedRunway = value;
+                _ATCEvent?.Invoke(ATCEventType.RequestedRunwayChanged, value);
             }
         }
 
@@ -340,11 +340,11 @@ namespace P2ADataLinq {
         {
             get
             {
-                return cab1d72e2add87c46e83a10fbb707055b;
+                return _CrossRunwayName;
             }
             set
             {
-                cab1d72e2add87c46e83a10fbb707055b = value;
+                _CrossRunwayName = value;
             }
         }
 
@@ -352,16 +352,16 @@ namespace P2ADataLinq {
         {
             get
             {
-                return cb30abbda33aacfcde15a494035e8059c;
+                return _AssignedController;
             }
             set
             {
                 // The time is stamped before the field changes, so event and property-change
                 // handlers see the new AssignFreqTime.
                 AssignFreqTime = DateTime.Now;
-                cb30abbda33aacfcde15a494035e8059c = value;
+                _AssignedController = value;
                 P2A_NotifyGlobalPropertyChanged("AssignedController", "AssignedController");
-                c28b42f62963276699a9678461ddb501a?.Invoke(ATCEventType.AssignedControllerChanged, value);
+                _ATCEvent?.Invoke(ATCEventType.AssignedControllerChanged, value);
                 classLogger.Info("Assigned controller changed to " + ((value == null) ? "(NONE)" : (value.Name + " " + value.FrequencyStr)));
             }
         }
@@ -370,11 +370,11 @@ namespace P2ADataLinq {
         {
             get
             {
-                return c96cb9e4f1f338b01cffa7fc648cc418d;
+                return _TunedController;
             }
             set
             {
-                c96cb9e4f1f338b01cffa7fc648cc418d = value;
+                _TunedController = value;
             }
         }
 

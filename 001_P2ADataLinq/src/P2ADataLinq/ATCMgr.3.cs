@@ -186,10 +186,10 @@ namespace P2ADataLinq
             // Frequencies already handed out are left out, so repeated calls cycle through the
             // unused center frequencies. The pick is random, and it is recorded before being
             // returned.
-            List<double> tRemainingFrequencies = DataMgr.AllCenterFrequencies.Except(c57152afd67a79b11a436527c326e494e).ToList();
+            List<double> tRemainingFrequencies = DataMgr.AllCenterFrequencies.Except(_assignedCenterFrequencies).ToList();
             Random rnd = new Random();
             int i = rnd.Next(0, tRemainingFrequencies.Count);
-            c57152afd67a79b11a436527c326e494e.Add(tRemainingFrequencies[i]);
+            _assignedCenterFrequencies.Add(tRemainingFrequencies[i]);
             return tRemainingFrequencies[i];
         }
 
@@ -197,11 +197,11 @@ namespace P2ADataLinq
         {
             get
             {
-                return c4d95d32e247b39e5e5b1d8ff50afde19;
+                return _InitialAltitude;
             }
             set
             {
-                c4d95d32e247b39e5e5b1d8ff50afde19 = value;
+                _InitialAltitude = value;
             }
         }
 
@@ -209,13 +209,13 @@ namespace P2ADataLinq
         { 
             get
             {
-                return c3671ff5b2f42ef1fdff79ffe98cb35cf;
+                return _EnrouteDescentAltitude;
             }
             set
             {
                 // Rounds to the nearest 100 ft using Math.Round's default round-half-to-even.
                 // 12,345 gives 12,300, 250 gives 200, and 350 gives 400.
-                c3671ff5b2f42ef1fdff79ffe98cb35cf = (int)(Math.Round(value / 100.0, 0) * 100.0);
+                _EnrouteDescentAltitude = (int)(Math.Round(value / 100.0, 0) * 100.0);
             }
         }
 
@@ -223,7 +223,7 @@ namespace P2ADataLinq
         {
             get
             {
-                return c1ee4ae4a963622860b1230beb6b5af78;
+                return _AssignedAltitude;
             }
             set
             {
@@ -231,9 +231,9 @@ namespace P2ADataLinq
                 // through this setter.
                 if (value > 0)
                 {
-                    c1ee4ae4a963622860b1230beb6b5af78 = (int)(Math.Round(value / 100.0, 0) * 100.0);
+                    _AssignedAltitude = (int)(Math.Round(value / 100.0, 0) * 100.0);
                     // A new assignment replaces any pending enroute descent altitude.
-                    c3671ff5b2f42ef1fdff79ffe98cb35cf = 0;
+                    _EnrouteDescentAltitude = 0;
                 }
             }
         }
@@ -276,11 +276,11 @@ namespace P2ADataLinq
         {
             get
             {
-                return cb2fb20f7419a5cf00980e33c224c4d3d;
+                return _VectoredTargetAltitude;
             }
             set
             {
-                cb2fb20f7419a5cf00980e33c224c4d3d = value;
+                _VectoredTargetAltitude = value;
             }
         }
 
@@ -289,34 +289,34 @@ namespace P2ADataLinq
         {
             get
             {
-                return c871ba1c3b32edc2fae897c400a1a5523;
+                return _NextAssignedAltitude;
             }
             set
             {
-                c871ba1c3b32edc2fae897c400a1a5523 = value;
+                _NextAssignedAltitude = value;
             }
         }
         public static int TargetAltitude
         {
             get
             {
-                return c3ba1b621a8889af944d41a506642ac18;
+                return _TargetAltitude;
             }
             set
             {
-                c3ba1b621a8889af944d41a506642ac18 = value;
+                _TargetAltitude = value;
             }
         }
         public static int NewAssignedAltitude {
             get
             {
-                return cb71b7d7becb401f0eba7d6d35d30a400;
+                return _NewAssignedAltitude;
             }
             set 
             { 
                 // Uses the same 100 ft rounding as AssignedAltitude, but without its
                 // positive-value check, so 0 is stored.
-                cb71b7d7becb401f0eba7d6d35d30a400 = (int)(Math.Round(value / 100.0, 0) * 100.0);
+                _NewAssignedAltitude = (int)(Math.Round(value / 100.0, 0) * 100.0);
             }
         }
     }

@@ -20,28 +20,28 @@ namespace P2ADataLinq
 
         #region ATC event
         public delegate void ATCEventHandler(ATCEventType type, object o);
-        private static ATCEventHandler c28b42f62963276699a9678461ddb501a;
+        private static ATCEventHandler _ATCEvent;
         public static event ATCEventHandler ATCEvent
         {
-            add => c28b42f62963276699a9678461ddb501a += value;
-            remove => c28b42f62963276699a9678461ddb501a -= value;
+            add => _ATCEvent += value;
+            remove => _ATCEvent -= value;
         }
-        private static ATCEventHandler ev_UpdateDisplaysEventHandler => c28b42f62963276699a9678461ddb501a;
-        public static void InvokeATCEvent(ATCEventType type, object o) => c28b42f62963276699a9678461ddb501a?.Invoke(type, o);
+        private static ATCEventHandler ev_UpdateDisplaysEventHandler => _ATCEvent;
+        public static void InvokeATCEvent(ATCEventType type, object o) => _ATCEvent?.Invoke(type, o);
         #endregion
 
         #region Backing fields of the other parts
-        private static int c04caa1f87eb2a54419f424edc6fffce5, c165b2ff9209753f5913bee7066dc25af, c1ee4ae4a963622860b1230beb6b5af78,
-            c3671ff5b2f42ef1fdff79ffe98cb35cf, c3ba1b621a8889af944d41a506642ac18, c4d95d32e247b39e5e5b1d8ff50afde19,
-            c871ba1c3b32edc2fae897c400a1a5523, cb2fb20f7419a5cf00980e33c224c4d3d, cb71b7d7becb401f0eba7d6d35d30a400;
-        private static bool c53f3f6b53811b5128260eeb694e9a7a4;
-        private static string c9a1e342ee0aeff5b8fdcb08cded68af4, ca1be54c0430d800f58c7e57e7ab731b2, cab1d72e2add87c46e83a10fbb707055b;
-        private static Runway c29a42e1e0ed8a3696ff7edebbfc2e368, c6708542ae878ca2a094b1b8bc1eae39f, c90d47161a6d832f1066bd741d078c163,
-            cd08e274320dba6fdf4935104ca662549;
-        private static ATCController c96cb9e4f1f338b01cffa7fc648cc418d, cb30abbda33aacfcde15a494035e8059c;
-        private static GeoPoint c25a8e4a8cf490f8506ff17d8588e4f65, ca18ff377364eac502eb0ab29d8a45398;
+        private static int _LastReportedAltitude, _LastReportedHeading, _AssignedAltitude,
+            _EnrouteDescentAltitude, _TargetAltitude, _InitialAltitude,
+            _NextAssignedAltitude, _VectoredTargetAltitude, _NewAssignedAltitude;
+        private static bool _IFRArrivalSetupComplete;
+        private static string _ApprovedDepartureDirection, _ApprovedTurnoutDirection, _CrossRunwayName;
+        private static Runway _RequestedRunway, _AssignedDepartureRunway, _AssignedRunway,
+            _AssignedArrivalRunway;
+        private static ATCController _TunedController, _AssignedController;
+        private static GeoPoint _LastContactPosition, _PositionWhenAssignedLastATCCenter;
         /// <summary>Center frequencies already given to the pilot.</summary>
-        private static List<double> c57152afd67a79b11a436527c326e494e = new List<double>();
+        private static List<double> _assignedCenterFrequencies = new List<double>();
 
         private static Approach _AssignedApproach, _PlannedApproach;
         private static STAR _AssignedSTAR, _PlannedSTAR;

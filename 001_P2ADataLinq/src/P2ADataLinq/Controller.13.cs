@@ -110,7 +110,7 @@ namespace P2ADataLinq {
                 DataMgr.FltStateMgr.LongHandledTriggers.Remove(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(6527));
 
                 // Set only around the CheckAssignedAltitude call and reset right after it.
-                cf87d58c424228bf1883c281f3036ffea = true;
+                _issuingNewAltitude = true;
                 ATCMgr.NewAssignedAltitude = ATCMgr.NextAssignedAltitude;
                 classLogger.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(59704) + ATCMgr.NextAssignedAltitude.ToString() + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(59659) + ATCMgr.AssignedAltitude.ToString());
 
@@ -132,7 +132,7 @@ namespace P2ADataLinq {
 
                 CheckAssignedAltitude(ref exch, false, false, false, false);
 
-                cf87d58c424228bf1883c281f3036ffea = false;
+                _issuingNewAltitude = false;
                 // The handled trigger is cleared only after the new altitude has been issued, so
                 // the next level-off can fire this handler again.
                 DataMgr.FltStateMgr.HandledTriggers.Remove(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(6623));

@@ -27,7 +27,7 @@ namespace P2ADataLinq
             {
                 if (DataMgr.FltStateMgr.State == P2AEnums.FlightState.IFRVectoredArrival)
                 {
-                    c7dc92fd3ffa9a9c8d193699ff9b25d96 = DateTime.Now;
+                    _approachClearanceTime = DateTime.Now;
                     // The wind-corrected leg track is rounded again to the nearest 5 degrees and
                     // kept as an int. For example, 087 becomes 085 and 088 becomes 090.
                     ATCMgr.NewAssignedHeading = (int)Math.Round(Helper.RoundedHeading(DataMgr.userAcft.WindAdjustedHeading(DataMgr.ATCFltPlan.ActiveSequenceLeg.TrackMagnetic), 5) / 5.0, 0) * 5;
@@ -78,7 +78,7 @@ namespace P2ADataLinq
                     {
                         // This flag is set only while CheckAssignedAltitude runs for the waypoint
                         // descent and is cleared right after.
-                        cf87d58c424228bf1883c281f3036ffea = true;
+                        _issuingNewAltitude = true;
                         ATCMgr.NewAssignedAltitude = DataMgr.ATCFltPlan.ActiveSequenceLeg.EndWpt.TargetAltitude;
                         // Above the transition altitude the value is turned into a flight-level
                         // altitude before it is issued.
@@ -87,7 +87,7 @@ namespace P2ADataLinq
                             ATCMgr.NewAssignedAltitude = Helper.ConvertToFlightLevelAltitude((float)ATCMgr.NewAssignedAltitude, DataMgr.userAcft.NearestAirport.TransitionAltitude.Value, false);
                         }
                         CheckAssignedAltitude(ref exchange, true, true, false, false);
-                        cf87d58c424228bf1883c281f3036ffea = false;
+                        _issuingNewAltitude = false;
                     }
                     exchange.InitialPhrase = exchange.InitialPhrase + " maintain visual separation, cleared runway " + ATCMgr.AssignedApproach._Runway.SpokenName + ".";
                     exchange.DisplayPhrase = exchange.DisplayPhrase + " maintain visual separation, cleared runway " + ATCMgr.AssignedApproach._Runway.RwyName + ".";
@@ -140,14 +140,14 @@ namespace P2ADataLinq
                 HandleHeadings(ref exchange, false, true, false, direction);
                 if (DataMgr.ATCFltPlan.ActiveSequenceLeg.EndWpt.TargetAltitude < ATCMgr.AssignedAltitude)
                 {
-                    cf87d58c424228bf1883c281f3036ffea = true;
+                    _issuingNewAltitude = true;
                     ATCMgr.NewAssignedAltitude = DataMgr.ATCFltPlan.ActiveSequenceLeg.EndWpt.TargetAltitude;
                     if (ATCMgr.NewAssignedAltitude > this.TransitionAltitude)
                     {
                         ATCMgr.NewAssignedAltitude = Helper.ConvertToFlightLevelAltitude((float)ATCMgr.NewAssignedAltitude, DataMgr.userAcft.NearestAirport.TransitionAltitude.Value, false);
                     }
                     CheckAssignedAltitude(ref exchange, true, true, false, false);
-                    cf87d58c424228bf1883c281f3036ffea = false;
+                    _issuingNewAltitude = false;
                 }
             }
         }
@@ -186,26 +186,26 @@ namespace P2ADataLinq
             }
             // A step size of zero means none has been picked yet. It is picked once and then
             // reused on each later call, so every step down is the same size.
-            if (ca68edbde606289e7f3600d0caf262ce3 == 0)
+            if (_descentStepSize == 0)
             {
                 // A gap under 5000 ft is covered in one step, rounded to 1000 ft. Larger gaps go
                 // in 4000 ft steps, so a 9000 ft gap is taken as 4000, 4000 and then the last
                 // 1000.
                 if (ATCMgr.AssignedAltitude - ATCMgr.VectoredTargetAltitude < 5000)
                 {
-                    ca68edbde606289e7f3600d0caf262ce3 = (int)Helper.RoundAltitude(ATCMgr.AssignedAltitude - ATCMgr.VectoredTargetAltitude, 1000, DataMgr.userAcft.CurrentTransitionAltitude);
+                    _descentStepSize = (int)Helper.RoundAltitude(ATCMgr.AssignedAltitude - ATCMgr.VectoredTargetAltitude, 1000, DataMgr.userAcft.CurrentTransitionAltitude);
                     // A gap that rounds to zero is taken whole in one step.
-                    if (ca68edbde606289e7f3600d0caf262ce3 == 0)
+                    if (_descentStepSize == 0)
                     {
-                        ca68edbde606289e7f3600d0caf262ce3 = ATCMgr.AssignedAltitude - ATCMgr.VectoredTargetAltitude;
+                        _descentStepSize = ATCMgr.AssignedAltitude - ATCMgr.VectoredTargetAltitude;
                     }
                 }
                 else
                 {
-                    ca68edbde606289e7f3600d0caf262ce3 = 4000;
+                    _descentStepSize = 4000;
                 }
             }
-            ATCMgr.NewAssignedAltitude = ATCMgr.AssignedAltitude - ca68edbde606289e7f3600d0caf262ce3;
+            ATCMgr.NewAssignedAltitude = ATCMgr.AssignedAltitude - _descentStepSize;
             // The last step is clamped so the assignment never drops below the vectored target.
             if (ATCMgr.NewAssignedAltitude < ATCMgr.VectoredTargetAltitude)
             {

@@ -44,10 +44,10 @@ namespace P2ADataLinq
             this.HandleHeadings(ref sx, false, true, false, turnDir);
             // The flag is set only while CheckAssignedAltitude runs and is cleared right after;
             // changing this order alters how that altitude check behaves.
-            this.cf87d58c424228bf1883c281f3036ffea = true;
+            this._issuingNewAltitude = true;
             ATCMgr.NewAssignedAltitude = DataMgr.userAcft.NextATCVectoredWpt.TargetAltitude;
             this.CheckAssignedAltitude(ref sx, true, true, false, false);
-            this.cf87d58c424228bf1883c281f3036ffea = false;
+            this._issuingNewAltitude = false;
             // The closing SpeechHelper call is skipped once the aircraft is cleared to land or for
             // a touch-and-go.
             if ((DataMgr.FltStateMgr.State != P2AEnums.FlightState.ClearedToLand) && (DataMgr.FltStateMgr.State != P2AEnums.FlightState.ClearedTouchAndGo))
@@ -58,8 +58,8 @@ namespace P2ADataLinq
 
         public bool IsNewWaypoint
         {
-            get { return this.cd0e496645f928ca22580184b494f89d4; }
-            set { this.cd0e496645f928ca22580184b494f89d4 = value; }
+            get { return this._isNewWaypoint; }
+            set { this._isNewWaypoint = value; }
         }
 
 
@@ -142,10 +142,10 @@ namespace P2ADataLinq
                 {
                     // The flag is true only while CheckAssignedAltitude runs and is reset
                     // afterwards, matching the same pattern used in IssueVectorToNextWaypoint.
-                    this.cf87d58c424228bf1883c281f3036ffea = true;
+                    this._issuingNewAltitude = true;
                     ATCMgr.SetAssignedAltitude();
                     this.CheckAssignedAltitude(ref sx, false, true, false, false);
-                    this.cf87d58c424228bf1883c281f3036ffea = false;
+                    this._issuingNewAltitude = false;
                     // A non-tower controller clears the aircraft to land itself, so the state
                     // changes here, not after a tower handoff.
                     DataMgr.FltStateMgr.State = P2AEnums.FlightState.ClearedToLand;
@@ -209,7 +209,7 @@ namespace P2ADataLinq
                         sx.ResponsePhrase = A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64912) + ATCMgr.AssignedApproach.TypeStr + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64889) + ATCMgr.AssignedApproach._Runway.SpokenName + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(42984);
                         sx.DisplayPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64764) + ATCMgr.AssignedApproach.TypeStr + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64889) + ATCMgr.AssignedApproach._Runway.RwyName + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(42984);
                         sx.DisplayResponsePhrase = A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64912) + ATCMgr.AssignedApproach.TypeStr + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64889) + ATCMgr.AssignedApproach._Runway.RwyName + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(42984);
-                        this.c33ac0efb06f79fa6fd94ed3e136c0e0e(ref sx);
+                        this.ReturnToApproachController(ref sx);
                     }
                 }
                 else

@@ -211,7 +211,7 @@ namespace P2ADataLinq
                         {
                             // This flag is raised only for the duration of the
                             // CheckAssignedAltitude call and lowered straight after it.
-                            cf87d58c424228bf1883c281f3036ffea = true;
+                            _issuingNewAltitude = true;
 
                             ATCMgr.NewAssignedAltitude = Data.DataMgr.ATCFltPlan.NextWpt.TargetAltitude;
 
@@ -226,7 +226,7 @@ namespace P2ADataLinq
 
                             CheckAssignedAltitude(ref speechExchange, false, true, false, false);
 
-                            cf87d58c424228bf1883c281f3036ffea = false;
+                            _issuingNewAltitude = false;
                         }
                     }
                 }

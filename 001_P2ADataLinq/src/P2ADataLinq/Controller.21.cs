@@ -33,7 +33,7 @@ namespace P2ADataLinq
             {
                 // initAltAbove stays true only for the CheckAssignedAltitude call and is reset
                 // right after, so the flag never leaks into later altitude checks.
-                cf87d58c424228bf1883c281f3036ffea = true;
+                _issuingNewAltitude = true;
                 ATCMgr.NewAssignedAltitude = DataMgr.ATCFltPlan.NextWpt.TargetAltitude;
                 // Targets above the transition altitude are converted to a flight level using the
                 // nearest airport's transition altitude. This dereferences
@@ -42,7 +42,7 @@ namespace P2ADataLinq
                 if (ATCMgr.NewAssignedAltitude > TransitionAltitude)
                     ATCMgr.NewAssignedAltitude = Helper.ConvertToFlightLevelAltitude(ATCMgr.NewAssignedAltitude, DataMgr.userAcft.NearestAirport.TransitionAltitude.Value);
                 CheckAssignedAltitude(ref exch, false, true);
-                cf87d58c424228bf1883c281f3036ffea = false;
+                _issuingNewAltitude = false;
             }
 
             // The tower handoff happens at the intermediate fix, and only when the field has a
@@ -85,10 +85,10 @@ namespace P2ADataLinq
                 // waypoint.
                 if (DataMgr.ATCFltPlan.NextWpt.TargetAltitude < ATCMgr.AssignedAltitude)
                 {
-                    cf87d58c424228bf1883c281f3036ffea = true;
+                    _issuingNewAltitude = true;
                     ATCMgr.NewAssignedAltitude = DataMgr.ATCFltPlan.NextWpt.TargetAltitude;
                     CheckAssignedAltitude(ref exch, false, true);
-                    cf87d58c424228bf1883c281f3036ffea = false;
+                    _issuingNewAltitude = false;
                 }
 
                 if (apt.TowerControllers.Count > 0)
@@ -193,12 +193,12 @@ namespace P2ADataLinq
                     if (DataMgr.ATCFltPlan.NextWpt.TargetAltitude < ATCMgr.AssignedAltitude)
                         if (DataMgr.ATCFltPlan.NextWpt != ATCMgr.AssignedApproach.NamedWpts.Last())
                         {
-                            cf87d58c424228bf1883c281f3036ffea = true;
+                            _issuingNewAltitude = true;
                             ATCMgr.NewAssignedAltitude = DataMgr.ATCFltPlan.NextWpt.TargetAltitude;
                             if (ATCMgr.NewAssignedAltitude > TransitionAltitude)
                                 ATCMgr.NewAssignedAltitude = Helper.ConvertToFlightLevelAltitude(ATCMgr.NewAssignedAltitude, DataMgr.userAcft.NearestAirport.TransitionAltitude.Value);
                             CheckAssignedAltitude(ref exch, false, true);
-                            cf87d58c424228bf1883c281f3036ffea = false;
+                            _issuingNewAltitude = false;
                         }
             }
 
@@ -272,12 +272,12 @@ namespace P2ADataLinq
                     if (DataMgr.ATCFltPlan.NextWpt.TargetAltitude < ATCMgr.AssignedAltitude)
                         if (DataMgr.ATCFltPlan.NextWpt != ATCMgr.AssignedApproach.NamedWpts.Last())
                         {
-                            cf87d58c424228bf1883c281f3036ffea = true;
+                            _issuingNewAltitude = true;
                             ATCMgr.NewAssignedAltitude = DataMgr.ATCFltPlan.NextWpt.TargetAltitude;
                             if (ATCMgr.NewAssignedAltitude > TransitionAltitude)
                                 ATCMgr.NewAssignedAltitude = Helper.ConvertToFlightLevelAltitude(ATCMgr.NewAssignedAltitude, DataMgr.userAcft.NearestAirport.TransitionAltitude.Value);
                             CheckAssignedAltitude(ref exch, false, true);
-                            cf87d58c424228bf1883c281f3036ffea = false;
+                            _issuingNewAltitude = false;
                         }
             }
 

@@ -260,25 +260,25 @@ namespace P2ADataLinq
                         {
                             // The flag stays set only while CheckAssignedAltitude runs, and is
                             // cleared right after the call in each branch.
-                            cf87d58c424228bf1883c281f3036ffea = true;
+                            _issuingNewAltitude = true;
                             ATCMgr.NewAssignedAltitude = minAltitude;
                             DataMgr.ATCFltPlan.CruiseAltitude = minAltitude;
                             DataMgr.ATCFltPlan.NextWpt.TargetAltitude = DataMgr.ATCFltPlan.CruiseAltitude;
                             exchange.InitialPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(68198);
                             exchange.DisplayPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(68198);
                             CheckAssignedAltitude(ref exchange, false, false, true, false);
-                            cf87d58c424228bf1883c281f3036ffea = false;
+                            _issuingNewAltitude = false;
                         }
                         else
                         {
-                            cf87d58c424228bf1883c281f3036ffea = true;
+                            _issuingNewAltitude = true;
                             ATCMgr.NewAssignedAltitude = minAltitude;
                             exchange.InitialPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(68344);
                             exchange.ResponsePhrase = A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(62342);
                             exchange.DisplayPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(68344);
                             exchange.DisplayResponsePhrase = A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(62342);
                             CheckAssignedAltitude(ref exchange, false, false, true, false);
-                            cf87d58c424228bf1883c281f3036ffea = false;
+                            _issuingNewAltitude = false;
                         }
                     }
                     else if (DataMgr.FltStateMgr.ConditionFlags.Contains(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(59543)) || sidConstraintAltitude > 0)
@@ -304,7 +304,7 @@ namespace P2ADataLinq
                             // Clearing the SID's constrained waypoints and removing the condition
                             // flag lift the climb restriction, so it is not applied again.
                             DataMgr.ATCFltPlan.ActiveSID.AltitudeConstrainedWpts.Clear();
-                            cf87d58c424228bf1883c281f3036ffea = false;
+                            _issuingNewAltitude = false;
                             if (!DataMgr.FltStateMgr.LongHandledTriggers.Contains(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(6466)))
                             {
                                 DataMgr.FltStateMgr.LongHandledTriggers.Add(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(6466));
@@ -313,14 +313,14 @@ namespace P2ADataLinq
                         }
                         else
                         {
-                            cf87d58c424228bf1883c281f3036ffea = false;
+                            _issuingNewAltitude = false;
                             rOnReachedNextClimbAltitude(ref exchange);
                             return;
                         }
                     }
                     else if (DataMgr.ATCFltPlan.Type == FltPlanType.IFR)
                     {
-                        cf87d58c424228bf1883c281f3036ffea = true;
+                        _issuingNewAltitude = true;
                         // When the request meets a near waypoint constraint, a SID waypoint grants
                         // the request itself and turns off SID restrictions globally. Any other
                         // waypoint gets the constraint altitude instead of the request.
@@ -372,7 +372,7 @@ namespace P2ADataLinq
                         }
                         CheckAssignedAltitude(ref exchange, false, false, true, false);
                         DataMgr.FltStateMgr.c1322acbb540b4c780dcf050a30cb7e55 = DateTime.Now;
-                        cf87d58c424228bf1883c281f3036ffea = false;
+                        _issuingNewAltitude = false;
                         // The filed cruise altitude follows the altitude just assigned, and the
                         // plan is validated again.
                         DataMgr.ATCFltPlan.CruiseAltitude = ATCMgr.AssignedAltitude;
@@ -389,7 +389,7 @@ namespace P2ADataLinq
                         exchange.DisplayPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(50073);
                     }
 
-                    c93c330bcdaf0831f2b9b119fa176023e(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(41713), ATCMgr.NewAssignedAltitude.ToString());
+                    KeepAssignedValue(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(41713), ATCMgr.NewAssignedAltitude.ToString());
                 }
 
                 // Cruise follows the assignment only when the assigned altitude moved away from

@@ -20,14 +20,14 @@ namespace P2ADataLinq
 
             // Re-entrancy guard: while a check is already running, a nested call returns at once
             // and does nothing.
-            if (c60b9169b20f229735666bbd399e6ab88 == true)
+            if (_checkingAssignedAltitude == true)
                 return;
 
             try
             {
                 // The flag is set inside the try so that the finally block always clears it, even
                 // when the method returns early or throws.
-                c60b9169b20f229735666bbd399e6ab88 = true;
+                _checkingAssignedAltitude = true;
 
                 bool nothingChanged = false;
 
@@ -187,7 +187,7 @@ namespace P2ADataLinq
             }
             finally
             {
-                c60b9169b20f229735666bbd399e6ab88 = false;
+                _checkingAssignedAltitude = false;
             }
         }
 
@@ -387,7 +387,7 @@ namespace P2ADataLinq
             // This avoids repeating the same instruction.
             if (ComChannelMgr.ActiveChannel.speechMgr.LastSpokenPhrase == null
                 || (!ComChannelMgr.ActiveChannel.speechMgr.LastSpokenPhrase.ToLower().Contains("squawk")
-                || (P2ASIM.radioStack.XPDRCode != c4a4593f4512440b847d9e12887dded68
+                || (P2ASIM.radioStack.XPDRCode != _lastCheckedXPDRCode
                 || P2ASIM.radioStack.XPDRCodeStr != ATCMgr.AssignedSquawkCode)))
             {
 
@@ -435,12 +435,12 @@ namespace P2ADataLinq
 
                 // The current transponder code is recorded on both paths so that the next call can
                 // tell whether the pilot has changed it.
-                c4a4593f4512440b847d9e12887dded68 = P2ASIM.radioStack.XPDRCode;
+                _lastCheckedXPDRCode = P2ASIM.radioStack.XPDRCode;
 
                 return true;
             }
 
-            c4a4593f4512440b847d9e12887dded68 = P2ASIM.radioStack.XPDRCode;
+            _lastCheckedXPDRCode = P2ASIM.radioStack.XPDRCode;
 
             return false;
         }

@@ -180,7 +180,7 @@ namespace P2ADataLinq {
 				// after.
 				if (DataMgr.FltStateMgr.State == FlightState.EnRouteIFR && request.GetSubject("RequestedAltitude") == null &&
 					ATCMgr.NewAssignedAltitude != ATCMgr.AssignedAltitude) {
-					this.cf87d58c424228bf1883c281f3036ffea = true;
+					this._issuingNewAltitude = true;
 					var altSubj = request.GetSubject("NewAltitude");
 					var metreAltSubj = request.GetSubject("NewAltitude_Meters");
 
@@ -230,7 +230,7 @@ namespace P2ADataLinq {
 						}
 					}
 					this.CheckAssignedAltitude(ref speechExch, true, false, false, false);
-					this.cf87d58c424228bf1883c281f3036ffea = false;
+					this._issuingNewAltitude = false;
 				}
 			}
 			else if (request.GetSubject("RequestedDescent") != null || request.GetSubject("ExpectedWaypoint") != null) {
@@ -376,7 +376,7 @@ namespace P2ADataLinq {
 					}
 				}
 
-				this.cf87d58c424228bf1883c281f3036ffea = true;
+				this._issuingNewAltitude = true;
 				var newAlt = request.GetSubject("NewAltitude");
 				var desiredAlt = request.GetSubject("DesiredAltitude");
 				if (request.GetSubject("RequestedAltitude") == null) {
@@ -424,7 +424,7 @@ namespace P2ADataLinq {
 					}
 
 					this.CheckAssignedAltitude(ref speechExch, false, false, false, false);
-					this.cf87d58c424228bf1883c281f3036ffea = false;
+					this._issuingNewAltitude = false;
 				}
 
 				// Set after altitude handling, so any IFR plan in these states leaves the handler

@@ -331,7 +331,7 @@ namespace P2ADataLinq
                             exchange.DisplayResponsePhrase += E.c60fbdbb56e063fbc60f0148e1d6aa6c4("i", 0x2926c2a1479b660cL) + ATCMgr.AssignedController.FrequencyStr + E.c60fbdbb56e063fbc60f0148e1d6aa6c4("(", 0x2926c2a1479b660cL);
                             // The tower frequency is stored under the same key as the departure
                             // frequency. Later frequency checks then compare against it.
-                            c93c330bcdaf0831f2b9b119fa176023e(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("N", 0x2926c2a1479b660cL), ATCMgr.AssignedFreq.ToString());
+                            KeepAssignedValue(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("N", 0x2926c2a1479b660cL), ATCMgr.AssignedFreq.ToString());
                         }
                     }
                 }

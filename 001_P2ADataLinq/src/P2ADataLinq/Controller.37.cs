@@ -188,7 +188,7 @@ namespace P2ADataLinq
                 // The flag is set only while CheckAssignedAltitude runs below and is cleared right
                 // after, so its effect is limited to this altitude check.
                 DataMgr.FltStateMgr.StartDirectToWait(ATCMgr.DirectToPauseSeconds);
-                cf87d58c424228bf1883c281f3036ffea = true;
+                _issuingNewAltitude = true;
                 // limit descent to a safe altitude after this waypoint
                 if (DataMgr.ATCFltPlan.NextWpt != null)
                 {
@@ -205,7 +205,7 @@ namespace P2ADataLinq
                     }
                 }
                 CheckAssignedAltitude(ref se, true, false, false, false);
-                cf87d58c424228bf1883c281f3036ffea = false;
+                _issuingNewAltitude = false;
                 // The plan is activated only on an approved direct. A refusal leaves its state as
                 // it was.
                 DataMgr.ATCFltPlan.State = FltPlanState.Activated;

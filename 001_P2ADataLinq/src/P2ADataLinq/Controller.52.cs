@@ -185,7 +185,7 @@ namespace P2ADataLinq
                     ATCMgr.NewAssignedAltitude = (int)Helper.RoundAltitude(Math.Max(mvaMSL, GSApproachTargetAltitudeUserAircraft), 100, 18000);
                     CheckAssignedAltitude(ref exchange, false, true, true, clearResponse: true);
 
-                    ca68edbde606289e7f3600d0caf262ce3 = decentNeeded;
+                    _descentStepSize = decentNeeded;
                 }
                 else if (DataMgr.FltStateMgr.LongHandledTriggers.Any(trigger => trigger == "DIRECTTO") || DataMgr.userAcft.AltMSL < mvaMSL || DataMgr.userAcft.AltMSL < GSApproachTargetAltitudeUserAircraft)
                 {

@@ -268,7 +268,7 @@ namespace P2ADataLinq
                     // FinishApproachVectors keeps the lower of this and the new assignment.
                     ATCMgr.AssignedAltitude = Math.Min(ATCMgr.AssignedAltitude, DataMgr.userAcft.AltMSL);
                     CheckAssignedAltitude(ref exchange, false, true, true, false);
-                    ca68edbde606289e7f3600d0caf262ce3 = altDiff;
+                    _descentStepSize = altDiff;
                     FinishApproachVectors();
                     return;
                 }

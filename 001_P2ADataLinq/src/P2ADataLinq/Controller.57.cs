@@ -247,7 +247,7 @@ namespace P2ADataLinq
 
 					// The flag is set while an alert is being built and cleared before return and
 					// in finally, so a call arriving mid-build skips the alert search.
-					if (!cfa08d933e8526add806d451998995770 && AITrafficAsList is { })
+					if (!_buildingTrafficAlert && AITrafficAsList is { })
 					{
 						if (AITrafficAsList.Count() > 0)
 						{
@@ -263,7 +263,7 @@ namespace P2ADataLinq
 										"",
 										true);
 
-									cfa08d933e8526add806d451998995770 = true;
+									_buildingTrafficAlert = true;
 
 									foreach (var ai in AITrafficAsList)
 									{
@@ -271,10 +271,10 @@ namespace P2ADataLinq
 										{
 											if (ai.TrafficAlert)
 											{
-												if (!c7cbaa70966d48fd609f01f49cdc8eb45.ContainsKey(ai.ATCIdentifier))
-													c7cbaa70966d48fd609f01f49cdc8eb45.Add(ai.ATCIdentifier, ai.Distance);
+												if (!_alertedTrafficDistance.ContainsKey(ai.ATCIdentifier))
+													_alertedTrafficDistance.Add(ai.ATCIdentifier, ai.Distance);
 
-												if (c7cbaa70966d48fd609f01f49cdc8eb45.ContainsKey(ai.ATCIdentifier))
+												if (_alertedTrafficDistance.ContainsKey(ai.ATCIdentifier))
 												{
 													// The first sighting stores the current distance, so
 													// it cannot alert on that call; a later call alerts
@@ -282,7 +282,7 @@ namespace P2ADataLinq
 													// 11-1 o'clock sector or faster than the user. For
 													// example, stored 4.0 and now 3.2 at 3 o'clock gives
 													// an alert.
-													if (ai.Distance < c7cbaa70966d48fd609f01f49cdc8eb45[ai.ATCIdentifier]
+													if (ai.Distance < _alertedTrafficDistance[ai.ATCIdentifier]
 													    && (!new[]
 													    {
 														    "12:00", "11:00", "1:00", "01:00", "11"
@@ -295,18 +295,18 @@ namespace P2ADataLinq
 														classLogger.Info("Too close - contacting " +
 														            ai.Name);
 
-														ceea63caf8ddc84b3243fd1df9db43c24 = ai;
+														_trafficAcft = ai;
 
 														// Storing the new distance means the next alert
 														// needs the aircraft to close further still.
-														c7cbaa70966d48fd609f01f49cdc8eb45[ai.ATCIdentifier] = ai.Distance;
+														_alertedTrafficDistance[ai.ATCIdentifier] = ai.Distance;
 
-														if (c546422cd6c785190e82ed58145315db3.ContainsKey(ai.ATCIdentifier))
-															c546422cd6c785190e82ed58145315db3[ai.ATCIdentifier] = DateTime.Now;
+														if (_alertedTrafficTime.ContainsKey(ai.ATCIdentifier))
+															_alertedTrafficTime[ai.ATCIdentifier] = DateTime.Now;
 														else
-															c546422cd6c785190e82ed58145315db3.Add(ai.ATCIdentifier, DateTime.Now);
+															_alertedTrafficTime.Add(ai.ATCIdentifier, DateTime.Now);
 
-														c9a29939a39227e90b36037bf4acf1900.Add(ai);
+														_trafficNotInSight.Add(ai);
 
 														BuildTrafficAlert(ref speechExchange);
 
@@ -317,7 +317,7 @@ namespace P2ADataLinq
 															Channel.AddToSpeechExchange(speechExchange);
 														}
 
-														cfa08d933e8526add806d451998995770 = false;
+														_buildingTrafficAlert = false;
 
 														return;
 													}
@@ -332,7 +332,7 @@ namespace P2ADataLinq
 								}
 								finally
 								{
-									cfa08d933e8526add806d451998995770 = false;
+									_buildingTrafficAlert = false;
 								}
 							}
 						}
@@ -343,20 +343,20 @@ namespace P2ADataLinq
 
 			//remove irrelevant traffic
 
-			for (var indx = c9a29939a39227e90b36037bf4acf1900.Count - 1; indx >= 0; indx--)
+			for (var indx = _trafficNotInSight.Count - 1; indx >= 0; indx--)
 			{
 				try
 				{
-					var ai = c9a29939a39227e90b36037bf4acf1900[indx];
+					var ai = _trafficNotInSight[indx];
 					// The list is walked from the end because entries can be removed inside the
 					// loop.
 					var tcasSecondsSinceLast = 0;
 
-					if (c546422cd6c785190e82ed58145315db3.ContainsKey(ai.ATCIdentifier))
+					if (_alertedTrafficTime.ContainsKey(ai.ATCIdentifier))
 					{
 						tcasSecondsSinceLast =
 							Conversions.ToInteger(DateTime.Now
-								.Subtract(c546422cd6c785190e82ed58145315db3[ai.ATCIdentifier])
+								.Subtract(_alertedTrafficTime[ai.ATCIdentifier])
 								.TotalSeconds);
 					}
 
@@ -368,8 +368,8 @@ namespace P2ADataLinq
 						// bearing outside the 11-1 o'clock sector. For example, last 3.0, now 1.5,
 						// interval 1.0: closed by 1.5, so it repeats.
 						if (tcasSecondsSinceLast > AppSettings.TrafficNoJoyAlertIntervalSeconds
-						    && c7cbaa70966d48fd609f01f49cdc8eb45.ContainsKey(ai.ATCIdentifier)
-						    && c7cbaa70966d48fd609f01f49cdc8eb45[ai.ATCIdentifier] - ai.Distance >
+						    && _alertedTrafficDistance.ContainsKey(ai.ATCIdentifier)
+						    && _alertedTrafficDistance[ai.ATCIdentifier] - ai.Distance >
 						    AppSettings.TrafficNoJoyAlertDistanceInterval
 						    && !new[] { "12:00", "11:00", "1:00", "01:00", "11" }
 							    .Contains(ai.ClockBearingFromUserAcft()
@@ -377,14 +377,14 @@ namespace P2ADataLinq
 						{
 							classLogger.Info("Stacking - re-contacting " + ai.Name);
 
-							ceea63caf8ddc84b3243fd1df9db43c24 = ai;
+							_trafficAcft = ai;
 
-							c7cbaa70966d48fd609f01f49cdc8eb45[ai.ATCIdentifier] = ai.Distance;
+							_alertedTrafficDistance[ai.ATCIdentifier] = ai.Distance;
 
-							if (c546422cd6c785190e82ed58145315db3.ContainsKey(ai.ATCIdentifier))
-								c546422cd6c785190e82ed58145315db3[ai.ATCIdentifier] = DateTime.Now;
+							if (_alertedTrafficTime.ContainsKey(ai.ATCIdentifier))
+								_alertedTrafficTime[ai.ATCIdentifier] = DateTime.Now;
 							else
-								c546422cd6c785190e82ed58145315db3.Add(ai.ATCIdentifier, DateTime.Now);
+								_alertedTrafficTime.Add(ai.ATCIdentifier, DateTime.Now);
 
 							// speechExchange exists only when the first block built one; otherwise
 							// the distance and time are still recorded but nothing is spoken.
@@ -401,7 +401,7 @@ namespace P2ADataLinq
 					}
 					else
 					{
-						c9a29939a39227e90b36037bf4acf1900.Remove(ai);
+						_trafficNotInSight.Remove(ai);
 					}
 				}
 				catch (Exception ex)
@@ -412,13 +412,13 @@ namespace P2ADataLinq
 
 			// Distance and time records are trimmed by removing the first keys so they stay near
 			// five entries.
-			if (c7cbaa70966d48fd609f01f49cdc8eb45.Count > 5)
-				for (int idx = 0; idx < c7cbaa70966d48fd609f01f49cdc8eb45.Count - 5; idx++)
-					c7cbaa70966d48fd609f01f49cdc8eb45.Remove(c7cbaa70966d48fd609f01f49cdc8eb45.Keys.First());
+			if (_alertedTrafficDistance.Count > 5)
+				for (int idx = 0; idx < _alertedTrafficDistance.Count - 5; idx++)
+					_alertedTrafficDistance.Remove(_alertedTrafficDistance.Keys.First());
 
-			if (c546422cd6c785190e82ed58145315db3.Count > 5)
-				for (int idx = 0; idx < c546422cd6c785190e82ed58145315db3.Count - 5; idx++)
-					c546422cd6c785190e82ed58145315db3.Remove(c546422cd6c785190e82ed58145315db3.Keys.First());
+			if (_alertedTrafficTime.Count > 5)
+				for (int idx = 0; idx < _alertedTrafficTime.Count - 5; idx++)
+					_alertedTrafficTime.Remove(_alertedTrafficTime.Keys.First());
 		}
 
 		private void HandleNoJoySquawks(SpeechInteraction speechInteraction)
@@ -429,7 +429,7 @@ namespace P2ADataLinq
 
 			// A reply is only evaluated after an alert has set the current traffic target.
 			if (joySubject == null || string.IsNullOrEmpty(joySubject.Value) ||
-			    ceea63caf8ddc84b3243fd1df9db43c24 == null)
+			    _trafficAcft == null)
 				return;
 
 			switch (joySubject.Value)
@@ -437,23 +437,23 @@ namespace P2ADataLinq
 				// A sighting moves the target from the alert list to the sighted list and clears
 				// NoJoy.
 				case "I've got him":
-					var aiGotHim = c9a29939a39227e90b36037bf4acf1900.Find(
-						ai => ai.Name == ceea63caf8ddc84b3243fd1df9db43c24.Name);
+					var aiGotHim = _trafficNotInSight.Find(
+						ai => ai.Name == _trafficAcft.Name);
 
 					if (aiGotHim != null)
 					{
-						c9a29939a39227e90b36037bf4acf1900.Remove(aiGotHim);
+						_trafficNotInSight.Remove(aiGotHim);
 
-						if (c546422cd6c785190e82ed58145315db3.ContainsKey(aiGotHim.Name))
-							c546422cd6c785190e82ed58145315db3[aiGotHim.Name] = DateTime.Now;
+						if (_alertedTrafficTime.ContainsKey(aiGotHim.Name))
+							_alertedTrafficTime[aiGotHim.Name] = DateTime.Now;
 						else
-							c546422cd6c785190e82ed58145315db3.Add(aiGotHim.Name, DateTime.Now);
+							_alertedTrafficTime.Add(aiGotHim.Name, DateTime.Now);
 
 						aiGotHim.NoJoy = false;
 
-						cf400f967f833bd143dcd3c6b0d428430.Add(aiGotHim);
+						_trafficInSight.Add(aiGotHim);
 
-						ceea63caf8ddc84b3243fd1df9db43c24 = aiGotHim;
+						_trafficAcft = aiGotHim;
 					}
 
 					break;
@@ -462,30 +462,30 @@ namespace P2ADataLinq
 				// can be called again.
 				case "I don't have him":
 				case "No joy":
-					var aiNoJoy = cf400f967f833bd143dcd3c6b0d428430.Find(
-						ai => ai.Name == ceea63caf8ddc84b3243fd1df9db43c24.Name);
+					var aiNoJoy = _trafficInSight.Find(
+						ai => ai.Name == _trafficAcft.Name);
 
 					if (aiNoJoy != null)
 					{
-						cf400f967f833bd143dcd3c6b0d428430.Remove(aiNoJoy);
+						_trafficInSight.Remove(aiNoJoy);
 						aiNoJoy.NoJoy = true;
 
-						c9a29939a39227e90b36037bf4acf1900.Add(aiNoJoy);
+						_trafficNotInSight.Add(aiNoJoy);
 
-						ceea63caf8ddc84b3243fd1df9db43c24 = aiNoJoy;
+						_trafficAcft = aiNoJoy;
 					}
 
 					break;
 			}
 
 			// Both lists are trimmed from the front so they stay near five entries.
-			if (cf400f967f833bd143dcd3c6b0d428430.Count > 5)
-				for (int idx = 0; idx < cf400f967f833bd143dcd3c6b0d428430.Count - 5; idx++)
-					cf400f967f833bd143dcd3c6b0d428430.RemoveAt(idx);
+			if (_trafficInSight.Count > 5)
+				for (int idx = 0; idx < _trafficInSight.Count - 5; idx++)
+					_trafficInSight.RemoveAt(idx);
 
-			if (c9a29939a39227e90b36037bf4acf1900.Count > 5)
-				for (int idx = 0; idx < c9a29939a39227e90b36037bf4acf1900.Count - 5; idx++)
-					c9a29939a39227e90b36037bf4acf1900.RemoveAt(idx);
+			if (_trafficNotInSight.Count > 5)
+				for (int idx = 0; idx < _trafficNotInSight.Count - 5; idx++)
+					_trafficNotInSight.RemoveAt(idx);
 		}
 		#endregion
 	}

@@ -22,9 +22,9 @@ namespace P2ADataLinq
             classLogger.Info("Controller is processing speech");
 
             // Without a traffic target, both phrases are left unchanged.
-            if (ceea63caf8ddc84b3243fd1df9db43c24 != null)
+            if (_trafficAcft != null)
             {
-                if (ceea63caf8ddc84b3243fd1df9db43c24.NoJoy == true)
+                if (_trafficAcft.NoJoy == true)
                 {
                     // Text is appended to whatever the exchange already holds, with no separator
                     // added here.
@@ -39,8 +39,8 @@ namespace P2ADataLinq
 
                 // The altitude is taken down to the hundred, then raised by a hundred when the
                 // remainder is above 49. For example, 3450 ft gives 3500.
-                double alt = Math.Floor(ceea63caf8ddc84b3243fd1df9db43c24.Altitude / 100d) * 100;
-                if (ceea63caf8ddc84b3243fd1df9db43c24.Altitude % 100 > 49)
+                double alt = Math.Floor(_trafficAcft.Altitude / 100d) * 100;
+                if (_trafficAcft.Altitude % 100 > 49)
                 {
                     alt += 100;
                 }
@@ -51,9 +51,9 @@ namespace P2ADataLinq
                     alt = Math.Round(alt / 1000, 0) * 1000;
                 }
                 // Distance is rounded to whole miles in both the spoken and the displayed form.
-                exchange.InitialPhrase += ceea63caf8ddc84b3243fd1df9db43c24.ClockBearingFromUserAcft() + " at " + SpeechGenerator.GenerateNumberPhonetic((int)Math.Round(ceea63caf8ddc84b3243fd1df9db43c24.Distance, 0)) + " miles, " +
+                exchange.InitialPhrase += _trafficAcft.ClockBearingFromUserAcft() + " at " + SpeechGenerator.GenerateNumberPhonetic((int)Math.Round(_trafficAcft.Distance, 0)) + " miles, " +
                     SpeechGenerator.GenerateAltitudePhonetic(Convert.ToInt32(alt), TransitionFlightLevelAltitude);
-                exchange.DisplayPhrase += ceea63caf8ddc84b3243fd1df9db43c24.ClockBearingFromUserAcft() + " at " + Math.Round(ceea63caf8ddc84b3243fd1df9db43c24.Distance, 0) + " miles, " +
+                exchange.DisplayPhrase += _trafficAcft.ClockBearingFromUserAcft() + " at " + Math.Round(_trafficAcft.Distance, 0) + " miles, " +
                     SpeechGenerator.AltitudeDisplay(Convert.ToInt32(alt), TransitionFlightLevelAltitude, true);
             }
 

@@ -57,19 +57,19 @@ namespace P2ADataLinq
         private readonly List<SpeechExchange> queuedAtcResponses = new List<SpeechExchange>();
         private readonly Dictionary<string, SpeechExchange> pendingClearanceMessageCommonGroundKeyed = new Dictionary<string, SpeechExchange>();
         private readonly Dictionary<string, SpeechExchange> pendingClearanceMessageCommonTowerKeyed = new Dictionary<string, SpeechExchange>();
-        private bool _messageAlreadySent, _GPWSSpoken, _identingXPDR, _oscillateSplitPhrase, c60b9169b20f229735666bbd399e6ab88,
-            cf87d58c424228bf1883c281f3036ffea;
+        private bool _messageAlreadySent, _GPWSSpoken, _identingXPDR, _oscillateSplitPhrase, _checkingAssignedAltitude,
+            _issuingNewAltitude;
         internal bool changeAltTo1800, myTrIsClimb;
         private bool _oscillateApproachHeading;
-        private int _squawkSetForIdent, _lastAssignedHdg, speedsChecked, c4a4593f4512440b847d9e12887dded68,
-            cac36e0b852fef8eb4d99e2a71f7153b8, cdac06f2d99dcf3cf642989f96ba220bb;
+        private int _squawkSetForIdent, _lastAssignedHdg, speedsChecked, _lastCheckedXPDRCode,
+            _followMessagesBuilt, _copilotFreqChanges;
         private DateTime _nextApproachHeadingWarning, _nextAssignedAltitudeWarning, _onInterceptSetup, courseTimer;
         private double _prevDistOffCourse, lastIAS, lastLongIAS;
         private float deltaYMagnitude, plannedBearing, rollingXtravel, rollingYAdjustment, xtravel;
         /// <summary>The traffic the controller reports to the pilot.</summary>
-        private AIAcft ceea63caf8ddc84b3243fd1df9db43c24;
+        private AIAcft _trafficAcft;
         /// <summary>The runway the aircraft holds short of.</summary>
-        private Runway c186f7bbf6c9b9516ff8a3496b29be016;
+        private Runway _holdShortRunway;
         #endregion
 
         #region Controller type

@@ -27,14 +27,14 @@ namespace P2ADataLinq
                 if (ATCMgr.AssignedRunway.IsRunwayClear() && ATCMgr.AssignedRunway.IsFinalClear())
                 {
                     FltStateMgr.State = FlightState.ClearedForTakeoff;
-                    SayIt(c186f7bbf6c9b9516ff8a3496b29be016, ref spkXch);
+                    SayIt(_holdShortRunway, ref spkXch);
                 }
                 else if (ATCMgr.AssignedRunway.IsLineUpPositionClear() && ATCMgr.AssignedRunway.IsFinalClear())
                 {
                     FltStateMgr.State = FlightState.ClearedToLineUpAndWait;
                     // Line-up uses the delayed variant, while the takeoff clearance above is
                     // spoken immediately.
-                    SayItWithDelay(c186f7bbf6c9b9516ff8a3496b29be016, ref spkXch);
+                    SayItWithDelay(_holdShortRunway, ref spkXch);
                 }
                 else
                 {
@@ -57,7 +57,7 @@ namespace P2ADataLinq
             // Contains matches any entry whose text includes this handler's name, not only an
             // exact match.
             FltStateMgr.LongHandledTriggers.RemoveAll(m => m.Contains(nameof(txFltStateMgr_AwaitingTakeOffClearanceEvent)));
-            SayIt(c186f7bbf6c9b9516ff8a3496b29be016, ref spkXch);
+            SayIt(_holdShortRunway, ref spkXch);
         }
 
 
@@ -145,7 +145,7 @@ namespace P2ADataLinq
 
                 // Next(1, 10) draws 1..9, so an even value (2, 4, 6, 8) comes up 4 times in 9;
                 // this branch runs on roughly 44% of landings. Each landing draws anew.
-                c4f56f2b0130294ffde119a90a5d5a302 = false;
+                _clearedToDepartOnTouchdown = false;
                 if (new Random().Next(1, 10) % 2 == 0)
                 {
                     spkXch.InitialPhrase += "Touching down.";
@@ -154,7 +154,7 @@ namespace P2ADataLinq
                     spkXch.DisplayResponsePhrase = $"N{Data.DataMgr.userAcft.SpokenCallSign}, Cleared to depart, report airborne.";
                     // The flag set here is read when arriving at parking; while it is true, the
                     // taxi clearance request there is skipped.
-                    c4f56f2b0130294ffde119a90a5d5a302 = true;
+                    _clearedToDepartOnTouchdown = true;
                 }
             }
             else if (towerAirport.TowerControllers.Count == 0 || new[] { FlightState.EnRouteVFR, FlightState.TakeoffVFR, FlightState.DepartureVFR, FlightState.VFRArrival, FlightState.LandingPattern }.Contains(FltStateMgr.State))
@@ -180,7 +180,7 @@ namespace P2ADataLinq
                 {
                     if (!ATCMgr.AssignedRunway.PositionNearRunway(Data.DataMgr.userAcft.Position))
                     {
-                        c57c6b134197af23e726a0b14e9756c5d = Data.DataMgr.userAcft.NearestRunway(ATCMgr.AssignedRunway._Airport);
+                        _wrongLandingRunway = Data.DataMgr.userAcft.NearestRunway(ATCMgr.AssignedRunway._Airport);
                         spkXch.InitialPhrase += "  You landed on the wrong runway.";
                         spkXch.DisplayPhrase += "  You landed on the wrong runway.";
                     }
@@ -237,7 +237,7 @@ namespace P2ADataLinq
 
             const string skipTaxiKey = "Skip Taxi";
 
-            if (!c4f56f2b0130294ffde119a90a5d5a302)
+            if (!_clearedToDepartOnTouchdown)
             {
                 // Marks taxi as handled while the clearance request runs.
                 FltStateMgr.LongHandledTriggers.Add(skipTaxiKey);

@@ -28,7 +28,7 @@ namespace P2ADataLinq
         private void PreapareReachedArrivalSetupInMotion(ref SpeechExchange sx) => OnReachedArrivalSetup(ref sx);
 
         /// <summary>Keeps a value the controller assigned under its key, for the later checks against it.</summary>
-        private void c93c330bcdaf0831f2b9b119fa176023e(string key, string value) => SetAssignmentsForUser(key, value);
+        private void KeepAssignedValue(string key, string value) => SetAssignmentsForUser(key, value);
 
         private bool AssignTowerController(Airport apt) => ATCMgr.AssignTowerController(apt);
 

@@ -16,10 +16,10 @@ namespace P2ADataLinq
     public partial class Controller
     {
         /// <summary>Set at a touchdown answered with a clearance to depart again: off the runway no taxi clearance is asked.</summary>
-        private bool c4f56f2b0130294ffde119a90a5d5a302;
+        private bool _clearedToDepartOnTouchdown;
 
         /// <summary>The runway the aircraft landed on when it was not the assigned one.</summary>
-        private Runway c57c6b134197af23e726a0b14e9756c5d;
+        private Runway _wrongLandingRunway;
 
         /// <summary>The runway phrase for the state just set: line up and wait, or the takeoff clearance.</summary>
         private void SayIt(Runway rwy, ref SpeechExchange xa)
@@ -73,16 +73,16 @@ namespace P2ADataLinq
         private int cad3b720fbb2d07570fc69c9a53142002, c1061635439e1435d4f207d2ab2450e64, c289cc466e2c1a10d5e8d2feca25bd1ef;
 
         /// <summary>The size of each step down to the vectored approach altitude (0 until one is picked).</summary>
-        private int ca68edbde606289e7f3600d0caf262ce3;
+        private int _descentStepSize;
 
         /// <summary>When the approach clearance was given on the intercept leg.</summary>
-        private DateTime c7dc92fd3ffa9a9c8d193699ff9b25d96;
+        private DateTime _approachClearanceTime;
 
         /// <summary>Backs IsNewWaypoint: set when the aircraft moved on to a new approach waypoint.</summary>
-        private bool cd0e496645f928ca22580184b494f89d4;
+        private bool _isNewWaypoint;
 
         /// <summary>After a go-around the pilot goes back to the approach controller for another approach.</summary>
-        private void c33ac0efb06f79fa6fd94ed3e136c0e0e(ref SpeechExchange exch)
+        private void ReturnToApproachController(ref SpeechExchange exch)
         {
             Airport apt = Airport ?? DataMgr.ATCFltPlan?.DestinationAirport;
             if (apt != null && ATCMgr.AssignApproachController(apt))

@@ -77,7 +77,7 @@ namespace P2ADataLinq
         /// <summary>Frequencies the pilot asked to be preferred in the current exchange.</summary>
         private List<double> PreferredATCFrequencies { get; } = new List<double>();
 
-        private void GetAndSetSubjectValue(string key, string value) => c93c330bcdaf0831f2b9b119fa176023e(key, value);
+        private void GetAndSetSubjectValue(string key, string value) => KeepAssignedValue(key, value);
 
         /// <summary>Tells the pilot that no flight plan is on file.</summary>
         private void ReportNoFlightPlanOnFile(ref SpeechExchange exch, bool spoken, Airport airport, bool b1, bool b2)

@@ -93,15 +93,15 @@ namespace P2ADataLinq
                     // With copilot frequency changes on, the two counters alternate: after a
                     // follow message has been built the next call lets the copilot switch
                     // frequency once, then the one after builds the follow message again.
-                    if (AppSettings.CopilotChangesFreq && cdac06f2d99dcf3cf642989f96ba220bb == 0 && cac36e0b852fef8eb4d99e2a71f7153b8 > 0)
+                    if (AppSettings.CopilotChangesFreq && _copilotFreqChanges == 0 && _followMessagesBuilt > 0)
                     {
                         ComChannelMgr.CopilotChangeFrequencies (ATCMgr.AssignedController.Freq);
-                        cdac06f2d99dcf3cf642989f96ba220bb++;
-                        cac36e0b852fef8eb4d99e2a71f7153b8 = 0;
+                        _copilotFreqChanges++;
+                        _followMessagesBuilt = 0;
                     }
                     else
                     {
-                        cdac06f2d99dcf3cf642989f96ba220bb = 0;
+                        _copilotFreqChanges = 0;
                         SetATCController (ATCMgr.AssignedController, ref eSpeechExchange, false, true);
                         if (DataMgr.userAcft.VFRFlightFollowingActivated)
                         {
@@ -114,7 +114,7 @@ namespace P2ADataLinq
                                 eSpeechExchange.DisplayPhrase += " request traffic advisories.";
                             }
                         }
-                        cac36e0b852fef8eb4d99e2a71f7153b8++;
+                        _followMessagesBuilt++;
                     }
                 }
             }
@@ -363,9 +363,9 @@ namespace P2ADataLinq
         private void AfterSpeechActions (ref SpeechExchange eSpeechExchange)
         {
             // Without the stored hold point nothing is done after speech.
-            if (c186f7bbf6c9b9516ff8a3496b29be016 == null)
+            if (_holdShortRunway == null)
                 return;
-            AircraftReachedHoldShortSpeech (c186f7bbf6c9b9516ff8a3496b29be016, ref eSpeechExchange);
+            AircraftReachedHoldShortSpeech (_holdShortRunway, ref eSpeechExchange);
         }
     }
 }

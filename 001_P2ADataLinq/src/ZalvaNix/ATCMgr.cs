@@ -644,11 +644,11 @@ namespace P2ADataLinq
         {
             get
             {
-                return ca18ff377364eac502eb0ab29d8a45398;
+                return _PositionWhenAssignedLastATCCenter;
             }
             set
             {
-                ca18ff377364eac502eb0ab29d8a45398 = value;
+                _PositionWhenAssignedLastATCCenter = value;
             }
         }
 
@@ -656,11 +656,11 @@ namespace P2ADataLinq
         {
             get
             {
-                return c25a8e4a8cf490f8506ff17d8588e4f65;
+                return _LastContactPosition;
             }
             set
             {
-                c25a8e4a8cf490f8506ff17d8588e4f65 = value;
+                _LastContactPosition = value;
             }
         }
         #endregion

@@ -433,12 +433,12 @@ namespace P2ADataLinq {
 
             // This flag is set only for the duration of the altitude check and is reset
             // afterwards. An exception thrown from the check would leave it set.
-            cf87d58c424228bf1883c281f3036ffea = true;
+            _issuingNewAltitude = true;
             // NextWpt is dereferenced without a null check, so callers must ensure a next waypoint
             // exists.
             ATCMgr.NewAssignedAltitude = DataMgr.ATCFltPlan.NextWpt.TargetAltitude;
             CheckAssignedAltitude(ref info, true, true);
-            cf87d58c424228bf1883c281f3036ffea = false;
+            _issuingNewAltitude = false;
         }
     }
 }
