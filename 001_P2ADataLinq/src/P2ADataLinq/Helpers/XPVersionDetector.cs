@@ -15,23 +15,23 @@ namespace P2ADataLinq.Helpers
     /// </summary>
     public  class XPInstance
     {
-        private int ProcessId_mstr;
-        private string VersionString_mstr;
-        private string RootPath_mstr;
+        private int processId;
+        private string versionString;
+        private string rootPath;
         public int ProcessId
         {
-            get { return ProcessId_mstr; }
-            set { ProcessId_mstr = value; }
+            get { return processId; }
+            set { processId = value; }
         }
         public string RootPath
         {
-            get { return RootPath_mstr; }
-            set { RootPath_mstr = value; }
+            get { return rootPath; }
+            set { rootPath = value; }
         }
         public string VersionString
         {
-            get { return VersionString_mstr; }
-            set { VersionString_mstr = value; }
+            get { return versionString; }
+            set { versionString = value; }
         }
 
     }
@@ -75,7 +75,7 @@ namespace P2ADataLinq.Helpers
                                 string versionFilePath = Path.Combine(xplanePath, "Resources", "plugins", "DataRefs.txt");
                                 if (!string.IsNullOrEmpty(versionFilePath))
                                 {
-                                    var version = ReadVersionFromXPP(versionFilePath);
+                                    var version = ReadVersionFromDataRefsFile(versionFilePath);
                                     if (!string.IsNullOrEmpty(version))
                                     {
                                         results.Add(new XPInstance { ProcessId = process.Id, RootPath = xplanePath, VersionString = version  });
@@ -98,7 +98,7 @@ namespace P2ADataLinq.Helpers
         /// <summary>
         /// Returns an empty string when the file is absent; otherwise a tag or the raw first line.
         /// </summary>
-        private static string ReadVersionFromXPP(string vpath)
+        private static string ReadVersionFromDataRefsFile(string vpath)
         {
             if(!File.Exists(vpath))
             {
