@@ -9,7 +9,7 @@ using P2ADataLinq;
 
 namespace A
 {
-    internal static partial class c6d5885061dcd92a22668b519eead7250
+    internal static partial class EspStrategies
     {
         private static ESPResult BuildStraightInIntercept(FltPlan plan, AircraftProfile acft, ESPContext context)
         {
@@ -42,7 +42,7 @@ namespace A
             }
 
             double finalCourse = approach.FinalCourse;
-            double maxAngle = ce88acf3f7c8a7b0932a51210313b437e(approach.Type);
+            double maxAngle = GetFinalInterceptAngle(approach.Type);
 
             // An inbound track more than the approach type's allowed angle off the final course
             // cannot join straight in.
@@ -52,7 +52,7 @@ namespace A
             }
 
             double crossTrack = Geo.CrossTrackDistanceNm(inboundLeg, firstFinalLeg.CenterPos);
-            double maxCrossTrack = c93a010af2ba620382ad140dc181b11c7((AircraftType)(((int?)acft?.AcftType) ?? 0));
+            double maxCrossTrack = GetMaxStraightInOffsetNm((AircraftType)(((int?)acft?.AcftType) ?? 0));
 
             // The inbound leg must pass close enough to the final segment for the aircraft type,
             // otherwise a pattern is needed.
@@ -61,7 +61,7 @@ namespace A
                 return null;
             }
 
-            double searchDistance = c98e6dea5251ba44dade4d36c38a8216f((AircraftType)(((int?)acft?.AcftType) ?? 0));
+            double searchDistance = GetStraightInSearchDistNm((AircraftType)(((int?)acft?.AcftType) ?? 0));
 
             // Visual approaches search half as far along the final.
             if (approach.Type == ApproachType.Visual)
@@ -72,7 +72,7 @@ namespace A
             GeoPoint bestPos = null;
             double bestDistance = double.MaxValue;
             bool interceptSide = ArrivalContext.DetermineInterceptSide(approach.FinalLegs.Last(), inboundLeg.CenterPos, null);
-            int interceptAngle = (int)ce88acf3f7c8a7b0932a51210313b437e(approach.Type);
+            int interceptAngle = (int)GetFinalInterceptAngle(approach.Type);
             int sideSign = interceptSide ? 1 : -1;
             // The loop variable offset is never passed to the intercept call, so every pass
             // computes the same intercept; the count of passes only depends on searchDistance in
@@ -144,7 +144,7 @@ namespace A
 
             double finalCourse = approach.FinalCourse;
             double angleDiff = Geo.AngleDiff(inboundLeg.TrackTrue, finalCourse);
-            double maxAngle = ce88acf3f7c8a7b0932a51210313b437e(approach.Type);
+            double maxAngle = GetFinalInterceptAngle(approach.Type);
 
             if (angleDiff > maxAngle)
             {
@@ -152,14 +152,14 @@ namespace A
             }
 
             double crossTrack = Geo.CrossTrackDistanceNm(inboundLeg, lastFinalLeg.CenterPos);
-            double maxCrossTrack = c93a010af2ba620382ad140dc181b11c7((AircraftType)(((int?)c625c5ba3031e85f4958f8243580a0533?.AcftType) ?? 0));
+            double maxCrossTrack = GetMaxStraightInOffsetNm((AircraftType)(((int?)CurrentAcftProfile?.AcftType) ?? 0));
 
             if (crossTrack > maxCrossTrack)
             {
                 return null;
             }
 
-            double searchDistance = c98e6dea5251ba44dade4d36c38a8216f((AircraftType)(((int?)c625c5ba3031e85f4958f8243580a0533?.AcftType) ?? 0));
+            double searchDistance = GetStraightInSearchDistNm((AircraftType)(((int?)CurrentAcftProfile?.AcftType) ?? 0));
 
             if (approach.Type == ApproachType.Visual)
             {
@@ -217,7 +217,7 @@ namespace A
             }
 
             List<Wpt> wpts = new List<Wpt>();
-            bool rightSide = c795142df15a5f87385ffe9290c4d6dd5(context.IFPos, context.FinalCourseTrue, referencePos);
+            bool rightSide = IsRightOfFinalCourse(context.IFPos, context.FinalCourseTrue, referencePos);
             double extFinalDistance = context.ExtFinalDistanceNm;
 
             // A short final with no transition gets its extended final stretched so the pattern
@@ -337,7 +337,7 @@ namespace A
                 }
             }
 
-            return c31d5ef0ba8ca67967d67ae4822206ac5(plan, acft, context, useDirectLeg, force);
+            return BuildVectorsToFinalWithoutDownwind(plan, acft, context, useDirectLeg, force);
         }
 
         private static ESPResult BuildVectorsToFinalFromLastLeg(FltPlan plan, AircraftProfile acft, ESPContext context, ApprTransitionMode transitionMode)
@@ -368,7 +368,7 @@ namespace A
                 }
             }
 
-            return c31d5ef0ba8ca67967d67ae4822206ac5(plan, acft, context, useDirectLeg, false);
+            return BuildVectorsToFinalWithoutDownwind(plan, acft, context, useDirectLeg, false);
         }
 
         private static bool IsVectorsToFinal(FltPlan plan, ApprTransitionMode transitionMode)
@@ -403,7 +403,7 @@ namespace A
             }
 
             double finalCourse = approach.FinalCourseTrue;
-            bool rightSide = c795142df15a5f87385ffe9290c4d6dd5(context.IFPos, finalCourse, context.LastLeg.CenterPos);
+            bool rightSide = IsRightOfFinalCourse(context.IFPos, finalCourse, context.LastLeg.CenterPos);
             double offCourse = Geo.GetDistanceOffCourseNM(context.IFPos, approach._Runway.Position, context.LastLeg.CenterPos);
             // The downwind offset is the lateral distance from the leg's center to the final
             // course line, held to at least half a vector leg so the pattern turns have room.
@@ -414,7 +414,7 @@ namespace A
                 downwindOffset = acft.VectorLegDistance / 2.0;
             }
 
-            FPLeg termLeg = c18b6fb93a775e57f0043d547d0faf478(plan, cf109c19d4739a9f4ef737c017f0f600c(plan));
+            FPLeg termLeg = FindDisplayLegEndingAt(plan, GetLastRouteWpt(plan));
             ArrivalContext.Pattern pattern = ArrivalContext.BuildDownwind180Pattern(context.IFPos, finalCourse, rightSide, offCourse, downwindOffset, context.ExtFinalDistanceNm, context.VectorLegDistanceNm, termLeg);
 
             if (pattern == null)
@@ -531,7 +531,7 @@ namespace A
             }
 
             double finalCourse = approach.FinalCourseTrue;
-            bool rightSide = c795142df15a5f87385ffe9290c4d6dd5(context.IFPos, finalCourse, context.DirectLeg.CenterPos);
+            bool rightSide = IsRightOfFinalCourse(context.IFPos, finalCourse, context.DirectLeg.CenterPos);
             double offCourse = Geo.GetDistanceOffCourseNM(context.IFPos, approach._Runway.Position, context.DirectLeg.CenterPos);
             // A direct leg always uses the minimum downwind offset of half a vector leg rather
             // than measuring its distance from the final course.

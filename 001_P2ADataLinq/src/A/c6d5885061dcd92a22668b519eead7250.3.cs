@@ -4,14 +4,14 @@ using P2ADataLinq.P2AEnums;
 using P2ADataLinq.DataModel;
 namespace A
 {
-    static partial class c6d5885061dcd92a22668b519eead7250
+    static partial class EspStrategies
     {
         /// <summary>
         /// Tries the anchor fixes in a fixed order, IAF, then WAF, then FAF, against one leg, and
         /// returns the first estimated position found. Any null argument or a context without an
         /// approach gives null.
         /// </summary>
-        public static P2ADataLinq.Data.Wpt cfaff729ed9db87990fe14e0b02f441e5(P2ADataLinq.Data.FPLeg leg, P2ADataLinq.Data.GeoPoint iafPoint,
+        public static P2ADataLinq.Data.Wpt FindAnchorFixWptOnLeg(P2ADataLinq.Data.FPLeg leg, P2ADataLinq.Data.GeoPoint iafPoint,
     P2ADataLinq.Data.GeoPoint fafPoint, P2ADataLinq.Data.GeoPoint wafPoint, P2ADataLinq.Data.FltPlan.ESPContext espContext,
     bool isStartPoint = false)
         {
@@ -119,7 +119,7 @@ namespace A
                 return null;
             }
             // A direct-to leg takes the place of the plan's last leg when one is provided.
-            bool providedDirectTo = c9261a66b6a18e449e6a8cce4304c006f(espContext, espContext.FltPlan.acftProfile);
+            bool providedDirectTo = UseDirectLeg(espContext, espContext.FltPlan.acftProfile);
             P2ADataLinq.Data.FPLeg leg = providedDirectTo ? espContext.DirectLeg : espContext.LastLeg;
             // In this branch the vector start is derived from the missed-approach fix instead of a
             // leg search.
@@ -188,7 +188,7 @@ namespace A
                     {
                         continue;
                     }
-                    w2 = cfaff729ed9db87990fe14e0b02f441e5(e, iafPoint, fafPoint, wafPoint,
+                    w2 = FindAnchorFixWptOnLeg(e, iafPoint, fafPoint, wafPoint,
                     espContext, isStartPoint);
                     if (w2 != null)
                     {

@@ -6,7 +6,7 @@ using P2ADataLinq.Data;
 
 namespace A
 {
-    internal static partial class c6d5885061dcd92a22668b519eead7250
+    internal static partial class EspStrategies
     {
         /// <summary>
         /// Sweeps radials around the anchor's reciprocal course, stepping by stepDegrees, and
@@ -20,7 +20,7 @@ namespace A
             var anchorReciprocal = 0.0;
             var anchorCourse = 0.0;
             var maxTrackDiff =
-                c816090d085e254bda061e73ac44b4e01(anchorType,
+                GetMaxTurnAtAnchor(anchorType,
                     espContext.Approach.Type);
 
             var searchWidth =
@@ -33,8 +33,8 @@ namespace A
                     espContext.FinalCourseTrue + 180); // Reciprocal final course
 
             // Calculate range bound to accept triable path
-            var rangeTriablePath = c1d0b0d27827cfbcdfa5c7322999591b5;
-            var rangeTriablePath2 = cdf21fc5b22208263be10c486dbe32f0b;
+            var rangeTriablePath = MinEspDistNm;
+            var rangeTriablePath2 = MaxEspDistNm;
 
             // If the procedure is for a visual approach, use shorter approach path
             if (espContext.Approach.Type == P2AEnums.ApproachType.Visual)

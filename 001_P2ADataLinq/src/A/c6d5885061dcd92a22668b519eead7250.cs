@@ -8,9 +8,9 @@ using P2AEnums = P2ADataLinq.P2AEnums;
 
 namespace A
 {
-    internal static partial class c6d5885061dcd92a22668b519eead7250
+    internal static partial class EspStrategies
     {
-        static TerminalAreaEngine.ESPResult c84941925131cdbd7d4afe30622b408c6(
+        static TerminalAreaEngine.ESPResult BuildManualTermination(
             FltPlan flightPlan, AircraftProfile aircraftProfile,
             ESPContext context)
         {
@@ -35,7 +35,7 @@ namespace A
                 anchorPos = Geo.GetLatLonOfRadialDistanceNM(endPos, course, halfVectorDistance);
                 if (anchorPos != null)
                 {
-                    VectorWptPattern = c4276a831a6e58eed0d9a5bd8b44d3326(
+                    VectorWptPattern = GetVectorPatternWpts(
                         flightPlan, anchorPos, context);
                     Wpt enrouteEnd = new Wpt
                     {
@@ -46,7 +46,7 @@ namespace A
 
                     if (!lastLeg.EndWpt.IsOverflyWaypoint)
                     {
-                        VectorWptPattern = ce1762ad183aab8bdc75a58b2d67e93ff(context, enrouteEnd, VectorWptPattern);
+                        VectorWptPattern = TrimPatternWpts(context, enrouteEnd, VectorWptPattern);
                         return new TerminalAreaEngine.ESPResult
                         {
                             EspWpt = enrouteEnd,
@@ -76,7 +76,7 @@ namespace A
                 anchorPos = Geo.GetLatLonOfRadialDistanceNM(endPos, lastLeg.EndWpt.ManTermCourse.Value, halfVectorDistance);
                 if (anchorPos != null)
                 {
-                    VectorWptPattern = c4276a831a6e58eed0d9a5bd8b44d3326(
+                    VectorWptPattern = GetVectorPatternWpts(
                         flightPlan, anchorPos, context);
                     Wpt enrouteEnd = new Wpt
                     {
@@ -84,7 +84,7 @@ namespace A
                         Position = anchorPos,
                         Track = lastLeg.TrackMagnetic
                     };
-                    VectorWptPattern = ce1762ad183aab8bdc75a58b2d67e93ff(context, enrouteEnd, VectorWptPattern);
+                    VectorWptPattern = TrimPatternWpts(context, enrouteEnd, VectorWptPattern);
 
                     return new TerminalAreaEngine.ESPResult
                     {
@@ -100,7 +100,7 @@ namespace A
             return null;
         }
 
-        static List<Wpt> ce1762ad183aab8bdc75a58b2d67e93ff(
+        static List<Wpt> TrimPatternWpts(
             ESPContext context, Wpt enrouteEnd, List<Wpt> patternWpts)
         {
             List<Wpt> result = new List<Wpt>();
@@ -138,7 +138,7 @@ namespace A
                         else
                         {
                             int bearing = enrouteEnd.Position.BearingToTrue(downwind.Position);
-                            double maxTurn = c816090d085e254bda061e73ac44b4e01(
+                            double maxTurn = GetMaxTurnAtAnchor(
                                 P2AEnums.ESPAnchorType.TurnToBase,
                                 context.Approach.Type);
                             // In the overfly case, the turn from the manual-termination course
@@ -149,7 +149,7 @@ namespace A
                             {
                                 bool removedDownwind = result.Remove(downwind);
                                 bearing = enrouteEnd.Position.BearingToTrue(baseWpt.Position);
-                                maxTurn = c816090d085e254bda061e73ac44b4e01(
+                                maxTurn = GetMaxTurnAtAnchor(
                                     P2AEnums.ESPAnchorType.TurnToFinal,
                                     context.Approach.Type);
                                 // Base is dropped too if the turn to it exceeds the turn-to-final
@@ -179,7 +179,7 @@ namespace A
             return result;
         }
 
-        static TerminalAreaEngine.ESPResult c43c59d62d9a447d7869a624ef8b932c0(
+        static TerminalAreaEngine.ESPResult BuildStraightInGap(
             FltPlan flightPlan, AircraftProfile aircraftProfile,
             ESPContext context)
         {
@@ -249,7 +249,7 @@ namespace A
             }
 
             // The anchor is placed 1.5 vector leg distances along the anchor leg.
-            GeoPoint anchorPos = c64710aa2d50b0519eaaccf271abd25cb(anchorLeg, context.VectorLegDistanceNm * 1.5, context);
+            GeoPoint anchorPos = GetPointBackFromLegEnd(anchorLeg, context.VectorLegDistanceNm * 1.5, context);
             FPLeg nearestLeg = LegHelper.GetNearestActiveLeg(
                 context.FltPlan.DisplayLegs.ToList(), anchorPos);
             Wpt enrouteEnd = new Wpt
@@ -270,7 +270,7 @@ namespace A
             };
         }
 
-        static TerminalAreaEngine.ESPResult c55368cae2f0d45743331e20a60bbd638(
+        static TerminalAreaEngine.ESPResult BuildProcedureFinalVectorToFinal(
             FltPlan flightPlan, ESPContext context,
             bool skipFirst, bool skipSecond)
         {
@@ -280,7 +280,7 @@ namespace A
                 return null;
             }
 
-            Wpt espWpt = ccd3a222eb3a09f3267657c186425a7f4(flightPlan, context);
+            Wpt espWpt = FindDirectLegJoinWpt(flightPlan, context);
             if (espWpt == null)
             {
                 return null;
@@ -295,21 +295,21 @@ namespace A
             };
         }
 
-        static Wpt ccd3a222eb3a09f3267657c186425a7f4(FltPlan flightPlan, ESPContext context)
+        static Wpt FindDirectLegJoinWpt(FltPlan flightPlan, ESPContext context)
         {
             if (flightPlan == null || context == null || context.DirectLeg == null)
             {
                 return null;
             }
 
-            if (c2f2f2be94a3a697353d934a396d89d7a(flightPlan, context))
+            if (IsDirectLegStartFarFromIF(flightPlan, context))
             {
                 // A null result from the straight-in search yields null here, not the fallback
                 // below.
-                return c14ac4ee3cde385aaddfa0b12fae529a3(flightPlan, context, false)?.EspWpt;
+                return BuildJoinFromDirectOrLastLeg(flightPlan, context, false)?.EspWpt;
             }
 
-            Wpt espWpt = cb20b8f58f59f838ba56d308520da6cea(context.DirectLeg, context);
+            Wpt espWpt = FindInterceptWptOnLeg(context.DirectLeg, context);
             if (espWpt != null)
             {
                 return espWpt;
@@ -318,19 +318,19 @@ namespace A
             return null;
         }
 
-        static TerminalAreaEngine.ESPResult cc8e753b6ae3e02004a015b89c4657844(
+        static TerminalAreaEngine.ESPResult BuildProcedureSTARVectorToFinal(
             FltPlan flightPlan, AircraftProfile aircraftProfile,
             ESPContext context, bool skipSecond)
         {
-            if (c2f2f2be94a3a697353d934a396d89d7a(flightPlan, context))
+            if (IsDirectLegStartFarFromIF(flightPlan, context))
             {
-                return c14ac4ee3cde385aaddfa0b12fae529a3(
+                return BuildJoinFromDirectOrLastLeg(
                     flightPlan, context, skipSecond);
             }
             return null;
         }
 
-        static bool c2f2f2be94a3a697353d934a396d89d7a(FltPlan flightPlan, ESPContext context)
+        static bool IsDirectLegStartFarFromIF(FltPlan flightPlan, ESPContext context)
         {
             if (flightPlan == null || context == null || context.DirectLeg == null)
             {
@@ -351,7 +351,7 @@ namespace A
             return distanceToIF > minDistance.GetValueOrDefault() && minDistance.HasValue;
         }
 
-        static TerminalAreaEngine.ESPResult c14ac4ee3cde385aaddfa0b12fae529a3(
+        static TerminalAreaEngine.ESPResult BuildJoinFromDirectOrLastLeg(
             FltPlan flightPlan, ESPContext context,
             bool skipSecond)
         {
@@ -364,7 +364,7 @@ namespace A
                 return null;
             }
 
-            Wpt directWpt = cb20b8f58f59f838ba56d308520da6cea(context.DirectLeg, context);
+            Wpt directWpt = FindInterceptWptOnLeg(context.DirectLeg, context);
             if (directWpt != null)
             {
                 return new TerminalAreaEngine.ESPResult { EspWpt = directWpt, EspLeg = context.DirectLeg };
@@ -372,7 +372,7 @@ namespace A
 
             if (context.LastLeg != null)
             {
-                Wpt lastLegWpt = cb20b8f58f59f838ba56d308520da6cea(context.LastLeg, context);
+                Wpt lastLegWpt = FindInterceptWptOnLeg(context.LastLeg, context);
                 // A fallback point on the last leg is accepted only if it lies more than 1.5
                 // vector leg distances from the IF.
                 if (lastLegWpt != null && lastLegWpt.Position.DistanceTo(context.IFPos) > flightPlan.acftProfile.VectorLegDistance * 1.5)
@@ -383,7 +383,7 @@ namespace A
             return null;
         }
 
-        static Wpt cb20b8f58f59f838ba56d308520da6cea(FPLeg leg, ESPContext context)
+        static Wpt FindInterceptWptOnLeg(FPLeg leg, ESPContext context)
         {
             if (leg == null || leg.StartWpt == null || leg.EndWpt == null)
             {
@@ -391,7 +391,7 @@ namespace A
             }
 
             int side = Math.Sign(NavMath.CrossTrackDistanceNm(context.Approach.FinalLegs.Last(), leg.CenterPos));
-            double interceptAngle = ce88acf3f7c8a7b0932a51210313b437e(context.Approach.Type);
+            double interceptAngle = GetFinalInterceptAngle(context.Approach.Type);
             // The join ray leaves the IF on the reciprocal of the final course, turned by the
             // intercept angle toward the side of the final on which the leg's centre lies. With
             // final 090°, side +1 and 30°, the ray runs 090 + 180 − 30 = 240°.
@@ -402,7 +402,7 @@ namespace A
             if (intercept != null && intercept.DistanceTo(context.Approach.NamedWpts.Last().Position) > 1.0)
             {
                 double distanceToIF = intercept.DistanceTo(context.IFPos);
-                if (distanceToIF < cdf21fc5b22208263be10c486dbe32f0b)
+                if (distanceToIF < MaxEspDistNm)
                 {
                     Wpt enrouteLast = new Wpt
                     {
@@ -426,7 +426,7 @@ namespace A
                 }
             }
 
-            double maxInterceptAngle = c6f0136c8789205be8412c5c00a8c1767(context.Approach.Type);
+            double maxInterceptAngle = GetMaxAngleToIF(context.Approach.Type);
             double maxDistance = context.VectorLegDistanceNm * 5d;
             if (context.Approach.Type == P2AEnums.ApproachType.Visual)
             {
@@ -480,7 +480,7 @@ namespace A
             return null;
         }
 
-        static TerminalAreaEngine.ESPResult c6419f8b225a01538da1862f5e261971c(
+        static TerminalAreaEngine.ESPResult BuildProcedureVectorToFinal(
             FltPlan flightPlan, AircraftProfile aircraftProfile,
             ESPContext context, P2AEnums.ApprTransitionMode transitionMode)
         {
@@ -493,14 +493,14 @@ namespace A
             }
 
             // An IF join on the route is tried before the alternative search.
-            TerminalAreaEngine.ESPResult joinResult = cb475ed41689d97f675792f8ed55a879c(
+            TerminalAreaEngine.ESPResult joinResult = FindRouteLegJoin(
                 flightPlan, aircraftProfile, context);
             if (joinResult != null)
             {
                 return joinResult;
             }
 
-            TerminalAreaEngine.ESPResult otherResult = c76cde6e7d8765247a3570aa813ae838a(
+            TerminalAreaEngine.ESPResult otherResult = LastLegFinalIntercept(
                 flightPlan, aircraftProfile, context);
             if (otherResult != null)
             {
@@ -510,7 +510,7 @@ namespace A
             return null;
         }
 
-        static TerminalAreaEngine.ESPResult cb475ed41689d97f675792f8ed55a879c(
+        static TerminalAreaEngine.ESPResult FindRouteLegJoin(
             FltPlan flightPlan, AircraftProfile aircraftProfile,
             ESPContext context)
         {
@@ -524,7 +524,7 @@ namespace A
             // When the check passes, the search starts at the last route leg; otherwise the last
             // leg is skipped. With a single leg and a failing check the index is −1 and null is
             // returned.
-            int startIndex = c9261a66b6a18e449e6a8cce4304c006f(context, aircraftProfile) ?
+            int startIndex = UseDirectLeg(context, aircraftProfile) ?
                 context.FPRteLegs.Count - 1 : context.FPRteLegs.Count - 2;
             if (startIndex < 0)
             {
@@ -555,13 +555,13 @@ namespace A
                             double distanceToIF = joinPos.DistanceTo(ifPos);
                             // The join must fall between the minimum and maximum IF distances,
                             // inclusive at both ends.
-                            if (distanceToIF >= c1d0b0d27827cfbcdfa5c7322999591b5)
+                            if (distanceToIF >= MinEspDistNm)
                             {
-                                if (distanceToIF <= cdf21fc5b22208263be10c486dbe32f0b)
+                                if (distanceToIF <= MaxEspDistNm)
                                 {
                                     // The leg's track must be within the approach type's
                                     // intercept angle of the final course.
-                                    if (Math.Abs(Geo.NormalizeInterceptAngle(leg.TrackTrue - context.FinalCourseTrue)) <= ce88acf3f7c8a7b0932a51210313b437e(flightPlan.ActiveApproach.Type))
+                                    if (Math.Abs(Geo.NormalizeInterceptAngle(leg.TrackTrue - context.FinalCourseTrue)) <= GetFinalInterceptAngle(flightPlan.ActiveApproach.Type))
                                     {
                                         Wpt ifJoin = new Wpt
                                         {

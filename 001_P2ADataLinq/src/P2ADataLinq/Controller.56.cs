@@ -75,7 +75,7 @@ namespace P2ADataLinq
             DataMgr.ATCFltPlan.ActiveApproach = ATCMgr.AssignedApproach;
             // This first points the plan at the approach's own next waypoint; the non-vectored
             // branch below overrides it with the first final waypoint.
-            DataMgr.ATCFltPlan.cb21b3aa830dd371388d02127437a41c8(ATCMgr.AssignedApproach.NextWaypoint, false);
+            DataMgr.ATCFltPlan.SetActiveLegTo(ATCMgr.AssignedApproach.NextWaypoint, false);
 
             // The log line is skipped when no next waypoint was set.
             if (DataMgr.ATCFltPlan.NextWpt != null) classLogger.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108466) + DataMgr.ATCFltPlan.NextWpt.Identifier + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(5202) + DateTime.Now.ToLongTimeString());
@@ -159,7 +159,7 @@ namespace P2ADataLinq
                 Approach assignedApproach1 = ATCMgr.AssignedApproach;
                 // The plan's next waypoint is moved to the first final waypoint; FinalWpts must
                 // contain at least one entry, or First() throws InvalidOperationException.
-                DataMgr.ATCFltPlan.cb21b3aa830dd371388d02127437a41c8(assignedApproach1.FinalWpts.First(), false);
+                DataMgr.ATCFltPlan.SetActiveLegTo(assignedApproach1.FinalWpts.First(), false);
 
                 if (DataMgr.ATCFltPlan.NextWpt != null) classLogger.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108466) + DataMgr.ATCFltPlan.NextWpt.Identifier + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(5202) + DateTime.Now.ToLongTimeString());
                 // Far from the airport or not talking to a tower: ask for a report on entry;

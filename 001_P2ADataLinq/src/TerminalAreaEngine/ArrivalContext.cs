@@ -39,7 +39,7 @@ namespace TerminalAreaEngine
         /// Computes where the approach is entered (ESP) for the plan and records whether it is
         /// flown with radar vectors, on a downwind or from a manual termination.
         /// </summary>
-        internal ESPResult c281152169117b5bc951c244383b133f8(FltPlan plan, UserAcft acft, bool forceVectors, bool startAtAcft)
+        internal ESPResult ComputeEspResult(FltPlan plan, UserAcft acft, bool forceVectors, bool startAtAcft)
         {
             var mode = P2ADataLinq.ApproachPlanning.ApproachPlanner.DetermineTransitionMode(plan, forceVectors, startAtAcft, acft);
             var result = TerminalAreaEngine.ComputeESP(plan, plan.acftProfile, mode, acft, forceVectors, startAtAcft) ?? new ESPResult();

@@ -3,7 +3,7 @@ using P2ADataLinq;
 using P2ADataLinq.Data;
 using P2ADataLinq.Data.FltPlan;
 using P2AEnums = P2ADataLinq.P2AEnums;
-using Strategies = A.c6d5885061dcd92a22668b519eead7250;
+using Strategies = A.EspStrategies;
 
 namespace TerminalAreaEngine
 {
@@ -19,7 +19,7 @@ namespace TerminalAreaEngine
         private static ESPResult TryStraightInGap(FltPlan fp, AircraftProfile profile, ESPContext ctx) =>
             Strategies.StraightInGap(fp, profile ?? fp.acftProfile, ctx);
 
-        private static ESPResult _leaderDirectToESP(FltPlan fp, AircraftProfile profile, ESPContext ctx) =>
+        private static ESPResult TryManualTerminationStrategy(FltPlan fp, AircraftProfile profile, ESPContext ctx) =>
             Strategies.ManualTermination(fp, profile ?? fp.acftProfile, ctx);
 
         private static ESPResult TryProcedureVectorToFinal(FltPlan fp, AircraftProfile profile, ESPContext ctx, P2AEnums.ApprTransitionMode mode) =>

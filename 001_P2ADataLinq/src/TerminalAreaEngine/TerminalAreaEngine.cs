@@ -447,7 +447,7 @@ namespace TerminalAreaEngine
             // also expects the approach to be present.
             if (fp.ActiveSTAR != null && fp.ActiveSTAR.LastWpt.Matches(fp.ActiveApproach.NamedWpts.First())) return null;
 
-            return _leaderDirectToESP(fp, profile, ctx);
+            return TryManualTerminationStrategy(fp, profile, ctx);
         }
 
         #endregion

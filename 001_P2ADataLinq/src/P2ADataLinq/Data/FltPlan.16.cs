@@ -420,14 +420,14 @@ namespace P2ADataLinq.Data.FltPlan
 
         public Wpt NextWpt
         {
-            get => cfed88a931c7678a45a7b04a673dd65fb;
-            set => cfed88a931c7678a45a7b04a673dd65fb = value;
+            get => _NextWaypoint;
+            set => _NextWaypoint = value;
         }
 
         private Wpt LastActiveWpt
         {
-            get => cebab641442fcaf02e7f64d870fe30467;
-            set => cebab641442fcaf02e7f64d870fe30467 = value;
+            get => _LastActiveWpt;
+            set => _LastActiveWpt = value;
         }
 
         public Wpt FindNextWaypoint(GeoPoint Pos)

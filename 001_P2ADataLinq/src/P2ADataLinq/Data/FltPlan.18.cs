@@ -310,31 +310,31 @@ namespace P2ADataLinq.Data.FltPlan
         public Wpt DestinationWpt
         {
 
-            get { return c077537629db8d909c3bb5e245a6e34b5; }
+            get { return _DestinationWpt; }
 
-            set { c077537629db8d909c3bb5e245a6e34b5 = value; }
+            set { _DestinationWpt = value; }
 
         }
 
         [System.Xml.Serialization.XmlIgnore]
         public Airport DestinationAirport
         {
-            get => cd00c5af7f5b00e362e5b541dab9abebc;
+            get => destinationAirport;
 
             set
             {
-                cd00c5af7f5b00e362e5b541dab9abebc = value;
+                destinationAirport = value;
                 if (value == null)
                 {
-                    c23ea9d2dc4b41e28d85f4ecabefbcb61 = "";
+                    _DestinationAirportICAO = "";
                     DestinationWpt = null;
                 }
                 else
                 {
-                    c23ea9d2dc4b41e28d85f4ecabefbcb61 = value.IcaoCode;
+                    _DestinationAirportICAO = value.IcaoCode;
                     // Destination target speed is capped at 250 knots; a slower plan ground speed
                     // is used as it is.
-                    DestinationWpt = new Wpt(cd00c5af7f5b00e362e5b541dab9abebc) { TargetSpeed = Math.Min(250, PlanGS) };
+                    DestinationWpt = new Wpt(destinationAirport) { TargetSpeed = Math.Min(250, PlanGS) };
                 }
 
                 if (DestinationWpt != null)
@@ -408,20 +408,20 @@ namespace P2ADataLinq.Data.FltPlan
             get
             {
                 // Lazily falls back to the active approach's runway when no runway was set.
-                if (cf73a17a75c31895cdfa1d312a6be0547 == null)
+                if (destinationRwy == null)
                 {
                     if (ActiveApproach != null)
                     {
-                        cf73a17a75c31895cdfa1d312a6be0547 = ActiveApproach.Runway;
+                        destinationRwy = ActiveApproach.Runway;
                     }
                 }
 
-                return cf73a17a75c31895cdfa1d312a6be0547;
+                return destinationRwy;
             }
 
             set
             {
-                cf73a17a75c31895cdfa1d312a6be0547 = value;
+                destinationRwy = value;
 
                 // A runway set before any destination also sets the destination from the runway's
                 // airport.
@@ -480,14 +480,14 @@ namespace P2ADataLinq.Data.FltPlan
         {
             get
             {
-                return c23ea9d2dc4b41e28d85f4ecabefbcb61;
+                return _DestinationAirportICAO;
             }
-            set => c23ea9d2dc4b41e28d85f4ecabefbcb61 = value;
+            set => _DestinationAirportICAO = value;
         }
 
         public STAR ActiveSTAR
         {
-            get { return c95e360ff471bdddb0db0772db062f1d3; }
+            get { return activeSTAR; }
 
             set
             {
@@ -496,23 +496,23 @@ namespace P2ADataLinq.Data.FltPlan
                 if (DestinationAirport == null && value != null)
                 {
                     DestinationAirport = DataMgr.GetAirport(value.AirportId);
-                    c95e360ff471bdddb0db0772db062f1d3 = value;
+                    activeSTAR = value;
                 }
                 else
                 {
                     if (value != null && DestinationAirport.Id == value.AirportId)
                     {
-                        c95e360ff471bdddb0db0772db062f1d3 = value;
+                        activeSTAR = value;
                     }
                     else
                     {
-                        c95e360ff471bdddb0db0772db062f1d3 = null;
+                        activeSTAR = null;
                     }
                 }
 
-                if (c95e360ff471bdddb0db0772db062f1d3 != null)
+                if (activeSTAR != null)
                 {
-                    if (c95e360ff471bdddb0db0772db062f1d3.FullWpts != null)
+                    if (activeSTAR.FullWpts != null)
                     {
                         if (ActiveSTAR.FullWpts.Count > 0)
                         {
@@ -540,11 +540,11 @@ namespace P2ADataLinq.Data.FltPlan
                 }
 
                 // The non-short-circuit & evaluates both sides, which here are only null checks.
-                if (c95e360ff471bdddb0db0772db062f1d3 != null & c81b3a965d0546aa762e84f9a38582d25 != null)
+                if (activeSTAR != null & activeApproach != null)
                 {
-                    if (c81b3a965d0546aa762e84f9a38582d25.RunwayName == c95e360ff471bdddb0db0772db062f1d3.ActiveRunway.Name)
+                    if (activeApproach.RunwayName == activeSTAR.ActiveRunway.Name)
                     {
-                        DestinationAirport.SetIFRArrivalRunway(c95e360ff471bdddb0db0772db062f1d3.ActiveRunway.Name);
+                        DestinationAirport.SetIFRArrivalRunway(activeSTAR.ActiveRunway.Name);
                     }
                 }
 
@@ -555,7 +555,7 @@ namespace P2ADataLinq.Data.FltPlan
 
         public Approach ActiveApproach
         {
-            get { return c81b3a965d0546aa762e84f9a38582d25; }
+            get { return activeApproach; }
 
             set
             {
@@ -566,31 +566,31 @@ namespace P2ADataLinq.Data.FltPlan
                     if (DestinationAirport == null || DestinationAirportICAO != value.Airport.IcaoCode)
                     {
                         DestinationAirport = DataMgr.GetAirport(value.AirportId);
-                        c81b3a965d0546aa762e84f9a38582d25 = value;
+                        activeApproach = value;
                     }
                     else
                     {
                         if (DestinationAirport.Id == value.AirportId || DestinationAirport.IcaoCode == value.Airport.IcaoCode)
                         {
-                            c81b3a965d0546aa762e84f9a38582d25 = value;
+                            activeApproach = value;
                         }
                         else
                         {
-                            c81b3a965d0546aa762e84f9a38582d25 = null;
+                            activeApproach = null;
                         }
                     }
                 }
                 else
                 {
-                    c81b3a965d0546aa762e84f9a38582d25 = null;
+                    activeApproach = null;
                 }
 
 
-                if (c95e360ff471bdddb0db0772db062f1d3 != null && c81b3a965d0546aa762e84f9a38582d25 != null)
+                if (activeSTAR != null && activeApproach != null)
                 {
-                    if (c81b3a965d0546aa762e84f9a38582d25.RunwayName == c95e360ff471bdddb0db0772db062f1d3.ActiveRunwayName)
+                    if (activeApproach.RunwayName == activeSTAR.ActiveRunwayName)
                     {
-                        DestinationAirport.SetIFRArrivalRunway(c81b3a965d0546aa762e84f9a38582d25.RunwayName);
+                        DestinationAirport.SetIFRArrivalRunway(activeApproach.RunwayName);
                     }
                 }
 

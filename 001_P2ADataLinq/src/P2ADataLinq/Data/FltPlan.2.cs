@@ -305,11 +305,11 @@ namespace P2ADataLinq.Data
 
                 List<string> Wpts = reader.ReadLine().Replace("/", " ").Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries).ToList();
 
-                cad11d0b3cee2eca5b95ea45f30ce3101 = Wpts[0].ToUpper();
-                DepartureAirport = DataMgr.GetAirport(cad11d0b3cee2eca5b95ea45f30ce3101);
+                _DepartureAirportICAO = Wpts[0].ToUpper();
+                DepartureAirport = DataMgr.GetAirport(_DepartureAirportICAO);
 
-                c23ea9d2dc4b41e28d85f4ecabefbcb61 = Wpts.Last().ToUpper();
-                DestinationAirport = DataMgr.GetAirport(c23ea9d2dc4b41e28d85f4ecabefbcb61);
+                _DestinationAirportICAO = Wpts.Last().ToUpper();
+                DestinationAirport = DataMgr.GetAirport(_DestinationAirportICAO);
 
                 // A SID name right after the departure is dropped, so it is not looked up as a
                 // fix.
@@ -511,7 +511,7 @@ namespace P2ADataLinq.Data
 
                     if (Dep.Contains("/"))
                     {
-                        cad11d0b3cee2eca5b95ea45f30ce3101 = Dep.Substring(0, Dep.IndexOf("/"));
+                        _DepartureAirportICAO = Dep.Substring(0, Dep.IndexOf("/"));
                         Dep = Dep.Substring(Dep.IndexOf("/") + 1);
                     }
 
@@ -541,7 +541,7 @@ namespace P2ADataLinq.Data
                     }
                     else if (!Wpts[0].Contains("/"))
                     {
-                        cad11d0b3cee2eca5b95ea45f30ce3101 = Dep;
+                        _DepartureAirportICAO = Dep;
                     }
 
                     string Dest = Wpts.Last().Trim().ToUpper();
@@ -551,7 +551,7 @@ namespace P2ADataLinq.Data
 
                     if (Dest.Contains("/"))
                     {
-                        c23ea9d2dc4b41e28d85f4ecabefbcb61 = Dest.Substring(0, Dest.IndexOf("/"));
+                        _DestinationAirportICAO = Dest.Substring(0, Dest.IndexOf("/"));
                         string[] DestArray = Dest.Substring(Dest.IndexOf("/") + 1).Split(new char[] { ':' });
 
                         arrRwyStr = DestArray.Last();
@@ -578,12 +578,12 @@ namespace P2ADataLinq.Data
                     }
                     else
                     {
-                        c23ea9d2dc4b41e28d85f4ecabefbcb61 = Dest;
+                        _DestinationAirportICAO = Dest;
                     }
 
 
-                    DepartureAirport = DataMgr.GetAirport(cad11d0b3cee2eca5b95ea45f30ce3101);
-                    DestinationAirport = DataMgr.GetAirport(c23ea9d2dc4b41e28d85f4ecabefbcb61);
+                    DepartureAirport = DataMgr.GetAirport(_DepartureAirportICAO);
+                    DestinationAirport = DataMgr.GetAirport(_DestinationAirportICAO);
 
                     Runway depRwy = DepartureAirport.GetRunway(depRwyStr);
  

@@ -52,14 +52,14 @@ namespace P2ADataLinq.Data
                         // For a "AIRPORT/RUNWAY" token, the first four characters are the airport
                         // and the part after the slash becomes the runway, so "KJFK/04L" gives
                         // "RW04L".
-                        cad11d0b3cee2eca5b95ea45f30ce3101 = strList[startIndex].Substring(0, 4).ToUpper();
+                        _DepartureAirportICAO = strList[startIndex].Substring(0, 4).ToUpper();
                         // A three-letter code leaves the slash in the fourth position, so
                         // "JFK/..." becomes "KJFK".
                         if (DepartureAirportICAO.EndsWith("/"))
                         {
-                            cad11d0b3cee2eca5b95ea45f30ce3101 = "K" + DepartureAirportICAO.Substring(0, 3);
+                            _DepartureAirportICAO = "K" + DepartureAirportICAO.Substring(0, 3);
                         }
-                        c1810c3b7d84ac1aa92846d122ce978d4 = DataMgr.GetAirport(DepartureAirportICAO);
+                        departureAirport = DataMgr.GetAirport(DepartureAirportICAO);
                         if (DepartureAirport != null)
                         {
                             try
@@ -74,14 +74,14 @@ namespace P2ADataLinq.Data
                     }
                     else
                     {
-                        cad11d0b3cee2eca5b95ea45f30ce3101 = strList[startIndex].Trim().ToUpper();
+                        _DepartureAirportICAO = strList[startIndex].Trim().ToUpper();
                         // A bare three-letter code is given the "K" prefix, so "JFK" becomes
                         // "KJFK".
                         if (DepartureAirportICAO.Length == 3)
                         {
-                            cad11d0b3cee2eca5b95ea45f30ce3101 = "K" + DepartureAirportICAO;
+                            _DepartureAirportICAO = "K" + DepartureAirportICAO;
                         }
-                        c1810c3b7d84ac1aa92846d122ce978d4 = DataMgr.GetAirport(DepartureAirportICAO);
+                        departureAirport = DataMgr.GetAirport(DepartureAirportICAO);
                         if (DepartureAirport != null)
                         {
                             try
@@ -123,7 +123,7 @@ namespace P2ADataLinq.Data
                             startIndex++;
 
                             string SIDTransition = strList[startIndex].Trim().ToUpper();
-                            SID sID = c1810c3b7d84ac1aa92846d122ce978d4.GetSID(SIDName, DepartureAirport.IFRDepartureRunway.Name, SIDTransition);
+                            SID sID = departureAirport.GetSID(SIDName, DepartureAirport.IFRDepartureRunway.Name, SIDTransition);
                             if (sID != null)
                             {
                                 if (sID.EnrouteTransitionNames.Contains(SIDTransition))
@@ -143,19 +143,19 @@ namespace P2ADataLinq.Data
                     {
                         // The same four-character and three-letter "K" rules as for the departure
                         // apply here.
-                        c23ea9d2dc4b41e28d85f4ecabefbcb61 = LastStr.Substring(0, 4);
-                        if (c23ea9d2dc4b41e28d85f4ecabefbcb61.EndsWith("/"))
+                        _DestinationAirportICAO = LastStr.Substring(0, 4);
+                        if (_DestinationAirportICAO.EndsWith("/"))
                         {
-                            c23ea9d2dc4b41e28d85f4ecabefbcb61 = "K" + c23ea9d2dc4b41e28d85f4ecabefbcb61.Substring(0, 3);
+                            _DestinationAirportICAO = "K" + _DestinationAirportICAO.Substring(0, 3);
                         }
-                        cd00c5af7f5b00e362e5b541dab9abebc = DataMgr.GetAirport(DestinationAirportICAO);
-                        if (cd00c5af7f5b00e362e5b541dab9abebc != null)
+                        destinationAirport = DataMgr.GetAirport(DestinationAirportICAO);
+                        if (destinationAirport != null)
                         {
                             if (LastStr.Length > 4)
                             {
                                 try
                                 {
-                                    cd00c5af7f5b00e362e5b541dab9abebc.SetIFRArrivalRunway("RW" + LastStr.Substring(LastStr.IndexOf("/") + 1));
+                                    destinationAirport.SetIFRArrivalRunway("RW" + LastStr.Substring(LastStr.IndexOf("/") + 1));
                                 }
                                 catch (Exception exception3)
                                 {
@@ -166,18 +166,18 @@ namespace P2ADataLinq.Data
                     }
                     else
                     {
-                        c23ea9d2dc4b41e28d85f4ecabefbcb61 = LastStr.Trim().ToUpper();
+                        _DestinationAirportICAO = LastStr.Trim().ToUpper();
 
-                        if (c23ea9d2dc4b41e28d85f4ecabefbcb61.Length == 3)
+                        if (_DestinationAirportICAO.Length == 3)
                         {
-                            c23ea9d2dc4b41e28d85f4ecabefbcb61 = "K" + c23ea9d2dc4b41e28d85f4ecabefbcb61;
+                            _DestinationAirportICAO = "K" + _DestinationAirportICAO;
                         }
-                        cd00c5af7f5b00e362e5b541dab9abebc = DataMgr.GetAirport(c23ea9d2dc4b41e28d85f4ecabefbcb61);
-                        if (cd00c5af7f5b00e362e5b541dab9abebc != null)
+                        destinationAirport = DataMgr.GetAirport(_DestinationAirportICAO);
+                        if (destinationAirport != null)
                         {
                             try
                             {
-                                bool flag2 = cd00c5af7f5b00e362e5b541dab9abebc.SetUpForArrival(this, true, "", "");
+                                bool flag2 = destinationAirport.SetUpForArrival(this, true, "", "");
                             }
                             catch (Exception exception4)
                             {
@@ -407,13 +407,13 @@ namespace P2ADataLinq.Data
                 string line = reader.ReadLine();
                 if ((line == null) || String.IsNullOrEmpty(line.Trim()))
                 {
-                    cad11d0b3cee2eca5b95ea45f30ce3101 = strList[0].Trim().ToUpper();
+                    _DepartureAirportICAO = strList[0].Trim().ToUpper();
                     // Both airports are looked up before any null check. An unknown airport throws
                     // at its first use below, so the import returns false.
-                    DepartureAirport = DataMgr.GetAirport(cad11d0b3cee2eca5b95ea45f30ce3101);
+                    DepartureAirport = DataMgr.GetAirport(_DepartureAirportICAO);
 
-                    c23ea9d2dc4b41e28d85f4ecabefbcb61 = strList.Last().Trim().ToUpper();
-                    DestinationAirport = DataMgr.GetAirport(c23ea9d2dc4b41e28d85f4ecabefbcb61);
+                    _DestinationAirportICAO = strList.Last().Trim().ToUpper();
+                    DestinationAirport = DataMgr.GetAirport(_DestinationAirportICAO);
 
 
 

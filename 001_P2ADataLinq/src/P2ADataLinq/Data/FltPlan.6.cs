@@ -60,10 +60,10 @@ namespace P2ADataLinq.Data
                 {
                     // The text is parsed as a double and truncated toward zero, so "35000.7"
                     // becomes 35000.
-                    c72f1fa5218557a3ac0a54145a82e604e = (int)double.Parse(sFL);
+                    cruiseAltitude = (int)double.Parse(sFL);
                 }
                 else
-                    c72f1fa5218557a3ac0a54145a82e604e = 0;
+                    cruiseAltitude = 0;
             }
             catch (Exception ex)
             {

@@ -531,7 +531,7 @@ namespace P2ADataLinq.Data
             if (route.Count() > 0)
             {
                 int max_altitude = route.Wpts.Select(x => x.TargetAltitude).Max();
-                if (max_altitude > 0) { c72f1fa5218557a3ac0a54145a82e604e = max_altitude; }
+                if (max_altitude > 0) { cruiseAltitude = max_altitude; }
             }
         }
 

@@ -317,9 +317,9 @@ namespace P2ADataLinq.Data
 
             // Grammar is reloaded only when the route count changes. Spoken waypoint names must
             // follow the route, and reloading on every filing is avoided.
-            if (DisplayRoute.Count != cba3dc070ae79cde748af768bb7590e04)
+            if (DisplayRoute.Count != _filedDisplayWptCount)
             {
-                cba3dc070ae79cde748af768bb7590e04 = DisplayRoute.Count;
+                _filedDisplayWptCount = DisplayRoute.Count;
                 if (P2ASIM.IsConnected)
                     ComChannelMgr.speechRecognizer.LoadGrammar(30); //Reload Grammar with newly added Wpts
             }

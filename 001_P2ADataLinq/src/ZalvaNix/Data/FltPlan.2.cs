@@ -257,11 +257,11 @@ namespace P2ADataLinq.Data.FltPlan
                 string cruiseAltitude = dftDoc.GetElementsByTagName("LevelFlight")[0].InnerText;
                 if (cruiseAltitude != null)
                 {
-                    this.c72f1fa5218557a3ac0a54145a82e604e = int.Parse(cruiseAltitude);
+                    this.cruiseAltitude = int.Parse(cruiseAltitude);
                 }
                 else
                 {
-                    this.c72f1fa5218557a3ac0a54145a82e604e = 0;
+                    this.cruiseAltitude = 0;
                 }
             }
             catch(Exception ex)

@@ -145,12 +145,12 @@ namespace P2ADataLinq.Data
                             // Takes the first four characters as the ICAO code. A three-letter
                             // code like "LAS/07L" yields "LAS/", and the trailing slash triggers
                             // the "K" prefix below, giving "KLAS".
-                            cad11d0b3cee2eca5b95ea45f30ce3101 = fpRtAry[I].Substring(0, 4).ToUpper();
+                            _DepartureAirportICAO = fpRtAry[I].Substring(0, 4).ToUpper();
                             if (DepartureAirportICAO.EndsWith("/"))
                             {
-                                cad11d0b3cee2eca5b95ea45f30ce3101 = "K" + DepartureAirportICAO.Substring(0, 3);
+                                _DepartureAirportICAO = "K" + DepartureAirportICAO.Substring(0, 3);
                             }
-                            c1810c3b7d84ac1aa92846d122ce978d4 = DataMgr.GetAirport(DepartureAirportICAO);
+                            departureAirport = DataMgr.GetAirport(DepartureAirportICAO);
                             if (DepartureAirport != null)
                             {
                                 try
@@ -169,12 +169,12 @@ namespace P2ADataLinq.Data
                         }
                         else
                         {
-                            cad11d0b3cee2eca5b95ea45f30ce3101 = fpRtAry[I].Trim().ToUpper();
+                            _DepartureAirportICAO = fpRtAry[I].Trim().ToUpper();
                             // Three-letter identifiers are assumed to be US codes and get a "K"
                             // prefix.
                             if (DepartureAirportICAO.Length == 3)
-                                cad11d0b3cee2eca5b95ea45f30ce3101 = "K" + DepartureAirportICAO;
-                            c1810c3b7d84ac1aa92846d122ce978d4 = DataMgr.GetAirport(DepartureAirportICAO);
+                                _DepartureAirportICAO = "K" + DepartureAirportICAO;
+                            departureAirport = DataMgr.GetAirport(DepartureAirportICAO);
                             if (DepartureAirport != null)
                             {
                                 try
@@ -233,7 +233,7 @@ namespace P2ADataLinq.Data
                                 // position and is not consumed as a waypoint.
                                 fpSIDENRTransition = (fpRtAry[I].Trim()).ToUpper();
 
-                                SID active_sid = c1810c3b7d84ac1aa92846d122ce978d4.GetSID(fpSID, DepartureAirport.IFRDepartureRunway.Name, fpSIDENRTransition);
+                                SID active_sid = departureAirport.GetSID(fpSID, DepartureAirport.IFRDepartureRunway.Name, fpSIDENRTransition);
                                 if (active_sid != null)
                                 {
                                     if (active_sid.EnrouteTransitionNames.Contains(fpSIDENRTransition))
@@ -257,13 +257,13 @@ namespace P2ADataLinq.Data
 
                             // The same four-character and "K" rules as for the departure apply,
                             // e.g. "LAX/" becomes "KLAX".
-                            this.c23ea9d2dc4b41e28d85f4ecabefbcb61 = lastFixId.Substring(0, 4);
-                            if (c23ea9d2dc4b41e28d85f4ecabefbcb61.EndsWith("/"))
+                            this._DestinationAirportICAO = lastFixId.Substring(0, 4);
+                            if (_DestinationAirportICAO.EndsWith("/"))
                             {
-                                c23ea9d2dc4b41e28d85f4ecabefbcb61 = "K" + c23ea9d2dc4b41e28d85f4ecabefbcb61.Substring(0, 3);
+                                _DestinationAirportICAO = "K" + _DestinationAirportICAO.Substring(0, 3);
                             }
-                            cd00c5af7f5b00e362e5b541dab9abebc = DataMgr.GetAirport(DestinationAirportICAO);
-                            if (cd00c5af7f5b00e362e5b541dab9abebc != null)
+                            destinationAirport = DataMgr.GetAirport(DestinationAirportICAO);
+                            if (destinationAirport != null)
                             {
                                 // A runway is set only when something follows the code, e.g.
                                 // "KSFO/28R" gives "RW28R".
@@ -271,7 +271,7 @@ namespace P2ADataLinq.Data
                                 {
                                     try
                                     {
-                                        cd00c5af7f5b00e362e5b541dab9abebc.SetIFRArrivalRunway("RW" + lastFixId.Substring(5));
+                                        destinationAirport.SetIFRArrivalRunway("RW" + lastFixId.Substring(5));
                                     }
                                     catch (Exception ex)
                                     {
@@ -283,15 +283,15 @@ namespace P2ADataLinq.Data
                         }
                         else
                         {
-                            this.c23ea9d2dc4b41e28d85f4ecabefbcb61 = lastFixId.Trim().ToUpper();
-                            if (c23ea9d2dc4b41e28d85f4ecabefbcb61.Length == 3)
-                                c23ea9d2dc4b41e28d85f4ecabefbcb61 = "K" + c23ea9d2dc4b41e28d85f4ecabefbcb61;
-                            cd00c5af7f5b00e362e5b541dab9abebc = DataMgr.GetAirport(c23ea9d2dc4b41e28d85f4ecabefbcb61);
-                            if (cd00c5af7f5b00e362e5b541dab9abebc != null)
+                            this._DestinationAirportICAO = lastFixId.Trim().ToUpper();
+                            if (_DestinationAirportICAO.Length == 3)
+                                _DestinationAirportICAO = "K" + _DestinationAirportICAO;
+                            destinationAirport = DataMgr.GetAirport(_DestinationAirportICAO);
+                            if (destinationAirport != null)
                             {
                                 try
                                 {
-                                    bool _SetupSparse = cd00c5af7f5b00e362e5b541dab9abebc.SetUpForArrival(this, true);
+                                    bool _SetupSparse = destinationAirport.SetUpForArrival(this, true);
                                 }
                                 catch (Exception ex)
                                 {

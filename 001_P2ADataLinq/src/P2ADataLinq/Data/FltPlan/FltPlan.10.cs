@@ -542,7 +542,7 @@ namespace P2ADataLinq.Data.FltPlan
                 int maxAlt = this.Route.Wpts.Select(s => s.TargetAltitude).Max();
                 if (maxAlt > 0)
                 {
-                    c72f1fa5218557a3ac0a54145a82e604e = maxAlt;
+                    cruiseAltitude = maxAlt;
                 }
             }
         }

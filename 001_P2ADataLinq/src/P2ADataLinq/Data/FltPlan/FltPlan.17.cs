@@ -109,12 +109,12 @@ namespace P2ADataLinq.Data.FltPlan
                         StringBuilder addLLANoAlt = fplFile.AppendLine(pointNo + "-LLA=" + Geo.DecLatToDeg((double)enrouteWpt.Position.Latitude, true, true) + "," + Geo.DecLonToDeg((double)enrouteWpt.Position.Longitude, true, true) + ",+000000");
                     }
                     // An "-ATC=" line is written only when Via is set, Via is not contained in
-                    // cb33da2fc945ab454e702adc25cf6e707, and Via is shorter than 6 characters.
+                    // NonExportedVias, and Via is shorter than 6 characters.
                     // When the waypoint is owned by an approach, the approach name is used instead
                     // of OwnerName. This cast assumes that an APPR owner is always an Approach.
                     if (!string.IsNullOrEmpty(enrouteWpt.Via))
                     {
-                        if (!cb33da2fc945ab454e702adc25cf6e707.Contains(enrouteWpt.Via))
+                        if (!NonExportedVias.Contains(enrouteWpt.Via))
                         {
                             if (enrouteWpt.Via.Length < 6)
                             {
@@ -196,7 +196,7 @@ namespace P2ADataLinq.Data.FltPlan
                                 // Unlike the branch above, there is no length limit on Via.
                                 if (!string.IsNullOrEmpty(wpt.OwnerName))
                                 {
-                                    if (!cb33da2fc945ab454e702adc25cf6e707.Contains(wpt.Via))
+                                    if (!NonExportedVias.Contains(wpt.Via))
                                     {
                                         string via = wpt.OwnerName;
                                         if (wpt.OwnerType == WptOwnerType.APPR)

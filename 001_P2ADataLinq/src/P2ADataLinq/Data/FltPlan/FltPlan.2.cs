@@ -310,7 +310,7 @@ namespace P2ADataLinq.Data.FltPlan
 
         public void CalcStepClimb()
         {
-            c8dd415220605ff3a357ece0d08848468 = 0;
+            _stepClimbAltitude = 0;
 
             if (DepartureAirport != null)
             {
@@ -399,16 +399,16 @@ namespace P2ADataLinq.Data.FltPlan
                             targetStepAlt = Math.Min(LastSIDAltContstrainedWpt.TopAltitude + StepClimbIncrement, this.CruiseAltitude);
                         }
                         targetStepAlt = (float)(Math.Round((targetStepAlt / 1000), 0) * 1000);
-                        c8dd415220605ff3a357ece0d08848468 = (int)targetStepAlt;
+                        _stepClimbAltitude = (int)targetStepAlt;
                     }
                     else
                     {
-                        c8dd415220605ff3a357ece0d08848468 = (int)Math.Min(minStepClimbAltitude, this.CruiseAltitude);
+                        _stepClimbAltitude = (int)Math.Min(minStepClimbAltitude, this.CruiseAltitude);
                     }
 
                     // When StepClimbIncrement is 0 (cruise at or below the first climb), this
                     // replacement is skipped. FirstClimbAltitude then stays equal to cruise.
-                    FirstClimbAltitude = c8dd415220605ff3a357ece0d08848468;
+                    FirstClimbAltitude = _stepClimbAltitude;
                 }
             }
 

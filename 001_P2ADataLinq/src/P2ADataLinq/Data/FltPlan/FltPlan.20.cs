@@ -105,21 +105,21 @@ namespace P2ADataLinq.Data.FltPlan
 
         public Wpt ApproachStartWpt
         {
-            get => cd88cc3082c234b4c3b94f1eb2ad4167b;
-            set => cd88cc3082c234b4c3b94f1eb2ad4167b = value;
+            get => _ApproachStartWpt;
+            set => _ApproachStartWpt = value;
         }
 
-        public int VectorStartLeadSeconds { get => c37ff806fea0b57b43742205f148368ab; set => c37ff806fea0b57b43742205f148368ab = value; }
+        public int VectorStartLeadSeconds { get => _VectorStartLeadSeconds; set => _VectorStartLeadSeconds = value; }
 
-        public int ApprStartLeadSeconds { get => c0044b2d07f0a0361b2503600f62c6f6c; set => c0044b2d07f0a0361b2503600f62c6f6c = value; }
+        public int ApprStartLeadSeconds { get => _ApprStartLeadSeconds; set => _ApprStartLeadSeconds = value; }
 
-        public int BlendedApprSpeed { get => ca0d0a68ef48c329ccbefb376e8de7bcd; set => ca0d0a68ef48c329ccbefb376e8de7bcd = value; }
+        public int BlendedApprSpeed { get => _BlendedApprSpeed; set => _BlendedApprSpeed = value; }
 
-        public int ArrivalStartAltitude { get => cef965272facfa3dbbd8762fb209f4e07; set => cef965272facfa3dbbd8762fb209f4e07 = value; }
+        public int ArrivalStartAltitude { get => _ArrivalStartAltitude; set => _ArrivalStartAltitude = value; }
 
-        public GeoPoint ApproachStartPosition { get => c928bb3c8139b43d466be42130678da1d; set => c928bb3c8139b43d466be42130678da1d = value; }
+        public GeoPoint ApproachStartPosition { get => approachStartPosition; set => approachStartPosition = value; }
 
-        public bool SettingVectorStartPoint { get => c3849a754813d888fe71abcb9bd278efa; set => c3849a754813d888fe71abcb9bd278efa = value; }
+        public bool SettingVectorStartPoint { get => _SettingVectorStartPoint; set => _SettingVectorStartPoint = value; }
 
         /// <summary>
         /// Falls back from the en-route list to the SID's last named waypoint, then to the
@@ -149,7 +149,7 @@ namespace P2ADataLinq.Data.FltPlan
             }
         }
 
-        internal global::TerminalAreaEngine.ArrivalContext ArrivalContext { get => cd16895501c0270c536f4dc35219a6d4a; set => cd16895501c0270c536f4dc35219a6d4a = value; }
+        internal global::TerminalAreaEngine.ArrivalContext ArrivalContext { get => _ArrivalContext; set => _ArrivalContext = value; }
 
         /// <summary>
         /// Builds the vectored start of the approach and inserts it, followed by any pattern
@@ -158,11 +158,11 @@ namespace P2ADataLinq.Data.FltPlan
         /// </summary>
         internal void SetVectoredApproachStart()
         {
-            if (c365243701c606b7ca8d85ef66d091821 == null || c365243701c606b7ca8d85ef66d091821.EspWpt == null || c365243701c606b7ca8d85ef66d091821.EspWpt.Position == null || c365243701c606b7ca8d85ef66d091821.EspWpt.Position.IsEmpty)
+            if (espResult == null || espResult.EspWpt == null || espResult.EspWpt.Position == null || espResult.EspWpt.Position.IsEmpty)
             {
                 return;
             }
-            ApproachStartWpt = c365243701c606b7ca8d85ef66d091821.EspWpt.Clone();
+            ApproachStartWpt = espResult.EspWpt.Clone();
             ApproachStartWpt.Identifier = "APPRSTART";
             ApproachStartWpt.Name = "APPRSTART";
             ApproachStartWpt.Owner = ActiveApproach;
@@ -171,15 +171,15 @@ namespace P2ADataLinq.Data.FltPlan
             // lies within one vector leg distance of that leg's end (a start placed exactly one
             // vector leg back counts, whatever the rounding), where the approach would be flown
             // back out to the IF from it.
-            if (c365243701c606b7ca8d85ef66d091821.EspLeg.Identifier.Contains(DestinationAirportICAO) && ApproachStartWpt.Position.DistanceTo(c365243701c606b7ca8d85ef66d091821.EspLeg.EndPos) <= (double)acftProfile.VectorLegDistance + global::TerminalAreaEngine.Gis.MAGIC_DIST_DELTA)
+            if (espResult.EspLeg.Identifier.Contains(DestinationAirportICAO) && ApproachStartWpt.Position.DistanceTo(espResult.EspLeg.EndPos) <= (double)acftProfile.VectorLegDistance + global::TerminalAreaEngine.Gis.MAGIC_DIST_DELTA)
             {
-                FPLeg espLeg = c365243701c606b7ca8d85ef66d091821.EspLeg;
+                FPLeg espLeg = espResult.EspLeg;
                 if (espLeg.StartWpt.TrackTrue != 0.0)
                 {
                     GeoPoint geoPoint = espLeg.StartPos;
-                    if (c365243701c606b7ca8d85ef66d091821.PatternLegs.Count > 0)
+                    if (espResult.PatternLegs.Count > 0)
                     {
-                        FPLeg fPLeg = c365243701c606b7ca8d85ef66d091821.PatternLegs.FirstOrDefault();
+                        FPLeg fPLeg = espResult.PatternLegs.FirstOrDefault();
                         if (fPLeg != null)
                         {
                             // Where the entry leg crosses the reciprocal of the first pattern leg,
@@ -210,9 +210,9 @@ namespace P2ADataLinq.Data.FltPlan
             }
             List<Wpt> list = new List<Wpt>();
             list.Add(ApproachStartWpt);
-            if (c365243701c606b7ca8d85ef66d091821.PatternWpts != null && c365243701c606b7ca8d85ef66d091821.PatternWpts.Count > 0)
+            if (espResult.PatternWpts != null && espResult.PatternWpts.Count > 0)
             {
-                list.AddRange(c365243701c606b7ca8d85ef66d091821.PatternWpts);
+                list.AddRange(espResult.PatternWpts);
             }
             // Arrival entry points are dropped, and every remaining point is relabelled as a
             // vector owned by the approach.
@@ -236,9 +236,9 @@ namespace P2ADataLinq.Data.FltPlan
 
         internal void SetDirectApproachStart()
         {
-            if (c365243701c606b7ca8d85ef66d091821 != null && c365243701c606b7ca8d85ef66d091821.EspWpt != null)
+            if (espResult != null && espResult.EspWpt != null)
             {
-                ApproachStartWpt = c365243701c606b7ca8d85ef66d091821.EspWpt.Clone();
+                ApproachStartWpt = espResult.EspWpt.Clone();
                 if (ApproachStartWpt != null)
                 {
                     ApproachStartWpt.Identifier = "APPRSTART";
@@ -282,7 +282,7 @@ namespace P2ADataLinq.Data.FltPlan
             ArrivalContext = ProcedureAnalyzer.GetArrivalContext(this, DataMgr.userAcft, CruiseAltitude, ActiveApproach, ActiveSTAR);
             if (StartAtAcft)
             {
-                c365243701c606b7ca8d85ef66d091821 = ArrivalContext.c281152169117b5bc951c244383b133f8(this, DataMgr.userAcft, ForceVectors, StartAtAcft);
+                espResult = ArrivalContext.ComputeEspResult(this, DataMgr.userAcft, ForceVectors, StartAtAcft);
             }
             else if (ActiveSTAR != null)
             {
@@ -297,20 +297,20 @@ namespace P2ADataLinq.Data.FltPlan
                 {
                     forceVectors = true;
                 }
-                c365243701c606b7ca8d85ef66d091821 = ArrivalContext.c281152169117b5bc951c244383b133f8(this, null, forceVectors, StartAtAcft);
+                espResult = ArrivalContext.ComputeEspResult(this, null, forceVectors, StartAtAcft);
             }
             else
             {
-                c365243701c606b7ca8d85ef66d091821 = ArrivalContext.c281152169117b5bc951c244383b133f8(this, null, ForceVectors, StartAtAcft);
+                espResult = ArrivalContext.ComputeEspResult(this, null, ForceVectors, StartAtAcft);
             }
             // ApproachStartPosition keeps its old value unless a non-empty position was produced.
-            if (c365243701c606b7ca8d85ef66d091821 != null && c365243701c606b7ca8d85ef66d091821.EspWpt != null && c365243701c606b7ca8d85ef66d091821.EspWpt.Position != null && !c365243701c606b7ca8d85ef66d091821.EspWpt.Position.IsEmpty)
+            if (espResult != null && espResult.EspWpt != null && espResult.EspWpt.Position != null && !espResult.EspWpt.Position.IsEmpty)
             {
-                ApproachStartPosition = c365243701c606b7ca8d85ef66d091821.EspWpt.Position;
+                ApproachStartPosition = espResult.EspWpt.Position;
             }
             // Either the context demanding radar vectors or the presence of pattern waypoints
             // makes the approach vectored.
-            isVectoredApproach = ArrivalContext.ApproachRequiresRadarVectors || (c365243701c606b7ca8d85ef66d091821.PatternWpts != null && c365243701c606b7ca8d85ef66d091821.PatternWpts.Count > 0);
+            isVectoredApproach = ArrivalContext.ApproachRequiresRadarVectors || (espResult.PatternWpts != null && espResult.PatternWpts.Count > 0);
             if (isVectoredApproach)
             {
                 SetVectoredApproachStart();
@@ -321,7 +321,7 @@ namespace P2ADataLinq.Data.FltPlan
             }
         }
 
-        public bool SettingUpApproach { get => c45adea26e6c2df06c0e511150145ff85; set => c45adea26e6c2df06c0e511150145ff85 = value; }
+        public bool SettingUpApproach { get => _SettingUpApproach; set => _SettingUpApproach = value; }
 
         /// <summary>
         /// Picks the approach from the airport's preference or from the ATC assignment, depending

@@ -116,13 +116,13 @@ namespace P2ADataLinq.Data.FltPlan
 
             // Assigned through the backing field, so zero is kept as "unset" for the profile and
             // bearing fallbacks.
-            c72f1fa5218557a3ac0a54145a82e604e = sFltPlan.CruiseAltitude;
+            cruiseAltitude = sFltPlan.CruiseAltitude;
             if (CruiseAltitude == 0 && acftProfile != null && !CloningFlightPlan) CruiseAltitude = acftProfile.CruiseAltitude;
 
             PlanGS = (int)sFltPlan.PlanGS;
             if (PlanGS == 0 && acftProfile != null) PlanGS = acftProfile.CruiseTAS;
 
-            cad11d0b3cee2eca5b95ea45f30ce3101 = sFltPlan.DepartureAirportICAOCode;
+            _DepartureAirportICAO = sFltPlan.DepartureAirportICAOCode;
             DepartureAirport = DataMgr.GetAirport(DepartureAirportICAO); // this invokes the location of the airport
             if (DepartureAirport == null)
             {
@@ -133,7 +133,7 @@ namespace P2ADataLinq.Data.FltPlan
                 return;
             }
 
-            c23ea9d2dc4b41e28d85f4ecabefbcb61 = sFltPlan.DestinationAirportICAOCode;
+            _DestinationAirportICAO = sFltPlan.DestinationAirportICAOCode;
             DestinationAirport = DataMgr.GetAirport(DestinationAirportICAO); // this invokes the location of the airport
 
             // Download active waypoints into the route
@@ -279,7 +279,7 @@ namespace P2ADataLinq.Data.FltPlan
 
             // The backing field is written directly, so no CruiseAltitude setter logic runs until
             // the profile fallback on the next line.
-            c72f1fa5218557a3ac0a54145a82e604e = sFltPlan.CruiseAlt;
+            cruiseAltitude = sFltPlan.CruiseAlt;
             // When cloning, a zero altitude is left for the bearing-based calculation below and is
             // not replaced by the profile altitude.
             if (CruiseAltitude == 0 && acftProfile != null && !CloningFlightPlan) CruiseAltitude = acftProfile.CruiseAltitude;
@@ -291,8 +291,8 @@ namespace P2ADataLinq.Data.FltPlan
             else if ( sFltPlan.PlanGS > 0 )
                 PlanGS = sFltPlan.PlanGS;
 
-            cad11d0b3cee2eca5b95ea45f30ce3101 = sFltPlan.DepICAO;
-            if (!String.IsNullOrEmpty(cad11d0b3cee2eca5b95ea45f30ce3101))
+            _DepartureAirportICAO = sFltPlan.DepICAO;
+            if (!String.IsNullOrEmpty(_DepartureAirportICAO))
             {
                 // if the serialized depPos is not null, create / retrieve the airport using the ICAO and position.  Otherwise obtain the pos from the DataMgr's airport catalog
                 if (sFltPlan.DepPos != null)
@@ -329,8 +329,8 @@ namespace P2ADataLinq.Data.FltPlan
                 }
 
             // Repeat for destination
-            c23ea9d2dc4b41e28d85f4ecabefbcb61 = sFltPlan.DestICAO;
-            if (!String.IsNullOrEmpty(c23ea9d2dc4b41e28d85f4ecabefbcb61))
+            _DestinationAirportICAO = sFltPlan.DestICAO;
+            if (!String.IsNullOrEmpty(_DestinationAirportICAO))
             {
                 if (sFltPlan.DestPos != null)
                 {

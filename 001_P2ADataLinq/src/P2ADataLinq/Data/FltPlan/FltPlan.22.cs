@@ -40,23 +40,23 @@ namespace P2ADataLinq.Data.FltPlan
         bool TodIsLastWpt(Wpt c) => c.Matches(DisplayRoute.Last());
 
         [SuppressMessage("Style", "IDE1006:Namenskonventionen", Justification = "<Ausstehend>")]
-        bool ReachedTOD(Wpt c) => c.Matches(c365243701c606b7ca8d85ef66d091821.EspLeg.EndWpt);
+        bool ReachedTOD(Wpt c) => c.Matches(espResult.EspLeg.EndWpt);
         [SuppressMessage("Style", "IDE1006:Namenskonventionen", Justification = "<Ausstehend>")]
-        bool ReachedTODEndLeg(Wpt c) => c.Matches(c365243701c606b7ca8d85ef66d091821.EspLeg.EndWpt);
+        bool ReachedTODEndLeg(Wpt c) => c.Matches(espResult.EspLeg.EndWpt);
         [SuppressMessage("Style", "IDE1006:Namenskonventionen", Justification = "<Ausstehend>")]
-        bool ReachedTODEndWpt(Wpt c) => c.Matches(c365243701c606b7ca8d85ef66d091821.EspLeg.EndWpt);
+        bool ReachedTODEndWpt(Wpt c) => c.Matches(espResult.EspLeg.EndWpt);
         [SuppressMessage("Style", "IDE1006:Namenskonventionen", Justification = "<Ausstehend>")]
-        bool ReachedTODATC(Wpt c) => c.Matches(c365243701c606b7ca8d85ef66d091821.EspLeg.EndWpt);
+        bool ReachedTODATC(Wpt c) => c.Matches(espResult.EspLeg.EndWpt);
         [SuppressMessage("Style", "IDE1006:Namenskonventionen", Justification = "<Ausstehend>")]
-        bool ReachedTODEnd(Wpt c) => c.Matches(c365243701c606b7ca8d85ef66d091821.EspLeg.EndWpt);
+        bool ReachedTODEnd(Wpt c) => c.Matches(espResult.EspLeg.EndWpt);
         [SuppressMessage("Style", "IDE1006:Namenskonventionen", Justification = "<Ausstehend>")]
-        bool ReachedTODLegEnd(Wpt c) => c.Matches(c365243701c606b7ca8d85ef66d091821.EspLeg.EndWpt);
+        bool ReachedTODLegEnd(Wpt c) => c.Matches(espResult.EspLeg.EndWpt);
         [SuppressMessage("Style", "IDE1006:Namenskonventionen", Justification = "<Ausstehend>")]
-        bool ReachedTODStartLeg(Wpt c) => c.Matches(c365243701c606b7ca8d85ef66d091821.EspLeg.StartWpt);
+        bool ReachedTODStartLeg(Wpt c) => c.Matches(espResult.EspLeg.StartWpt);
         [SuppressMessage("Style", "IDE1006:Namenskonventionen", Justification = "<Ausstehend>")]
-        bool ReachedTODEndOfLeg(Wpt c) => c.Matches(c365243701c606b7ca8d85ef66d091821.EspLeg.EndWpt);
+        bool ReachedTODEndOfLeg(Wpt c) => c.Matches(espResult.EspLeg.EndWpt);
         [SuppressMessage("Style", "IDE1006:Namenskonventionen", Justification = "<Ausstehend>")]
-        bool ReachedTODEndOfLegATC(Wpt c) => c.Matches(c365243701c606b7ca8d85ef66d091821.EspLeg.EndWpt);
+        bool ReachedTODEndOfLegATC(Wpt c) => c.Matches(espResult.EspLeg.EndWpt);
 
 
         [SuppressMessage("Style", "IDE1006:Namenskonventionen", Justification = "<Ausstehend>")]

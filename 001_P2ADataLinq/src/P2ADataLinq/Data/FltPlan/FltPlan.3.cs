@@ -78,8 +78,8 @@ namespace P2ADataLinq.Data.FltPlan
             }
 
             // The list is passed in and gets its target altitudes here. The top altitude is the
-            // value held in c72f1fa5218557a3ac0a54145a82e604e, and msa is the lowest altitude.
-            AltitudeHelper.ComputeStarTargetAltitudes(excludeOriginatingWaypoints, acftProfile.DescentRate, acftProfile.DescentTAS, c72f1fa5218557a3ac0a54145a82e604e, msa);
+            // value held in cruiseAltitude, and msa is the lowest altitude.
+            AltitudeHelper.ComputeStarTargetAltitudes(excludeOriginatingWaypoints, acftProfile.DescentRate, acftProfile.DescentTAS, cruiseAltitude, msa);
 
             // This restores the last waypoint that was removed during compute target altitude.
             Wpt lastWpt = excludeOriginatingWaypoints.LastOrDefault();
@@ -147,7 +147,7 @@ namespace P2ADataLinq.Data.FltPlan
                 excludeOriginatingWaypoints.Add(new Wpt(altPos, Idents.T_O_D, null, DestinationAirport.MagVariation));
             }
 
-            AltitudeHelper.ComputeStarTargetAltitudes(excludeOriginatingWaypoints, acftProfile.DescentRate, acftProfile.DescentTAS, c72f1fa5218557a3ac0a54145a82e604e, msa);
+            AltitudeHelper.ComputeStarTargetAltitudes(excludeOriginatingWaypoints, acftProfile.DescentRate, acftProfile.DescentTAS, cruiseAltitude, msa);
 
             Wpt lastWpt = excludeOriginatingWaypoints.Last();
             // NextToLast is assumed to return the entry before the virtual T/O/D point.
@@ -183,7 +183,7 @@ namespace P2ADataLinq.Data.FltPlan
                 return;
 
             // we need to take into account the descent from climband cruise
-            int starSetAltitude = c72f1fa5218557a3ac0a54145a82e604e;
+            int starSetAltitude = cruiseAltitude;
             // A navigational fix in DisplayRoute is taken as a top-of-descent marker on the
             // en-route part. When the STAR has a runway transition, this step is skipped, as the
             // existing comment explains.
@@ -225,7 +225,7 @@ namespace P2ADataLinq.Data.FltPlan
                             // rounding limit.
                             var descentInMins = (dist2FirstSTARWpt / PlanGS) * 60;
                             var descentDistInFeetFromTODWp = descentInMins * DescentRate;
-                            starSetAltitude = (int)Helper.RoundAltitude(c72f1fa5218557a3ac0a54145a82e604e - descentDistInFeetFromTODWp, 100, 18000);
+                            starSetAltitude = (int)Helper.RoundAltitude(cruiseAltitude - descentDistInFeetFromTODWp, 100, 18000);
                         }
                     }
                 }
@@ -339,7 +339,7 @@ namespace P2ADataLinq.Data.FltPlan
             excludeOriginatingWaypoints.AddRange(ActiveSTAR.NamedWpts.Where(i => !i.FirstWaypoint.Identifier.Contains("^" + i.Identifier)).ToList());
 
             // we need to take into account the descent from climband cruise
-            int starSetAltitude = c72f1fa5218557a3ac0a54145a82e604e;
+            int starSetAltitude = cruiseAltitude;
             if (DisplayRoute.Any(x => x.IsNevigationalFix == true) && !ActiveSTAR.NamedWpts.Any(w => w.RunwayTransition != null)) // don't put this in the descent profile calc for star wpts for star with runway transition. wpts after TOD on main route are handled by SID
             {
                 TODWaypoint = DisplayRoute.Find(x => x.IsNevigationalFix == true);
@@ -355,7 +355,7 @@ namespace P2ADataLinq.Data.FltPlan
                     var distanceToFirstStarWpt = TODWaypoint.Position.DistanceTo(ActiveSTAR.NamedWpts.First().Position);
                     var descentInMins = (distanceToFirstStarWpt / PlanGS) * 60;
                     var descentDistInFeetFromTODWp = descentInMins * DescentRate;
-                    starSetAltitude = (int)Helper.RoundAltitude(c72f1fa5218557a3ac0a54145a82e604e - descentDistInFeetFromTODWp, 100, 18000);
+                    starSetAltitude = (int)Helper.RoundAltitude(cruiseAltitude - descentDistInFeetFromTODWp, 100, 18000);
                 }
             }
 

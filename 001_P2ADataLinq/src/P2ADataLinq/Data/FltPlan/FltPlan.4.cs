@@ -208,9 +208,9 @@ namespace P2ADataLinq.Data.FltPlan
             DisplayRoute[0].Passed = true;
             // The speech grammar is reloaded only when the displayed waypoint count has changed
             // and the simulator is connected.
-            if (DisplayRoute.Count != cba3dc070ae79cde748af768bb7590e04)
+            if (DisplayRoute.Count != _filedDisplayWptCount)
             {
-                cba3dc070ae79cde748af768bb7590e04 = DisplayRoute.Count;
+                _filedDisplayWptCount = DisplayRoute.Count;
                 if (P2ASIM.IsConnected)
                 {
                     var ret = ComChannelMgr.speechRecognizer.LoadGrammar(30);

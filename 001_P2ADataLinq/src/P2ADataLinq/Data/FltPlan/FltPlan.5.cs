@@ -144,10 +144,10 @@ namespace P2ADataLinq.Data.FltPlan
 					'/'
 				}, StringSplitOptions.RemoveEmptyEntries);
 				List<string> list = array.ToList();
-				cad11d0b3cee2eca5b95ea45f30ce3101 = list[0].ToUpper();
-				DepartureAirport = DataMgr.GetAirport(cad11d0b3cee2eca5b95ea45f30ce3101);
-				c23ea9d2dc4b41e28d85f4ecabefbcb61 = array.Last().ToUpper();
-				DestinationAirport = DataMgr.GetAirport(c23ea9d2dc4b41e28d85f4ecabefbcb61);
+				_DepartureAirportICAO = list[0].ToUpper();
+				DepartureAirport = DataMgr.GetAirport(_DepartureAirportICAO);
+				_DestinationAirportICAO = array.Last().ToUpper();
+				DestinationAirport = DataMgr.GetAirport(_DestinationAirportICAO);
 				// The SID is checked against the original array, and it can only sit at index 1
 				// because the list is unchanged at this point.
 				if (DepartureAirport.SIDExists(array[1]))
@@ -329,7 +329,7 @@ namespace P2ADataLinq.Data.FltPlan
 					string sidTransition = "";
 					if (depToken.Contains("."))
 					{
-						cad11d0b3cee2eca5b95ea45f30ce3101 = depToken.Substring(0, depToken.IndexOf('.'));
+						_DepartureAirportICAO = depToken.Substring(0, depToken.IndexOf('.'));
 						depToken = depToken.Substring(depToken.IndexOf('.') + 1);
 					}
 					if (depToken.Contains(":"))
@@ -350,16 +350,16 @@ namespace P2ADataLinq.Data.FltPlan
 					}
 					else if (!list[0].Contains("."))
 					{
-						cad11d0b3cee2eca5b95ea45f30ce3101 = depToken;
+						_DepartureAirportICAO = depToken;
 					}
-					DepartureAirport = DataMgr.GetAirport(cad11d0b3cee2eca5b95ea45f30ce3101);
+					DepartureAirport = DataMgr.GetAirport(_DepartureAirportICAO);
 					string destToken = list.Last().Trim().ToUpper();
 					string destRwy = "";
 					string staFull = "";
 					string starTransition = "";
 					if (destToken.Contains("."))
 					{
-						c23ea9d2dc4b41e28d85f4ecabefbcb61 = destToken.Substring(0, destToken.IndexOf('.'));
+						_DestinationAirportICAO = destToken.Substring(0, destToken.IndexOf('.'));
 						// The last token has the form DEST.TRANSITION:STAR:RWY, and the runway is
 						// always the final part after the colon.
 						string[] destParts = destToken.Substring(destToken.IndexOf('.') + 1).Split(':');
@@ -382,9 +382,9 @@ namespace P2ADataLinq.Data.FltPlan
 					}
 					else
 					{
-						c23ea9d2dc4b41e28d85f4ecabefbcb61 = destToken;
+						_DestinationAirportICAO = destToken;
 					}
-					DestinationAirport = DataMgr.GetAirport(c23ea9d2dc4b41e28d85f4ecabefbcb61);
+					DestinationAirport = DataMgr.GetAirport(_DestinationAirportICAO);
 					Runway runway = DepartureAirport.GetRunway(depRwy);
 					if (!string.IsNullOrEmpty(depSIDFull))
 					{

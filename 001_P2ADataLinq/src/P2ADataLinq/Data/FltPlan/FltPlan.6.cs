@@ -58,11 +58,11 @@ namespace P2ADataLinq.Data.FltPlan
                             // three-letter code written as "ABC/..." leaves a trailing slash, and
                             // that is replaced by a "K" prefix. The runway below is read from
                             // the characters after the slash.
-                            cad11d0b3cee2eca5b95ea45f30ce3101 = vstrFlightPlan[X].Substring(0, 4).ToUpper();
+                            _DepartureAirportICAO = vstrFlightPlan[X].Substring(0, 4).ToUpper();
                             if (DepartureAirportICAO.EndsWith("/"))
-                                cad11d0b3cee2eca5b95ea45f30ce3101 = "K" + DepartureAirportICAO.Substring(0, 3);
+                                _DepartureAirportICAO = "K" + DepartureAirportICAO.Substring(0, 3);
 
-                            c1810c3b7d84ac1aa92846d122ce978d4 = DataMgr.GetAirport(DepartureAirportICAO);
+                            departureAirport = DataMgr.GetAirport(DepartureAirportICAO);
                             if (DepartureAirport != null)
                             {
                                 try
@@ -77,13 +77,13 @@ namespace P2ADataLinq.Data.FltPlan
                         }
                         else
                         {
-                            cad11d0b3cee2eca5b95ea45f30ce3101 = vstrFlightPlan[X].Trim().ToUpper();
+                            _DepartureAirportICAO = vstrFlightPlan[X].Trim().ToUpper();
                             // A three-letter code gets a "K" prefix, for example "JFK" becomes
                             // "KJFK".
                             if (DepartureAirportICAO.Length == 3)
-                                cad11d0b3cee2eca5b95ea45f30ce3101 = "K" + DepartureAirportICAO;
+                                _DepartureAirportICAO = "K" + DepartureAirportICAO;
 
-                            c1810c3b7d84ac1aa92846d122ce978d4 = DataMgr.GetAirport(DepartureAirportICAO);
+                            departureAirport = DataMgr.GetAirport(DepartureAirportICAO);
                             if (DepartureAirport != null)
                             {
                                 try
@@ -118,7 +118,7 @@ namespace P2ADataLinq.Data.FltPlan
                             {
                                 X += 1;
                                 string strSIDTrans = vstrFlightPlan[X].Trim().ToUpper();
-                                SID objSID = c1810c3b7d84ac1aa92846d122ce978d4.GetSID(strSID, DepartureAirport.IFRDepartureRunway.Name, strSIDTrans);
+                                SID objSID = departureAirport.GetSID(strSID, DepartureAirport.IFRDepartureRunway.Name, strSIDTrans);
                                 if (objSID != null)
                                 {
                                     if (objSID.EnrouteTransitionNames.Contains(strSIDTrans))
@@ -133,17 +133,17 @@ namespace P2ADataLinq.Data.FltPlan
                         string strDestLine = vstrFlightPlan.Last();
                         if (strDestLine.Contains("/"))
                         {
-                            c23ea9d2dc4b41e28d85f4ecabefbcb61 = strDestLine.Substring(0, 4);
-                            if (c23ea9d2dc4b41e28d85f4ecabefbcb61.EndsWith("/"))
-                                c23ea9d2dc4b41e28d85f4ecabefbcb61 = "K" + c23ea9d2dc4b41e28d85f4ecabefbcb61.Substring(0, 3);
-                            cd00c5af7f5b00e362e5b541dab9abebc = DataMgr.GetAirport(DestinationAirportICAO);
-                            if (cd00c5af7f5b00e362e5b541dab9abebc != null)
+                            _DestinationAirportICAO = strDestLine.Substring(0, 4);
+                            if (_DestinationAirportICAO.EndsWith("/"))
+                                _DestinationAirportICAO = "K" + _DestinationAirportICAO.Substring(0, 3);
+                            destinationAirport = DataMgr.GetAirport(DestinationAirportICAO);
+                            if (destinationAirport != null)
                             {
                                 if (strDestLine.Length > 4)
                                 {
                                     try
                                     {
-                                        cd00c5af7f5b00e362e5b541dab9abebc.SetIFRArrivalRunway("Rwy" + strDestLine.Substring(strDestLine.IndexOf("/") + 1));
+                                        destinationAirport.SetIFRArrivalRunway("Rwy" + strDestLine.Substring(strDestLine.IndexOf("/") + 1));
                                     }
                                     catch (Exception exc)
                                     {
@@ -154,15 +154,15 @@ namespace P2ADataLinq.Data.FltPlan
                         }
                         else
                         {
-                            c23ea9d2dc4b41e28d85f4ecabefbcb61 = strDestLine.Trim().ToUpper();
-                            if (c23ea9d2dc4b41e28d85f4ecabefbcb61.Length == 3)
-                                c23ea9d2dc4b41e28d85f4ecabefbcb61 = "K" + c23ea9d2dc4b41e28d85f4ecabefbcb61;
-                            cd00c5af7f5b00e362e5b541dab9abebc = DataMgr.GetAirport(c23ea9d2dc4b41e28d85f4ecabefbcb61);
-                            if (cd00c5af7f5b00e362e5b541dab9abebc != null)
+                            _DestinationAirportICAO = strDestLine.Trim().ToUpper();
+                            if (_DestinationAirportICAO.Length == 3)
+                                _DestinationAirportICAO = "K" + _DestinationAirportICAO;
+                            destinationAirport = DataMgr.GetAirport(_DestinationAirportICAO);
+                            if (destinationAirport != null)
                             {
                                 try
                                 {
-                                    cd00c5af7f5b00e362e5b541dab9abebc.SetUpForArrival(this, true);
+                                    destinationAirport.SetUpForArrival(this, true);
                                 }
                                 catch (Exception exc)
                                 {

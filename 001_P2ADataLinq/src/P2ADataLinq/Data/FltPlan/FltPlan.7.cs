@@ -69,14 +69,14 @@ namespace P2ADataLinq.Data.FltPlan
                         // "RW25C".
                         if (wptNames[iOffset].Contains("/"))
                         {
-                            cad11d0b3cee2eca5b95ea45f30ce3101 = wptNames[iOffset].Substring(0, 4).ToUpper();
+                            _DepartureAirportICAO = wptNames[iOffset].Substring(0, 4).ToUpper();
                             // A three-letter code before the slash leaves the slash as the fourth
                             // character, e.g. "LAX/" becomes "KLAX".
                             if (DepartureAirportICAO.EndsWith("/"))
                             {
-                                cad11d0b3cee2eca5b95ea45f30ce3101 = "K" + DepartureAirportICAO.Substring(0, 3);
+                                _DepartureAirportICAO = "K" + DepartureAirportICAO.Substring(0, 3);
                             }
-                            c1810c3b7d84ac1aa92846d122ce978d4 = DataMgr.GetAirport(DepartureAirportICAO);
+                            departureAirport = DataMgr.GetAirport(DepartureAirportICAO);
                             if (DepartureAirport != null)
                             {
                                 try
@@ -96,12 +96,12 @@ namespace P2ADataLinq.Data.FltPlan
                         else
                         {
                             // KLAX or just LAX -> K + LAX
-                            cad11d0b3cee2eca5b95ea45f30ce3101 = wptNames[iOffset].Trim().ToUpper();
+                            _DepartureAirportICAO = wptNames[iOffset].Trim().ToUpper();
                             if (DepartureAirportICAO.Length == 3)
                             {
-                                cad11d0b3cee2eca5b95ea45f30ce3101 = "K" + DepartureAirportICAO;
+                                _DepartureAirportICAO = "K" + DepartureAirportICAO;
                             }
-                            c1810c3b7d84ac1aa92846d122ce978d4 = DataMgr.GetAirport(DepartureAirportICAO);
+                            departureAirport = DataMgr.GetAirport(DepartureAirportICAO);
                             if (DepartureAirport != null)
                             {
                                 try
@@ -141,7 +141,7 @@ namespace P2ADataLinq.Data.FltPlan
                                 // SID is kept either way.
                                 iOffset++;
                                 string strTrans = wptNames[iOffset].Trim().ToUpper();
-                                SID SID = c1810c3b7d84ac1aa92846d122ce978d4.GetSID(SIDName, DepartureAirport.IFRDepartureRunway.Name, strTrans);
+                                SID SID = departureAirport.GetSID(SIDName, DepartureAirport.IFRDepartureRunway.Name, strTrans);
                                 if (SID != null)
                                 {
                                     if (SID.EnrouteTransitionNames.Contains(strTrans))
@@ -155,13 +155,13 @@ namespace P2ADataLinq.Data.FltPlan
                         string last = wptNames.Last();
                         if (last.Contains("/"))
                         {
-                            c23ea9d2dc4b41e28d85f4ecabefbcb61 = last.Substring(0, 4);
-                            if (c23ea9d2dc4b41e28d85f4ecabefbcb61.EndsWith("/"))
+                            _DestinationAirportICAO = last.Substring(0, 4);
+                            if (_DestinationAirportICAO.EndsWith("/"))
                             {
-                                c23ea9d2dc4b41e28d85f4ecabefbcb61 = "K" + c23ea9d2dc4b41e28d85f4ecabefbcb61.Substring(0, 3);
+                                _DestinationAirportICAO = "K" + _DestinationAirportICAO.Substring(0, 3);
                             }
-                            cd00c5af7f5b00e362e5b541dab9abebc = DataMgr.GetAirport(DestinationAirportICAO);
-                            if (cd00c5af7f5b00e362e5b541dab9abebc != null)
+                            destinationAirport = DataMgr.GetAirport(DestinationAirportICAO);
+                            if (destinationAirport != null)
                             {
                                 // The runway text is only read when something follows the
                                 // four-character airport code.
@@ -170,7 +170,7 @@ namespace P2ADataLinq.Data.FltPlan
                                     try
                                     {
                                         strRW = "RW" + last.Substring(last.IndexOf("/") + 1);
-                                        cd00c5af7f5b00e362e5b541dab9abebc.SetIFRArrivalRunway(strRW);
+                                        destinationAirport.SetIFRArrivalRunway(strRW);
                                     }
                                     catch (Exception ex)
                                     {
@@ -182,19 +182,19 @@ namespace P2ADataLinq.Data.FltPlan
                         else
                         {
                             // KLAX or just LAX -> K + LAX
-                            c23ea9d2dc4b41e28d85f4ecabefbcb61 = last.Trim().ToUpper();
+                            _DestinationAirportICAO = last.Trim().ToUpper();
                             // Bare three-letter codes get a "K" prefix, e.g. "LAX" becomes "KLAX".
-                            if (c23ea9d2dc4b41e28d85f4ecabefbcb61.Length == 3)
+                            if (_DestinationAirportICAO.Length == 3)
                             {
-                                c23ea9d2dc4b41e28d85f4ecabefbcb61 = "K" + c23ea9d2dc4b41e28d85f4ecabefbcb61;
+                                _DestinationAirportICAO = "K" + _DestinationAirportICAO;
                             }
-                            cd00c5af7f5b00e362e5b541dab9abebc = DataMgr.GetAirport(c23ea9d2dc4b41e28d85f4ecabefbcb61);
-                            if (cd00c5af7f5b00e362e5b541dab9abebc != null)
+                            destinationAirport = DataMgr.GetAirport(_DestinationAirportICAO);
+                            if (destinationAirport != null)
                             {
                                 try
                                 {
                                     // Search for runway
-                                    cd00c5af7f5b00e362e5b541dab9abebc.SetUpForArrival(this, true,
+                                    destinationAirport.SetUpForArrival(this, true,
                                         "", "");
                                 }
                                 catch (Exception ex)
@@ -412,11 +412,11 @@ namespace P2ADataLinq.Data.FltPlan
                     // The ICAO codes are taken as given. An unknown airport leaves the airport
                     // null, and the SID/STAR checks below then throw into the catch, which returns
                     // false.
-                    cad11d0b3cee2eca5b95ea45f30ce3101 = wptNames[0].Trim().ToUpper();
-                    DepartureAirport = DataMgr.GetAirport(cad11d0b3cee2eca5b95ea45f30ce3101);
+                    _DepartureAirportICAO = wptNames[0].Trim().ToUpper();
+                    DepartureAirport = DataMgr.GetAirport(_DepartureAirportICAO);
 
-                    c23ea9d2dc4b41e28d85f4ecabefbcb61 = wptNames.Last().Trim().ToUpper();
-                    DestinationAirport = DataMgr.GetAirport(c23ea9d2dc4b41e28d85f4ecabefbcb61);
+                    _DestinationAirportICAO = wptNames.Last().Trim().ToUpper();
+                    DestinationAirport = DataMgr.GetAirport(_DestinationAirportICAO);
 
                     
                     // Remove runways from names

@@ -31,11 +31,11 @@ namespace P2ADataLinq.Data.FltPlan {
 				// import still reports success.
 				if (line != null && !string.IsNullOrEmpty(line.Trim()))
 					return true;
-				cad11d0b3cee2eca5b95ea45f30ce3101 = rte[0].ToUpper();
-				DepartureAirport = DataMgr.GetAirport(cad11d0b3cee2eca5b95ea45f30ce3101);
+				_DepartureAirportICAO = rte[0].ToUpper();
+				DepartureAirport = DataMgr.GetAirport(_DepartureAirportICAO);
 				Wpt departure = new(DepartureAirport);
-				c23ea9d2dc4b41e28d85f4ecabefbcb61 = rte.Last().ToUpper();
-				DestinationAirport = DataMgr.GetAirport(c23ea9d2dc4b41e28d85f4ecabefbcb61);
+				_DestinationAirportICAO = rte.Last().ToUpper();
+				DestinationAirport = DataMgr.GetAirport(_DestinationAirportICAO);
 				// Index 1 is dropped when it names a SID of the departure airport, so the loop
 				// below never tries to resolve it as a fix.
 				if (DepartureAirport.SIDExists(rte[1]))
@@ -198,10 +198,10 @@ namespace P2ADataLinq.Data.FltPlan {
 				line = reader.ReadLine();
 				if (line != null && !string.IsNullOrEmpty(line.Trim()))
 					return true;
-				cad11d0b3cee2eca5b95ea45f30ce3101 = rte[0];
-				DepartureAirport = DataMgr.GetAirport(cad11d0b3cee2eca5b95ea45f30ce3101);
-				c23ea9d2dc4b41e28d85f4ecabefbcb61 = rte.Last();
-				DestinationAirport = DataMgr.GetAirport(c23ea9d2dc4b41e28d85f4ecabefbcb61);
+				_DepartureAirportICAO = rte[0];
+				DepartureAirport = DataMgr.GetAirport(_DepartureAirportICAO);
+				_DestinationAirportICAO = rte.Last();
+				DestinationAirport = DataMgr.GetAirport(_DestinationAirportICAO);
 				//not really on the deparature airport, just purge the SID waypoint and let the user find it on their own. (causes bad save errors!)
 
 				List<string> rte2= new List<string>();
@@ -364,7 +364,7 @@ namespace P2ADataLinq.Data.FltPlan {
 								Type = FltPlanType.VFR;
 							break;
 						case "cruising_alt":
-							c72f1fa5218557a3ac0a54145a82e604e = int.Parse(cols[1]);
+							cruiseAltitude = int.Parse(cols[1]);
 							break;
 						case "departure_id":
 							if (!string.IsNullOrEmpty(cols[1])) {

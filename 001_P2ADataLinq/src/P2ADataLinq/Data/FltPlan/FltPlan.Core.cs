@@ -15,28 +15,28 @@ namespace P2ADataLinq.Data.FltPlan
         static NLog.Logger NLogger => log;
 
         #region Other names of the backing fields
-        private string cad11d0b3cee2eca5b95ea45f30ce3101 = "";
-        private string c23ea9d2dc4b41e28d85f4ecabefbcb61 = "";
-        private Wpt c077537629db8d909c3bb5e245a6e34b5;
-        private Wpt cfed88a931c7678a45a7b04a673dd65fb;
-        private Wpt cebab641442fcaf02e7f64d870fe30467;
-        private Wpt cd88cc3082c234b4c3b94f1eb2ad4167b;
-        private int c37ff806fea0b57b43742205f148368ab;
-        private int c0044b2d07f0a0361b2503600f62c6f6c;
-        private int ca0d0a68ef48c329ccbefb376e8de7bcd;
-        private int cef965272facfa3dbbd8762fb209f4e07;
-        private int cba3dc070ae79cde748af768bb7590e04;
-        private bool c3849a754813d888fe71abcb9bd278efa;
-        private bool c45adea26e6c2df06c0e511150145ff85;
-        private global::TerminalAreaEngine.ArrivalContext cd16895501c0270c536f4dc35219a6d4a;
-        private Airport cd00c5af7f5b00e362e5b541dab9abebc { get => _DestinationAirport; set => _DestinationAirport = value; }
-        private STAR c95e360ff471bdddb0db0772db062f1d3 { get => _ActiveSTAR; set => _ActiveSTAR = value; }
-        private Approach c81b3a965d0546aa762e84f9a38582d25 { get => _ActiveApproach; set => _ActiveApproach = value; }
-        private Runway cf73a17a75c31895cdfa1d312a6be0547 { get => _DestinationRwy; set => _DestinationRwy = value; }
-        private int c72f1fa5218557a3ac0a54145a82e604e { get => _CruiseAltitude; set => _CruiseAltitude = value; }
-        private GeoPoint c928bb3c8139b43d466be42130678da1d { get => _ApproachStartPosition; set => _ApproachStartPosition = value; }
-        private List<FPLeg> c5ee0d686aa286de47a5f3908bfbc0421 { get => _DisplayLegs; set => _DisplayLegs = value ?? new List<FPLeg>(); }
-        internal global::TerminalAreaEngine.ESPResult c365243701c606b7ca8d85ef66d091821 { get => espRes; set => espRes = value; }
+        private string _DepartureAirportICAO = "";
+        private string _DestinationAirportICAO = "";
+        private Wpt _DestinationWpt;
+        private Wpt _NextWaypoint;
+        private Wpt _LastActiveWpt;
+        private Wpt _ApproachStartWpt;
+        private int _VectorStartLeadSeconds;
+        private int _ApprStartLeadSeconds;
+        private int _BlendedApprSpeed;
+        private int _ArrivalStartAltitude;
+        private int _filedDisplayWptCount;
+        private bool _SettingVectorStartPoint;
+        private bool _SettingUpApproach;
+        private global::TerminalAreaEngine.ArrivalContext _ArrivalContext;
+        private Airport destinationAirport { get => _DestinationAirport; set => _DestinationAirport = value; }
+        private STAR activeSTAR { get => _ActiveSTAR; set => _ActiveSTAR = value; }
+        private Approach activeApproach { get => _ActiveApproach; set => _ActiveApproach = value; }
+        private Runway destinationRwy { get => _DestinationRwy; set => _DestinationRwy = value; }
+        private int cruiseAltitude { get => _CruiseAltitude; set => _CruiseAltitude = value; }
+        private GeoPoint approachStartPosition { get => _ApproachStartPosition; set => _ApproachStartPosition = value; }
+        private List<FPLeg> displayLegs { get => _DisplayLegs; set => _DisplayLegs = value ?? new List<FPLeg>(); }
+        internal global::TerminalAreaEngine.ESPResult espResult { get => espRes; set => espRes = value; }
         #endregion
 
         #region Properties
@@ -46,7 +46,7 @@ namespace P2ADataLinq.Data.FltPlan
             set
             {
                 _DepartureAirport = value;
-                cad11d0b3cee2eca5b95ea45f30ce3101 = value?.IcaoCode ?? "";
+                _DepartureAirportICAO = value?.IcaoCode ?? "";
                 DepartureWpt = value == null ? null : new Wpt(value);
                 _DepartureRwy = null;
                 P2A_NotifyPropertyChanged(value);
@@ -56,8 +56,8 @@ namespace P2ADataLinq.Data.FltPlan
 
         public string DepartureAirportICAO
         {
-            get => cad11d0b3cee2eca5b95ea45f30ce3101 ?? "";
-            set => cad11d0b3cee2eca5b95ea45f30ce3101 = value;
+            get => _DepartureAirportICAO ?? "";
+            set => _DepartureAirportICAO = value;
         }
 
         public Wpt DepartureWpt { get; set; }
@@ -279,7 +279,7 @@ namespace P2ADataLinq.Data.FltPlan
                 _LegSequencer.SetActiveSequenceLegToNearest(DataMgr.userAcft.Position, true);
         }
 
-        internal void c7695ccc38d8b236f9dd240e4762e9c32() => LoadLegSequencer();
+        internal void ReloadLegSequencer() => LoadLegSequencer();
 
         public void RestartWptTracker()
         {
@@ -299,7 +299,7 @@ namespace P2ADataLinq.Data.FltPlan
             return leg;
         }
 
-        public FPLeg cb21b3aa830dd371388d02127437a41c8(Wpt wpt, bool rebuild) => SetActiveLeg(wpt, rebuild);
+        public FPLeg SetActiveLegTo(Wpt wpt, bool rebuild) => SetActiveLeg(wpt, rebuild);
 
         /// <summary>Makes the display leg nearest the position the active one and returns it.</summary>
         public FPLeg SetCurrentLeg(GeoPoint pos)
@@ -430,14 +430,14 @@ namespace P2ADataLinq.Data.FltPlan
 
         #region Helpers of the import and export parts
         static NLog.Logger Log => log;
-        private Airport c1810c3b7d84ac1aa92846d122ce978d4 { get => _DepartureAirport; set => _DepartureAirport = value; }
-        private int c8dd415220605ff3a357ece0d08848468;
+        private Airport departureAirport { get => _DepartureAirport; set => _DepartureAirport = value; }
+        private int _stepClimbAltitude;
         private int CruiseAlt { get => CruiseAltitude; set => CruiseAltitude = value; }
         private GeoPoint Position => Route.Wpts.LastOrDefault()?.Position ?? DepartureAirport?.Position;
 
         // Airway names that are not written as the via of an exported waypoint.
-        private static readonly string[] cb33da2fc945ab454e702adc25cf6e707 = { "DCT", "DIRECT", "SID", "STAR", "APPR" };
-        private static string[] aircraft => cb33da2fc945ab454e702adc25cf6e707;
+        private static readonly string[] NonExportedVias = { "DCT", "DIRECT", "SID", "STAR", "APPR" };
+        private static string[] aircraft => NonExportedVias;
 
         private static class Idents
         {

@@ -220,11 +220,11 @@ namespace P2ADataLinq.Data.FltPlan
                 // this plan instead.
                 if (cCurrentGPSPlan.LegSequencer == null)
                 {
-                   cCurrentGPSPlan.c7695ccc38d8b236f9dd240e4762e9c32();
+                   cCurrentGPSPlan.ReloadLegSequencer();
                 }
                 else
                 {
-                   cCurrentGPSPlan.LegSequencer.c098f8b61f63963ebb337b6ab8c7cc72d(cCurrentGPSPlan);
+                   cCurrentGPSPlan.LegSequencer.BindToPlan(cCurrentGPSPlan);
                 }
             }
 
@@ -295,7 +295,7 @@ namespace P2ADataLinq.Data.FltPlan
                 // Unlike the GPS path, an existing sequencer is left bound as it is.
                 if (cCurrentATCPlan.LegSequencer == null)
                 {
-                    cCurrentATCPlan.c7695ccc38d8b236f9dd240e4762e9c32();
+                    cCurrentATCPlan.ReloadLegSequencer();
                 }
             }
 

@@ -138,7 +138,7 @@ namespace P2ADataLinq.Data.Fltplan {
                     if( turnEndPos == null ) {
 
                         if( finalLeg.TrackDistance
-                            < c625c5ba3031e85f4958f8243580a0533.VectorLegDistance ) {
+                            < CurrentAcftProfile.VectorLegDistance ) {
 
                             return
                                 null;
@@ -158,7 +158,7 @@ namespace P2ADataLinq.Data.Fltplan {
                     // drops to the extend threshold. The loop only runs when the first try found
                     // no intersection, so previousDistance starts at 0 then and the loop exits at
                     // once unless the threshold is negative.
-                    while( previousDistance > cdf21fc5b22208263be10c486dbe32f0b
+                    while( previousDistance > MaxEspDistNm
                         && bankAngleOverride < 90
                         && turnEndPos == null ) {
 
@@ -188,7 +188,7 @@ namespace P2ADataLinq.Data.Fltplan {
                         // meets the final leg and lies farther than the extend threshold from the
                         // IF. With a 25 degree start the angles tried run 30, 35 and so on, up to
                         // 90.
-                        while( previousDistance > cdf21fc5b22208263be10c486dbe32f0b
+                        while( previousDistance > MaxEspDistNm
                             && bankAngleOverride < 90
                             && turnEndPos0 != null ) {
 
@@ -278,8 +278,8 @@ namespace P2ADataLinq.Data.Fltplan {
 
         }
 
-        double thresholdDistance = c1d0b0d27827cfbcdfa5c7322999591b5;
-        double extendThresholdDistance = cdf21fc5b22208263be10c486dbe32f0b;
+        double thresholdDistance = MinEspDistNm;
+        double extendThresholdDistance = MaxEspDistNm;
         // Visual approaches use a quarter of both distance windows, so the candidate points sit
         // much closer to the anchor.
         if( approach.Type == ApproachType.Visual ) {
@@ -487,13 +487,13 @@ namespace P2ADataLinq.Data.Fltplan {
                 // A candidate closer to the leg end than the vector leg distance is pushed back
                 // along the reciprocal track, so the point sits exactly that far before the end.
                 if( computedWpt.DistanceTo( finalEndWpt.Position )
-                    < c625c5ba3031e85f4958f8243580a0533.VectorLegDistance ) {
+                    < CurrentAcftProfile.VectorLegDistance ) {
 
                     computedWpt =
                         Geo.GetLatLonOfRadialDistanceNM(
                             finalEndWpt.Position,
                             ( finalLeg.TrackTrue + 180 ) % 360,
-                            c625c5ba3031e85f4958f8243580a0533.VectorLegDistance );
+                            CurrentAcftProfile.VectorLegDistance );
 
                 }
                 else if(

@@ -80,6 +80,6 @@ namespace P2ADataLinq.Data.FltPlan
         }
 
         /// <summary>Binds the sequencer to another plan's legs, keeping the active leg.</summary>
-        internal void c098f8b61f63963ebb337b6ab8c7cc72d(FltPlan plan) => ReplaceLegsPreserveActive(plan.DisplayLegs);
+        internal void BindToPlan(FltPlan plan) => ReplaceLegsPreserveActive(plan.DisplayLegs);
     }
 }

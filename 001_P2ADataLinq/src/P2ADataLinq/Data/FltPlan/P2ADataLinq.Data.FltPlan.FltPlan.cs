@@ -60,11 +60,11 @@ namespace P2ADataLinq.Data.FltPlan
                 string? s = doc.GetElementsByTagName("CruisingAlt")[0]?.InnerText;                      //Expected Cruising Altitude
                 if (s != null)
                 {
-                    c72f1fa5218557a3ac0a54145a82e604e = (int)double.Parse(s);
+                    cruiseAltitude = (int)double.Parse(s);
                 }
                 else
                 {
-                    c72f1fa5218557a3ac0a54145a82e604e = 0;
+                    cruiseAltitude = 0;
                 }
             }
             catch (Exception ex)

@@ -47,7 +47,7 @@ namespace P2ADataLinq.Data.FltPlan
 
                 // Legs are rebuilt from the cleaned routes before SetApprStartPoint and GetESPLeg
                 // read them.
-                c5ee0d686aa286de47a5f3908bfbc0421 = LegHelper.BuildLegs(this.DisplayRoute);
+                displayLegs = LegHelper.BuildLegs(this.DisplayRoute);
                 FullLegs = LegHelper.BuildLegs(this.FullRoute);
 
                 if (StartApproachNow)
@@ -72,28 +72,28 @@ namespace P2ADataLinq.Data.FltPlan
                 // ESP is created at the aircraft position only when none exists yet and the
                 // aircraft position is known. It starts as a Vector-owned point; its owner type
                 // may be reassigned below.
-                if ((c365243701c606b7ca8d85ef66d091821.EspWpt == null) &&
+                if ((espResult.EspWpt == null) &&
                     (DataMgr.userAcft.Position.IsEmpty == false))
                 {
-                    c365243701c606b7ca8d85ef66d091821.EspWpt = new Wpt(DataMgr.userAcft.Position,
+                    espResult.EspWpt = new Wpt(DataMgr.userAcft.Position,
                         "ESP", null, DestinationAirport.MagVariation,
                         ActiveApproach);
 
-                    c365243701c606b7ca8d85ef66d091821.EspWpt.OwnerType = WptOwnerType.Vector;
+                    espResult.EspWpt.OwnerType = WptOwnerType.Vector;
                 }
 
-                if (c365243701c606b7ca8d85ef66d091821.EspWpt != null)
+                if (espResult.EspWpt != null)
                 {
-                    if (c365243701c606b7ca8d85ef66d091821.EspLeg == null)
+                    if (espResult.EspLeg == null)
                     {
                         // The leg nearest the ESP is split in two. EspLeg runs from that leg's old
                         // start to the ESP, and the original leg is changed to start at the ESP.
-                        FPLeg tempLeg = LegHelper.GetESPLeg(this.DisplayLegs.ToList(), c365243701c606b7ca8d85ef66d091821.EspWpt.Position);
+                        FPLeg tempLeg = LegHelper.GetESPLeg(this.DisplayLegs.ToList(), espResult.EspWpt.Position);
 
                         if (tempLeg != null)
                         {
-                            c365243701c606b7ca8d85ef66d091821.EspLeg = new FPLeg(tempLeg.StartWpt, c365243701c606b7ca8d85ef66d091821.EspWpt);
-                            tempLeg.StartWpt = c365243701c606b7ca8d85ef66d091821.EspWpt;
+                            espResult.EspLeg = new FPLeg(tempLeg.StartWpt, espResult.EspWpt);
+                            tempLeg.StartWpt = espResult.EspWpt;
                         }
                     }
 
@@ -117,22 +117,22 @@ namespace P2ADataLinq.Data.FltPlan
                     if (StartAtAcftPos == true)
                     {
                         int i = 0;
-                        c365243701c606b7ca8d85ef66d091821.EspWpt.Identifier = "ESP";
-                        c365243701c606b7ca8d85ef66d091821.EspWpt.Name = "ESP";
+                        espResult.EspWpt.Identifier = "ESP";
+                        espResult.EspWpt.Name = "ESP";
 
                         if (isVectoredApproach)
                         {
-                            c365243701c606b7ca8d85ef66d091821.EspWpt.OwnerType = P2AEnums.WptOwnerType.Vector;
+                            espResult.EspWpt.OwnerType = P2AEnums.WptOwnerType.Vector;
                         }
                         else
                         {
                             if (ActiveApproach.ActiveTransition == null)
                             {
-                                c365243701c606b7ca8d85ef66d091821.EspWpt.OwnerType = P2AEnums.WptOwnerType.ApprTransition;
+                                espResult.EspWpt.OwnerType = P2AEnums.WptOwnerType.ApprTransition;
                             }
                             else
                             {
-                                c365243701c606b7ca8d85ef66d091821.EspWpt.OwnerType = P2AEnums.WptOwnerType.APPR;
+                                espResult.EspWpt.OwnerType = P2AEnums.WptOwnerType.APPR;
                             }
                         }
 
@@ -141,8 +141,8 @@ namespace P2ADataLinq.Data.FltPlan
                         // go after it.
                         if (ActiveApproach.NamedWpts.Any(x => x.TopAltitude > 0) == false)
                         {
-                            int tmp = ActiveApproach.NamedWpts.InsertAndRepairWpts(i, c365243701c606b7ca8d85ef66d091821.EspWpt, true);
-                            tmp = ActiveApproach.FullWpts.InsertAndRepairWpts(i, c365243701c606b7ca8d85ef66d091821.EspWpt, true);
+                            int tmp = ActiveApproach.NamedWpts.InsertAndRepairWpts(i, espResult.EspWpt, true);
+                            tmp = ActiveApproach.FullWpts.InsertAndRepairWpts(i, espResult.EspWpt, true);
                             i++;
                         }
 
@@ -150,13 +150,13 @@ namespace P2ADataLinq.Data.FltPlan
                         // altitude angle. Inserting them also marks the approach as vectored.
                         if (ActiveApproach.NamedLegs.Any(x => x.HasCalcAltAngle) == false)
                         {
-                            if (c365243701c606b7ca8d85ef66d091821.PatternWpts != null)
+                            if (espResult.PatternWpts != null)
                             {
-                                if (c365243701c606b7ca8d85ef66d091821.PatternWpts.Count > 0)
+                                if (espResult.PatternWpts.Count > 0)
                                 {
                                     isVectoredApproach = true;
-                                    int tmp1 = ActiveApproach.NamedWpts.InsertAndRepairWpts(i, c365243701c606b7ca8d85ef66d091821.PatternWpts, DestinationAirport.MagVariation, true);
-                                    tmp1 = ActiveApproach.FullWpts.InsertAndRepairWpts(i, c365243701c606b7ca8d85ef66d091821.PatternWpts, DestinationAirport.MagVariation, true);
+                                    int tmp1 = ActiveApproach.NamedWpts.InsertAndRepairWpts(i, espResult.PatternWpts, DestinationAirport.MagVariation, true);
+                                    tmp1 = ActiveApproach.FullWpts.InsertAndRepairWpts(i, espResult.PatternWpts, DestinationAirport.MagVariation, true);
                                 }
                             }
                         }
@@ -164,13 +164,13 @@ namespace P2ADataLinq.Data.FltPlan
 
                     // Vectors are shown when the arrival requires radar vectors or pattern points
                     // exist. The same flag gates both trimming loops below.
-                    bool showVectors = (ArrivalContext.ApproachRequiresRadarVectors || (c365243701c606b7ca8d85ef66d091821.PatternWpts != null && c365243701c606b7ca8d85ef66d091821.PatternWpts.Count > 0));
+                    bool showVectors = (ArrivalContext.ApproachRequiresRadarVectors || (espResult.PatternWpts != null && espResult.PatternWpts.Count > 0));
 
                     if (showVectors == true)
                     {
                         if (StartAtAcftPos == false)
                         {
-                            if (c365243701c606b7ca8d85ef66d091821.EspWpt != null)
+                            if (espResult.EspWpt != null)
                             {
                                 if (ArrivalContext.IsManualTermination == false)
                                 {
@@ -182,8 +182,8 @@ namespace P2ADataLinq.Data.FltPlan
                                         // than the ESP is. Reading NamedWpts[1] assumes the
                                         // approach has at least two named waypoints; with fewer,
                                         // the exception is caught and the method returns false.
-                                        if ((LegHelper.CrossTrackDistanceNm(this.DisplayLegs.Last(), c365243701c606b7ca8d85ef66d091821.EspWpt.Position) > 0.1 ||
-                                            this.DisplayLegs.Last().StartPos.DistanceTo(this.ActiveApproach.NamedWpts[1].Position) < c365243701c606b7ca8d85ef66d091821.EspWpt.Position.DistanceTo(this.ActiveApproach.NamedWpts[1].Position)) == true)
+                                        if ((LegHelper.CrossTrackDistanceNm(this.DisplayLegs.Last(), espResult.EspWpt.Position) > 0.1 ||
+                                            this.DisplayLegs.Last().StartPos.DistanceTo(this.ActiveApproach.NamedWpts[1].Position) < espResult.EspWpt.Position.DistanceTo(this.ActiveApproach.NamedWpts[1].Position)) == true)
                                         {
                                             // Each pass drops one trailing waypoint while all
                                             // three tests hold: the turn from the bearing to the
@@ -199,7 +199,7 @@ namespace P2ADataLinq.Data.FltPlan
                                                 && ((this.DisplayRoute.Last().Position.DistanceTo(this.ActiveApproach.NamedWpts.First().Position) < acftProfile.VectorLegDistance)
                                                     || NavMath.SegmentsCrossInfinite(this.ActiveApproach.NamedWpts.First().Position, this.DisplayRoute.Last().Position, this.ActiveApproach.NamedWpts.Last().Position, ActiveApproach.NamedWpts.NextToLast().Position))
                                                 && ((this.ActiveApproach.NamedWpts.First().Position.DistanceTo(this.DisplayRoute.Last().Position) < 2)
-                                                    || this.DisplayRoute.Last().Track > 0 && Math.Abs(this.DisplayRoute.Last().Track - this.DisplayRoute.Last().Position.BearingToTrue(c365243701c606b7ca8d85ef66d091821.EspWpt.Position)) > 120))
+                                                    || this.DisplayRoute.Last().Track > 0 && Math.Abs(this.DisplayRoute.Last().Track - this.DisplayRoute.Last().Position.BearingToTrue(espResult.EspWpt.Position)) > 120))
                                             {
                                                 // FullRoute drops only its last SID-family point,
                                                 // while DisplayRoute drops its last point
@@ -236,9 +236,9 @@ namespace P2ADataLinq.Data.FltPlan
                         }
                     }
 
-                    if (c365243701c606b7ca8d85ef66d091821.EspLeg != null)
+                    if (espResult.EspLeg != null)
                     {
-                        if (ArrivalContext.IsManualTermination == true && c365243701c606b7ca8d85ef66d091821.EspLeg.HasOverflyWaypoint == false)
+                        if (ArrivalContext.IsManualTermination == true && espResult.EspLeg.HasOverflyWaypoint == false)
                         {
                             DisplayRoute.RemoveLast(x => x.OwnerType == WptOwnerType.STAR || x.OwnerType == WptOwnerType.STAR_Trans || x.OwnerType == WptOwnerType.STAREnrouteTransition);
                             FullRoute.RemoveLast(x => x.OwnerType == WptOwnerType.STAR || x.OwnerType == WptOwnerType.STAR_Trans || x.OwnerType == WptOwnerType.STAREnrouteTransition);
@@ -282,7 +282,7 @@ namespace P2ADataLinq.Data.FltPlan
 
                                         // Trims back to the EspLeg start waypoint, but only while
                                         // any SID transition point remains in the route.
-                                        while (DisplayRoute.Count > 1 && (DisplayRoute.Any(x => x.OwnerType == WptOwnerType.SIDEnrouteTransition || x.OwnerType == WptOwnerType.SID_Trans) == true && c365243701c606b7ca8d85ef66d091821.EspLeg.StartWpt.Matches(DisplayRoute.Last()) == false))
+                                        while (DisplayRoute.Count > 1 && (DisplayRoute.Any(x => x.OwnerType == WptOwnerType.SIDEnrouteTransition || x.OwnerType == WptOwnerType.SID_Trans) == true && espResult.EspLeg.StartWpt.Matches(DisplayRoute.Last()) == false))
                                         {
                                             DisplayRoute.RemoveLast();
                                             FullRoute.RemoveLast();
