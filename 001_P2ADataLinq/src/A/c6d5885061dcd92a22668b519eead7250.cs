@@ -124,7 +124,7 @@ namespace A
                 if (downwind != null)
                 {
                     FPLeg downwindLeg = new FPLeg(downwind, baseWpt);
-                    GeoPoint intercept = NavMath.c498fb8de234c35a0dc6db3623ed95a39(context.LastLeg, downwindLeg);
+                    GeoPoint intercept = NavMath.LegsIntersection(context.LastLeg, downwindLeg);
 
                     if (context.LastLeg != null && intercept != null)
                     {
@@ -545,7 +545,7 @@ namespace A
                 GeoPoint joinPos = NavMath.SegmentIntersectionWithInfiniteDirectional(leg, ifPos, reverseCourse);
                 if (joinPos != null && joinPos.DistanceTo(context.Approach.NamedWpts.Last().Position) >= 1.0)
                 {
-                    if (NavMath.c1af692c914fe1b9a7577993ee6920781(legStart, legEnd, joinPos))
+                    if (NavMath.IsOnSegment(legStart, legEnd, joinPos))
                     {
                         // While connected to the simulator, the join point must lie within 90° of
                         // the leg's track as seen from the aircraft, so a point already passed is

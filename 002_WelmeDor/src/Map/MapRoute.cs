@@ -57,7 +57,7 @@ namespace WelmeDor.Map
                 {
                     myPath.Tag = value;
                 }
-                OnPropertyChanged(P2ADataLinq.Data.hb.Tag);
+                OnPropertyChanged(P2ADataLinq.Data.MapRoutePropertyNames.Tag);
             }
         }
 
@@ -72,7 +72,7 @@ namespace WelmeDor.Map
                 }
                 strokeBrush= new SolidColorBrush(value);
                 if (myPath != null) myPath.Stroke = strokeBrush;
-                OnPropertyChanged(P2ADataLinq.Data.hb.Color); 
+                OnPropertyChanged(P2ADataLinq.Data.MapRoutePropertyNames.Color); 
 
             }
         }
@@ -86,7 +86,7 @@ namespace WelmeDor.Map
                     return;
                 }
                 strokeWidth = value;
-                OnPropertyChanged(P2ADataLinq.Data.hb.Width);
+                OnPropertyChanged(P2ADataLinq.Data.MapRoutePropertyNames.Width);
                 if (myPath != null) myPath.StrokeThickness = strokeWidth;
          
             }

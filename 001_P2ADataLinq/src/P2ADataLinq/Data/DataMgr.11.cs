@@ -24,14 +24,14 @@ namespace P2ADataLinq.Data
             {
                 // The cache reloads whenever it is empty. If the database yields no stations,
                 // every read of this property queries the database again.
-                if (c5eff0597793b9f6e320f787657a10327.Count == 0)
+                if (navFreqsCache.Count == 0)
                     GetNavFreqsFromDB();
 
-                return c5eff0597793b9f6e320f787657a10327;
+                return navFreqsCache;
             }
             private set
             {
-                c5eff0597793b9f6e320f787657a10327 = value;
+                navFreqsCache = value;
             }
         }
 
@@ -41,7 +41,7 @@ namespace P2ADataLinq.Data
             // order, not database keys, and change if the table contents change.
             long id = 0;
             // Clearing first keeps a reload from duplicating entries that are already cached.
-            c5eff0597793b9f6e320f787657a10327.Clear();
+            navFreqsCache.Clear();
 
             using (P2ADataDB DB = new P2ADataDB(P2ADynamicDBConnString))
             {
@@ -67,7 +67,7 @@ namespace P2ADataLinq.Data
                         };
                         if (vor.AirportIcao != null) nf.IcaoCode = vor.AirportIcao;
                         if (vor.UserModified.HasValue) nf.UserModified = vor.UserModified.Value;
-                        c5eff0597793b9f6e320f787657a10327.Add(nf);
+                        navFreqsCache.Add(nf);
                     }
                     catch (Exception ex)
                     {
@@ -92,7 +92,7 @@ namespace P2ADataLinq.Data
                     };
                     if (ndb.AirportIcao != null) nf.IcaoCode = ndb.AirportIcao;
                     if (ndb.UserModified.HasValue) nf.UserModified = ndb.UserModified.Value;
-                    c5eff0597793b9f6e320f787657a10327.Add(nf);
+                    navFreqsCache.Add(nf);
                 }
 
                 foreach (ILS ils in DB.ILSs.Where(i => i.PositionLatitude != null && i.PositionLongitude != null).ToList())
@@ -113,7 +113,7 @@ namespace P2ADataLinq.Data
                     };
                     if (ils.AirportIcao != null) nf.IcaoCode = ils.AirportIcao;
                     if (ils.UserModified.HasValue) nf.UserModified = ils.UserModified.Value;
-                    c5eff0597793b9f6e320f787657a10327.Add(nf);
+                    navFreqsCache.Add(nf);
                 }
                 DB.Close();
                 DB.Dispose();
@@ -162,12 +162,12 @@ namespace P2ADataLinq.Data
         {
             get
             {
-                return c607eaa3520c14ca118f46124232a3628;
+                return _userDefinedRunways;
             }
 
             set
             {
-                c607eaa3520c14ca118f46124232a3628 = value;
+                _userDefinedRunways = value;
             }
         }
 

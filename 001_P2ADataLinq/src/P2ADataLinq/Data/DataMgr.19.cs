@@ -23,10 +23,10 @@ namespace P2ADataLinq.Data
         private static readonly Logger classLogger = Log;
 
         /// <summary>Navaid frequencies cache (NavFreqs).</summary>
-        private static List<NavFreq> c5eff0597793b9f6e320f787657a10327 = new List<NavFreq>();
+        private static List<NavFreq> navFreqsCache = new List<NavFreq>();
 
         /// <summary>User-defined runways (UserDefinedRunways).</summary>
-        private static List<Runway> c607eaa3520c14ca118f46124232a3628 = new List<Runway>();
+        private static List<Runway> _userDefinedRunways = new List<Runway>();
 
         private static List<Airspace> _ARTCCAirspaces;
 

@@ -110,7 +110,7 @@ namespace P2ADataLinq.Data
             SegmentsCrossInfinite(a1, a2, b1, b2) && SegmentsCrossInfinite(b1, b2, a1, a2);
 
         /// <summary>Where the great circles of two legs meet (the crossing nearer the first leg's end), or null.</summary>
-        public static GeoPoint c498fb8de234c35a0dc6db3623ed95a39(FPLeg first, FPLeg second)
+        public static GeoPoint LegsIntersection(FPLeg first, FPLeg second)
         {
             if (first == null || second == null) return null;
             GeoPoint x = LinesCross(first.StartPos, first.TrackTrue, second.StartPos, second.TrackTrue, false);
@@ -118,7 +118,7 @@ namespace P2ADataLinq.Data
         }
 
         /// <summary>True when the point lies between the segment's ends (along its track).</summary>
-        public static bool c1af692c914fe1b9a7577993ee6920781(GeoPoint segStart, GeoPoint segEnd, GeoPoint p) => OnSegment(segStart, segEnd, p);
+        public static bool IsOnSegment(GeoPoint segStart, GeoPoint segEnd, GeoPoint p) => OnSegment(segStart, segEnd, p);
 
         #endregion
 

@@ -216,7 +216,7 @@ namespace P2ADataLinq.Data {
         {
             if (number < 20)
             {
-                return c494ef968e1ef44e968e19d0649dd105f[number];
+                return TwoDigitOnes[number];
             }
             else
             {
@@ -225,11 +225,11 @@ namespace P2ADataLinq.Data {
 
                 if (onesDigit == 0)
                 {
-                    return ce5e2fe24b4c64eae60b8c67b7202deac[tensDigit];
+                    return TwoDigitTens[tensDigit];
                 }
                 else
                 {
-                    return ce5e2fe24b4c64eae60b8c67b7202deac[tensDigit] + " " + c494ef968e1ef44e968e19d0649dd105f[onesDigit];
+                    return TwoDigitTens[tensDigit] + " " + TwoDigitOnes[onesDigit];
                 }
             }
         }
@@ -280,12 +280,12 @@ namespace P2ADataLinq.Data {
                 // indexed by number / 10, and the ones word follows only when the remainder is not
                 // zero.
                 if (number < 20) {
-                    result += cbfa404d9c4cdc276147d694bdb693dd3[number];
+                    result += PhoneticOnes[number];
                 }
                 else {
-                    result += c2361ee7b9010a94fdf3aa603146b17f0[number / 10];
+                    result += PhoneticTens[number / 10];
                     if ((number % 10) > 0)
-                        result += " " + cbfa404d9c4cdc276147d694bdb693dd3[number % 10];
+                        result += " " + PhoneticOnes[number % 10];
                 }
             }
 
@@ -309,7 +309,7 @@ namespace P2ADataLinq.Data {
             foreach (var Part in  Left_Parts) {
                 if (string.IsNullOrEmpty(Part))
                     continue;
-                int Single_Location = c28406a338bc2fad54a5099c5926411aa.IndexOf(Part.ToLower().Trim());
+                int Single_Location = SpokenNumberWords.IndexOf(Part.ToLower().Trim());
 
                 if (Single_Location > -1){
                     // The behaviour depends on which index range the word's position falls into,
@@ -318,7 +318,7 @@ namespace P2ADataLinq.Data {
                     switch (Single_Location) {
                         case int n when n < 22:
                             //'singles list
-                            _ = result.Append(c4f0671d69a8767113cb7d48fd8f0f2ce[Single_Location]);
+                            _ = result.Append(SpokenNumberDigits[Single_Location]);
                             // A single digit fills one pending zero place, and a tens word fills
                             // two, so "two thousand five" does not end up with three extra zeros.
                             if (Exp > 0)
@@ -326,7 +326,7 @@ namespace P2ADataLinq.Data {
                             break;
                         case int n when n < 32:
                             //'tens list
-                            _ = result.Append(c4f0671d69a8767113cb7d48fd8f0f2ce[Single_Location]);
+                            _ = result.Append(SpokenNumberDigits[Single_Location]);
                             if (Exp > 0)
                                 Exp -= 2;
                             break;
@@ -335,7 +335,7 @@ namespace P2ADataLinq.Data {
                             Exp += 1;
                             // Only the first character of the exponent entry is appended, and Exp
                             // grows by one.
-                            _ = result.Append(c4f0671d69a8767113cb7d48fd8f0f2ce[Single_Location].First());
+                            _ = result.Append(SpokenNumberDigits[Single_Location].First());
                             break;
                         case 40:
                             //'alternates thousand, oh, hundred, hundred and
@@ -348,7 +348,7 @@ namespace P2ADataLinq.Data {
                             break;
                         case int n when n > 41:
                             //'this a alternate for point, hack
-                            _ = result.Append(c4f0671d69a8767113cb7d48fd8f0f2ce[Single_Location]);
+                            _ = result.Append(SpokenNumberDigits[Single_Location]);
                             break;
                     }
                 }

@@ -333,8 +333,8 @@ namespace P2ADataLinq.Data
                     // The 0-or-1 pick is stored in a static field so TaxiRouteDisplay, which reads
                     // it without re-rolling, can reuse the choice made on the last call here;
                     // calling the display first uses whatever value was left over.
-                    c4572f4f17739ac80e03ad76322cbddff = new Random().Next(0, 2);
-                    if (c4572f4f17739ac80e03ad76322cbddff == 1)
+                    taxiRouteWording = new Random().Next(0, 2);
+                    if (taxiRouteWording == 1)
                     {
                         if (paths.Count > 1)
                         {
@@ -507,7 +507,7 @@ namespace P2ADataLinq.Data
                 }
                 else if (!(sb.ToString().Trim().ToLower().StartsWith("runway")))
                 {
-                    if (c4572f4f17739ac80e03ad76322cbddff == 1)
+                    if (taxiRouteWording == 1)
                     {
                         if (paths.Count > 1)
                         {

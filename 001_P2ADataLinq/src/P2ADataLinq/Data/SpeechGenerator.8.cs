@@ -33,15 +33,15 @@ namespace P2ADataLinq.Data
             PhraseologyResources.num40, PhraseologyResources.num50, PhraseologyResources.num60, PhraseologyResources.num70,
             PhraseologyResources.num80, PhraseologyResources.num90 };
         // Words 0-19 and the tens, indexed by value (ConvertTwoDigits, GenerateNumberPhonetic).
-        private static string[] c494ef968e1ef44e968e19d0649dd105f => Ones;
-        private static string[] ce5e2fe24b4c64eae60b8c67b7202deac => Tens;
-        private static string[] cbfa404d9c4cdc276147d694bdb693dd3 => Ones;
-        private static string[] c2361ee7b9010a94fdf3aa603146b17f0 => Tens;
+        private static string[] TwoDigitOnes => Ones;
+        private static string[] TwoDigitTens => Tens;
+        private static string[] PhoneticOnes => Ones;
+        private static string[] PhoneticTens => Tens;
 
         // SpokenNumberToDecimal's word list and the digits each word gives: 0-21 single words,
         // 22-31 tens, 32-39 scale words (the first character is appended and the exponent grows),
         // 40 "hundred", 41 "thousand", from 42 the decimal point words.
-        private static readonly List<string> c28406a338bc2fad54a5099c5926411aa = new List<string>
+        private static readonly List<string> SpokenNumberWords = new List<string>
         {
             "zero", "one", "two", "three", "four", "five", "six", "seven", "eight", "nine", "niner", "ten",
             "eleven", "twelve", "thirteen", "fourteen", "fifteen", "sixteen", "seventeen", "eighteen", "nineteen", "oh",
@@ -50,7 +50,7 @@ namespace P2ADataLinq.Data
             "hundred", "thousand",
             "decimal", "point", "dot",
         };
-        private static readonly List<string> c4f0671d69a8767113cb7d48fd8f0f2ce = new List<string>
+        private static readonly List<string> SpokenNumberDigits = new List<string>
         {
             "0", "1", "2", "3", "4", "5", "6", "7", "8", "9", "9", "10",
             "11", "12", "13", "14", "15", "16", "17", "18", "19", "0",
@@ -61,7 +61,7 @@ namespace P2ADataLinq.Data
         };
 
         /// <summary>The last choice between the two taxi-route wordings (0 or 1).</summary>
-        private static int c4572f4f17739ac80e03ad76322cbddff;
+        private static int taxiRouteWording;
 
         /// <summary>Words read as numbers when gate and taxi names are spoken.</summary>
         private static readonly List<string> Skips = new List<string> { "zero", "one", "two", "three", "four", "five", "six", "seven",
@@ -109,8 +109,8 @@ namespace P2ADataLinq.Data
                     sb.Append(letter);
                 else
                 {
-                    int i = c28406a338bc2fad54a5099c5926411aa.IndexOf(word.ToLower());
-                    sb.Append(i >= 0 && i < 22 ? c4f0671d69a8767113cb7d48fd8f0f2ce[i] : word);
+                    int i = SpokenNumberWords.IndexOf(word.ToLower());
+                    sb.Append(i >= 0 && i < 22 ? SpokenNumberDigits[i] : word);
                 }
             }
             return sb.ToString().ToUpperInvariant();
@@ -126,9 +126,9 @@ namespace P2ADataLinq.Data
                     sb.Append(w);
                 else
                 {
-                    int i = c28406a338bc2fad54a5099c5926411aa.IndexOf(w);
+                    int i = SpokenNumberWords.IndexOf(w);
                     if (i >= 0 && (i < 22 || i >= 42))
-                        sb.Append(c4f0671d69a8767113cb7d48fd8f0f2ce[i]);
+                        sb.Append(SpokenNumberDigits[i]);
                 }
             }
             return decimal.TryParse(sb.ToString(), NumberStyles.Float, CultureInfo.InvariantCulture, out decimal d) ? d : 0;

@@ -21,30 +21,30 @@ namespace P2ADataLinq.DataModel
         private static readonly Logger log = classLogger;
 
         #region Cached runway choices (cleared by ClearRunwaySelections)
-        private Runway cc15e31615768c59ee098b2e43ec3a6ff;   // IFR arrival runway
-        private Runway cc7cd745e2eaa3552856532f30030e5b8;   // IFR departure runway
-        private Runway c8ac169111e383cf59a2e25d866798f88;   // VFR departure runway
-        private Runway c919a1167590522c3a764fffa1a0e59a0;   // VFR arrival runway
-        private Runway ca21b27a1ea27c0f9f07748611ffce860;   // departure runway the pilot chose
-        private Runway cac1fb8a9b7a38b559732b5f2b8587573;   // arrival runway the pilot chose
-        private List<Runway> c7099a4ca65c0fd891bf58d83a4722ce3;   // arrival runways
-        private List<Runway> ccf81ff8cfdbb0e3f80d0724425ccc360;   // departure runways
-        private List<Runway> c151f9631927c70172277de86d0145ba9;   // land departure runways by length
-        private List<Runway> cc9d186b2979bca7b14e9d892a85828e1;   // IFR arrival runways
-        private List<Runway> c6641fed8ca0d7ea999549902c9b63d15;   // takeoff runways
-        private List<Runway> c0b3be847925f7200f5d98910c60d454b;   // landing runways
-        private bool c253121d88c7c63308608a3e77aec4fc2;            // use the ILS runway
-        private bool c68a1f5e0bb834c5e8b72832b5c64f4fb;        // departure set up
-        private List<Runway> c45907681809e52a6983909b7f95058d5 => fRunways;
+        private Runway _ifrArrivalRunway;   // IFR arrival runway
+        private Runway _ifrDepartureRunway;   // IFR departure runway
+        private Runway _vfrDepartureRunway;   // VFR departure runway
+        private Runway _vfrArrivalRunway;   // VFR arrival runway
+        private Runway _userSelectedDepRwy;   // departure runway the pilot chose
+        private Runway _userSelectedArrRwy;   // arrival runway the pilot chose
+        private List<Runway> _arrivalRunways;   // arrival runways
+        private List<Runway> _departureRunways;   // departure runways
+        private List<Runway> _ifrDepartureRunways;   // land departure runways by length
+        private List<Runway> _ifrArrivalRunways;   // IFR arrival runways
+        private List<Runway> _takeoffRunways;   // takeoff runways
+        private List<Runway> _landingRunways;   // landing runways
+        private bool _useILSActiveRunway;            // use the ILS runway
+        private bool _departureSetupComplete;        // departure set up
+        private List<Runway> AllRunways => fRunways;
         #endregion
 
         #region Other caches
-        private string c2a5091b0dd0b0baeda6c80587d185138;          // spoken name
-        private List<ATCController> c2f42301511aaeab432f665e74bec9969;   // controllers
-        private ATCController c2b3d22c3fa16352eb8da30d65126960b;   // nearest center
-        private List<GMapRoute> c3d75cc9ea650512cb6a6e0b92f4b575d; // airspace outlines
-        private bool? c1bdea381499597297c3d049309ce3a5b;           // mountainous
-        private CollectionViewSource c7c914d46758492d3851fc1b1d44b60d2;  // gate view
+        private string _spokenName;          // spoken name
+        private List<ATCController> _initCtlrsControllers;   // controllers
+        private ATCController _nearestCenterController;   // nearest center
+        private List<GMapRoute> _airspaceRoutes; // airspace outlines
+        private bool? _isMountainous;           // mountainous
+        private CollectionViewSource _gatesViewSource;  // gate view
         private List<ATCController> _thisAirportsControllers;
         private List<string> _runwayNames;
         private List<Runway> fRunways;
@@ -57,10 +57,10 @@ namespace P2ADataLinq.DataModel
         #endregion
 
         #region Taxi route search state
-        private bool cb5e84ad417d6b37a4f282a5bd19ce3c6;            // pushback paths allowed
-        private List<TaxiPoint> cac90d1bfba1f55b15b13d0c0d8467d9d = new List<TaxiPoint>();  // open points
-        private Dictionary<long, TaxiPath> cc4aa9aea4013d9ed321918b2031f8530 = new Dictionary<long, TaxiPath>();  // path to point
-        private Dictionary<long, TaxiPoint> c9e8dc6efe848700465e2682fc2aa9191 = new Dictionary<long, TaxiPoint>(); // point before
+        private bool _allowPushbackPaths;            // pushback paths allowed
+        private List<TaxiPoint> _openTaxiPoints = new List<TaxiPoint>();  // open points
+        private Dictionary<long, TaxiPath> _pathToTaxiPoint = new Dictionary<long, TaxiPath>();  // path to point
+        private Dictionary<long, TaxiPoint> _taxiPointBefore = new Dictionary<long, TaxiPoint>(); // point before
         private bool fCalculatingTaxiRoutes;
         private bool ovride;
         private List<TaxiPath> fTaxiPathsList = new List<TaxiPath>();
@@ -188,16 +188,16 @@ namespace P2ADataLinq.DataModel
         public Airport AirportInfo => this;
 
         /// <summary>Name shown in the ATC panel: the airport and its active runways.</summary>
-        public string ATCMgrDisplay => IcaoCode + " " + (cc15e31615768c59ee098b2e43ec3a6ff?.Name ?? c919a1167590522c3a764fffa1a0e59a0?.Name ?? "");
+        public string ATCMgrDisplay => IcaoCode + " " + (_ifrArrivalRunway?.Name ?? _vfrArrivalRunway?.Name ?? "");
 
         /// <summary>Set once the arrival runway, STAR and approach have been chosen.</summary>
         public bool ArrivalSetupComplete { get; set; }
 
         /// <summary>Runways of the same direction as the given one (it first, then its parallels).</summary>
-        private List<Runway> cb293314259879ba31aa6365969af870a(Runway rwy) => GetRunwaysByActiveDirection(rwy);
+        private List<Runway> SameDirectionRunways(Runway rwy) => GetRunwaysByActiveDirection(rwy);
 
         /// <summary>The best runway followed by the other runways of the list that point the same way.</summary>
-        private List<Runway> c21fd7829b283fabccb0fe50b168f7913(List<Runway> runways, Runway best) => GetRunwaysByActiveDirection(runways, best);
+        private List<Runway> SameDirectionRunways(List<Runway> runways, Runway best) => GetRunwaysByActiveDirection(runways, best);
 
         public List<Runway> GetRunwaysByActiveDirection(Runway rwy) => GetRunwaysByActiveDirection(_Runways, rwy);
 

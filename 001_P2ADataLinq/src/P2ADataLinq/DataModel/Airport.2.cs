@@ -15,8 +15,8 @@ namespace P2ADataLinq.DataModel
 
         public Runway UserSelectedArrRwy
         {
-            get => cac1fb8a9b7a38b559732b5f2b8587573;
-            set => cac1fb8a9b7a38b559732b5f2b8587573 = value;
+            get => _userSelectedArrRwy;
+            set => _userSelectedArrRwy = value;
         }
 
         #endregion
@@ -37,12 +37,12 @@ namespace P2ADataLinq.DataModel
                 // The cached list is rebuilt when nothing is cached yet. It is also rebuilt when a
                 // forced runway selection is on and the user-selected runway is no longer in the
                 // cache, so a new forced choice appears on the next read.
-                if (c7099a4ca65c0fd891bf58d83a4722ce3 == null || ((AppSettings.ForceArrRwy || AppSettings.ForcePilotRunwaySelection) && UserSelectedArrRwy != null && !c7099a4ca65c0fd891bf58d83a4722ce3.Contains(UserSelectedArrRwy)))
+                if (_arrivalRunways == null || ((AppSettings.ForceArrRwy || AppSettings.ForcePilotRunwaySelection) && UserSelectedArrRwy != null && !_arrivalRunways.Contains(UserSelectedArrRwy)))
                 {
-                    c7099a4ca65c0fd891bf58d83a4722ce3 = new List<Runway>();
-                    c7099a4ca65c0fd891bf58d83a4722ce3.AddRange(GetArrivalRunways());
+                    _arrivalRunways = new List<Runway>();
+                    _arrivalRunways.AddRange(GetArrivalRunways());
                 }
-                return c7099a4ca65c0fd891bf58d83a4722ce3;
+                return _arrivalRunways;
             }
         }
 

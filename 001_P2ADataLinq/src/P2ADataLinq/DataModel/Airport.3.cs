@@ -24,7 +24,7 @@ namespace P2ADataLinq.DataModel
                 // The cached arrival runway is recomputed only when none is cached or the pilot
                 // has picked a different one; otherwise the cached runway is returned as is, even
                 // if wind or settings have changed since.
-                if (this.cc15e31615768c59ee098b2e43ec3a6ff == null || this.UserSelectedArrRwy != null && this.UserSelectedArrRwy != this.cc15e31615768c59ee098b2e43ec3a6ff)
+                if (this._ifrArrivalRunway == null || this.UserSelectedArrRwy != null && this.UserSelectedArrRwy != this._ifrArrivalRunway)
                 {
                     // As a pilot, we can force this to be a specific runway.
                     if (this.UserSelectedArrRwy != null)
@@ -35,8 +35,8 @@ namespace P2ADataLinq.DataModel
                                     // The pilot's runway wins only if a force setting applies, it
                                     // has at least one approach and it belongs to this airport, so
                                     // a runway selected at another airport is ignored here.
-                                    this.cc15e31615768c59ee098b2e43ec3a6ff = this.UserSelectedArrRwy;
-                                    return this.cc15e31615768c59ee098b2e43ec3a6ff;
+                                    this._ifrArrivalRunway = this.UserSelectedArrRwy;
+                                    return this._ifrArrivalRunway;
                                 }
 
 
@@ -50,13 +50,13 @@ namespace P2ADataLinq.DataModel
                             {
                                 // When the simulator's runway name matches none of this airport's
                                 // runways the cache stays null and the guessing steps below run.
-                                this.cc15e31615768c59ee098b2e43ec3a6ff = this._Runways.Where(c => c.Name == rwName).FirstOrDefault();
+                                this._ifrArrivalRunway = this._Runways.Where(c => c.Name == rwName).FirstOrDefault();
                             }
                         }
 
 
                     // We guess based on likely approaches.
-                    if (this.cc15e31615768c59ee098b2e43ec3a6ff == null)
+                    if (this._ifrArrivalRunway == null)
                     {
                         if (DataMgr.userAcft != null)
                         {
@@ -70,13 +70,13 @@ namespace P2ADataLinq.DataModel
 
                             // Clears the cached filtered list so IFRArrivalRunways is rebuilt from
                             // current wind factors before the search.
-                            cc9d186b2979bca7b14e9d892a85828e1 = null;
+                            _ifrArrivalRunways = null;
 
                             // The loop runs at most once: every branch that can assign a runway
                             // ends in break, and when none matches the loop repeats the same
                             // query, so the bound of 10 only limits repeats of an unchanged
                             // search.
-                            for (int i = 0; i < 10 && this.cc15e31615768c59ee098b2e43ec3a6ff == null; i++)
+                            for (int i = 0; i < 10 && this._ifrArrivalRunway == null; i++)
                             {
                                 // If airline/bizjet, try to find longest RW to accomodate.
                                 if (this.IFRArrivalRunways.Count() > 1)
@@ -89,7 +89,7 @@ namespace P2ADataLinq.DataModel
                                        .Contains(DataMgr.userAcft.acftProfile.AcftType))
                                     {
                                         // Find longest runway, then most left crosswind factor
-                                        this.cc15e31615768c59ee098b2e43ec3a6ff = this.IFRArrivalRunways
+                                        this._ifrArrivalRunway = this.IFRArrivalRunways
                                             .Where(rw => ((rw.TailwindFactor < acftTw && rw.AbsCrosswindFactor < acftCw)
                                                         || rw.HasILS)
                                                         && rw.Length >= ATCMgr.DESCENTtoLANDING_DIST)
@@ -98,7 +98,7 @@ namespace P2ADataLinq.DataModel
                                         break;
                                     }
                                     // Find runway within limits with least tailwind
-                                    this.cc15e31615768c59ee098b2e43ec3a6ff = this.IFRArrivalRunways
+                                    this._ifrArrivalRunway = this.IFRArrivalRunways
                                         .Where(rw => rw.TailwindFactor < acftTw && rw.AbsCrosswindFactor < acftCw)
                                         .OrderByDescending(rw => rw.AbsTailwindFactor).LastOrDefault();
                                     break;
@@ -109,7 +109,7 @@ namespace P2ADataLinq.DataModel
                                     if (this.IFRArrivalRunways[0].TailwindFactor < acftTw)
                                         if (this.IFRArrivalRunways[0].AbsCrosswindFactor < acftCw)
                                         {
-                                            this.cc15e31615768c59ee098b2e43ec3a6ff = this.IFRArrivalRunways[0];
+                                            this._ifrArrivalRunway = this.IFRArrivalRunways[0];
                                             break;
                                         }
                                 }
@@ -118,11 +118,11 @@ namespace P2ADataLinq.DataModel
                             // If nothing met the limits, take the longest arrival runway that is
                             // at least DESCENTtoLANDING_DIST long; this stays null when no runway
                             // is that long.
-                            if (this.cc15e31615768c59ee098b2e43ec3a6ff == null)
+                            if (this._ifrArrivalRunway == null)
                             {
                                 var rws = this.ArrivalRunways.Where(rw => rw.Length >= ATCMgr.DESCENTtoLANDING_DIST).ToList();
 
-                                this.cc15e31615768c59ee098b2e43ec3a6ff = rws.OrderBy(c => c.Length).LastOrDefault();
+                                this._ifrArrivalRunway = rws.OrderBy(c => c.Length).LastOrDefault();
 
                             }
                         }
@@ -131,14 +131,14 @@ namespace P2ADataLinq.DataModel
                             // Default is last (longest) runway.
                             var rws = this.ArrivalRunways.Where(rw => rw.Length >= ATCMgr.DESCENTtoLANDING_DIST).ToList();
 
-                            this.cc15e31615768c59ee098b2e43ec3a6ff = rws.OrderBy(c => c.Length).LastOrDefault();
+                            this._ifrArrivalRunway = rws.OrderBy(c => c.Length).LastOrDefault();
 
                         }
                     }
 
                 }
 
-                return this.cc15e31615768c59ee098b2e43ec3a6ff;
+                return this._ifrArrivalRunway;
             }
         }
 
@@ -151,12 +151,12 @@ namespace P2ADataLinq.DataModel
             {
                 // Built once and cached until cleared; a runway qualifies only with tailwind and
                 // absolute crosswind factors both under 10, sorted shortest first.
-                if (this.cc9d186b2979bca7b14e9d892a85828e1 == null)
-                    this.cc9d186b2979bca7b14e9d892a85828e1 = this.ArrivalRunways.Where(rw =>
+                if (this._ifrArrivalRunways == null)
+                    this._ifrArrivalRunways = this.ArrivalRunways.Where(rw =>
                     rw.TailwindFactor < 10 && rw.AbsCrosswindFactor < 10).OrderBy(rw => rw.Length).ToList();
 
 
-                return this.cc9d186b2979bca7b14e9d892a85828e1;
+                return this._ifrArrivalRunways;
             }
         }
 
@@ -164,13 +164,13 @@ namespace P2ADataLinq.DataModel
         {
             // ATC given RW assignment
             if (!string.IsNullOrEmpty(RWName))
-                this.cc15e31615768c59ee098b2e43ec3a6ff = this.GetRunway(RWName);
+                this._ifrArrivalRunway = this.GetRunway(RWName);
 
             // An empty name, or a name GetRunway cannot resolve, falls back to choosing from
             // IFRArrivalRunways.
-            if (this.cc15e31615768c59ee098b2e43ec3a6ff == null || string.IsNullOrEmpty(RWName))
+            if (this._ifrArrivalRunway == null || string.IsNullOrEmpty(RWName))
             {
-                this.cc15e31615768c59ee098b2e43ec3a6ff = this.SetGoodILSRunway(IFRArrivalRunways);
+                this._ifrArrivalRunway = this.SetGoodILSRunway(IFRArrivalRunways);
             }
 
             NotifyPropertyChanged(nameof(ATCMgrDisplay));
@@ -219,7 +219,7 @@ namespace P2ADataLinq.DataModel
 
         public void SetVFRArrivalRunway(string RWName)
         {
-            this.c919a1167590522c3a764fffa1a0e59a0 = this.GetRunway(RWName);
+            this._vfrArrivalRunway = this.GetRunway(RWName);
             NotifyPropertyChanged(nameof(this.ATCMgrDisplay));
         }
 
@@ -230,18 +230,18 @@ namespace P2ADataLinq.DataModel
                 // The list is rebuilt when it is empty of cache, or when a forced pilot departure
                 // runway at this departure airport is missing from it; the rebuilt list holds
                 // every runway of the airport.
-                if (this.ccf81ff8cfdbb0e3f80d0724425ccc360 == null ||
+                if (this._departureRunways == null ||
                     (AppSettings.ForcePilotRunwaySelection || AppSettings.ForceDepRwy) && (DataMgr.GPSFltPlan.DepartureAirportICAO == this.IcaoCode && this.UserSelectedDepRwy != null)
-                    && !this.ccf81ff8cfdbb0e3f80d0724425ccc360.Contains(this.UserSelectedDepRwy))
+                    && !this._departureRunways.Contains(this.UserSelectedDepRwy))
                 {
-                    this.ccf81ff8cfdbb0e3f80d0724425ccc360 = new List<Runway>();
+                    this._departureRunways = new List<Runway>();
 
-                    this.ccf81ff8cfdbb0e3f80d0724425ccc360.AddRange(this._Runways);
+                    this._departureRunways.AddRange(this._Runways);
                 }
 
 
 
-                return this.ccf81ff8cfdbb0e3f80d0724425ccc360;
+                return this._departureRunways;
             }
         }
 

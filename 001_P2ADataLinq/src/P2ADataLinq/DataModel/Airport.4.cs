@@ -46,7 +46,7 @@ namespace P2ADataLinq.DataModel
                     // otherwise normal selection runs.
                     if (UserSelectedDepRwy._Airport.IcaoCode == IcaoCode)
                     {
-                        return cb293314259879ba31aa6365969af870a(UserSelectedDepRwy);
+                        return SameDirectionRunways(UserSelectedDepRwy);
                     }
                 }
             }
@@ -117,7 +117,7 @@ namespace P2ADataLinq.DataModel
             if (RunwayList.Count > 0)
             {
                 Runway BestRunway = RunwayList.First();
-                return c21fd7829b283fabccb0fe50b168f7913(RunwayList, BestRunway);
+                return SameDirectionRunways(RunwayList, BestRunway);
             }
             else
             {
@@ -150,7 +150,7 @@ namespace P2ADataLinq.DataModel
                 // aircraft is flagged for every limit that any runway in that group breaks.
                 foreach (Runway CandidateRunway in RunwayList)
                 {
-                    List<Runway> CandidateRunways = c21fd7829b283fabccb0fe50b168f7913(OrderedRunways, CandidateRunway);
+                    List<Runway> CandidateRunways = SameDirectionRunways(OrderedRunways, CandidateRunway);
                     if (CandidateRunways.Count > 1)
                     {
                         if (DataMgr.userAcft != null)
@@ -175,7 +175,7 @@ namespace P2ADataLinq.DataModel
                 // No candidate grouped with another runway, so the longest one is used. The list
                 // cannot be empty here because OrderedRunways held at least one runway.
                 Runway BestRunway = RunwayList.First();
-                List<Runway> BestRunways = c21fd7829b283fabccb0fe50b168f7913(OrderedRunways, BestRunway);
+                List<Runway> BestRunways = SameDirectionRunways(OrderedRunways, BestRunway);
                 // The same limit flags are raised so the pilot is told the chosen runway is
                 // outside the aircraft's limits.
                 if (DataMgr.userAcft != null)
@@ -251,7 +251,7 @@ namespace P2ADataLinq.DataModel
         
         public void SetIFRDepartureRunway(string RWName)
         {
-            cc7cd745e2eaa3552856532f30030e5b8 = GetRunway(RWName);
+            _ifrDepartureRunway = GetRunway(RWName);
             NotifyPropertyChanged(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(678933));
         }
 
@@ -259,26 +259,26 @@ namespace P2ADataLinq.DataModel
         {
             get
             {
-                if (cc7cd745e2eaa3552856532f30030e5b8 != null)
+                if (_ifrDepartureRunway != null)
                 {
                     // A cached runway from another airport is dropped so it is never reported for
                     // this one.
-                    if (cc7cd745e2eaa3552856532f30030e5b8._Airport.IcaoCode != IcaoCode)
+                    if (_ifrDepartureRunway._Airport.IcaoCode != IcaoCode)
                     {
-                        cc7cd745e2eaa3552856532f30030e5b8 = null;
+                        _ifrDepartureRunway = null;
                     }
                 }
                 // Recompute when nothing is cached or when the pilot's selection differs from the
                 // cached runway.
-                if (cc7cd745e2eaa3552856532f30030e5b8 == null || cc7cd745e2eaa3552856532f30030e5b8._Airport.IcaoCode != IcaoCode || (UserSelectedDepRwy != null && UserSelectedDepRwy != cc7cd745e2eaa3552856532f30030e5b8))
+                if (_ifrDepartureRunway == null || _ifrDepartureRunway._Airport.IcaoCode != IcaoCode || (UserSelectedDepRwy != null && UserSelectedDepRwy != _ifrDepartureRunway))
                 {
-                    cc7cd745e2eaa3552856532f30030e5b8 = null;
+                    _ifrDepartureRunway = null;
                     // Priority order: the pilot's own runway (when forced or when ATC does not
                     // assign SIDs), then the runway the simulator reports, then the runway the
                     // aircraft is sitting on, then a computed choice.
                     if (UserSelectedDepRwy != null && UserSelectedDepRwy._Airport.IcaoCode == IcaoCode && (AppSettings.ForceDepRwy || AppSettings.ForcePilotRunwaySelection || !AppSettings.ATCAssignsSIDs))
                     {
-                        cc7cd745e2eaa3552856532f30030e5b8 = UserSelectedDepRwy;
+                        _ifrDepartureRunway = UserSelectedDepRwy;
                     }
                     else if (P2ASIM.IsConnected && AppSettings.MatchSIMRwy && DataMgr.userAcft != null && DataMgr.userAcft.NearestAirport != null && DataMgr.userAcft.NearestAirport.Equals(this))
                     {
@@ -287,16 +287,16 @@ namespace P2ADataLinq.DataModel
                         string simRunwayName = DataMgr.AITrafficMgr.SIMDepartureRunwayNames(IcaoCode).FirstOrDefault();
                         if (!string.IsNullOrEmpty(simRunwayName))
                         {
-                            cc7cd745e2eaa3552856532f30030e5b8 = _Runways.Where(x => x.Name == simRunwayName).FirstOrDefault();
+                            _ifrDepartureRunway = _Runways.Where(x => x.Name == simRunwayName).FirstOrDefault();
                         }
                     }
                     else if (DataMgr.userAcft != null && DataMgr.userAcft.NearestAirport != null && DataMgr.userAcft.NearestAirport.Equals(this) && DataMgr.userAcft.NearestRunway(null) != null && DataMgr.userAcft.NearestRunway(null).PositionOverRunway(DataMgr.userAcft.Position))
                     {
                         // The aircraft is physically over this runway, so that runway is used as
                         // the departure.
-                        cc7cd745e2eaa3552856532f30030e5b8 = DataMgr.userAcft.NearestRunway(null);
+                        _ifrDepartureRunway = DataMgr.userAcft.NearestRunway(null);
                     }
-                    if (cc7cd745e2eaa3552856532f30030e5b8 == null)
+                    if (_ifrDepartureRunway == null)
                     {
                         Runway runway = null;
                         // A known profile and position allow choosing the nearest runway that is
@@ -327,10 +327,10 @@ namespace P2ADataLinq.DataModel
                             // is used; this may still be null.
                             runway = ComputeTakeoffRunways().FirstOrDefault();
                         }
-                        cc7cd745e2eaa3552856532f30030e5b8 = runway;
+                        _ifrDepartureRunway = runway;
                     }
                 }
-                return cc7cd745e2eaa3552856532f30030e5b8;
+                return _ifrDepartureRunway;
             }
         }
         
@@ -339,17 +339,17 @@ namespace P2ADataLinq.DataModel
             get
             {
                 // Built once and kept; later changes to DepartureRunways are not reflected.
-                if (c151f9631927c70172277de86d0145ba9 == null)
+                if (_ifrDepartureRunways == null)
                 {
-                    c151f9631927c70172277de86d0145ba9 = DepartureRunways.Where(x => x.IsLandplaneRunway).OrderBy(x => x.DistAvailTO).ToList();
+                    _ifrDepartureRunways = DepartureRunways.Where(x => x.IsLandplaneRunway).OrderBy(x => x.DistAvailTO).ToList();
                 }
-                return c151f9631927c70172277de86d0145ba9;
+                return _ifrDepartureRunways;
             }
         }
 
         public void SetVFRDepartureRunway(string RWName)
         {
-            c8ac169111e383cf59a2e25d866798f88 = GetRunway(RWName);
+            _vfrDepartureRunway = GetRunway(RWName);
             NotifyPropertyChanged(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(678933));
         }
     }

@@ -232,11 +232,11 @@ namespace P2ADataLinq.DataModel
         {
             get
             {
-                return c68a1f5e0bb834c5e8b72832b5c64f4fb;
+                return _departureSetupComplete;
             }
             set
             {
-                c68a1f5e0bb834c5e8b72832b5c64f4fb = value;
+                _departureSetupComplete = value;
             }
         }
 
@@ -276,7 +276,7 @@ namespace P2ADataLinq.DataModel
             // The requested runway is looked up again whenever the assigned SID, the stored runway
             // or the user's choice no longer matches the request. Names without an "RW" prefix get
             // one, so "27L" becomes "RW27L".
-            if (ATCMgr.AssignedSID == null || ATCMgr.AssignedSID.ActiveRunwayName != ReqRwyName || cc7cd745e2eaa3552856532f30030e5b8 == null
+            if (ATCMgr.AssignedSID == null || ATCMgr.AssignedSID.ActiveRunwayName != ReqRwyName || _ifrDepartureRunway == null
                 || UserSelectedDepRwy == null || UserSelectedDepRwy.Name != ReqRwyName)
             {
                 if (!String.IsNullOrEmpty(ReqRwyName))
@@ -290,7 +290,7 @@ namespace P2ADataLinq.DataModel
             if (FP.Type == FltPlanType.IFR)
             {
                 if (UserSelectedDepRwy != null && (ForceDepRwy || AppSettings.ForceDepRwy))
-                    cc7cd745e2eaa3552856532f30030e5b8 = UserSelectedDepRwy;
+                    _ifrDepartureRunway = UserSelectedDepRwy;
                 else
                 {
                     // When no runway was requested, the nearest long runway is used.
@@ -360,7 +360,7 @@ namespace P2ADataLinq.DataModel
                 {
                     UserSelectedDepRwy = GetRunway(reqRwyName);
                     ATCMgr.ForceDepRwy = forceDepRwy;
-                    c8ac169111e383cf59a2e25d866798f88 = UserSelectedDepRwy;
+                    _vfrDepartureRunway = UserSelectedDepRwy;
                 }
             }
 
@@ -383,34 +383,34 @@ namespace P2ADataLinq.DataModel
                 {
                     UserSelectedDepRwy = GetRunway(reqRwyName);
                     ATCMgr.ForceDepRwy = forceDepRwy;
-                    cc7cd745e2eaa3552856532f30030e5b8 = UserSelectedDepRwy;
+                    _ifrDepartureRunway = UserSelectedDepRwy;
                 }
             }
 
-            if (cc7cd745e2eaa3552856532f30030e5b8 == null)
+            if (_ifrDepartureRunway == null)
             {
                 if (!string.IsNullOrEmpty(reqRwyName))
                 {
-                    cc7cd745e2eaa3552856532f30030e5b8 = GetRunway(reqRwyName);
+                    _ifrDepartureRunway = GetRunway(reqRwyName);
                 }
             }
 
             SID recSID;
-            if (flightPlan.ActiveSID != null && cc7cd745e2eaa3552856532f30030e5b8 != null)
+            if (flightPlan.ActiveSID != null && _ifrDepartureRunway != null)
             {
                 classLogger.Info("Using FP-Selected SID");
                 // A SID chosen in the flight plan for another runway is swapped for the equivalent
                 // SID on the chosen runway, keeping the same name and transition.
-                if (flightPlan.ActiveSID.ActiveRunway.Name == cc7cd745e2eaa3552856532f30030e5b8.Name)
+                if (flightPlan.ActiveSID.ActiveRunway.Name == _ifrDepartureRunway.Name)
                     recSID = flightPlan.ActiveSID;
                 else
-                    recSID = cc7cd745e2eaa3552856532f30030e5b8.GetEquivalentSID(flightPlan.ActiveSID.Name, flightPlan.ActiveSID.ActiveTransitionName);
+                    recSID = _ifrDepartureRunway.GetEquivalentSID(flightPlan.ActiveSID.Name, flightPlan.ActiveSID.ActiveTransitionName);
             }
             else
             {
                 if (AppSettings.ATCAssignsSIDs)
                 {
-                    recSID = GetRecommendedSID(flightPlan, cc7cd745e2eaa3552856532f30030e5b8 != null ? cc7cd745e2eaa3552856532f30030e5b8.RwyName : "");
+                    recSID = GetRecommendedSID(flightPlan, _ifrDepartureRunway != null ? _ifrDepartureRunway.RwyName : "");
                 }
                 else
                 {
@@ -426,10 +426,10 @@ namespace P2ADataLinq.DataModel
             classLogger.Info("Line: 355");
             // If the chosen runway is not in DepartureRunways, that list is replaced by this one
             // runway. This keeps the departure runway list consistent with the choice.
-            if (cc7cd745e2eaa3552856532f30030e5b8 != null && !DepartureRunways.Contains(cc7cd745e2eaa3552856532f30030e5b8))
+            if (_ifrDepartureRunway != null && !DepartureRunways.Contains(_ifrDepartureRunway))
             {
-                ccf81ff8cfdbb0e3f80d0724425ccc360.Clear();
-                ccf81ff8cfdbb0e3f80d0724425ccc360.Add(cc7cd745e2eaa3552856532f30030e5b8);
+                _departureRunways.Clear();
+                _departureRunways.Add(_ifrDepartureRunway);
             }
             DepartureSetupComplete = true;
             return true;

@@ -21,7 +21,7 @@ namespace P2ADataLinq.DataModel
             if (string.IsNullOrEmpty(RwyName))
                 RwyName = IFRDepartureRunway.Name;
 
-            else cc7cd745e2eaa3552856532f30030e5b8 = GetRunway(RwyName);
+            else _ifrDepartureRunway = GetRunway(RwyName);
             classLogger.Info("GetRecommendedSID" + IFRDepartureRunway.Name);
 
             Wpt StarEntryFix = null;
@@ -171,7 +171,7 @@ namespace P2ADataLinq.DataModel
                     // SetIFRArrivalRunway's own selection.
                     if(AppSettings.ForceArrRwy || AppSettings.ForcePilotRunwaySelection)
                     {
-                        cc15e31615768c59ee098b2e43ec3a6ff = UserSelectedArrRwy;
+                        _ifrArrivalRunway = UserSelectedArrRwy;
                     }
                     else
                         SetIFRArrivalRunway(ReqRwyName);
@@ -268,30 +268,30 @@ namespace P2ADataLinq.DataModel
                 {
                     UserSelectedArrRwy = GetRunway(ReqRwyName);
                     ATCMgr.ForceArrRwy = AppSettings.ForceArrRwy;
-                    cc15e31615768c59ee098b2e43ec3a6ff = UserSelectedArrRwy;
+                    _ifrArrivalRunway = UserSelectedArrRwy;
                 }
             }
 
             // If nothing forced a runway, the requested name is resolved here. A runway set
             // earlier is kept.
-            if (cc15e31615768c59ee098b2e43ec3a6ff == null && !string.IsNullOrEmpty(ReqRwyName))
-                cc15e31615768c59ee098b2e43ec3a6ff = GetRunway(ReqRwyName);
+            if (_ifrArrivalRunway == null && !string.IsNullOrEmpty(ReqRwyName))
+                _ifrArrivalRunway = GetRunway(ReqRwyName);
 
             STAR star = null;
 
-            if (FP.ActiveSTAR != null && cc15e31615768c59ee098b2e43ec3a6ff != null)
+            if (FP.ActiveSTAR != null && _ifrArrivalRunway != null)
             {
-                if(FP.ActiveSTAR.ActiveRunway.Name == cc15e31615768c59ee098b2e43ec3a6ff.Name)
+                if(FP.ActiveSTAR.ActiveRunway.Name == _ifrArrivalRunway.Name)
                 {
                     star = FP.ActiveSTAR;
                 }
                 else
                     star = IFRArrivalRunway.GetEquivalentSTAR(FP.ActiveSTAR.Name, FP.ActiveSTAR.ActiveTransitionName);
             }
-            else if(FP.ActiveSTAR != null && cc15e31615768c59ee098b2e43ec3a6ff == null)
+            else if(FP.ActiveSTAR != null && _ifrArrivalRunway == null)
             {
                 // With a STAR but no runway, the STAR's own runway becomes the arrival runway.
-                cc15e31615768c59ee098b2e43ec3a6ff = FP.ActiveSTAR.ActiveRunway;
+                _ifrArrivalRunway = FP.ActiveSTAR.ActiveRunway;
             }
             else
             {
@@ -314,10 +314,10 @@ namespace P2ADataLinq.DataModel
 
             // When the chosen runway is not among the arrival runways, the list is reset to hold
             // that runway alone.
-            if (cc15e31615768c59ee098b2e43ec3a6ff != null && !ArrivalRunways.Contains(cc15e31615768c59ee098b2e43ec3a6ff))
+            if (_ifrArrivalRunway != null && !ArrivalRunways.Contains(_ifrArrivalRunway))
             {
-                c7099a4ca65c0fd891bf58d83a4722ce3.Clear();
-                c7099a4ca65c0fd891bf58d83a4722ce3.Add(cc15e31615768c59ee098b2e43ec3a6ff);
+                _arrivalRunways.Clear();
+                _arrivalRunways.Add(_ifrArrivalRunway);
             }
 
             Approach approach;
@@ -325,7 +325,7 @@ namespace P2ADataLinq.DataModel
             {
                 // This dereferences the runway; an active approach with no runway resolved would
                 // throw here.
-                if(FP.ActiveApproach._Runway.Name == cc15e31615768c59ee098b2e43ec3a6ff.Name)
+                if(FP.ActiveApproach._Runway.Name == _ifrArrivalRunway.Name)
                 {
                     approach = FP.ActiveApproach;
                 }
@@ -364,11 +364,11 @@ namespace P2ADataLinq.DataModel
 
             // The planned runway set earlier to IFRArrivalRunway is replaced by the runway chosen
             // in this method.
-            ATCMgr.PlannedArrivalRunway = cc15e31615768c59ee098b2e43ec3a6ff;
-            if (cc15e31615768c59ee098b2e43ec3a6ff != null && !ArrivalRunways.Contains(cc15e31615768c59ee098b2e43ec3a6ff))
+            ATCMgr.PlannedArrivalRunway = _ifrArrivalRunway;
+            if (_ifrArrivalRunway != null && !ArrivalRunways.Contains(_ifrArrivalRunway))
             {
-                c7099a4ca65c0fd891bf58d83a4722ce3.Clear();
-                c7099a4ca65c0fd891bf58d83a4722ce3.Add(cc15e31615768c59ee098b2e43ec3a6ff);
+                _arrivalRunways.Clear();
+                _arrivalRunways.Add(_ifrArrivalRunway);
             }
             ArrivalSetupComplete = true;
 
@@ -414,7 +414,7 @@ namespace P2ADataLinq.DataModel
                 {
                     // The stored runway is cleared, so the active runway for the plan type
                     // decides.
-                    cc15e31615768c59ee098b2e43ec3a6ff = null;
+                    _ifrArrivalRunway = null;
                     ReqRwyName = FP.DestinationAirport.ActiveArrivalRunway(FP.Type)?.Name;
                 }
                 else if (ATCMgr.AssignedRunway != null && ATCMgr.AssignedRunway._Airport.IcaoCode == this.IcaoCode)
@@ -471,7 +471,7 @@ namespace P2ADataLinq.DataModel
                 {
                     if (AppSettings.ForceArrRwy || AppSettings.ForcePilotRunwaySelection)
                     {
-                        cc15e31615768c59ee098b2e43ec3a6ff = UserSelectedArrRwy;
+                        _ifrArrivalRunway = UserSelectedArrRwy;
                     }
                     else
                         SetIFRArrivalRunway(ReqRwyName);
@@ -536,7 +536,7 @@ namespace P2ADataLinq.DataModel
                 if (UserSelectedArrRwy != null)
                 {
                     ATCMgr.ForceArrRwy = true;
-                    c919a1167590522c3a764fffa1a0e59a0 = UserSelectedArrRwy;
+                    _vfrArrivalRunway = UserSelectedArrRwy;
                 }
 
                 // The VFR pattern is built from the aircraft's current position.
@@ -640,7 +640,7 @@ namespace P2ADataLinq.DataModel
                 {
                     UserSelectedArrRwy = GetRunway(ReqRwyName);
                     ATCMgr.ForceArrRwy = ForceArrRwy;
-                    c919a1167590522c3a764fffa1a0e59a0 = UserSelectedArrRwy;
+                    _vfrArrivalRunway = UserSelectedArrRwy;
                 }
             }
 
@@ -657,12 +657,12 @@ namespace P2ADataLinq.DataModel
             get
             {
                 // Created once and reused, so views bound to it keep their filters and sorting.
-                if (c7c914d46758492d3851fc1b1d44b60d2 == null)
+                if (_gatesViewSource == null)
                 {
-                    c7c914d46758492d3851fc1b1d44b60d2 = new CollectionViewSource();
-                    c7c914d46758492d3851fc1b1d44b60d2.Source = this._Gates;
+                    _gatesViewSource = new CollectionViewSource();
+                    _gatesViewSource.Source = this._Gates;
                 }
-                return c7c914d46758492d3851fc1b1d44b60d2;
+                return _gatesViewSource;
             }
         }
 

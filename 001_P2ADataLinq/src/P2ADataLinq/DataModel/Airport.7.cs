@@ -226,7 +226,7 @@ namespace P2ADataLinq.DataModel {
                 if (rw != null) {
                     // A named runway that is found becomes the active arrival runway as a side
                     // effect of this call.
-                    this.cc15e31615768c59ee098b2e43ec3a6ff = rw;
+                    this._ifrArrivalRunway = rw;
                 }
                 else {
                     rw = IFRArrivalRunway;

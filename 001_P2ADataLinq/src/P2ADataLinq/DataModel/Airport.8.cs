@@ -52,11 +52,11 @@ namespace P2ADataLinq.DataModel
             {
                 // The centre controller is looked up from Position on first use and cached. A null
                 // result is looked up again on the next read.
-                if (c2b3d22c3fa16352eb8da30d65126960b == null)
+                if (_nearestCenterController == null)
                 {
-                    c2b3d22c3fa16352eb8da30d65126960b = DataMgr.GetCenterController(Position);
+                    _nearestCenterController = DataMgr.GetCenterController(Position);
                 }
-                return c2b3d22c3fa16352eb8da30d65126960b;
+                return _nearestCenterController;
             }
         }
 
@@ -288,7 +288,7 @@ namespace P2ADataLinq.DataModel
 
             foreach (var userRunway in DataMgr.UserDefinedRunways.Where(r => r.AirportIcao == IcaoCode).ToList())
             {
-                var rwy = c45907681809e52a6983909b7f95058d5.Where(r => r.AirportIcao == userRunway.AirportIcao && r.Name == userRunway.Name).FirstOrDefault();
+                var rwy = AllRunways.Where(r => r.AirportIcao == userRunway.AirportIcao && r.Name == userRunway.Name).FirstOrDefault();
                 if (rwy != null)
                 {
                     rwy.PatternAltitude = userRunway.PatternAltitude;
@@ -313,11 +313,11 @@ namespace P2ADataLinq.DataModel
             // never merged with them.
             if (userCtlrs.Count() > 0)
             {
-                c2f42301511aaeab432f665e74bec9969 = userCtlrs.Distinct().ToList();
+                _initCtlrsControllers = userCtlrs.Distinct().ToList();
             }
             else
             {
-                c2f42301511aaeab432f665e74bec9969 = DataMgr.GetAirportControllers(IcaoCode).ToList();
+                _initCtlrsControllers = DataMgr.GetAirportControllers(IcaoCode).ToList();
             }
 
             // Duplicate-frequency resolution runs only when there are at least two controllers. A
@@ -325,7 +325,7 @@ namespace P2ADataLinq.DataModel
             // when InfoActsAsTower is set.
             if (Controllers.Count() > 1)
             {
-                c2f42301511aaeab432f665e74bec9969 = ATCMgr.ResolveDuplicateControllerFreqs(c2f42301511aaeab432f665e74bec9969);
+                _initCtlrsControllers = ATCMgr.ResolveDuplicateControllerFreqs(_initCtlrsControllers);
             }
             else if (Controllers.Count() == 1)
             {
@@ -371,9 +371,9 @@ namespace P2ADataLinq.DataModel
                 {
                     // A cached name is reused unless it contains a comma. A name with a comma is
                     // rebuilt on every read.
-                    if (c2a5091b0dd0b0baeda6c80587d185138 != null && !c2a5091b0dd0b0baeda6c80587d185138.Contains(","))
+                    if (_spokenName != null && !_spokenName.Contains(","))
                     {
-                        return c2a5091b0dd0b0baeda6c80587d185138;
+                        return _spokenName;
                     }
 
                     var nameArray = StringExtensions.Replace(Name.Replace("-", " "), "(", " ", StringComparison.OrdinalIgnoreCase).ToCharArray();
@@ -407,18 +407,18 @@ namespace P2ADataLinq.DataModel
                     }
                     // The leading space is added before the word checks and removed by the Trim
                     // below.
-                    c2a5091b0dd0b0baeda6c80587d185138 = " " + name;
+                    _spokenName = " " + name;
 
                     // " Airport" is appended unless the name already contains one of the listed
                     // words.
-                    if (!StringExtensions.ContainsWord(c2a5091b0dd0b0baeda6c80587d185138.ToLower(), new List<string>() { "ar", "heli", "seaplane", "glideport", "ultralight", "balloonport", "gliderport", "stolport" }, true))
+                    if (!StringExtensions.ContainsWord(_spokenName.ToLower(), new List<string>() { "ar", "heli", "seaplane", "glideport", "ultralight", "balloonport", "gliderport", "stolport" }, true))
                     {
-                        c2a5091b0dd0b0baeda6c80587d185138 += " Airport";
+                        _spokenName += " Airport";
                     }
 
-                    c2a5091b0dd0b0baeda6c80587d185138 = c2a5091b0dd0b0baeda6c80587d185138.Trim();
+                    _spokenName = _spokenName.Trim();
 
-                    return c2a5091b0dd0b0baeda6c80587d185138;
+                    return _spokenName;
                 }
                 catch (Exception)
                 {
@@ -436,9 +436,9 @@ namespace P2ADataLinq.DataModel
             {
                 // This reads only the value cached by SpokenName. It is empty until SpokenName has
                 // been read successfully at least once.
-                if (!String.IsNullOrEmpty(c2a5091b0dd0b0baeda6c80587d185138))
+                if (!String.IsNullOrEmpty(_spokenName))
                 {
-                    return StringExtensions.StripWords(c2a5091b0dd0b0baeda6c80587d185138, new List<string>() { "Airport", "ar", "heli", "seaplane", "glideport", "ultralight", "balloonport", "gliderport", "stolport" }).Trim();
+                    return StringExtensions.StripWords(_spokenName, new List<string>() { "Airport", "ar", "heli", "seaplane", "glideport", "ultralight", "balloonport", "gliderport", "stolport" }).Trim();
                 }
 
                 return String.Empty;
@@ -457,9 +457,9 @@ namespace P2ADataLinq.DataModel
                 // The route list is built once and then cached. Later changes to Airspaces are not
                 // reflected. An airspace that yields fewer than two points is left out, because a
                 // route needs at least two points.
-                if (c3d75cc9ea650512cb6a6e0b92f4b575d == null)
+                if (_airspaceRoutes == null)
                 {
-                    c3d75cc9ea650512cb6a6e0b92f4b575d = new List<GMapRoute>();
+                    _airspaceRoutes = new List<GMapRoute>();
 
                     if (Airspaces != null && Airspaces.Count() > 0)
                     {
@@ -468,13 +468,13 @@ namespace P2ADataLinq.DataModel
                             var route = GetAirspaceRoute(Airspaces[i]);
                             if (route != null && route.Points.Count > 1)
                             {
-                                c3d75cc9ea650512cb6a6e0b92f4b575d.Add(route);
+                                _airspaceRoutes.Add(route);
                             }
                         }
                     }
                 }
 
-                return c3d75cc9ea650512cb6a6e0b92f4b575d;
+                return _airspaceRoutes;
             }
         }
 
@@ -484,13 +484,13 @@ namespace P2ADataLinq.DataModel
             {
                 // The terrain check runs once per airport instance, with the arguments 30 and
                 // 2000. The result is cached after that.
-                if (!c1bdea381499597297c3d049309ce3a5b.HasValue)
+                if (!_isMountainous.HasValue)
                 {
-                    c1bdea381499597297c3d049309ce3a5b = P2ADataLinq.Data.Geo.LocationIsMountainous(Position, 30, 2000);
+                    _isMountainous = P2ADataLinq.Data.Geo.LocationIsMountainous(Position, 30, 2000);
 
                 }
 
-                return c1bdea381499597297c3d049309ce3a5b.Value;
+                return _isMountainous.Value;
             }
         }
 

@@ -24,7 +24,7 @@ namespace P2ADataLinq.DataModel
 			// The flag chooses which path types are walkable. When set, PushBack paths are allowed
 			// and Runway paths are excluded. Otherwise Runway paths are allowed and PushBack paths
 			// are excluded. Path-type paths are excluded in both cases.
-			if (cb5e84ad417d6b37a4f282a5bd19ce3c6)
+			if (_allowPushbackPaths)
 			{
 				paths = EvaluatedPoint.TaxiPaths.Where(obj => obj.PathType != TaxiPathType.Runway && obj.PathType != TaxiPathType.Path)
 				.ToList();
@@ -70,9 +70,9 @@ namespace P2ADataLinq.DataModel
                             // These two dictionaries, keyed by point Id, record the path and
                             // predecessor that gave the best score, so the route can be walked
                             // back from the target.
-                            this.cc4aa9aea4013d9ed321918b2031f8530[point.Id] = path;
-                            this.c9e8dc6efe848700465e2682fc2aa9191[point.Id] = EvaluatedPoint;
-                            this.cac90d1bfba1f55b15b13d0c0d8467d9d.Add(point);
+                            this._pathToTaxiPoint[point.Id] = path;
+                            this._taxiPointBefore[point.Id] = EvaluatedPoint;
+                            this._openTaxiPoints.Add(point);
                         }
                     }
                     else
@@ -96,7 +96,7 @@ namespace P2ADataLinq.DataModel
             List<TaxiPath> paths;
             // Runway paths are excluded in both branches here. The flag only decides whether
             // PushBack paths may be used.
-            if (cb5e84ad417d6b37a4f282a5bd19ce3c6)
+            if (_allowPushbackPaths)
             {
                 //Note this list excludes Runway Pathtypes. A departure will ALREADY have a departure Roll set to it
                 paths = EvaluatedPoint.TaxiPaths
@@ -158,9 +158,9 @@ namespace P2ADataLinq.DataModel
                     {
                         point.RoutingScore = path.Score + EvaluatedPoint.RoutingScore; //basically we need this.
 
-                        this.cc4aa9aea4013d9ed321918b2031f8530[point.Id] = path;
-                        this.c9e8dc6efe848700465e2682fc2aa9191[point.Id] = EvaluatedPoint;
-                        this.cac90d1bfba1f55b15b13d0c0d8467d9d.Add(point);
+                        this._pathToTaxiPoint[point.Id] = path;
+                        this._taxiPointBefore[point.Id] = EvaluatedPoint;
+                        this._openTaxiPoints.Add(point);
 
                     }
                 }
@@ -177,22 +177,22 @@ namespace P2ADataLinq.DataModel
         {
             try
             {
-                if (cac90d1bfba1f55b15b13d0c0d8467d9d == null) { return null; }
-                if (cac90d1bfba1f55b15b13d0c0d8467d9d.Count == 0) { return null; }
+                if (_openTaxiPoints == null) { return null; }
+                if (_openTaxiPoints.Count == 0) { return null; }
                 //remove from our "todo" list of nodes to evaulate routing score
-                var removeCount = cac90d1bfba1f55b15b13d0c0d8467d9d.RemoveAll(obj => obj.RoutingScore <= 0);
+                var removeCount = _openTaxiPoints.RemoveAll(obj => obj.RoutingScore <= 0);
                 //Find the nodes that are in the "open list" (the todo list)
-                if (cac90d1bfba1f55b15b13d0c0d8467d9d.Count > 0)
+                if (_openTaxiPoints.Count > 0)
                 {
                     // A linear scan for the minimum: O(n) per extraction. Ties on score resolve to
                     // the earliest-added point because OrderBy is a stable sort.
-                    TaxiPoint point = cac90d1bfba1f55b15b13d0c0d8467d9d
+                    TaxiPoint point = _openTaxiPoints
                     .OrderBy(obj => obj.RoutingScore)
                     .FirstOrDefault();
                     if (point == null) { return null; }
                     // Removing the returned point moves it out of the open list. This keeps the
                     // same point from being extracted twice in a row.
-                    bool s = cac90d1bfba1f55b15b13d0c0d8467d9d.Remove(point);
+                    bool s = _openTaxiPoints.Remove(point);
                     return point;
                 }
 
@@ -264,13 +264,13 @@ namespace P2ADataLinq.DataModel
             {
                 // Built lazily on first read and cached. Later changes to _Runways are not
                 // reflected until the cache field is reset.
-                if (c6641fed8ca0d7ea999549902c9b63d15 == null)
+                if (_takeoffRunways == null)
                 {
-                    c6641fed8ca0d7ea999549902c9b63d15 = _Runways
+                    _takeoffRunways = _Runways
                     .Where(obj => obj.Designation != RunwayDesignation.None)
                     .ToList();
                 }
-                return c6641fed8ca0d7ea999549902c9b63d15;
+                return _takeoffRunways;
             }
         }
 
@@ -278,24 +278,24 @@ namespace P2ADataLinq.DataModel
         {
             get
             {
-                if (c0b3be847925f7200f5d98910c60d454b == null)
+                if (_landingRunways == null)
                 {
-                    c0b3be847925f7200f5d98910c60d454b = _Runways
+                    _landingRunways = _Runways
                     .Where(obj => obj.IsPrimary)
                     .ToList();
                 }
-                return c0b3be847925f7200f5d98910c60d454b;
+                return _landingRunways;
             }
 
         }
 
-        public bool UseILSActiveRunway { get { return c253121d88c7c63308608a3e77aec4fc2; } set { c253121d88c7c63308608a3e77aec4fc2 = value; } }
+        public bool UseILSActiveRunway { get { return _useILSActiveRunway; } set { _useILSActiveRunway = value; } }
         public Runway UserSelectedDepRwy
         {
-            get { return ca21b27a1ea27c0f9f07748611ffce860; }
+            get { return _userSelectedDepRwy; }
             set
             {
-                ca21b27a1ea27c0f9f07748611ffce860 = value;
+                _userSelectedDepRwy = value;
             }
 
         }
@@ -307,12 +307,12 @@ namespace P2ADataLinq.DataModel
                 // The cached choice is recomputed when it is empty or when the pilot has picked a
                 // different runway. A pilot choice only wins when forcing is enabled. Otherwise
                 // the simulator's runway is used, then the wind-based active runway.
-                if (c919a1167590522c3a764fffa1a0e59a0 == null
-                    || (UserSelectedArrRwy != null && UserSelectedArrRwy != c919a1167590522c3a764fffa1a0e59a0))
+                if (_vfrArrivalRunway == null
+                    || (UserSelectedArrRwy != null && UserSelectedArrRwy != _vfrArrivalRunway))
                 {
                     if (UserSelectedArrRwy != null && (ATCMgr.ForceDepRwy || AppSettings.ForcePilotRunwaySelection))
                     {
-                        c919a1167590522c3a764fffa1a0e59a0 = UserSelectedArrRwy;
+                        _vfrArrivalRunway = UserSelectedArrRwy;
                     }
                     else if (P2ASIM.IsConnected && AppSettings.MatchSIMRwy)
                     {
@@ -322,19 +322,19 @@ namespace P2ADataLinq.DataModel
                             // Arrival matching by simulator name is restricted to primary runways,
                             // while departure matching accepts any runway. Contains is a substring
                             // match, so the first runway whose name includes the sim name wins.
-                            c919a1167590522c3a764fffa1a0e59a0 = _Runways.Where(obj => obj.IsPrimary && obj.Name.Contains(simRunwayName)).FirstOrDefault();
+                            _vfrArrivalRunway = _Runways.Where(obj => obj.IsPrimary && obj.Name.Contains(simRunwayName)).FirstOrDefault();
                         }
                         else
                         {
-                            c919a1167590522c3a764fffa1a0e59a0 = GetActiveArrivalRunways().FirstOrDefault();
+                            _vfrArrivalRunway = GetActiveArrivalRunways().FirstOrDefault();
                         }
                     }
                     else
                     {
-                        c919a1167590522c3a764fffa1a0e59a0 = GetActiveArrivalRunways().FirstOrDefault();
+                        _vfrArrivalRunway = GetActiveArrivalRunways().FirstOrDefault();
                     }
                 }
-                return c919a1167590522c3a764fffa1a0e59a0;
+                return _vfrArrivalRunway;
             }
         }
 
@@ -342,32 +342,32 @@ namespace P2ADataLinq.DataModel
         {
             get
             {
-                if (c8ac169111e383cf59a2e25d866798f88 == null
-                    || (UserSelectedDepRwy != null && UserSelectedDepRwy != c8ac169111e383cf59a2e25d866798f88))
+                if (_vfrDepartureRunway == null
+                    || (UserSelectedDepRwy != null && UserSelectedDepRwy != _vfrDepartureRunway))
                 {
                     if (UserSelectedDepRwy != null && (ATCMgr.ForceDepRwy || AppSettings.ForcePilotRunwaySelection))
                     {
-                        c8ac169111e383cf59a2e25d866798f88 = UserSelectedDepRwy;
+                        _vfrDepartureRunway = UserSelectedDepRwy;
                     }
                     else if (P2ASIM.IsConnected && AppSettings.MatchSIMRwy)
                     {
                         var simRunwayName = DataMgr.AITrafficMgr.SIMDepartureRunwayNames(IcaoCode).FirstOrDefault();
                         if (!String.IsNullOrEmpty(simRunwayName))
                         {
-                            c8ac169111e383cf59a2e25d866798f88 = _Runways.Where(obj => obj.Name.Contains(simRunwayName)).FirstOrDefault();
+                            _vfrDepartureRunway = _Runways.Where(obj => obj.Name.Contains(simRunwayName)).FirstOrDefault();
                         }
                         else
                         {
-                            c8ac169111e383cf59a2e25d866798f88 = GetActiveDepartureRunways().FirstOrDefault();
+                            _vfrDepartureRunway = GetActiveDepartureRunways().FirstOrDefault();
                         }
                     }
                     else
                     {
-                        c8ac169111e383cf59a2e25d866798f88 = GetActiveDepartureRunways().FirstOrDefault();
+                        _vfrDepartureRunway = GetActiveDepartureRunways().FirstOrDefault();
                     }
 
                 }
-                return c8ac169111e383cf59a2e25d866798f88;
+                return _vfrDepartureRunway;
             }
         }
         /// <summary>
@@ -471,14 +471,14 @@ namespace P2ADataLinq.DataModel
         {
             // Resets every cached runway choice so the next property read recomputes it. Pilot
             // selections are not cleared here.
-            cc15e31615768c59ee098b2e43ec3a6ff = null;
-            cc7cd745e2eaa3552856532f30030e5b8 = null;
-            c8ac169111e383cf59a2e25d866798f88 = null;
-            c919a1167590522c3a764fffa1a0e59a0 = null;
-            c7099a4ca65c0fd891bf58d83a4722ce3 = null;
-            ccf81ff8cfdbb0e3f80d0724425ccc360 = null;
-            c151f9631927c70172277de86d0145ba9 = null;
-            cc9d186b2979bca7b14e9d892a85828e1 = null;
+            _ifrArrivalRunway = null;
+            _ifrDepartureRunway = null;
+            _vfrDepartureRunway = null;
+            _vfrArrivalRunway = null;
+            _arrivalRunways = null;
+            _departureRunways = null;
+            _ifrDepartureRunways = null;
+            _ifrArrivalRunways = null;
         }
 
         /// <summary>

@@ -14,11 +14,11 @@ namespace P2ADataLinq.DataModel
             {
                 // Built on first read and cached. A null result is not cached, so the lookup is
                 // retried on every access.
-                if (c96d6dfeddbf827f0998bd7caa56de059 == null)
+                if (_navFreq == null)
                 {
-                    c96d6dfeddbf827f0998bd7caa56de059 = CreateNavFreq();
+                    _navFreq = CreateNavFreq();
                 }
-                return c96d6dfeddbf827f0998bd7caa56de059;
+                return _navFreq;
             }
         }
 
@@ -197,11 +197,11 @@ namespace P2ADataLinq.DataModel
         {
             get
             {
-                if (c715acc9038e408a3ce230232a1338cf4 == null)
+                if (_rwyName == null)
                 {
-                    c715acc9038e408a3ce230232a1338cf4 = _Runway.RwyName;
+                    _rwyName = _Runway.RwyName;
                 }
-                return c715acc9038e408a3ce230232a1338cf4;
+                return _rwyName;
             }
             // A new runway name is kept only if the airport has a runway by that name. Otherwise
             // the assignment is silently ignored.
@@ -209,7 +209,7 @@ namespace P2ADataLinq.DataModel
             {
                 if (this._Airport.GetRunway(value) != null)
                 {
-                    c715acc9038e408a3ce230232a1338cf4 = value;
+                    _rwyName = value;
                 }
             }
         }
@@ -218,11 +218,11 @@ namespace P2ADataLinq.DataModel
         {
             get
             {
-                if (c6c05b4debb00fedcfc81bdd8009a2936 == null)
+                if (_firstPublishedWpt == null)
                 {
-                    c6c05b4debb00fedcfc81bdd8009a2936 = this.NamedWpts.Where(w => w.NameVisible).FirstOrDefault();
+                    _firstPublishedWpt = this.NamedWpts.Where(w => w.NameVisible).FirstOrDefault();
                 }
-                return c6c05b4debb00fedcfc81bdd8009a2936;
+                return _firstPublishedWpt;
             }
         }
 
@@ -230,25 +230,25 @@ namespace P2ADataLinq.DataModel
         {
             get
             {
-                if (c370b1bf6c8defaebf9c8005626362eb8 == null)
+                if (_ifWpt == null)
                 {
                     // The first final waypoint is treated as the intermediate fix. Only visual
                     // approaches with no final waypoints fall back to a named waypoint flagged
                     // IsIf.
-                    c370b1bf6c8defaebf9c8005626362eb8 = this.FinalWpts.FirstOrDefault();
+                    _ifWpt = this.FinalWpts.FirstOrDefault();
 
-                    if (c370b1bf6c8defaebf9c8005626362eb8 == null)
+                    if (_ifWpt == null)
                     {
                         if (this.Type == ApproachType.Visual)
                         {
-                            c370b1bf6c8defaebf9c8005626362eb8 = this.NamedWpts.Where(w => w.IsIf).FirstOrDefault();
+                            _ifWpt = this.NamedWpts.Where(w => w.IsIf).FirstOrDefault();
                         }
                     }
                 }
 
-                return c370b1bf6c8defaebf9c8005626362eb8;
+                return _ifWpt;
             }
-            set { c370b1bf6c8defaebf9c8005626362eb8 = value; }
+            set { _ifWpt = value; }
         }
 
         public FPLeg IFLeg
@@ -257,9 +257,9 @@ namespace P2ADataLinq.DataModel
             {
                 // Reads the cached field, not the IF property. The leg is therefore null until IF
                 // has been read or set.
-                if (this.c370b1bf6c8defaebf9c8005626362eb8 != null)
+                if (this._ifWpt != null)
                 {
-                    return NamedLegs.Where(l => l.Fix == c370b1bf6c8defaebf9c8005626362eb8).FirstOrDefault();
+                    return NamedLegs.Where(l => l.Fix == _ifWpt).FirstOrDefault();
                 }
                 return null;
             }
@@ -269,23 +269,23 @@ namespace P2ADataLinq.DataModel
         {
             get
             {
-                if (c0dc6b3903323ab308da123dd29756f81 == null)
+                if (_iafWpt == null)
                 {
-                    c0dc6b3903323ab308da123dd29756f81 = this.NamedWpts.Where(w => w.IsIaf).FirstOrDefault();
+                    _iafWpt = this.NamedWpts.Where(w => w.IsIaf).FirstOrDefault();
                 }
 
                 // When no named waypoint is an IAF, the active transition's IAF is used if a
                 // transition is active. Otherwise the first final waypoint is used.
-                if (c0dc6b3903323ab308da123dd29756f81 == null)
+                if (_iafWpt == null)
                 {
                     if (ActiveTransition != null)
                     {
-                        c0dc6b3903323ab308da123dd29756f81 = ActiveTransition.NamedWpts.Find(o => o.IsIaf);
+                        _iafWpt = ActiveTransition.NamedWpts.Find(o => o.IsIaf);
                     }
                     else
-                        c0dc6b3903323ab308da123dd29756f81 = this.FinalWpts.FirstOrDefault();
+                        _iafWpt = this.FinalWpts.FirstOrDefault();
                 }
-                return c0dc6b3903323ab308da123dd29756f81;
+                return _iafWpt;
             }
         }
 
@@ -295,8 +295,8 @@ namespace P2ADataLinq.DataModel
             {
                 // Depends on IAF having been read first, because the cached field stays null until
                 // then.
-                if (this.c0dc6b3903323ab308da123dd29756f81 != null)
-                    return NamedLegs.Where(l => l.Fix == c0dc6b3903323ab308da123dd29756f81).FirstOrDefault();
+                if (this._iafWpt != null)
+                    return NamedLegs.Where(l => l.Fix == _iafWpt).FirstOrDefault();
                 return null;
             }
         }
@@ -305,21 +305,21 @@ namespace P2ADataLinq.DataModel
         {
             get
             {
-                if (c9d304ecbe9fb5c817ea5d494bd5e9224 == null)
+                if (_fafWpt == null)
                 {
-                    c9d304ecbe9fb5c817ea5d494bd5e9224 = this.NamedWpts.Where(w => w.IsFaf).FirstOrDefault();
+                    _fafWpt = this.NamedWpts.Where(w => w.IsFaf).FirstOrDefault();
                 }
 
                 // When no waypoint is flagged as the FAF, the first final waypoint stands in. This
                 // is the same waypoint that IF falls back to.
-                if (c9d304ecbe9fb5c817ea5d494bd5e9224 == null && FinalWpts != null)
+                if (_fafWpt == null && FinalWpts != null)
                 {
                     if (FinalWpts.Count > 0)
                     {
-                        c9d304ecbe9fb5c817ea5d494bd5e9224 = FinalWpts.First();
+                        _fafWpt = FinalWpts.First();
                     }
                 }
-                return c9d304ecbe9fb5c817ea5d494bd5e9224;
+                return _fafWpt;
             }
         }
 
@@ -328,8 +328,8 @@ namespace P2ADataLinq.DataModel
             get
             {
                 // Null until FAF has been read, since only the cached field is checked.
-                if (this.c9d304ecbe9fb5c817ea5d494bd5e9224 != null)
-                    return NamedLegs.Where(l => l.Fix == c9d304ecbe9fb5c817ea5d494bd5e9224).FirstOrDefault();
+                if (this._fafWpt != null)
+                    return NamedLegs.Where(l => l.Fix == _fafWpt).FirstOrDefault();
                 return null;
             }
         }
@@ -338,13 +338,13 @@ namespace P2ADataLinq.DataModel
         {
             get
             {
-                if (this.c685150413d9dbf3ee296e7c4e9d9d9d3 == null)
+                if (this._rwyFix == null)
                 {
                     // Takes the first named waypoint that is either an initial approach fix or the
                     // missed approach point, whichever comes first in order.
-                    this.c685150413d9dbf3ee296e7c4e9d9d9d3 = this.NamedWpts.Where(o => o.IsInitialApproachFix || o.IsMapt).FirstOrDefault();
+                    this._rwyFix = this.NamedWpts.Where(o => o.IsInitialApproachFix || o.IsMapt).FirstOrDefault();
                 }
-                return this.c685150413d9dbf3ee296e7c4e9d9d9d3;
+                return this._rwyFix;
             }
         }
 
@@ -367,8 +367,8 @@ namespace P2ADataLinq.DataModel
 
         public Wpt NextWaypoint
         {
-            get { return this.c47ac7da964220b2fb9cfe96c011dba61; }
-            set { c47ac7da964220b2fb9cfe96c011dba61 = value; }
+            get { return this._nextWaypoint; }
+            set { _nextWaypoint = value; }
         }
 
         public string DisplayName
@@ -400,12 +400,12 @@ namespace P2ADataLinq.DataModel
             // object. The waypoint lists are then copied into new lists, so adding to or removing
             // from them does not affect this instance, although the Wpt objects themselves are
             // shared.
-            appr.ActivateTransition(cbbda89feb46b835d8862cea7e251e3e2);
+            appr.ActivateTransition(_activeTransitionName);
             appr.FullWpts = new List<Wpt>(FullWpts);
             appr.FinalWpts = new List<Wpt>(FinalWpts);
             appr.NamedWpts = new List<Wpt>(NamedWpts);
             appr.MAWpts = new List<Wpt>(MAWpts);
-            appr.c5700a81e9bba644565f8b0344e178e04 = new List<Wpt>(BaseWpts);
+            appr._baseWpts = new List<Wpt>(BaseWpts);
             appr.IsActivated = this.IsActivated;
             appr.MinVectorApprStartAltitude = MinVectorApprStartAltitude;
             return appr;
@@ -417,7 +417,7 @@ namespace P2ADataLinq.DataModel
             {
                 // Zero doubles as the "not computed" marker. An approach whose result is 0 is
                 // recomputed on every read.
-                if (this.cf6ca8c42c0795e4b6a71b7540c498d8d == 0)
+                if (this._initialApproachAltitude == 0)
                 {
                     // Returns 0 without caching when there are no named waypoints.
                     if (NamedWpts == null || NamedWpts.Count == 0) return 0;
@@ -431,17 +431,17 @@ namespace P2ADataLinq.DataModel
                     // first altitude-constrained waypoint's top altitude.
                     if (indx1 >= 0 && (indx2 == -1 || indx1 < indx2))
                     {
-                        cf6ca8c42c0795e4b6a71b7540c498d8d = NamedWpts[indx1]?.TopAltitude ?? 0;
+                        _initialApproachAltitude = NamedWpts[indx1]?.TopAltitude ?? 0;
                     }
                     else if (indx2 >= 0 && (indx1 == -1 || indx2 < indx1))
                     {
-                        cf6ca8c42c0795e4b6a71b7540c498d8d = NamedWpts[indx2]?.TopAltitude ?? 0;
+                        _initialApproachAltitude = NamedWpts[indx2]?.TopAltitude ?? 0;
                     }
                     else if (AltitudeConstrainedWpts?.Count > 0)
-                        cf6ca8c42c0795e4b6a71b7540c498d8d = AltitudeConstrainedWpts.FirstOrDefault()?.TopAltitude ?? 0;
+                        _initialApproachAltitude = AltitudeConstrainedWpts.FirstOrDefault()?.TopAltitude ?? 0;
                 }
 
-                return cf6ca8c42c0795e4b6a71b7540c498d8d;
+                return _initialApproachAltitude;
             }
         }
 
@@ -451,14 +451,14 @@ namespace P2ADataLinq.DataModel
             // name with no match leaves the active transition null.
             this._OldTransitionName = name;
 
-            cbbda89feb46b835d8862cea7e251e3e2 = name;
-            cca471c7b44d4e3d424c216c5fcaa65a4 = GetTransition(name)?.Clone();
+            _activeTransitionName = name;
+            _activeTransition = GetTransition(name)?.Clone();
         }
 
         public int MinVectorApprStartAltitude
         {
-            get { return cd6688096c5c8bde3ed12c4ac502b2454; }
-            set { cd6688096c5c8bde3ed12c4ac502b2454 = value; }
+            get { return _minVectorApprStartAltitude; }
+            set { _minVectorApprStartAltitude = value; }
         }
 
         public int MDA => EstimatdeMDA;

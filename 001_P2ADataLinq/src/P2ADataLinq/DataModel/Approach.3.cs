@@ -21,7 +21,7 @@ namespace P2ADataLinq.DataModel
             {
                 // The cached MSA uses 0 to mean not yet computed, so a result of 0 is recomputed
                 // on every read.
-                if (cdf48230e58b11b4040bfd959453bec1d == 0)
+                if (_estimatedMSA == 0)
                 {
                     int curMax = Data.Geo.GetMaxElevationAroundPos(_Runway.Position, 30, 0.5f);
                     // Max throws on an empty list, so NamedWpts must hold at least one waypoint
@@ -40,10 +40,10 @@ namespace P2ADataLinq.DataModel
                     // airport transition altitude also passed to the rounding. Example: waypoint
                     // peak 3,000, terrain 2,200 and pattern 1,500 give max(4,000, 5,200) = 5,200
                     // before rounding.
-                    cdf48230e58b11b4040bfd959453bec1d = (int)Helper.RoundAltitude(Math.Max(maxAdj, Math.Max(maxWpt + 1_000, curMax + (AppSettings.IFRPatternAGLFt * 2))), 500, (int)this._Airport.TransitionAltitude);
+                    _estimatedMSA = (int)Helper.RoundAltitude(Math.Max(maxAdj, Math.Max(maxWpt + 1_000, curMax + (AppSettings.IFRPatternAGLFt * 2))), 500, (int)this._Airport.TransitionAltitude);
                 }
 
-                return cdf48230e58b11b4040bfd959453bec1d;
+                return _estimatedMSA;
             }
         }
 
@@ -59,7 +59,7 @@ namespace P2ADataLinq.DataModel
             }
         }
 
-        public bool SettingUpVectoredApproach { get => c29bbc8ab6d331c3a5196b33864e0d476; set => c29bbc8ab6d331c3a5196b33864e0d476 = value; }
+        public bool SettingUpVectoredApproach { get => _settingUpVectoredApproach; set => _settingUpVectoredApproach = value; }
 
         /// <summary>
         /// Walks the named waypoints backward so each one is raised to the terrain peak along its
@@ -98,36 +98,36 @@ namespace P2ADataLinq.DataModel
         /// A null or empty cache triggers a synchronous Build(false), which blocks the caller. If
         /// the build leaves the list empty, the next read builds again.
         /// </summary>
-        public List<Wpt> FullWpts { get { if (c584fc149d41d5d8e61379945dafb880e == null || c584fc149d41d5d8e61379945dafb880e.Count == 0) { Task.WaitAll(Build(false)); } return c584fc149d41d5d8e61379945dafb880e; } set => c584fc149d41d5d8e61379945dafb880e = value; }
+        public List<Wpt> FullWpts { get { if (_fullWpts == null || _fullWpts.Count == 0) { Task.WaitAll(Build(false)); } return _fullWpts; } set => _fullWpts = value; }
         /// <summary>
         /// Legs are rebuilt whenever their count no longer equals waypoints minus one. With fewer
         /// than two waypoints, the old leg list, possibly null, is returned as it was.
         /// </summary>
-        public List<FPLeg> FullLegs { get {  if (ce4aff963b0543e412a42ac93d0b7797a == null || ce4aff963b0543e412a42ac93d0b7797a.Count != FullWpts.Count - 1) { if (FullWpts.Count > 1) { ce4aff963b0543e412a42ac93d0b7797a = Data.FltPlan.LegHelper.BuildLegs(c584fc149d41d5d8e61379945dafb880e); } }; return ce4aff963b0543e412a42ac93d0b7797a; } }
+        public List<FPLeg> FullLegs { get {  if (_fullLegs == null || _fullLegs.Count != FullWpts.Count - 1) { if (FullWpts.Count > 1) { _fullLegs = Data.FltPlan.LegHelper.BuildLegs(_fullWpts); } }; return _fullLegs; } }
 
         /// <summary>
         /// This uses Build(true), unlike FullWpts and FinalWpts, which use Build(false).
         /// </summary>
-        public List<Wpt> NamedWpts { get { if (cc74d6c0263025922b8c2e64b45388c99 == null || cc74d6c0263025922b8c2e64b45388c99.Count == 0) { Task.WaitAll(Build(true)); } return cc74d6c0263025922b8c2e64b45388c99; } set => cc74d6c0263025922b8c2e64b45388c99 = value; }
-        public List<FPLeg> NamedLegs { get { if (cf691e580cb379de3b377c5e4d4128144 == null || cf691e580cb379de3b377c5e4d4128144.Count != NamedWpts.Count - 1) { if (NamedWpts.Count > 1) { cf691e580cb379de3b377c5e4d4128144 = Data.FltPlan.LegHelper.BuildLegs(cc74d6c0263025922b8c2e64b45388c99); } }; return cf691e580cb379de3b377c5e4d4128144; } internal set => cf691e580cb379de3b377c5e4d4128144 = value; }
+        public List<Wpt> NamedWpts { get { if (_namedWpts == null || _namedWpts.Count == 0) { Task.WaitAll(Build(true)); } return _namedWpts; } set => _namedWpts = value; }
+        public List<FPLeg> NamedLegs { get { if (_namedLegs == null || _namedLegs.Count != NamedWpts.Count - 1) { if (NamedWpts.Count > 1) { _namedLegs = Data.FltPlan.LegHelper.BuildLegs(_namedWpts); } }; return _namedLegs; } internal set => _namedLegs = value; }
 
 
-        public List<Wpt> FinalWpts { get { if (c941a035e3eed56d62783bd8a0b3f2edb == null || c941a035e3eed56d62783bd8a0b3f2edb.Count == 0) { Task.WaitAll(Build(false)); } return c941a035e3eed56d62783bd8a0b3f2edb; } set => c941a035e3eed56d62783bd8a0b3f2edb = value; }
-        public List<FPLeg> FinalLegs { get { if (c8877f11ceb1d95211fcb089a8d39ea64 == null || c8877f11ceb1d95211fcb089a8d39ea64.Count != FinalWpts.Count - 1) { if (FinalWpts.Count > 1) { c8877f11ceb1d95211fcb089a8d39ea64 = Data.FltPlan.LegHelper.BuildLegs(c941a035e3eed56d62783bd8a0b3f2edb); } }; return c8877f11ceb1d95211fcb089a8d39ea64; } }
+        public List<Wpt> FinalWpts { get { if (_finalWpts == null || _finalWpts.Count == 0) { Task.WaitAll(Build(false)); } return _finalWpts; } set => _finalWpts = value; }
+        public List<FPLeg> FinalLegs { get { if (_finalLegs == null || _finalLegs.Count != FinalWpts.Count - 1) { if (FinalWpts.Count > 1) { _finalLegs = Data.FltPlan.LegHelper.BuildLegs(_finalWpts); } }; return _finalLegs; } }
 
         /// <summary>
         /// Visual approaches never trigger a build here, so the missed-approach list may stay null
         /// for them.
         /// </summary>
-        public List<Wpt> MAWpts { get { if (Type != P2AEnums.ApproachType.Visual && (c83f14afe2d7e788c8e0672f54f6ac2de == null || c83f14afe2d7e788c8e0672f54f6ac2de.Count == 0)) { Task.WaitAll(Build(false)); } return c83f14afe2d7e788c8e0672f54f6ac2de; } set => c83f14afe2d7e788c8e0672f54f6ac2de = value; }
+        public List<Wpt> MAWpts { get { if (Type != P2AEnums.ApproachType.Visual && (_maWpts == null || _maWpts.Count == 0)) { Task.WaitAll(Build(false)); } return _maWpts; } set => _maWpts = value; }
 
         /// <summary>
         /// Only legs before MissedApproachStartIndex are taken. Reading .Value throws if that index
         /// has no value.
         /// </summary>
-        public List<Wpt> BaseWpts { get => c5700a81e9bba644565f8b0344e178e04 ??= Legs.Select(x => (Wpt)x).Take((int)MissedApproachStartIndex.Value).ToList(); }
+        public List<Wpt> BaseWpts { get => _baseWpts ??= Legs.Select(x => (Wpt)x).Take((int)MissedApproachStartIndex.Value).ToList(); }
 
-        public List<TERPLeg> Legs { get => cbeadb7bd58864accfdf662cf460ac74e ??= DataMgr.GetApproachTERPLegs(this.Id); }
+        public List<TERPLeg> Legs { get => _legs ??= DataMgr.GetApproachTERPLegs(this.Id); }
 
         public void RestoreTransition()
         {
@@ -137,7 +137,7 @@ namespace P2ADataLinq.DataModel
             }
         }
 
-        private string _OldTransitionName { get => c8c61e3b5a7fd43be9b25cb6928e74e45; set => c8c61e3b5a7fd43be9b25cb6928e74e45 = value; }
+        private string _OldTransitionName { get => oldTransitionName; set => oldTransitionName = value; }
         public string ActiveTransitionName
         {
             get
@@ -147,31 +147,31 @@ namespace P2ADataLinq.DataModel
                     return ActiveTransition.Name;
                 }
                 // With no active transition, this returns the stored name, such as "Vectors".
-                return cbbda89feb46b835d8862cea7e251e3e2;
+                return _activeTransitionName;
             }
             // Before storing a new non-empty name, the current one is kept in _OldTransitionName
             // so RestoreTransition can return to it. Setting the same name again does not
             // overwrite the saved one.
             set
             {
-                if (!string.IsNullOrEmpty(cbbda89feb46b835d8862cea7e251e3e2))
+                if (!string.IsNullOrEmpty(_activeTransitionName))
                 {
-                    if (cbbda89feb46b835d8862cea7e251e3e2 != value)
+                    if (_activeTransitionName != value)
                     {
-                        _OldTransitionName = cbbda89feb46b835d8862cea7e251e3e2;
+                        _OldTransitionName = _activeTransitionName;
                     }
                 }
 
-                cbbda89feb46b835d8862cea7e251e3e2 = value;
+                _activeTransitionName = value;
 
                 // "Vectors" and empty names clear the active transition without a rebuild. An
                 // unknown name clears both the transition and the stored name, so the getter then
                 // returns null.
-                if (cbbda89feb46b835d8862cea7e251e3e2 != "Vectors" && !string.IsNullOrEmpty(cbbda89feb46b835d8862cea7e251e3e2))
+                if (_activeTransitionName != "Vectors" && !string.IsNullOrEmpty(_activeTransitionName))
                 {
-                    cca471c7b44d4e3d424c216c5fcaa65a4 = FindTransition(value);
+                    _activeTransition = FindTransition(value);
 
-                    if (cca471c7b44d4e3d424c216c5fcaa65a4 != null)
+                    if (_activeTransition != null)
                     {
                         // Waypoint lists are rebuilt at once so the cached lists follow the new
                         // transition.
@@ -179,12 +179,12 @@ namespace P2ADataLinq.DataModel
                     }
                     else
                     {
-                        cbbda89feb46b835d8862cea7e251e3e2 = null;
+                        _activeTransitionName = null;
                     }
                 }
                 else
                 {
-                    cca471c7b44d4e3d424c216c5fcaa65a4 = null;
+                    _activeTransition = null;
                 }
 
             }
@@ -195,12 +195,12 @@ namespace P2ADataLinq.DataModel
             return Transitions.Where(x => x.Name == name).FirstOrDefault();
         }
 
-        public ApproachTransition ActiveTransition { get => cca471c7b44d4e3d424c216c5fcaa65a4; set => cca471c7b44d4e3d424c216c5fcaa65a4 = value; }
+        public ApproachTransition ActiveTransition { get => _activeTransition; set => _activeTransition = value; }
         /// <summary>
         /// The list is cached on first read, so transitions added afterward never show up. Names
         /// containing "VECTORS-" are left out, ignoring case.
         /// </summary>
-        public List<string> TransitionNames { get => c535de41d0213dd69164bdc57dc211b45 ?? (c535de41d0213dd69164bdc57dc211b45 = Transitions.Where(x => !x.Name.ToUpper().Contains("VECTORS-")).Select(x => x.Name).ToList()); }
+        public List<string> TransitionNames { get => _transitionNames ?? (_transitionNames = Transitions.Where(x => !x.Name.ToUpper().Contains("VECTORS-")).Select(x => x.Name).ToList()); }
         /// <summary>
         /// Unknown, computed and none constraints are dropped. An empty or null named list is
         /// returned unchanged rather than as a new list.
@@ -274,7 +274,7 @@ namespace P2ADataLinq.DataModel
         /// <summary>
         /// A sum of 0 is not treated as cached, so it is summed again on each read.
         /// </summary>
-        public double TotalDistance { get => c9a6457370a98f3d0f693f4054362923a == 0 ? (c9a6457370a98f3d0f693f4054362923a = FullWpts.Sum(x => x.TrackDistance)) : c9a6457370a98f3d0f693f4054362923a; }
+        public double TotalDistance { get => _totalDistance == 0 ? (_totalDistance = FullWpts.Sum(x => x.TrackDistance)) : _totalDistance; }
 
 
         /// <summary>

@@ -41,18 +41,18 @@ namespace P2ADataLinq.DataModel
 
             // The list is rebuilt from scratch on each call, so repeated builds don't stack copies
             // of the final waypoints.
-            c584fc149d41d5d8e61379945dafb880e.Clear();
-            c584fc149d41d5d8e61379945dafb880e.AddRange(FinalWpts);
-            var fafix = c584fc149d41d5d8e61379945dafb880e.FindIndex(q => q.Identifier == A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(273028));
+            _fullWpts.Clear();
+            _fullWpts.AddRange(FinalWpts);
+            var fafix = _fullWpts.FindIndex(q => q.Identifier == A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(273028));
             // A match at index 0 leaves the list unchanged, and no match (-1) leaves it whole.
-            if (fafix > 0) c584fc149d41d5d8e61379945dafb880e.RemoveRange(0, fafix);
+            if (fafix > 0) _fullWpts.RemoveRange(0, fafix);
 
             // Entries with this identifier are removed before the final waypoints are appended
             // again, so one call's entries don't pile onto the next.
-            cc74d6c0263025922b8c2e64b45388c99.RemoveAll(q => q.Identifier == A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(216280));
-            cc74d6c0263025922b8c2e64b45388c99.AddRange(FinalWpts);
-            fafix = cc74d6c0263025922b8c2e64b45388c99.FindIndex(q => q.Identifier == A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(216281));
-            if (fafix > 0) cc74d6c0263025922b8c2e64b45388c99.RemoveRange(0, fafix);
+            _namedWpts.RemoveAll(q => q.Identifier == A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(216280));
+            _namedWpts.AddRange(FinalWpts);
+            fafix = _namedWpts.FindIndex(q => q.Identifier == A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(216281));
+            if (fafix > 0) _namedWpts.RemoveRange(0, fafix);
 
             // The final course is taken from the leg that ends at FullWpts[1], and its reciprocal
             // points back out along the extended final.
@@ -249,8 +249,8 @@ namespace P2ADataLinq.DataModel
             }
 
             // Only the first list is refreshed, and it is not trimmed to start at the fix.
-            c584fc149d41d5d8e61379945dafb880e.Clear();
-            c584fc149d41d5d8e61379945dafb880e.AddRange(FinalWpts);
+            _fullWpts.Clear();
+            _fullWpts.AddRange(FinalWpts);
 
 
             var fafTrk = FullWpts[1].Track;

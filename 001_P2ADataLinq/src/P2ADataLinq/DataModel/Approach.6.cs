@@ -12,25 +12,25 @@ using System.Linq;
 public partial class Approach
 {
     [Column, PrimaryKey, Identity]
-    public long Id { get => c34a5afbb78af9f2401d8d813fdcaacdb; set => c34a5afbb78af9f2401d8d813fdcaacdb = value; }
+    public long Id { get => _id; set => _id = value; }
 
     [Column, Nullable]
-    public string ApprName { get => cd0994b99c03848a8a1d98c26033ba6e1; set => cd0994b99c03848a8a1d98c26033ba6e1 = value; }
+    public string ApprName { get => _apprName; set => _apprName = value; }
 
     [Column, Nullable]
-    public string RunwayName { get => cc9b842581817ada2380ea8ab4faf6c2d; set => cc9b842581817ada2380ea8ab4faf6c2d = value; }
+    public string RunwayName { get => _runwayName; set => _runwayName = value; }
 
     [Column, Nullable]
-    public long? apprType { get => cf3f0e376c9a6d3ada3a7511e7d5c9324; set => cf3f0e376c9a6d3ada3a7511e7d5c9324 = value; }
+    public long? apprType { get => _apprType; set => _apprType = value; }
 
     [Column("Runway_Id"), NotNull]
-    public long RunwayId { get => cb22edc399f1359e0df4c8b1edac90b24; set => cb22edc399f1359e0df4c8b1edac90b24 = value; }
+    public long RunwayId { get => _runwayId; set => _runwayId = value; }
 
     [Column("Airport_Id"), NotNull]
-    public long AirportId { get => c1f3220d0b8a0c382750a26caff2f330d; set => c1f3220d0b8a0c382750a26caff2f330d = value; }
+    public long AirportId { get => _airportId; set => _airportId = value; }
 
     [Column, Nullable]
-    public long? MissedApproachStartIndex { get => cb835f9d5232eeb3a69cfbd6a54388dff; set => cb835f9d5232eeb3a69cfbd6a54388dff = value; }
+    public long? MissedApproachStartIndex { get => _missedApproachStartIndex; set => _missedApproachStartIndex = value; }
 
     /// <summary>
     /// Inserts vector waypoints ahead of the approach fixes, leading the aircraft from its current position onto the final approach course.
@@ -60,8 +60,8 @@ public partial class Approach
 
         // The named list is rebuilt as a copy of the full list so that both lists start in step
         // before InsertAfter adds the same vectors to each.
-        c584fc149d41d5d8e61379945dafb880e.Clear();
-        c584fc149d41d5d8e61379945dafb880e.AddRange(FullWpts);
+        _fullWpts.Clear();
+        _fullWpts.AddRange(FullWpts);
 
         // tkl is the magnetic inbound track of the first leg and tkb is its reciprocal, so 350
         // gives 170.
@@ -320,26 +320,26 @@ public partial class Approach
         {
             // The name is built on first read and cached. Later changes to the suffix or
             // transition do not alter it until the field is emptied.
-            if (string.IsNullOrEmpty(c2a5091b0dd0b0baeda6c80587d185138))
+            if (string.IsNullOrEmpty(_spokenName))
             {
-                c2a5091b0dd0b0baeda6c80587d185138 = TypeStr;
+                _spokenName = TypeStr;
                 if (!string.IsNullOrEmpty(Suffix))
                 {
-                    c2a5091b0dd0b0baeda6c80587d185138 += "" + SpeechGenerator.GeneratePhonetic(Suffix);
+                    _spokenName += "" + SpeechGenerator.GeneratePhonetic(Suffix);
                 }
 
-                c2a5091b0dd0b0baeda6c80587d185138 += "Runway " + SpeechGenerator.SpokenRunwayFromRunwayName(RwyName);
+                _spokenName += "Runway " + SpeechGenerator.SpokenRunwayFromRunwayName(RwyName);
 
                 if (!string.IsNullOrEmpty(ActiveTransitionName))
                 {
                     // A "DCT" transition, compared case-insensitively, is left out of the name.
                     if (ActiveTransitionName.ToLower() != "dct")
                     {
-                        c2a5091b0dd0b0baeda6c80587d185138 += $" via  {ActiveTransitionName}";
+                        _spokenName += $" via  {ActiveTransitionName}";
                     }
                 }
             }
-            return c2a5091b0dd0b0baeda6c80587d185138;
+            return _spokenName;
         }
     }
 
@@ -352,25 +352,25 @@ public partial class Approach
         {
             // The display name is cached the same way as the spoken name, but it uses the raw
             // suffix and runway name.
-            if (string.IsNullOrEmpty(cbb00896e0574b4515b6d2d75c8ab21e8))
+            if (string.IsNullOrEmpty(_spokenDisplayName))
             {
-                cbb00896e0574b4515b6d2d75c8ab21e8 = TypeStr;
+                _spokenDisplayName = TypeStr;
                 if (!string.IsNullOrEmpty(Suffix))
                 {
-                    cbb00896e0574b4515b6d2d75c8ab21e8 += "" + Suffix;
+                    _spokenDisplayName += "" + Suffix;
                 }
 
-                cbb00896e0574b4515b6d2d75c8ab21e8 += "Runway " + RwyName;
+                _spokenDisplayName += "Runway " + RwyName;
 
                 if (!string.IsNullOrEmpty(ActiveTransitionName))
                 {
                     if (ActiveTransitionName.ToLower() != "dct")
                     {
-                        cbb00896e0574b4515b6d2d75c8ab21e8 += $" via  {ActiveTransitionName}";
+                        _spokenDisplayName += $" via  {ActiveTransitionName}";
                     }
                 }
             }
-            return cbb00896e0574b4515b6d2d75c8ab21e8;
+            return _spokenDisplayName;
         }
     }
 
@@ -383,7 +383,7 @@ public partial class Approach
         {
             // A null value means the suffix has not been computed yet. An empty string means there
             // is no suffix.
-            if (cb21a12c987cb4d93038755b77eaa1806 == null)
+            if (_suffix == null)
             {
                 if (ApprName != null)
                 {
@@ -395,24 +395,24 @@ public partial class Approach
                         // name yields its last character.
                         if (ApprName.Length > rwyOnly.Length + 1)
                         {
-                            cb21a12c987cb4d93038755b77eaa1806 = ApprName.Last().ToString();
+                            _suffix = ApprName.Last().ToString();
                         }
                         else
                         {
-                            cb21a12c987cb4d93038755b77eaa1806 = "";
+                            _suffix = "";
                         }
                     }
                     else
                     {
-                        cb21a12c987cb4d93038755b77eaa1806 = "";
+                        _suffix = "";
                     }
                 }
                 else
                 {
-                    cb21a12c987cb4d93038755b77eaa1806 = "";
+                    _suffix = "";
                 }
             }
-            return cb21a12c987cb4d93038755b77eaa1806;
+            return _suffix;
         }
     }
 
@@ -480,20 +480,20 @@ public partial class Approach
         return highest + (faceToFaceTraining ? 2000 : 1000); //add a buffer around the inbound waypoints
     }
 
-    internal void ClearMAWpts() => cc74d6c0263025922b8c2e64b45388c99.Clear();
-    internal void ClearNamedWpts() => c584fc149d41d5d8e61379945dafb880e.Clear();
+    internal void ClearMAWpts() => _namedWpts.Clear();
+    internal void ClearNamedWpts() => _fullWpts.Clear();
 
     [Association(ThisKey = "AirportId", OtherKey = "Id", CanBeNull = false)]
-    public Airport airport { get => cf6b828f7b867d38ad2a8077ccf13e0af; set => cf6b828f7b867d38ad2a8077ccf13e0af = value; }
+    public Airport airport { get => _airport; set => _airport = value; }
 
     [Association(ThisKey = "Id", OtherKey = "FINALApproach_Id", CanBeNull = true)]
-    public List<ApproachTransition> APPRTransitions { get => c18c8f0ab3523fa174427efa9edfab6d0; set => c18c8f0ab3523fa174427efa9edfab6d0 = value; }
+    public List<ApproachTransition> APPRTransitions { get => _apprTransitions; set => _apprTransitions = value; }
 
     [Association(ThisKey = "RunwayId", OtherKey = "Id", CanBeNull = false)]
-    public Runway runway { get => c2dee95e4b11d7fab1a9e17a684d1fb67; set => c2dee95e4b11d7fab1a9e17a684d1fb67 = value; }
+    public Runway runway { get => _runway; set => _runway = value; }
 
     [Association(ThisKey = "Id", OtherKey = "FINALApproachId", CanBeNull = true)]
-    public List<TERPLeg> TERPLegs { get => cb8fa274843d01ebec8ac0ae8aa2b34ba; set => cb8fa274843d01ebec8ac0ae8aa2b34ba = value; }
+    public List<TERPLeg> TERPLegs { get => _terpLegs; set => _terpLegs = value; }
 
     private bool runwayFilterFind(Runway x)
     {
@@ -508,6 +508,6 @@ public partial class Approach
     private bool TransitionLegsFilterFind(FPLeg x)
     {
         // A leg without an end waypoint never matches.
-        return x.EndWpt?.Matches(c370b1bf6c8defaebf9c8005626362eb8) ?? false;
+        return x.EndWpt?.Matches(_ifWpt) ?? false;
     }
 }

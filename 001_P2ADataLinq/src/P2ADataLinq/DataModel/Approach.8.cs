@@ -13,26 +13,26 @@ namespace P2ADataLinq.DataModel
     {
         private static readonly Logger classLogger = LogManager.GetCurrentClassLogger();
 
-        private NavFreq c96d6dfeddbf827f0998bd7caa56de059;
-        private string c715acc9038e408a3ce230232a1338cf4;
-        private Wpt c6c05b4debb00fedcfc81bdd8009a2936, c370b1bf6c8defaebf9c8005626362eb8, c0dc6b3903323ab308da123dd29756f81,
-            c9d304ecbe9fb5c817ea5d494bd5e9224, c685150413d9dbf3ee296e7c4e9d9d9d3, c47ac7da964220b2fb9cfe96c011dba61;
-        private string cbbda89feb46b835d8862cea7e251e3e2, c8c61e3b5a7fd43be9b25cb6928e74e45, c2a5091b0dd0b0baeda6c80587d185138,
-            cbb00896e0574b4515b6d2d75c8ab21e8, cb21a12c987cb4d93038755b77eaa1806, cd0994b99c03848a8a1d98c26033ba6e1, cc9b842581817ada2380ea8ab4faf6c2d;
-        private List<Wpt> c5700a81e9bba644565f8b0344e178e04, c584fc149d41d5d8e61379945dafb880e, cc74d6c0263025922b8c2e64b45388c99,
-            c941a035e3eed56d62783bd8a0b3f2edb, c83f14afe2d7e788c8e0672f54f6ac2de;
-        private List<FPLeg> ce4aff963b0543e412a42ac93d0b7797a, cf691e580cb379de3b377c5e4d4128144, c8877f11ceb1d95211fcb089a8d39ea64;
-        private int cf6ca8c42c0795e4b6a71b7540c498d8d, cd6688096c5c8bde3ed12c4ac502b2454, cdf48230e58b11b4040bfd959453bec1d;
-        private ApproachTransition cca471c7b44d4e3d424c216c5fcaa65a4;
-        private List<TERPLeg> cbeadb7bd58864accfdf662cf460ac74e, cb8fa274843d01ebec8ac0ae8aa2b34ba;
-        private List<string> c535de41d0213dd69164bdc57dc211b45;
-        private double c9a6457370a98f3d0f693f4054362923a;
-        private bool c29bbc8ab6d331c3a5196b33864e0d476;
-        private long c34a5afbb78af9f2401d8d813fdcaacdb, cb22edc399f1359e0df4c8b1edac90b24, c1f3220d0b8a0c382750a26caff2f330d;
-        private long? cf3f0e376c9a6d3ada3a7511e7d5c9324, cb835f9d5232eeb3a69cfbd6a54388dff;
-        private Airport cf6b828f7b867d38ad2a8077ccf13e0af;
-        private List<ApproachTransition> c18c8f0ab3523fa174427efa9edfab6d0;
-        private Runway c2dee95e4b11d7fab1a9e17a684d1fb67;
+        private NavFreq _navFreq;
+        private string _rwyName;
+        private Wpt _firstPublishedWpt, _ifWpt, _iafWpt,
+            _fafWpt, _rwyFix, _nextWaypoint;
+        private string _activeTransitionName, oldTransitionName, _spokenName,
+            _spokenDisplayName, _suffix, _apprName, _runwayName;
+        private List<Wpt> _baseWpts, _fullWpts, _namedWpts,
+            _finalWpts, _maWpts;
+        private List<FPLeg> _fullLegs, _namedLegs, _finalLegs;
+        private int _initialApproachAltitude, _minVectorApprStartAltitude, _estimatedMSA;
+        private ApproachTransition _activeTransition;
+        private List<TERPLeg> _legs, _terpLegs;
+        private List<string> _transitionNames;
+        private double _totalDistance;
+        private bool _settingUpVectoredApproach;
+        private long _id, _runwayId, _airportId;
+        private long? _apprType, _missedApproachStartIndex;
+        private Airport _airport;
+        private List<ApproachTransition> _apprTransitions;
+        private Runway _runway;
 
         /// <summary>The approach codes the phrase keys name.</summary>
         public enum ApproachCodeKey { I, I07, I25L, V }

@@ -225,8 +225,8 @@ namespace P2ADataLinq.Helpers {
         }
 
         public static bool CancelImport {
-            get => c15c201c165a81bbacffd752980411182;
-            set => c15c201c165a81bbacffd752980411182 = value;
+            get => _cancelImport;
+            set => _cancelImport = value;
         }
         /// <summary>
         /// The line is comma separated: field 0 is the path type, 1 the name, 2 the width, then
@@ -242,12 +242,12 @@ namespace P2ADataLinq.Helpers {
             // idx and the point at idx+4, so a path always needs two full points after the cursor.
             // Example: 15 fields give passes at idx 3 and 7, since the bound is 15 - 7 = 8.
             for (; idx < (taxiData.Length - 7); idx += 4) {
-                c70db24c76e1d23df6135d2a5a96acff1++;
+                lastTaxiPathId++;
                 // Each segment becomes its own path with a fresh id, all with the same name; a
                 // non-numeric width field falls back to 50.
-                TaxiPath path = new TaxiPath() { Id = c70db24c76e1d23df6135d2a5a96acff1, AirportId = apt.Id, Name = taxiData[1], PathType = TaxiPathType.Taxi, Width = (double?)((Information.IsNumeric(taxiData[2])) ? (float)(float.Parse(taxiData[2])) : 50F) };
+                TaxiPath path = new TaxiPath() { Id = lastTaxiPathId, AirportId = apt.Id, Name = taxiData[1], PathType = TaxiPathType.Taxi, Width = (double?)((Information.IsNumeric(taxiData[2])) ? (float)(float.Parse(taxiData[2])) : 50F) };
 
-                c40d300a2732eba6ea18815533575c052.Add(path);
+                pathsToStore.Add(path);
 
                 // grab the points and create the db entry
                 double lat = 0D;
@@ -262,32 +262,32 @@ namespace P2ADataLinq.Helpers {
                 GeoPoint pConvertL = new GeoPoint(lat, lon);
                 // An existing point within 1.5 of the parsed position is reused, so segments that
                 // meet share one point rather than stacking duplicates.
-                TaxiPoint pt = c7bb0af4f04592750d024e817592d7493.Where(a => a.Position.GetDistance(pConvertL) < 1.5).FirstOrDefault();
+                TaxiPoint pt = currentAptPoints.Where(a => a.Position.GetDistance(pConvertL) < 1.5).FirstOrDefault();
                 if (pt ==null) {
-                    ce26949d8de5d0dbac0af214ea6837b9f++;
-                    pt = new TaxiPoint() { Id=ce26949d8de5d0dbac0af214ea6837b9f,  AirportId = apt.Id, Position = new GeoPoint(lat, lon), PositionLatitude = lat,  PositionLongitude = lon, Name = path.Name, PtType = (TaxiPointType)type };
-                    ca1547c5ef170af2ca282b1bfcdd6a0bb.Add(pt);
-                    c7bb0af4f04592750d024e817592d7493.Add(pt);
+                    lastTaxiPointId++;
+                    pt = new TaxiPoint() { Id=lastTaxiPointId,  AirportId = apt.Id, Position = new GeoPoint(lat, lon), PositionLatitude = lat,  PositionLongitude = lon, Name = path.Name, PtType = (TaxiPointType)type };
+                    pointsToStore.Add(pt);
+                    currentAptPoints.Add(pt);
                 }
-                c3a10f77f7cf0dfb5bed5d5c62f0f3851.Add(new TaxiPathTaxiPoint() { TaxiPath = path,TaxiPathsId = path.Id, TaxiPoint = pt , TaxiPointsId = pt.Id});
+                pathPointsToStore.Add(new TaxiPathTaxiPoint() { TaxiPath = path,TaxiPathsId = path.Id, TaxiPoint = pt , TaxiPointsId = pt.Id});
 
                 var r2 = double.TryParse(taxiData[idx + 4], out lat);
                 var r4 = double.TryParse(taxiData[idx + 5], out lon);
                 var r5 = int.TryParse(taxiData[idx + 6], out type);
 
                 GeoPoint pConvert = new GeoPoint(lat, lon);
-                TaxiPoint pt2 = c7bb0af4f04592750d024e817592d7493.Where(a => a.Position.GetDistance(pConvert) < 1.5).FirstOrDefault();
+                TaxiPoint pt2 = currentAptPoints.Where(a => a.Position.GetDistance(pConvert) < 1.5).FirstOrDefault();
                 if (pt2 == null) {
-                    ce26949d8de5d0dbac0af214ea6837b9f++;
-                    pt2 = new TaxiPoint() { Id=ce26949d8de5d0dbac0af214ea6837b9f,AirportId = apt.Id, Position = pConvert, PositionLatitude = lat, PositionLongitude= lon, Name = path.Name, PtType = (TaxiPointType)type };
-                    c7bb0af4f04592750d024e817592d7493.Add(pt2);
+                    lastTaxiPointId++;
+                    pt2 = new TaxiPoint() { Id=lastTaxiPointId,AirportId = apt.Id, Position = pConvert, PositionLatitude = lat, PositionLongitude= lon, Name = path.Name, PtType = (TaxiPointType)type };
+                    currentAptPoints.Add(pt2);
 
-                    ca1547c5ef170af2ca282b1bfcdd6a0bb.Add(pt2);
+                    pointsToStore.Add(pt2);
                 }
                 // A segment whose two ends snap to the same point gets only one link, so no path
                 // lists a point twice in a row.
                 if (pt2.Id != pt.Id) {
-                    c3a10f77f7cf0dfb5bed5d5c62f0f3851.Add(new TaxiPathTaxiPoint() { TaxiPath = path, TaxiPathsId = path.Id, TaxiPoint = pt2,TaxiPointsId = pt2.Id });
+                    pathPointsToStore.Add(new TaxiPathTaxiPoint() { TaxiPath = path, TaxiPathsId = path.Id, TaxiPoint = pt2,TaxiPointsId = pt2.Id });
                 }
             }
         }

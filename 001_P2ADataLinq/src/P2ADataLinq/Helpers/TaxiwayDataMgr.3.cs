@@ -40,10 +40,10 @@ namespace P2ADataLinq.Helpers
                 MessageBox.Show(@"Can't find Gates.txt file in " + folderPath + "!", "File Missing", MessageBoxButton.OK, MessageBoxImage.Error);
                 return false;
             }
-            c40d300a2732eba6ea18815533575c052 = new List<TaxiPath>();
-            ca1547c5ef170af2ca282b1bfcdd6a0bb = new List<TaxiPoint>();
-            c7bb0af4f04592750d024e817592d7493 = new List<TaxiPoint>();
-            c3a10f77f7cf0dfb5bed5d5c62f0f3851 = new List<TaxiPathTaxiPoint>();
+            pathsToStore = new List<TaxiPath>();
+            pointsToStore = new List<TaxiPoint>();
+            currentAptPoints = new List<TaxiPoint>();
+            pathPointsToStore = new List<TaxiPathTaxiPoint>();
             Airport currentRunway = null;
             taxiwaysDone = 0;
             //Get Gates
@@ -58,12 +58,12 @@ namespace P2ADataLinq.Helpers
             string currentAirportICAO = "";
             using (var db = new P2ADataDB(DataMgr.P2ABaseDBConnString))
             {
-                if (c70db24c76e1d23df6135d2a5a96acff1 == 0)
+                if (lastTaxiPathId == 0)
                 {
                     // Seeds the highest existing path and point ids once per process; the field
                     // stays non-zero afterwards, so later imports reuse the cached values.
-                    c70db24c76e1d23df6135d2a5a96acff1 = db.TaxiPaths.ToList().OrderBy(t => t.TaxiPathId).Select(t => t.TaxiPathId).LastOrDefault();
-                    ce26949d8de5d0dbac0af214ea6837b9f = db.TaxiPoints.ToList().OrderBy(d => d.TaxiPointId).Select(d => d.TaxiPointId).LastOrDefault();
+                    lastTaxiPathId = db.TaxiPaths.ToList().OrderBy(t => t.TaxiPathId).Select(t => t.TaxiPathId).LastOrDefault();
+                    lastTaxiPointId = db.TaxiPoints.ToList().OrderBy(d => d.TaxiPointId).Select(d => d.TaxiPointId).LastOrDefault();
                     worker.ReportProgress(2);
                 }
                 if (AppSettings.OverwriteModifiedAirports)
@@ -105,7 +105,7 @@ namespace P2ADataLinq.Helpers
                         }
                         // This list only holds the current airport's points, so it is emptied
                         // whenever the airport changes.
-                        c7bb0af4f04592750d024e817592d7493.Clear();
+                        currentAptPoints.Clear();
 
                         // Every 400th airport flushes the pending points, paths and join rows in
                         // one transaction to keep memory bounded; points go before paths and join
@@ -116,13 +116,13 @@ namespace P2ADataLinq.Helpers
                             using (var transaction = db.BeginTransaction())
                             {
                                 // perform transaction and save changes
-                                var pointsBC = db.BulkCopy(options, ca1547c5ef170af2ca282b1bfcdd6a0bb);
-                                var pathsBC = db.BulkCopy(options, c40d300a2732eba6ea18815533575c052);
-                                var taxiPathTaxiPointBC = db.BulkCopy(options, c3a10f77f7cf0dfb5bed5d5c62f0f3851);
+                                var pointsBC = db.BulkCopy(options, pointsToStore);
+                                var pathsBC = db.BulkCopy(options, pathsToStore);
+                                var taxiPathTaxiPointBC = db.BulkCopy(options, pathPointsToStore);
                                 db.CommitTransaction();
-                                ca1547c5ef170af2ca282b1bfcdd6a0bb.Clear();
-                                c40d300a2732eba6ea18815533575c052.Clear();
-                                c3a10f77f7cf0dfb5bed5d5c62f0f3851.Clear();
+                                pointsToStore.Clear();
+                                pathsToStore.Clear();
+                                pathPointsToStore.Clear();
                             }
                         }
                         // Progress is reported as a running airport count, not a percentage.
@@ -133,15 +133,15 @@ namespace P2ADataLinq.Helpers
 
                 // Flushes whatever the batch loop left behind; it is keyed on join rows, so points
                 // or paths with no join rows stay unwritten.
-                if (c3a10f77f7cf0dfb5bed5d5c62f0f3851.Count > 0)
+                if (pathPointsToStore.Count > 0)
                 {
                     // copy data source using transaction
                     using (var transaction = db.BeginTransaction())
                     {
                         // perform transaction and save changes
-                        var pointsBC = db.BulkCopy(options, ca1547c5ef170af2ca282b1bfcdd6a0bb);
-                        var pathsBC = db.BulkCopy(options, c40d300a2732eba6ea18815533575c052);
-                        var taxiPathTaxiPointBC = db.BulkCopy(options, c3a10f77f7cf0dfb5bed5d5c62f0f3851);
+                        var pointsBC = db.BulkCopy(options, pointsToStore);
+                        var pathsBC = db.BulkCopy(options, pathsToStore);
+                        var taxiPathTaxiPointBC = db.BulkCopy(options, pathPointsToStore);
                         db.CommitTransaction();
                     }
                 }

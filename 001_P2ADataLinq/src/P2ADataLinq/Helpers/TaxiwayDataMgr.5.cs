@@ -47,10 +47,10 @@ namespace P2ADataLinq.Helpers
 
             // All four working lists are reset on every call, so points are only matched within
             // this one file.
-            c40d300a2732eba6ea18815533575c052 = new List<TaxiPath>();
-            ca1547c5ef170af2ca282b1bfcdd6a0bb = new List<TaxiPoint>();
-            c7bb0af4f04592750d024e817592d7493 = new List<TaxiPoint>();
-            c3a10f77f7cf0dfb5bed5d5c62f0f3851 = new List<TaxiPathTaxiPoint>();
+            pathsToStore = new List<TaxiPath>();
+            pointsToStore = new List<TaxiPoint>();
+            currentAptPoints = new List<TaxiPoint>();
+            pathPointsToStore = new List<TaxiPathTaxiPoint>();
 
             worker.ReportProgress(5);
             // file contents:
@@ -69,13 +69,13 @@ namespace P2ADataLinq.Helpers
             {
                 //If Taxipath or Taxipoint tables are empty after clearing this airports path and point records then
                 //  get max Ids to avoid duplicates....
-                if (c70db24c76e1d23df6135d2a5a96acff1 == 0)
+                if (lastTaxiPathId == 0)
                 {
                     // The table is read in full and sorted in memory just to find the largest Id;
                     // an empty table gives 0, so the first new path gets Id 1.
-                    c70db24c76e1d23df6135d2a5a96acff1 = db.TaxiPaths.ToList().OrderBy(x => x.Id).Select(x => x.Id).LastOrDefault();
+                    lastTaxiPathId = db.TaxiPaths.ToList().OrderBy(x => x.Id).Select(x => x.Id).LastOrDefault();
                     worker.ReportProgress(10);
-                    ce26949d8de5d0dbac0af214ea6837b9f = db.TaxiPoints.ToList().OrderBy(x => x.Id).Select(x => x.Id).LastOrDefault();
+                    lastTaxiPointId = db.TaxiPoints.ToList().OrderBy(x => x.Id).Select(x => x.Id).LastOrDefault();
                     worker.ReportProgress(15);
                 }
 
@@ -170,17 +170,17 @@ namespace P2ADataLinq.Helpers
                     // Ids are assigned locally by incrementing the running maximum, and the bulk
                     // copies keep them as given, so this counter must start at or above the
                     // highest TaxiPath Id already stored or inserts will collide.
-                    c70db24c76e1d23df6135d2a5a96acff1++;
+                    lastTaxiPathId++;
                     float width;
                     TaxiPath thisPath = new TaxiPath
                     {
-                        Id = c70db24c76e1d23df6135d2a5a96acff1,
+                        Id = lastTaxiPathId,
                         AirportId = thisAirport.Id,
                         Name = name,
                         PathType = TaxiPathType.Runway,
                         Width = float.TryParse(thisline[8], out width) ? width : 50,
                     };
-                    c40d300a2732eba6ea18815533575c052.Add(thisPath);
+                    pathsToStore.Add(thisPath);
                     // Find existing TaxiPoint or make new one:
                     double lon = 0, lat = 0;
                     bool lon_parsed = double.TryParse(thisline[2], out lon);
@@ -190,13 +190,13 @@ namespace P2ADataLinq.Helpers
                     // import.
                     var thisGeoPosition = new GeoPoint(lon, lat);
                     //1st try to find existing taxiPoint at this location or make a new one
-                    var thisPoint = c7bb0af4f04592750d024e817592d7493.Where(e => e.Position == thisGeoPosition).FirstOrDefault();
+                    var thisPoint = currentAptPoints.Where(e => e.Position == thisGeoPosition).FirstOrDefault();
                     if (thisPoint == null)
                     {
-                        ce26949d8de5d0dbac0af214ea6837b9f++;
+                        lastTaxiPointId++;
                         thisPoint = new TaxiPoint()
                         {
-                            Id = ce26949d8de5d0dbac0af214ea6837b9f,
+                            Id = lastTaxiPointId,
                             AirportId = thisAirport.Id,
                             Position = new GeoPoint(lon, lat),
                             PositionLatitude = lon,
@@ -204,10 +204,10 @@ namespace P2ADataLinq.Helpers
                             Name = thisPath.Name,
                             PtType = TaxiPointType.Normal
                         };
-                        ca1547c5ef170af2ca282b1bfcdd6a0bb.Add(thisPoint);
-                        c7bb0af4f04592750d024e817592d7493.Add(thisPoint);
+                        pointsToStore.Add(thisPoint);
+                        currentAptPoints.Add(thisPoint);
                     }
-                    c3a10f77f7cf0dfb5bed5d5c62f0f3851.Add(new TaxiPathTaxiPoint()
+                    pathPointsToStore.Add(new TaxiPathTaxiPoint()
                     {
                         TaxiPath = thisPath,
                         TaxiPathsId = thisPath.Id,
@@ -218,13 +218,13 @@ namespace P2ADataLinq.Helpers
                     double.TryParse(thisline[11], out lat);
                     thisGeoPosition = new GeoPoint(lon, lat);
                     //2nd try to find existing taxiPoint at this location or make a new one
-                    var endPoint = c7bb0af4f04592750d024e817592d7493.Where(e => e.Position == thisGeoPosition).FirstOrDefault();
+                    var endPoint = currentAptPoints.Where(e => e.Position == thisGeoPosition).FirstOrDefault();
                     if (endPoint == null)
                     {
-                        ce26949d8de5d0dbac0af214ea6837b9f++;
+                        lastTaxiPointId++;
                         endPoint = new TaxiPoint()
                         {
-                            Id = ce26949d8de5d0dbac0af214ea6837b9f,
+                            Id = lastTaxiPointId,
                             AirportId = thisAirport.Id,
                             Position = thisGeoPosition,
                             PositionLatitude = lon,
@@ -232,14 +232,14 @@ namespace P2ADataLinq.Helpers
                             Name = thisPath.Name,
                             PtType = TaxiPointType.Normal
                         };
-                        ca1547c5ef170af2ca282b1bfcdd6a0bb.Add(endPoint);
-                        c7bb0af4f04592750d024e817592d7493.Add(endPoint);
+                        pointsToStore.Add(endPoint);
+                        currentAptPoints.Add(endPoint);
                     }
                     // A path whose two ends resolve to the same point gets only one link row, so
                     // no duplicate join record is written.
                     if (endPoint.Id != thisPoint.Id)
                     {
-                        c3a10f77f7cf0dfb5bed5d5c62f0f3851.Add(new TaxiPathTaxiPoint()
+                        pathPointsToStore.Add(new TaxiPathTaxiPoint()
                         {
                             TaxiPath = thisPath,
                             TaxiPathsId = thisPath.Id,
@@ -271,9 +271,9 @@ namespace P2ADataLinq.Helpers
                 var blkCopyOptions = new BulkCopyOptions() { KeepIdentity = true, KeepNulls = true };
                 // Points go in first, then paths, then the join rows, so every link refers to
                 // records already written.
-                var BC1 = db.BulkCopy(blkCopyOptions, ca1547c5ef170af2ca282b1bfcdd6a0bb);
-                var BC2 = db.BulkCopy(blkCopyOptions, c40d300a2732eba6ea18815533575c052);
-                var BC3 = db.BulkCopy(blkCopyOptions, c3a10f77f7cf0dfb5bed5d5c62f0f3851);
+                var BC1 = db.BulkCopy(blkCopyOptions, pointsToStore);
+                var BC2 = db.BulkCopy(blkCopyOptions, pathsToStore);
+                var BC3 = db.BulkCopy(blkCopyOptions, pathPointsToStore);
                 db.CommitTransaction();
                 db.Close();
                 db.Dispose();
@@ -321,10 +321,10 @@ namespace P2ADataLinq.Helpers
                 thisAirport = newAirport;
                 thisAirport.Id = 0;
             }
-            c40d300a2732eba6ea18815533575c052 = new List<TaxiPath>();
-            ca1547c5ef170af2ca282b1bfcdd6a0bb = new List<TaxiPoint>();
-            c7bb0af4f04592750d024e817592d7493 = new List<TaxiPoint>();
-            c3a10f77f7cf0dfb5bed5d5c62f0f3851 = new List<TaxiPathTaxiPoint>();
+            pathsToStore = new List<TaxiPath>();
+            pointsToStore = new List<TaxiPoint>();
+            currentAptPoints = new List<TaxiPoint>();
+            pathPointsToStore = new List<TaxiPathTaxiPoint>();
 
             worker.ReportProgress(5);
             // file contents:
@@ -357,11 +357,11 @@ namespace P2ADataLinq.Helpers
 
                 //If Taxipath or Taxipoint tables are empty after clearing this airports path and point records then
                 //  get max Ids to avoid duplicates....
-                if (c70db24c76e1d23df6135d2a5a96acff1 == 0)
+                if (lastTaxiPathId == 0)
                 {
-                    c70db24c76e1d23df6135d2a5a96acff1 = db.TaxiPaths.ToList().OrderBy(x => x.Id).Select(x => x.Id).LastOrDefault();
+                    lastTaxiPathId = db.TaxiPaths.ToList().OrderBy(x => x.Id).Select(x => x.Id).LastOrDefault();
                     worker.ReportProgress(10);
-                    ce26949d8de5d0dbac0af214ea6837b9f = db.TaxiPoints.ToList().OrderBy(x => x.Id).Select(x => x.Id).LastOrDefault();
+                    lastTaxiPointId = db.TaxiPoints.ToList().OrderBy(x => x.Id).Select(x => x.Id).LastOrDefault();
                     worker.ReportProgress(15);
                 }
 
@@ -376,7 +376,7 @@ namespace P2ADataLinq.Helpers
                 var transaction = db.BeginTransaction();
 
                 //remove airport's TaxiwayList:
-                c7bb0af4f04592750d024e817592d7493.Clear();
+                currentAptPoints.Clear();
 
                 //File Processing begins:
                 for (var lineIndex = 0; lineIndex < lineList.Count; lineIndex++)
@@ -398,16 +398,16 @@ namespace P2ADataLinq.Helpers
                     // remain ahead, so consecutive segments share their joining point.
                     while (taxiIndex < (thisline.Length - 7) && !string.IsNullOrEmpty(thisline[taxiIndex]))
                     {
-                        c70db24c76e1d23df6135d2a5a96acff1++;
+                        lastTaxiPathId++;
                         var thisPath = new TaxiPath
                         {
-                            Id = c70db24c76e1d23df6135d2a5a96acff1,
+                            Id = lastTaxiPathId,
                             AirportId = thisAirport.Id,
                             Name = thisline[1],
                             PathType = TaxiPathType.Taxi,
                             Width = (Microsoft.VisualBasic.Information.IsNumeric(thisline[2])) ? float.Parse(thisline[2]) : 50,
                         };
-                        c40d300a2732eba6ea18815533575c052.Add(thisPath);
+                        pathsToStore.Add(thisPath);
                         double lon = 0;
                         double lat = 0;
                         int linePar = 0;
@@ -419,13 +419,13 @@ namespace P2ADataLinq.Helpers
                         bool intParsed = int.TryParse(thisline[taxiIndex + 2], out linePar);
                         var thisGeoPosition = new GeoPoint(lon, lat);
                         //first try to find existing taxiPoint at this location or make a new one
-                        var thisPoint = c7bb0af4f04592750d024e817592d7493.Where(e => e.Position == thisGeoPosition).FirstOrDefault();
+                        var thisPoint = currentAptPoints.Where(e => e.Position == thisGeoPosition).FirstOrDefault();
                         if (thisPoint == null)
                         {
-                            ce26949d8de5d0dbac0af214ea6837b9f++;
+                            lastTaxiPointId++;
                             thisPoint = new TaxiPoint()
                             {
-                                Id = ce26949d8de5d0dbac0af214ea6837b9f,
+                                Id = lastTaxiPointId,
                                 AirportId = thisAirport.Id,
                                 Position = new GeoPoint(lon, lat),
                                 PositionLatitude = lon,
@@ -433,10 +433,10 @@ namespace P2ADataLinq.Helpers
                                 Name = thisPath.Name,
                                 PtType = (TaxiPointType)linePar,
                             };
-                            ca1547c5ef170af2ca282b1bfcdd6a0bb.Add(thisPoint);
-                            c7bb0af4f04592750d024e817592d7493.Add(thisPoint);
+                            pointsToStore.Add(thisPoint);
+                            currentAptPoints.Add(thisPoint);
                         }
-                        c3a10f77f7cf0dfb5bed5d5c62f0f3851.Add(new TaxiPathTaxiPoint()
+                        pathPointsToStore.Add(new TaxiPathTaxiPoint()
                         {
                             TaxiPath = thisPath,
                             TaxiPathsId = thisPath.Id,
@@ -448,13 +448,13 @@ namespace P2ADataLinq.Helpers
                         bool intParsed2 = int.TryParse(thisline[taxiIndex + 6], out linePar);
                         thisGeoPosition = new GeoPoint(lon, lat);
                         //2nd try to find existing taxiPoint at this location or make a new one
-                        var endPoint = c7bb0af4f04592750d024e817592d7493.Where(e => e.Position == thisGeoPosition).FirstOrDefault();
+                        var endPoint = currentAptPoints.Where(e => e.Position == thisGeoPosition).FirstOrDefault();
                         if (endPoint == null)
                         {
-                            ce26949d8de5d0dbac0af214ea6837b9f++;
+                            lastTaxiPointId++;
                             endPoint = new TaxiPoint()
                             {
-                                Id = ce26949d8de5d0dbac0af214ea6837b9f,
+                                Id = lastTaxiPointId,
                                 AirportId = thisAirport.Id,
                                 Position = thisGeoPosition,
                                 PositionLatitude = lon,
@@ -462,12 +462,12 @@ namespace P2ADataLinq.Helpers
                                 Name = thisPath.Name,
                                 PtType = (TaxiPointType)linePar,
                             };
-                            c7bb0af4f04592750d024e817592d7493.Add(endPoint);
-                            ca1547c5ef170af2ca282b1bfcdd6a0bb.Add(endPoint);
+                            currentAptPoints.Add(endPoint);
+                            pointsToStore.Add(endPoint);
                         }
                         if (endPoint.Id != thisPoint.Id)
                         {
-                            c3a10f77f7cf0dfb5bed5d5c62f0f3851.Add(new TaxiPathTaxiPoint()
+                            pathPointsToStore.Add(new TaxiPathTaxiPoint()
                             {
                                 TaxiPath = thisPath,
                                 TaxiPathsId = thisPath.Id,
@@ -480,9 +480,9 @@ namespace P2ADataLinq.Helpers
                     }
                 }
                 var blkCopyOptions = new BulkCopyOptions() { KeepIdentity = true, KeepNulls = true };
-                var BC1 = db.BulkCopy(blkCopyOptions, ca1547c5ef170af2ca282b1bfcdd6a0bb);
-                var BC2 = db.BulkCopy(blkCopyOptions, c40d300a2732eba6ea18815533575c052);
-                var BC3 = db.BulkCopy(blkCopyOptions, c3a10f77f7cf0dfb5bed5d5c62f0f3851);
+                var BC1 = db.BulkCopy(blkCopyOptions, pointsToStore);
+                var BC2 = db.BulkCopy(blkCopyOptions, pathsToStore);
+                var BC3 = db.BulkCopy(blkCopyOptions, pathPointsToStore);
                 db.CommitTransaction();
                 db.Close();
                 db.Dispose();

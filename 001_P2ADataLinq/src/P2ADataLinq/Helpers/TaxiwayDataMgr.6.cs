@@ -33,9 +33,9 @@ namespace P2ADataLinq.Helpers
             var icaoCode = gates[0].Trim();
 
             // Gate Ids come from a running counter so they are unique within the batch.
-            cecf3e5e2c52e570a1635d66194a9d2c5 = cecf3e5e2c52e570a1635d66194a9d2c5 + 1;
+            lastGateId = lastGateId + 1;
 
-            Gate gate = new Gate() { Id = cecf3e5e2c52e570a1635d66194a9d2c5, AirportId = apt.Id, GateName = gates[1] + " " + gates[2] };
+            Gate gate = new Gate() { Id = lastGateId, AirportId = apt.Id, GateName = gates[1] + " " + gates[2] };
 
             int intVal = 0;
             double dblVal = 0;
@@ -66,7 +66,7 @@ namespace P2ADataLinq.Helpers
             // An unparsable coordinate stays 0.
             gate.Position = new GeoPoint(lat, lon);
             // The gate is only queued here; it is not written to the database in this method.
-            c966f38badf415b73f786f199511c97df.Add(gate);
+            gatesToStore.Add(gate);
         }
 
         /// <summary>
@@ -115,14 +115,14 @@ namespace P2ADataLinq.Helpers
             //Process each taxiway line with defineded width
             while (startIdx < taxiwayData.Length - 7)
             {
-                c70db24c76e1d23df6135d2a5a96acff1 = c70db24c76e1d23df6135d2a5a96acff1 + 1;
-                var taxiPath = new TaxiPath() { Id = c70db24c76e1d23df6135d2a5a96acff1 };
+                lastTaxiPathId = lastTaxiPathId + 1;
+                var taxiPath = new TaxiPath() { Id = lastTaxiPathId };
                 taxiPath.AirportId = apt.Id;
                 taxiPath.Name = taxiwayData[1];
                 taxiPath.PathType = P2AEnums.TaxiPathType.Taxi;
                 // A width that is not numeric falls back to 50.
                 taxiPath.Width = Microsoft.VisualBasic.Information.IsNumeric(taxiwayData[2]) ? float.Parse(taxiwayData[2]) : 50f;
-                c40d300a2732eba6ea18815533575c052.Add(taxiPath);
+                pathsToStore.Add(taxiPath);
 
                 double lat = 0;
                 double lon = 0;
@@ -134,13 +134,13 @@ namespace P2ADataLinq.Helpers
 
                 // Coordinates closer than 1e-8 degrees on both axes count as the same point and
                 // reuse its Id, which joins paths at shared nodes.
-                TaxiPoint startTP = c7bb0af4f04592750d024e817592d7493.Where(t => Math.Abs(t.Position.Latitude - lat) < 0.00000001 && Math.Abs(t.Position.Longitude - lon) < 0.00000001).FirstOrDefault();
+                TaxiPoint startTP = currentAptPoints.Where(t => Math.Abs(t.Position.Latitude - lat) < 0.00000001 && Math.Abs(t.Position.Longitude - lon) < 0.00000001).FirstOrDefault();
                 if (startTP == null)
                 {
-                    ce26949d8de5d0dbac0af214ea6837b9f = ce26949d8de5d0dbac0af214ea6837b9f + 1;
+                    lastTaxiPointId = lastTaxiPointId + 1;
                     startTP = new TaxiPoint()
                     {
-                        Id = ce26949d8de5d0dbac0af214ea6837b9f,
+                        Id = lastTaxiPointId,
                         AirportId = apt.Id,
                         Position = new GeoPoint(lat, lon),
                         PositionLatitude = lat,
@@ -150,11 +150,11 @@ namespace P2ADataLinq.Helpers
                     };
 
 
-                    ca1547c5ef170af2ca282b1bfcdd6a0bb.Add(startTP);
-                    c7bb0af4f04592750d024e817592d7493.Add(startTP);
+                    pointsToStore.Add(startTP);
+                    currentAptPoints.Add(startTP);
 
                 }
-                c3a10f77f7cf0dfb5bed5d5c62f0f3851.Add(new TaxiPathTaxiPoint()
+                pathPointsToStore.Add(new TaxiPathTaxiPoint()
                 {
                     TaxiPath = taxiPath,
                     TaxiPathsId = taxiPath.Id,
@@ -167,13 +167,13 @@ namespace P2ADataLinq.Helpers
                 bool isEndLonParsed = double.TryParse(taxiwayData[startIdx + 5], out lon);
                 bool isEndTaxiPointParsed = int.TryParse(taxiwayData[startIdx + 6], out pointType);
 
-                TaxiPoint endTP = c7bb0af4f04592750d024e817592d7493.Where(t => Math.Abs(t.Position.Latitude - lat) < 0.00000001 && Math.Abs(t.Position.Longitude - lon) < 0.00000001).FirstOrDefault();
+                TaxiPoint endTP = currentAptPoints.Where(t => Math.Abs(t.Position.Latitude - lat) < 0.00000001 && Math.Abs(t.Position.Longitude - lon) < 0.00000001).FirstOrDefault();
                 if (endTP == null)
                 {
-                    ce26949d8de5d0dbac0af214ea6837b9f = ce26949d8de5d0dbac0af214ea6837b9f + 1;
+                    lastTaxiPointId = lastTaxiPointId + 1;
                     endTP = new TaxiPoint()
                     {
-                        Id = ce26949d8de5d0dbac0af214ea6837b9f,
+                        Id = lastTaxiPointId,
                         AirportId = apt.Id,
                         Position = new GeoPoint(lat, lon),
                         PositionLatitude = lat,
@@ -181,15 +181,15 @@ namespace P2ADataLinq.Helpers
                         Name = taxiPath.Name,
                         PtType = (P2AEnums.TaxiPointType)pointType
                     };
-                    ca1547c5ef170af2ca282b1bfcdd6a0bb.Add(endTP);
-                    c7bb0af4f04592750d024e817592d7493.Add(endTP);
+                    pointsToStore.Add(endTP);
+                    currentAptPoints.Add(endTP);
                 }
 
                 // A segment whose end merged into its start point gets only one join row, so a
                 // path never links the same point twice.
                 if (endTP.Id != startTP.Id)
                 {
-                    c3a10f77f7cf0dfb5bed5d5c62f0f3851.Add(new TaxiPathTaxiPoint()
+                    pathPointsToStore.Add(new TaxiPathTaxiPoint()
                     {
                         TaxiPath = taxiPath,
                         TaxiPathsId = taxiPath.Id,
@@ -220,10 +220,10 @@ namespace P2ADataLinq.Helpers
 
             List<string> airportsDone = new List<string>();
 
-            c40d300a2732eba6ea18815533575c052 = new List<TaxiPath>();
-            ca1547c5ef170af2ca282b1bfcdd6a0bb = new List<TaxiPoint>();
-            c7bb0af4f04592750d024e817592d7493 = new List<TaxiPoint>();
-            c3a10f77f7cf0dfb5bed5d5c62f0f3851 = new List<TaxiPathTaxiPoint>();
+            pathsToStore = new List<TaxiPath>();
+            pointsToStore = new List<TaxiPoint>();
+            currentAptPoints = new List<TaxiPoint>();
+            pathPointsToStore = new List<TaxiPathTaxiPoint>();
             Airport apt = null;
 
             taxiwaysDone = 0;
@@ -235,24 +235,24 @@ namespace P2ADataLinq.Helpers
             };
 
             var cDone = 0;
-            var dirInfo = ccea22e1d2f552fd188cef65ad4cec56e(folderPath);
+            var dirInfo = FindAptDatFiles(folderPath);
 
             //Open connection to Database
             using (P2ADataDB db = new P2ADataDB(DataMgr.P2ABaseDBConnString))
             {
                 // Ids continue from the highest stored Id only on the first import without
                 // overwrite; TaxiPoint Ids are read only in that case.
-                if (c70db24c76e1d23df6135d2a5a96acff1 == 0 && OverwriteModifiedAirports == false)
+                if (lastTaxiPathId == 0 && OverwriteModifiedAirports == false)
                 {
                     // Query the id's already in the database.
-                    c70db24c76e1d23df6135d2a5a96acff1 = (db.TaxiPaths.ToList()).OrderBy(x => x.Id).Select(x => x.Id).LastOrDefault();
-                    ce26949d8de5d0dbac0af214ea6837b9f = (db.TaxiPoints.ToList()).OrderBy(x => x.Id).Select(x => x.Id).LastOrDefault();
+                    lastTaxiPathId = (db.TaxiPaths.ToList()).OrderBy(x => x.Id).Select(x => x.Id).LastOrDefault();
+                    lastTaxiPointId = (db.TaxiPoints.ToList()).OrderBy(x => x.Id).Select(x => x.Id).LastOrDefault();
                 }
                 else
                 {
                     // On overwrite the TaxiPath counter restarts at zero because all taxi data is
                     // removed below; the TaxiPoint counter is left as it was.
-                    c70db24c76e1d23df6135d2a5a96acff1 = 0;
+                    lastTaxiPathId = 0;
                 }
 
                 //Delete existing taxiways
@@ -264,11 +264,11 @@ namespace P2ADataLinq.Helpers
                 //Process found taxiway files
                 foreach (var TWFile in dirInfo)
                 {
-                    cd22e9e465cdef6b8fb3f17e112a0761e = cc41071a3ffccb6daf2e782e8ee7b20e8(TWFile);
+                    aptFileAirports = ReadAptDatAirports(TWFile);
 
-                    if (cd22e9e465cdef6b8fb3f17e112a0761e.Count == 0)
+                    if (aptFileAirports.Count == 0)
                         continue;
-                    string icaoCode = cd22e9e465cdef6b8fb3f17e112a0761e.First().Key;
+                    string icaoCode = aptFileAirports.First().Key;
 
                     if (string.IsNullOrEmpty(icaoCode))
                         continue;
@@ -281,9 +281,9 @@ namespace P2ADataLinq.Helpers
                     // importCnt is not a fixed batch of 100 airports: it is the entry count
                     // divided by 100 plus one, so a file with 250 airports gives 3 and the lists
                     // are flushed every third airport, about 100 flushes per file.
-                    int importCnt = cd22e9e465cdef6b8fb3f17e112a0761e.Count / 100 + 1;
+                    int importCnt = aptFileAirports.Count / 100 + 1;
 
-                    foreach (var airport in cd22e9e465cdef6b8fb3f17e112a0761e)
+                    foreach (var airport in aptFileAirports)
                     {
                         icaoCode = airport.Key;
 
@@ -294,7 +294,7 @@ namespace P2ADataLinq.Helpers
                         cDone++;
                         // The lookup list used to merge points at equal coordinates is cleared per
                         // airport, so points are shared only within one airport.
-                        c7bb0af4f04592750d024e817592d7493.Clear();
+                        currentAptPoints.Clear();
 
                         // Break out every 100 airports
                         if (cDone % importCnt == 00)
@@ -306,16 +306,16 @@ namespace P2ADataLinq.Helpers
                             // TaxiPoints are copied first and the join rows last, so every
                             // TaxiPathTaxiPoint refers to a point and path already written in this
                             // transaction.
-                            db.BulkCopy<TaxiPoint>(options, ca1547c5ef170af2ca282b1bfcdd6a0bb);
+                            db.BulkCopy<TaxiPoint>(options, pointsToStore);
 
-                            db.BulkCopy<TaxiPath>(options, c40d300a2732eba6ea18815533575c052);
+                            db.BulkCopy<TaxiPath>(options, pathsToStore);
 
-                            db.BulkCopy<TaxiPathTaxiPoint>(options, c3a10f77f7cf0dfb5bed5d5c62f0f3851);
+                            db.BulkCopy<TaxiPathTaxiPoint>(options, pathPointsToStore);
 
                             db.CommitTransaction();
-                            ca1547c5ef170af2ca282b1bfcdd6a0bb.Clear();
-                            c40d300a2732eba6ea18815533575c052.Clear();
-                            c3a10f77f7cf0dfb5bed5d5c62f0f3851.Clear();
+                            pointsToStore.Clear();
+                            pathsToStore.Clear();
+                            pathPointsToStore.Clear();
                             // The reported value is cDone divided by importCnt, so it counts
                             // flushes across all files and is not a percentage of the current
                             // file.
@@ -368,19 +368,19 @@ namespace P2ADataLinq.Helpers
                     }
 
                     //Save data to DB in big chunks
-                    if (ca1547c5ef170af2ca282b1bfcdd6a0bb.Count > 0)
+                    if (pointsToStore.Count > 0)
                     {
                         db.BeginTransaction();
-                        db.BulkCopy<TaxiPoint>(options, ca1547c5ef170af2ca282b1bfcdd6a0bb);
+                        db.BulkCopy<TaxiPoint>(options, pointsToStore);
 
-                        db.BulkCopy<TaxiPath>(options, c40d300a2732eba6ea18815533575c052);
+                        db.BulkCopy<TaxiPath>(options, pathsToStore);
 
-                        db.BulkCopy<TaxiPathTaxiPoint>(options, c3a10f77f7cf0dfb5bed5d5c62f0f3851);
+                        db.BulkCopy<TaxiPathTaxiPoint>(options, pathPointsToStore);
 
                         db.CommitTransaction();
-                        ca1547c5ef170af2ca282b1bfcdd6a0bb.Clear();
-                        c40d300a2732eba6ea18815533575c052.Clear();
-                        c3a10f77f7cf0dfb5bed5d5c62f0f3851.Clear();
+                        pointsToStore.Clear();
+                        pathsToStore.Clear();
+                        pathPointsToStore.Clear();
                     }
                 }
 

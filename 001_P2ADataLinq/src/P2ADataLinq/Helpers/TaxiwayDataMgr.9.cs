@@ -17,16 +17,16 @@ namespace P2ADataLinq.Helpers
     public partial class TaxiwayDataMgr
     {
         #region Import state (MakeRwys and X-Plane importers)
-        private static bool c15c201c165a81bbacffd752980411182;                 // import cancelled
-        private static long c70db24c76e1d23df6135d2a5a96acff1;                 // highest taxi path id
-        private static long ce26949d8de5d0dbac0af214ea6837b9f;                 // highest taxi point id
-        private static long cecf3e5e2c52e570a1635d66194a9d2c5;                 // highest gate id
-        private static List<TaxiPath> c40d300a2732eba6ea18815533575c052 = new List<TaxiPath>();              // paths to store
-        private static List<TaxiPoint> ca1547c5ef170af2ca282b1bfcdd6a0bb = new List<TaxiPoint>();            // points to store
-        private static List<TaxiPoint> c7bb0af4f04592750d024e817592d7493 = new List<TaxiPoint>();            // points of the current airport
-        private static List<TaxiPathTaxiPoint> c3a10f77f7cf0dfb5bed5d5c62f0f3851 = new List<TaxiPathTaxiPoint>(); // links to store
-        private static List<Gate> c966f38badf415b73f786f199511c97df = new List<Gate>();                      // gates to store
-        private static Dictionary<string, List<string>> cd22e9e465cdef6b8fb3f17e112a0761e = new Dictionary<string, List<string>>(); // airports of a file
+        private static bool _cancelImport;                 // import cancelled
+        private static long lastTaxiPathId;                 // highest taxi path id
+        private static long lastTaxiPointId;                 // highest taxi point id
+        private static long lastGateId;                 // highest gate id
+        private static List<TaxiPath> pathsToStore = new List<TaxiPath>();              // paths to store
+        private static List<TaxiPoint> pointsToStore = new List<TaxiPoint>();            // points to store
+        private static List<TaxiPoint> currentAptPoints = new List<TaxiPoint>();            // points of the current airport
+        private static List<TaxiPathTaxiPoint> pathPointsToStore = new List<TaxiPathTaxiPoint>(); // links to store
+        private static List<Gate> gatesToStore = new List<Gate>();                      // gates to store
+        private static Dictionary<string, List<string>> aptFileAirports = new Dictionary<string, List<string>>(); // airports of a file
 
         private static List<TaxiPoint> taxiPoints = new List<TaxiPoint>();
         private static List<TaxiPoint> AptPoints = new List<TaxiPoint>();
@@ -45,11 +45,11 @@ namespace P2ADataLinq.Helpers
         }
 
         /// <summary>Every apt.dat under the folder (the scenery packs and the default scenery).</summary>
-        private static List<string> ccea22e1d2f552fd188cef65ad4cec56e(string folderPath) =>
+        private static List<string> FindAptDatFiles(string folderPath) =>
             Directory.Exists(folderPath) ? Directory.GetFiles(folderPath, "apt.dat", SearchOption.AllDirectories).ToList() : new List<string>();
 
         /// <summary>The airports of an apt.dat file: ICAO code to the lines of its block.</summary>
-        private static Dictionary<string, List<string>> cc41071a3ffccb6daf2e782e8ee7b20e8(string aptFile)
+        private static Dictionary<string, List<string>> ReadAptDatAirports(string aptFile)
         {
             var airports = new Dictionary<string, List<string>>();
             List<string> current = null;
@@ -75,7 +75,7 @@ namespace P2ADataLinq.Helpers
         private static List<string> GetXPAptLines(string aptFile, string icaoCode)
         {
             if (string.IsNullOrEmpty(aptFile) || !File.Exists(aptFile)) return new List<string>();
-            return cc41071a3ffccb6daf2e782e8ee7b20e8(aptFile).TryGetValue(icaoCode, out var lines) ? lines : new List<string>();
+            return ReadAptDatAirports(aptFile).TryGetValue(icaoCode, out var lines) ? lines : new List<string>();
         }
 
         /// <summary>A file named after the airport ("KSEA.dat") in the folder, or "".</summary>
