@@ -48,24 +48,24 @@ namespace P2ADataLinq
 namespace A
 {
     // Forwarders kept for the callers that use these names: they do the same as StringTools, TurnPhrases and ATCManager.
-    public static class c3ac4e6cf8662a5ec1d12f79d9fa57ee1
+    public static class StringToolsShim
     {
-        public static string c36e70388eb2ccc53bf34569f54b47045(string s, string oldValue, string newValue, System.StringComparison comparison) =>
+        public static string Replace(string s, string oldValue, string newValue, System.StringComparison comparison) =>
             P2ADataLinq.StringTools.Replace(s, oldValue, newValue, comparison);
 
-        public static bool c384d4fd29dd0b7d47e160892d0591eb7(string s, string value, System.StringComparison comparison) =>
+        public static bool Contains(string s, string value, System.StringComparison comparison) =>
             P2ADataLinq.StringTools.Contains(s, value, comparison);
     }
 
-    public static class ce1299736d01a2b5edf2a105627cce805
+    public static class TurnPhrasesShim
     {
-        public static string c1604e5a7c88ef5680ff216e8c2cc2d8a(int heading, int currentHeading, bool prependOnly, P2ADataLinq.P2AEnums.TurnDirection direction) =>
+        public static string TurnToHeading(int heading, int currentHeading, bool prependOnly, P2ADataLinq.P2AEnums.TurnDirection direction) =>
             P2ADataLinq.TurnPhrases.TurnToHeading(heading, currentHeading, prependOnly, direction);
     }
 
-    public static class c5a3d4e27cfe7e3b4a059ed87205be929
+    public static class ATCManagerShim
     {
-        public static void c0071d713b13da53c87a4533f53414b21(ref P2ADataLinq.Speech.SpeechExchange exch, int heading, int currentHeading, P2ADataLinq.P2AEnums.TurnDirection direction) =>
+        public static void AddCurrentInstruction(ref P2ADataLinq.Speech.SpeechExchange exch, int heading, int currentHeading, P2ADataLinq.P2AEnums.TurnDirection direction) =>
             P2ADataLinq.ATCManager.AddCurrentInstruction(ref exch, heading, currentHeading, direction);
     }
 }

@@ -19,14 +19,14 @@ namespace P2ADataLinq
 
         public static event PropertyChangedEventHandler PropertyChanged
         {
-            add { c3924ca03025a716bedfda55f0c46a495 += value; }
-            remove { c3924ca03025a716bedfda55f0c46a495 -= value; }
+            add { _propertyChanged += value; }
+            remove { _propertyChanged -= value; }
         }
 
         public static string UtterenceLogFileName
         {
-            get { return c0862de18c62cefcb11cb3f09ec84c0c9; }
-            set { c0862de18c62cefcb11cb3f09ec84c0c9 = value; }
+            get { return _utterenceLogFileName; }
+            set { _utterenceLogFileName = value; }
         }
 
         static InternationalUnitValue _intlUnits = InternationalUnitValue.US;
@@ -102,13 +102,13 @@ namespace P2ADataLinq
         public static void RaisePropertyChanged([CallerMemberName] string PropertyName = "")
         {
             // The ?. skips raising the event when no handler is attached.
-            c3924ca03025a716bedfda55f0c46a495?.Invoke(null, new PropertyChangedEventArgs(PropertyName));
+            _propertyChanged?.Invoke(null, new PropertyChangedEventArgs(PropertyName));
         }
 
         public static bool DeleteGMapCacheOnStartup
         {
-            get { return c8543f6038d0efc7903b784c2868b1ba5; }
-            set { c8543f6038d0efc7903b784c2868b1ba5 = value; }
+            get { return _deleteGMapCacheOnStartup; }
+            set { _deleteGMapCacheOnStartup = value; }
         }
 
         public static string AirspeedDisplayType { get { return _airspeedDisplayType; } set { _airspeedDisplayType = value; } }
@@ -173,13 +173,13 @@ namespace P2ADataLinq
 
                 DisplayNonAIRACAirports = AppDataMgr.GetBooleanValue("DisplayNonAIRACAirports", false);
 
-                c5cce569a020c5d93dd4abdfe4903cc79 = (string)AppDataMgr.GetValue("GoogleUserMapFilespec", "");
-                c9ff4116737f57ecbe1a2b753cab40e8b = (string)AppDataMgr.GetValue("P3DWebAPIUrl", "");
+                _googleUserMapFilespec = (string)AppDataMgr.GetValue("GoogleUserMapFilespec", "");
+                _p3DWebAPIUrl = (string)AppDataMgr.GetValue("P3DWebAPIUrl", "");
 
                 ZoomCentersMapOnMouse = AppDataMgr.GetBooleanValue("ZoomCentersMapOnMouse", true);
 
-                c74754f2f4305c280153709990589b647 = AppDataMgr.GetBooleanValue("TCPIP_Used", false);
-                ce8c5f908f90ff39d1a505a809965cfa9 = AppDataMgr.GetBooleanValue("TCPIP_ShowIP_Info", false);
+                _tcpipUsed = AppDataMgr.GetBooleanValue("TCPIP_Used", false);
+                _tcpipShowIPInfo = AppDataMgr.GetBooleanValue("TCPIP_ShowIP_Info", false);
 
                 // Each default here matches the field's initial value, so a missing key leaves the
                 // display unit unchanged. For example, "AirspeedDisplayType" falls back to
@@ -191,7 +191,7 @@ namespace P2ADataLinq
                 // The key is spelled "DistETEDisplayDisplayType" with the word doubled, and
                 // SaveSettings uses the same spelling. Renaming it on one side only would lose the
                 // stored value.
-                cf957f4056c8cae6eb5dd9ac94b326e66 = (string)AppDataMgr.GetValue("DistETEDisplayDisplayType", "Nautical Miles");
+                _distETEDisplayDisplayType = (string)AppDataMgr.GetValue("DistETEDisplayDisplayType", "Nautical Miles");
 
                 OverwriteExistingExportFiles = AppDataMgr.GetBooleanValue("OverwriteExistingExportFiles", true);
                 // With no stored value this defaults to true, although the field starts as false.
@@ -264,13 +264,13 @@ namespace P2ADataLinq
            
             // These are written as stored strings; LoadSettings reads them back with "" as the
             // default.
-            AppDataMgr.SetValue("GoogleUserMapFilespec", c5cce569a020c5d93dd4abdfe4903cc79);
-            AppDataMgr.SetValue("P3DWebAPIUrl", c9ff4116737f57ecbe1a2b753cab40e8b);
+            AppDataMgr.SetValue("GoogleUserMapFilespec", _googleUserMapFilespec);
+            AppDataMgr.SetValue("P3DWebAPIUrl", _p3DWebAPIUrl);
             
             AppDataMgr.SetBooleanValue("DisplayNonAIRACAirports", DisplayNonAIRACAirports);
 
-            AppDataMgr.SetBooleanValue("TCPIP_Used", c74754f2f4305c280153709990589b647);
-            AppDataMgr.SetBooleanValue("TCPIP_ShowIP_Info", ce8c5f908f90ff39d1a505a809965cfa9);
+            AppDataMgr.SetBooleanValue("TCPIP_Used", _tcpipUsed);
+            AppDataMgr.SetBooleanValue("TCPIP_ShowIP_Info", _tcpipShowIPInfo);
         
 
             AppDataMgr.SetValue("AirspeedDisplayType", AirspeedDisplayType);

@@ -13,10 +13,10 @@ namespace P2ADataLinq {
 		/// </summary>
 		public static ObservableCollection<CoreAudioDevice> ActiveSoundOutputDevices {
 			get {
-				return AppSettings.c14c91566e70a47722009ec36c6700713;
+				return AppSettings._activeSoundOutputDevices;
 			}
 			set {
-				AppSettings.c14c91566e70a47722009ec36c6700713 = value;
+				AppSettings._activeSoundOutputDevices = value;
 			}
 		}
 
@@ -26,10 +26,10 @@ namespace P2ADataLinq {
 		/// </summary>
 		public static string SoundOutputGuidStr {
 			get {
-				return AppSettings.cb5166035a4eca6d2291e6c1a5aef9bc2;
+				return AppSettings._soundOutputGuidStr;
 			}
 			set {
-				AppSettings.cb5166035a4eca6d2291e6c1a5aef9bc2 = value;
+				AppSettings._soundOutputGuidStr = value;
 			}
 		}
 
@@ -103,82 +103,82 @@ namespace P2ADataLinq {
 
 		public static string ComRadioSwapToneFileName {
 			get {
-				return AppSettings.c2964144b1915d6f6e9ddb9598f9f3586;
+				return AppSettings._comRadioSwapToneFileName;
 			}
 			set {
-				AppSettings.c2964144b1915d6f6e9ddb9598f9f3586 = value;
+				AppSettings._comRadioSwapToneFileName = value;
 			}
 		}
 
 		public static string SpeechRecognizedToneFileName {
 			get {
-				return AppSettings.c36689a45b5eee62114a6bfe0600f5dae;
+				return AppSettings._speechRecognizedToneFileName;
 			}
 			set {
-				AppSettings.c36689a45b5eee62114a6bfe0600f5dae = value;
+				AppSettings._speechRecognizedToneFileName = value;
 			}
 		}
 
 		public static string PTTPressedToneFileName {
 			get {
-				return AppSettings.cdd9c3ec19719f9b2fb22e9a5b5c131e2;
+				return AppSettings._pttPressedToneFileName;
 			}
 			set {
-				AppSettings.cdd9c3ec19719f9b2fb22e9a5b5c131e2 = value;
+				AppSettings._pttPressedToneFileName = value;
 			}
 		}
 
 		public static float ComRadioSwapToneVolume {
 			get {
-				return AppSettings.c1647642540545a5a0a2cc054e315c408;
+				return AppSettings._comRadioSwapToneVolume;
 			}
 			set {
-				AppSettings.c1647642540545a5a0a2cc054e315c408 = value;
+				AppSettings._comRadioSwapToneVolume = value;
 			}
 		}
 
 		public static float SpeechRecognizedToneVolume {
 			get {
-				return AppSettings.c3838411057544c3f5f4d1cc5428ee4dc;
+				return AppSettings._speechRecognizedToneVolume;
 			}
 			set {
-				AppSettings.c3838411057544c3f5f4d1cc5428ee4dc = value;
+				AppSettings._speechRecognizedToneVolume = value;
 			}
 		}
 
 		public static float PTTPressedToneVolume {
 			get {
-				return AppSettings.c5bf04b5ce68cff33cfa2541bebf4fc5d;
+				return AppSettings._pttPressedToneVolume;
 			}
 			set {
-				AppSettings.c5bf04b5ce68cff33cfa2541bebf4fc5d = value;
+				AppSettings._pttPressedToneVolume = value;
 			}
 		}
 
 		public static bool PlayComRadioSwapTone {
 			get {
-				return AppSettings.c7946abec5d13ec50166b2adee8b91a7e;
+				return AppSettings._playComRadioSwapTone;
 			}
 			set {
-				AppSettings.c7946abec5d13ec50166b2adee8b91a7e = value;
+				AppSettings._playComRadioSwapTone = value;
 			}
 		}
 
 		public static bool PlaySpeechRecognizedTone {
 			get {
-				return AppSettings.c2f6b47110b2f12693c70d6a41ca3a1ff;
+				return AppSettings._playSpeechRecognizedTone;
 			}
 			set {
-				AppSettings.c2f6b47110b2f12693c70d6a41ca3a1ff = value;
+				AppSettings._playSpeechRecognizedTone = value;
 			}
 		}
 
 		public static bool PlayPTTPressedTone {
 			get {
-				return AppSettings.c2378abf9e46129f85084295c4e61f6ed;
+				return AppSettings._playPTTPressedTone;
 			}
 			set {
-				AppSettings.c2378abf9e46129f85084295c4e61f6ed = value;
+				AppSettings._playPTTPressedTone = value;
 			}
 		}
 
@@ -243,10 +243,10 @@ namespace P2ADataLinq {
 		/// </summary>
 		public static string PTTJoyGUIDStr {
 			get {
-				return AppSettings.c7b3d27c291148d87eed2869c1bdd765a;
+				return AppSettings._pttJoyGUIDStr;
 			}
 			private set {
-				AppSettings.c7b3d27c291148d87eed2869c1bdd765a = value;
+				AppSettings._pttJoyGUIDStr = value;
 			}
 		}
 
@@ -274,19 +274,19 @@ namespace P2ADataLinq {
 
 		public static string SIMConnectKeyCode {
 			get {
-				return AppSettings.ce2f2f90962bc703b2e7108c03363e5ad;
+				return AppSettings._simConnectKeyCode;
 			}
 			set {
-				AppSettings.ce2f2f90962bc703b2e7108c03363e5ad = value;
+				AppSettings._simConnectKeyCode = value;
 			}
 		}
 
 		public static string SIMConnectKeyMods {
 			get {
-				return AppSettings.caff71753f170bc97f47dbbadb0a176c5;
+				return AppSettings._simConnectKeyMods;
 			}
 			set {
-				AppSettings.caff71753f170bc97f47dbbadb0a176c5 = value;
+				AppSettings._simConnectKeyMods = value;
 			}
 		}
 
@@ -296,10 +296,10 @@ namespace P2ADataLinq {
 		/// </summary>
 		public static string SIMConnectJoyGUIDStr {
 			get {
-				return AppSettings.c9aee552479b6ad363a929c495aba4cab;
+				return AppSettings._simConnectJoyGUIDStr;
 			}
 			private set {
-				AppSettings.c9aee552479b6ad363a929c495aba4cab = value;
+				AppSettings._simConnectJoyGUIDStr = value;
 			}
 		}
 
@@ -329,10 +329,10 @@ namespace P2ADataLinq {
 		/// </summary>
 		public static string IdentJoyGUIDStr {
 			get {
-				return AppSettings.c27b71c3ccbbd3dbb5e74483692fb2f76;
+				return AppSettings._identJoyGUIDStr;
 			}
 			private set {
-				AppSettings.c27b71c3ccbbd3dbb5e74483692fb2f76 = value;
+				AppSettings._identJoyGUIDStr = value;
 			}
 		}
 
@@ -362,10 +362,10 @@ namespace P2ADataLinq {
 		/// </summary>
 		public static string CopilotSpeakJoyGUIDStr {
 			get {
-				return AppSettings.c54b11ca9ce775581be89c971cffcea71;
+				return AppSettings._copilotSpeakJoyGUIDStr;
 			}
 			private set {
-				AppSettings.c54b11ca9ce775581be89c971cffcea71 = value;
+				AppSettings._copilotSpeakJoyGUIDStr = value;
 			}
 		}
 
@@ -395,10 +395,10 @@ namespace P2ADataLinq {
 		/// </summary>
 		public static string XPDRModeJoyGUIDStr {
 			get {
-				return AppSettings.c182ffe48aee03064eeb86aa733544e68;
+				return AppSettings._xpdrModeJoyGUIDStr;
 			}
 			private set {
-				AppSettings.c182ffe48aee03064eeb86aa733544e68 = value;
+				AppSettings._xpdrModeJoyGUIDStr = value;
 			}
 		}
 
@@ -428,10 +428,10 @@ namespace P2ADataLinq {
 		/// </summary>
 		public static string PlayChatterJoyGUIDStr {
 			get {
-				return AppSettings.c021db90511418c4171afdf172241b65b;
+				return AppSettings._playChatterJoyGUIDStr;
 			}
 			private set {
-				AppSettings.c021db90511418c4171afdf172241b65b = value;
+				AppSettings._playChatterJoyGUIDStr = value;
 			}
 		}
 

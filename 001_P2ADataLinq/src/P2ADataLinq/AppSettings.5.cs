@@ -23,30 +23,30 @@ namespace P2ADataLinq
         private static readonly Logger classLogger = LogManager.GetCurrentClassLogger();
 
         // Backing fields of the PropertyChanged event and of settings that LoadSettings/SaveSettings handle.
-        private static PropertyChangedEventHandler c3924ca03025a716bedfda55f0c46a495;
-        private static string c0862de18c62cefcb11cb3f09ec84c0c9;
-        private static bool c8543f6038d0efc7903b784c2868b1ba5;
-        private static string c5cce569a020c5d93dd4abdfe4903cc79;
-        private static string c9ff4116737f57ecbe1a2b753cab40e8b;
-        private static bool c74754f2f4305c280153709990589b647;
-        private static bool ce8c5f908f90ff39d1a505a809965cfa9;
-        private static string cf957f4056c8cae6eb5dd9ac94b326e66 = "Nautical Miles";
+        private static PropertyChangedEventHandler _propertyChanged;
+        private static string _utterenceLogFileName;
+        private static bool _deleteGMapCacheOnStartup;
+        private static string _googleUserMapFilespec;
+        private static string _p3DWebAPIUrl;
+        private static bool _tcpipUsed;
+        private static bool _tcpipShowIPInfo;
+        private static string _distETEDisplayDisplayType = "Nautical Miles";
 
         // Backing fields of the sound-device, alert-tone and joystick-GUID settings.
-        private static ObservableCollection<CoreAudioDevice> c14c91566e70a47722009ec36c6700713 = new ObservableCollection<CoreAudioDevice>();
-        private static string cb5166035a4eca6d2291e6c1a5aef9bc2;
-        private static string c2964144b1915d6f6e9ddb9598f9f3586, c36689a45b5eee62114a6bfe0600f5dae, cdd9c3ec19719f9b2fb22e9a5b5c131e2;
-        private static float c1647642540545a5a0a2cc054e315c408 = 100f, c3838411057544c3f5f4d1cc5428ee4dc = 100f, c5bf04b5ce68cff33cfa2541bebf4fc5d = 100f;
-        private static bool c7946abec5d13ec50166b2adee8b91a7e, c2f6b47110b2f12693c70d6a41ca3a1ff, c2378abf9e46129f85084295c4e61f6ed;
-        private static string ce2f2f90962bc703b2e7108c03363e5ad, caff71753f170bc97f47dbbadb0a176c5;
-        private static string c7b3d27c291148d87eed2869c1bdd765a = "", c9aee552479b6ad363a929c495aba4cab = "", c27b71c3ccbbd3dbb5e74483692fb2f76 = "",
-            c54b11ca9ce775581be89c971cffcea71 = "", c182ffe48aee03064eeb86aa733544e68 = "", c021db90511418c4171afdf172241b65b = "";
+        private static ObservableCollection<CoreAudioDevice> _activeSoundOutputDevices = new ObservableCollection<CoreAudioDevice>();
+        private static string _soundOutputGuidStr;
+        private static string _comRadioSwapToneFileName, _speechRecognizedToneFileName, _pttPressedToneFileName;
+        private static float _comRadioSwapToneVolume = 100f, _speechRecognizedToneVolume = 100f, _pttPressedToneVolume = 100f;
+        private static bool _playComRadioSwapTone, _playSpeechRecognizedTone, _playPTTPressedTone;
+        private static string _simConnectKeyCode, _simConnectKeyMods;
+        private static string _pttJoyGUIDStr = "", _simConnectJoyGUIDStr = "", _identJoyGUIDStr = "",
+            _copilotSpeakJoyGUIDStr = "", _xpdrModeJoyGUIDStr = "", _playChatterJoyGUIDStr = "";
         private static string minimizeJoyGUIDStr = "";
 
-        private static void Notify(string propertyName) => c3924ca03025a716bedfda55f0c46a495?.Invoke(null, new PropertyChangedEventArgs(propertyName));
+        private static void Notify(string propertyName) => _propertyChanged?.Invoke(null, new PropertyChangedEventArgs(propertyName));
 
         #region Display and map (misc group)
-        public static string DistETEDisplayDisplayType { get => cf957f4056c8cae6eb5dd9ac94b326e66; set => cf957f4056c8cae6eb5dd9ac94b326e66 = value; }
+        public static string DistETEDisplayDisplayType { get => _distETEDisplayDisplayType; set => _distETEDisplayDisplayType = value; }
         public static string TimeDisplayType { get; set; } = "Zulu";
         public static bool DisplayNonAIRACAirports { get; set; }
         public static bool DisplayFltPlanOnStartup { get; set; }

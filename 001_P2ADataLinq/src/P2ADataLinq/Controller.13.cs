@@ -38,7 +38,7 @@ namespace P2ADataLinq {
             }
 
 
-            if (A.c3ac4e6cf8662a5ec1d12f79d9fa57ee1.c384d4fd29dd0b7d47e160892d0591eb7(exch.InitialPhrase, A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(59471), StringComparison.OrdinalIgnoreCase))
+            if (A.StringToolsShim.Contains(exch.InitialPhrase, A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(59471), StringComparison.OrdinalIgnoreCase))
             {
                 return;
             }

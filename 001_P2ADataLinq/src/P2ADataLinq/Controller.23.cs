@@ -58,7 +58,7 @@ namespace P2ADataLinq
                 CheckAssignedAltitude(ref exchange, true, true, false, false);
                 // Stamps the flight state manager with the time of this assignment, as is also
                 // done after an IFR assignment further down.
-                DataMgr.FltStateMgr.c1322acbb540b4c780dcf050a30cb7e55 = DateTime.Now;
+                DataMgr.FltStateMgr.TimeReportedOffAltitude = DateTime.Now;
                 return;
             }
             else if (new ATCCtlrType[]
@@ -371,7 +371,7 @@ namespace P2ADataLinq
                             ATCMgr.AssignedAltitude = DataMgr.userAcft.AltMSL;
                         }
                         CheckAssignedAltitude(ref exchange, false, false, true, false);
-                        DataMgr.FltStateMgr.c1322acbb540b4c780dcf050a30cb7e55 = DateTime.Now;
+                        DataMgr.FltStateMgr.TimeReportedOffAltitude = DateTime.Now;
                         _issuingNewAltitude = false;
                         // The filed cruise altitude follows the altitude just assigned, and the
                         // plan is validated again.

@@ -32,7 +32,7 @@ namespace P2ADataLinq
         public TriggerSeconds SecondsToTrigger => FlightTriggerSecondsTo;
         private TriggerSeconds ht => FlightTriggerSecondsTo;
         private TriggerSeconds triggerTimeDict => FlightTriggerSecondsTo;
-        private TriggerSeconds c6aa977259e4a156aed9d07b1c96f1251 => FlightTriggerSecondsTo;
+        private TriggerSeconds triggerSecondsTo => FlightTriggerSecondsTo;
         public float SecondsTo(FlightTrigger trigger) => get_SecondsTo(trigger);
 
         public bool IsStarted => Started;
@@ -41,23 +41,23 @@ namespace P2ADataLinq
         private bool Started;
         private bool PerformingStateChange, FlightStateTimer_Tick, BreakOutOfCheckActiveTriggers_ExceptionContext, DepartureRunwayIsAtCurrentLocation,
             ReachedTODNextAltitudeActive, reachedTODActive, checkBelowAssignedAltitude, checkAboveSIDAltitudeRestriction, isOffEnrouteCourse,
-            pendingActiveApproachActivation, _ReachedCruiseAlt, _updating6, _updating7, _updating8, _updating9, _updating10,
+            pendingActiveApproachActivation, _ReachedCruiseAlt, _checkingCrossRunwayHoldPt, _checkingDepartureRunway, _checkingCenterRadius, _respondingNextClimbAltitude, _checkingNextClimbAltitude,
             Checking_NumberOneToCross, Checking_NumberOneForDeparture, Checking_FinalForTaxiOnRunway, Checking_FinalForTakeoff,
-            c7e917258c910eff8572fee152461039d;
+            isOffApproachCourse;
         private int FlightStateTimerStateDetainmentCnt, DirectToWaitSecs, AltTries, vectorTurnCount, _atcCircling, _vectorWptArrivalInitial,
             lastTurnDegrees;
-        private float lastTurnSeconds, c062d009ba77779336a3e249cd2e3b5b4, c0ddf5838740d3c01da9c9cca6fb9fb5f, cd418074c6534d9c7e8a0afee54341bc1;
-        private double c0f627887a2a404d3c3223f6f84ac0a2f, c96bf61f36207fd5b3696d6982b7c2e93;
+        private float lastTurnSeconds, approachWptXTOffset, vectoredApproachTODDist, lastOffApproachHeadingError;
+        private double lastLegXT, lastApproachLegXTAbs;
         private DateTime TimeLastPointInTime, TimeOfAltAssignment, LastAltTrigger, AltitudeDescentAssignedTime, DirectToWaitStartTime,
             timeOfLastTurn, _allowExcessFunc_timer, _lastChangedAssignedAltitude,
-            c57e082efc7e807096a001ed3ed10f6c1, cdd5006e5ce4935ae39c15b5aa0cb23f4;
+            TimeReportedOffAltitudeSpeed, TimeReportedOffRestrictedSpeed;
         /// <summary>When the pilot was last warned off the assigned altitude (a new assignment restarts the wait).</summary>
-        internal DateTime c1322acbb540b4c780dcf050a30cb7e55;
+        internal DateTime TimeReportedOffAltitude;
         private DateTime? StateOverrideExpiration;
         private FlightState LastCheckedState;
         private string CurrentMethodRunningByFlightStateMgr;
-        private Wpt FinalFix, _manualTerminationWpt, _assignedVectorWptArrival, _assignedApproachWptIF, ca0ba7ff80d4de202d04555539f667d37,
-            c3ce21ccdfd2c3dd129bdad7054bff58f, c66d61c44c4172eebec6d7a0a62c27fd2;
+        private Wpt FinalFix, _manualTerminationWpt, _assignedVectorWptArrival, _assignedApproachWptIF, lastNextFltPlanWpt,
+            nextApproachWaypoint, lastReachedApproachWpt;
         private Airport _changePublishedAirport;
         /// <summary>A descent clearance waiting to be given.</summary>
         private Speech.SpeechExchange PendingDescentClearance;

@@ -18,10 +18,10 @@ namespace P2ADataLinq
 
                 // Re-entry guard: a call that arrives while another is still evaluating returns at
                 // once instead of sending a second response for the same hold point.
-                if (_updating6)
+                if (_checkingCrossRunwayHoldPt)
                     return;
 
-                _updating6 = true;
+                _checkingCrossRunwayHoldPt = true;
 
                 if (Data.DataMgr.userAcft.DistanceToNextHoldPoint < 0.075)
                 {
@@ -47,7 +47,7 @@ namespace P2ADataLinq
                             ComChannelMgr.ActiveChannel.controller.RespondToFlightTrigger(
                                 P2AEnums.FlightTrigger.ArrivedAtCrossRunwayHoldPt);
 
-                            _updating6 = false;
+                            _checkingCrossRunwayHoldPt = false;
                         }
                     }
                 }
@@ -62,7 +62,7 @@ namespace P2ADataLinq
             {
                 // Runs on every exit, including the early returns and swallowed exceptions, so the
                 // re-entry guard can never stay set after this method returns.
-                _updating6 = false;
+                _checkingCrossRunwayHoldPt = false;
             }
         }
 
@@ -83,10 +83,10 @@ namespace P2ADataLinq
                 {
                     if (!this.DepartureRunwayReached)
                     {
-                        if (_updating7)
+                        if (_checkingDepartureRunway)
                             return;
 
-                        _updating7 = true;
+                        _checkingDepartureRunway = true;
 
                         // First path: only one hold point remains and it is the next one, so the
                         // aircraft is approaching the runway entry.
@@ -117,7 +117,7 @@ namespace P2ADataLinq
                                         ComChannelMgr.ActiveChannel.controller.RespondToFlightTrigger(
                                             P2AEnums.FlightTrigger.ArriveAtDepartureRunway);
 
-                                        _updating7 = false;
+                                        _checkingDepartureRunway = false;
                                     }
 
                                     // Once near the assigned runway on this path, the later checks
@@ -142,7 +142,7 @@ namespace P2ADataLinq
                                 ComChannelMgr.ActiveChannel.controller.RespondToFlightTrigger(
                                     P2AEnums.FlightTrigger.ArriveAtDepartureRunway);
 
-                                _updating7 = false;
+                                _checkingDepartureRunway = false;
                                 return;
                             }
                         }
@@ -167,7 +167,7 @@ namespace P2ADataLinq
                             ComChannelMgr.ActiveChannel.controller.RespondToFlightTrigger(
                                 P2AEnums.FlightTrigger.ArriveAtDepartureRunway);
 
-                            _updating7 = false;
+                            _checkingDepartureRunway = false;
                         }
                     }
                 }
@@ -180,7 +180,7 @@ namespace P2ADataLinq
             }
             finally
             {
-                _updating7 = false;
+                _checkingDepartureRunway = false;
             }
         }
 
@@ -526,7 +526,7 @@ namespace P2ADataLinq
                 return;
             }
 
-            if (!_updating8)
+            if (!_checkingCenterRadius)
             {
                 if (ATCMgr.AssignedController.IsEquivalentType(P2AEnums.ATCCtlrType.Center, false) ||
                     (ATCMgr.AssignedController.IsEquivalentType(P2AEnums.ATCCtlrType.Departure, false) &&
@@ -541,7 +541,7 @@ namespace P2ADataLinq
 
                     try
                     {
-                        _updating8 = true;
+                        _checkingCenterRadius = true;
                         DateTime lastTimeCircle = TimeCenterCtlrAssigned;
 
                         // At most one center handoff every 120 s; the timestamp advances only when
@@ -563,7 +563,7 @@ namespace P2ADataLinq
                     }
                     finally
                     {
-                        _updating8 = false;
+                        _checkingCenterRadius = false;
                     }
                 }
             }
@@ -579,7 +579,7 @@ namespace P2ADataLinq
             // constraints are pending, or once the trigger is permanently handled.
             if(new P2AEnums.FlightState[] { P2AEnums.FlightState.TakeoffVFR }.Contains(
                 DataMgr.FltStateMgr.State) ||
-                _updating9 ||
+                _respondingNextClimbAltitude ||
                 ComChannelMgr.ActiveChannel.speechExchangeMgr.ControllerChangeInProgress ||
                 (DataMgr.ATCFltPlan != null && DataMgr.ATCFltPlan.ActiveSID != null &&
                 DataMgr.ATCFltPlan.ActiveSID.AtBelowOrBetweenAltitudeConstrainedWaypoints.Count > 0 &&
@@ -593,9 +593,9 @@ namespace P2ADataLinq
 
             try
             {
-                if (!_updating10)
+                if (!_checkingNextClimbAltitude)
                 {
-                    _updating10 = true;
+                    _checkingNextClimbAltitude = true;
 
                     if (!LongHandledTriggers.Contains(
                         P2AEnums.FlightTrigger.ReachedLastClimbAltitude.ToString()))
@@ -613,7 +613,7 @@ namespace P2ADataLinq
                                         {
                                             if (!DataMgr.ATCFltPlan.PastLastClimbAltRestriction)
                                             {
-                                                _updating10 = false;
+                                                _checkingNextClimbAltitude = false;
                                                 return;
                                             }
                                         }
@@ -624,7 +624,7 @@ namespace P2ADataLinq
                                     // is disarmed for good.
                                     if(ATCMgr.AssignedAltitude >= Data.DataMgr.ATCFltPlan.CruiseAltitude)
                                     {
-                                        _updating10 = false;
+                                        _checkingNextClimbAltitude = false;
                                         LongHandledTriggers.Add(P2AEnums.FlightTrigger.ReachedLastClimbAltitude.ToString());
                                         SecondsToTrigger[P2AEnums.FlightTrigger.ReachedNextClimbAltitude] =
                                             float.MaxValue;
@@ -643,7 +643,7 @@ namespace P2ADataLinq
                                     // lead time and five minutes.
                                     if(secToTrigger < 300 && secToTrigger <= ATCMgr.AltitudeChangeLeadTimeSec)
                                     {
-                                        _updating9 = true;
+                                        _respondingNextClimbAltitude = true;
                                         HandledTriggers.Add(P2AEnums.FlightTrigger.ReachedNextClimbAltitude.ToString());
                                         _allowExcessFunc_timer = DateTime.Now;
 
@@ -651,7 +651,7 @@ namespace P2ADataLinq
                                             P2AEnums.FlightTrigger.ReachedNextClimbAltitude);
 
                                         _lastChangedAssignedAltitude = DateTime.Now;
-                                        _updating9 = false;
+                                        _respondingNextClimbAltitude = false;
                                         return;
                                     }
                                 }
@@ -683,8 +683,8 @@ namespace P2ADataLinq
             }
             finally
             {
-                _updating10 = false;
-                _updating9 = false;
+                _checkingNextClimbAltitude = false;
+                _respondingNextClimbAltitude = false;
             }
         }
 

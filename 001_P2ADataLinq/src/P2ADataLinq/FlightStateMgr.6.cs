@@ -65,12 +65,12 @@ namespace P2ADataLinq
                         {
                             // Rate limit: at most one report per 60 seconds. HandledTriggers also
                             // keeps it from repeating while that entry stays in the set.
-                            if (DateTime.Now.Subtract(cdd5006e5ce4935ae39c15b5aa0cb23f4).TotalSeconds > 60)
+                            if (DateTime.Now.Subtract(TimeReportedOffRestrictedSpeed).TotalSeconds > 60)
                             {
                                 if (!HandledTriggers.Contains("OffRestrictedSpeed"))
                                 {
                                     HandledTriggers.Add("OffRestrictedSpeed");
-                                    cdd5006e5ce4935ae39c15b5aa0cb23f4 = DateTime.Now;
+                                    TimeReportedOffRestrictedSpeed = DateTime.Now;
                                     ComChannelMgr.ActiveChannel.controller.RespondToFlightTrigger(P2AEnums.FlightTrigger.OffRestrictedSpeed);
                                 }
                             }
@@ -97,12 +97,12 @@ namespace P2ADataLinq
                         if (Data.DataMgr.userAcft.acftProfile.IsHeavy) maxIAS = 290;
                         if (Data.DataMgr.userAcft.IAS > maxIAS)
                         {
-                            if (DateTime.Now.Subtract(c57e082efc7e807096a001ed3ed10f6c1).TotalSeconds > 60)
+                            if (DateTime.Now.Subtract(TimeReportedOffAltitudeSpeed).TotalSeconds > 60)
                             {
                                 if (!HandledTriggers.Contains("OffAltitudeSpeed"))
                                 {
                                     HandledTriggers.Add("OffAltitudeSpeed");
-                                    c57e082efc7e807096a001ed3ed10f6c1 = DateTime.Now;
+                                    TimeReportedOffAltitudeSpeed = DateTime.Now;
                                     ComChannelMgr.ActiveChannel.controller.RespondToFlightTrigger(P2AEnums.FlightTrigger.OffAltitudeSpeed);
                                 }
                             }
@@ -192,7 +192,7 @@ namespace P2ADataLinq
                         // stores it per trigger, so the countdown can be read even before the 30
                         // second threshold fires the trigger.
                         double seconds = Data.DataMgr.userAcft.SecondsToDistanceNM(distance);
-                        c6aa977259e4a156aed9d07b1c96f1251[P2AEnums.FlightTrigger.ReachedApproachRadius] = (float)seconds;
+                        triggerSecondsTo[P2AEnums.FlightTrigger.ReachedApproachRadius] = (float)seconds;
                         if (seconds <= 30)
                         {
                             LongHandledTriggers.Add("ReachedApproachRadius");
@@ -260,14 +260,14 @@ namespace P2ADataLinq
 
             // The first call only records the current next waypoint, so no trigger fires for the
             // waypoint active at startup.
-            if (ca0ba7ff80d4de202d04555539f667d37 == null)
+            if (lastNextFltPlanWpt == null)
             {
-                ca0ba7ff80d4de202d04555539f667d37 = Data.DataMgr.ATCFltPlan.NextWpt;
+                lastNextFltPlanWpt = Data.DataMgr.ATCFltPlan.NextWpt;
                 return;
             }
 
             // An unchanged NextWpt means the plan has not sequenced since the last report.
-            if (ca0ba7ff80d4de202d04555539f667d37.Equals(Data.DataMgr.ATCFltPlan.NextWpt) ||
+            if (lastNextFltPlanWpt.Equals(Data.DataMgr.ATCFltPlan.NextWpt) ||
                 HandledTriggers.Contains("ReachedNextFltPlanWaypoint")) return;
 
             // Manually terminated legs have no fix to fly over. Altitude-terminated leg types
@@ -286,7 +286,7 @@ namespace P2ADataLinq
                         {
                             if (Data.DataMgr.userAcft.IndicatedAltitude >= ltLeg.FirstAltitude)
                             {
-                                ca0ba7ff80d4de202d04555539f667d37 = Data.DataMgr.ATCFltPlan.NextWpt;
+                                lastNextFltPlanWpt = Data.DataMgr.ATCFltPlan.NextWpt;
                                 ComChannelMgr.ActiveChannel.controller.RespondToFlightTrigger(P2AEnums.FlightTrigger.ReachedNextFltPlanWaypoint);
                             }
                             // Returns even when the altitude has not been reached, so the distance
@@ -296,19 +296,19 @@ namespace P2ADataLinq
                     }
                     else
                     {
-                        ca0ba7ff80d4de202d04555539f667d37 = Data.DataMgr.ATCFltPlan.NextWpt;
+                        lastNextFltPlanWpt = Data.DataMgr.ATCFltPlan.NextWpt;
                         ComChannelMgr.ActiveChannel.controller.RespondToFlightTrigger(P2AEnums.FlightTrigger.ReachedNextFltPlanWaypoint);
                         return;
                     }
                 }
             }
 
-            if (!ca0ba7ff80d4de202d04555539f667d37.Equals(Data.DataMgr.ATCFltPlan.NextWpt))
+            if (!lastNextFltPlanWpt.Equals(Data.DataMgr.ATCFltPlan.NextWpt))
             {
                 // Other waypoints count as reached within 1 NM.
                 if (Data.DataMgr.userAcft.DistanceToNextATCWpt < 1)
                 {
-                    ca0ba7ff80d4de202d04555539f667d37 = Data.DataMgr.ATCFltPlan.NextWpt;
+                    lastNextFltPlanWpt = Data.DataMgr.ATCFltPlan.NextWpt;
                     ComChannelMgr.ActiveChannel.controller.RespondToFlightTrigger(P2AEnums.FlightTrigger.ReachedNextFltPlanWaypoint);
                 }
             }
@@ -344,7 +344,7 @@ namespace P2ADataLinq
                                 // 400 kt gives 80 s. The trigger fires that long before the fix.
                                 double turnRateSeconds = Math.Max(Data.DataMgr.userAcft.GS / 5d, 60);
 
-                                c6aa977259e4a156aed9d07b1c96f1251[P2AEnums.FlightTrigger.ReachedFirstSTARWaypoint] = (float)(s - turnRateSeconds);
+                                triggerSecondsTo[P2AEnums.FlightTrigger.ReachedFirstSTARWaypoint] = (float)(s - turnRateSeconds);
                                 if (s - turnRateSeconds <= 0)
                                 {
                                     ComChannelMgr.ActiveChannel.controller.RespondToFlightTrigger(P2AEnums.FlightTrigger.ReachedFirstSTARWaypoint);
@@ -376,7 +376,7 @@ namespace P2ADataLinq
                                 //Some star waypoints have the last one at some very low altitude, so pick the next to last waypoint
                                 lastWpt = ATCMgr.AssignedSTAR.FullWpts.NextToLast();
                                 float seconds = (float)Data.DataMgr.userAcft.SecondsToATCWpt(lastWpt);
-                                c6aa977259e4a156aed9d07b1c96f1251[P2AEnums.FlightTrigger.ReachedLastSTARWaypoint] = seconds - 20;
+                                triggerSecondsTo[P2AEnums.FlightTrigger.ReachedLastSTARWaypoint] = seconds - 20;
                                 if (ATCMgr.AssignedApproach != null)
                                     if (ATCMgr.AssignedApproach.Type == P2AEnums.ApproachType.Visual) seconds -= 60;
                                 if (seconds < 70)
@@ -405,7 +405,7 @@ namespace P2ADataLinq
         {
             ComChannelMgr.ActiveChannel.controller.RespondToFlightTrigger(P2AEnums.FlightTrigger.VectoredApproachStatusCheck);
         }
-        public bool IsOffApproachCourse { get => c7e917258c910eff8572fee152461039d; set => c7e917258c910eff8572fee152461039d = value; }
+        public bool IsOffApproachCourse { get => isOffApproachCourse; set => isOffApproachCourse = value; }
         public void CheckOffApproachCourse()
         {
             if (ATCMgr.AssignedApproach == null) return;
@@ -459,10 +459,10 @@ namespace P2ADataLinq
 
             // This flags drift getting worse since the last call. A stored value of zero counts as
             // having no previous sample. The sample is saved right after, whatever the outcome.
-            bool checkXTCompare = (CompareLegXT = c0f627887a2a404d3c3223f6f84ac0a2f) != 0
+            bool checkXTCompare = (CompareLegXT = lastLegXT) != 0
                 && Math.Abs(legXT) > Math.Abs(CompareLegXT);
 
-            c0f627887a2a404d3c3223f6f84ac0a2f = legXT;
+            lastLegXT = legXT;
 
             // Drift that is growing only counts when more than 45 degrees from the leg track.
             // Otherwise only exceeding the disengage distance counts.
@@ -523,7 +523,7 @@ namespace P2ADataLinq
                 }
                 finally
                 {
-                    c96bf61f36207fd5b3696d6982b7c2e93 = legXT_Abs;
+                    lastApproachLegXTAbs = legXT_Abs;
                 }
                 #endregion
             }
@@ -535,7 +535,7 @@ namespace P2ADataLinq
             {
                 if (ATCMgr.AssignedAltitude > 0)
                 {
-                    if (DateTime.Now.Subtract(c1322acbb540b4c780dcf050a30cb7e55).TotalSeconds > ATCMgr.OffAltitudewarningsSec)
+                    if (DateTime.Now.Subtract(TimeReportedOffAltitude).TotalSeconds > ATCMgr.OffAltitudewarningsSec)
                     {
                         // Reports only when outside the variance and not already correcting: below
                         // and not climbing faster than MinVerticalSpeedFPM, or above and not
@@ -543,7 +543,7 @@ namespace P2ADataLinq
                         if ((Data.DataMgr.userAcft.IndicatedAltitude < ATCMgr.AssignedAltitude - ATCMgr.AllowedAltVariance) && Data.DataMgr.userAcft.VerticalSpeed < ATCMgr.MinVerticalSpeedFPM
                          || (Data.DataMgr.userAcft.IndicatedAltitude > ATCMgr.AssignedAltitude + ATCMgr.AllowedAltVariance) && Data.DataMgr.userAcft.VerticalSpeed > -ATCMgr.MinVerticalSpeedFPM)
                         {
-                            c1322acbb540b4c780dcf050a30cb7e55 = DateTime.Now;
+                            TimeReportedOffAltitude = DateTime.Now;
                             ComChannelMgr.ActiveChannel.controller.RespondToFlightTrigger(P2AEnums.FlightTrigger.OffApproachAltitude);
                         }
                     }
@@ -594,13 +594,13 @@ namespace P2ADataLinq
                                     // Reports only if the heading error has not shrunk since the
                                     // last sample, so a pilot already correcting is not warned.
                                     // The sample is stored whatever the result.
-                                    if (CurrentHeading >= cd418074c6534d9c7e8a0afee54341bc1)
+                                    if (CurrentHeading >= lastOffApproachHeadingError)
                                     {
                                         HandledTriggers.Add("OffApproachHeading");
                                         TimeReportedOffCourse = DateTime.Now;
                                         ComChannelMgr.ActiveChannel.controller.RespondToFlightTrigger(P2AEnums.FlightTrigger.OffApproachHeading);
                                     }
-                                    cd418074c6534d9c7e8a0afee54341bc1 = CurrentHeading;
+                                    lastOffApproachHeadingError = CurrentHeading;
                                 }
                             }
                         }
@@ -613,7 +613,7 @@ namespace P2ADataLinq
             }
         }
 
-        public float VectoredApproachTODDist { get => c0ddf5838740d3c01da9c9cca6fb9fb5f; set => c0ddf5838740d3c01da9c9cca6fb9fb5f = value; }
+        public float VectoredApproachTODDist { get => vectoredApproachTODDist; set => vectoredApproachTODDist = value; }
         #endregion
     }
 }

@@ -48,21 +48,21 @@ namespace P2ADataLinq
                                     // The absolute cross-track offset from the current leg widens
                                     // the capture radius, so an aircraft flying parallel to the
                                     // leg still counts as reaching the fix.
-                                    c062d009ba77779336a3e249cd2e3b5b4 = (float)(Math.Abs(P2ADataLinq.Data.Geo.GetDistanceOffCourseNM(P2ADataLinq.Data.DataMgr.ATCFltPlan.NextWpt.PreviousWaypoint.Position, P2ADataLinq.Data.DataMgr.ATCFltPlan.NextWpt.Position, P2ADataLinq.Data.DataMgr.userAcft.Position)));
+                                    approachWptXTOffset = (float)(Math.Abs(P2ADataLinq.Data.Geo.GetDistanceOffCourseNM(P2ADataLinq.Data.DataMgr.ATCFltPlan.NextWpt.PreviousWaypoint.Position, P2ADataLinq.Data.DataMgr.ATCFltPlan.NextWpt.Position, P2ADataLinq.Data.DataMgr.userAcft.Position)));
                                 }
                                 else
-                                    c062d009ba77779336a3e249cd2e3b5b4 = 0;
+                                    approachWptXTOffset = 0;
 
                             }
                             else
-                                c062d009ba77779336a3e249cd2e3b5b4 = 0;
+                                approachWptXTOffset = 0;
 
                             // The aircraft counts as reaching the fix within 1.3 times the radius,
                             // or within the radius plus the cross-track offset, or once the second
                             // named waypoint is already passed. For example, a radius of 0.5 and
                             // an offset of 0.4 allow 0.9 nm.
                             if (((distToApproachWaypoint <= xtMaxDist * 1.3) || ((ATCMgr.AssignedApproach.NamedWpts.Count > 1 && ATCMgr.AssignedApproach.NamedWpts[1].Passed)
-                                || (distToApproachWaypoint < (xtMaxDist + c062d009ba77779336a3e249cd2e3b5b4)))))
+                                || (distToApproachWaypoint < (xtMaxDist + approachWptXTOffset)))))
                             {
                                 // The aircraft must also face a turn of more than 90 degrees
                                 // toward the next waypoint. The call is also blocked once the
@@ -237,7 +237,7 @@ namespace P2ADataLinq
 
                             // The remaining time is stored per trigger even when the trigger does
                             // not fire.
-                            c6aa977259e4a156aed9d07b1c96f1251[P2AEnums.FlightTrigger.ReachedApproachIAF] = (float)secsToIAF;
+                            triggerSecondsTo[P2AEnums.FlightTrigger.ReachedApproachIAF] = (float)secsToIAF;
 
                             if (approachIAF.Passed || (secsToIAF < 60))
                             {
@@ -342,8 +342,8 @@ namespace P2ADataLinq
 
         public Wpt NextApproachWaypoint
         {
-            get { return c3ce21ccdfd2c3dd129bdad7054bff58f; }
-            set { c3ce21ccdfd2c3dd129bdad7054bff58f = value; }
+            get { return nextApproachWaypoint; }
+            set { nextApproachWaypoint = value; }
         }
 
         internal void UpdateLegToTrack()
@@ -518,10 +518,10 @@ namespace P2ADataLinq
                                 // waypoint after the one last announced.
                                 if (dist < engageThreshold ||
                                     fltPlan.NextWpt.Passed || (!DataMgr.userAcft.VFRFlightFollowingActivated && ((fltPlan.NextWpt.Matches(ATCMgr.AssignedApproach.IF) || fltPlan.NextWpt.Matches(ATCMgr.AssignedApproach.IAF)) && dist < engageThreshold * 6) ||
-                                        (c66d61c44c4172eebec6d7a0a62c27fd2 != null && ((fltPlan.NextWpt == c66d61c44c4172eebec6d7a0a62c27fd2.NextWaypoint)))))
+                                        (lastReachedApproachWpt != null && ((fltPlan.NextWpt == lastReachedApproachWpt.NextWaypoint)))))
                                 {
                                     // Remember the current NextWpt
-                                    c66d61c44c4172eebec6d7a0a62c27fd2 = fltPlan.NextWpt;
+                                    lastReachedApproachWpt = fltPlan.NextWpt;
 
                                     ComChannelMgr.ActiveChannel.controller.RespondToFlightTrigger(P2AEnums.FlightTrigger.ReachedNextApproachWaypoint);
                                 }

@@ -9,7 +9,7 @@ namespace P2ADataLinq.Speech
         private static readonly NLog.Logger classLogger = NLog.LogManager.GetCurrentClassLogger();
 
         /// <summary>The check-in after a hand-off has been given.</summary>
-        private static bool c673fc466d755533364bbb25b21ccc848;
+        private static bool _handshakeDone;
 
         /// <summary>A bearing as spoken, digit by digit.</summary>
         internal static string GeneratePreciseHeadingPhonetic(double bearing) => SpeechGenerator.GenerateHeadingPhonetic((int)System.Math.Round(bearing));

@@ -28,10 +28,10 @@ namespace P2ADataLinq.Speech
         {
             // The flag is set before any text is built, so the check-in is appended at most once;
             // later calls add nothing even if this one produced a short phrase.
-            if (!c673fc466d755533364bbb25b21ccc848)
+            if (!_handshakeDone)
             {
                 DataMgr.FltStateMgr.LongHandledTriggers.Add(strings.HANDSHAKEDONE);
-                c673fc466d755533364bbb25b21ccc848 = true;
+                _handshakeDone = true;
                 string transpst = String.Empty;
                 if (wasTransponderSent)
                 {
