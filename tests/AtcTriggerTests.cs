@@ -93,7 +93,7 @@ namespace WelmeDor.Tests
         public void DirectToWaitEndsOnceItsTimeIsUp()
         {
             // On the plan, the pilot asks for a direct-to (to the destination: the target's subject names are hidden strings).
-            // Approach clears it (Controller.37) and the pause starts.
+            // Approach clears it (Controller.DirectToAndRunwayRequests.cs) and the pause starts.
             FlyThePlan();
             var started = DateTime.Now;
             Call(CallSignMgr.SpokenCallSign + " request direct");

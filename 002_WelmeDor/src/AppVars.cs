@@ -1,10 +1,10 @@
 namespace WelmeDor
 {
-  internal class AppVars
-  {
-    /// <summary>
-    /// Static, so a single value of any type is shared across the whole process.
-    /// </summary>
-    public static object ActiveInfoItem { get; set; }
-  }
+    class AppVars
+    {
+        /// <summary>
+        /// Process-wide shared slot; any window can read or replace it at any time.
+        /// </summary>
+        public static object ActiveInfoItem { get; set; }
+    }
 }

@@ -1,4 +1,4 @@
-#if false // Repeat of RegistrationStatus with 20 of its 22 values; the full copy is ZalvaNix/LocalLicenseSvc/RegistrationStatus.cs.
+#if false // Repeat of RegistrationStatus with 20 of its 22 values; the full copy is LicenseSvc/RegistrationStatus.cs.
 namespace P2ADataLinq.LicenseSvc {
     using System.Runtime.Serialization;
     

@@ -1,6 +1,0 @@
-namespace A
-{
-    internal static partial class EspStrategies
-    {
-    }
-}

@@ -1,6 +1,0 @@
-namespace P2ADataLinq.Data
-{
-    public partial class FltPlan : NotifyPropertyChangedBase
-    {
-    }
-}
