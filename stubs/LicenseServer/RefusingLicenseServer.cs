@@ -3,7 +3,7 @@
 // side of ClientEncryption), then answers every licence call with a refusal, reading no request:
 // activation InvalidLicenseKey; validation, deactivation and trial start LicenseNotFound; trial end
 // date DateTime.MinValue (no trial). It listens at the program's configured endpoint
-// (002_WelmeDor/App.config, 127.0.0.1). Run: mono LicenseServer.exe
+// (WelmeDor/App.config, 127.0.0.1). Run: mono LicenseServer.exe
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -448,7 +448,7 @@ namespace P2ADataLinq.LicenseSvc {
         }
     }
     
-#if false // Repeat of Activation in 001 P2ADataLinq/LicenseSvc/Reference.cs (same members); that copy is built.
+#if false // Repeat of Activation in P2ADataLinq/src/P2ADataLinq/LicenseSvc/Reference.cs (same members); that copy is built.
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
