@@ -480,8 +480,8 @@ public partial class Approach
         return highest + (faceToFaceTraining ? 2000 : 1000); //add a buffer around the inbound waypoints
     }
 
-    internal void ClearMAWpts() => _namedWpts.Clear();
-    internal void ClearNamedWpts() => _fullWpts.Clear();
+    internal void ClearNamedWpts() => _namedWpts.Clear();
+    internal void ClearFullWpts() => _fullWpts.Clear();
 
     [Association(ThisKey = "AirportId", OtherKey = "Id", CanBeNull = false)]
     public Airport airport { get => _airport; set => _airport = value; }
