@@ -410,7 +410,7 @@ namespace P2ADataLinq {
             // deferred.
             if (!DataMgr.FltStateMgr.LongHandledTriggers.Contains("In Vectors IF")) {
                 // The result of Remove is ignored; a missing entry is not an error.
-                var rem = DataMgr.FltStateMgr.LongHandledTriggers.Remove("Ready To Descend?");
+                DataMgr.FltStateMgr.LongHandledTriggers.Remove("Ready To Descend?");
                 classLogger.Info("Don't ask");
                 IssueDescentClearance(ref info);
             } else {

@@ -30,9 +30,8 @@ namespace P2ADataLinq
             if (ATCMgr.AssignedApproach.NamedWpts.Count > 1)
             {
                 // When more than one named waypoint exists, the FAF and glideslope entries are
-                // removed so the tracker sequences only real fixes. The removed count is not used
-                // further.
-                int removed = ATCMgr.AssignedApproach.NamedWpts.RemoveAll(w => w.Identifier == "FAF");
+                // removed so the tracker sequences only real fixes.
+                ATCMgr.AssignedApproach.NamedWpts.RemoveAll(w => w.Identifier == "FAF");
                 ATCMgr.AssignedApproach.NamedWpts.RemoveAll(w => w.NavaidRole == Wpt.NavaidRoles.GlideSlope);
             }
 
@@ -323,7 +322,7 @@ namespace P2ADataLinq
             // through SetATCFltPlan.
             P2ADataLinq.Data.FltPlan.FltPlan tempPlan = DataMgr.ATCFltPlan.Clone();
 
-            bool result = tempPlan.ActivateApproach(false, false, false);
+            tempPlan.ActivateApproach(false, false, false);
             tempPlan.Validate();
             // The clone starts at the approach's first named waypoint, so NamedWpts must be
             // non-empty, which the guard above ensures.

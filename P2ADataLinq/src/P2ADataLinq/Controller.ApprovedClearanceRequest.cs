@@ -182,14 +182,14 @@ namespace P2ADataLinq
                     }
                     else if (AppSettings.ATCAssignsSIDs)
                     {
-                        bool res = DataMgr.userAcft.NearestAirport.SetUpForDeparture(ATCFltPlan, true, ATCMgr.AssignedRunway.Name, true);
+                        DataMgr.userAcft.NearestAirport.SetUpForDeparture(ATCFltPlan, true, ATCMgr.AssignedRunway.Name, true);
                         if (ATCFltPlan.ActiveSID != null)
                         {
                             if (AppSettings.AutoLoadRecommendedProcedures)
                             {
                                 GPSFltPlan.ActiveSID = ATCFltPlan.ActiveSID;
-                                var res2 = GPSFltPlan.Validate();
-                                res2 = ATCFltPlan.Validate();
+                                GPSFltPlan.Validate();
+                                ATCFltPlan.Validate();
                                 GPSFltPlan.Data_NotifyPropertyChanged(ATCMgr.AssignedSID, "AssignedSID");
                             }
                         }
@@ -206,7 +206,7 @@ namespace P2ADataLinq
                     else
                     {
                         // No planned runway, so the airport picks the runway and SID for the plan.
-                        bool isFlyable = ap.SetUpForDeparture(ATCFltPlan, true, "", false);
+                        ap.SetUpForDeparture(ATCFltPlan, true, "", false);
                     }
                 }
             }
@@ -277,7 +277,7 @@ namespace P2ADataLinq
                     {
                         if (ap.HasSIDs)
                         {
-                            if (ATCMgr.AssignedSID == null) { bool isFlyable = ap.SetUpForDeparture(ATCFltPlan, true, "", false); }
+                            if (ATCMgr.AssignedSID == null) { ap.SetUpForDeparture(ATCFltPlan, true, "", false); }
                             if (AppSettings.AutoLoadRecommendedProcedures)
                             {
                                 GPSFltPlan.ActiveSID = ATCMgr.AssignedSID;
@@ -334,8 +334,8 @@ namespace P2ADataLinq
                                     ATCFltPlan.DepartureRwy = ATCMgr.AssignedSID.ActiveRunway;
                                     GPSFltPlan.ActiveSID = ATCMgr.AssignedSID;
                                     ATCFltPlan.ActiveSID = ATCMgr.AssignedSID;
-                                    var res = GPSFltPlan.Validate();
-                                    var res2 = ATCFltPlan.Validate();
+                                    GPSFltPlan.Validate();
+                                    ATCFltPlan.Validate();
                                 }
                             }
                         }

@@ -241,7 +241,7 @@ namespace P2ADataLinq
                                 {
                                     if(Airport.ArrivalSetupComplete == false)
                                     {
-                                        var old_ssr = Airport.SetUpForArrival(DataMgr.ATCFltPlan,true,spCom.GetRunwayName(), AppSettings.ForcePilotRunwaySelection || AppSettings.ForceArrRwy);
+                                        Airport.SetUpForArrival(DataMgr.ATCFltPlan,true,spCom.GetRunwayName(), AppSettings.ForcePilotRunwaySelection || AppSettings.ForceArrRwy);
                                     }
                                 }
                             }
@@ -472,7 +472,7 @@ namespace P2ADataLinq
                                         DataMgr.ATCFltPlan.ActiveApproach = ATCMgr.AssignedApproach;
                                     }
                                 }
-                                var existing_valid = DataMgr.ATCFltPlan.Validate();
+                                DataMgr.ATCFltPlan.Validate();
                             }
                         }
 

@@ -30,7 +30,7 @@ namespace P2ADataLinq
                 //if airport is known, pass it to the ATC manager
                 if (Airport != null)
                 {
-                    bool r = ATCMgr.SetAirport(Airport);
+                    ATCMgr.SetAirport(Airport);
                 }
                 //complete the opening phrase
                 if (string.IsNullOrEmpty(xchg.ResponsePhrase))

@@ -67,12 +67,11 @@ namespace P2ADataLinq {
         private void ResetShortHandledTriggers() {
             // The results are not checked; Remove on a trigger that is not present returns false
             // and removes nothing.
-            bool tr1 = DataMgr.FltStateMgr.LongHandledTriggers.Remove("takeoff");
-            bool tr2 =
-                    DataMgr.FltStateMgr.LongHandledTriggers.Remove("externalpower");
-            bool tr3 = DataMgr.FltStateMgr.LongHandledTriggers.Remove("lightson");
-            bool tr4 = DataMgr.FltStateMgr.LongHandledTriggers.Remove("lightsout");
-            bool tr5 = DataMgr.FltStateMgr.LongHandledTriggers.Remove("fueljettison");
+            DataMgr.FltStateMgr.LongHandledTriggers.Remove("takeoff");
+            DataMgr.FltStateMgr.LongHandledTriggers.Remove("externalpower");
+            DataMgr.FltStateMgr.LongHandledTriggers.Remove("lightson");
+            DataMgr.FltStateMgr.LongHandledTriggers.Remove("lightsout");
+            DataMgr.FltStateMgr.LongHandledTriggers.Remove("fueljettison");
         }
 
         private int GetDepartureQueuePosition(List<AIAcft> aiAircraft) {

@@ -19,21 +19,21 @@ namespace P2ADataLinq
 			classLogger.Info("Departure IFR Readback");
 			if (MatchedPhrase != null)
 			{
-				if (ca216e2aa5d691e89dade1288042793d5 == null)
+				if (_departureRunway == null)
 				{
 					return;
 				}
 				DataMgr.FltStateMgr.LongHandledTriggers.Remove("TowerFollowingRunway");
-				Dictionary<string, string> dictionary = new Dictionary<string, string>();
-				PhraseSubject subject = MatchedPhrase.GetSubject("Runway");
-				if (subject != null && !string.IsNullOrEmpty(subject.Value))
+				Dictionary<string, string> corrections = new Dictionary<string, string>();
+				PhraseSubject runwaySubject = MatchedPhrase.GetSubject("Runway");
+				if (runwaySubject != null && !string.IsNullOrEmpty(runwaySubject.Value))
 				{
-					string readbackRunwayName = SpeechGenerator.SpokenRunwayToRunwayName(subject.Value, true);
+					string readbackRunwayName = SpeechGenerator.SpokenRunwayToRunwayName(runwaySubject.Value, true);
 					if (readbackRunwayName == null)
 					{
 						readbackRunwayName = "";
 					}
-					string runwayName = ca216e2aa5d691e89dade1288042793d5.Name.ToUpper();
+					string runwayName = _departureRunway.Name.ToUpper();
 					if (runwayName == null)
 					{
 						runwayName = "";
@@ -42,66 +42,66 @@ namespace P2ADataLinq
 					// missing runway name compare equal and raise no correction.
 					if (readbackRunwayName != runwayName)
 					{
-						dictionary.Add("Runway", "Departure " + ca216e2aa5d691e89dade1288042793d5.SpokenName);
-						UpdateReadback("Runway", ca216e2aa5d691e89dade1288042793d5.SpokenName);
+						corrections.Add("Runway", "Departure " + _departureRunway.SpokenName);
+						UpdateReadback("Runway", _departureRunway.SpokenName);
 					}
 				}
 				else if (_readbackErrors.ContainsKey("Runway"))
 				{
-					dictionary.Add("Runway", "Departure " + ca216e2aa5d691e89dade1288042793d5.SpokenName);
-					UpdateReadback("Runway", ca216e2aa5d691e89dade1288042793d5.SpokenName);
+					corrections.Add("Runway", "Departure " + _departureRunway.SpokenName);
+					UpdateReadback("Runway", _departureRunway.SpokenName);
 				}
 				// A zero heading means none was assigned, so the heading is never checked or
 				// corrected.
-				if (c529f7e4794ba14a73ace05cd59af30a3 != 0)
+				if (_departureHeading != 0)
 				{
-					PhraseSubject subject2 = MatchedPhrase.GetSubject("NextHeading");
+					PhraseSubject headingSubject = MatchedPhrase.GetSubject("NextHeading");
 					// "NextHeading" takes precedence; "Heading" is consulted only when the phrase
 					// has no NextHeading subject.
-					if (subject2 == null)
+					if (headingSubject == null)
 					{
-						subject2 = MatchedPhrase.GetSubject("Heading");
+						headingSubject = MatchedPhrase.GetSubject("Heading");
 					}
-					if (subject2 != null && !string.IsNullOrEmpty(subject2.Value))
+					if (headingSubject != null && !string.IsNullOrEmpty(headingSubject.Value))
 					{
-						if (SpeechGenerator.SpokenHeadingToInteger(subject2.Value) != c529f7e4794ba14a73ace05cd59af30a3)
+						if (SpeechGenerator.SpokenHeadingToInteger(headingSubject.Value) != _departureHeading)
 						{
 							// A turn direction is spoken only when the assigned heading differs
 							// from the runway heading by more than 5 degrees, e.g. runway 090 and
 							// assigned 270 gives a difference of 180 and a turn word; 093 gives 3
 							// and none.
-							if (Math.Abs(Conversions.ToInteger(c529f7e4794ba14a73ace05cd59af30a3 - ca216e2aa5d691e89dade1288042793d5.RwyHeading)) > 5)
+							if (Math.Abs(_departureHeading - _departureRunway.RwyHeading) > 5)
 							{
-								string turnDirection = Helper.GetTurnDirection(ca216e2aa5d691e89dade1288042793d5.RwyHeading, c529f7e4794ba14a73ace05cd59af30a3);
-								dictionary.Add("Heading", "fly heading " + turnDirection + " " + SpeechGenerator.GenerateHeadingPhonetic(c529f7e4794ba14a73ace05cd59af30a3) + ".");
+								string turnDirection = Helper.GetTurnDirection(_departureRunway.RwyHeading, _departureHeading);
+								corrections.Add("Heading", "fly heading " + turnDirection + " " + SpeechGenerator.GenerateHeadingPhonetic(_departureHeading) + ".");
 							}
 							else
 							{
 								// The string has no space before the phonetic heading, unlike the
 								// turn-direction form.
-								dictionary.Add("Heading", "fly heading" + SpeechGenerator.GenerateHeadingPhonetic(c529f7e4794ba14a73ace05cd59af30a3) + ".");
+								corrections.Add("Heading", "fly heading" + SpeechGenerator.GenerateHeadingPhonetic(_departureHeading) + ".");
 							}
-							UpdateReadback("Heading", c529f7e4794ba14a73ace05cd59af30a3.ToString());
+							UpdateReadback("Heading", _departureHeading.ToString());
 						}
 					}
 					else if (_readbackErrors.ContainsKey("Heading"))
 					{
-						if (Math.Abs(Conversions.ToInteger(c529f7e4794ba14a73ace05cd59af30a3 - ca216e2aa5d691e89dade1288042793d5.RwyHeading)) > 5)
+						if (Math.Abs(_departureHeading - _departureRunway.RwyHeading) > 5)
 						{
-							string turnDirection2 = Helper.GetTurnDirection(ca216e2aa5d691e89dade1288042793d5.RwyHeading, c529f7e4794ba14a73ace05cd59af30a3);
-							dictionary.Add("Heading", "fly heading " + turnDirection2 + " " + SpeechGenerator.GenerateHeadingPhonetic(c529f7e4794ba14a73ace05cd59af30a3) + ".");
+							string turnDirection2 = Helper.GetTurnDirection(_departureRunway.RwyHeading, _departureHeading);
+							corrections.Add("Heading", "fly heading " + turnDirection2 + " " + SpeechGenerator.GenerateHeadingPhonetic(_departureHeading) + ".");
 						}
 						else
 						{
-							dictionary.Add("Heading", "fly heading" + SpeechGenerator.GenerateHeadingPhonetic(c529f7e4794ba14a73ace05cd59af30a3) + ".");
+							corrections.Add("Heading", "fly heading" + SpeechGenerator.GenerateHeadingPhonetic(_departureHeading) + ".");
 						}
-						UpdateReadback("Heading", c529f7e4794ba14a73ace05cd59af30a3.ToString());
+						UpdateReadback("Heading", _departureHeading.ToString());
 					}
 				}
 				// Replaces the pending corrections with only those still wrong now; an item read
 				// back correctly this time is dropped, so the next call re-checks just the
 				// remaining ones.
-				_readbackErrors = dictionary;
+				_readbackErrors = corrections;
 			}
 			// With a null phrase the pending corrections from the previous call are reused
 			// unchanged, so a repeated request replays the same "Readback Incorrect" list.

@@ -224,17 +224,17 @@ namespace P2ADataLinq
         /// </summary>
         private string GetFixIdentifier(SpeechInteraction si)
         {
-            PhraseSubject subject2 = si.GetSubject(D.cc97828ee225aff5703698cdaf12b4cb0(41998));
+            PhraseSubject fixSubject = si.GetSubject(D.cc97828ee225aff5703698cdaf12b4cb0(41998));
             string fixid = D.cc97828ee225aff5703698cdaf12b4cb0(41844);
-            if (subject2 != null)
+            if (fixSubject != null)
             {
-                if (subject2.Value.Contains(D.cc97828ee225aff5703698cdaf12b4cb0(25244)))
+                if (fixSubject.Value.Contains(D.cc97828ee225aff5703698cdaf12b4cb0(25244)))
                 {
-                    fixid = subject2.Value.Substring(0, subject2.Value.IndexOf(D.cc97828ee225aff5703698cdaf12b4cb0(25244)));
+                    fixid = fixSubject.Value.Substring(0, fixSubject.Value.IndexOf(D.cc97828ee225aff5703698cdaf12b4cb0(25244)));
                 }
                 else
                 {
-                    fixid = subject2.Value;
+                    fixid = fixSubject.Value;
                 }
             }
 

@@ -135,36 +135,36 @@ namespace P2ADataLinq
             //verify destination airport
             if (!ReadbackDestinationIsCorrect(interaction, DataMgr.ATCFltPlan.DestinationAirport))
             {
-                c130a6e98b6c50b013994a07e521c62c6(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("D", 0x2926c2a1479b660cL), E.c60fbdbb56e063fbc60f0148e1d6aa6c4("v", 0x2926c2a1479b660cL) + SpeechGenerator.GeneratePhonetic(DataMgr.ATCFltPlan.DestinationAirportICAO).Trim());
+                AddReadbackError(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("D", 0x2926c2a1479b660cL), E.c60fbdbb56e063fbc60f0148e1d6aa6c4("v", 0x2926c2a1479b660cL) + SpeechGenerator.GeneratePhonetic(DataMgr.ATCFltPlan.DestinationAirportICAO).Trim());
             }
 
             //verify departure altitude
-            PhraseSubject subject = interaction.GetSubject(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("2", 0x2926c2a1479b660cL));
+            PhraseSubject altitudeSubject = interaction.GetSubject(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("2", 0x2926c2a1479b660cL));
             // Altitude may arrive under several subject keys, and the first one present wins.
             // Later keys are only consulted when earlier ones are absent.
-            if (subject == null)
+            if (altitudeSubject == null)
             {
-                subject = interaction.GetSubject(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("1", 0x2926c2a1479b660cL));
+                altitudeSubject = interaction.GetSubject(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("1", 0x2926c2a1479b660cL));
             }
 
-            if (subject == null)
+            if (altitudeSubject == null)
             {
-                subject = interaction.GetSubject(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("6", 0x2926c2a1479b660cL));
+                altitudeSubject = interaction.GetSubject(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("6", 0x2926c2a1479b660cL));
             }
 
-            if (subject == null)
+            if (altitudeSubject == null)
             {
-                subject = interaction.GetSubject(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("/", 0x2926c2a1479b660cL));
+                altitudeSubject = interaction.GetSubject(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("/", 0x2926c2a1479b660cL));
             }
 
-            if (subject != null && !string.IsNullOrEmpty(subject.Value))
+            if (altitudeSubject != null && !string.IsNullOrEmpty(altitudeSubject.Value))
             {
                 // When no expected value is stored, the check is skipped. A stored value that is
                 // not an integer makes int.Parse throw.
-                string expectedAltitude = c8b1fb48c636c5b85752fcb0b5b1c0fe2(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("1", 0x2926c2a1479b660cL));
-                if (!string.IsNullOrEmpty(expectedAltitude) && SpeechGenerator.SpokenAltitudeToInteger(subject.Value) != int.Parse(expectedAltitude))
+                string expectedAltitude = GetAssignedValue(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("1", 0x2926c2a1479b660cL));
+                if (!string.IsNullOrEmpty(expectedAltitude) && SpeechGenerator.SpokenAltitudeToInteger(altitudeSubject.Value) != int.Parse(expectedAltitude))
                 {
-                    c130a6e98b6c50b013994a07e521c62c6(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("1", 0x2926c2a1479b660cL), E.c60fbdbb56e063fbc60f0148e1d6aa6c4("c", 0x2926c2a1479b660cL) + SpeechGenerator.GenerateAltitudePhonetic(ATCMgr.AssignedAltitude, TransitionFlightLevelAltitude, null, false));
+                    AddReadbackError(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("1", 0x2926c2a1479b660cL), E.c60fbdbb56e063fbc60f0148e1d6aa6c4("c", 0x2926c2a1479b660cL) + SpeechGenerator.GenerateAltitudePhonetic(ATCMgr.AssignedAltitude, TransitionFlightLevelAltitude, null, false));
                 }
             }
 
@@ -175,7 +175,7 @@ namespace P2ADataLinq
             // spoken frequency is ignored.
             if (freqSubject != null && !string.IsNullOrEmpty(freqSubject.Value) && DataMgr.userAcft.OnGround && airport != null && airport.DepartureControllers.Count > 0 && airport.DepartureControllers[0] != null)
             {
-                string expectedFreq = c8b1fb48c636c5b85752fcb0b5b1c0fe2(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("N", 0x2926c2a1479b660cL));
+                string expectedFreq = GetAssignedValue(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("N", 0x2926c2a1479b660cL));
                 // The comparison is decimal, so "one two four point five" and a stored "124.50"
                 // are equal.
                 if (!string.IsNullOrEmpty(expectedFreq) && SpeechGenerator.SpokenFreqToDecimal(freqSubject.Value, false) != decimal.Parse(expectedFreq))
@@ -191,21 +191,21 @@ namespace P2ADataLinq
                     {
                         subjectValue = E.c60fbdbb56e063fbc60f0148e1d6aa6c4("W", 0x2926c2a1479b660cL);
                     }
-                    c130a6e98b6c50b013994a07e521c62c6(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("N", 0x2926c2a1479b660cL), subjectValue + E.c60fbdbb56e063fbc60f0148e1d6aa6c4(")", 0x2926c2a1479b660cL) + SpeechGenerator.GenerateFrequecyPhonetic(double.Parse(expectedFreq)));
+                    AddReadbackError(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("N", 0x2926c2a1479b660cL), subjectValue + E.c60fbdbb56e063fbc60f0148e1d6aa6c4(")", 0x2926c2a1479b660cL) + SpeechGenerator.GenerateFrequecyPhonetic(double.Parse(expectedFreq)));
                 }
             }
 
             //verify assigned squawk
-            PhraseSubject subject3 = interaction.GetSubject(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("O", 0x2926c2a1479b660cL));
-            if (subject3 != null && !string.IsNullOrWhiteSpace(subject3.Value))
+            PhraseSubject squawkSubject = interaction.GetSubject(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("O", 0x2926c2a1479b660cL));
+            if (squawkSubject != null && !string.IsNullOrWhiteSpace(squawkSubject.Value))
             {
-                string expectedNumber = c8b1fb48c636c5b85752fcb0b5b1c0fe2(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("O", 0x2926c2a1479b660cL));
+                string expectedSquawk = GetAssignedValue(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("O", 0x2926c2a1479b660cL));
                 // The squawk is compared as a number on both sides, so leading zeros do not
                 // matter. For example, a spoken "zero four two one" gives 421, and so does
                 // int.Parse("0421").
-                if (!string.IsNullOrEmpty(expectedNumber) && SpeechGenerator.SpokenSmallNumberToDecimal(subject3.Value) != int.Parse(expectedNumber))
+                if (!string.IsNullOrEmpty(expectedSquawk) && SpeechGenerator.SpokenSmallNumberToDecimal(squawkSubject.Value) != int.Parse(expectedSquawk))
                 {
-                    c130a6e98b6c50b013994a07e521c62c6(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("O", 0x2926c2a1479b660cL), E.c60fbdbb56e063fbc60f0148e1d6aa6c4(",", 0x2926c2a1479b660cL) + SpeechGenerator.GenerateSmallNumberPhonetic(Conversions.ToDouble(expectedNumber)));
+                    AddReadbackError(E.c60fbdbb56e063fbc60f0148e1d6aa6c4("O", 0x2926c2a1479b660cL), E.c60fbdbb56e063fbc60f0148e1d6aa6c4(",", 0x2926c2a1479b660cL) + SpeechGenerator.GenerateSmallNumberPhonetic(Conversions.ToDouble(expectedSquawk)));
                 }
             }
 
@@ -313,7 +313,7 @@ namespace P2ADataLinq
                     {
                         if (ATCMgr.AssignGroundController(airport))
                         {
-                            c0a8144fcbce493ec8cb454d8ffc29af9(ATCMgr.AssignedController, ref exchange, false, false);
+                            SetATCController(ATCMgr.AssignedController, ref exchange, false, false);
                             exchange.InitialPhrase += E.c60fbdbb56e063fbc60f0148e1d6aa6c4("$", 0x2926c2a1479b660cL) + goundSalutation + E.c60fbdbb56e063fbc60f0148e1d6aa6c4("8", 0x2926c2a1479b660cL);
                             exchange.ResponsePhrase += E.c60fbdbb56e063fbc60f0148e1d6aa6c4("(", 0x2926c2a1479b660cL);
                             exchange.DisplayPhrase += E.c60fbdbb56e063fbc60f0148e1d6aa6c4("$", 0x2926c2a1479b660cL) + goundSalutation + E.c60fbdbb56e063fbc60f0148e1d6aa6c4("8", 0x2926c2a1479b660cL);
@@ -324,7 +324,7 @@ namespace P2ADataLinq
                     {
                         if (ATCMgr.AssignTowerController(airport))
                         {
-                            c0a8144fcbce493ec8cb454d8ffc29af9(ATCMgr.AssignedController, ref exchange, false, true);
+                            SetATCController(ATCMgr.AssignedController, ref exchange, false, true);
                             exchange.InitialPhrase += E.c60fbdbb56e063fbc60f0148e1d6aa6c4("h", 0x2926c2a1479b660cL) + ATCMgr.SpokenAssignedFreq + E.c60fbdbb56e063fbc60f0148e1d6aa6c4("$", 0x2926c2a1479b660cL) + goundSalutation;
                             exchange.ResponsePhrase += E.c60fbdbb56e063fbc60f0148e1d6aa6c4("i", 0x2926c2a1479b660cL) + ATCMgr.SpokenAssignedFreq + E.c60fbdbb56e063fbc60f0148e1d6aa6c4("(", 0x2926c2a1479b660cL);
                             exchange.DisplayPhrase += E.c60fbdbb56e063fbc60f0148e1d6aa6c4("h", 0x2926c2a1479b660cL) + ATCMgr.AssignedController.FrequencyStr + E.c60fbdbb56e063fbc60f0148e1d6aa6c4("$", 0x2926c2a1479b660cL) + goundSalutation;
@@ -340,7 +340,7 @@ namespace P2ADataLinq
             {
                 if (ATCMgr.AssignTowerController(airport))
                 {
-                    c0a8144fcbce493ec8cb454d8ffc29af9(ATCMgr.AssignedController, ref exchange, true, true);
+                    SetATCController(ATCMgr.AssignedController, ref exchange, true, true);
                     DataMgr.FltStateMgr.State = FlightState.AtTakeoffPoint;
                 }
             }

@@ -239,7 +239,7 @@ namespace P2ADataLinq
                                 // differs from the runway heading by more than 10 degrees. The
                                 // difference is not wrapped across north, so 355 against 005
                                 // counts as 350.
-                                if (Math.Abs(Conversions.ToInteger(_departureHeading - _departureRunway.RwyHeading)) > 10)
+                                if (Math.Abs(_departureHeading - _departureRunway.RwyHeading) > 10)
                                 {
                                     turnToHeading = true;
                                     int turnToHdgDir = Geo.TurnToBearingDegrees(_departureRunway.RwyHeading, clearedHeading);

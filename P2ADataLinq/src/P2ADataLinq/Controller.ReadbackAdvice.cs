@@ -53,9 +53,9 @@ namespace P2ADataLinq
 				}
 				else if (this._expectedReadback.ContainsKey("descend_alt"))
 				{
-					string value2 = this._expectedReadback["descend_alt"];
+					string descendAlt = this._expectedReadback["descend_alt"];
 					this.cleanupControllerData("descend_alt");
-					assignedAlt = Conversions.ToInteger(value2);
+					assignedAlt = Conversions.ToInteger(descendAlt);
 					this.cleanupFMSWatcher("descend_alt");
 				}
 				// Zero means nothing is assigned, so no correction is issued.

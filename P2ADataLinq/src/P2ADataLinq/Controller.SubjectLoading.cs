@@ -332,7 +332,7 @@ namespace P2ADataLinq
                         connAirport.ChangeArrivalRunway(Data.DataMgr.ATCFltPlan, rwyName, true);
                         Data.DataMgr.ATCFltPlan.Validate();
                         Data.DataMgr.ATCFltPlan.CloningFlightPlan = false;
-                        c39c7737943ce2db2e2ba15113aaea66b = true;
+                        _arrivalRunwayRecalculated = true;
 
                         classLogger.Info($"Arrival Runway has been re-calculated.");
                         LoadSpeechWithControllerInfo(ref se);
@@ -355,7 +355,7 @@ namespace P2ADataLinq
                                     ATCMgr.ForceArrRwy = true;
                                     connAirport.ChangeArrivalRunway(Data.DataMgr.ATCFltPlan, rwyName, true);
                                     Data.DataMgr.ATCFltPlan.CloningFlightPlan = false;
-                                    c39c7737943ce2db2e2ba15113aaea66b = true;
+                                    _arrivalRunwayRecalculated = true;
                                     classLogger.Info($"Arrival Runway has been re-calculated.");
                                     LoadSpeechWithControllerInfo(ref se);
                                 }

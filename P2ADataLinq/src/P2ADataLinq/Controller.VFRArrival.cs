@@ -156,10 +156,9 @@ namespace P2ADataLinq
                     DataMgr.FltStateMgr.State = FlightState.VFRFlightFollowArrival; else
                     DataMgr.FltStateMgr.State = FlightState.VFRArrival;
 
-                Approach assignedApproach1 = ATCMgr.AssignedApproach;
                 // The plan's next waypoint is moved to the first final waypoint; FinalWpts must
                 // contain at least one entry, or First() throws InvalidOperationException.
-                DataMgr.ATCFltPlan.SetActiveLegTo(assignedApproach1.FinalWpts.First(), false);
+                DataMgr.ATCFltPlan.SetActiveLegTo(ATCMgr.AssignedApproach.FinalWpts.First(), false);
 
                 if (DataMgr.ATCFltPlan.NextWpt != null) classLogger.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(108466) + DataMgr.ATCFltPlan.NextWpt.Identifier + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(5202) + DateTime.Now.ToLongTimeString());
                 // Far from the airport or not talking to a tower: ask for a report on entry;
