@@ -114,13 +114,13 @@ namespace P2ADataLinq.Data
 		}
 		public static List<Airport> GetHardSurfaceAirportsInRange(GeoPoint Pos, int RangeNM, Boolean includeBaseApts = true)
 		{
-			using (var dundb = new P2ADataDB(P2ADynamicDBConnString))
+			using (var db = new P2ADataDB(P2ADynamicDBConnString))
 			{
 				// Runways are loaded in full before the range filter. Only hard-surface airports
 				// are kept, and each airport appears once even with several runways in range.
-				var apts = dundb.Runways.Include(a => a.Airport).ToList().Where(a => Pos.DistanceTo(a.Airport.Position) <= RangeNM && a.Airport.HasHardSurface).Select(a => a.Airport).Distinct().ToList();
-				dundb.Close();
-				dundb.Dispose();
+				var apts = db.Runways.Include(a => a.Airport).ToList().Where(a => Pos.DistanceTo(a.Airport.Position) <= RangeNM && a.Airport.HasHardSurface).Select(a => a.Airport).Distinct().ToList();
+				db.Close();
+				db.Dispose();
 				return apts;
 			}
 		}
@@ -148,14 +148,14 @@ namespace P2ADataLinq.Data
 				{
 					// ToArray pulls every boundary point of the base database into memory before
 					// filtering, so the distance test runs in C# rather than as SQL.
-					var list = db.BoundaryPoints.ToArray().Where(b => Pos.DistanceTo(b.Position) <= RangeNM && b.OwnerAirspace.Type == (int)LimitByType).Select(c => c.OwnerAirspace).Distinct().ToList();
+					var airspaces = db.BoundaryPoints.ToArray().Where(b => Pos.DistanceTo(b.Position) <= RangeNM && b.OwnerAirspace.Type == (int)LimitByType).Select(c => c.OwnerAirspace).Distinct().ToList();
 					// OwnerAirspace.BoundaryPoints is read from entities already materialised, so
 					// the boundary points are filled in here without another query against the
 					// live database.
-					list.ForEach(b => b.BoundaryPoints = b.OwnerAirspace.BoundaryPoints.ToList()); //get points without querying RT DB (which is slow)
+					airspaces.ForEach(b => b.BoundaryPoints = b.OwnerAirspace.BoundaryPoints.ToList()); //get points without querying RT DB (which is slow)
 					db.Close();
 					db.Dispose();
-					return list;
+					return airspaces;
 				}
 			}
 			else
@@ -165,10 +165,10 @@ namespace P2ADataLinq.Data
 					// This filter runs against the live database query, so Pos.DistanceTo must
 					// translate for linq2db; Distinct keeps each airspace once even when several
 					// of its points fall in range.
-					var list = db.BoundaryPoints.Where(b => Pos.DistanceTo(b.Position) <= RangeNM && b.OwnerAirspace.Type == (int)LimitByType).Select(c => c.OwnerAirspace).Distinct().ToList();
+					var airspaces = db.BoundaryPoints.Where(b => Pos.DistanceTo(b.Position) <= RangeNM && b.OwnerAirspace.Type == (int)LimitByType).Select(c => c.OwnerAirspace).Distinct().ToList();
 					db.Close();
 					db.Dispose();
-					return list;
+					return airspaces;
 				}
 			}
 		}

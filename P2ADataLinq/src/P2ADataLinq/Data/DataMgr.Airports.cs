@@ -256,8 +256,7 @@ namespace P2ADataLinq.Data
 
         public static Airport GetAirport(long aptId)
         {
-            Airport Apt = Airports.Where(c => c.AptId == aptId).FirstOrDefault();
-            return Apt;
+            return Airports.Where(c => c.AptId == aptId).FirstOrDefault();
         }
 
 

@@ -33,10 +33,10 @@ namespace P2ADataLinq.Data
 
                     // Link rows go first so no TaxiPathTaxiPoints row is left pointing at a runway
                     // path or point that has been deleted.
-                    int c = db.TaxiPathTaxiPoints.Where(tpath => pId.Contains(tpath.TaxiPathsId) || db.TaxiPoints.Any(tpt => tpt.Id == tpath.TaxiPointsId && tpt.AirportId == aptId && tpt.type == (long)SurfaceType.Runway)).Delete();
+                    db.TaxiPathTaxiPoints.Where(tpath => pId.Contains(tpath.TaxiPathsId) || db.TaxiPoints.Any(tpt => tpt.Id == tpath.TaxiPointsId && tpt.AirportId == aptId && tpt.type == (long)SurfaceType.Runway)).Delete();
 
-                    int c1 = db.TaxiPoints.Where(tpt => tpt.AirportId == aptId && tpt.type == (long)SurfaceType.Runway).Delete();
-                    int c2 = db.TaxiPaths.Where(tpath => pId.Contains(tpath.Id)).Delete();
+                    db.TaxiPoints.Where(tpt => tpt.AirportId == aptId && tpt.type == (long)SurfaceType.Runway).Delete();
+                    db.TaxiPaths.Where(tpath => pId.Contains(tpath.Id)).Delete();
                 }
                 return true;
             }
@@ -65,11 +65,11 @@ namespace P2ADataLinq.Data
                 var p2Remove = tpathlist2Remove.Select(pt => pt.Id).Distinct().ToList();
 
 
-                int c = db.TaxiPathTaxiPoints.Where(tpath => p2Remove.Contains(tpath.TaxiPathsId)).Delete();
+                db.TaxiPathTaxiPoints.Where(tpath => p2Remove.Contains(tpath.TaxiPathsId)).Delete();
                 // Points are matched by Id against the in-memory list; an empty list deletes no
                 // points.
-                int c2 = db.TaxiPoints.Where(pt => ptsToRemove.Any(tpt => tpt.Id == pt.Id)).Delete();
-                int c3 = db.TaxiPaths.Where(tpath => p2Remove.Contains(tpath.Id)).Delete();
+                db.TaxiPoints.Where(pt => ptsToRemove.Any(tpt => tpt.Id == pt.Id)).Delete();
+                db.TaxiPaths.Where(tpath => p2Remove.Contains(tpath.Id)).Delete();
 
             }
 
@@ -84,8 +84,8 @@ namespace P2ADataLinq.Data
                 var ptsToRemove = path.TaxiPoints.Where(pt => pt.type!=(long)SurfaceType.Runway).ToList();
                 // Only the links of this path are removed; the TaxiPaths row itself is never
                 // deleted here.
-                int c = db.TaxiPathTaxiPoints.Where(taxiPathPt => taxiPathPt.TaxiPathsId == path.Id).Delete();
-                int c2 = db.TaxiPoints.Where(pt => ptsToRemove.Any(tpt => tpt.Id == pt.Id) && !db.TaxiPathTaxiPoints.Any(link => link.TaxiPointsId == pt.Id)).Delete();
+                db.TaxiPathTaxiPoints.Where(taxiPathPt => taxiPathPt.TaxiPathsId == path.Id).Delete();
+                db.TaxiPoints.Where(pt => ptsToRemove.Any(tpt => tpt.Id == pt.Id) && !db.TaxiPathTaxiPoints.Any(link => link.TaxiPointsId == pt.Id)).Delete();
             }
         }
 
@@ -94,8 +94,8 @@ namespace P2ADataLinq.Data
             using (DataModel.P2ADataDB db = new DataModel.P2ADataDB(P2ABaseDBConnString))
             {
                 // Links are removed before the point itself, the same order as above.
-                int c = db.TaxiPathTaxiPoints.Where(taxiPathPt => taxiPathPt.TaxiPointsId == Pt.Id).Delete();
-                int c2 = db.TaxiPoints.Where(pt => pt.Id == Pt.Id).Delete();
+                db.TaxiPathTaxiPoints.Where(taxiPathPt => taxiPathPt.TaxiPointsId == Pt.Id).Delete();
+                db.TaxiPoints.Where(pt => pt.Id == Pt.Id).Delete();
             }
         }
 

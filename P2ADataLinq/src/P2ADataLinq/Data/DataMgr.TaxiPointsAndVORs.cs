@@ -35,8 +35,8 @@ namespace P2ADataLinq.Data
 					db.TaxiPathTaxiPoints.Where(p => p.TaxiPathsId == path.Id && p.TaxiPointsId == pt.Id).Delete();
 					// These removals run inside the try, so if one throws the link delete is
 					// rolled back and the lists may be left half-updated.
-					bool Removed = path.TaxiPoints.Remove(pt);
-					Removed = pt.TaxiPaths.Remove(path);
+					path.TaxiPoints.Remove(pt);
+					pt.TaxiPaths.Remove(path);
 				}
 				catch (Exception)
 				{

@@ -113,8 +113,7 @@ namespace P2ADataLinq.Data
         public static GeoPoint LegsIntersection(FPLeg first, FPLeg second)
         {
             if (first == null || second == null) return null;
-            GeoPoint x = LinesCross(first.StartPos, first.TrackTrue, second.StartPos, second.TrackTrue, false);
-            return x;
+            return LinesCross(first.StartPos, first.TrackTrue, second.StartPos, second.TrackTrue, false);
         }
 
         /// <summary>True when the point lies between the segment's ends (along its track).</summary>

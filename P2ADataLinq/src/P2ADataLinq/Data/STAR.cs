@@ -295,8 +295,8 @@ namespace P2ADataLinq.Data
                 return;
 
             _ProcConnectors = new List<RouteSegment>();
-            RouteSegment cons1 = null;
-            RouteSegment cons2 = null;
+            RouteSegment connector = null;
+            RouteSegment enrouteConnector = null;
 
             if (EnrouteSegs.Count > 0)
             {
@@ -311,12 +311,12 @@ namespace P2ADataLinq.Data
                     GeoPoint rwyPos = ActiveRunway != null ? ActiveRunway.Position : Airport.Position;
                     // Each connector runs from the transition's connect fix to the runway. Its
                     // length is the sum of the segment's leg distances.
-                    cons2 = new RouteSegment($"{fix.Identifier}-{Name}-{rwyName}", this,
+                    enrouteConnector = new RouteSegment($"{fix.Identifier}-{Name}-{rwyName}", this,
                             new RouteFix($"{fix.Identifier}-{Name}", fix.Position),
                             new RouteFix($"{Airport.IcaoCode}-{rwyName}", rwyPos),
                             s.FullWpts.Sum(d => d.TrackDistance), ProcSegmentType.EnrouteTransition, AirwayType.Terminal, AirwaySegmentDirection.Forward);
-                    cons2.Owner = this;
-                    _ProcConnectors.Add(cons2);
+                    enrouteConnector.Owner = this;
+                    _ProcConnectors.Add(enrouteConnector);
                 }
             }
 
@@ -338,12 +338,12 @@ namespace P2ADataLinq.Data
                 GeoPoint rwyPos = ActiveRunway != null? ActiveRunway.Position : Airport.Position;
                 // The common-route length adds the straight distance from the last named fix to
                 // the runway. With no active runway, the airport position stands in.
-                cons1 = new RouteSegment($"{firstWpt.Identifier}-{Name}-{rwyName}", this,
+                connector = new RouteSegment($"{firstWpt.Identifier}-{Name}-{rwyName}", this,
                     new RouteFix($"{firstWpt.Identifier}-{Name}", firstWpt.Position),
                     new RouteFix($"{Airport.IcaoCode}-{rwyName}", rwyPos),
                     CommonRouteSeg.FullWpts.Sum(d => d.TrackDistance) + rwyPos.DistanceTo(lastWpt.Position), ProcSegmentType.CommonRoute, AirwayType.Terminal, AirwaySegmentDirection.Forward);
-                cons1.Owner = this;
-                _ProcConnectors.Add(cons1);
+                connector.Owner = this;
+                _ProcConnectors.Add(connector);
             }
 
             // A STAR with only runway transitions is connected through the transition for the
@@ -369,12 +369,12 @@ namespace P2ADataLinq.Data
                             var lastWpt = transition.FullWpts
                                 .Where(w => !w.Position.IsEmpty && !string.IsNullOrEmpty(w.Identifier))
                                 .LastOrDefault();
-                            cons1 = new RouteSegment($"{firstWpt.Identifier}-{Name}-{ActiveRunway.Name}", this,
+                            connector = new RouteSegment($"{firstWpt.Identifier}-{Name}-{ActiveRunway.Name}", this,
                                     new RouteFix($"{firstWpt.Identifier}-{Name}", firstWpt.Position),
                                     new RouteFix($"{Airport.IcaoCode}-{ActiveRunway.Name}", ActiveRunway.Position),
                                     transition.FullWpts.Sum(d => d.TrackDistance) + ActiveRunway.Position.DistanceTo(lastWpt.Position), ProcSegmentType.RunwayTransition, AirwayType.Terminal, AirwaySegmentDirection.Forward);
-                            cons1.Owner = this;
-                            _ProcConnectors.Add(cons1);
+                            connector.Owner = this;
+                            _ProcConnectors.Add(connector);
                         }
                     }
                 }

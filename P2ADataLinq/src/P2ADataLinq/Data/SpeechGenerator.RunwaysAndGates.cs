@@ -425,7 +425,7 @@ namespace P2ADataLinq.Data
                     int gateIdx = data.IndexOf("gate");
                     data[gateIdx] = "concourse";
 
-                    int removed = data.RemoveAll(x => x == "concourse");
+                    data.RemoveAll(x => x == "concourse");
                 }
             }
 

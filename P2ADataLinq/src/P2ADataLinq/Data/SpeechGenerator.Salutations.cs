@@ -38,23 +38,23 @@ namespace P2ADataLinq.Data
             }
 
 
-            Random rn = new Random();
+            Random random = new Random();
 
             // The upper bound is exclusive, so this yields 1, 2 or 3.
-            int x = rn.Next(1, 4);
+            int roll = random.Next(1, 4);
 
             // Only one re-roll is made, so the same value can still come up twice in a row.
-            if (x == lastsalutation)
+            if (roll == lastsalutation)
             {
-                x = rn.Next(1, 4);
+                roll = random.Next(1, 4);
             }
 
             // This stores the first roll, even when the XP10 branch below picks its clip with a
             // second roll.
-            lastsalutation = x;
+            lastsalutation = roll;
             // On XP10 this branch is always taken, whatever the first roll was, so the time-of-day
             // clips below are never used there.
-            if (x == 1 || P2ASIM.SIMVersion == "XP10") //XP is playing our TTS through weird headset, initial pause hurts if it's not a silence + our intonation is different.
+            if (roll == 1 || P2ASIM.SIMVersion == "XP10") //XP is playing our TTS through weird headset, initial pause hurts if it's not a silence + our intonation is different.
             {
                 // A pilot-initiated call always gets this single clip on this branch, whatever the
                 // flight phase.
@@ -62,13 +62,13 @@ namespace P2ADataLinq.Data
                     return Directories.phrasePath + "Salutations//captainFirstOfficer.wav";
 
                 // This second roll yields 1 to 4 and is not checked against lastsalutation.
-                x = rn.Next(1, 5);
+                roll = random.Next(1, 5);
 
                 // && binds tighter than ||, so LandingRoll matches even when OnGround is false;
                 // only TaxiIn requires OnGround.
                 if (DataMgr.userAcft.OnGround && DataMgr.FltStateMgr.State == FlightState.TaxiIn || DataMgr.FltStateMgr.State == FlightState.LandingRoll)
                 {
-                    switch (x)
+                    switch (roll)
                     {
                         case 1:
                             return Directories.phrasePath + "Salutations//captainFirstOfficer.wav";
@@ -84,7 +84,7 @@ namespace P2ADataLinq.Data
 
                 } else if (DataMgr.userAcft.OnGround && DataMgr.FltStateMgr.State == FlightState.AtDepartureRunway || DataMgr.FltStateMgr.State == FlightState.ClearedForTakeoff)
                 {
-                    switch (x)
+                    switch (roll)
                     {
                         case 1:
                             return Directories.phrasePath + "Salutations//captainFirstOfficer.wav";
@@ -100,7 +100,7 @@ namespace P2ADataLinq.Data
 
                 } else
                 { 
-                    switch (x)
+                    switch (roll)
                     {
                         case 1:
                             return Directories.phrasePath + "Salutations//captainFirstOfficer.wav";
@@ -118,9 +118,9 @@ namespace P2ADataLinq.Data
 
             }
 
-            // Reached only when the XP10 branch was not taken. Any x not handled here falls
+            // Reached only when the XP10 branch was not taken. Any roll not handled here falls
             // through to the default clip at the end.
-            switch (x)
+            switch (roll)
             {
                 case 2:
                     // When the sim hour is unset, a neutral clip is used instead of a time-of-day

@@ -60,12 +60,12 @@ namespace P2ADataLinq.Data
             }
             // Pads the heading to three spoken digits. A two-digit input gets one leading zero
             // word and a one-digit input gets two, so 45 is spoken as zero, four, five.
-            string str = input.ToString();
-            if (str.Length == 2)
+            string inputDigits = input.ToString();
+            if (inputDigits.Length == 2)
             {
                 sbPhoneSOund.Insert(0, "zee ro ");
             }
-            if (str.Length == 1)
+            if (inputDigits.Length == 1)
             {
                 sbPhoneSOund.Insert(0, "zee ro zee ro ");
             }

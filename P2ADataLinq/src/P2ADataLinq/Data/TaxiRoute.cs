@@ -93,9 +93,9 @@ namespace P2ADataLinq.Data
                 var xml = XmlReader.Create(input, xmlReaderSettings);
                 // The XML holds a list of SerializableTaxiPath, not a TaxiRoute. It is not the
                 // same shape that ToXMLString writes.
-                object obj = xmlSerializer.Deserialize(xml);
+                object deserialized = xmlSerializer.Deserialize(xml);
                 input.Close();
-                using (var enumerator = ((IEnumerable<SerializableTaxiPath>)obj).GetEnumerator())
+                using (var enumerator = ((IEnumerable<SerializableTaxiPath>)deserialized).GetEnumerator())
                 {
                     while (enumerator.MoveNext())
                     {
@@ -131,14 +131,14 @@ namespace P2ADataLinq.Data
                     {
                         CurrentPathIndex = 0;
                         // Only paths that carry a hold-short point or touch a runway path are
-                        // scanned, in route order, so indexes into b below are positions in this
+                        // scanned, in route order, so indexes into holdOrRunwayPaths below are positions in this
                         // filtered list and not in Paths.
-                        var b = _Paths.Where(a => a.TaxiPoints.Any(ap1 => _holdShortTypes.Contains(ap1.PtType)) || a.TaxiPoints.Any(ap1 => ap1.TaxiPaths.Any(p => p.PathType == TaxiPathType.Runway))).ToList();
+                        var holdOrRunwayPaths = _Paths.Where(a => a.TaxiPoints.Any(ap1 => _holdShortTypes.Contains(ap1.PtType)) || a.TaxiPoints.Any(ap1 => ap1.TaxiPaths.Any(p => p.PathType == TaxiPathType.Runway))).ToList();
                         _LS_Runways.Clear();
                         TaxiPoint firstTP = null;
                         TaxiPoint lastTP = null;
                         TaxiPoint prevTP = null;
-                        foreach (var TP in b)
+                        foreach (var TP in holdOrRunwayPaths)
                         {
                             // This branch handles runway paths that carry no hold-short point,
                             // which means the route enters or travels along the runway rather than
@@ -170,12 +170,12 @@ namespace P2ADataLinq.Data
                                 }
 
                                 // The runway is only taken when at least two more filtered paths
-                                // follow it, so a runway among the last two entries of b adds no
+                                // follow it, so a runway among the last two entries of holdOrRunwayPaths adds no
                                 // hold point here.
-                                if (b.IndexOf(TP) < b.Count - 2)
+                                if (holdOrRunwayPaths.IndexOf(TP) < holdOrRunwayPaths.Count - 2)
                                 {
                                     {
-                                        var tPath = b[b.IndexOf(TP) + 1];
+                                        var tPath = holdOrRunwayPaths[holdOrRunwayPaths.IndexOf(TP) + 1];
                                         // The next filtered path must share the far-end point,
                                         // which shows the route actually runs along this runway
                                         // instead of just touching it.

@@ -65,14 +65,14 @@ namespace P2ADataLinq.DataModel
 				}
 				if (this.AssignedApproachRWY != null)
 				{
-					TrafficPattern visualApproach2 = this.AssignedApproachRWY.VFRPattern;
-					if (visualApproach2 != null && visualApproach2.ActiveWaypoints != null)
+					TrafficPattern vfrPattern = this.AssignedApproachRWY.VFRPattern;
+					if (vfrPattern != null && vfrPattern.ActiveWaypoints != null)
 					{
-						visualApproach2.ActiveWaypoints.RemoveAll((Wpt x) => !x.IsTargetWpt);
-						this.StepDownFixes.AddRange(visualApproach2.ActiveWaypoints);
-						this.RawWpts.AddRange(visualApproach2.ActiveWaypoints);
-						this.FixedWpts.AddRange(visualApproach2.ActiveWaypoints);
-						this.OrderedWpts.AddRange(visualApproach2.ActiveWaypoints);
+						vfrPattern.ActiveWaypoints.RemoveAll((Wpt x) => !x.IsTargetWpt);
+						this.StepDownFixes.AddRange(vfrPattern.ActiveWaypoints);
+						this.RawWpts.AddRange(vfrPattern.ActiveWaypoints);
+						this.FixedWpts.AddRange(vfrPattern.ActiveWaypoints);
+						this.OrderedWpts.AddRange(vfrPattern.ActiveWaypoints);
 					}
 				}
 				return;
@@ -88,7 +88,7 @@ namespace P2ADataLinq.DataModel
 			{
 				missedApproachLegs = this.Legs.GetRange((int)index - 1, this.Legs.Count - (int)index + 1);
 			}
-			List<TERPLeg> mainApproachLegs2 = this.Legs.GetRange(0, (int)index);
+			List<TERPLeg> mainApproachLegs = this.Legs.GetRange(0, (int)index);
 			List<Wpt> proceduralWpts = new List<Wpt>();
 			if (this.ActiveTransition != null)
 			{
@@ -107,14 +107,13 @@ namespace P2ADataLinq.DataModel
 			ProcedureRoute processor = new ProcedureRoute();
 			try
 			{
-				List<Wpt> wpts2 = processor.BuildProcedureRoute(mainApproachLegs2, this._Airport, WptOwnerType.APPR, null);
-				proceduralWpts.AddRange(wpts2);
+				proceduralWpts.AddRange(processor.BuildProcedureRoute(mainApproachLegs, this._Airport, WptOwnerType.APPR, null));
 			}
 			finally
 			{
 				if (processor != null)
 				{
-					((System.IDisposable)processor).Dispose();
+					processor.Dispose();
 				}
 			}
 			foreach (Wpt process in proceduralWpts)
@@ -186,7 +185,7 @@ namespace P2ADataLinq.DataModel
 					rwptP.OwnerType = WptOwnerType.APPR;
 					rwptP.Owner = this;
 					this.FixedWpts.Last().NextWaypoint = rwptP;
-					rwptP.Track = Geo.GetMagneticCourseDegrees(rwptP.PreviousWaypoint.Position, rwptP.Position, (double)this._Airport.MagVariation);
+					rwptP.Track = Geo.GetMagneticCourseDegrees(rwptP.PreviousWaypoint.Position, rwptP.Position, this._Airport.MagVariation);
 					rwptP.TrackDistance = rwptP.GetDistanceTo(rwptP.PreviousWaypoint.Position);
 					this.FixedWpts.Add(rwptP);
 					this.OrderedWpts.Add(rwptP);
@@ -209,7 +208,7 @@ namespace P2ADataLinq.DataModel
 					rwptR.Owner = this;
 					rwptR.PreviousWaypoint = this.RawWpts.Last();
 					this.RawWpts.Last().NextWaypoint = rwptR;
-					rwptR.Track = Geo.GetMagneticCourseDegrees(rwptR.PreviousWaypoint.Position, rwptR.Position, (double)this._Airport.MagVariation);
+					rwptR.Track = Geo.GetMagneticCourseDegrees(rwptR.PreviousWaypoint.Position, rwptR.Position, this._Airport.MagVariation);
 					rwptR.TrackDistance = rwptR.GetDistanceTo(rwptR.PreviousWaypoint.Position);
 					this.RawWpts.Add(rwptR);
 				}
@@ -217,7 +216,7 @@ namespace P2ADataLinq.DataModel
 			proceduralWpts.Clear();
 			if (missedApproachLegs.Count > 0)
 			{
-				ProcedureRoute processor2 = new ProcedureRoute();
+				ProcedureRoute missedProcessor = new ProcedureRoute();
 				try
 				{
 					// A missed approach that does not start at this runway gets an initial fix at
@@ -231,17 +230,14 @@ namespace P2ADataLinq.DataModel
 						};
 						missedApproachLegs.Insert(0, aptLeg);
 					}
-					List<Wpt> procWpts = processor2.BuildProcedureRoute(missedApproachLegs, this._Airport, WptOwnerType.APPR, this);
-					procWpts.ForEach(delegate (Wpt x)
-					{
-					});
+					List<Wpt> procWpts = missedProcessor.BuildProcedureRoute(missedApproachLegs, this._Airport, WptOwnerType.APPR, this);
 					proceduralWpts.AddRange(procWpts);
 				}
 				finally
 				{
-					if (processor2 != null)
+					if (missedProcessor != null)
 					{
-						((System.IDisposable)processor2).Dispose();
+						missedProcessor.Dispose();
 					}
 				}
 			}
@@ -251,30 +247,30 @@ namespace P2ADataLinq.DataModel
 			{
 				proceduralWpts.RemoveAt(0);
 			}
-			using (List<Wpt>.Enumerator enumerator3 = proceduralWpts.GetEnumerator())
+			using (List<Wpt>.Enumerator missedWptEnumerator = proceduralWpts.GetEnumerator())
 			{
-				while (enumerator3.MoveNext())
+				while (missedWptEnumerator.MoveNext())
 				{
-					Wpt process2 = enumerator3.Current;
-					process2.zIndex = 41;
-					process2.Owner = this;
-					process2.OwnerType = WptOwnerType.APPR;
-					process2.ViaType = RouteVia.viaMissedApproach;
-					process2.MissedApproach = true;
-					if (process2.Position != null && !process2.Position.IsEmpty)
+					Wpt missedWpt = missedWptEnumerator.Current;
+					missedWpt.zIndex = 41;
+					missedWpt.Owner = this;
+					missedWpt.OwnerType = WptOwnerType.APPR;
+					missedWpt.ViaType = RouteVia.viaMissedApproach;
+					missedWpt.MissedApproach = true;
+					if (missedWpt.Position != null && !missedWpt.Position.IsEmpty)
 					{
 						// Missed-approach points continue the raw path, so their tracks are
 						// measured from the previous raw point, which at first is the runway.
 						if (this.RawWpts.Count > 0)
 						{
-							if (!process2.IsTrackFixed)
+							if (!missedWpt.IsTrackFixed)
 							{
-								process2.Track = this.RawWpts.Last().Position.BearingToMag(process2.Position, this._Airport.MagVariation);
+								missedWpt.Track = this.RawWpts.Last().Position.BearingToMag(missedWpt.Position, this._Airport.MagVariation);
 							}
-							process2.TrackDistance = this.RawWpts.Last().Position.DistanceTo(process2.Position);
+							missedWpt.TrackDistance = this.RawWpts.Last().Position.DistanceTo(missedWpt.Position);
 						}
-						this.RawWpts.Add(process2);
-						this.MissedApproachWpts.Add(process2);
+						this.RawWpts.Add(missedWpt);
+						this.MissedApproachWpts.Add(missedWpt);
 					}
 				}
 			}

@@ -483,19 +483,19 @@ namespace P2ADataLinq.DataModel
 
                 // The type string is trimmed and upper-cased before matching, so that case or
                 // padding differences still hit the table below.
-                var approachType1 = approachType.Trim().ToUpperInvariant();
+                var normalizedType = approachType.Trim().ToUpperInvariant();
                 // Type minimums are in feet above the field. The precision flag is checked first,
                 // so a precision approach always gets 200 whatever its type string is. Any string
                 // not listed falls through to 800.
-                int value = isPrecisionApproach ? 200 :
-                    (approachType1 == "ILS" || approachType1 == "LOC" || approachType1 == "LOCBC") ? 400 :
-                    (approachType1 == "VOR" || approachType1 == "VOR/DME" || approachType1.StartsWith("VOR-A") || approachType1.StartsWith("VOR/DME-A")) ? 500 :
-                    (approachType1 == "ASR" || approachType1 == "LPV" || approachType1 == "RNAV" || approachType1 == "GPS") ? 700 :
-                    (approachType1 == "RNP" || approachType1 == "RNP RWY") ? 900 :
-                    (approachType1 == "NDB") ? 800 :
-                    (approachType1 == "LDA") ? 700 :
-                    (approachType1 == "VDP") ? 350 :
-                    (approachType1 == "DVOR" || approachType1 == "MLS") ? 300 :
+                int typeMinimum = isPrecisionApproach ? 200 :
+                    (normalizedType == "ILS" || normalizedType == "LOC" || normalizedType == "LOCBC") ? 400 :
+                    (normalizedType == "VOR" || normalizedType == "VOR/DME" || normalizedType.StartsWith("VOR-A") || normalizedType.StartsWith("VOR/DME-A")) ? 500 :
+                    (normalizedType == "ASR" || normalizedType == "LPV" || normalizedType == "RNAV" || normalizedType == "GPS") ? 700 :
+                    (normalizedType == "RNP" || normalizedType == "RNP RWY") ? 900 :
+                    (normalizedType == "NDB") ? 800 :
+                    (normalizedType == "LDA") ? 700 :
+                    (normalizedType == "VDP") ? 350 :
+                    (normalizedType == "DVOR" || normalizedType == "MLS") ? 300 :
                     800;
 
                 double relativeHigh1 = maxElevationAlongCenterline5nmFrom5nmAbove + 300;
@@ -506,15 +506,15 @@ namespace P2ADataLinq.DataModel
                 var relativeHigh3 = (relativeHigh1 > relativeHigh2 ? relativeHigh1 : relativeHigh2) - fieldElevation;
 
                 double otherBuffer =
-                    (approachType1 == "RNP" || approachType1 == "RNP RWY" ||
-                    approachType1 == "ASR" || approachType1 == "LPV" ||
-                     approachType1 == "NDB")
+                    (normalizedType == "RNP" || normalizedType == "RNP RWY" ||
+                    normalizedType == "ASR" || normalizedType == "LPV" ||
+                     normalizedType == "NDB")
                      ? 75 : 50;
 
                 // The margin is the larger of the type minimum and the terrain clearance above the
                 // field, plus the buffer. For example, a VOR (500) with terrain clearance 420
                 // gives 500 + 50 = 550 above the field.
-                double mda = value > relativeHigh3 ? value + otherBuffer : relativeHigh3 + otherBuffer;
+                double mda = typeMinimum > relativeHigh3 ? typeMinimum + otherBuffer : relativeHigh3 + otherBuffer;
 
                 // The field elevation is added back to get an absolute altitude. It is then
                 // rounded with step 25, and the airport's magnetic variation is passed in as the

@@ -303,8 +303,7 @@ namespace P2ADataLinq.DataModel
 
             Wpt prevWpt = FP.DisplayRoute[wptIndex - 1];
             // NamedWpts[1] requires the transition to hold at least two named waypoints.
-            int ret = prevWpt == null ? int.MaxValue : (int)Geo.TurnToBearingDegrees((float)Geo.GetMagneticCourseDegrees(prevWpt.Position, iaf.Position, _Airport.MagVariation), (float)this.ActiveTransition.NamedWpts[1].Track);
-            return ret;
+            return prevWpt == null ? int.MaxValue : (int)Geo.TurnToBearingDegrees((float)Geo.GetMagneticCourseDegrees(prevWpt.Position, iaf.Position, _Airport.MagVariation), (float)this.ActiveTransition.NamedWpts[1].Track);
         }
 
 
@@ -469,8 +468,7 @@ namespace P2ADataLinq.DataModel
                     }
 
 
-                    int r = (int)Geo.TurnToBearingDegrees(trackValue, endCourse);
-                    return r;
+                    return (int)Geo.TurnToBearingDegrees(trackValue, endCourse);
                 }
             }
 
@@ -483,10 +481,8 @@ namespace P2ADataLinq.DataModel
         /// </summary>
         public int TurnToFinalDegrees(GeoPoint Pos)
         {
-            Wpt iaf = FinalWpts.First();
-            int ret = (int)(Math.Abs(Geo.TurnToBearingDegrees((float)Geo.GetMagneticCourseDegrees(Pos, iaf.Position, _Airport.MagVariation), FinalWpts[1].Track)));
-
-            return ret;
+            Wpt firstFinalWpt = FinalWpts.First();
+            return (int)(Math.Abs(Geo.TurnToBearingDegrees((float)Geo.GetMagneticCourseDegrees(Pos, firstFinalWpt.Position, _Airport.MagVariation), FinalWpts[1].Track)));
         }
     }
 }

@@ -340,9 +340,9 @@ namespace P2ADataLinq.DataModel
                     // the points change.
                     TaxiPoints.RemoveAll(x => !x.PositionLatitude.HasValue || !x.PositionLongitude.HasValue);
                     // The sums are taken in float, so the midpoint carries single precision.
-                    float n1 = TaxiPoints.Sum(x => (float) x.PositionLatitude.Value) / TaxiPoints.Count;
-                    float n2 = TaxiPoints.Sum(x => (float) x.PositionLongitude.Value) / TaxiPoints.Count;
-                    _midPoint = new GeoPoint(n1, n2);
+                    float midLat = TaxiPoints.Sum(x => (float) x.PositionLatitude.Value) / TaxiPoints.Count;
+                    float midLon = TaxiPoints.Sum(x => (float) x.PositionLongitude.Value) / TaxiPoints.Count;
+                    _midPoint = new GeoPoint(midLat, midLon);
                 }
 
                 return _midPoint;
@@ -370,21 +370,21 @@ namespace P2ADataLinq.DataModel
                 mv = airport.MagVariation;
             }
 
-            // a1 is the course along the path from Pt1 to Pt2. Pos counts as abeam only if the
-            // course to Pt1 differs from a1 by at least 90 degrees and the course to Pt2 differs
+            // pathCourse is the course along the path from Pt1 to Pt2. Pos counts as abeam only if the
+            // course to Pt1 differs from pathCourse by at least 90 degrees and the course to Pt2 differs
             // from the reverse course by at least 90 degrees. This means Pos lies between the
             // perpendiculars through the two ends.
-            double a1 = Geo.GetMagneticCourseDegrees(Pt1.Position, Pt2.Position, mv);
-            double b1 = Geo.GetMagneticCourseDegrees(Pos, Pt1.Position, mv);
-            double b2 = Geo.GetMagneticCourseDegrees(Pos, Pt2.Position, mv);
-            double tmp = Geo.TurnToBearingDegrees((float)b1, (float) a1);
-            if (Math.Abs(tmp) < 90)
+            double pathCourse = Geo.GetMagneticCourseDegrees(Pt1.Position, Pt2.Position, mv);
+            double courseToPt1 = Geo.GetMagneticCourseDegrees(Pos, Pt1.Position, mv);
+            double courseToPt2 = Geo.GetMagneticCourseDegrees(Pos, Pt2.Position, mv);
+            double turn = Geo.TurnToBearingDegrees((float)courseToPt1, (float) pathCourse);
+            if (Math.Abs(turn) < 90)
             {
                 return false;
             }
 
-            tmp = Geo.TurnToBearingDegrees((float)b2, (float) ((a1 + 180) % 360));
-            return !(Math.Abs(tmp) < 90);
+            turn = Geo.TurnToBearingDegrees((float)courseToPt2, (float) ((pathCourse + 180) % 360));
+            return !(Math.Abs(turn) < 90);
         }
 
         public double DistanceFromEdge(GeoPoint Pos)
@@ -415,8 +415,7 @@ namespace P2ADataLinq.DataModel
                 return float.MaxValue;
             }
 
-            double rv = Geo.GetDistanceOffCourseNM(Pt1.Position, Pt2.Position, Pos);
-            return rv;
+            return Geo.GetDistanceOffCourseNM(Pt1.Position, Pt2.Position, Pos);
         }
 
         [LinqToDB.Mapping.PrimaryKeyAttribute, LinqToDB.Mapping.IdentityAttribute, LinqToDB.Mapping.Column]

@@ -98,16 +98,15 @@ namespace P2ADataLinq.Helpers {
                     }
                     // Clearing comes after the file is fully read, so a file that fails to
                     // deserialize leaves the stored layout as it was.
-                    bool cleared = ClearAptTaxiways(Icao);
-                    bool clearedRunway = ClearAptRunways(Icao);
+                    ClearAptTaxiways(Icao);
+                    ClearAptRunways(Icao);
                     apt._TaxiPaths.Clear();
                     apt.TaxiPts.Clear();
                     aptID = apt.Id;
 
                     // Runway entries in the file are not loaded; the runway paths were just
                     // cleared above.
-                    int removed2 = taxiways.RemoveAll(f => f.type == (int)TaxiPathType.Runway);
-                    int nTaxiWays = taxiways.Count;
+                    taxiways.RemoveAll(f => f.type == (int)TaxiPathType.Runway);
 
                     foreach (var path in taxiways) {
                         TaxiPath newTaxiPath = new TaxiPath(path);
@@ -146,10 +145,10 @@ namespace P2ADataLinq.Helpers {
                     if (taxiways.Count() == 0) {
                         return false;
                     }
-                    bool clearedRunway = ClearAptRunways(Icao);
+                    ClearAptRunways(Icao);
 
 
-                    bool cleared = ClearAptTaxiways(Icao);
+                    ClearAptTaxiways(Icao);
                     apt._TaxiPaths.Clear();
                     apt.TaxiPts.Clear();
                     aptID = apt.Id;
@@ -245,20 +244,19 @@ namespace P2ADataLinq.Helpers {
                 lastTaxiPathId++;
                 // Each segment becomes its own path with a fresh id, all with the same name; a
                 // non-numeric width field falls back to 50.
-                TaxiPath path = new TaxiPath() { Id = lastTaxiPathId, AirportId = apt.Id, Name = taxiData[1], PathType = TaxiPathType.Taxi, Width = (double?)((Information.IsNumeric(taxiData[2])) ? (float)(float.Parse(taxiData[2])) : 50F) };
+                TaxiPath path = new TaxiPath() { Id = lastTaxiPathId, AirportId = apt.Id, Name = taxiData[1], PathType = TaxiPathType.Taxi, Width = (double?)((Information.IsNumeric(taxiData[2])) ? float.Parse(taxiData[2]) : 50F) };
 
                 pathsToStore.Add(path);
 
                 // grab the points and create the db entry
                 double lat = 0D;
                 double lon = 0D;
-                int idxPt2 = idx + 4;
                 // Failed parses leave lat, lon or type at zero, so a bad field yields a point at
                 // 0,0 instead of an exception.
-                var r1 = double.TryParse(taxiData[idx], out lat);
-                var r = double.TryParse(taxiData[idx + 1], out lon);
+                double.TryParse(taxiData[idx], out lat);
+                double.TryParse(taxiData[idx + 1], out lon);
                 int type = 0;
-                var r3 = int.TryParse(taxiData[idx + 2], out type);
+                int.TryParse(taxiData[idx + 2], out type);
                 GeoPoint pConvertL = new GeoPoint(lat, lon);
                 // An existing point within 1.5 of the parsed position is reused, so segments that
                 // meet share one point rather than stacking duplicates.
@@ -271,9 +269,9 @@ namespace P2ADataLinq.Helpers {
                 }
                 pathPointsToStore.Add(new TaxiPathTaxiPoint() { TaxiPath = path,TaxiPathsId = path.Id, TaxiPoint = pt , TaxiPointsId = pt.Id});
 
-                var r2 = double.TryParse(taxiData[idx + 4], out lat);
-                var r4 = double.TryParse(taxiData[idx + 5], out lon);
-                var r5 = int.TryParse(taxiData[idx + 6], out type);
+                double.TryParse(taxiData[idx + 4], out lat);
+                double.TryParse(taxiData[idx + 5], out lon);
+                int.TryParse(taxiData[idx + 6], out type);
 
                 GeoPoint pConvert = new GeoPoint(lat, lon);
                 TaxiPoint pt2 = currentAptPoints.Where(a => a.Position.GetDistance(pConvert) < 1.5).FirstOrDefault();
