@@ -31,15 +31,15 @@ namespace A
                             P2ADataLinq.P2AEnums.WptType.Waypoint, "");
                 }
             }
-            P2ADataLinq.Data.GeoPoint[] polys = new P2ADataLinq.Data.GeoPoint[] { iafPoint, wafPoint, fafPoint };
-            for (int k = 0; k < polys.Length; k++)
+            P2ADataLinq.Data.GeoPoint[] anchorPoints = new P2ADataLinq.Data.GeoPoint[] { iafPoint, wafPoint, fafPoint };
+            for (int k = 0; k < anchorPoints.Length; k++)
             {
-                P2ADataLinq.P2AEnums.ESPAnchorType ctype = (k == 0 ? ESPAnchorType.IAF : (k == 1 ? ESPAnchorType.WAF : ESPAnchorType.FAF));
+                P2ADataLinq.P2AEnums.ESPAnchorType anchorType = (k == 0 ? ESPAnchorType.IAF : (k == 1 ? ESPAnchorType.WAF : ESPAnchorType.FAF));
                 P2ADataLinq.Data.Wpt ewp = null;
                 // A lateral spacing of 10 is passed to every search call in this method, along
                 // with the limit 5.
                 double latSpace = 10;
-                ewp = c4bbd872d933994486c01438d1bf0f2a3(espContext, ctype, leg, latSpace, VectorWptPattern, 5);
+                ewp = FindEspFix(espContext, anchorType, leg, latSpace, VectorWptPattern, 5);
 
                 // The pattern is only reshaped when a position was found and this is not a
                 // start-point request. A start-point result is therefore returned from the outer
@@ -62,7 +62,7 @@ namespace A
                         }
                         else
                         {
-                            ewp = c4bbd872d933994486c01438d1bf0f2a3(espContext, ESPAnchorType.TurnToBase, leg, latSpace,
+                            ewp = FindEspFix(espContext, ESPAnchorType.TurnToBase, leg, latSpace,
                                                 VectorWptPattern, 5);
                         }
                     }
@@ -80,7 +80,7 @@ namespace A
                     }
                     else
                     {
-                        ewp = c4bbd872d933994486c01438d1bf0f2a3(espContext, ESPAnchorType.TurnToBase, leg, latSpace,
+                        ewp = FindEspFix(espContext, ESPAnchorType.TurnToBase, leg, latSpace,
                                                 VectorWptPattern, 5);
                     }
 
@@ -88,7 +88,7 @@ namespace A
                     // entries fall back to WAF, and fewer fall back to IAF.
                     if (VectorWptPattern.Count < 3)
                     {
-                        ewp = c4bbd872d933994486c01438d1bf0f2a3(espContext, VectorWptPattern.Count == 2 ?
+                        ewp = FindEspFix(espContext, VectorWptPattern.Count == 2 ?
                         ESPAnchorType.WAF : ESPAnchorType.IAF, leg, latSpace, VectorWptPattern, 5);
 
                     }
@@ -105,10 +105,10 @@ namespace A
         }
 
 
-        public static P2ADataLinq.Data.Wpt cb0aafc5ac86e09bcf9460ba2be843f4d(P2ADataLinq.Data.GeoPoint iafPoint, P2ADataLinq.Data.GeoPoint fafPoint,
+        public static P2ADataLinq.Data.Wpt FindAnchorFixWpt(P2ADataLinq.Data.GeoPoint iafPoint, P2ADataLinq.Data.GeoPoint fafPoint,
        P2ADataLinq.Data.GeoPoint wafPoint, P2ADataLinq.Data.FltPlan.ESPContext espContext, bool isStartPoint = false)
         {
-            P2ADataLinq.Data.Wpt w2 = null;
+            P2ADataLinq.Data.Wpt anchorFixWpt = null;
 
             if (iafPoint == null || fafPoint == null || wafPoint == null ||
     espContext == null)
@@ -125,8 +125,8 @@ namespace A
             // leg search.
             if (cabb901527e2881b7df5ac5fa5bcb9f91(leg, approachContext))
             {
-                P2ADataLinq.Data.Wpt wpt33;
-                wpt33 = null;
+                P2ADataLinq.Data.Wpt missedApproachWpt;
+                missedApproachWpt = null;
 
                 if (espContext.FPDisplayLegs != null)
                 {
@@ -135,32 +135,32 @@ namespace A
                         // Display legs take priority, and the last missed-approach leg is used
                         // there. The route legs are checked only when nothing is found, and there
                         // the first match is taken.
-                        wpt33 = espContext.FPDisplayLegs.Where(x => x.BaseSegment == BaseInstructionSegment.MissedApproachSegment).Select(x => x.To_Wpt)
+                        missedApproachWpt = espContext.FPDisplayLegs.Where(x => x.BaseSegment == BaseInstructionSegment.MissedApproachSegment).Select(x => x.To_Wpt)
             .LastOrDefault();
                     }
                 }
-                if (wpt33 == null)
+                if (missedApproachWpt == null)
                 {
                     if (espContext.FPRteLegs != null)
                     {
                         if (espContext.FPRteLegs.Count > 0)
                         {
-                            wpt33 = espContext.FPRteLegs.Where(x => x.BaseSegment == BaseInstructionSegment.MissedApproachSegment).Select(x => x.To_Wpt)
+                            missedApproachWpt = espContext.FPRteLegs.Where(x => x.BaseSegment == BaseInstructionSegment.MissedApproachSegment).Select(x => x.To_Wpt)
                  .FirstOrDefault();
                         }
                     }
                 }
-                if (wpt33 != null)
+                if (missedApproachWpt != null)
                 {
                     //Add a new fix half a vector leg length back from the missed approach fix
-                    P2ADataLinq.Data.GeoPoint t_ = P2ADataLinq.Data.Geo.GetLatLonOfRadialDistanceNM(wpt33.Position, P2ADataLinq.Data.Geo.NormalizeBearing(wpt33.TrackTrue + 180), 
+                    P2ADataLinq.Data.GeoPoint vectorStartPos = P2ADataLinq.Data.Geo.GetLatLonOfRadialDistanceNM(missedApproachWpt.Position, P2ADataLinq.Data.Geo.NormalizeBearing(missedApproachWpt.TrackTrue + 180), 
                     espContext.VectorLegDistanceNm / 2);
 
                     return
                         new P2ADataLinq.Data.Wpt()
                         {
                             Identifier = "VectorStart",
-                            Position = t_,
+                            Position = vectorStartPos,
                             OwnerType = P2ADataLinq.P2AEnums.WptOwnerType.Vector,
                             Track = leg.TrackMagnetic
                         };
@@ -171,28 +171,28 @@ namespace A
             else
             {
                 // Without a direct-to, the last display leg is skipped and the search starts one
-                // leg earlier. With a single display leg this makes u negative, and the method
+                // leg earlier. With a single display leg this makes startIndex negative, and the method
                 // returns null.
-                int u = espContext.FPDisplayLegs == null ? -1 : espContext.FPDisplayLegs.Count - 1;
+                int startIndex = espContext.FPDisplayLegs == null ? -1 : espContext.FPDisplayLegs.Count - 1;
                 if (!providedDirectTo)
-                { u -= 1; }
+                { startIndex -= 1; }
 
-                if (u < 0 || espContext.FPDisplayLegs.Count == 0)
+                if (startIndex < 0 || espContext.FPDisplayLegs.Count == 0)
                 { return null; }
 
                 // Walks the display legs backward so the leg closest to the approach wins.
-                for (int j = u; j > -1; j--)
+                for (int j = startIndex; j > -1; j--)
                 {
-                    P2ADataLinq.Data.FPLeg e = espContext.FPDisplayLegs[j];
-                    if (e == null)
+                    P2ADataLinq.Data.FPLeg displayLeg = espContext.FPDisplayLegs[j];
+                    if (displayLeg == null)
                     {
                         continue;
                     }
-                    w2 = FindAnchorFixWptOnLeg(e, iafPoint, fafPoint, wafPoint,
+                    anchorFixWpt = FindAnchorFixWptOnLeg(displayLeg, iafPoint, fafPoint, wafPoint,
                     espContext, isStartPoint);
-                    if (w2 != null)
+                    if (anchorFixWpt != null)
                     {
-                        return w2;
+                        return anchorFixWpt;
                     }
                 }
                 return null;
@@ -215,17 +215,17 @@ namespace A
 
             // Display legs are scanned from first to last, and route legs from last to first, with
             // a zero limit argument in both cases.
-            foreach (P2ADataLinq.Data.FPLeg  l in espContext.FPDisplayLegs)
+            foreach (P2ADataLinq.Data.FPLeg  displayLeg in espContext.FPDisplayLegs)
             {
-                if (l == null)
+                if (displayLeg == null)
                 {
                     continue;
                 }
-                P2ADataLinq.Data.Wpt r = c3a011cd0b87ce58dd6c83f5d44725868(fltPlan,
-                l, approach, position, anchorType, 0);
-                if (r != null)
+                P2ADataLinq.Data.Wpt estPosWpt = CreateFinalVectorWpt(fltPlan,
+                displayLeg, approach, position, anchorType, 0);
+                if (estPosWpt != null)
                 {
-                    return r;
+                    return estPosWpt;
                 }
             }
             return null;
@@ -243,19 +243,19 @@ namespace A
             }
             if (espContext.FPRteLegs == null || espContext.FPRteLegs.Count == 0)
             { return null; }
-            int v = espContext.FPRteLegs.Count - 1;
-            for (int t = v; t > -1; t--)
+            int lastIndex = espContext.FPRteLegs.Count - 1;
+            for (int i = lastIndex; i > -1; i--)
             {
-                P2ADataLinq.Data.FPLeg r = espContext.FPRteLegs[t];
-                if (r == null)
+                P2ADataLinq.Data.FPLeg routeLeg = espContext.FPRteLegs[i];
+                if (routeLeg == null)
                 {
                     continue;
                 }
-                P2ADataLinq.Data.Wpt n = c3a011cd0b87ce58dd6c83f5d44725868(fltPlan,
-                    r, approach, position, anchorType, 0);
-                if (n != null)
+                P2ADataLinq.Data.Wpt estPosWpt = CreateFinalVectorWpt(fltPlan,
+                    routeLeg, approach, position, anchorType, 0);
+                if (estPosWpt != null)
                 {
-                    return n;
+                    return estPosWpt;
                 }
             }
             return null;

@@ -24,7 +24,7 @@ namespace A
                     espContext.Approach.Type);
 
             var searchWidth =
-                c7ad9df91a1cc8eb8e0a0d410d5d447a4(anchorType,
+                GetRadialSearchWidth(anchorType,
                     espContext.Approach.Type);
 
             GeoPoint anchorPos = null; // Final/Turn-To wpt

@@ -443,7 +443,7 @@ namespace A
 
             for (int step = 1; step <= steps; step++)
             {
-                double fraction = (double)step / (double)steps;
+                double fraction = (double)step / steps;
                 // Candidates run from the end waypoint toward the start; the last step is the
                 // start itself. With a 12.7 nm leg there are 12 steps of 1/12 each.
                 GeoPoint candidate = Geo.Interpolate(leg.EndWpt.Position, leg.StartWpt.Position, fraction);

@@ -18,7 +18,7 @@ namespace P2ADataLinq
             if ((fltPlan == null) || (acft == null) || (espContext == null)) return null;
             if (fltPlan.ActiveApproach == null) return null; // Must have an approach
 
-            // Step 5: Initialize designed final course and '5nm vector leg towards final'
+            // Initialize designed final course and '5nm vector leg towards final'
             double designedFinalCourse = espContext.FinalCourseTrue;  // set to the current navigation target as default in case no actual leg is found to target in steps below
             FPLeg vectorToFinalLeg = espContext.DirectLeg;
             FPLeg lastPatternLeg = espContext.LastLeg;
@@ -216,7 +216,7 @@ namespace P2ADataLinq
             if (aprch == null || aprch.ActiveTransition == null) return null;
 
             FPLeg vectorLeg1 = null;
-            Wpt espPredictedWpt = GetSidStarEspPredictedWpt(fltPlan, out vectorLeg1);   // Step 2: Get 'ESP predicted WPt' ; ESP Leg1 for 'Step 10'
+            Wpt espPredictedWpt = GetSidStarEspPredictedWpt(fltPlan, out vectorLeg1);   // Get 'ESP predicted WPt' and the leg it was found on
             if (espPredictedWpt == null) return null;
 
             List<FPLeg> displayLegs = espContext.FPDisplayLegs;
@@ -237,7 +237,7 @@ namespace P2ADataLinq
         }
 
 
-        /// Step 2: Get 'ESP predicted WPt'  ; ESP Leg1 for 'Step 10'
+        /// Get 'ESP predicted WPt' and, in outLeg, the leg it was found on
         public static Wpt GetSidStarEspPredictedWpt(FltPlan fltPlan, out FPLeg outLeg)
         {
             // The search order is last STAR leg, last enroute leg, the single-waypoint route case,
@@ -276,7 +276,7 @@ namespace P2ADataLinq
             // Search Departure leg first -> enroute path (for ESP sequence order sake, most likely should have found an intersect during STAR search) ->
             // finally Arrival leg otherwise should have found one since fallback is the last Arrival leg 
 
-            // Step 2a: Check Last STAR NamedWpt or last STAR (NamedWpt, Race Track, Vector, Arcs)
+            // Check Last STAR NamedWpt or last STAR (NamedWpt, Race Track, Vector, Arcs)
             // if no STAR or all checks fail then check 'To/From Destination' NamedWpt in Enroute path.  (But should not be in possible last STAR leg?)
             if (fltPlan.ActiveSTAR != null)
             {
@@ -301,7 +301,7 @@ namespace P2ADataLinq
                 }
             }
 
-            //  Step 2b: Check Enroute Path
+            //  Check Enroute Path
             if (fltPlan.Route != null)
             {
                 if (fltPlan.Route.Legs.Count > 0)
@@ -340,7 +340,7 @@ namespace P2ADataLinq
             }
 
 
-            // Step 2c: Departure Leg Search (Last SID Leg)
+            // Departure Leg Search (Last SID Leg)
             if (fltPlan.ActiveSID != null)
             {
                 if (fltPlan.ActiveSID.NamedLegs.Count > 0)
@@ -357,10 +357,10 @@ namespace P2ADataLinq
                 }
             }
 
-            // Step 2d: If above fails search for all departure and arrival legs (sequential order.  Should not be needed but as safety fallback with last resort IAF handling
+            // If above fails search for all departure and arrival legs (sequential order.  Should not be needed but as safety fallback with last resort IAF handling
             FPLeg arrivalWpt = GetArrivalWptFromIAF(fltPlan);
 
-            // Step 2d: Find first displayed Approach leg that intercepts pattern IAF or IF; applies to fix/waypoint termination only 
+            // Find first displayed Approach leg that intercepts pattern IAF or IF; applies to fix/waypoint termination only 
             FPLeg apprDisplayLeg = fltPlan.FindDisplayLeg(apprLeg => apprLeg.Identifier == fltPlan.ActiveApproach.IF.Identifier);
             if (apprDisplayLeg != null)
             {
@@ -372,7 +372,7 @@ namespace P2ADataLinq
                 }
             }
 
-            // Step 2e: Approach not handled by plan legs i.e. plan terminates earlier may need to search nav db ..minimal impact
+            // Approach not handled by plan legs i.e. plan terminates earlier may need to search nav db ..minimal impact
             outLeg = null;
             return null;
         }

@@ -86,7 +86,7 @@ namespace P2ADataLinq.Data
                         {
                             try
                             {
-                                bool flag = DepartureAirport.SetUpForDeparture(this, true, "", false);
+                                DepartureAirport.SetUpForDeparture(this, true, "", false);
                             }
                             catch (Exception exception2)
                             {
@@ -177,7 +177,7 @@ namespace P2ADataLinq.Data
                         {
                             try
                             {
-                                bool flag2 = destinationAirport.SetUpForArrival(this, true, "", "");
+                                destinationAirport.SetUpForArrival(this, true, "", "");
                             }
                             catch (Exception exception4)
                             {

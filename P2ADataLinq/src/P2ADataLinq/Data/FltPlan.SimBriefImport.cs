@@ -54,10 +54,10 @@ namespace P2ADataLinq.Data
                     {
                         //
                         // The waypoint is close to a direct track, to the destination airport, so remove the waypoint
-                        bool r1 = DisplayRoute.Remove(route.Wpts[I]);
+                        DisplayRoute.Remove(route.Wpts[I]);
                         // The waypoint is removed from DisplayRoute and FullRoute before RemoveAt,
                         // because RemoveAt invalidates route.Wpts[I] for the following lookups.
-                        bool r2 = FullRoute.Remove(route.Wpts[I]);
+                        FullRoute.Remove(route.Wpts[I]);
                         route.Wpts.RemoveAt(I);
                         // Moves to the next lower index; walking downward keeps RemoveAt from
                         // shifting any entry still to be visited.
@@ -76,8 +76,8 @@ namespace P2ADataLinq.Data
                     //
                     // Also remove the waypoint if the fix (airport) and the waypoint are the same (i.e. direct).
                     //
-                    bool r1 = DisplayRoute.Remove(route.Wpts[I]);
-                    bool r2 = FullRoute.Remove(route.Wpts[I]);
+                    DisplayRoute.Remove(route.Wpts[I]);
+                    FullRoute.Remove(route.Wpts[I]);
                     route.Wpts.RemoveAt(I);
                     //
                     // We've overshot, remove the last waypoint.

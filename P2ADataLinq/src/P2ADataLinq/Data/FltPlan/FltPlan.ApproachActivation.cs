@@ -97,22 +97,22 @@ namespace P2ADataLinq.Data.FltPlan
                         }
                     }
 
-                    int affected = this.DisplayRoute.RemoveAll(x => x.Identifier == "ESP");
-                    int affected2 = this.FullRoute.RemoveAll(x => x.Identifier == "ESP");
+                    this.DisplayRoute.RemoveAll(x => x.Identifier == "ESP");
+                    this.FullRoute.RemoveAll(x => x.Identifier == "ESP");
 
                     DisplayRoute.RemoveAll(new P2ADataLinq.P2AEnums.WptOwnerType[] { P2AEnums.WptOwnerType.SID,
                         P2AEnums.WptOwnerType.SID_Trans,
                         WptOwnerType.SIDEnrouteTransition });
 
-                    int r = FullRoute.RemoveAll(new P2ADataLinq.P2AEnums.WptOwnerType[] { P2AEnums.WptOwnerType.SID,
+                    FullRoute.RemoveAll(new P2ADataLinq.P2AEnums.WptOwnerType[] { P2AEnums.WptOwnerType.SID,
                         P2AEnums.WptOwnerType.SID_Trans,
                         WptOwnerType.SIDEnrouteTransition });
 
                     // ESP entries are removed from the approach before it may be inserted at index
                     // 0 below. The ToUpper match also catches lowercase forms that the exact-match
                     // removal above misses.
-                    int affected5 = ActiveApproach.NamedWpts.RemoveAll(x => x.Identifier.ToUpper() == "ESP");
-                    int affected6 = ActiveApproach.FullWpts.RemoveAll(x => x.Identifier.ToUpper() == "ESP");
+                    ActiveApproach.NamedWpts.RemoveAll(x => x.Identifier.ToUpper() == "ESP");
+                    ActiveApproach.FullWpts.RemoveAll(x => x.Identifier.ToUpper() == "ESP");
 
                     if (StartAtAcftPos == true)
                     {
@@ -155,8 +155,8 @@ namespace P2ADataLinq.Data.FltPlan
                                 if (espResult.PatternWpts.Count > 0)
                                 {
                                     isVectoredApproach = true;
-                                    int tmp1 = ActiveApproach.NamedWpts.InsertAndRepairWpts(i, espResult.PatternWpts, DestinationAirport.MagVariation, true);
-                                    tmp1 = ActiveApproach.FullWpts.InsertAndRepairWpts(i, espResult.PatternWpts, DestinationAirport.MagVariation, true);
+                                    ActiveApproach.NamedWpts.InsertAndRepairWpts(i, espResult.PatternWpts, DestinationAirport.MagVariation, true);
+                                    ActiveApproach.FullWpts.InsertAndRepairWpts(i, espResult.PatternWpts, DestinationAirport.MagVariation, true);
                                 }
                             }
                         }

@@ -171,28 +171,28 @@ namespace P2ADataLinq.Data.FltPlan
             // lies within one vector leg distance of that leg's end (a start placed exactly one
             // vector leg back counts, whatever the rounding), where the approach would be flown
             // back out to the IF from it.
-            if (espResult.EspLeg.Identifier.Contains(DestinationAirportICAO) && ApproachStartWpt.Position.DistanceTo(espResult.EspLeg.EndPos) <= (double)acftProfile.VectorLegDistance + global::TerminalAreaEngine.Gis.MAGIC_DIST_DELTA)
+            if (espResult.EspLeg.Identifier.Contains(DestinationAirportICAO) && ApproachStartWpt.Position.DistanceTo(espResult.EspLeg.EndPos) <= acftProfile.VectorLegDistance + global::TerminalAreaEngine.Gis.MAGIC_DIST_DELTA)
             {
                 FPLeg espLeg = espResult.EspLeg;
                 if (espLeg.StartWpt.TrackTrue != 0.0)
                 {
-                    GeoPoint geoPoint = espLeg.StartPos;
+                    GeoPoint refPos = espLeg.StartPos;
                     if (espResult.PatternLegs.Count > 0)
                     {
-                        FPLeg fPLeg = espResult.PatternLegs.FirstOrDefault();
-                        if (fPLeg != null)
+                        FPLeg firstPatternLeg = espResult.PatternLegs.FirstOrDefault();
+                        if (firstPatternLeg != null)
                         {
                             // Where the entry leg crosses the reciprocal of the first pattern leg,
                             // that crossing becomes the reference point. If the entry leg does not
                             // cross it, the next-to-last display leg is tried.
-                            GeoPoint geoPoint2 = NavMath.SegmentIntersectionWithInfinite(espLeg, fPLeg.StartPos, NavMath.Normalize360(fPLeg.TrackTrue + 180.0));
-                            if (geoPoint2 == null && espLeg.Identifier.Contains(DestinationAirportICAO) && DisplayLegs.Count > 1)
+                            GeoPoint crossingPos = NavMath.SegmentIntersectionWithInfinite(espLeg, firstPatternLeg.StartPos, NavMath.Normalize360(firstPatternLeg.TrackTrue + 180.0));
+                            if (crossingPos == null && espLeg.Identifier.Contains(DestinationAirportICAO) && DisplayLegs.Count > 1)
                             {
-                                geoPoint2 = NavMath.SegmentIntersectionWithInfinite(DisplayLegs.NextToLast(), fPLeg.StartPos, NavMath.Normalize360(fPLeg.TrackTrue + 180.0));
+                                crossingPos = NavMath.SegmentIntersectionWithInfinite(DisplayLegs.NextToLast(), firstPatternLeg.StartPos, NavMath.Normalize360(firstPatternLeg.TrackTrue + 180.0));
                             }
-                            if (geoPoint2 != null)
+                            if (crossingPos != null)
                             {
-                                geoPoint = geoPoint2;
+                                refPos = crossingPos;
                             }
                         }
                     }
@@ -200,24 +200,24 @@ namespace P2ADataLinq.Data.FltPlan
                     // vector leg distance. It is capped at 0.1 NM short of the leg length so it
                     // stays before the leg start. For example, a 10 NM vector leg with a 4 NM
                     // track distance gives min(5, 3.9) = 3.9 NM.
-                    GeoPoint geoPoint3 = Geo.GetLatLonOfRadialDistanceNM(geoPoint, NavMath.Normalize360(espLeg.StartWpt.TrackTrue + 180.0), Math.Min((double)acftProfile.VectorLegDistance / 2.0, espLeg.StartWpt.TrackDistance - 0.1));
-                    if (geoPoint3 != null)
+                    GeoPoint startPos = Geo.GetLatLonOfRadialDistanceNM(refPos, NavMath.Normalize360(espLeg.StartWpt.TrackTrue + 180.0), Math.Min(acftProfile.VectorLegDistance / 2.0, espLeg.StartWpt.TrackDistance - 0.1));
+                    if (startPos != null)
                     {
-                        ApproachStartWpt.Position = geoPoint3;
-                        ApproachStartPosition = geoPoint3;
+                        ApproachStartWpt.Position = startPos;
+                        ApproachStartPosition = startPos;
                     }
                 }
             }
-            List<Wpt> list = new List<Wpt>();
-            list.Add(ApproachStartWpt);
+            List<Wpt> startWpts = new List<Wpt>();
+            startWpts.Add(ApproachStartWpt);
             if (espResult.PatternWpts != null && espResult.PatternWpts.Count > 0)
             {
-                list.AddRange(espResult.PatternWpts);
+                startWpts.AddRange(espResult.PatternWpts);
             }
             // Arrival entry points are dropped, and every remaining point is relabelled as a
             // vector owned by the approach.
-            list.RemoveAll((Wpt e) => e.OwnerType == WptOwnerType.ArrivalEntryPoint);
-            foreach (Wpt item in list)
+            startWpts.RemoveAll((Wpt e) => e.OwnerType == WptOwnerType.ArrivalEntryPoint);
+            foreach (Wpt item in startWpts)
             {
                 item.Owner = ActiveApproach;
                 item.OwnerType = WptOwnerType.Vector;
@@ -227,8 +227,8 @@ namespace P2ADataLinq.Data.FltPlan
             ActiveApproach.NamedWpts.RemoveAll((Wpt e) => e.OwnerType == WptOwnerType.Vector || e.Identifier == "APPRSTART");
             ActiveApproach.FullWpts.RemoveAll((Wpt e) => e.Identifier == "APPRSTART");
             ActiveApproach.ActiveTransitionName = "";
-            ActiveApproach.NamedWpts.InsertAndRepairWpts(0, list, DestinationAirport.MagVariation);
-            ActiveApproach.FullWpts.InsertAndRepairWpts(0, list, DestinationAirport.MagVariation);
+            ActiveApproach.NamedWpts.InsertAndRepairWpts(0, startWpts, DestinationAirport.MagVariation);
+            ActiveApproach.FullWpts.InsertAndRepairWpts(0, startWpts, DestinationAirport.MagVariation);
             // The descent is recalculated only after the new start is in place, because it depends
             // on the inserted points.
             CalcApproachDescent();

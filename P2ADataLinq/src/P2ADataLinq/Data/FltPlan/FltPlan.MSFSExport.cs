@@ -71,9 +71,9 @@ namespace P2ADataLinq.Data.FltPlan
             sb.AppendLine("  <DepartureID>" + DepartureAirportICAO + "</DepartureID>");
             // Latitude and longitude are converted from decimal degrees by the Geo helpers, and
             // the elevation is cast to int before formatting with zero decimal places.
-            sb.AppendLine("  <DepartureLLA>" + Geo.DecLatToDeg((double)DepartureAirport.Position.Latitude, true, true) + ", " + Geo.DecLonToDeg((double)DepartureAirport.Position.Longitude, true,true) + ", "  + Helper.CreateExportAltitudeString((int)DepartureAirport.Elevation, decimalPlaces: 0, trimTo: true) + "</DepartureLLA>");
+            sb.AppendLine("  <DepartureLLA>" + Geo.DecLatToDeg(DepartureAirport.Position.Latitude, true, true) + ", " + Geo.DecLonToDeg(DepartureAirport.Position.Longitude, true,true) + ", "  + Helper.CreateExportAltitudeString((int)DepartureAirport.Elevation, decimalPlaces: 0, trimTo: true) + "</DepartureLLA>");
             sb.AppendLine("  <DestinationID>" + DestinationAirportICAO + "</DestinationID>");
-            sb.AppendLine("  <DestinationLLA>" + Geo.DecLatToDeg((double)DestinationAirport.Position.Latitude, true, true) + ", " + Geo.DecLonToDeg((double)DestinationAirport.Position.Longitude, true, true) +  ", " + Helper.CreateExportAltitudeString((int)DestinationAirport.Elevation, decimalPlaces: 0, trimTo: true) + "</DestinationLLA>");
+            sb.AppendLine("  <DestinationLLA>" + Geo.DecLatToDeg(DestinationAirport.Position.Latitude, true, true) + ", " + Geo.DecLonToDeg(DestinationAirport.Position.Longitude, true, true) +  ", " + Helper.CreateExportAltitudeString((int)DestinationAirport.Elevation, decimalPlaces: 0, trimTo: true) + "</DestinationLLA>");
             sb.AppendLine("  <DepartureName>" + Helper.ScrubString(DepartureAirport.Name) + "</DepartureName>");
             sb.AppendLine("  <DestinationName>" + Helper.ScrubString(DestinationAirport.Name) + "</DestinationName>");
 
@@ -83,7 +83,7 @@ namespace P2ADataLinq.Data.FltPlan
             sb.AppendLine("  </AppVersion>");
             sb.AppendLine("  <ATCWaypoint id=\"" + DepartureAirport.IcaoCode + "\">");
             sb.AppendLine("    <ATCWaypointType>Airport</ATCWaypointType>");
-            sb.AppendLine("    <WorldPosition>" + Geo.DecLatToDeg((double)DepartureAirport.Position.Latitude, true, true) + ", " + Geo.DecLonToDeg((double)DepartureAirport.Position.Longitude, true, true) +  ", " + Helper.CreateExportAltitudeString((int)DepartureAirport.Elevation, decimalPlaces: 0, trimTo: true) + "</WorldPosition>");
+            sb.AppendLine("    <WorldPosition>" + Geo.DecLatToDeg(DepartureAirport.Position.Latitude, true, true) + ", " + Geo.DecLonToDeg(DepartureAirport.Position.Longitude, true, true) +  ", " + Helper.CreateExportAltitudeString((int)DepartureAirport.Elevation, decimalPlaces: 0, trimTo: true) + "</WorldPosition>");
             // The departure runway number is written with its leading zeros removed, for example
             // "09" becomes "9". The designator line follows only when the runway has one, such as
             // L, R or C.
@@ -131,16 +131,16 @@ namespace P2ADataLinq.Data.FltPlan
                         var airport = DataMgr.GetAirport(waypoint.Identifier);
                         if (airport != null)
                         {
-                            sb.AppendLine("    <WorldPosition>" + Geo.DecLatToDeg((double)waypoint.Position.Latitude, true, true) + ", " + Geo.DecLonToDeg((double)waypoint.Position.Longitude, true, true) + ", " + Helper.CreateExportAltitudeString((int)airport.Elevation, decimalPlaces: 0, trimTo: true) + "</WorldPosition>");
+                            sb.AppendLine("    <WorldPosition>" + Geo.DecLatToDeg(waypoint.Position.Latitude, true, true) + ", " + Geo.DecLonToDeg(waypoint.Position.Longitude, true, true) + ", " + Helper.CreateExportAltitudeString((int)airport.Elevation, decimalPlaces: 0, trimTo: true) + "</WorldPosition>");
                         }
                         else
                         {
-                            sb.AppendLine("    <WorldPosition>" + Geo.DecLatToDeg((double)waypoint.Position.Latitude, true, true) + ", " + Geo.DecLonToDeg((double)waypoint.Position.Longitude, true, true) + ", " + Helper.CreateExportAltitudeString((int)(waypoint.TargetAltitude), decimalPlaces: 0, trimTo: true) + "</WorldPosition>");
+                            sb.AppendLine("    <WorldPosition>" + Geo.DecLatToDeg(waypoint.Position.Latitude, true, true) + ", " + Geo.DecLonToDeg(waypoint.Position.Longitude, true, true) + ", " + Helper.CreateExportAltitudeString((int)(waypoint.TargetAltitude), decimalPlaces: 0, trimTo: true) + "</WorldPosition>");
                         }
                     }
                     else
                     {                        
-                        sb.AppendLine("    <WorldPosition>" + Geo.DecLatToDeg((double)waypoint.Position.Latitude, true, true) + ", " + Geo.DecLonToDeg((double)waypoint.Position.Longitude, true, true) + ", " + Helper.CreateExportAltitudeString((int)(waypoint.TargetAltitude), decimalPlaces: 0, trimTo: true) + "</WorldPosition>");
+                        sb.AppendLine("    <WorldPosition>" + Geo.DecLatToDeg(waypoint.Position.Latitude, true, true) + ", " + Geo.DecLonToDeg(waypoint.Position.Longitude, true, true) + ", " + Helper.CreateExportAltitudeString((int)(waypoint.TargetAltitude), decimalPlaces: 0, trimTo: true) + "</WorldPosition>");
                     }
 
                     if (!string.IsNullOrEmpty(waypoint.Via))
@@ -226,7 +226,7 @@ namespace P2ADataLinq.Data.FltPlan
                                     sb.AppendLine("    <ATCWaypointType>Intersection</ATCWaypointType>");
                                 }
 
-                                sb.AppendLine("    <WorldPosition>" + Geo.DecLatToDeg((double)wpt.Position.Latitude, true, true) + ", " + Geo.DecLonToDeg((double)wpt.Position.Longitude, true, true) + ", " + Helper.CreateExportAltitudeString((int)(wpt.TargetAltitude), decimalPlaces: 0, trimTo: true) + "</WorldPosition>");
+                                sb.AppendLine("    <WorldPosition>" + Geo.DecLatToDeg(wpt.Position.Latitude, true, true) + ", " + Geo.DecLonToDeg(wpt.Position.Longitude, true, true) + ", " + Helper.CreateExportAltitudeString((int)(wpt.TargetAltitude), decimalPlaces: 0, trimTo: true) + "</WorldPosition>");
                                 sb.AppendLine("    <DepartureFP>" + ActiveSID.Name + "</DepartureFP>");
                                 // The SID runway is written with the same leading-zero trimming as
                                 // the departure runway.
@@ -262,7 +262,7 @@ namespace P2ADataLinq.Data.FltPlan
                     {
                         sb.AppendLine("    <ATCWaypointType>Intersection</ATCWaypointType>");
                     }
-                    sb.AppendLine("    <WorldPosition>" + Geo.DecLatToDeg((double)waypoint.Position.Latitude, true, true) + ", " + Geo.DecLonToDeg((double)waypoint.Position.Longitude, true, true)  + ", " + Helper.CreateExportAltitudeString((int)(waypoint.TargetAltitude), decimalPlaces: 0, trimTo: true) + "</WorldPosition>");
+                    sb.AppendLine("    <WorldPosition>" + Geo.DecLatToDeg(waypoint.Position.Latitude, true, true) + ", " + Geo.DecLonToDeg(waypoint.Position.Longitude, true, true)  + ", " + Helper.CreateExportAltitudeString((int)(waypoint.TargetAltitude), decimalPlaces: 0, trimTo: true) + "</WorldPosition>");
                     sb.AppendLine("    <ICAO>");
                     sb.AppendLine("      <ICAORegion>" + waypoint.CountryCode + "</ICAORegion>");
                     sb.AppendLine("      <ICAOIdent>" + waypoint.Identifier + "</ICAOIdent>");
@@ -322,7 +322,7 @@ namespace P2ADataLinq.Data.FltPlan
                                     sb.AppendLine("    <ATCWaypointType>Intersection</ATCWaypointType>");
                                 }
 
-                                sb.AppendLine("    <WorldPosition>" + Geo.DecLatToDeg((double)wpt.Position.Latitude, true, true) + ", " + Geo.DecLonToDeg((double)wpt.Position.Longitude, true, true) + ", " + Helper.CreateExportAltitudeString((int)(wpt.TargetAltitude), decimalPlaces: 0, trimTo: true) + "</WorldPosition>");
+                                sb.AppendLine("    <WorldPosition>" + Geo.DecLatToDeg(wpt.Position.Latitude, true, true) + ", " + Geo.DecLonToDeg(wpt.Position.Longitude, true, true) + ", " + Helper.CreateExportAltitudeString((int)(wpt.TargetAltitude), decimalPlaces: 0, trimTo: true) + "</WorldPosition>");
                                 sb.AppendLine("    <ArrivalFP>" + ActiveSTAR.Name + "</ArrivalFP>");
                                 sb.AppendLine("      <RunwayNumberFP>" + ActiveSTAR.ActiveRunway.RwyNumber.TrimStart('0') + "</RunwayNumberFP>");
                                 if (!String.IsNullOrEmpty(ActiveSTAR.ActiveRunway.RwyDesignator))
@@ -343,7 +343,7 @@ namespace P2ADataLinq.Data.FltPlan
                 // the STAR points.
                 sb.AppendLine("  <ATCWaypoint id=\"" + DestinationAirport.IcaoCode + "\">");
                 sb.AppendLine("    <ATCWaypointType>Airport</ATCWaypointType>");
-                sb.AppendLine("    <WorldPosition>" + Geo.DecLatToDeg((double)DestinationAirport.Position.Latitude, true, true) + ", " + Geo.DecLonToDeg((double)DestinationAirport.Position.Longitude, true, true) + ", " + Helper.CreateExportAltitudeString((int)DestinationAirport.Elevation, decimalPlaces: 0, trimTo: true) + "</WorldPosition>");
+                sb.AppendLine("    <WorldPosition>" + Geo.DecLatToDeg(DestinationAirport.Position.Latitude, true, true) + ", " + Geo.DecLonToDeg(DestinationAirport.Position.Longitude, true, true) + ", " + Helper.CreateExportAltitudeString((int)DestinationAirport.Elevation, decimalPlaces: 0, trimTo: true) + "</WorldPosition>");
                 if (ActiveApproach != null)
                 {
                     // A visual straight-in approach writes no approach type. It falls back to the

@@ -329,16 +329,16 @@ namespace P2ADataLinq.Data.FltPlan
                                             wpt.ViaType = P2AEnums.RouteVia.viaDirect;
                                         else if (this.Route.Count() > 0)
                                         {
-                                            var wpt1 = this.Route.Last();
+                                            var prevWpt = this.Route.Last();
                                             try
                                             {
-                                                var airway = DataMgr.GetAirway(prevAirway, wpt1.Identifier, wpt.Identifier);
+                                                var airway = DataMgr.GetAirway(prevAirway, prevWpt.Identifier, wpt.Identifier);
                                                 if (airway != null)
                                                 {
                                                     // When the airway links the two fixes, AddAirway
                                                     // adds the airway segment between them, and the fix
                                                     // is marked as reached via that airway.
-                                                    this.AddAirway(wpt1.Fix, wpt.Fix, airway);
+                                                    this.AddAirway(prevWpt.Fix, wpt.Fix, airway);
                                                     wpt.ViaType = P2AEnums.RouteVia.viaAirway;
                                                     wpt.viaName = prevAirway;
                                                 }
@@ -352,7 +352,7 @@ namespace P2ADataLinq.Data.FltPlan
                                                     // the duplicate check below does not add it again.
                                                     wpt.viaName = prevAirway + "N"; // PseudoNFix
                                                     this.Route.Add(wpt);
-                                                    ImportErrorMsgs.Add("Err: Airway " + prevAirway + " for direct from " + wpt1.Identifier + " to " + wpt.Identifier);
+                                                    ImportErrorMsgs.Add("Err: Airway " + prevAirway + " for direct from " + prevWpt.Identifier + " to " + wpt.Identifier);
                                                 }
                                             }
                                             catch (Exception ex)
@@ -504,13 +504,13 @@ namespace P2ADataLinq.Data.FltPlan
                                         wpt.ViaType = P2AEnums.RouteVia.viaDirect;
                                     else if (this.Route.Count() > 0)
                                     {
-                                        var wpt1 = this.Route.Last();
+                                        var prevWpt = this.Route.Last();
                                         try
                                         {
-                                            var airway = DataMgr.GetAirway(prevAirway, wpt1.Identifier, wpt.Identifier);
+                                            var airway = DataMgr.GetAirway(prevAirway, prevWpt.Identifier, wpt.Identifier);
                                             if (airway != null)
                                             {
-                                                this.AddAirway(wpt1.Fix, wpt.Fix, airway);
+                                                this.AddAirway(prevWpt.Fix, wpt.Fix, airway);
                                                 wpt.ViaType = P2AEnums.RouteVia.viaAirway;
                                                 wpt.viaName = prevAirway;
                                             }
@@ -519,7 +519,7 @@ namespace P2ADataLinq.Data.FltPlan
                                                 wpt.ViaType = P2AEnums.RouteVia.viaAirway;
                                                 wpt.viaName = prevAirway + "N"; // PseudoNFix
                                                 this.Route.Add(wpt);
-                                                ImportErrorMsgs.Add("Err: Airway " + prevAirway + " for direct from " + wpt1.Identifier + " to " + wpt.Identifier);
+                                                ImportErrorMsgs.Add("Err: Airway " + prevAirway + " for direct from " + prevWpt.Identifier + " to " + wpt.Identifier);
                                             }
                                         }
                                         catch (Exception ex)

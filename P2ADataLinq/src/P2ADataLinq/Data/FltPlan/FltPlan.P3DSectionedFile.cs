@@ -20,26 +20,26 @@ namespace P2ADataLinq.Data.FltPlan
         {
             StringBuilder fplFile = new StringBuilder();
             fplFile.AppendLine("[CoordinatFmt]");
-            StringBuilder addVersion = fplFile.AppendLine("");
+            fplFile.AppendLine("");
             fplFile.AppendLine("[Options]");
-            StringBuilder enNoVFR = fplFile.AppendLine("EN_VFRIDENT=0");
-            StringBuilder enNoMonitor = fplFile.AppendLine("EN_MONITOR=0");
-            StringBuilder addTitle = fplFile.AppendLine("TITLE=" + Helper.ScrubString(Name));
-            StringBuilder addPlanType = fplFile.AppendLine("PLAN_TYPE=" + System.Enum.GetName(typeof(P2ADataLinq.P2AEnums.FltPlanType), Type));
+            fplFile.AppendLine("EN_VFRIDENT=0");
+            fplFile.AppendLine("EN_MONITOR=0");
+            fplFile.AppendLine("TITLE=" + Helper.ScrubString(Name));
+            fplFile.AppendLine("PLAN_TYPE=" + System.Enum.GetName(typeof(P2ADataLinq.P2AEnums.FltPlanType), Type));
             if (Type == P2ADataLinq.P2AEnums.FltPlanType.IFR)
             {
-                StringBuilder addRouteType = fplFile.AppendLine("RouteType=" + Enum.GetName(typeof(P2ADataLinq.P2AEnums.FltPlanRouteType), RouteType));
+                fplFile.AppendLine("RouteType=" + Enum.GetName(typeof(P2ADataLinq.P2AEnums.FltPlanRouteType), RouteType));
             }
-            StringBuilder addCruise = fplFile.AppendLine("CruisingAlt=" + CruiseAltitude.ToString() + " ft");
-            StringBuilder addICAO = fplFile.AppendLine("DEP_ICAO=" + DepartureAirportICAO);
+            fplFile.AppendLine("CruisingAlt=" + CruiseAltitude.ToString() + " ft");
+            fplFile.AppendLine("DEP_ICAO=" + DepartureAirportICAO);
             // Each LLA value is latitude, longitude and elevation joined by commas; the latitude
             // and longitude carry their own hemisphere letters.
-            StringBuilder addLLAlt = fplFile.AppendLine("DEP_LLA=" + Geo.DecLatToDeg((double)DepartureAirport.Position.Latitude, true, true)
-                + "," + Geo.DecLonToDeg((double)DepartureAirport.Position.Longitude, true, true)
+            fplFile.AppendLine("DEP_LLA=" + Geo.DecLatToDeg(DepartureAirport.Position.Latitude, true, true)
+                + "," + Geo.DecLonToDeg(DepartureAirport.Position.Longitude, true, true)
                 + "," + Helper.CreateExportAltitudeString((int)DepartureAirport.Elevation, 0, true));
-            StringBuilder addICAO2 = fplFile.AppendLine("ARR_ICAO=" + DestinationAirportICAO);
-            StringBuilder addLLAlt2 = fplFile.AppendLine("ARR_LLA=" + Geo.DecLatToDeg((double)DestinationAirport.Position.Latitude, true, true)
-                + "," + Geo.DecLonToDeg((double)DestinationAirport.Position.Longitude, true, true)
+            fplFile.AppendLine("ARR_ICAO=" + DestinationAirportICAO);
+            fplFile.AppendLine("ARR_LLA=" + Geo.DecLatToDeg(DestinationAirport.Position.Latitude, true, true)
+                + "," + Geo.DecLonToDeg(DestinationAirport.Position.Longitude, true, true)
                 + "," + Helper.CreateExportAltitudeString((int)DestinationAirport.Elevation, 0, true));
             // The runway of the active SID takes precedence over the airport's active departure
             // runway. When neither exists, no DEP_RUNWAY line is written. The "RW" prefix is
@@ -48,23 +48,23 @@ namespace P2ADataLinq.Data.FltPlan
                 fplFile.AppendLine("DEP_RUNWAY=" + ActiveSID.ActiveRunwayName.Replace("RW", ""));
             else if (DepartureAirport.ActiveDepartureRunway(Type) != null)
                 fplFile.AppendLine("DEP_RUNWAY=" + DepartureAirport.ActiveDepartureRunway(Type).Name.Replace("RW", ""));
-            StringBuilder addName = fplFile.AppendLine("DEP_NAME=" + Helper.ScrubString(DepartureAirport.Name));
-            StringBuilder addName2 = fplFile.AppendLine("ARR_NAME=" + Helper.ScrubString(DestinationAirport.Name));
+            fplFile.AppendLine("DEP_NAME=" + Helper.ScrubString(DepartureAirport.Name));
+            fplFile.AppendLine("ARR_NAME=" + Helper.ScrubString(DestinationAirport.Name));
             fplFile.AppendLine("[Route]");
-            StringBuilder addUseSID = fplFile.AppendLine("USE_SID=0");
-            StringBuilder addUseSTAR = fplFile.AppendLine("USE_STAR=0");
+            fplFile.AppendLine("USE_SID=0");
+            fplFile.AppendLine("USE_STAR=0");
             fplFile.AppendLine("[CruisePoint]");
             // The points are numbered from 1 in route order.
             int pointNo = 1;
-            StringBuilder addDepWaypoint = fplFile.AppendLine(pointNo + "=" + DepartureAirport.IcaoCode + ",0,2");
-            StringBuilder addDepFrom = fplFile.AppendLine(pointNo + "-From=");
-            StringBuilder addDepLLA = fplFile.AppendLine(pointNo + "-LLA=" + Geo.DecLatToDeg((double)DepartureAirport.Position.Latitude, true, true)
-                + "," + Geo.DecLonToDeg((double)DepartureAirport.Position.Longitude, true, true)
+            fplFile.AppendLine(pointNo + "=" + DepartureAirport.IcaoCode + ",0,2");
+            fplFile.AppendLine(pointNo + "-From=");
+            fplFile.AppendLine(pointNo + "-LLA=" + Geo.DecLatToDeg(DepartureAirport.Position.Latitude, true, true)
+                + "," + Geo.DecLonToDeg(DepartureAirport.Position.Longitude, true, true)
                 + "," + Helper.CreateExportAltitudeString((int)DepartureAirport.Elevation, 0, true));
-            StringBuilder addDepVia = fplFile.AppendLine(pointNo + "-Via=");
-            StringBuilder addDepIdent = fplFile.AppendLine(pointNo + "-Ident=" + DepartureAirport.IcaoCode + "0");
-            StringBuilder addDepType = fplFile.AppendLine(pointNo + "-Type=0");
-            StringBuilder addDepFlag = fplFile.AppendLine(pointNo++ + "-Flags=");
+            fplFile.AppendLine(pointNo + "-Via=");
+            fplFile.AppendLine(pointNo + "-Ident=" + DepartureAirport.IcaoCode + "0");
+            fplFile.AppendLine(pointNo + "-Type=0");
+            fplFile.AppendLine(pointNo++ + "-Flags=");
             // The ExportProcedures setting decides the source of the waypoints. When it is off,
             // the plain route (Route.Wpts) is used. When it is on, DisplayRoute is used, without its
             // departure and destination points (written before and after the route). In both
@@ -76,18 +76,18 @@ namespace P2ADataLinq.Data.FltPlan
                     // The "SRW", "DRW" and "RW" prefixes are removed in that order so that "SRW"
                     // and "DRW" are not reduced to a stray "S" or "D" by the shorter "RW"
                     // replacement.
-                    StringBuilder addWptID = fplFile.AppendLine(pointNo + "=" + enrouteWpt.Identifier.Replace("SRW", "").Replace("DRW", "").Replace("RW", "") + ",0,2");
+                    fplFile.AppendLine(pointNo + "=" + enrouteWpt.Identifier.Replace("SRW", "").Replace("DRW", "").Replace("RW", "") + ",0,2");
                     if (new WptType[] { WptType.Named, WptType.UnNamed, WptType.Unknown, WptType.ArcAnchor, WptType.Waypoint, WptType.TERPLeg, WptType.Terminal_Waypoint }.Contains(enrouteWpt.Type))
                     {
-                        StringBuilder addType = fplFile.AppendLine("0");
+                        fplFile.AppendLine("0");
                     }
                     else if (enrouteWpt.Type == WptType.Terminal_NDB)
                     {
-                        StringBuilder addTypeNDB = fplFile.AppendLine("2");
+                        fplFile.AppendLine("2");
                     }
                     else
                     {
-                        StringBuilder addTypeDef = fplFile.AppendLine("-1-" + Enum.GetName(typeof(WptType), enrouteWpt.Type) + ",");
+                        fplFile.AppendLine("-1-" + Enum.GetName(typeof(WptType), enrouteWpt.Type) + ",");
                     }
                     // Only airport waypoints get a real elevation, and only when DataMgr finds the
                     // airport. Every other waypoint, and an airport that is not found, gets the
@@ -97,16 +97,16 @@ namespace P2ADataLinq.Data.FltPlan
                         P2ADataLinq.DataModel.Airport airport = DataMgr.GetAirport(enrouteWpt.Identifier);
                         if (airport != null)
                         {
-                            StringBuilder addWptLLAlt = fplFile.AppendLine(pointNo + "-LLA=" + Geo.DecLatToDeg((double)enrouteWpt.Position.Latitude, true, true) + "," + Geo.DecLonToDeg((double)enrouteWpt.Position.Longitude, true, true) + "," + Helper.CreateExportAltitudeString((int)airport.Elevation, 0, true));
+                            fplFile.AppendLine(pointNo + "-LLA=" + Geo.DecLatToDeg(enrouteWpt.Position.Latitude, true, true) + "," + Geo.DecLonToDeg(enrouteWpt.Position.Longitude, true, true) + "," + Helper.CreateExportAltitudeString((int)airport.Elevation, 0, true));
                         }
                         else
                         {
-                            StringBuilder addLLANoAlt = fplFile.AppendLine(pointNo + "-LLA=" + Geo.DecLatToDeg((double)enrouteWpt.Position.Latitude, true, true) + "," + Geo.DecLonToDeg((double)enrouteWpt.Position.Longitude, true, true) + ",+000000");
+                            fplFile.AppendLine(pointNo + "-LLA=" + Geo.DecLatToDeg(enrouteWpt.Position.Latitude, true, true) + "," + Geo.DecLonToDeg(enrouteWpt.Position.Longitude, true, true) + ",+000000");
                         }
                     }
                     else
                     {
-                        StringBuilder addLLANoAlt = fplFile.AppendLine(pointNo + "-LLA=" + Geo.DecLatToDeg((double)enrouteWpt.Position.Latitude, true, true) + "," + Geo.DecLonToDeg((double)enrouteWpt.Position.Longitude, true, true) + ",+000000");
+                        fplFile.AppendLine(pointNo + "-LLA=" + Geo.DecLatToDeg(enrouteWpt.Position.Latitude, true, true) + "," + Geo.DecLonToDeg(enrouteWpt.Position.Longitude, true, true) + ",+000000");
                     }
                     // An "-ATC=" line is written only when Via is set, Via is not contained in
                     // NonExportedVias, and Via is shorter than 6 characters.
@@ -121,7 +121,7 @@ namespace P2ADataLinq.Data.FltPlan
                                 string via = enrouteWpt.OwnerName;
                                 if (enrouteWpt.OwnerType == WptOwnerType.APPR)
                                     via = ((P2ADataLinq.DataModel.Approach)enrouteWpt.Owner).ApprName;
-                                StringBuilder addASID = fplFile.AppendLine("-ATC=" + via + ",");
+                                fplFile.AppendLine("-ATC=" + via + ",");
                             }
                         }
                     }
@@ -129,10 +129,10 @@ namespace P2ADataLinq.Data.FltPlan
                     // before "DRW", so an identifier such as "DRW09" becomes "D09". Trim removes
                     // any spaces left at the ends.
                     string Ident = enrouteWpt.Identifier.Replace("SRW", "").Replace("RW", "").Replace("DRW", "").Trim();
-                    StringBuilder addusingLLANoAlt = fplFile.AppendLine(pointNo + "-Via=");
-                    StringBuilder addwptID = fplFile.AppendLine(pointNo + "-Ident=" + Ident + "0");
-                    StringBuilder addDepFlag2 = fplFile.AppendLine(pointNo + "-Type=0");
-                    StringBuilder addArrID = fplFile.AppendLine(pointNo++ + "-Flags=");
+                    fplFile.AppendLine(pointNo + "-Via=");
+                    fplFile.AppendLine(pointNo + "-Ident=" + Ident + "0");
+                    fplFile.AppendLine(pointNo + "-Type=0");
+                    fplFile.AppendLine(pointNo++ + "-Flags=");
                 }
             }
             else
@@ -149,46 +149,46 @@ namespace P2ADataLinq.Data.FltPlan
                         // in this branch.
                         if (!new WptType[] { WptType.Unknown, WptType.VFRPatternPoint, WptType.TOD }.Contains(wpt.Type))
                         {
-                            StringBuilder addWptID = fplFile.AppendLine(pointNo + "=" + wpt.Identifier.Replace("SRW", "").Replace("DRW", "").Replace("RW", "") + ",0,2");
+                            fplFile.AppendLine(pointNo + "=" + wpt.Identifier.Replace("SRW", "").Replace("DRW", "").Replace("RW", "") + ",0,2");
                             if (new WptType[] { WptType.Named, WptType.UnNamed, WptType.Unknown, WptType.Waypoint, WptType.ArcSegment, WptType.ArcAnchor, WptType.Terminal_Waypoint, WptType.TERPLeg }.Contains(wpt.Type))
                             {
-                                StringBuilder addType = fplFile.AppendLine("0");
+                                fplFile.AppendLine("0");
                             }
                             else if (wpt.Type == WptType.UserDefined)
                             {
-                                StringBuilder addUF = fplFile.AppendLine("3");
+                                fplFile.AppendLine("3");
                             }
                             else if (wpt.Type == WptType.VOR)
                             {
-                                StringBuilder addVOR = fplFile.AppendLine("1");
+                                fplFile.AppendLine("1");
                             }
                             else if (wpt.Type == WptType.Terminal_NDB || wpt.Type == WptType.NDB)
                             {
-                                StringBuilder addTypeNDB = fplFile.AppendLine("2");
+                                fplFile.AppendLine("2");
                             }
                             else if (wpt.Type == WptType.Runway)
                             {
-                                StringBuilder addALLApAlt = fplFile.AppendLine(pointNo + "-From=");
+                                fplFile.AppendLine(pointNo + "-From=");
                             }
                             else
                             {
-                                StringBuilder addTypeDef = fplFile.AppendLine("-1-" + Enum.GetName(typeof(WptType), wpt.Type) + ",");
+                                fplFile.AppendLine("-1-" + Enum.GetName(typeof(WptType), wpt.Type) + ",");
                             }
                             if (wpt.Type == WptType.Airport)
                             {
                                 P2ADataLinq.DataModel.Airport airport = DataMgr.GetAirport(wpt.Identifier);
                                 if (airport != null)
                                 {
-                                    StringBuilder addWptLLAlt = fplFile.AppendLine(pointNo + "-LLA=" + Geo.DecLatToDeg((double)wpt.Position.Latitude, true, true) + "," + Geo.DecLonToDeg((double)wpt.Position.Longitude, true, true) + "," + Helper.CreateExportAltitudeString((int)airport.Elevation, 0, true));
+                                    fplFile.AppendLine(pointNo + "-LLA=" + Geo.DecLatToDeg(wpt.Position.Latitude, true, true) + "," + Geo.DecLonToDeg(wpt.Position.Longitude, true, true) + "," + Helper.CreateExportAltitudeString((int)airport.Elevation, 0, true));
                                 }
                                 else
                                 {
-                                    StringBuilder addLLANoAlt = fplFile.AppendLine(pointNo + "-LLA=" + Geo.DecLatToDeg((double)wpt.Position.Latitude, true, true) + "," + Geo.DecLonToDeg((double)wpt.Position.Longitude, true, true) + ",+000000");
+                                    fplFile.AppendLine(pointNo + "-LLA=" + Geo.DecLatToDeg(wpt.Position.Latitude, true, true) + "," + Geo.DecLonToDeg(wpt.Position.Longitude, true, true) + ",+000000");
                                 }
                             }
                             else
                             {
-                                StringBuilder addLLANoAlt = fplFile.AppendLine(pointNo + "-LLA=" + Geo.DecLatToDeg((double)wpt.Position.Latitude, true, true) + "," + Geo.DecLonToDeg((double)wpt.Position.Longitude, true, true) + ",+000000");
+                                fplFile.AppendLine(pointNo + "-LLA=" + Geo.DecLatToDeg(wpt.Position.Latitude, true, true) + "," + Geo.DecLonToDeg(wpt.Position.Longitude, true, true) + ",+000000");
                             }
                             if (!string.IsNullOrEmpty(wpt.Via))
                             {
@@ -201,7 +201,7 @@ namespace P2ADataLinq.Data.FltPlan
                                         string via = wpt.OwnerName;
                                         if (wpt.OwnerType == WptOwnerType.APPR)
                                             via = ((P2ADataLinq.DataModel.Approach)wpt.Owner).ApprName;
-                                        StringBuilder addASID = fplFile.AppendLine("-ATC=" + via + ",");
+                                        fplFile.AppendLine("-ATC=" + via + ",");
                                     }
                                 }
                             }
@@ -210,11 +210,11 @@ namespace P2ADataLinq.Data.FltPlan
                             // their Flags line follows.
                             if (wpt.Type != WptType.UserDefined)
                             {
-                                StringBuilder addusingLLANoAlt = fplFile.AppendLine(pointNo + "-Via=");
-                                StringBuilder addwptID = fplFile.AppendLine(pointNo + "-Ident=" + Ident + "0");
-                                StringBuilder addDepFlag2 = fplFile.AppendLine(pointNo + "-Type=0");
+                                fplFile.AppendLine(pointNo + "-Via=");
+                                fplFile.AppendLine(pointNo + "-Ident=" + Ident + "0");
+                                fplFile.AppendLine(pointNo + "-Type=0");
                             }
-                            StringBuilder addArrID = fplFile.AppendLine(pointNo++ + "-Flags=");
+                            fplFile.AppendLine(pointNo++ + "-Flags=");
                         }
                     }
                     catch (Exception ex)
@@ -225,17 +225,17 @@ namespace P2ADataLinq.Data.FltPlan
             }
             // The destination airport is appended after the route as the last point, and its real
             // elevation is written.
-            StringBuilder addArrivalWpt = fplFile.AppendLine(pointNo + "=" + DestinationAirport.IcaoCode + ",0,2");
-            StringBuilder addArrivalRwy = fplFile.AppendLine(pointNo + "-From=");
-            StringBuilder addArriveLLA = fplFile.AppendLine(pointNo + "-LLA=" + Geo.DecLatToDeg((double)DestinationAirport.Position.Latitude, true, true)
-             + "," + Geo.DecLonToDeg((double)DestinationAirport.Position.Longitude, true, true)
+            fplFile.AppendLine(pointNo + "=" + DestinationAirport.IcaoCode + ",0,2");
+            fplFile.AppendLine(pointNo + "-From=");
+            fplFile.AppendLine(pointNo + "-LLA=" + Geo.DecLatToDeg(DestinationAirport.Position.Latitude, true, true)
+             + "," + Geo.DecLonToDeg(DestinationAirport.Position.Longitude, true, true)
              + "," + Helper.CreateExportAltitudeString((int)DestinationAirport.Elevation, 0, true));
-            StringBuilder addArrVia = fplFile.AppendLine(pointNo + "-Via=");
-            StringBuilder addArrDesc = fplFile.AppendLine(pointNo + "-Ident=" + DestinationAirport.IcaoCode + "0");
-            StringBuilder addArrType = fplFile.AppendLine(pointNo + "-Type=0");
-            StringBuilder addArrFlags = fplFile.AppendLine(pointNo++ + "-Flags=");
+            fplFile.AppendLine(pointNo + "-Via=");
+            fplFile.AppendLine(pointNo + "-Ident=" + DestinationAirport.IcaoCode + "0");
+            fplFile.AppendLine(pointNo + "-Type=0");
+            fplFile.AppendLine(pointNo++ + "-Flags=");
             fplFile.AppendLine("[Tuning]");
-            StringBuilder addPropLines = fplFile.AppendLine("PropLines=490875,490879,490927,491023,491214,491554,491749,551195");
+            fplFile.AppendLine("PropLines=490875,490879,490927,491023,491214,491554,491749,551195");
             // The file is written in ISO-8859-1, so characters outside Latin-1 cannot be stored as
             // they are. Name fields pass through Helper.ScrubString before they are written.
             using (StreamWriter sw = new StreamWriter(FilePath, false, Encoding.GetEncoding("ISO-8859-1")))

@@ -139,56 +139,56 @@ namespace P2ADataLinq.Data.FltPlan
 				StringReader stringReader = new StringReader(Text);
 				// Only the first line is read, and dots count as separators in the same way as
 				// slashes.
-				string[] array = stringReader.ReadLine().Replace(".", "/").Split(new[]
+				string[] tokenArray = stringReader.ReadLine().Replace(".", "/").Split(new[]
 				{
 					'/'
 				}, StringSplitOptions.RemoveEmptyEntries);
-				List<string> list = array.ToList();
-				_DepartureAirportICAO = list[0].ToUpper();
+				List<string> tokens = tokenArray.ToList();
+				_DepartureAirportICAO = tokens[0].ToUpper();
 				DepartureAirport = DataMgr.GetAirport(_DepartureAirportICAO);
-				_DestinationAirportICAO = array.Last().ToUpper();
+				_DestinationAirportICAO = tokenArray.Last().ToUpper();
 				DestinationAirport = DataMgr.GetAirport(_DestinationAirportICAO);
 				// The SID is checked against the original array, and it can only sit at index 1
-				// because the list is unchanged at this point.
-				if (DepartureAirport.SIDExists(array[1]))
+				// because the token list is unchanged at this point.
+				if (DepartureAirport.SIDExists(tokenArray[1]))
 				{
-					list.RemoveAt(1);
+					tokens.RemoveAt(1);
 				}
 				// The token before the destination is removed as a STAR only if it is not also a
 				// fix near the destination.
-				if (DestinationAirport.STARExists(list[list.Count - 2]) && DataMgr.GetNearestNavFix(list[list.Count - 2].Trim().ToUpper(), DestinationAirport.Position) == null)
+				if (DestinationAirport.STARExists(tokens[tokens.Count - 2]) && DataMgr.GetNearestNavFix(tokens[tokens.Count - 2].Trim().ToUpper(), DestinationAirport.Position) == null)
 				{
-					list.RemoveAt(list.Count - 2);
+					tokens.RemoveAt(tokens.Count - 2);
 				}
-				string text = null;
-				for (int i = 1; i <= list.Count - 2; i++)
+				string viaIdent = null;
+				for (int i = 1; i <= tokens.Count - 2; i++)
 				{
 					// A token longer than seven characters is skipped along with its index.
-					if (list[i].Length > 7)
+					if (tokens[i].Length > 7)
 					{
 						i++;
 					}
-					if (list[i].Trim().ToUpper() == "DCT")
+					if (tokens[i].Trim().ToUpper() == "DCT")
 					{
 						i++;
 					}
 					GeoPoint from = (Route.Count() <= 0) ? DepartureAirport.Position : Route.Last().Position;
-					NavFix nearestNavFix = DataMgr.GetNearestNavFix(list[i], from);
+					NavFix nearestNavFix = DataMgr.GetNearestNavFix(tokens[i], from);
 					Wpt wpt = null;
 					if (nearestNavFix != null)
 					{
 						// The fix is accepted if it is within 1000 of the previous point, if it
 						// follows a NAT track, or if it is within 3000 while an airway is pending.
 						// A farther match is treated as a possible airway name.
-						if (from.DistanceTo(nearestNavFix.Position) < 1000.0 || new[] { "NATW", "NATX", "NATY", "NATZ" }.Contains(text) || (from.DistanceTo(nearestNavFix.Position) < 3000.0 && text != null))
+						if (from.DistanceTo(nearestNavFix.Position) < 1000.0 || new[] { "NATW", "NATX", "NATY", "NATZ" }.Contains(viaIdent) || (from.DistanceTo(nearestNavFix.Position) < 3000.0 && viaIdent != null))
 						{
 							wpt = new Wpt(nearestNavFix);
 						}
 						else
 						{
-							if (DataMgr.GetAirway(list[i].Trim().ToUpper()) != null)
+							if (DataMgr.GetAirway(tokens[i].Trim().ToUpper()) != null)
 							{
-								text = list[i].Trim().ToUpper();
+								viaIdent = tokens[i].Trim().ToUpper();
 							}
 							wpt = null;
 						}
@@ -201,23 +201,23 @@ namespace P2ADataLinq.Data.FltPlan
 							"NATX",
 							"NATY",
 							"NATZ"
-						}.Contains(list[i]) && list[i + 1].Length == 7)
+						}.Contains(tokens[i]) && tokens[i + 1].Length == 7)
 						{
 							i++;
-							wpt = GetNATWptFromLatLon(list[i]);
+							wpt = GetNATWptFromLatLon(tokens[i]);
 						}
-						else if (list[i].Length >= 7)
+						else if (tokens[i].Length >= 7)
 						{
-							wpt = GetACMIWpt(list[i]);
+							wpt = GetACMIWpt(tokens[i]);
 						}
 						else
 						{
 							// A five-character token that is numeric apart from its hemisphere
 							// letters is read as a NAT-style position identifier.
-							if (list[i].Length == 5 && Information.IsNumeric(list[i].Replace("N", "").Replace("S", "").Replace("E", "")
+							if (tokens[i].Length == 5 && Information.IsNumeric(tokens[i].Replace("N", "").Replace("S", "").Replace("E", "")
 								.Replace("W", "")))
 							{
-								string ident = list[i];
+								string ident = tokens[i];
 								GeoPoint geoPoint = CreatePositionFromNATIdentifier(ident);
 								if (geoPoint == null)
 								{
@@ -233,7 +233,7 @@ namespace P2ADataLinq.Data.FltPlan
 							}
 							else
 							{
-								text = list[i];
+								viaIdent = tokens[i];
 							}
 						}
 					}
@@ -241,26 +241,26 @@ namespace P2ADataLinq.Data.FltPlan
 					{
 						continue;
 					}
-					if (text != null)
+					if (viaIdent != null)
 					{
-						if (text == "DCT")
+						if (viaIdent == "DCT")
 						{
 							wpt.ViaType = RouteVia.viaDirect;
 						}
 						else if (Route.Count() > 0)
 						{
-							Wpt wpt2 = Route.Last();
-							if (wpt2 != null)
+							Wpt prevWpt = Route.Last();
+							if (prevWpt != null)
 							{
 								try
 								{
 									// The airway segment is added only if the airway joins the
 									// previous waypoint to this one. A lookup failure is logged,
 									// and the waypoint is still added.
-									Airway airway = DataMgr.GetAirway(text, wpt2.Identifier, wpt.Identifier);
+									Airway airway = DataMgr.GetAirway(viaIdent, prevWpt.Identifier, wpt.Identifier);
 									if (airway != null)
 									{
-										AddAirway(wpt2.Fix, wpt.Fix, airway);
+										AddAirway(prevWpt.Fix, wpt.Fix, airway);
 									}
 								}
 								catch (Exception ex)
@@ -269,25 +269,25 @@ namespace P2ADataLinq.Data.FltPlan
 								}
 							}
 						}
-						text = null;
+						viaIdent = null;
 					}
 					if (Route.Wpts.Count != 0)
 					{
 						if (Enumerable.Count(Route.Wpts) > 0)
 						{
-							var str = wpt.Identifier;
-							if (str == null)
+							var wptIdent = wpt.Identifier;
+							if (wptIdent == null)
 							{
-								str = "";
+								wptIdent = "";
 							}
-							var str2 = Route.Last().Identifier;
-							if (str2 == null)
+							var lastIdent = Route.Last().Identifier;
+							if (lastIdent == null)
 							{
-								str2 = "";
+								lastIdent = "";
 							}
 							// Only the waypoint immediately before is compared here, so a repeat
 							// earlier in the route is still added.
-							if (str == str2)
+							if (wptIdent == lastIdent)
 							{
 								continue;
 							}
@@ -312,7 +312,7 @@ namespace P2ADataLinq.Data.FltPlan
 			string text = stringReader.ReadToEnd();
 			try
 			{
-				List<string> list = text.Split(new string[]
+				List<string> tokens = text.Split(new string[]
 				{
 					"/"
 				}, StringSplitOptions.RemoveEmptyEntries).ToList();
@@ -323,7 +323,7 @@ namespace P2ADataLinq.Data.FltPlan
 				{
 					// The first token has the form DEP.RWY:SID:TRANSITION, and every part after
 					// the airport is optional.
-					string depToken = list[0].Trim().ToUpper();
+					string depToken = tokens[0].Trim().ToUpper();
 					string depRwy = "";
 					string depSIDFull = "";
 					string sidTransition = "";
@@ -334,26 +334,26 @@ namespace P2ADataLinq.Data.FltPlan
 					}
 					if (depToken.Contains(":"))
 					{
-						string[] array = depToken.Split(':');
-						depRwy = array[0];
+						string[] depParts = depToken.Split(':');
+						depRwy = depParts[0];
 						// Runway names are stored with an "RW" prefix, so a bare number such as
 						// "27L" becomes "RW27L".
 						if (!string.IsNullOrEmpty(depRwy) && !depRwy.StartsWith("RW"))
 						{
 							depRwy = string.Concat("RW", depRwy);
 						}
-						if (array.Count() > 2)
+						if (depParts.Count() > 2)
 						{
-							depSIDFull = array[1];
-							sidTransition = array[2];
+							depSIDFull = depParts[1];
+							sidTransition = depParts[2];
 						}
 					}
-					else if (!list[0].Contains("."))
+					else if (!tokens[0].Contains("."))
 					{
 						_DepartureAirportICAO = depToken;
 					}
 					DepartureAirport = DataMgr.GetAirport(_DepartureAirportICAO);
-					string destToken = list.Last().Trim().ToUpper();
+					string destToken = tokens.Last().Trim().ToUpper();
 					string destRwy = "";
 					string staFull = "";
 					string starTransition = "";
@@ -407,21 +407,21 @@ namespace P2ADataLinq.Data.FltPlan
 					}
 					string viaIdent = null;
 					// A colon suffix on the first enroute token is cut off before the loop runs.
-					if (list[1].Contains(":"))
+					if (tokens[1].Contains(":"))
 					{
-						list[1] = list[1].Substring(0, list[1].IndexOf(':'));
+						tokens[1] = tokens[1].Substring(0, tokens[1].IndexOf(':'));
 					}
-					for (int i = 1; i <= list.Count - 2; i++)
+					for (int i = 1; i <= tokens.Count - 2; i++)
 					{
 						Wpt wpt = null;
-						if (list[i].Length > 1)
+						if (tokens[i].Length > 1)
 						{
-							if (list[i].Contains("."))
+							if (tokens[i].Contains("."))
 							{
-								list[i] = list[i].Substring(0, list[i].IndexOf('.'));
+								tokens[i] = tokens[i].Substring(0, tokens[i].IndexOf('.'));
 							}
 							GeoPoint from = (Route.Count() <= 0) ? DepartureAirport.Position : Route.Last().Position;
-							NavFix nearestNavFix = DataMgr.GetNearestNavFix(list[i].Trim().ToUpper(), from);
+							NavFix nearestNavFix = DataMgr.GetNearestNavFix(tokens[i].Trim().ToUpper(), from);
 							if (nearestNavFix != null)
 							{
 								// A fix is accepted when any of these holds: it is within 1000 of
@@ -429,7 +429,7 @@ namespace P2ADataLinq.Data.FltPlan
 								// within 2000 with an airway pending; it is within 3000 with an
 								// airway pending and needs a turn under 90 degrees; or it follows
 								// a NAT track. Otherwise the token may name an airway instead.
-								if (from.DistanceTo(nearestNavFix.Position) < 1000.0 || list[i - 1].Length == 1 || (from.DistanceTo(nearestNavFix.Position) < 2000.0 && !string.IsNullOrEmpty(viaIdent)) || (from.DistanceTo(nearestNavFix.Position) < 3000.0 && viaIdent != null && Route.Count() > 1 && Geo.GetTurnToCourseDegrees(Geo.GetTrueCourseDegrees(Route.Wpts[Route.Count() - 2].Position, Route.Last().Position), Geo.GetTrueCourseDegrees(Route.Last().Position, nearestNavFix.Position)) < 90.0) || new[]
+								if (from.DistanceTo(nearestNavFix.Position) < 1000.0 || tokens[i - 1].Length == 1 || (from.DistanceTo(nearestNavFix.Position) < 2000.0 && !string.IsNullOrEmpty(viaIdent)) || (from.DistanceTo(nearestNavFix.Position) < 3000.0 && viaIdent != null && Route.Count() > 1 && Geo.GetTurnToCourseDegrees(Geo.GetTrueCourseDegrees(Route.Wpts[Route.Count() - 2].Position, Route.Last().Position), Geo.GetTrueCourseDegrees(Route.Last().Position, nearestNavFix.Position)) < 90.0) || new[]
 								{
 									"NATW",
 									"NATX",
@@ -441,24 +441,24 @@ namespace P2ADataLinq.Data.FltPlan
 								}
 								else
 								{
-									if (DataMgr.GetAirway(list[i].Trim().ToUpper()) != null)
+									if (DataMgr.GetAirway(tokens[i].Trim().ToUpper()) != null)
 									{
-										viaIdent = list[i].Trim().ToUpper();
+										viaIdent = tokens[i].Trim().ToUpper();
 									}
 								}
 							}
 							else
 							{
-								if (list[i].Length >= 7 && Information.IsNumeric(list[i].Substring(0, 2)))
+								if (tokens[i].Length >= 7 && Information.IsNumeric(tokens[i].Substring(0, 2)))
 								{
-									wpt = GetNATWptFromFPDBLatLon(list[i].Trim().ToUpper());
+									wpt = GetNATWptFromFPDBLatLon(tokens[i].Trim().ToUpper());
 								}
 								else
 								{
-									if (list[i].Length == 5 && Information.IsNumeric(list[i].Replace("N", "").Replace("S", "").Replace("E", "")
+									if (tokens[i].Length == 5 && Information.IsNumeric(tokens[i].Replace("N", "").Replace("S", "").Replace("E", "")
 										.Replace("W", "")))
 									{
-										string ident = list[i];
+										string ident = tokens[i];
 										GeoPoint geoPoint = CreatePositionFromNATIdentifier(ident);
 										if (geoPoint == null)
 										{
@@ -472,9 +472,9 @@ namespace P2ADataLinq.Data.FltPlan
 									}
 									else
 									{
-										if (list[i].Trim().ToUpper() != "DCT" && list[i].Trim().ToUpper() != "DIRECT")
+										if (tokens[i].Trim().ToUpper() != "DCT" && tokens[i].Trim().ToUpper() != "DIRECT")
 										{
-											viaIdent = list[i].Trim().ToUpper();
+											viaIdent = tokens[i].Trim().ToUpper();
 										}
 									}
 								}
@@ -498,13 +498,13 @@ namespace P2ADataLinq.Data.FltPlan
 							}
 							else if (Enumerable.Count(Route.Wpts) > 0)
 							{
-								Wpt wpt2 = Route.Last();
+								Wpt prevWpt = Route.Last();
 								try
 								{
-									Airway airway = DataMgr.GetAirway(viaIdent, wpt2.Identifier, wpt.Identifier);
+									Airway airway = DataMgr.GetAirway(viaIdent, prevWpt.Identifier, wpt.Identifier);
 									if (airway != null)
 									{
-										AddAirway(wpt2.Fix, wpt.Fix, airway);
+										AddAirway(prevWpt.Fix, wpt.Fix, airway);
 									}
 								}
 								catch (Exception ex)

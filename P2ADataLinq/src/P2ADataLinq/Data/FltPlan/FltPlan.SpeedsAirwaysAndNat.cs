@@ -601,7 +601,7 @@ namespace P2ADataLinq.Data.FltPlan
 
             if (SimbriefIdent[dashIndex] == 'N')
             {
-                var test = int.TryParse(SimbriefIdent.Substring(0, dashIndex), out lat);
+                int.TryParse(SimbriefIdent.Substring(0, dashIndex), out lat);
             }
             else if (int.TryParse(SimbriefIdent.Substring(0, dashIndex), out lat))
             {
@@ -612,7 +612,7 @@ namespace P2ADataLinq.Data.FltPlan
             // The trailing E or W letter is dropped before parsing. For example, "52N050W" gives
             // latitude 52, longitude -50, and then "5250N".
             lonsubstr = lonsubstr.Substring(0, lonsubstr.Length - 1);
-            var test2 = int.TryParse(lonsubstr, out lon);
+            int.TryParse(lonsubstr, out lon);
             if (SimbriefIdent.Last() == 'W')
                 lon *= -1;
 

@@ -47,10 +47,10 @@ namespace P2ADataLinq.Data.FltPlan
 
                         #region identifier
 
-                        string wptName2 = fields.ElementAtOrDefault(1);
-                        string wptType2 = fields.ElementAtOrDefault(0);
+                        string wptName = fields.ElementAtOrDefault(1);
+                        string wptType = fields.ElementAtOrDefault(0);
 
-                        switch (wptType2)
+                        switch (wptType)
                         {
                             // Type "0" ends the import. If the last route point is an airport and
                             // no destination is set, that airport becomes the destination and
@@ -59,17 +59,16 @@ namespace P2ADataLinq.Data.FltPlan
                             case "0":
                                 {
                                     if (String.IsNullOrEmpty(DepartureAirportICAO)) break;
-                                    Wpt wpt4 = null;
+                                    Wpt lastWpt = null;
                                     if (Route.Wpts.Count > 0)
                                     {
-                                        wpt4 = Route.Wpts[Route.Wpts.Count - 1];
-                                        if (wpt4.Type == WptType.Airport)
+                                        lastWpt = Route.Wpts[Route.Wpts.Count - 1];
+                                        if (lastWpt.Type == WptType.Airport)
                                         {
                                             if (DestinationAirport == null)
                                             {
-                                                string wptName4 = wpt4.Identifier;
-                                                DestinationAirport = DataMgr.GetAirport(wptName4);
-                                                Route.Remove(wpt4);
+                                                DestinationAirport = DataMgr.GetAirport(lastWpt.Identifier);
+                                                Route.Remove(lastWpt);
                                             }
                                         }
                                     }
@@ -83,13 +82,13 @@ namespace P2ADataLinq.Data.FltPlan
                                     // not.
                                     if (String.IsNullOrEmpty(DepartureAirportICAO))
                                     {
-                                        DepartureAirport = DataMgr.GetAirport(wptName2);
+                                        DepartureAirport = DataMgr.GetAirport(wptName);
                                     }
                                     else
                                     {
                                         if (textFieldParser.EndOfData)
                                         {
-                                            Airport ap = DataMgr.GetAirport(wptName2);
+                                            Airport ap = DataMgr.GetAirport(wptName);
                                             if (ap != null)
                                             {
                                                 DestinationAirport = ap;
@@ -97,7 +96,7 @@ namespace P2ADataLinq.Data.FltPlan
                                         }
                                         else
                                         {
-                                            Airport ap = DataMgr.GetAirport(wptName2);
+                                            Airport ap = DataMgr.GetAirport(wptName);
                                             if (ap != null)
                                             {
                                                 Route.Wpts.Add(new Wpt(ap));
@@ -113,9 +112,9 @@ namespace P2ADataLinq.Data.FltPlan
                                     // A 7-character name is parsed by
                                     // GetWptFromXPlaneFMSWaypointV10 instead of being looked up
                                     // near the coordinates.
-                                    if (wptName2.Length == 7)
+                                    if (wptName.Length == 7)
                                     {
-                                        Wpt wpt = GetWptFromXPlaneFMSWaypointV10(wptName2);
+                                        Wpt wpt = GetWptFromXPlaneFMSWaypointV10(wptName);
                                         if (wpt != null)
                                         {
                                             wpt.TargetAltitude = Int32.Parse(fields.ElementAtOrDefault(2));
@@ -135,7 +134,7 @@ namespace P2ADataLinq.Data.FltPlan
                                     }
                                     else
                                     {
-                                        NavFix navFix = DataMgr.GetNearestNavFix(wptName2, wptLatLon);
+                                        NavFix navFix = DataMgr.GetNearestNavFix(wptName, wptLatLon);
                                         // A database fix farther than 0.5 from the file's position
                                         // counts as a different point, so a named fix is built
                                         // from the file's data with zero magnetic variation.
@@ -185,7 +184,7 @@ namespace P2ADataLinq.Data.FltPlan
                                 {
                                     GeoPoint wptLatLon = new GeoPoint(Double.Parse(fields.ElementAtOrDefault(3)), Double.Parse(fields.ElementAtOrDefault(4)));
 
-                                    VOR vOR = DataMgr.GetNearestVOR(wptName2, wptLatLon);
+                                    VOR vOR = DataMgr.GetNearestVOR(wptName, wptLatLon);
 
                                     if (vOR != null)
                                     {
@@ -203,7 +202,7 @@ namespace P2ADataLinq.Data.FltPlan
                                 {
                                     GeoPoint wptLatLon = new GeoPoint(Double.Parse(fields.ElementAtOrDefault(3)), Double.Parse(fields.ElementAtOrDefault(4)));
 
-                                    NDB nDB = DataMgr.GetNearestNDB(wptName2, wptLatLon);
+                                    NDB nDB = DataMgr.GetNearestNDB(wptName, wptLatLon);
 
                                     if (nDB != null)
                                     {

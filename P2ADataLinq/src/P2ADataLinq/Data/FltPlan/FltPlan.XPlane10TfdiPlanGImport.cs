@@ -150,41 +150,41 @@ namespace P2ADataLinq.Data.FltPlan
 
                                 break;
                             case "3":
-                                GeoPoint _vor = new GeoPoint(Double.Parse(parsedFields.ElementAtOrDefault(3), CultureInfo.InvariantCulture), Double.Parse(parsedFields.ElementAtOrDefault(4), CultureInfo.InvariantCulture));
-                                VOR temp = DataMgr.GetNearestVOR(iden, _vor);
-                                if (temp == null)
+                                GeoPoint vorPos = new GeoPoint(Double.Parse(parsedFields.ElementAtOrDefault(3), CultureInfo.InvariantCulture), Double.Parse(parsedFields.ElementAtOrDefault(4), CultureInfo.InvariantCulture));
+                                VOR vor = DataMgr.GetNearestVOR(iden, vorPos);
+                                if (vor == null)
                                 {
                                     continue;
                                 }
-                                Wpt _temp = new Wpt(temp);
-                                if (_temp == null)
+                                Wpt vorWpt = new Wpt(vor);
+                                if (vorWpt == null)
                                 {
                                     continue;
                                 }
-                                _temp.TargetAltitude = int.Parse(parsedFields.ElementAtOrDefault(2));
-                                this.route.Add(_temp);
+                                vorWpt.TargetAltitude = int.Parse(parsedFields.ElementAtOrDefault(2));
+                                this.route.Add(vorWpt);
                                 break;
                             case "2":
-                                GeoPoint _ndb = new GeoPoint(Double.Parse(parsedFields.ElementAtOrDefault(3), CultureInfo.InvariantCulture), Double.Parse(parsedFields.ElementAtOrDefault(4), CultureInfo.InvariantCulture));
-                                NDB temp2 = DataMgr.GetNearestNDB(iden, _ndb);
-                                if (temp2 == null)
+                                GeoPoint ndbPos = new GeoPoint(Double.Parse(parsedFields.ElementAtOrDefault(3), CultureInfo.InvariantCulture), Double.Parse(parsedFields.ElementAtOrDefault(4), CultureInfo.InvariantCulture));
+                                NDB ndb = DataMgr.GetNearestNDB(iden, ndbPos);
+                                if (ndb == null)
                                 {
                                     continue;
                                 }
-                                Wpt _temp2 = new Wpt(temp2);
-                                if (_temp2 == null)
+                                Wpt ndbWpt = new Wpt(ndb);
+                                if (ndbWpt == null)
                                 {
                                     continue;
                                 }
-                                _temp2.TargetAltitude = int.Parse(parsedFields.ElementAtOrDefault(2));
-                                this.route.Add(_temp2);
+                                ndbWpt.TargetAltitude = int.Parse(parsedFields.ElementAtOrDefault(2));
+                                this.route.Add(ndbWpt);
                                 break;
                             case "25":
-                                GeoPoint _ap2 = new GeoPoint(Double.Parse(parsedFields.ElementAtOrDefault(3), CultureInfo.InvariantCulture), Double.Parse(parsedFields.ElementAtOrDefault(4), CultureInfo.InvariantCulture));
+                                GeoPoint airportPos = new GeoPoint(Double.Parse(parsedFields.ElementAtOrDefault(3), CultureInfo.InvariantCulture), Double.Parse(parsedFields.ElementAtOrDefault(4), CultureInfo.InvariantCulture));
                                 // The first four characters of the identifier are used as the
                                 // airport code.
-                                Airport _temp3 = DataMgr.GetAirport(parsedFields.ElementAtOrDefault(1).Substring(0,4));
-                                if(_temp3 == null)
+                                Airport airport = DataMgr.GetAirport(parsedFields.ElementAtOrDefault(1).Substring(0,4));
+                                if(airport == null)
                                 {
                                     continue;
                                 }
@@ -192,12 +192,12 @@ namespace P2ADataLinq.Data.FltPlan
                                 // one overwrites the destination, so the last one wins.
                                 if (this.DepartureAirport == null)
                                 {
-                                    this.DepartureAirport = _temp3;
+                                    this.DepartureAirport = airport;
                                     continue;
                                 }
                                 else
                                 {
-                                    this.DestinationAirport = _temp3;
+                                    this.DestinationAirport = airport;
                                 }
  
                                 break;
@@ -427,17 +427,17 @@ namespace P2ADataLinq.Data.FltPlan
                             {
                                 continue;
                             }
-                            Wpt airport = new Wpt(ap);
-                            if (airport != null)
+                            Wpt airportWpt = new Wpt(ap);
+                            if (airportWpt != null)
                             {
-                                airport.TargetAltitude = (int)targetHeight;
+                                airportWpt.TargetAltitude = (int)targetHeight;
                             }
-                            this.route.Add(airport);
+                            this.route.Add(airportWpt);
                         }
                         break;
                     case "VOR":
-                        GeoPoint gPT = new GeoPoint(Double.Parse(latList[i].InnerText), Double.Parse(lonList[i].InnerText));
-                        VOR ap2 = DataMgr.GetNearestVOR(wptID, gPT);
+                        GeoPoint vorPos = new GeoPoint(Double.Parse(latList[i].InnerText), Double.Parse(lonList[i].InnerText));
+                        VOR vor = DataMgr.GetNearestVOR(wptID, vorPos);
                         // The frequency is the text from just after "(" up to the next space.
                         // "SEATTLE (116.80 MHz)" gives 116.80 here and "SEATTLE" as the name
                         // below, where the "- 1" drops the space before "(". If the parse fails,
@@ -453,62 +453,62 @@ namespace P2ADataLinq.Data.FltPlan
                         // A VOR found more than 0.5 DistanceTo units away counts as a different
                         // station. It is replaced by one built from the file, which keeps the
                         // distant match's MagVar, or null when nothing matched.
-                        if (ap2 == null || (ap2 != null && gPT.DistanceTo(ap2.Position) > .5))
+                        if (vor == null || (vor != null && vorPos.DistanceTo(vor.Position) > .5))
                         {
-                            ap2 = new VOR()
+                            vor = new VOR()
                             {
                                 Identifier = wptID,
                                 Name = vorName,
                                 Frequency = freq,
                                 Type = VORType.VOR_Low,
-                                Position = gPT,
-                                MagVar = ap2?.MagVar
+                                Position = vorPos,
+                                MagVar = vor?.MagVar
                             };
                         }
-                        Wpt navAirport = new Wpt(ap2);
-                        if (navAirport != null)
+                        Wpt vorWpt = new Wpt(vor);
+                        if (vorWpt != null)
                         {
-                            navAirport.TargetAltitude = (int)targetHeight;
+                            vorWpt.TargetAltitude = (int)targetHeight;
                         }
-                        this.route.Add(navAirport);
+                        this.route.Add(vorWpt);
                         break;
                     case "NDB":
-                        GeoPoint gPT2 = new GeoPoint(Double.Parse(latList[i].InnerText), Double.Parse(lonList[i].InnerText));
-                        NDB ap3 = DataMgr.GetNearestNDB(wptID, gPT2);
+                        GeoPoint ndbPos = new GeoPoint(Double.Parse(latList[i].InnerText), Double.Parse(lonList[i].InnerText));
+                        NDB ndb = DataMgr.GetNearestNDB(wptID, ndbPos);
                         // An NDB that cannot be found is dropped from the route.
-                        if (ap3 == null)
+                        if (ndb == null)
                         {
                             continue;
                         }
-                        Wpt ndbAirport = new Wpt(ap3);
-                        if (ndbAirport != null)
+                        Wpt ndbWpt = new Wpt(ndb);
+                        if (ndbWpt != null)
                         {
-                            ndbAirport.TargetAltitude = (int)targetHeight;
+                            ndbWpt.TargetAltitude = (int)targetHeight;
                         }
-                        this.route.Add(ndbAirport);
+                        this.route.Add(ndbWpt);
                         break;
                     case "Intersection":
-                        GeoPoint gPT3 = new GeoPoint(Double.Parse(latList[i].InnerText), Double.Parse(lonList[i].InnerText));
-                        NavFix ap4 = DataMgr.GetNearestNavFix(wptID, gPT3);
+                        GeoPoint fixPos = new GeoPoint(Double.Parse(latList[i].InnerText), Double.Parse(lonList[i].InnerText));
+                        NavFix navFix = DataMgr.GetNearestNavFix(wptID, fixPos);
                         // This uses the same 0.5 rule as the VOR case. An unmatched intersection
                         // becomes a named fix at the file's coordinates.
-                        if (ap4 == null || (ap4 != null && gPT3.DistanceTo(ap4.Position) > .5))
+                        if (navFix == null || (navFix != null && fixPos.DistanceTo(navFix.Position) > .5))
                         {
-                            ap4 = new NavFix()
+                            navFix = new NavFix()
                             {
                                 Identifier = wptID,
                                 Type = NavFixType.Named,
-                                Position = gPT3,
-                                MagVar = ap4?.MagVar
+                                Position = fixPos,
+                                MagVar = navFix?.MagVar
                             };
                         }
 
-                        Wpt navFixAirport = new Wpt(ap4);
-                        if (navFixAirport != null)
+                        Wpt fixWpt = new Wpt(navFix);
+                        if (fixWpt != null)
                         {
-                            navFixAirport.TargetAltitude = (int)targetHeight;
+                            fixWpt.TargetAltitude = (int)targetHeight;
                         }
-                        this.route.Add(navFixAirport);
+                        this.route.Add(fixWpt);
                         break;
                 }
             }

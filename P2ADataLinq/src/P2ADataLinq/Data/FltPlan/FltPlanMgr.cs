@@ -71,28 +71,28 @@ namespace P2ADataLinq.Data.FltPlan
             {
                 // Lock-free add: retry the combine until no other thread replaced the delegate
                 // between the read and the swap.
-                EventHandler eventHandler = gpsFltPlanChanged;
-                EventHandler eventHandler2;
+                EventHandler current = gpsFltPlanChanged;
+                EventHandler previous;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler value2 = (EventHandler)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange(ref gpsFltPlanChanged, value2, eventHandler2);
+                    previous = current;
+                    EventHandler updated = (EventHandler)Delegate.Combine(previous, value);
+                    current = Interlocked.CompareExchange(ref gpsFltPlanChanged, updated, previous);
                 }
-                while ((object)eventHandler != eventHandler2);
+                while ((object)current != previous);
             }
             remove
             {
                 // Same compare-exchange retry as add, so concurrent unsubscribes are not lost.
-                EventHandler eventHandler = gpsFltPlanChanged;
-                EventHandler eventHandler2;
+                EventHandler current = gpsFltPlanChanged;
+                EventHandler previous;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler value2 = (EventHandler)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange(ref gpsFltPlanChanged, value2, eventHandler2);
+                    previous = current;
+                    EventHandler updated = (EventHandler)Delegate.Remove(previous, value);
+                    current = Interlocked.CompareExchange(ref gpsFltPlanChanged, updated, previous);
                 }
-                while ((object)eventHandler != eventHandler2);
+                while ((object)current != previous);
             }
         }
 
@@ -103,27 +103,27 @@ namespace P2ADataLinq.Data.FltPlan
         {
             add
             {
-                EventHandler eventHandler = atcFltPlanChanged;
-                EventHandler eventHandler2;
+                EventHandler current = atcFltPlanChanged;
+                EventHandler previous;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler value2 = (EventHandler)Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange(ref atcFltPlanChanged, value2, eventHandler2);
+                    previous = current;
+                    EventHandler updated = (EventHandler)Delegate.Combine(previous, value);
+                    current = Interlocked.CompareExchange(ref atcFltPlanChanged, updated, previous);
                 }
-                while ((object)eventHandler != eventHandler2);
+                while ((object)current != previous);
             }
             remove
             {
-                EventHandler eventHandler = atcFltPlanChanged;
-                EventHandler eventHandler2;
+                EventHandler current = atcFltPlanChanged;
+                EventHandler previous;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler value2 = (EventHandler)Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange(ref atcFltPlanChanged, value2, eventHandler2);
+                    previous = current;
+                    EventHandler updated = (EventHandler)Delegate.Remove(previous, value);
+                    current = Interlocked.CompareExchange(ref atcFltPlanChanged, updated, previous);
                 }
-                while ((object)eventHandler != eventHandler2);
+                while ((object)current != previous);
             }
         }
 
