@@ -25,7 +25,7 @@ namespace A {
 			// the English label.
 			if (!string.IsNullOrEmpty(altimeter) && !(altimeter == ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(22573)))
 			{
-				string text = ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(10492);
+				string title = ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(10492);
 				if (P2ADataLinq.AppSettings.UnitsOfMeasure == P2ADataLinq.P2AEnums.InternationalUnitValue.English)
 				{
 					// Values of five or more characters are shown unchanged, as are short English
@@ -48,9 +48,9 @@ namespace A {
 					{
 						altimeter = altimeter.PadLeft(4, '0');
 					}
-					text = ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(36415);
+					title = ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(36415);
 				}
-				return new P2ADataLinq.ATCInfo(text, altimeter, P2ADataLinq.ATCInfoType.Weather);
+				return new P2ADataLinq.ATCInfo(title, altimeter, P2ADataLinq.ATCInfoType.Weather);
 			}
 			return new P2ADataLinq.ATCInfo(ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(10492), ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(9534), P2ADataLinq.ATCInfoType.Weather);
 		}

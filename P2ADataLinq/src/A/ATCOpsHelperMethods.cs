@@ -11,8 +11,7 @@ namespace A
             // Rate per minute over knots, times 60, is the change per nautical mile; 1800 at 300
             // kts gives 360 per NM, so 10 NM gives 3600.
             var prorRateOfClimbOrDescentPerMin = (dRateOfClimbOrDescent / dGSinKts) * 60.0;
-            var dRetVal = System.Math.Round(dNMDistRmng * prorRateOfClimbOrDescentPerMin);
-            return (int)dRetVal;
+            return (int)System.Math.Round(dNMDistRmng * prorRateOfClimbOrDescentPerMin);
         }
     }
 }

@@ -42,12 +42,12 @@ namespace A
 
                     // The request uses TextType.Ssml, so the phrase is embedded in markup as is; a
                     // phrase holding markup characters becomes part of that markup.
-                    string text = ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(124196) + rateString + ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(124241) + pitchString + ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(124260) + phrase + ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(124265);
+                    string ssml = ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(124196) + rateString + ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(124241) + pitchString + ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(124260) + phrase + ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(124265);
 
                     // Build the request with data you want
                     SynthesizeSpeechRequest synthesizeSpeechRequest = new SynthesizeSpeechRequest()
                     {
-                        Text = text,
+                        Text = ssml,
                         OutputFormat = OutputFormat.Mp3,
                         VoiceId = voice.pollyVoiceIdValue,
                         Engine = Engine.Standard,

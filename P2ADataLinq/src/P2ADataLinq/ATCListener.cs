@@ -76,7 +76,7 @@ namespace P2ADataLinq
             SIMMgr.HotKeyMgr.PTTKeyPressed += Listen;
             SIMMgr.HotKeyMgr.PTTKeyReleased += StopListening;
 
-            bool ret = LoadPilotGrammar();
+            LoadPilotGrammar();
         }
 
         private SpeechRecognitionEngine _RecoEng;
@@ -167,7 +167,7 @@ namespace P2ADataLinq
                         // on the press itself rather than failing silently.
                         if (RecoEng.Grammars.Count == 0)
                         {
-                            bool ret = LoadPilotGrammar();
+                            LoadPilotGrammar();
                         }
                         // Results from the previous transmission are dropped so that the
                         // aggregation in HandleRecognizedSpeech only sees phrases spoken during
@@ -194,7 +194,7 @@ namespace P2ADataLinq
                         // after EmulateSpeech switched the input to a memory stream.
                         if (RecoEng.AudioState == AudioState.Stopped)
                         {
-                            bool ret2 = SetRecoEngineInputDevice();
+                            SetRecoEngineInputDevice();
                            
                             // Multiple mode keeps recognizing successive phrases until the release
                             // handler cancels. Each phrase adds one entry to
@@ -263,7 +263,7 @@ namespace P2ADataLinq
 
         private void _RecoEng_SpeechRecognitionRejected(object sender, SpeechRecognitionRejectedEventArgs e)
         {
-            string s;
+            string logText;
             // For typed input, a rejection is routed to the text-only handler instead of being
             // logged as unrecognized speech.
             if (SpeechRecognitionEmulated)
@@ -275,16 +275,16 @@ namespace P2ADataLinq
                     return;
                 }
             }
-            s = "Speech Rejected : ";
+            logText = "Speech Rejected : ";
             if ((e != null) && (e.Result != null) && !string.IsNullOrEmpty(e.Result.Text))
             {
-                s = (s + e.Result.Text);
+                logText = (logText + e.Result.Text);
             }
             else
             {
-                s = (s + "(No Phrase Detected)");
+                logText = (logText + "(No Phrase Detected)");
             }
-            logger.Info(s);
+            logger.Info(logText);
             if (ComChannelMgr.ActiveChannel != null)
             {
                 if (!string.IsNullOrEmpty(ComChannelMgr.ActiveChannel.speechMgr.LastSpokenPhrase))
@@ -558,7 +558,7 @@ namespace P2ADataLinq
                             // progress.
                             ComChannelMgr.ActiveChannel.speechExchangeMgr.ProcessingExchange = false;
                             strSpeechEmulationPhrase = "";
-                            string s = ComChannelMgr.ActiveChannel.controller.IFRReadbackSuccess(ref se);
+                            ComChannelMgr.ActiveChannel.controller.IFRReadbackSuccess(ref se);
                             ComChannelMgr.ActiveChannel.controller.AddToSpeechExchange(ref se);
 
                         }
@@ -580,7 +580,7 @@ namespace P2ADataLinq
                             {
                                 if (Helper.StringContainsOneOf(strSpeechEmulationPhrase.ToLower(), new List<string> { "code", "squawk " }))
                                 {
-                                    string ret = ATCMgr.SetAssignedSquawkCode(false);
+                                    ATCMgr.SetAssignedSquawkCode(false);
                                     DataMgr.userAcft.XPDRMode = P2AEnums.XPDRMode.Active;
                                     DataMgr.userAcft.SquawkCode = ATCMgr.AssignedSquawkCode;
                                     DataMgr.FltStateMgr.ConditionFlags.Add("Squawk Code changed by CoPilot");
@@ -780,7 +780,7 @@ namespace P2ADataLinq
                             {
                                 if (o_interaction.GetSubject("Holding") == null)
                                 {
-                                    int i = o_interaction.Subjects.RemoveAll(x => x.Name == "Airport");
+                                    o_interaction.Subjects.RemoveAll(x => x.Name == "Airport");
                                     o_interaction.Subjects.Add(new PhraseSubject("Holding", "HOLD at Present Position"));
                                 }
                             }
@@ -810,7 +810,7 @@ namespace P2ADataLinq
                             if (ComChannelMgr.ActiveChannel.speechMgr.ReadbackPhrases[0].ToLower().Contains(AppSettings.CustomRadioPhrasesPage1.CustomPhrase02.ToLower()))
                             {
                                 SpeechExchange se = new SpeechExchange(ComChannelMgr.ActiveChannel.ATC, SpeechExchangeType.None, DataMgr.userAcft.CallSign, DataMgr.userAcft.SpokenCallSign, null, true);
-                                string s = ComChannelMgr.ActiveChannel.controller.IFRReadbackSuccess(ref se);
+                                ComChannelMgr.ActiveChannel.controller.IFRReadbackSuccess(ref se);
                                 ComChannelMgr.ActiveChannel.AddToSpeechExchange(se, false);
                             }
                         }
@@ -1052,7 +1052,7 @@ namespace P2ADataLinq
             // rule is added only once.
             if (GrammarDoc.Rules.Contains("CallSign"))
             {
-                bool ret = GrammarDoc.Rules.Remove("CallSign");
+                GrammarDoc.Rules.Remove("CallSign");
             }
             SrgsOneOf cslst;
             if (DataMgr.userAcft.acftProfile != null)
@@ -1105,7 +1105,7 @@ namespace P2ADataLinq
 
             if (gdoc.Rules.Contains("CallSign"))
             {
-                bool ret = gdoc.Rules.Remove("CallSign");
+                gdoc.Rules.Remove("CallSign");
             }
             SrgsOneOf cslst = null;
             if (CallSignMgr.ValidCallSigns.Count > 0)
@@ -1180,7 +1180,7 @@ namespace P2ADataLinq
             {
                 if (P2ASIM.IsConnected && DataMgr.userAcft == null) { return; }
                 inAddUserNames = true;
-                FltPlan p = null;
+                FltPlan fltPlan = null;
                 if (DataMgr.ATCFltPlan != null)
                 {
                     if (DataMgr.ATCFltPlan.DisplayRoute != null)
@@ -1189,21 +1189,21 @@ namespace P2ADataLinq
                         // points, otherwise the GPS plan is used.
                         if (DataMgr.ATCFltPlan.DisplayRoute.Count > 1)
                         {
-                            p = DataMgr.ATCFltPlan;
+                            fltPlan = DataMgr.ATCFltPlan;
                         }
                         else
                         {
-                            p = DataMgr.GPSFltPlan;
+                            fltPlan = DataMgr.GPSFltPlan;
                         }
                     }
                     else
                     {
-                        p = DataMgr.GPSFltPlan;
+                        fltPlan = DataMgr.GPSFltPlan;
                     }
                 }
                 else
                 {
-                    p = DataMgr.GPSFltPlan;
+                    fltPlan = DataMgr.GPSFltPlan;
                 }
 
                 // The previous UserNames grammar is unloaded before the new one is built.
@@ -1226,14 +1226,14 @@ namespace P2ADataLinq
                 // Without a usable plan, names within 250 NM of the aircraft are used. With a
                 // plan, names come from the route corridor, procedure fixes, a 100 NM radius, and
                 // both GPS airports.
-                if (p == null || p.DepartureAirport == null || p.DestinationAirport == null || p.DisplayRoute.Count == 0)
+                if (fltPlan == null || fltPlan.DepartureAirport == null || fltPlan.DestinationAirport == null || fltPlan.DisplayRoute.Count == 0)
                 {
                     NearbyNames = DataMgr.GetNamesInRadius(DataMgr.userAcft.Position, 250);
                 }
                 else
                 {
-                    NearbyNames = p.GetNamesAlongPath(PathWidthNM);
-                    NearbyNames.AddRange(p.GetProcedureFixNames());
+                    NearbyNames = fltPlan.GetNamesAlongPath(PathWidthNM);
+                    NearbyNames.AddRange(fltPlan.GetProcedureFixNames());
                     NearbyNames.AddRange(DataMgr.GetNamesInRadius(DataMgr.userAcft.Position, 100));
                     NearbyNames.AddRange(DataMgr.GetAptNamesAndLocs(DataMgr.GPSFltPlan.DepartureAirport));
                     NearbyNames.AddRange(DataMgr.GetAptNamesAndLocs(DataMgr.GPSFltPlan.DestinationAirport));
@@ -1243,9 +1243,9 @@ namespace P2ADataLinq
                     // Short or conflicting tokens, spoken number and letter words, and words that
                     // are also ATC keywords are removed, so that free names cannot capture phrases
                     // meant for fixed grammar rules.
-                    int ret1 = NearbyNames.RemoveAll(x => new[] { "", "Piaggio P-180 Avanti", "CTAF", "AI", "CU", "TMO", "AD", "QNI", "CPI", "QHA", "QMO" }.Contains(x));
+                    NearbyNames.RemoveAll(x => new[] { "", "Piaggio P-180 Avanti", "CTAF", "AI", "CU", "TMO", "AD", "QNI", "CPI", "QHA", "QMO" }.Contains(x));
                     NearbyNames.RemoveAll(ContainsSuffixes);
-                    int ret2 = NearbyNames.RemoveAll(ContainsAlpha);
+                    NearbyNames.RemoveAll(ContainsAlpha);
                     List<string> BackSpokenNames = new List<string>() { "ctrl", "Holding", "radio", "unicom", "tower", "ground", "clearance", "ready", "goodbye", "approach", "center", "departure" };
                     NearbyNames.RemoveAll(x => Helper.StringContainsOneOf(x, BackSpokenNames));
                 }
@@ -1263,9 +1263,9 @@ namespace P2ADataLinq
                     // resource document each time. Procedure names are added only when the plan
                     // has both airports.
                     AddCallSignToGrammarDoc(ref DocOut);
-                    if (p != null)
+                    if (fltPlan != null)
                     {
-                        if (p.DepartureAirport != null && p.DestinationAirport != null)
+                        if (fltPlan.DepartureAirport != null && fltPlan.DestinationAirport != null)
                         {
                             AddAutofilledDocValues(ref DocOut);
                         }
@@ -1276,7 +1276,7 @@ namespace P2ADataLinq
                         {
                             if (DocOut.Rules.Contains("InlineWords"))
                             {
-                                bool ret = DocOut.Rules.Remove("InlineWords");
+                                DocOut.Rules.Remove("InlineWords");
                             }
                             SrgsRule rule = new SrgsRule("InlineWords");
                             SrgsOneOf OneOfList = new SrgsOneOf();
@@ -1380,13 +1380,13 @@ namespace P2ADataLinq
                 }
                 if (rlst.Count > 0)
                 {
-                    int ret2 = rlst.RemoveAll(x => new[] { "", "Piaggio P-180 Avanti", "CTAF", "AI", "CU", "TMO", "AD", "QNI", "CPI", "QHA", "QMO" }.Contains(x));
+                    rlst.RemoveAll(x => new[] { "", "Piaggio P-180 Avanti", "CTAF", "AI", "CU", "TMO", "AD", "QNI", "CPI", "QHA", "QMO" }.Contains(x));
                     rlst.RemoveAll(x => Alphas.Contains(x.ToLower()));
                     rlst.RemoveAll(x => Alphas.Contains(x.ToLower().Trim()));
                     // Entries containing ">" are dropped, and null waypoints were added as "" and
                     // are removed here.
-                    int ret1 = rlst.RemoveAll(x => x.Contains(">"));
-                    int ret = rlst.RemoveAll(x => string.IsNullOrEmpty(x));
+                    rlst.RemoveAll(x => x.Contains(">"));
+                    rlst.RemoveAll(x => string.IsNullOrEmpty(x));
                 }
                
                 return rlst;
@@ -1410,11 +1410,11 @@ namespace P2ADataLinq
 
                 if (GramDoc.Rules.Contains("DepartureName"))
                 {
-                    bool ret = GramDoc.Rules.Remove("DepartureName");
+                    GramDoc.Rules.Remove("DepartureName");
                 }
                 if (GramDoc.Rules.Contains("Transition"))
                 {
-                    bool ret = GramDoc.Rules.Remove("Transition");
+                    GramDoc.Rules.Remove("Transition");
                 }
                 SrgsItem itmdn;
                 // An empty name falls back to a placeholder word so that the public rule always
@@ -1479,7 +1479,7 @@ namespace P2ADataLinq
                 GramDoc.Rules.Add(rule);
                 if (GramDoc.Rules.Contains("ArrTransition"))
                 {
-                    bool ret = GramDoc.Rules.Remove("ArrTransition");
+                    GramDoc.Rules.Remove("ArrTransition");
                 }
                 SrgsItem itmt;
                 if (!string.IsNullOrEmpty(TransName))
@@ -1569,7 +1569,7 @@ namespace P2ADataLinq
                     {
                         sb.AppendLine(i.Culture.Name);
                     }
-                    MessageBoxResult result2 = MessageBox.Show("NAPField requires a Speech Recognition engine defined with the selected culture locale.\n" +
+                    MessageBox.Show("NAPField requires a Speech Recognition engine defined with the selected culture locale.\n" +
                         "However, none is currently defined on your system. " + sb.ToString() +
                         "\nPlease choose a Voice locale from one of the above, install that locale voice on your system and\n" +
                         "then customize NAPField.cfg to that locale using Windows Notepad to edit NAPField.cfg " +

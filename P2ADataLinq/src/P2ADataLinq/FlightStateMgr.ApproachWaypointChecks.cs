@@ -298,7 +298,7 @@ namespace P2ADataLinq
                             // after which the search is repeated on the new plan.
                             Data.FltPlan.FltPlan fltPlanClone = DataMgr.ATCFltPlan.Clone();
 
-                            bool ab = fltPlanClone.ActivateApproach(false, false, false);
+                            fltPlanClone.ActivateApproach(false, false, false);
 
                             DataMgr.fltPlanMgr.SetATCFltPlan(fltPlanClone);
 
@@ -391,7 +391,7 @@ namespace P2ADataLinq
 
                     fltPlanClone.DeactivateApproach();
 
-                    bool ab = fltPlanClone.ActivateApproach(false, true, true);
+                    fltPlanClone.ActivateApproach(false, true, true);
 
                     DataMgr.fltPlanMgr.SetATCFltPlan(fltPlanClone);
                 }
@@ -414,7 +414,7 @@ namespace P2ADataLinq
 
                     fltPlanClone.DeactivateApproach();
 
-                    bool ab = fltPlanClone.ActivateApproach(false, false, false);
+                    fltPlanClone.ActivateApproach(false, false, false);
 
                     DataMgr.fltPlanMgr.SetATCFltPlan(fltPlanClone);
                 }

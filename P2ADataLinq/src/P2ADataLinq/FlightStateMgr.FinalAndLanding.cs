@@ -59,7 +59,7 @@ namespace P2ADataLinq
 									// GS/20 is the distance covered in 3 minutes, for example 15
 									// nm at 300 kt. On an out-and-back flight, being that close to
 									// the first STAR waypoint counts as being past halfway.
-									if ((double)DataMgr.userAcft.DistanceToATCWaypoint(ATCMgr.PlannedSTAR.FullWpts.First()) < DataMgr.userAcft.GS / 20)
+									if (DataMgr.userAcft.DistanceToATCWaypoint(ATCMgr.PlannedSTAR.FullWpts.First()) < DataMgr.userAcft.GS / 20)
 									{
 										PastHalfWayOnOutAndBack = true;
 									}
@@ -136,7 +136,7 @@ namespace P2ADataLinq
 												// 4 minutes before the STAR entry. A result under 1
 												// nm is dropped to MaxValue so it cannot win the
 												// minimum below.
-												distStarToTOD = (double)DataMgr.userAcft.DistanceToATCWaypoint(FirstSTARWpt) - (DataMgr.userAcft.GS / 15f);
+												distStarToTOD = DataMgr.userAcft.DistanceToATCWaypoint(FirstSTARWpt) - (DataMgr.userAcft.GS / 15f);
 												if (distStarToTOD < 1) distStarToTOD = double.MaxValue;
 											}
 										}
@@ -188,7 +188,7 @@ namespace P2ADataLinq
 				
 							// 240 s is subtracted so the call comes 4 minutes before that point.
 							// At 0 or below it is due.
-							float distTimeSec = ((float)DataMgr.userAcft.SecondsToDistanceNM((float)distMin) - 240);
+							float distTimeSec = ((float)DataMgr.userAcft.SecondsToDistanceNM(distMin) - 240);
 
 							if (vectorTurnCount <= 60) vectorTurnCount += 1;
 

@@ -42,8 +42,7 @@ namespace P2ADataLinq
         {
             var f = ToString();
             // Parsed with the current culture, matching the culture ToString formats with.
-            var x = decimal.Parse(f, System.Globalization.CultureInfo.CurrentCulture);
-            return x;
+            return decimal.Parse(f, System.Globalization.CultureInfo.CurrentCulture);
         }
         public override string ToString()
         {

@@ -253,29 +253,29 @@ namespace P2ADataLinq
         /// </summary>
         public static void LoadAirwaySegmentsAndFixes()
         {
-            List<P2ADataLinq.DataModel.AirwaySegment> ls = new List<P2ADataLinq.DataModel.AirwaySegment>();
+            List<P2ADataLinq.DataModel.AirwaySegment> airwaySegments = new List<P2ADataLinq.DataModel.AirwaySegment>();
             if (awyType == P2AEnums.AirwayType.Victor)
             {
-                ls = Data.DataMgr.GetLoAirwaySegmentsAlongPath(depAirport.Position,
+                airwaySegments = Data.DataMgr.GetLoAirwaySegmentsAlongPath(depAirport.Position,
                             destAirport.Position,
                             Convert.ToInt32(Math.Floor(depAirport.Position.DistanceTo(destAirport.Position) / 2)));
             }
             else if (awyType == P2AEnums.AirwayType.Jet)
             {
-                ls = Data.DataMgr.GetHiAirwaySegmentsAlongPath(depAirport.Position,
+                airwaySegments = Data.DataMgr.GetHiAirwaySegmentsAlongPath(depAirport.Position,
                             destAirport.Position,
                             Convert.ToInt32(Math.Floor(depAirport.Position.DistanceTo(destAirport.Position) / 2)));
 
             }
             else
             {
-                ls = Data.DataMgr.GetAirwaySegmentsAlongPath(depAirport.Position,
+                airwaySegments = Data.DataMgr.GetAirwaySegmentsAlongPath(depAirport.Position,
                             destAirport.Position, Convert.ToInt32(Math.Floor(depAirport.Position.DistanceTo(destAirport.Position) / 2)));
             }
 
             // Segments are converted in parallel. The lock is needed because List is not
             // thread-safe, and any segment that throws while being converted is skipped.
-            ParallelLoopResult rslt = Parallel.ForEach(ls, s =>
+            ParallelLoopResult rslt = Parallel.ForEach(airwaySegments, s =>
              {
                  try
                  {
@@ -360,7 +360,7 @@ namespace P2ADataLinq
                 newSegs.SelectMany(x => x.Fixes).ToList().ForEach(x => x.RoutingScore = double.PositiveInfinity);
                 SIDProcConns.AddRange(newSegs.OrderByDescending(x => Data.Geo.GetDistanceAlongTrackNM(depRunway.Position,
                     destRunway.Position, x.LastFix.Position)));
-                int rb = SIDProcConns.RemoveAll(x => x == null);
+                SIDProcConns.RemoveAll(x => x == null);
 
             }
 

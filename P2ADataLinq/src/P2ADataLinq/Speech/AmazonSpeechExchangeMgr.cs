@@ -173,7 +173,7 @@ namespace P2ADataLinq.Speech
                 if (waveOut != null) waveOut.Dispose();
                 // Speak leaves the stream positioned at its end. The reader has to start at the
                 // WAV header, so the stream is rewound first.
-                long p = ms.Seek(0, SeekOrigin.Begin);
+                ms.Seek(0, SeekOrigin.Begin);
 
                 WaveFileReader wr = new WaveFileReader(ms);
                 waveOut = new WaveOutEvent();

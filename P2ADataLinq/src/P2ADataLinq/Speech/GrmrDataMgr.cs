@@ -67,7 +67,7 @@ namespace P2ADataLinq.Speech
             {
 
                 // Try to create the directory.
-                DirectoryInfo di = Directory.CreateDirectory(folderName);
+                Directory.CreateDirectory(folderName);
             }
             StreamWriter myWriter = new StreamWriter(m_FilePath);
             XmlSerializer mySerializer = new XmlSerializer(GrmrDataItems.GetType());
@@ -168,7 +168,7 @@ namespace P2ADataLinq.Speech
             }
             else
             {
-                var done = GrmrDataItems.Remove(ToDelete);
+                GrmrDataItems.Remove(ToDelete);
                 return true;
             }
         }

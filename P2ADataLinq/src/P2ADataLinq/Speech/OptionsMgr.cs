@@ -112,8 +112,8 @@ namespace P2ADataLinq.Speech
                 // after them. The same option can land in both parts; the name filter at the end
                 // keeps only its first occurrence.
                 currentFltOptions = MgrData.PilotInteractionOptions.Where(m => m.ValidFltStates.Contains(DataMgr.FltStateMgr.State) && ComChannelMgr.ActiveChannel.ATC != null && (ComChannelMgr.ActiveChannel.ATC.ContainsEquivalentType(m.ValidControllerTypes, false) || m.ValidControllerTypes.Contains(ATCCtlrType.All))).Distinct().OrderBy(m => m.Name).ToList();
-                var y = MgrData.PilotInteractionOptions.Where(m => m.ValidFltStates.Contains(FlightState.All) && ComChannelMgr.ActiveChannel.ATC != null && (ComChannelMgr.ActiveChannel.ATC.ContainsEquivalentType(m.ValidControllerTypes, false) || m.ValidControllerTypes.Contains(ATCCtlrType.All))).Distinct().OrderBy(m => m.Name).ToList();
-                currentFltOptions.AddRange(y);
+                var allStateOptions = MgrData.PilotInteractionOptions.Where(m => m.ValidFltStates.Contains(FlightState.All) && ComChannelMgr.ActiveChannel.ATC != null && (ComChannelMgr.ActiveChannel.ATC.ContainsEquivalentType(m.ValidControllerTypes, false) || m.ValidControllerTypes.Contains(ATCCtlrType.All))).Distinct().OrderBy(m => m.Name).ToList();
+                currentFltOptions.AddRange(allStateOptions);
             }
             // With no valid GPS flight plan, only the "IFR Only" removal below applies. Each
             // branch drops the "IFR Only" options.

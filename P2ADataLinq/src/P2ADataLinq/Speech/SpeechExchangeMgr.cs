@@ -119,12 +119,12 @@ namespace P2ADataLinq.Speech
                 case P2AEnums.ATCEventType.ControllerChanged:
                     if (o != null)
                     {
-                        var c1 = (ATCController)o;
+                        var newController = (ATCController)o;
                         // The stored controller is left unchanged when the last one assigned was
                         // ATIS or equivalent. A new controller replaces it only when it differs
                         // from the stored one.
-                        if (lastAssignedController == null || !c1.Matches(lastAssignedController, false) && !lastAssignedController.IsEquivalentType(P2AEnums.ATCCtlrType.ATIS, false))
-                            lastAssignedController = c1;
+                        if (lastAssignedController == null || !newController.Matches(lastAssignedController, false) && !lastAssignedController.IsEquivalentType(P2AEnums.ATCCtlrType.ATIS, false))
+                            lastAssignedController = newController;
 
                     }
                     break;
@@ -266,9 +266,9 @@ namespace P2ADataLinq.Speech
                 {
                     if (Cnt_CheckingIdent > 40)
                     {
-                        var n1 = DataMgr.FltStateMgr.ConditionFlags.RemoveAll(u => u == "AUDIOSQUAWKIDENTBUTTON");
-                        var n2 =DataMgr. FltStateMgr.ConditionFlags.RemoveAll(u => u == "AUDIOCGRIDENTBUTTON");
-                        var n3 = ComChannelMgr.ActiveChannel.controller.CallCheckIdent();
+                        DataMgr.FltStateMgr.ConditionFlags.RemoveAll(u => u == "AUDIOSQUAWKIDENTBUTTON");
+                        DataMgr.FltStateMgr.ConditionFlags.RemoveAll(u => u == "AUDIOCGRIDENTBUTTON");
+                        ComChannelMgr.ActiveChannel.controller.CallCheckIdent();
                         Cnt_CheckingIdent = 0;
                     }
                     else
@@ -428,11 +428,11 @@ namespace P2ADataLinq.Speech
                         {
                             if (se.InitialPhrase.Contains(" DTG ", StringComparison.OrdinalIgnoreCase))
                             {
-                                var seol6 = PendingSpeechExch.Where(Es => Es.InitialPhrase.Contains(" DTG ", StringComparison.OrdinalIgnoreCase)).ToList();
-                                if (seol6.Count > 0)
+                                var dtgExchanges = PendingSpeechExch.Where(Es => Es.InitialPhrase.Contains(" DTG ", StringComparison.OrdinalIgnoreCase)).ToList();
+                                if (dtgExchanges.Count > 0)
                                 {
-                                    se = seol6.Last();
-                                    var nFnd = (PendingSpeechExch.RemoveAll(Es6 => Es6.InitialPhrase.Contains(" DTG ", StringComparison.OrdinalIgnoreCase)));
+                                    se = dtgExchanges.Last();
+                                    PendingSpeechExch.RemoveAll(Es6 => Es6.InitialPhrase.Contains(" DTG ", StringComparison.OrdinalIgnoreCase));
                                 }
                             }
                         }
@@ -539,7 +539,7 @@ namespace P2ADataLinq.Speech
                             if (fChng != null)
                             {
                                 Fold(fChng);
-                                var n = PendingSpeechExch.RemoveAll(st => !string.IsNullOrEmpty(st.InitialPhrase) && (st.InitialPhrase.ToLower().Contains("") || st.InitialPhrase.ToLower().Contains("")));
+                                PendingSpeechExch.RemoveAll(st => !string.IsNullOrEmpty(st.InitialPhrase) && (st.InitialPhrase.ToLower().Contains("") || st.InitialPhrase.ToLower().Contains("")));
                             }
                             // This loop empties the whole user queue. Every pending phrase is
                             // folded, oldest first, into the combined ATC and response text.

@@ -93,8 +93,8 @@ namespace P2ADataLinq.Speech {
                     } else {
                         // The switch matches the bare name with case, so "{Gate}" reaches no case
                         // even though the Replace calls would ignore case.
-                        string text = phraseVariableTitle.Replace(@"{", "").Replace(@"}", "") ?? "";
-                        switch (text) {
+                        string variableName = phraseVariableTitle.Replace(@"{", "").Replace(@"}", "") ?? "";
+                        switch (variableName) {
                             case "CALLSIGN":
                                 option.Phrase = option.Phrase.Replace(@"{CALLSIGN}", SpokenUserCallsign, StringComparison.OrdinalIgnoreCase);
                                 option.DisplayPhrase = option.DisplayPhrase.Replace(@"{CALLSIGN}", SpokenUserCallsign, StringComparison.OrdinalIgnoreCase);
@@ -188,13 +188,13 @@ namespace P2ADataLinq.Speech {
                                 }
                                 break;
                             case "AssignedHeading":
-                                option.Phrase = option.Phrase.Replace(@"{" + text + "}", ATCMgr.SpokenAssignedHeading, StringComparison.OrdinalIgnoreCase);
-                                option.DisplayPhrase = option.DisplayPhrase.Replace(@"{" + text + "}", @"" + ATCMgr.AssignedHeading, StringComparison.OrdinalIgnoreCase);
+                                option.Phrase = option.Phrase.Replace(@"{" + variableName + "}", ATCMgr.SpokenAssignedHeading, StringComparison.OrdinalIgnoreCase);
+                                option.DisplayPhrase = option.DisplayPhrase.Replace(@"{" + variableName + "}", @"" + ATCMgr.AssignedHeading, StringComparison.OrdinalIgnoreCase);
                                 break;
                             case "DepartureAPICAO":
                                 if (nearestDepartureAirport != null) {
-                                    option.Phrase = option.Phrase.Replace(@"{" + text + "}", nearestDepartureAirport.SpokenIcaoCode, StringComparison.OrdinalIgnoreCase);
-                                    option.DisplayPhrase = option.DisplayPhrase.Replace(@"{" + text + "}", nearestDepartureAirport.SpokenIcaoCode, StringComparison.OrdinalIgnoreCase);
+                                    option.Phrase = option.Phrase.Replace(@"{" + variableName + "}", nearestDepartureAirport.SpokenIcaoCode, StringComparison.OrdinalIgnoreCase);
+                                    option.DisplayPhrase = option.DisplayPhrase.Replace(@"{" + variableName + "}", nearestDepartureAirport.SpokenIcaoCode, StringComparison.OrdinalIgnoreCase);
                                 }
                                 break;
                             case "ARRIVAL_ICAO":
@@ -273,9 +273,9 @@ namespace P2ADataLinq.Speech {
                                     airport = nearestDestinationAirport;
 
                                 option.Phrase = option.Phrase
-                                    .Replace(@"{" + text + "}", @"" + airport.Name + @"", StringComparison.OrdinalIgnoreCase);
+                                    .Replace(@"{" + variableName + "}", @"" + airport.Name + @"", StringComparison.OrdinalIgnoreCase);
                                 option.DisplayPhrase = option.DisplayPhrase
-                                    .Replace(@"{" + text + "}", @"" + airport.Name + @"", StringComparison.OrdinalIgnoreCase);
+                                    .Replace(@"{" + variableName + "}", @"" + airport.Name + @"", StringComparison.OrdinalIgnoreCase);
                                 break;
                             case "TIME_ZULU":
                                 // The time of day is taken in UTC. The spoken form takes the
@@ -283,9 +283,9 @@ namespace P2ADataLinq.Speech {
                                 // itself.
                                 string zTime = SpeechGenerator.GenerateTimePhonetic(DateTime.Now.ToUniversalTime().TimeOfDay.ToString(), true);
                                 option.Phrase = option.Phrase
-                                    .Replace(@"{" + text + "}", zTime, StringComparison.OrdinalIgnoreCase);
+                                    .Replace(@"{" + variableName + "}", zTime, StringComparison.OrdinalIgnoreCase);
                                 option.DisplayPhrase = option.DisplayPhrase
-                                    .Replace(@"{" + text + "}", SpeechGenerator.DisplayTime(DateTime.Now.ToUniversalTime().TimeOfDay, true), StringComparison.OrdinalIgnoreCase);
+                                    .Replace(@"{" + variableName + "}", SpeechGenerator.DisplayTime(DateTime.Now.ToUniversalTime().TimeOfDay, true), StringComparison.OrdinalIgnoreCase);
                                 break;
                             case "ArrivalApproachType":
                             case "DestinationAirportApproachType":
@@ -307,10 +307,10 @@ namespace P2ADataLinq.Speech {
                                 if (ATCMgr.AssignedApproach != null && !option.Phrase.Contains(@"{ArrivalApproach}") &&
                                     !option.Phrase.Contains(@"{ArrivalApproachType}")) {
                                     option.Phrase = option.Phrase
-                                        .Replace(@"{" + text + "}", @"" + ATCMgr.AssignedApproach._Runway.SpokenName, StringComparison.OrdinalIgnoreCase)
+                                        .Replace(@"{" + variableName + "}", @"" + ATCMgr.AssignedApproach._Runway.SpokenName, StringComparison.OrdinalIgnoreCase)
                                         .Replace(@"{ARRIVAL_ARWY}", @"" + ATCMgr.AssignedApproach._Runway.SpokenName, StringComparison.OrdinalIgnoreCase);
                                     option.DisplayPhrase = option.DisplayPhrase
-                                        .Replace(@"{" + text + "}", @"" + ATCMgr.AssignedApproach._Runway.RwyName, StringComparison.OrdinalIgnoreCase)
+                                        .Replace(@"{" + variableName + "}", @"" + ATCMgr.AssignedApproach._Runway.RwyName, StringComparison.OrdinalIgnoreCase)
                                         .Replace(@"{ARRIVAL_ARWY}", @"" + ATCMgr.AssignedApproach._Runway.RwyName, StringComparison.OrdinalIgnoreCase);
                                 }
                                 break;
@@ -318,39 +318,39 @@ namespace P2ADataLinq.Speech {
                                 // The runway nearest the aircraft is used only on the ground. When
                                 // airborne the placeholder stays in the text.
                                 if (DataMgr.userAcft != null && DataMgr.userAcft.OnGround) {
-                                    option.Phrase = option.Phrase.Replace(@"{" + text + "}", @"" + DataMgr.userAcft.NearestRunway().SpokenName, StringComparison.OrdinalIgnoreCase);
-                                    option.DisplayPhrase = option.DisplayPhrase.Replace(@"{" + text + "}", @"" + DataMgr.userAcft.NearestRunway().RwyName, StringComparison.OrdinalIgnoreCase);
+                                    option.Phrase = option.Phrase.Replace(@"{" + variableName + "}", @"" + DataMgr.userAcft.NearestRunway().SpokenName, StringComparison.OrdinalIgnoreCase);
+                                    option.DisplayPhrase = option.DisplayPhrase.Replace(@"{" + variableName + "}", @"" + DataMgr.userAcft.NearestRunway().RwyName, StringComparison.OrdinalIgnoreCase);
                                 }
                                 break;
                             case "DepartureRwy":
                                 // The first runway in the airport's list is used, not one chosen
                                 // by the assigned approach.
                                 if (nearestDepartureAirport != null && nearestDepartureAirport._Runways != null && nearestDepartureAirport._Runways.Count > 0) {
-                                    option.Phrase = option.Phrase.Replace(@"{" + text + "}", @"" + nearestDepartureAirport._Runways.First().SpokenName, StringComparison.OrdinalIgnoreCase);
-                                    option.DisplayPhrase = option.DisplayPhrase.Replace(@"{" + text + "}", @"" + nearestDepartureAirport._Runways.First().RwyName, StringComparison.OrdinalIgnoreCase);
+                                    option.Phrase = option.Phrase.Replace(@"{" + variableName + "}", @"" + nearestDepartureAirport._Runways.First().SpokenName, StringComparison.OrdinalIgnoreCase);
+                                    option.DisplayPhrase = option.DisplayPhrase.Replace(@"{" + variableName + "}", @"" + nearestDepartureAirport._Runways.First().RwyName, StringComparison.OrdinalIgnoreCase);
                                 }
                                 break;
                             case "DestinationRwy":
                                 if (nearestDestinationAirport != null && nearestDestinationAirport._Runways != null && nearestDestinationAirport._Runways.Count > 0) {
-                                    option.Phrase = option.Phrase.Replace(@"{" + text + "}", @"" + nearestDestinationAirport._Runways.First().SpokenName, StringComparison.OrdinalIgnoreCase);
-                                    option.DisplayPhrase = option.DisplayPhrase.Replace(@"{" + text + "}", @"" + nearestDestinationAirport._Runways.First().RwyName, StringComparison.OrdinalIgnoreCase);
+                                    option.Phrase = option.Phrase.Replace(@"{" + variableName + "}", @"" + nearestDestinationAirport._Runways.First().SpokenName, StringComparison.OrdinalIgnoreCase);
+                                    option.DisplayPhrase = option.DisplayPhrase.Replace(@"{" + variableName + "}", @"" + nearestDestinationAirport._Runways.First().RwyName, StringComparison.OrdinalIgnoreCase);
                                 }
                                 break;
                             case "AssignedAltitude":
                                 // The transition level comes from the airport nearest the
                                 // aircraft's current position.
-                                option.Phrase = option.Phrase.Replace("{" + text + "}", SpeechGenerator.GenerateAltitudePhonetic(ATCMgr.AssignedAltitude, DataMgr.GetNearestAirport(DataMgr.userAcft.Position).TransitionFlightLevelAltitude), StringComparison.OrdinalIgnoreCase);
-                                option.DisplayPhrase = option.DisplayPhrase.Replace("{" + text + "}", ATCMgr.AssignedAltitudeStr, StringComparison.OrdinalIgnoreCase);
+                                option.Phrase = option.Phrase.Replace("{" + variableName + "}", SpeechGenerator.GenerateAltitudePhonetic(ATCMgr.AssignedAltitude, DataMgr.GetNearestAirport(DataMgr.userAcft.Position).TransitionFlightLevelAltitude), StringComparison.OrdinalIgnoreCase);
+                                option.DisplayPhrase = option.DisplayPhrase.Replace("{" + variableName + "}", ATCMgr.AssignedAltitudeStr, StringComparison.OrdinalIgnoreCase);
                                 break;
                             case "CurrentTime":
                                 string spokenCurrentTime = SpeechGenerator.GenerateTimePhonetic(DateTime.Now.TimeOfDay.ToString(), false);
 
                                 option.Phrase = option.Phrase
-                                    .Replace(@"{" + text + "}", spokenCurrentTime, StringComparison.OrdinalIgnoreCase)
+                                    .Replace(@"{" + variableName + "}", spokenCurrentTime, StringComparison.OrdinalIgnoreCase)
                                     .Replace(@"{SpokenCurrentAltitude}", SpeechGenerator.GenerateAltitudePhonetic(DataMgr.userAcft.AltMSL, 0), StringComparison.OrdinalIgnoreCase);
 
                                 option.DisplayPhrase = option.DisplayPhrase
-                                    .Replace(@"{" + text + "}", SpeechGenerator.DisplayTime(DateTime.Now.TimeOfDay, false), StringComparison.OrdinalIgnoreCase)
+                                    .Replace(@"{" + variableName + "}", SpeechGenerator.DisplayTime(DateTime.Now.TimeOfDay, false), StringComparison.OrdinalIgnoreCase)
                                     .Replace(@"{SpokenCurrentAltitude}", Helper.CreateAltitudeString(DataMgr.userAcft.AltMSL, DataMgr.userAcft.CurrentTransitionAltitude), StringComparison.OrdinalIgnoreCase);
 
                                 break;
@@ -368,8 +368,8 @@ namespace P2ADataLinq.Speech {
                                         ATCMgr.AssignedAltitude = Math.Max(DataMgr.userAcft.AltMSL, DataMgr.userAcft.AGLAltitude + AppSettings.MinEnrouteAGLFt);
                                     }
                                 }
-                                option.Phrase = option.Phrase.Replace(@"{" + text + "}", SpeechGenerator.GenerateAltitudePhonetic(ATCMgr.AssignedAltitude, DataMgr.userAcft.CurrentTransitionAltitude), StringComparison.OrdinalIgnoreCase);
-                                option.DisplayPhrase = option.DisplayPhrase.Replace(@"{" + text + "}", Helper.CreateAltitudeString(ATCMgr.AssignedAltitude, DataMgr.userAcft.CurrentTransitionAltitude), StringComparison.OrdinalIgnoreCase);
+                                option.Phrase = option.Phrase.Replace(@"{" + variableName + "}", SpeechGenerator.GenerateAltitudePhonetic(ATCMgr.AssignedAltitude, DataMgr.userAcft.CurrentTransitionAltitude), StringComparison.OrdinalIgnoreCase);
+                                option.DisplayPhrase = option.DisplayPhrase.Replace(@"{" + variableName + "}", Helper.CreateAltitudeString(ATCMgr.AssignedAltitude, DataMgr.userAcft.CurrentTransitionAltitude), StringComparison.OrdinalIgnoreCase);
                                 break;
                             case "STAR":
                                 // The assigned STAR is used first, then the ATC plan's active

@@ -414,13 +414,12 @@ namespace P2ADataLinq.Speech
         {
             get
             {
-                // list and inactiveList are the same object. The result holds inactive defined
-                // voices plus inactive installed voices, minus any whose Name is in ActiveVoices.
-                List<Voice> list = DefinedVoices.Where(x => !x.isActive).ToList();
-                List<Voice> inactiveList = list;
+                // The result holds inactive defined voices plus inactive installed voices,
+                // minus any whose Name is in ActiveVoices.
+                List<Voice> inactiveList = DefinedVoices.Where(x => !x.isActive).ToList();
                 inactiveList.AddRange(InstalledVoices.Where(x => !x.isActive).ToList());
-                list.RemoveAll(c => ActiveVoices.Any(cc => cc.Name == c.Name));
-                return list;
+                inactiveList.RemoveAll(c => ActiveVoices.Any(cc => cc.Name == c.Name));
+                return inactiveList;
             }
         }
 
@@ -624,7 +623,7 @@ namespace P2ADataLinq.Speech
                     if (!OnlineSAPIVoiceIsAvailable(voice))
                     {
                         activeChatVoices.RemoveAll(c => c.VoiceName == voice.VoiceName);
-                        int x = AvailableVoiceNames.RemoveAll(c => c == voice.VoiceName);
+                        AvailableVoiceNames.RemoveAll(c => c == voice.VoiceName);
                         voice = null;
                         continue;
                     }
@@ -639,8 +638,8 @@ namespace P2ADataLinq.Speech
                 availableVoices.Add(voice);
             // The chosen voice is removed by VoiceName, which also removes any duplicates of it
             // still in the pool.
-            int xx = activeChatVoices.RemoveAll(c => c.VoiceName == voice.VoiceName);
-            bool xxx = AvailableVoiceNames.Remove(voice.VoiceName);
+            activeChatVoices.RemoveAll(c => c.VoiceName == voice.VoiceName);
+            AvailableVoiceNames.Remove(voice.VoiceName);
             return voice;
         }
         public static Voice AssignAIPilotVoice()

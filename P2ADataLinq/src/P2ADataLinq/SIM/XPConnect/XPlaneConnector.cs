@@ -139,10 +139,10 @@ namespace P2ADataLinq.SIM.XPConnect
             var from = new IPEndPoint(IPAddress.Any, 0);
             while (!closed)
             {
-                byte[] b;
+                byte[] packet;
                 try
                 {
-                    b = udp.Receive(ref from);
+                    packet = udp.Receive(ref from);
                 }
                 catch (Exception e) when (e is SocketException || e is ObjectDisposedException)
                 {
@@ -150,12 +150,12 @@ namespace P2ADataLinq.SIM.XPConnect
                     // listening yet) also lands here and is ignored.
                     continue;
                 }
-                if (b.Length < 5 || b[0] != 'R' || b[1] != 'R' || b[2] != 'E' || b[3] != 'F') continue;
+                if (packet.Length < 5 || packet[0] != 'R' || packet[1] != 'R' || packet[2] != 'E' || packet[3] != 'F') continue;
                 if (!closed) LastReceived = DateTime.Now;
-                for (int i = 5; i + 8 <= b.Length; i += 8)
+                for (int i = 5; i + 8 <= packet.Length; i += 8)
                 {
-                    int id = BitConverter.ToInt32(b, i);
-                    float value = BitConverter.ToSingle(b, i + 4);
+                    int id = BitConverter.ToInt32(packet, i);
+                    float value = BitConverter.ToSingle(packet, i + 4);
                     Subscription s;
                     lock (subscriptions)
                     {
