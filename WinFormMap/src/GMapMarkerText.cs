@@ -143,7 +143,7 @@ namespace WinFormMap
             // Translating before BeginContainer means EndContainer undoes only the rotation and
             // scale, and the final translate undoes this one. Rotation therefore pivots on the
             // marker point.
-            g.TranslateTransform((float)this.LocalPosition.X, (float)this.LocalPosition.Y);
+            g.TranslateTransform(this.LocalPosition.X, this.LocalPosition.Y);
             var gc = g.BeginContainer();
             g.RotateTransform((float)this.Bearing);
             g.ScaleTransform(Scale, Scale);
@@ -197,7 +197,7 @@ namespace WinFormMap
                 if (!rect.IsEmpty)
                     TextAboveOffset.Offset((int)Math.Round(-sizef.Width / 2d), (int)Math.Round(-(rect.Height) / 2d - sizef.Height - 2));
                 else
-                    TextAboveOffset.Offset((int)Math.Round(-sizef.Width / 2d - 2), (int)(-sizef.Height - 2));
+                    TextAboveOffset.Offset((int)Math.Round(-sizef.Width / 2d - 2), -sizef.Height - 2);
 
                 Rectangle rectAbove = new Rectangle(TextAboveOffset, sizef);
 

@@ -79,7 +79,7 @@ namespace WinFormMap
                 this._Text,
                 this.Font,
                 this.Brush,
-                new PointF((float)this.LocalPosition.X, (float)this.LocalPosition.Y)
+                new PointF(this.LocalPosition.X, this.LocalPosition.Y)
                 );
 
         }

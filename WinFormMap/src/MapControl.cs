@@ -1071,9 +1071,8 @@ namespace WinFormMap
                     this.GMapAddMarkerToOverlay(mTaxiwayOverlay, tMarker);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var s = ex.Message;
             }
         }   // PaintTaxiPoints
 
@@ -1093,9 +1092,8 @@ namespace WinFormMap
                 tRoute.Stroke = StrokePen;
                 this.GMapAddRouteToOverlay(mTaxiwayOverlay, tRoute);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var s = ex.Message;
             }
         }
 
@@ -2147,7 +2145,7 @@ namespace WinFormMap
                         bsTaxiPaths.ResetBindings(false);
                     }
                 }
-                catch (Exception cr)
+                catch (Exception)
                 {
                 }
             }
@@ -2658,7 +2656,6 @@ namespace WinFormMap
             if (Pts == null)
                 return;
             List<PointLatLng> GPts = new List<PointLatLng>();
-            var Zoom = this.GMapGetZoom();
             foreach (BoundaryPoint pt in Pts)
             {
                 switch (pt.BoundaryVia ?? -1)

@@ -117,7 +117,7 @@ namespace WelmeDor.Map
             get => (double)this.GetValue(RotationProperty);
             // A dependency property may only be set on its owner's thread, so the set is
             // marshalled and waits until done.
-            set { Application.Current.Dispatcher.Invoke((Action)(() => this.SetValue(RotationProperty, value))); }
+            set { Application.Current.Dispatcher.Invoke(() => this.SetValue(RotationProperty, value)); }
         }
 
         private static void OnRotationChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)

@@ -116,9 +116,8 @@ public MarkerImage mkrImage;
                             Application.Current.Dispatcher.Invoke(new Action(() => base.Map.UpdateLayout()));
                         }
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        string msg = ex.Message;
                     }
                 }
             }

@@ -262,9 +262,8 @@ namespace WelmeDor.Map
                             // heading is kept.
                             Heading = (uint)(e.NewValue);
                         }
-                        catch (Exception ex)
+                        catch (Exception)
                         {
-                            var s = ex.Message;
                         }
                         break;
           case "Position":

@@ -1813,8 +1813,7 @@ namespace WelmeDor.Map
 
                         case 10:
                             GeoPoint latLng3 = new GeoPoint((double)bpt.CenterPositionLatitude, (double)bpt.CenterPositionLongitude);
-                            var pos5 = latLng3;
-                            var pos6 = Geo.GetLatLonOfRadialDistanceNM(pos5, 360, (double)bpt.ArcDistance);
+                            var pos6 = Geo.GetLatLonOfRadialDistanceNM(latLng3, 360, (double)bpt.ArcDistance);
                             var pos7 = Geo.GetLatLonOfRadialDistanceNM(latLng3, 359, (double)bpt.ArcDistance);
                             var arcPts3 = Geo.GetDMEArcRoute(latLng3, pos6, pos7, (double)bpt.ArcDistance, P2AEnums.TurnDirection.Right, 5);
                             foreach (var arcPt in arcPts3)
@@ -2208,7 +2207,7 @@ namespace WelmeDor.Map
 
             // Every route in the overlay must carry a TaxiPath Tag, because each one is cast
             // without a check while searching.
-            var rtes = overlay.Routes.Where(r => pnt.TaxiPaths.Any(p => p.Id == ((TaxiPath)((GMapMarker)r).Tag).Id)).ToList();
+            var rtes = overlay.Routes.Where(r => pnt.TaxiPaths.Any(p => p.Id == ((TaxiPath)r.Tag).Id)).ToList();
             // Keep only the points that appear in every matched route, which is the dragged
             // point's old location where the paths meet. For paths A-X and X-B the shared point is
             // X, and after the loop below they become A,pos and B,pos. With a single matched route

@@ -117,7 +117,7 @@ namespace WelmeDor.Map
 
         public async Task ClearMarkers()
         {
-            Application.Current.Dispatcher.Invoke((System.Action)(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 if (zMarker > 0)
                 {
@@ -136,7 +136,7 @@ namespace WelmeDor.Map
                     Markers.Clear();
                 }
 
-            }));
+            });
         }
 
         public MapRoute GetTaxiPathRoute(TaxiPath tag)
@@ -188,7 +188,7 @@ namespace WelmeDor.Map
 
         public void ClearRoutes()
         {
-            Application.Current.Dispatcher.Invoke((System.Action)(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 if (zRoute > 0)
                 {
@@ -208,7 +208,7 @@ namespace WelmeDor.Map
                     Routes.Clear();
                 }
 
-            }));
+            });
 
         }
 

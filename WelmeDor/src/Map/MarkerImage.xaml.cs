@@ -43,9 +43,8 @@ namespace WelmeDor.Map
                     // 360 becomes 0.
                     this.SetValue(HeadingProperty, value % 360);
                 }
-                catch(Exception ex)
+                catch(Exception)
                 {
-                    string msg= ex.Message;
                 }
             }
 

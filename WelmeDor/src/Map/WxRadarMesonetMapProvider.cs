@@ -64,9 +64,8 @@ namespace WelmeDor.Map
                 {
                     return GetTileImageUsingHttp(url);
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    var s = ex.Message;
                     return null;
                 }
             }
@@ -178,9 +177,8 @@ namespace WelmeDor.Map
                     {
                         return GetTileImageUsingHttp(url);
                 }
-                    catch (System.Exception ex)
+                    catch (System.Exception)
                     {
-                        var s = ex.Message;
                         return null;
                    }
                }

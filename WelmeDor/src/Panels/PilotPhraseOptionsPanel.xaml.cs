@@ -385,7 +385,7 @@ namespace WelmeDor.Panels
             _PilotOption.ActiveDisplayPhrase = PilotOption.ActivePhraseOption.DisplayPhrase;
             // The log entry is built on the UI thread because the collection feeds the
             // conversation grid.
-            Application.Current.Dispatcher.Invoke((Action)(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 ATCInteraction atcInt = new ATCInteraction { DisplayIconName = "../Resources/PilotFacingLeft.png", DisplayPhrase = PilotOption.ActiveDisplayPhrase, SpokenPhrase = ComChannelMgr.ActiveChannel.speechMgr.PilotPhrase, DisplayForecolor = "DarkOrange" };
                 mainWindowVM.ATCInteractions.Add(atcInt);
@@ -394,7 +394,7 @@ namespace WelmeDor.Panels
                 MainWindowVM.mnWindow.dataGridATCInteractions.UpdateLayout();
                 MainWindowVM.mnWindow.dataGridATCInteractions.ScrollIntoView(atcInt);
                 mainWindowVM.AddConversationText(ComChannelMgr.ActiveChannel.speechMgr.PilotPhrase, Brushes.Gold);
-            }));
+            });
         }
         #endregion
 

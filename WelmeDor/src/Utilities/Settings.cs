@@ -67,8 +67,8 @@ namespace WelmeDor.Utilities
             {
                 if (settings.SelectSingleNode("/Settings") == null)
                 {
-                    XmlNode node1 = settings.CreateNode(XmlNodeType.Element, "Settings", null);
-                    settings.AppendChild(node1);
+                    XmlNode rootNode = settings.CreateNode(XmlNodeType.Element, "Settings", null);
+                    settings.AppendChild(rootNode);
                 }
                 node = settings.CreateNode(XmlNodeType.Element, name, null);
                 node.InnerText = value;

@@ -774,8 +774,7 @@ namespace WelmeDor.ViewModel
         {
             CreateNumEntryPanel();
             // ShowDialog blocks until the pad closes. Only a true result writes a value.
-            var result = (bool)frmNumEntryPanel.ShowDialog();
-            if (result)
+            if ((bool)frmNumEntryPanel.ShowDialog())
             {
                 if (P2ASIM.SIMVersion == "XP")
                 {
@@ -950,8 +949,7 @@ namespace WelmeDor.ViewModel
         void AdjustCourse()
         {
             CreateNumEntryPanel();
-            var result = (bool)frmNumEntryPanel.ShowDialog();
-            if (result)
+            if ((bool)frmNumEntryPanel.ShowDialog())
             {
                 if (P2ASIM.SIMVersion == "XP")
                 {
@@ -1149,8 +1147,7 @@ namespace WelmeDor.ViewModel
         void AdjustAirspeed()
         {
             CreateNumEntryPanel();
-            var result = (bool)frmNumEntryPanel.ShowDialog();
-            if (result)
+            if ((bool)frmNumEntryPanel.ShowDialog())
             {
                 if (P2ASIM.SIMVersion == "XP")
                 {
@@ -1267,8 +1264,7 @@ namespace WelmeDor.ViewModel
         void AdjustAltitude()
         {
             CreateNumEntryPanel();
-            var result = (bool)frmNumEntryPanel.ShowDialog();
-            if (result)
+            if ((bool)frmNumEntryPanel.ShowDialog())
             {
                 var value = (int)frmNumEntryPanel.value;
                 // Entries up to 500, including zero and negatives, are taken as hundreds: 350
@@ -1402,8 +1398,7 @@ namespace WelmeDor.ViewModel
         void AdjustVS()
         {
             CreateNumEntryPanel();
-            var result = (bool)frmNumEntryPanel.ShowDialog();
-            if (result)
+            if ((bool)frmNumEntryPanel.ShowDialog())
             {
                 // The entry is cut to a short first. Only 1 to 99 counts as hundreds: 15 becomes
                 // 1500, while 0, negatives and values from 100 upward pass through unchanged.

@@ -756,8 +756,7 @@ namespace WelmeDor.ViewModel {
                     }
                     dataMntPanel.map.DisplayTaxiPoint(tPoint, img, overlay);
                 }
-            } catch (Exception e) {
-                string x = e.Message;
+            } catch (Exception) {
             }
         }
         /// <summary>
@@ -777,8 +776,7 @@ namespace WelmeDor.ViewModel {
                 route.Shape.MouseLeave += onMapRoute_MouseLeave;
                 route.Shape.MouseDown += onMapRoute_MouseDown;
                 overlay.AddRoute(route);
-            } catch (Exception e) {
-                string st = e.Message;
+            } catch (Exception) {
             }
         }
         /// <summary>

@@ -261,7 +261,7 @@ namespace WelmeDor.ViewModel
             return (AircraftProfileMgr.CurrentAcftProfile != null);
         }
 
-        bool _isConnectedToSIM = !true;
+        bool _isConnectedToSIM = false;
         /// <summary>
         /// Each change also raises the three connect-button properties, because their getters
         /// derive only from this flag.

@@ -931,7 +931,7 @@ namespace WelmeDor.ViewModel
 
             // Dispatcher.Invoke runs this block synchronously on the UI thread, so the button and
             // map updates are safe even when a plan change arrives from another thread.
-            Application.Current.Dispatcher.Invoke((Action)(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 // The approach-route button is always unchecked after a plan change.
                 mnWindow.btnApprRte.IsChecked = false;
@@ -948,7 +948,7 @@ namespace WelmeDor.ViewModel
                 {
                     mnWindow.fltPlanPanel.fltPlanVM.DisplayMap(false);
                 }
-            }));
+            });
 
         }
 

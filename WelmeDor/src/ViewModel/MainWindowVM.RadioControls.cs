@@ -499,7 +499,6 @@ namespace WelmeDor.ViewModel {
 
         internal void onMapMarker_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            string state = e.ButtonState.ToString();
             selectedMarker = (Map.ImageLabelMarker)sender;
 
             if (e.ChangedButton == MouseButton.Right) {

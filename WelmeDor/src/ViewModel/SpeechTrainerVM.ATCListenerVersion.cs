@@ -556,11 +556,11 @@ namespace WelmeDor.ViewModel
 
         private void PTTBtnPressed(object param)
         {
-            bool i = (bool)param;
+            bool pressed = (bool)param;
             // The parameter is true on press and false on release, and the cast throws on anything
             // else. Switching ClickMode to Release makes the same button fire again when let go,
             // so one button reports both edges.
-            if (i)
+            if (pressed)
             {
                 PTTBtnClickMode = ClickMode.Release;
                 // Results, rejection flag, label and audio from the previous press are cleared
@@ -902,8 +902,8 @@ namespace WelmeDor.ViewModel
                         // The local clock is converted to UTC. TimeOfDay text has the form
                         // hh:mm:ss, with a fractional part when that is not zero.
                         utcTime = utcTime.ToUniversalTime();
-                        var d = utcTime.TimeOfDay;
-                        var spokenCurrentTime = SpeechGenerator.GenerateTimePhonetic(d.ToString(),true);
+                        var timeOfDay = utcTime.TimeOfDay;
+                        var spokenCurrentTime = SpeechGenerator.GenerateTimePhonetic(timeOfDay.ToString(),true);
                         tPhrase = tPhrase.Replace("<CurrentZuluTime>",spokenCurrentTime);
                         break;
                     case "<Runway>":

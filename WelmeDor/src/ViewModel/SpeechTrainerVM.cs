@@ -1263,10 +1263,10 @@ namespace WelmeDor.ViewModel
                         // The zulu time is taken from the UTC time of day. TimeSpan.ToString gives
                         // the form "14:05:09.1234567", and that string is what the phonetic
                         // generator receives.
-                        var z = DateTime.Now;
-                        z = z.ToUniversalTime();
-                        var ts = z.TimeOfDay;
-                        var phoneticTime = SpeechGenerator.GenerateTimePhonetic(ts.ToString(), true);
+                        var utcTime = DateTime.Now;
+                        utcTime = utcTime.ToUniversalTime();
+                        var timeOfDay = utcTime.TimeOfDay;
+                        var phoneticTime = SpeechGenerator.GenerateTimePhonetic(timeOfDay.ToString(), true);
                         tPhrase = tPhrase.Replace("<CurrentZuluTime>", phoneticTime);
                         break;
                     case "<Runway>":

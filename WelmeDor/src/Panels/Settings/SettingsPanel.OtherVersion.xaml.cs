@@ -421,13 +421,13 @@ namespace WelmeDor.Panels.Settings
                 TextBox txt = null;
 
                 // find the textbox relative to the button
-                int c = VisualTreeHelper.GetChildrenCount(b.Parent);
+                int childCount = VisualTreeHelper.GetChildrenCount(b.Parent);
 
                 // The loop takes the first TextBox that shares the button's parent panel, so each
                 // button must sit in the same StackPanel as its TextBox. The match is on the exact
                 // type, so a control derived from TextBox is skipped. If no TextBox is found, the
                 // chosen path is dropped.
-                for (int i = 0; i < c; i++)
+                for (int i = 0; i < childCount; i++)
                 {
                     if (VisualTreeHelper.GetChild(b.Parent, i).GetType() == typeof(TextBox))
                     {
