@@ -44,28 +44,3 @@ namespace P2ADataLinq
             exch.ATCInfos.Add(new ATCInfo(heading));
     }
 }
-
-namespace A
-{
-    // Forwarders kept for the callers that use these names: they do the same as StringTools, TurnPhrases and ATCManager.
-    public static class StringToolsShim
-    {
-        public static string Replace(string s, string oldValue, string newValue, System.StringComparison comparison) =>
-            P2ADataLinq.StringTools.Replace(s, oldValue, newValue, comparison);
-
-        public static bool Contains(string s, string value, System.StringComparison comparison) =>
-            P2ADataLinq.StringTools.Contains(s, value, comparison);
-    }
-
-    public static class TurnPhrasesShim
-    {
-        public static string TurnToHeading(int heading, int currentHeading, bool prependOnly, P2ADataLinq.P2AEnums.TurnDirection direction) =>
-            P2ADataLinq.TurnPhrases.TurnToHeading(heading, currentHeading, prependOnly, direction);
-    }
-
-    public static class ATCManagerShim
-    {
-        public static void AddCurrentInstruction(ref P2ADataLinq.Speech.SpeechExchange exch, int heading, int currentHeading, P2ADataLinq.P2AEnums.TurnDirection direction) =>
-            P2ADataLinq.ATCManager.AddCurrentInstruction(ref exch, heading, currentHeading, direction);
-    }
-}

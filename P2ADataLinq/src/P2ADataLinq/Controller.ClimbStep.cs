@@ -38,7 +38,7 @@ namespace P2ADataLinq {
             }
 
 
-            if (A.StringToolsShim.Contains(exch.InitialPhrase, A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(59471), StringComparison.OrdinalIgnoreCase))
+            if (StringTools.Contains(exch.InitialPhrase, A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(59471), StringComparison.OrdinalIgnoreCase))
             {
                 return;
             }

@@ -445,12 +445,12 @@ namespace P2ADataLinq
                 // The instruction is added only when the aircraft is more than 3 degrees off the
                 // new heading. The spoken phrase uses the phonetic heading, while the display
                 // phrase uses AssignedHeadingStr. Placeholder replacement ignores case.
-                _speechExchange.InitialPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(5270) + A.StringToolsShim.Replace(A.TurnPhrasesShim.TurnToHeading(ATCMgr.AssignedHeading, curHeading, using_kias, direction), A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(52138), A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(5270) + SpeechGenerator.GenerateHeadingPhonetic(ATCMgr.AssignedHeading) + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(42984), StringComparison.OrdinalIgnoreCase);
-                _speechExchange.DisplayPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(5270) + A.StringToolsShim.Replace(A.TurnPhrasesShim.TurnToHeading(ATCMgr.AssignedHeading, curHeading, using_kias, direction), A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(52138), A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(5270) + ATCMgr.AssignedHeadingStr, StringComparison.OrdinalIgnoreCase) + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(42984);
+                _speechExchange.InitialPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(5270) + StringTools.Replace(TurnPhrases.TurnToHeading(ATCMgr.AssignedHeading, curHeading, using_kias, direction), A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(52138), A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(5270) + SpeechGenerator.GenerateHeadingPhonetic(ATCMgr.AssignedHeading) + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(42984), StringComparison.OrdinalIgnoreCase);
+                _speechExchange.DisplayPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(5270) + StringTools.Replace(TurnPhrases.TurnToHeading(ATCMgr.AssignedHeading, curHeading, using_kias, direction), A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(52138), A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(5270) + ATCMgr.AssignedHeadingStr, StringComparison.OrdinalIgnoreCase) + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(42984);
 
                 // This runs after both phrases are built from the same heading, direction and
                 // current heading.
-                A.ATCManagerShim.AddCurrentInstruction(ref _speechExchange, ATCMgr.AssignedHeading, curHeading, direction);
+                ATCManager.AddCurrentInstruction(ref _speechExchange, ATCMgr.AssignedHeading, curHeading, direction);
             }
             else if (force)
             {
@@ -459,11 +459,11 @@ namespace P2ADataLinq
                 if (Math.Abs(Geo.TurnToBearingDegrees(curHeading, ATCMgr.AssignedHeading)) <= ATCMgr.AllowedHdgVariance)
                     direction = P2AEnums.TurnDirection.Shortest;
 
-                _speechExchange.InitialPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(5270) + A.StringToolsShim.Replace(A.TurnPhrasesShim.TurnToHeading(ATCMgr.AssignedHeading, curHeading, using_kias, direction), A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(52138), A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(5270) + SpeechGenerator.GenerateHeadingPhonetic(ATCMgr.AssignedHeading) + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(42984), StringComparison.OrdinalIgnoreCase);
-                _speechExchange.DisplayPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(5270) + A.StringToolsShim.Replace(A.TurnPhrasesShim.TurnToHeading(ATCMgr.AssignedHeading, curHeading, using_kias, direction), A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(52138), A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(5270) + ATCMgr.AssignedHeadingStr, StringComparison.OrdinalIgnoreCase) + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(42984);
+                _speechExchange.InitialPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(5270) + StringTools.Replace(TurnPhrases.TurnToHeading(ATCMgr.AssignedHeading, curHeading, using_kias, direction), A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(52138), A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(5270) + SpeechGenerator.GenerateHeadingPhonetic(ATCMgr.AssignedHeading) + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(42984), StringComparison.OrdinalIgnoreCase);
+                _speechExchange.DisplayPhrase += A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(5270) + StringTools.Replace(TurnPhrases.TurnToHeading(ATCMgr.AssignedHeading, curHeading, using_kias, direction), A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(52138), A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(5270) + ATCMgr.AssignedHeadingStr, StringComparison.OrdinalIgnoreCase) + A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(42984);
                 // This branch is reached only with force set and a deviation of 3 degrees or less,
                 // so it repeats the instruction without a real turn.
-                A.ATCManagerShim.AddCurrentInstruction(ref _speechExchange, ATCMgr.AssignedHeading, curHeading, direction);
+                ATCManager.AddCurrentInstruction(ref _speechExchange, ATCMgr.AssignedHeading, curHeading, direction);
             }
 
             // Add heading to atcinfo list
