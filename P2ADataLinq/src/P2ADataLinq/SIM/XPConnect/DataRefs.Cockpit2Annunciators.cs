@@ -9,7 +9,7 @@ namespace P2ADataLinq.SIM.XPConnect
         /// Each getter builds a new DataRefElement on every read, so changing a returned element
         /// never alters the catalogue, and two reads of the same property are never the same
         /// reference. Compare entries by their DataRef string, not by reference. Every entry uses
-        /// the shared FREQ value, so changing FREQ changes the subscription rate of the whole
+        /// the shared DefaultFrequency value, so changing it changes the subscription rate of the whole
         /// catalogue at once.
         /// </summary>
         public static DataRefElement WeatherPrecipitationOnAircraftRatio { get => new DataRefElement
@@ -17,7 +17,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/weather/rain_percent", 
             Units = "Ratio", 
             Description = "0-1 scale of how much rain is 'on' the plane, affects ambient precip.", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         /// <summary>
@@ -29,7 +29,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/world/boat/frigate_deck_height_mtr", 
             Units = "Meters", 
             Description = "Height of deck, used for rendering in flight model, setting only", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         /// <summary>
@@ -41,7 +41,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/world/boat/frigate_ILS_offset_x_mtr", 
             Units = "Meters", 
             Description = "Offset from ILS units, right is positive, units setting only", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement WorldBoatFrigateILSOffsetZMtr { get => new DataRefElement
@@ -49,7 +49,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/world/boat/frigate_ILS_offset_z_mtr", 
             Units = "Meters", 
             Description = "Offset from ILS units, forward is positive, units setting only", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         /// <summary>
@@ -62,7 +62,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/world/boat/carrier_deck_height_mtr", 
             Units = "Meters", 
             Description = "Height of deck, used for rendering in flight model, setting only", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement WorldBoatCarrierILSOffsetXMtr { get => new DataRefElement
@@ -70,7 +70,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/world/boat/carrier_ILS_offset_x_mtr", 
             Units = "Meters", 
             Description = "Offset from ILS units, right is positive, units setting only", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement WorldBoatCarrierILSOffsetZMtr { get => new DataRefElement
@@ -78,7 +78,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/world/boat/carrier_ILS_offset_z_mtr", 
             Units = "Meters", 
             Description = "Offset from ILS units, forward is positive, units setting only", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         /// <summary>
@@ -90,7 +90,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/world/boat/carrier_approach_heading", 
             Units = "degrees", 
             Description = "Direction that boat expects approaching airplanes to land, for drawing tower inset, setting only", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement WorldBoatCarrierCatshotHeading { get => new DataRefElement
@@ -98,7 +98,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/world/boat/carrier_catshot_heading", 
             Units = "degrees", 
             Description = "Direction that departing catshot airplanes will point, for drawing catshot inset, setting only", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         /// <summary>
@@ -110,7 +110,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/world/boat/carrier_catshot_start_x_mtr", 
             Units = "Meters", 
             Description = "Departing catshot airplane's offset when on catshot before launch, units setting only", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement WorldBoatCarrierCatshotStartZMtr { get => new DataRefElement
@@ -118,7 +118,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/world/boat/carrier_catshot_start_z_mtr", 
             Units = "Meters", 
             Description = "Departing catshot airplane's offset when on catshot before launch, units setting only", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement WorldBoatCarrierCatshotEndXMtr { get => new DataRefElement
@@ -126,7 +126,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/world/boat/carrier_catshot_end_x_mtr", 
             Units = "Meters", 
             Description = "Departing catshot airplane's offset after launch, units setting only", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement WorldBoatCarrierCatshotEndZMtr { get => new DataRefElement
@@ -134,7 +134,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/world/boat/carrier_catshot_end_z_mtr", 
             Units = "Meters", 
             Description = "Departing catshot airplane's offset after launch, units setting only", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         /// <summary>
@@ -147,7 +147,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/world/boat/carrier_catshot_status", 
             Units = "integer", 
             Description = "0 = wing, 1 = tow, 2 = retracted, 3 = extended", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         /// <summary>
@@ -159,7 +159,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/world/winch/winch_ramp_up_time_sec", 
             Units = "Seconds", 
             Description = "Time to reach full speed", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement WorldWinchWinchSpeedKnots { get => new DataRefElement
@@ -167,7 +167,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/world/winch/winch_speed_knots", 
             Units = "Knots", 
             Description = "Normal extend/retract speed", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         /// <summary>
@@ -179,7 +179,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/world/winch/winch_initial_length", 
             Units = "Meters", 
             Description = "Length of cable when retracted, the anchor portion of cable doesn't extend/retract, units setting only", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         /// <summary>
@@ -191,7 +191,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/world/winch/winch_max_bhp", 
             Units = "Ratio", 
             Description = "Power allowed in air, used to simulate OEI", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         /// <summary>
@@ -203,7 +203,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/aircraft2/engine/low_idle_ratio", 
             Units = "Ratio", 
             Description = "Low in the 'low-high' idle starting sequence.", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         /// <summary>
@@ -215,7 +215,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/aircraft2/engine/high_idle_ratio", 
             Units = "Ratio", 
             Description = "High in the 'high-low' idle starting sequence.  Setting to 1.0, then, will result in immediately starting at high idle instead of ground idle.", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         /// <summary>
@@ -227,7 +227,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/aircraft2/engine/max_power_limited_watts", 
             Units = "Watts", 
             Description = "Max HP available (before it enters 'failed state' - the idea being that when a combat action tries to draw fuel, the fuel back-pressure doesn't allow it).", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         /// <summary>
@@ -239,7 +239,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/master_caution", 
             Units = "boolean", 
             Description = "master caution annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement Cockpit2AnnunciatorsMasterWarning { get => new DataRefElement
@@ -247,7 +247,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/master_warning", 
             Units = "boolean", 
             Description = "master warning annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement Cockpit2AnnunciatorsMasterAccept { get => new DataRefElement
@@ -255,7 +255,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/master_accept", 
             Units = "boolean", 
             Description = "master accept annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement Cockpit2AnnunciatorsAutopilotDisconnect { get => new DataRefElement
@@ -263,7 +263,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/autopilot_disconnect", 
             Units = "boolean", 
             Description = "autopilot disconnect annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement Cockpit2AnnunciatorsLowVacuum { get => new DataRefElement
@@ -271,7 +271,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/low_vacuum", 
             Units = "boolean", 
             Description = "low vacuum annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement Cockpit2AnnunciatorsLowVoltage { get => new DataRefElement
@@ -279,7 +279,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/low_voltage", 
             Units = "boolean", 
             Description = "low voltage annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement Cockpit2AnnunciatorsFuelQuantity { get => new DataRefElement
@@ -287,7 +287,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/fuel_quantity", 
             Units = "boolean", 
             Description = "fuel quantity annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement Cockpit2AnnunciatorsHydraulicPressure { get => new DataRefElement
@@ -295,7 +295,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/hydraulic_pressure", 
             Units = "boolean", 
             Description = "hydraulic pressure annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement Cockpit2AnnunciatorsSpeedbrake { get => new DataRefElement
@@ -303,7 +303,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/speedbrake", 
             Units = "boolean", 
             Description = "speedbrake annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement Cockpit2AnnunciatorsGPWS { get => new DataRefElement
@@ -311,7 +311,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/GPWS", 
             Units = "boolean", 
             Description = "GPWS annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement Cockpit2AnnunciatorsIce { get => new DataRefElement
@@ -319,7 +319,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/ice", 
             Units = "boolean", 
             Description = "ice annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement Cockpit2AnnunciatorsLowRotor { get => new DataRefElement
@@ -327,7 +327,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/low_rotor", 
             Units = "boolean", 
             Description = "low rotor annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement Cockpit2AnnunciatorsHighRotor { get => new DataRefElement
@@ -335,7 +335,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/high_rotor", 
             Units = "boolean", 
             Description = "high rotor annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement Cockpit2AnnunciatorsPitotHeat { get => new DataRefElement
@@ -343,7 +343,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/pitot_heat", 
             Units = "boolean", 
             Description = "pitot heat annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement Cockpit2AnnunciatorsTransonic { get => new DataRefElement
@@ -351,7 +351,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/transonic", 
             Units = "boolean", 
             Description = "transonic annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement Cockpit2AnnunciatorsSlats { get => new DataRefElement
@@ -359,7 +359,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/Slats", 
             Units = "boolean", 
             Description = "slats annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         /// <summary>
@@ -371,7 +371,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/flight_director", 
             Units = "boolean", 
             Description = "flight director master annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement Cockpit2AnnunciatorsAutopilot { get => new DataRefElement
@@ -379,7 +379,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/autopilot", 
             Units = "boolean", 
             Description = "autopilot master annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement Cockpit2AnnunciatorsYawDamper { get => new DataRefElement
@@ -387,7 +387,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/yaw_damper", 
             Units = "boolean", 
             Description = "yaw damper annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement Cockpit2AnnunciatorsHvac { get => new DataRefElement
@@ -395,7 +395,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/hvac", 
             Units = "boolean", 
             Description = "HVAC annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement Cockpit2AnnunciatorsBatteryChargeHi { get => new DataRefElement
@@ -403,7 +403,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/battery_charge_hi", 
             Units = "boolean", 
             Description = "battery charge hi annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         /// <summary>
@@ -415,7 +415,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/cabin_altitude_12500", 
             Units = "boolean", 
             Description = "cabin altitude (12500 ft) annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement Cockpit2AnnunciatorsAutopilotTrimFail { get => new DataRefElement
@@ -423,7 +423,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/autopilot_trim_fail", 
             Units = "boolean", 
             Description = "autopilot trim fail annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement Cockpit2AnnunciatorsElectricTrimOff { get => new DataRefElement
@@ -431,7 +431,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/electric_trim_off", 
             Units = "boolean", 
             Description = "electric trim off annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement Cockpit2AnnunciatorsCrossfeedOn { get => new DataRefElement
@@ -439,7 +439,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/crossfeed_on", 
             Units = "boolean", 
             Description = "crossfeed on annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement Cockpit2AnnunciatorsLandingTaxiLite { get => new DataRefElement
@@ -447,7 +447,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/landing_taxi_lite", 
             Units = "boolean", 
             Description = "landing-taxi lite annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement Cockpit2AnnunciatorsCabinDoorOpen { get => new DataRefElement
@@ -455,7 +455,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/cabin_door_open", 
             Units = "boolean", 
             Description = "cabin door open annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement Cockpit2AnnunciatorsExternalPowerOn { get => new DataRefElement
@@ -463,7 +463,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/external_power_on", 
             Units = "boolean", 
             Description = "external power on annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement Cockpit2AnnunciatorsPassengerOxyOn { get => new DataRefElement
@@ -471,7 +471,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/passenger_oxy_on", 
             Units = "boolean", 
             Description = "passenger oxygen on annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement Cockpit2AnnunciatorsGearUnsafe { get => new DataRefElement
@@ -479,7 +479,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/gear_unsafe", 
             Units = "boolean", 
             Description = "gear unsafe annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         /// <summary>
@@ -491,7 +491,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/autopilot_trim_down", 
             Units = "boolean", 
             Description = "autopilot trim down annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement Cockpit2AnnunciatorsAutopilotTrimUp { get => new DataRefElement
@@ -499,7 +499,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/autopilot_trim_up", 
             Units = "boolean", 
             Description = "autopilot trim up annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement Cockpit2AnnunciatorsAutopilotBankLimit { get => new DataRefElement
@@ -507,7 +507,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/autopilot_bank_limit", 
             Units = "boolean", 
             Description = "autopilot bank limit annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
         public static DataRefElement Cockpit2AnnunciatorsAutopilotSoftRide { get => new DataRefElement
@@ -515,7 +515,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/annunciators/autopilot_soft_ride", 
             Units = "boolean", 
             Description = "autopilot soft ride annunciator", 
-            Frequency = FREQ
+            Frequency = DefaultFrequency
         }; }
 
 

@@ -13,7 +13,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/EFIS/EFIS_fix_on",
             Units = "Boolean",
             Description = "EFIS Fix Selected",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         
         public static DataRefElement Cockpit2EFISEFISVorOn => new DataRefElement
@@ -21,14 +21,14 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/EFIS/EFIS_vor_on",
             Units = "Boolean",
             Description = "EFIS VOR Selected",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2EFISEFISNdbOn => new DataRefElement
         {
             DataRef = "sim/cockpit2/EFIS/EFIS_ndb_on",
             Units = "Boolean",
             Description = "EFIS NDB Selected",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         /// <summary>
         /// Units "Enum" marks a value that is a code number rather than a measured quantity. Code
@@ -40,28 +40,28 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/EFIS/EFIS_1_selection_pilot",
             Units = "Enum",
             Description = "EFIS Selection L1",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2EFISEFIS1SelectionCopilot => new DataRefElement
         {
             DataRef = "sim/cockpit2/EFIS/EFIS_1_selection_copilot",
             Units = "Enum",
             Description = "EFIS Selection R1",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2EFISEFIS2SelectionPilot => new DataRefElement
         {
             DataRef = "sim/cockpit2/EFIS/EFIS_2_selection_pilot",
             Units = "Enum",
             Description = "EFIS Selection L2",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2EFISEFIS2SelectionCopilot => new DataRefElement
         {
             DataRef = "sim/cockpit2/EFIS/EFIS_2_selection_copilot",
             Units = "Enum",
             Description = "EFIS Selection R2",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         
         /// <summary>
@@ -73,21 +73,21 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/electrical/APU_generator_on",
             Units = "Boolean",
             Description = "APU Generator On",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2ElectricalAPUGeneratorAmps => new DataRefElement
         {
             DataRef = "sim/cockpit2/electrical/APU_generator_amps",
             Units = "Amps",
             Description = "APU Generator Amps",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2ElectricalAPUStarterSwitch => new DataRefElement
         {
             DataRef = "sim/cockpit2/electrical/APU_starter_switch",
             Units = "Boolean",
             Description = "APU Start Switch",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         /// <summary>
         /// "APUPercent" is a unit label of its own, not the plain "Ratio" used elsewhere. Code that
@@ -99,35 +99,35 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/electrical/APU_N1_percent",
             Units = "APUPercent",
             Description = "APU N1",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2ElectricalAPURunning => new DataRefElement
         {
             DataRef = "sim/cockpit2/electrical/APU_running",
             Units = "Boolean",
             Description = "APU Running",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2ElectricalCrossTie => new DataRefElement
         {
             DataRef = "sim/cockpit2/electrical/cross_tie",
             Units = "Boolean",
             Description = "Cross-tie On",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2ElectricalDcVoltmeterSelection => new DataRefElement
         {
             DataRef = "sim/cockpit2/electrical/DC_voltmeter_selection",
             Units = "Enum",
             Description = "Selected DC Volts",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2ElectricalDcVoltmeterValue => new DataRefElement
         {
             DataRef = "sim/cockpit2/electrical/DC_voltmeter_value",
             Units = "Volts",
             Description = "Displayed DC Volts",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         /// <summary>
         /// The three HUD brightness entries share the same Description text. Only the DataRef path
@@ -138,21 +138,21 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/electrical/HUD_brightness_ratio",
             Units = "Ratio",
             Description = "HUD Brightness",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2ElectricalHUDBrightnessRatioAuto => new DataRefElement
         {
             DataRef = "sim/cockpit2/electrical/HUD_brightness_ratio_auto",
             Units = "Ratio",
             Description = "HUD Brightness",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2ElectricalHUDBrightnessRatioManual => new DataRefElement
         {
             DataRef = "sim/cockpit2/electrical/HUD_brightness_ratio_manual",
             Units = "Ratio",
             Description = "HUD Brightness",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
 
         /// <summary>
@@ -164,14 +164,14 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/engine/actuators/throttle_ratio_all",
             Units = "Ratio",
             Description = "Throttle Position",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2EngineActuatorsThrottleBetaRevRatioAll => new DataRefElement
         {
             DataRef = "sim/cockpit2/engine/actuators/throttle_beta_rev_ratio_all",
             Units = "Ratio",
             Description = "Throttle Beta/Reverse",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         /// <summary>
         /// Propeller speed is in radians per second. To get revolutions per minute, multiply by 60
@@ -182,28 +182,28 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/engine/actuators/prop_rotation_speed_rad_sec_all",
             Units = "RadiansPerSec",
             Description = "Propeller Speed (RadsSec)",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2EngineActuatorsPropAngleDegreesAll => new DataRefElement
         {
             DataRef = "sim/cockpit2/engine/actuators/prop_angle_degrees_all",
             Units = "Degrees",
             Description = "Propeller Angle",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2EngineActuatorsPropRatioAll => new DataRefElement
         {
             DataRef = "sim/cockpit2/engine/actuators/prop_ratio_all",
             Units = "Ratio",
             Description = "Propeller Position",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2EngineActuatorsMixtureRatioAll => new DataRefElement
         {
             DataRef = "sim/cockpit2/engine/actuators/mixture_ratio_all",
             Units = "Ratio",
             Description = "Mixture Position",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
 
         /// <summary>
@@ -216,28 +216,28 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/fuel/fuel_tank_selector_left",
             Units = "Enum",
             Description = "Fuel Selector Left",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2FuelFuelTankSelectorRight => new DataRefElement
         {
             DataRef = "sim/cockpit2/fuel/fuel_tank_selector_right",
             Units = "Enum",
             Description = "Fuel Selector Right",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2FuelFuelTankSelector => new DataRefElement
         {
             DataRef = "sim/cockpit2/fuel/fuel_tank_selector",
             Units = "Enum",
             Description = "Fuel Selector",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2FuelFuelTankTransferTo => new DataRefElement
         {
             DataRef = "sim/cockpit2/fuel/fuel_tank_transfer_to",
             Units = "Enum",
             Description = "Fuel Transfer To",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         /// <summary>
         /// The DataRef path is what separates this entry from the one above. Code that labels
@@ -248,14 +248,14 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/fuel/fuel_tank_transfer_from",
             Units = "Enum",
             Description = "Fuel Transfer To",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2FuelShowingAux => new DataRefElement
         {
             DataRef = "sim/cockpit2/fuel/showing_aux",
             Units = "Boolean",
             Description = "Is Aux Fuel Tank Selected",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         /// <summary>
         /// Both totalizer entries are in kilograms, and they share that unit so they can be
@@ -267,14 +267,14 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/fuel/fuel_totalizer_init_kg",
             Units = "Kilograms",
             Description = "Starting Fuel Load",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2FuelFuelTotalizerSumKg => new DataRefElement
         {
             DataRef = "sim/cockpit2/fuel/fuel_totalizer_sum_kg",
             Units = "Kilograms",
             Description = "Total Fuel Load",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
 
         /// <summary>
@@ -286,14 +286,14 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/gauges/actuators/barometer_setting_in_hg_pilot",
             Units = "InchOfMercury",
             Description = "Captain's Altimeter",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2GaugesActuatorsBarometerSettingInHgCopilot => new DataRefElement
         {
             DataRef = "sim/cockpit2/gauges/actuators/barometer_setting_in_hg_copilot",
             Units = "InchOfMercury",
             Description = "First Officer Altimeter",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         /// <summary>
         /// The decision-height bug is in feet, the same unit as the pilot altitude entries, so the
@@ -304,28 +304,28 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/gauges/actuators/radio_altimeter_bug_ft_pilot",
             Units = "Feet",
             Description = "Radio Altimeter DH Pilot",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2GaugesActuatorsRadioAltimeterBugFtCopilot => new DataRefElement
         {
             DataRef = "sim/cockpit2/gauges/actuators/radio_altimeter_bug_ft_copilot",
             Units = "Feet",
             Description = "Radio Altimeter DH Copilot",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2GaugesActuatorsArtificialHorizonAdjustDegPilot => new DataRefElement
         {
             DataRef = "sim/cockpit2/gauges/actuators/artificial_horizon_adjust_deg_pilot",
             Units = "Degrees",
             Description = "Captain Attitude Indicator Setting",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2GaugesActuatorsArtificialHorizonAdjustDegCopilot => new DataRefElement
         {
             DataRef = "sim/cockpit2/gauges/actuators/artificial_horizon_adjust_deg_copilot",
             Units = "Degrees",
             Description = "First Officer Att Indic Setting",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         /// <summary>
         /// Despite the airspeed name, this bug is given in degrees, an angle on the gauge rather
@@ -337,7 +337,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/gauges/actuators/airspeed_bug_deg",
             Units = "Degrees",
             Description = "Airspeed Bug Deg",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         /// <summary>
         /// Slip is an angle in degrees, and its sign shows direction. Keep the sign when converting
@@ -348,7 +348,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/gauges/indicators/slip_deg",
             Units = "Degrees",
             Description = "Sideslip (DEG)",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         /// <summary>
         /// "DegreesMag" marks a magnetic heading, which is separate from "Degrees". Mixing it with
@@ -360,7 +360,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/gauges/indicators/compass_heading_deg_mag",
             Units = "DegreesMag",
             Description = "Mag Deg",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         /// <summary>
         /// Airspeed acceleration is in knots per second. For example, going from 120 kt to 126 kt
@@ -371,7 +371,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/gauges/indicators/airspeed_acceleration_kts_sec_pilot",
             Units = "KnotsPerSec",
             Description = "Captain Airspeed Accel",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         /// <summary>
         /// This entry and the one above share the same Description text. Only the _copilot suffix
@@ -382,35 +382,35 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/gauges/indicators/airspeed_acceleration_kts_sec_copilot",
             Units = "KnotsPerSec",
             Description = "Captain Airspeed Accel",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2GaugesIndicatorsAirspeedKtsPilot => new DataRefElement
         {
             DataRef = "sim/cockpit2/gauges/indicators/airspeed_kts_pilot",
             Units = "Knots",
             Description = "Captain Airspeed",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2GaugesIndicatorsAirspeedKtsCopilot => new DataRefElement
         {
             DataRef = "sim/cockpit2/gauges/indicators/airspeed_kts_copilot",
             Units = "Knots",
             Description = "First Officer Airspeed",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2GaugesIndicatorsAltitudeFtPilot => new DataRefElement
         {
             DataRef = "sim/cockpit2/gauges/indicators/altitude_ft_pilot",
             Units = "Feet",
             Description = "Captain Altitude",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2GaugesIndicatorsAltitudeFtCopilot => new DataRefElement
         {
             DataRef = "sim/cockpit2/gauges/indicators/altitude_ft_copilot",
             Units = "Feet",
             Description = "First Officer Altitude",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         /// <summary>
         /// Vertical speed is in feet per minute. To get metres per second, multiply by 0.00508:
@@ -421,14 +421,14 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/gauges/indicators/vvi_fpm_pilot",
             Units = "FeetPerMinute",
             Description = "Captain VVI",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2GaugesIndicatorsVviFpmCopilot => new DataRefElement
         {
             DataRef = "sim/cockpit2/gauges/indicators/vvi_fpm_copilot",
             Units = "FeetPerMinute",
             Description = "First Officer VVI",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         /// <summary>
         /// Pilot and copilot entries always come in pairs with the same unit, differing only in the
@@ -440,28 +440,28 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/gauges/indicators/turn_rate_roll_deg_pilot",
             Units = "Degrees",
             Description = "Captain Turn Rate Roll",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2GaugesIndicatorsTurnRateRollDegCopilot => new DataRefElement
         {
             DataRef = "sim/cockpit2/gauges/indicators/turn_rate_roll_deg_copilot",
             Units = "Degrees",
             Description = "First Officer Turn Rate Roll",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2GaugesIndicatorsTurnRateHeadingDegPilot => new DataRefElement
         {
             DataRef = "sim/cockpit2/gauges/indicators/turn_rate_heading_deg_pilot",
             Units = "Degrees",
             Description = "Captain Turn Rate Heading",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         public static DataRefElement Cockpit2GaugesIndicatorsTurnRateHeadingDegCopilot => new DataRefElement
         {
             DataRef = "sim/cockpit2/gauges/indicators/turn_rate_heading_deg_copilot",
             Units = "Degrees",
             Description = "First Officer Turn Rate Heading",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
         /// <summary>
         /// AHARS in the path is spelled exactly as shown. The simulator matches the path as
@@ -472,7 +472,7 @@ namespace P2ADataLinq.SIM.XPConnect
             DataRef = "sim/cockpit2/gauges/indicators/heading_AHARS_deg_mag_pilot",
             Units = "DegreesMag",
             Description = "Captain Mag Hdg",
-            Frequency = Frequency
+            Frequency = DefaultFrequency
         };
 
     }

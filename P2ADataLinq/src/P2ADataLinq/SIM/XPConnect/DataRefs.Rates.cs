@@ -4,8 +4,6 @@ namespace P2ADataLinq.SIM.XPConnect
     {
         /// <summary>Subscription rates (Hz) the catalogue entries are built with.</summary>
         public const int DefaultFrequency = 5;
-        public const int Frequency = DefaultFrequency;
-        public const int FREQ = DefaultFrequency;
         public const int Hz50 = 50;
     }
 }
