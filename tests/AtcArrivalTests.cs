@@ -5,6 +5,7 @@ using P2ADataLinq.Data;
 using P2ADataLinq.Data.FltPlan;
 using P2ADataLinq.DataModel;
 using P2ADataLinq.P2AEnums;
+using P2ADataLinq.Speech;
 using Xunit;
 
 namespace WelmeDor.Tests
@@ -43,6 +44,13 @@ namespace WelmeDor.Tests
                     data.Add(true, new ATCController { Name = "Karv " + type, type = (long)type, Frequency = freq, Airport_Id = dest, PositionLatitude = Lat, PositionLongitude = Lon });
                 data.Add(true, intermediateFix);
                 data.Add(true, northFix);
+                // KARS, 3 degrees north of KARV: the same RNAV 09 and a STAR ASTR1 ASSTA-ASSTB, its last fix in line with the final.
+                long stars = data.AddApt(3303, "KARS", Lat + 3, Lon);
+                long s09 = data.Add(false, DataFixture.Rwy(stars, "KARS", "09", 90, Lat + 3, Lon - 0.01));
+                data.AddRnav09(false, stars, s09, Lat + 3, Lon, "ASVIF", "ASFAF", "ASMAP");
+                long star = data.Add(false, new STARSegment { AirportId = stars, Name = "ASTR1", StarSegmentType = (long)STARSegmentType.CommonRoute });
+                foreach (var (id, lat, lon, type) in new[] { ("ASSTA", Lat + 3.3, Lon - 1.0, ARINC424LegType.IF_InitialFix), ("ASSTB", Lat + 3, Lon - 0.6, ARINC424LegType.TF_TrackToFix) })
+                    data.Add(false, new TERPLeg { StarId = star, Identifier = id, Latitude = lat, Longitude = lon, type = (long)type });
                 DataMgr.LoadAirports();
                 DataMgr.LoadATCControllers();
                 if (!ComChannelMgr.ComChannels.Any())
@@ -70,6 +78,40 @@ namespace WelmeDor.Tests
             xplane[Pos + "elevation"] = xplane[Pos + "y_agl"] = altFt * 0.3048f;
             xplane["sim/flightmodel/failures/onground_any"] = 0;
             Until(() => !DataMgr.userAcft.OnGround && Math.Abs(DataMgr.userAcft.Position.Longitude - lon) < 1e-4);
+        }
+
+        [Fact]
+        public void NonVectoredApproachAfterAStarIsSentDirectToTheStarsFixInLineWithTheFinal()
+        {
+            // An IFR plan KARD-KARS on the STAR ASTR1 with the RNAV 09, no approach transition.
+            var fp = new FltPlan { Type = FltPlanType.IFR, Name = "ARS", CruiseAltitude = 6000, PlanGS = 120, DescentRate = 500 };
+            fp.acftProfile = AircraftProfileMgr.CurrentAcftProfile;
+            fp.DepartureAirport = DataMgr.GetAirport("KARD");
+            fp.DestinationAirport = DataMgr.GetAirport("KARS");
+            fp.DestinationAirport.SetIFRArrivalRunway("09");
+            Assert.True(fp.Validate(), fp.ValidityMessage);
+            var star = fp.DestinationAirport.STARs.First(s => s.Name == "ASTR1");
+            star.ActiveRunwayName = "09";
+            fp.ArrivalRwy = star.ActiveRunway;
+            fp.ActiveSTAR = star;
+            fp.ActiveApproach = fp.DestinationAirport.GetApproach("R09", "");
+            fp.BuildFullAndDisplayRoutes();
+            DataMgr.fltPlanMgr.SetGPSFltPlan(fp);
+            DataMgr.fltPlanMgr.FileGPSPlanToATC();
+            ATCMgr.AssignedApproach = DataMgr.ATCFltPlan.ActiveApproach;
+            DataMgr.FltStateMgr.LongHandledTriggers.Add(ProcType.APPR.ToString());
+
+            // Approach clears the approach with a direct-to ASSTB, the STAR's fix before the runway, in line with the final.
+            var ctlr = ComChannelMgr.ActiveChannel.controller;
+            var atc = ctlr.ATC;
+            ctlr.ATC = new ATCController { Name = "Kars Approach", type = (long)ATCCtlrType.Approach, Frequency = 126.45 };
+            try
+            {
+                var sx = new SpeechExchange();
+                ctlr.StartNonVectoredApproach(ref sx);
+                Assert.Contains(". Direct ASSTB.", sx.DisplayPhrase);
+            }
+            finally { ctlr.ATC = atc; }
         }
 
         [Theory]

@@ -184,6 +184,25 @@ namespace WelmeDor.Tests
         }
 
         [Fact]
+        public void IlsRequestToARunwayWithOnlyABackcourseLocalizerAssignsTheBackcourse()
+        {
+            // KPHV's runway 27 with only a localizer backcourse approach, while the RNAV 09 is assigned.
+            var kphv = DataMgr.GetAirport("KPHV");
+            var rwy27 = kphv._Runways.First(r => r.Name == "27");
+            rwy27.Approaches = new List<Approach> { new Approach(kphv) { Type = ApproachType.Localizer_Backcourse, RunwayId = rwy27.Id } };
+            try
+            {
+                DataMgr.CreateNewATCFltPlan();
+                ATCMgr.AssignedApproach = kphv.GetApproach("R09", "");
+                var sx = new SpeechExchange();
+                ComChannelMgr.ActiveChannel.controller.SetUpILSApproach(ref sx, rwy27, false, false);
+                Assert.Equal(ApproachType.Localizer_Backcourse, ATCMgr.AssignedApproach.Type);
+                Assert.Equal("27", ATCMgr.AssignedRunway.Name);
+            }
+            finally { rwy27.Approaches = null; }
+        }
+
+        [Fact]
         public void ApproachVectorsTheIfrArrivalAtTheVectorStartPoint()
         {
             // An IFR plan to KPHV ending at the RNAV 09's first fix, the approach set up with vectors onto final.

@@ -174,8 +174,6 @@ namespace P2ADataLinq
                             }
 
                             }
-                            else
-                            {
                             if (activateApproach)
                             {
                                 // A non-vectored approach is set up and started only when not
@@ -232,7 +230,6 @@ namespace P2ADataLinq
                                 // Marked started even when fltPlan.SetUpApproach returned false
                                 // and no plan was stored.
                                 ATCMgr.AssignedApproach.isStarted = true;
-                            }
                             }
 
                             // Returns so the "no approach available" phrase is added only when no

@@ -74,10 +74,10 @@ namespace P2ADataLinq
                 // is looked up from the aircraft position so NextWpt can be read below.
                 if (P2ASIM.IsConnected && (DataMgr.ATCFltPlan.NextWpt == null))
                 {
-                    // The plan is cloned before SetNearestActiveWpt changes it, and the clone, not
-                    // the modified plan, is handed back to the flight plan manager.
+                    // SetNearestActiveWpt runs on a clone of the plan, and that clone is handed
+                    // back to the flight plan manager.
                     FltPlan flt = DataMgr.ATCFltPlan.Clone();
-                    DataMgr.ATCFltPlan.SetNearestActiveWpt(DataMgr.userAcft.Position);
+                    flt.SetNearestActiveWpt(DataMgr.userAcft.Position);
                     DataMgr.fltPlanMgr.SetATCFltPlan(flt);
                 }
                 classLogger.Info(A.ccfbe070562bdecd7818395637032dc40.cc97828ee225aff5703698cdaf12b4cb0(64015) + DataMgr.ATCFltPlan.NextWpt.Identifier);

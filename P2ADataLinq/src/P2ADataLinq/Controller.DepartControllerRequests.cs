@@ -76,11 +76,10 @@ namespace P2ADataLinq {
 					if (DataMgr.ATCFltPlan.NextWpt == null || new[] {
 						FlightState.Initialized, FlightState.EnRouteVFR
 					}.Contains(DataMgr.FltStateMgr.State)) {
-						// The clone keeps the plan before the nearest waypoint is recomputed; the
-						// clone, not the modified instance, is what gets handed back to the plan
-						// manager.
+						// The nearest waypoint is recomputed on a clone, which is handed back to
+						// the plan manager.
 						var newFlightPlan = DataMgr.ATCFltPlan.Clone();
-						DataMgr.ATCFltPlan.SetNearestActiveWpt(DataMgr.userAcft.Position);
+						newFlightPlan.SetNearestActiveWpt(DataMgr.userAcft.Position);
 						DataMgr.fltPlanMgr.SetATCFltPlan(newFlightPlan);
 					}
 				}
@@ -161,7 +160,7 @@ namespace P2ADataLinq {
 				// does not do it, so a missing NextWpt is repaired here before it is read.
 				if (DataMgr.ATCFltPlan.NextWpt == null) {
 					var newFlightPlan = DataMgr.ATCFltPlan.Clone();
-					DataMgr.ATCFltPlan.SetNearestActiveWpt(DataMgr.userAcft.Position);
+					newFlightPlan.SetNearestActiveWpt(DataMgr.userAcft.Position);
 					DataMgr.fltPlanMgr.SetATCFltPlan(newFlightPlan);
 				}
 			}
@@ -362,7 +361,7 @@ namespace P2ADataLinq {
 						FlightState.Initialized, FlightState.EnRouteVFR
 					}.Contains(DataMgr.FltStateMgr.State)) {
 						var newFlightPlan = DataMgr.ATCFltPlan.Clone();
-						DataMgr.ATCFltPlan.SetNearestActiveWpt(DataMgr.userAcft.Position);
+						newFlightPlan.SetNearestActiveWpt(DataMgr.userAcft.Position);
 						DataMgr.fltPlanMgr.SetATCFltPlan(newFlightPlan);
 					}
 				}

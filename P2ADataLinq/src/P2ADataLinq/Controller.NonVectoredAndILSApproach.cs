@@ -104,7 +104,7 @@ namespace P2ADataLinq
                             // the first final waypoint is within 20 degrees of the final course,
                             // and its track is within 100 degrees of it or it lies within 0.5 NM
                             // of the final course line.
-                            if (currIdx > -1 && currIdx > lfbIndex && currIdx == lfbIndex)
+                            if (currIdx > -1 && currIdx >= lfbIndex)
                             {
                                 if (Math.Abs(Geo.TurnToBearingDegrees((float)LFBR, (float)ATCMgr.AssignedApproach.FinalCourse)) < 20)
                                 {
@@ -275,11 +275,11 @@ namespace P2ADataLinq
                         Approach ils = Rwy.GetApproach(ProcType.ILS.ToString(), ATCFltPlan);
                         if (ils == null)
                         {
-                            // The backcourse approach looked up here is not assigned, so the
-                            // assigned approach stays as it was when no ILS exists.
+                            // With no ILS the backcourse approach is looked up; the assigned
+                            // approach stays as it was only when neither exists.
                             ils = Rwy.GetApproach(ApproachType.Localizer_Backcourse.ToString(), ATCFltPlan);
                         }
-                        else
+                        if (ils != null)
                         {
                             ATCMgr.AssignedApproach = ils;
                         }

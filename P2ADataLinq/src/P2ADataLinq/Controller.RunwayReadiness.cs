@@ -93,11 +93,11 @@ namespace P2ADataLinq
             {
                 if (DataMgr.userAcft.TaxiRoute.ToLocationType == "Parking" || DataMgr.userAcft.TaxiRoute.ToLocationType == "Gate")
                 {
-                    DataMgr.FltStateMgr.State = P2ADataLinq.P2AEnums.FlightState.TaxiOut;
+                    DataMgr.FltStateMgr.State = P2ADataLinq.P2AEnums.FlightState.TaxiIn;
                 }
                 else
                 {
-                    DataMgr.FltStateMgr.State = P2ADataLinq.P2AEnums.FlightState.TaxiIn;
+                    DataMgr.FltStateMgr.State = P2ADataLinq.P2AEnums.FlightState.TaxiOut;
                 }
             }
             else
