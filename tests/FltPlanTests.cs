@@ -308,6 +308,10 @@ namespace WelmeDor.Tests
             fp.ExportToPMDG_Rte_File(TempFile("pmdg.rte"));
             foreach (var f in new[] { "p3dout.pln", "pmdg.rte" })
                 Assert.Contains("BRAVO", File.ReadAllText(TempFile(f)));
+            fp.ExporttoTFDiFile(TempFile("tfdi.txt"));   // every route point is written, the ones with no airway too
+            Assert.Equal(new[] { "KFPA" }.Concat(route).Concat(new[] { "KFPB" }), File.ReadAllLines(TempFile("tfdi.txt")).Where(l => l.StartsWith("RTE ")).Select(l => l.Split(' ')[4]).Where(i => i != "TOD"));
+            var newName = typeof(FltPlan).GetMethod("NewFltPlanName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            Assert.Equal("KFPAKFPB02", newName.Invoke(fp, new object[] { "KFPAKFPB", new List<string> { "KFPAKFPB01" } }));   // 01 is taken
             fp.ExportToTextString(TempFile("route.txt"));   // airway legs as airway notation
             Assert.Equal("KFPA ALPHA V901 CHAPS DCT KFPB", File.ReadAllText(TempFile("route.txt")).Trim());
             var text = new FltPlan();
@@ -362,6 +366,17 @@ namespace WelmeDor.Tests
             var best = routes[0].RouteString.Split('/');
             Assert.Equal(new[] { "KFPA", "KFPB" }, new[] { best.First(), best.Last() });
             Assert.Contains(best, f => f == "BRAVO" || f == "CHAPS");   // joined from the airway network (which fix, the connector picks)
+            RouteFinder.FindRoutes("KFPA", "KFPB", "09", "27", AirwayType.Both);   // a search for another runway adds no route to the next one
+            Assert.Equal(routes.Count, RouteFinder.FindRoutes("KFPA", "KFPB", "09", "09", AirwayType.Both).Count);
+            // A departure connector ending off the network (as a SID's "ALPHA-FPDEP") joins at the nearest fix toward KFPB:
+            // the gap counts once in its length, however many arrival connectors it is searched against.
+            var conn = new RouteSegment("KFPA-09-FPDEP-ALPHA", null, new RouteFix("KFPA-09", DataMgr.GetAirport("KFPA").GetRunway("09").Position),
+                new RouteFix("ALPHA-FPDEP", DataMgr.GetNavFix("ALPHA").Position), 20, ProcSegmentType.EnrouteTransition);
+            RouteFinder.FindShortestRoute(conn, routes[0].Segs.Last());
+            double once = conn.Distance;
+            RouteFinder.FindShortestRoute(conn, routes[0].Segs.Last());
+            Assert.True(once > 20, once + " NM");
+            Assert.Equal(once, conn.Distance);
         }
 
         [Fact]
@@ -397,6 +412,16 @@ namespace WelmeDor.Tests
         }
 
         [Fact]
+        public void CopiesAnApproachStartResult()
+        {
+            var esp = new TerminalAreaEngine.ESPResult { EspWpt = new Wpt(DataMgr.GetNavFix("FPIAF")), PatternWpts = { new Wpt(DataMgr.GetNavFix("CHAPS")) } };
+            var copy = esp.Clone();
+            copy.EspWpt.Identifier = "ESP";
+            Assert.Equal(new[] { "FPIAF", "CHAPS" }, new[] { esp.EspWpt.Identifier, copy.PatternWpts.Single().Identifier });
+            Assert.NotSame(esp.PatternWpts[0], copy.PatternWpts[0]);
+        }
+
+        [Fact]
         public void SetsUpAndActivatesAnApproach()
         {
             AircraftProfileMgr.CurrentAcftProfile = AircraftProfileMgr.CurrentAcftProfile ?? AircraftProfileMgr.GetFirstProfile();
@@ -422,6 +447,43 @@ namespace WelmeDor.Tests
             OneStartInFlyableOrder(fp, "vectors activated again");
             fp.SetVectorStartPoint(true);
             Assert.NotNull(fp.VectorStartWpt ?? fp.ApprStartWpt);
+
+            // With ATC assigning approaches, a plan without one takes the approach ATC assigned.
+            var assigned = fp.DestinationAirport.GetApproach("R09", "");
+            fp.ActiveApproach = null;
+            ATCMgr.AssignedApproach = assigned;
+            AppSettings.ATCAssignsApproaches = true;
+            Assert.True(fp.SetUpApproach(true), "assigned by ATC");
+            Assert.Same(assigned, fp.ActiveApproach);
+            ATCMgr.AssignedApproach = null;
+        }
+
+        [Fact]
+        public void FliesDirectToAFixFurtherAlongTheRoute()
+        {
+            // KFPA ALPHA BRAVO CHAPS KFPB filed direct, next ALPHA, direct CHAPS: the plan itself loses the fixes skipped.
+            var fp = NewPlan();
+            foreach (var id in new[] { "ALPHA", "BRAVO", "CHAPS" })
+                fp.AddWpt(new Wpt(DataMgr.GetNavFix(id)), AirwayType.Direct);
+            fp.Validate();
+            var next = fp.FullRoute.First(w => w.Identifier == "ALPHA");
+            Assert.Equal(DirectToResult.Approved, fp.CreateDirectToFPL(next.Position, next, new Wpt(DataMgr.GetNavFix("CHAPS"))));
+            Assert.DoesNotContain("BRAVO", Idents(fp.FullRoute));
+            Assert.DoesNotContain("BRAVO", Idents(fp.DisplayRoute));
+        }
+
+        [Fact]
+        public void ANewGpsPlanBecomesTheGpsPlan()
+        {
+            var atc = DataMgr.ATCFltPlan;
+            var fp = RoutePlan();
+            FltPlan told = null;
+            var events = new GlobalEvents();
+            events.gGPSFlightPlanChanged += p => told = p;
+            events.gOnGPSFlightPlanChanged(fp);
+            Assert.Same(fp, DataMgr.GPSFltPlan);
+            Assert.Same(fp, told);
+            Assert.Same(atc, DataMgr.ATCFltPlan);
         }
     }
 }

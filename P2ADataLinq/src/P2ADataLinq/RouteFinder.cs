@@ -41,6 +41,7 @@ namespace P2ADataLinq
 
         static List<Data.RouteSegment> SIDProcConns = new List<Data.RouteSegment>();
         static List<Data.RouteSegment> STARProcConns = new List<Data.RouteSegment>();
+        static Dictionary<Data.RouteSegment, double> startFixGaps = new Dictionary<Data.RouteSegment, double>();
 
         static Dictionary<uint, Data.RouteFix> DicParent = new Dictionary<uint, Data.RouteFix>();
         static Dictionary<uint, Data.RouteSegment> DicSegPrev = new Dictionary<uint, Data.RouteSegment>();
@@ -76,8 +77,10 @@ namespace P2ADataLinq
             destRunway = destAirport.GetRunway(destRwyName);
             approach = appr;
             //load the airways near departure and destination
+            procSegments.Clear();
             SIDProcConns.Clear();
             STARProcConns.Clear();
+            startFixGaps.Clear();
 
             LoadAirwaySegmentsAndFixes();
 
@@ -182,6 +185,7 @@ namespace P2ADataLinq
             destRunway = destAirport.GetRunway(destRwyName);
 
             //load the airways near departure and destination
+            procSegments.Clear();
             SIDProcConns.Clear();
             STARProcConns.Clear();
 
@@ -605,8 +609,11 @@ namespace P2ADataLinq
                 if (startfix1 != null)
                 {
                     // The gap to the substitute fix is added to this segment's distance, so the
-                    // connector's length includes the jump.
-                    seg.Distance += startfix1.Position.DistanceTo(seg.Fixes[1].Position);
+                    // connector's length includes the jump. A later search with the same connector
+                    // replaces the gap it added instead of adding it again.
+                    double gap = startfix1.Position.DistanceTo(seg.Fixes[1].Position);
+                    seg.Distance += gap - (startFixGaps.TryGetValue(seg, out double added) ? added : 0);
+                    startFixGaps[seg] = gap;
                     startfix = startfix1;
                 }
 

@@ -121,10 +121,10 @@ namespace TerminalAreaEngine
 
 
         /// <summary>
-        /// Builds a copy with cloned waypoints and legs, but the copy is not returned or stored, so
-        /// calling this has no effect on the caller's data.
+        /// Returns a copy with cloned waypoints and legs, so changing the copy leaves this result
+        /// as it is.
         /// </summary>
-        public void Clone()
+        public ESPResult Clone()
         {
             var result = new ESPResult();
 
@@ -138,6 +138,7 @@ namespace TerminalAreaEngine
             // PatternLegs is not copied; the copy's getter rebuilds the legs from the cloned
             // waypoints on first access.
             result.PatternWpts = patternWpts != null ? patternWpts.Select(i => i.Clone()).ToList<Wpt>() : null;
+            return result;
         }
     }
 }

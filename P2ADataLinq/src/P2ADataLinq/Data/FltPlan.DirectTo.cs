@@ -13,7 +13,7 @@ namespace P2ADataLinq.Data.FltPlan
     {
         /// <summary>
         /// Builds the direct-to plan on a clone, so this plan's own routes are only replaced at the
-        /// end, and only when its FullRoute is empty. Any early return leaves this plan untouched.
+        /// end, by the clone's. Any early return leaves this plan untouched.
         /// </summary>
         public DirectToResult CreateDirectToFPL(GeoPoint CurPos, Wpt NextWpt, Wpt DirectToWpt, bool IgnoreTODPosition = false)
         {
@@ -176,15 +176,14 @@ namespace P2ADataLinq.Data.FltPlan
                     // then cut up to and including the target, so flying resumes after it.
                     bFPL.ActiveSID.FullWpts.RemoveRange(NextWptIndex2, bFPL.ActiveSID.FullWpts.Count - NextWptIndex2);
 
-                    int WptIndex2 = route.Wpts.IndexOf(aWptReplacementWpt);
-                    // This works on this plan's route list, not on the clone's.
-                    route.Wpts.RemoveRange(0, WptIndex2 + 1);
+                    int WptIndex2 = bFPL.route.Wpts.IndexOf(aWptReplacementWpt);
+                    bFPL.route.Wpts.RemoveRange(0, WptIndex2 + 1);
                 }
                 else if (NextWpt.OwnerType == WptOwnerType.Route)
                 {//both our selected waypoint and our next waypoint are in the route so just remove the waypoints as normal
-                    int NextWptIndex2 = route.Wpts.IndexOf(NextWpt);
-                    int AIndex = route.Wpts.IndexOf(aWptReplacementWpt);
-                    route.Wpts.RemoveRange(NextWptIndex2, AIndex - NextWptIndex2 + 1);
+                    int NextWptIndex2 = bFPL.route.Wpts.IndexOf(NextWpt);
+                    int AIndex = bFPL.route.Wpts.IndexOf(aWptReplacementWpt);
+                    bFPL.route.Wpts.RemoveRange(NextWptIndex2, AIndex - NextWptIndex2 + 1);
                 }
                 else
                 {
@@ -309,9 +308,8 @@ namespace P2ADataLinq.Data.FltPlan
                 bFPL.DisplayRoute.RemoveAt(NextWptIndex22);
             }
 
-            // The clone's routes are copied back only into a plan whose FullRoute is empty.
-            // Otherwise this plan keeps its current routes.
-            if (FullRoute.Count == 0)
+            // The clone's routes are copied back into this plan whenever the clone holds a route.
+            if (bFPL.FullRoute.Count > 0)
             {
                 FullRoute = bFPL.FullRoute;
                 DisplayRoute = bFPL.DisplayRoute;

@@ -50,10 +50,9 @@ namespace P2ADataLinq.Data
             string LastName = "";
             string AdditionalWaypointInfo = "";
             Wpt LastWaypoint = null;
-            // CleanedRoute is the same list object as route.Wpts, not a copy, so this removal also
-            // takes airport waypoints out of the route itself, and the later exports see the route
-            // without them.
-            List<Wpt> CleanedRoute = route.Wpts;
+            // CleanedRoute is a copy of route.Wpts, so this removal leaves the route itself
+            // untouched.
+            List<Wpt> CleanedRoute = new List<Wpt>(route.Wpts);
             CleanedRoute.RemoveAll(delegate (Wpt Wpt)
             {
                 // Airports are left out of the route body because departure and destination are
@@ -106,10 +105,9 @@ namespace P2ADataLinq.Data
                         {
                             // The waypoint continues the airway already written, so the previous
                             // identifier is swapped for this one. Only the last fix of each airway
-                            // run stays in the file. StringBuilder.Replace changes every
-                            // occurrence of LastName anywhere in the text built so far, not just
-                            // the last line.
-                            sb.Replace(LastName, Wpt.Identifier);
+                            // run stays in the file. Only the last occurrence of LastName, the
+                            // line just written, is replaced.
+                            sb.Replace(LastName, Wpt.Identifier, sb.ToString().LastIndexOf(LastName), LastName.Length);
                         }
                         else if (Wpt.Via != "DIRECT")
                         {

@@ -470,7 +470,7 @@ namespace P2ADataLinq.Data
         {
             // A hemisphere letter at index 2 marks the short whole-degree form, which is handled
             // with a nav fix lookup. A letter at index 4 marks a four-digit latitude and
-            // five-digit longitude, which are divided by 100.
+            // five-digit longitude, each in degrees and minutes.
             if (LatLon[2] == 'S' || LatLon[2] == 'N')
                 return GetNATWptFromLatLon(LatLon);
 
@@ -487,9 +487,9 @@ namespace P2ADataLinq.Data
                         Lat = 89.999;
                     if (LatLon[4] == 'S')
                         Lat *= -1;
-                    // Dividing by 100 turns, for example, 4530 into 45.30, decimal degrees taken
-                    // straight from the digits.
-                    Lat = (Lat / 100);
+                    // The first two digits are degrees and the last two are minutes, so 4530
+                    // becomes 45.5.
+                    Lat = Math.Truncate(Lat / 100) + Lat % 100 / 60;
                 }
 
                 double Long = 0.0;
@@ -501,7 +501,7 @@ namespace P2ADataLinq.Data
                         Long = 179.999;
                     if (LatLon.Last() == 'W')
                         Long *= -1;
-                    Long = (Long / 100);
+                    Long = Math.Truncate(Long / 100) + Long % 100 / 60;
                 }
 
                 return new Wpt()

@@ -146,10 +146,9 @@ namespace P2ADataLinq.Data
         /// <summary>Fires when a new flight plan is available for the GPS</summary>
         public void gOnGPSFlightPlanChanged(P2ADataLinq.Data.FltPlan.FltPlan NewFltPln)
         {
-            // The incoming plan is passed to SetATCFltPlan without cloning it, yet subscribers
-            // receive DataMgr.GPSFltPlan, not the argument. Both sides may hold the same object,
-            // so edits made through one can show up through the other.
-            DataMgr.fltPlanMgr.SetATCFltPlan(NewFltPln);
+            // The incoming plan becomes the GPS plan as it is, and subscribers receive it as
+            // DataMgr.GPSFltPlan.
+            DataMgr.fltPlanMgr.SetGPSFltPlan(NewFltPln);
             logger.Info("New Flt Plan received by GPS engine --> " + DateTime.Now.ToString());
             // Raise the event...
             if (gGPSFlightPlanChanged != null) gGPSFlightPlanChanged(DataMgr.GPSFltPlan);

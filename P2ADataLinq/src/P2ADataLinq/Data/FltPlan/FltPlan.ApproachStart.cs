@@ -331,7 +331,7 @@ namespace P2ADataLinq.Data.FltPlan
         {
             if (ActiveApproach == null)
             {
-                if (AppSettings.ATCAssignsApproaches)
+                if (!AppSettings.ATCAssignsApproaches)
                 {
                     ActiveApproach = DestinationAirport.PreferredIFRApproach();
                 }

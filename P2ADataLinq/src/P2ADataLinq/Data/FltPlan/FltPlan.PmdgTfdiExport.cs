@@ -204,9 +204,12 @@ namespace P2ADataLinq.Data.FltPlan
             }
 
             // Without a free numbered slot, an 8-character base gets the count of names checked as
-            // its suffix; a base of any other length is returned unchanged.
+            // its suffix, or the next number when that name is taken; a base of any other length
+            // is returned unchanged.
             if (baseIdentifier.Length == 8)
             {
+                if (names.Contains(baseIdentifier + appendix.ToString().PadLeft(2, '0')))
+                    appendix += 1;
                 baseIdentifier += appendix.ToString().PadLeft(2, '0');
             }
 
@@ -316,8 +319,8 @@ namespace P2ADataLinq.Data.FltPlan
                     string viaType = "";
 
                     // The airway kind comes from the first letter of Via: J, Q and U give "U" and
-                    // all others give "V". First() throws when Via is empty.
-                    switch (wPt.Via.First())
+                    // all others, and an empty Via, give "V".
+                    switch (wPt.Via.FirstOrDefault())
                     {
                         case var @case when @case == 'A':
                         case var case1 when case1 == 'T':

@@ -19,7 +19,13 @@ namespace P2ADataLinq.Data.FltPlan
                 return;
 
             // Any earlier TOD is removed from both lists first, so repeated calls never leave more
-            // than one TOD.
+            // than one TOD; its distance and time go back to the waypoint it shortened.
+            var oldTOD = ActiveApproach.NamedWpts.Find(x => x.Type == WptType.TOD);
+            if (oldTOD?.NextWaypoint != null)
+            {
+                oldTOD.NextWaypoint.TrackDistance += oldTOD.TrackDistance;
+                oldTOD.NextWaypoint.TrackETE += oldTOD.TrackETE;
+            }
             var removed = ActiveApproach.FullWpts.RemoveAll(x => x.Type == WptType.TOD);
             removed = ActiveApproach.NamedWpts.RemoveAll(x => x.Type == WptType.TOD);
 

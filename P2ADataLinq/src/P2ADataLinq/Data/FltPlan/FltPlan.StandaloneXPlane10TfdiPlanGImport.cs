@@ -452,11 +452,12 @@ namespace P2ADataLinq.Data.FltPlan
 
             XmlNodeList types = domDoc.GetElementsByTagName("ATCWaypointType");
             // The lists are matched by position index, so every waypoint must have one entry in
-            // each list. Lat, Long and Waypoints all read ATCWaypointId.
-            XmlNodeList Waypoints = domDoc.GetElementsByTagName("ATCWaypointId");
+            // each list. Waypoints holds the ATCWaypoint elements, whose id attribute names the
+            // point; Lat and Long read the first and second parts of WorldPosition.
+            XmlNodeList Waypoints = domDoc.GetElementsByTagName("ATCWaypoint");
             XmlNodeList Altitudes = domDoc.GetElementsByTagName("WorldPosition");
-            XmlNodeList Lat = domDoc.GetElementsByTagName("ATCWaypointId");
-            XmlNodeList Long = domDoc.GetElementsByTagName("ATCWaypointId");
+            XmlNodeList Lat = domDoc.GetElementsByTagName("WorldPosition");
+            XmlNodeList Long = domDoc.GetElementsByTagName("WorldPosition");
             XmlNodeList WorldPosition = domDoc.GetElementsByTagName("WorldPosition");
 
 
@@ -466,7 +467,7 @@ namespace P2ADataLinq.Data.FltPlan
             // The loop runs i from 0 to types.Count - 1. K and loopTo both hold that last index.
             for (int K = types.Count - 1, loopTo = K; i <= loopTo; i++)
             {
-                string wptName = Waypoints.Item(i).InnerText;
+                string wptName = Waypoints.Item(i).Attributes["id"].Value;
                 // Val reads the leading number of the last comma-separated part of the
                 // WorldPosition text, and gives 0 when that part doesn't start with one.
                 double wptAlt = Microsoft.VisualBasic.Conversion.Val(Altitudes.Item(i).InnerText.Split(',').Last());
@@ -513,7 +514,7 @@ namespace P2ADataLinq.Data.FltPlan
                         }
                     case "VOR":
                         {
-                            GeoPoint wptLatLon = new GeoPoint(Double.Parse(Lat[i].InnerText), Double.Parse(Long[i].InnerText));
+                            GeoPoint wptLatLon = new GeoPoint(Geo.DegLatToDecimal(Lat[i].InnerText.Split(',')[0]), Geo.DegLonToDecimal(Long[i].InnerText.Split(',')[1]));
                             VOR vOR = DataMgr.GetNearestVOR(wptName, wptLatLon);
 
                             string tmp = WorldPosition[i].InnerText;
@@ -558,7 +559,7 @@ namespace P2ADataLinq.Data.FltPlan
                         }
                     case "NDB":
                         {
-                            GeoPoint wptLatLon = new GeoPoint(Double.Parse(Lat[i].InnerText), Double.Parse(Long[i].InnerText));
+                            GeoPoint wptLatLon = new GeoPoint(Geo.DegLatToDecimal(Lat[i].InnerText.Split(',')[0]), Geo.DegLonToDecimal(Long[i].InnerText.Split(',')[1]));
                             NDB nDB = DataMgr.GetNearestNDB(wptName, wptLatLon);
                             if (nDB != null)
                             {
@@ -571,9 +572,11 @@ namespace P2ADataLinq.Data.FltPlan
                             }
                             break;
                         }
+                    case "Intersection":
+                    case "User":
                     case "Waypoint":
                         {
-                            GeoPoint wptLatLon = new GeoPoint(Double.Parse(Lat[i].InnerText), Double.Parse(Long[i].InnerText));
+                            GeoPoint wptLatLon = new GeoPoint(Geo.DegLatToDecimal(Lat[i].InnerText.Split(',')[0]), Geo.DegLonToDecimal(Long[i].InnerText.Split(',')[1]));
                             NavFix navFix = DataMgr.GetNearestNavFix(wptName, wptLatLon);
                             // An unknown or distant fix becomes a named fix at the file's
                             // position. It reuses the found fix's magnetic variation when there
