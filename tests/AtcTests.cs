@@ -207,6 +207,14 @@ namespace WelmeDor.Tests
         }
 
         [Fact]
+        public void TwentyFiveKilohertzChannelsAreToldFromTheOthers()
+        {
+            var ground = ComChannelMgr.ActiveChannel.ATC;
+            Assert.All(new[] { "121.900", "118.300", "120.550", "127.250", "120.475" }, f => Assert.True(ground.isValidGA25kHzFrequency(f), f));
+            Assert.All(new[] { "120.455", "121.505", "120.490", "118.310" }, f => Assert.False(ground.isValidGA25kHzFrequency(f), f));
+        }
+
+        [Fact]
         public void SquawkIsAssignedSetByTheCopilotAndIdentRequested()
         {
             AppSettings.CopilotChangesXPDR = true;

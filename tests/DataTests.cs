@@ -169,10 +169,38 @@ namespace WelmeDor.Tests
             Assert.Empty(DataMgr.GetTaxiPaths("KTXW"));
             Assert.True(TaxiwayDataMgr.LoadAptTaxiways("KTXW", file));
             Assert.Equal(2, DataMgr.GetTaxiPaths("KTXW").Count);
+            using (var db = new P2ADataDB(DataMgr.P2ABaseDBConnString))   // both paths user-modified: the airport is listed once
+                db.TaxiPaths.Where(p => p.AirportId == apt).Set(p => p.UserModified, true).Update();
+            Assert.Equal(new[] { "KTXW" }, new TaxiwayDataMgr().GetAirportsWithTaxiRunwayMods().Select(a => a.IcaoCode));
+            Assert.Null(new TaxiPoint().PushbkType);   // a null pushback column
+            Assert.Null(new TaxiPoint { PushbkType = null }.pushbackType);
 
             Assert.Equal("A12", DataMgr.GetAirport("KTXW").FindGate("Gate A12").Name);
             Assert.Equal("A12", DataMgr.GetAirport("KTXW").FindGate("GATE A12")?.Name);   // the upper-case marker
             Assert.Null(DataMgr.GetAirport("KTXW").FindGate("Gate Z99"));
+        }
+
+        [Fact]
+        public void ReplacesRunwaysWithTheUserRunwaysFile()
+        {
+            long apt = data.AddApt(1041, "KURW", 41.0, -74.0);
+            data.Add(false, DataFixture.Rwy(apt, "KURW", "09", 90, 41.0, -74.01));
+            DataMgr.LoadAirports();
+            DataMgr.UserDefinedRunways = new System.Collections.Generic.List<Runway>();
+            Assert.Equal(new[] { "09" }, DataMgr.GetAirport("KURW").Runways.Select(r => r.Name));
+            var file = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\smp\UserDefinedRunways.txt";
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, DataFixture.Rwy(apt, "KURW", "18", 180, 41.01, -74.0).Write());
+            try
+            {
+                DataMgr.ReplaceRunwaysWithUserDefinedRunways();   // the list is empty: read from the file
+                Assert.Equal(new[] { "18" }, DataMgr.GetAirport("KURW").Runways.Select(r => r.Name));
+            }
+            finally
+            {
+                File.Delete(file);
+                DataMgr.UserDefinedRunways = new System.Collections.Generic.List<Runway>();
+            }
         }
 
         [Fact]

@@ -240,19 +240,18 @@ namespace P2ADataLinq.Data
 
         public static void ReplaceRunwaysWithUserDefinedRunways(string Icao = "", bool isBaseApt = false)
         {
+            // The list is reloaded from file when it is empty or holds entries without an airport
+            // ICAO, before the ICAO list below is built from it.
+            if (UserDefinedRunways.Count == 0 || UserDefinedRunways.Any(ur => string.IsNullOrEmpty(ur.arpt_Icao)))
+            {
+                ReadUserRunways();
+            }
+
             var icaoList = new List<string>();
             if (string.IsNullOrEmpty(Icao))
                 icaoList = UserDefinedRunways.Select(ur => ur.arpt_Icao).Distinct().ToList();
             else
                 icaoList = new List<string> { Icao };
-
-            // The list is reloaded from file when it is empty or holds entries without an airport
-            // ICAO. The ICAO list above is built before this reload, so a call with no Icao and an
-            // empty list applies nothing.
-            if (UserDefinedRunways.Count == 0 || UserDefinedRunways.Any(ur => string.IsNullOrEmpty(ur.arpt_Icao)))
-            {
-                ReadUserRunways();
-            }
 
             foreach (var airportICAO in icaoList)
             {

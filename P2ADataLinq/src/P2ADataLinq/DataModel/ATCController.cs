@@ -133,7 +133,7 @@ namespace P2ADataLinq.DataModel
 
         public bool isValidGA25kHzFrequency(string freqStr)
         {
-            //good values are something like "120.455", "121.505", "120.490", "120.485", "120.550"
+            //good values are something like "120.450", "121.500", "120.475", "120.525", "120.550"
             if(!float.TryParse(freqStr, out float freq))
             {
                 return false;
@@ -147,7 +147,7 @@ namespace P2ADataLinq.DataModel
         /// </summary>
         public bool isValidGA25kHzFrequency(float freq)
         {
-            //good values are something like "120.455", "121.505", "120.490", "120.485", "120.550"
+            //good values are something like "120.450", "121.500", "120.475", "120.525", "120.550"
             if (freq < 118 || freq > 137)
             {
                 return false;
@@ -161,19 +161,19 @@ namespace P2ADataLinq.DataModel
             }
             else if (freqAsString.Count() == 7)
             {
-                // Example: "120.455" ends in "5", and Substring(5, 1) reads the second decimal,
-                // "5", so the result is false. "120.405" gives "0", so the result is true. An
-                // ending of "25" is never reached on this path, because "25" also ends with "5".
-                if (freqAsString.EndsWith("5"))
+                // A 25 kHz channel ends in "00", "50", "25" or "75". Example: "120.450" ends in
+                // "0", and Substring(5, 1) reads the second decimal, "5", so the result is true.
+                // "120.455" and "120.490" are 8.33 kHz channels, so the result is false.
+                if (freqAsString.EndsWith("0"))
                 {
                     var lastChar = freqAsString.Substring(5, 1);
-                    if (lastChar == "0" || lastChar == "2")
+                    if (lastChar == "0" || lastChar == "5")
                     {
                         return true;
                     }
-                    return false; // last char  is not 0 or 2
+                    return false; // last char  is not 0 or 5
                 }
-                else if (freqAsString.EndsWith("25"))
+                else if (freqAsString.EndsWith("25") || freqAsString.EndsWith("75"))
                 {
                     return true;
                 }

@@ -72,7 +72,7 @@ namespace P2ADataLinq.DataModel
         public long xpId { get; set; }
 
        
-          public PushbackType? PushbkType { get => (PushbackType?)pushbackType.Value; set => pushbackType = (long?)value.Value; }
+          public PushbackType? PushbkType { get => (PushbackType?)pushbackType; set => pushbackType = (long?)value; }
         public ParkingAreaType ParkingType { get => (ParkingAreaType)parkType.Value; set => parkType = (long)value; }
         public double Score { get; set; }
         public double RoutingScore { get; set; }

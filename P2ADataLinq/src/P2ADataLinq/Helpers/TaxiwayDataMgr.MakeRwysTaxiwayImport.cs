@@ -21,10 +21,8 @@ namespace P2ADataLinq.Helpers
             using (P2ADataDB db = new P2ADataDB(DataMgr.P2ABaseDBConnString))
             {
                 airports = db.Airports.Where(x => x.UserModified == true).ToList();
-                // Adds every airport paired with any user-modified taxi path; the pairing is a
-                // cross join with no key match, so an airport can appear more than once and also
-                // repeat one from the query above.
-                airports.AddRange(db.Airports.SelectMany(a => db.TaxiPaths, (a, t) => new { a, t }).Where(x => x.t.UserModified == true).Select(x => x.a).ToList());
+                // Adds, once each, the other airports that own a user-modified taxi path.
+                airports.AddRange(db.Airports.SelectMany(a => db.TaxiPaths, (a, t) => new { a, t }).Where(x => x.t.UserModified == true && x.t.AirportId == x.a.Id && x.a.UserModified != true).Select(x => x.a).Distinct().ToList());
             }
             return airports;
         }

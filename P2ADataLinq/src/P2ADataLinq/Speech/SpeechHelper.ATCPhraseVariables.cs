@@ -83,7 +83,7 @@ namespace P2ADataLinq.Speech
                 case P2ADataLinq.Enums.PhraseVariable.ATCFacility:
                     if (ATCMgr.AssignedController != null)
                     {
-                        return ATCMgr.AssignedController.SpokenFrequency;
+                        return ATCMgr.AssignedController.SpokenName;
                     }
                     return "";
 
