@@ -41,7 +41,7 @@ namespace P2ADataLinq
 
         static List<Data.RouteSegment> SIDProcConns = new List<Data.RouteSegment>();
         static List<Data.RouteSegment> STARProcConns = new List<Data.RouteSegment>();
-        static Dictionary<Data.RouteSegment, double> startFixGaps = new Dictionary<Data.RouteSegment, double>();
+        static HashSet<Data.RouteSegment> startFixGapAdded = new HashSet<Data.RouteSegment>();
 
         static Dictionary<uint, Data.RouteFix> DicParent = new Dictionary<uint, Data.RouteFix>();
         static Dictionary<uint, Data.RouteSegment> DicSegPrev = new Dictionary<uint, Data.RouteSegment>();
@@ -80,7 +80,7 @@ namespace P2ADataLinq
             procSegments.Clear();
             SIDProcConns.Clear();
             STARProcConns.Clear();
-            startFixGaps.Clear();
+            startFixGapAdded.Clear();
 
             LoadAirwaySegmentsAndFixes();
 
@@ -609,11 +609,9 @@ namespace P2ADataLinq
                 if (startfix1 != null)
                 {
                     // The gap to the substitute fix is added to this segment's distance, so the
-                    // connector's length includes the jump. A later search with the same connector
-                    // replaces the gap it added instead of adding it again.
-                    double gap = startfix1.Position.DistanceTo(seg.Fixes[1].Position);
-                    seg.Distance += gap - (startFixGaps.TryGetValue(seg, out double added) ? added : 0);
-                    startFixGaps[seg] = gap;
+                    // connector's length includes the jump, once however often it is searched.
+                    if (startFixGapAdded.Add(seg))
+                        seg.Distance += startfix1.Position.DistanceTo(seg.Fixes[1].Position);
                     startfix = startfix1;
                 }
 

@@ -22,7 +22,7 @@ namespace P2ADataLinq.Helpers
             {
                 airports = db.Airports.Where(x => x.UserModified == true).ToList();
                 // Adds, once each, the other airports that own a user-modified taxi path.
-                airports.AddRange(db.Airports.SelectMany(a => db.TaxiPaths, (a, t) => new { a, t }).Where(x => x.t.UserModified == true && x.t.AirportId == x.a.Id && x.a.UserModified != true).Select(x => x.a).Distinct().ToList());
+                airports.AddRange(db.Airports.Where(a => a.UserModified != true && db.TaxiPaths.Any(t => t.AirportId == a.Id && t.UserModified == true)).ToList());
             }
             return airports;
         }
