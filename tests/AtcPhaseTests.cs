@@ -134,6 +134,33 @@ namespace WelmeDor.Tests
         }
 
         [Fact]
+        public void OneMileFinalOfAVfrPatternIsMarkedMadeOnce()
+        {
+            DataMgr.CreateNewATCFltPlan();
+            MoveTo(3, 0, false, 300);
+            Tune(118700, ATCCtlrType.Tower);
+            ATCMgr.AssignedRunway = Rwy27;
+            ATCMgr.AssignedApproach = new Approach(Airport) { Type = ApproachType.VFRPattern };
+            DataMgr.FltStateMgr.State = FlightState.ClearedToLand;
+
+            // Inside one mile, lined up with runway 27: the call is marked made, so the next checks do not make it again.
+            MoveTo(0.8, 0, false, 90);
+            Until(() => DataMgr.FltStateMgr.HandledTriggers.Contains(nameof(FlightTrigger.Reached1MileFinal)));
+        }
+
+        [Fact]
+        public void LandingRequestTwentyFiveMilesOutWithNoApproachIsAnswered()
+        {
+            DataMgr.CreateNewATCFltPlan();
+            DataMgr.ATCFltPlan.Type = FltPlanType.IFR;
+            MoveTo(25, 0, false, 1500);
+            Tune(118700, ATCCtlrType.Tower);
+            ATCMgr.AssignedRunway = ATCMgr.AssignedArrivalRunway = Rwy27;
+            ATCMgr.AssignedApproach = null;
+            Assert.Contains("cleared", Call(CallSignMgr.SpokenCallSign + " request full stop"));
+        }
+
+        [Fact]
         public void TouchdownLandingRollHandOverToGroundAndRunwayCrossing()
         {
             Tune(118700, ATCCtlrType.Tower);
@@ -181,6 +208,17 @@ namespace WelmeDor.Tests
             Assert.Null(DataMgr.FltStateMgr.RunwayToCross);
             Assert.Empty(DataMgr.userAcft.ComingHoldPoints);
             Assert.Equal(FlightState.TaxiIn, DataMgr.FltStateMgr.State);
+        }
+
+        [Fact]
+        public void AskingWhetherTheRunwayIsClearBeforeOneIsAssignedIsIgnored()
+        {
+            ATCMgr.AssignedRunway = null;
+            var state = DataMgr.FltStateMgr.State;
+            var args = new object[] { new SpeechExchange() };
+            typeof(Controller).GetMethod("AskIfRunwayCleared", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(ComChannelMgr.ActiveChannel.controller, args);
+            Assert.Equal(state, DataMgr.FltStateMgr.State);
         }
 
         [Fact]

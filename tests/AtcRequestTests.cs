@@ -143,6 +143,32 @@ namespace WelmeDor.Tests
         }
 
         [Fact]
+        public void IfrOnlyCallsAreOfferedToAnIfrFlightAndVfrOnlyCallsToAVfrOne()
+        {
+            var stored = OptionsMgr.MgrData;
+            OptionsMgr.MgrData = new OptionsMgrData
+            {
+                PilotInteractionOptions = new[] { "IFR Clearance", "VFR Flight Plan", "Ready for Takeoff", "Request Approach (IFR Only)", "Request Practice Area (VFR Only)" }
+                    .Select(n => new ATCInteractionOption(n) { ValidControllerTypes = { ATCCtlrType.All }, ValidFltStates = { FlightState.All } }).ToList()
+            };
+            try
+            {
+                FilePlan(FltPlanType.IFR);
+                var offered = OptionsMgr.GetActivePilotOptions().Select(o => o.Name).ToList();
+                Assert.Contains("Request Approach (IFR Only)", offered);
+                Assert.DoesNotContain("Request Practice Area (VFR Only)", offered);
+                FilePlan(FltPlanType.VFR);
+                offered = OptionsMgr.GetActivePilotOptions().Select(o => o.Name).ToList();
+                Assert.DoesNotContain("Request Approach (IFR Only)", offered);
+                Assert.Contains("Request Practice Area (VFR Only)", offered);
+            }
+            finally
+            {
+                OptionsMgr.MgrData = stored;
+            }
+        }
+
+        [Fact]
         public void AltitudeRequestIsAssignedByDeparture()
         {
             FilePlan(FltPlanType.IFR);

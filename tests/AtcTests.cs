@@ -36,6 +36,7 @@ namespace WelmeDor.Tests
             {
                 AddAirportWithControllers(data, 3001, "KATC", Lat, Lon, "RW", (ATCCtlrType.Ground, 121.9), (ATCCtlrType.Tower, 118.3), (ATCCtlrType.ClearanceDelivery, 120.55), (ATCCtlrType.Departure, 124.5), (ATCCtlrType.ATIS, 127.25));
                 data.AddApt(3002, "KATD", Lat + 1, Lon);
+                AddAirportWithControllers(data, 3003, "KATU", Lat - 3, Lon, "RW", (ATCCtlrType.CTAF, 122.8), (ATCCtlrType.UNICOM, 122.95));
                 DataMgr.LoadAirports();
                 DataMgr.LoadATCControllers();
                 ComChannelMgr.Init();
@@ -119,6 +120,22 @@ namespace WelmeDor.Tests
             Assert.Equal(ATCCtlrType.Tower, ATCMgr.AssignedController._Type);
             Until(() => xplane[Radio + "com1_frequency_hz_833"] == 118300 && ComChannelMgr.ActiveChannel.ATC?._Type == ATCCtlrType.Tower);
             Assert.Contains("cleared for takeoff runway", Call(cs + " request takeoff"));
+        }
+
+        [Fact]
+        public void AskedAgainForTheCtafItsUnicomDoesNotTakeItsPlace()
+        {
+            var before = ATCMgr.AssignedController;
+            try
+            {
+                Assert.True(ATCMgr.AssignCTAFController(DataMgr.GetAirport("KATU")));
+                var ctaf = ATCMgr.AssignedController;
+                Assert.Equal(ATCCtlrType.CTAF, ctaf._Type);
+                // Asked again for the airport of the CTAF already assigned, nothing changes.
+                Assert.False(ATCMgr.AssignCTAFController(ctaf.Airport));
+                Assert.Same(ctaf, ATCMgr.AssignedController);
+            }
+            finally { ATCMgr.AssignedController = before; }
         }
 
         [Fact]
@@ -242,6 +259,14 @@ namespace WelmeDor.Tests
             var decoding = System.Threading.Tasks.Task.Run(() => SpeechHelper.DecodePhrase(new PhraseOption { Phrase = "request [Foo] {Bar}" }));   // an unknown variable stays as it is
             Assert.True(decoding.Wait(5000));
             Assert.Equal("request [Foo] {Bar}," + cs, decoding.Result.Phrase);
+        }
+
+        [Fact]
+        public void PhraseVariableOptionsOfATitleThePhraseLacksAreEmpty()
+        {
+            // No variable of the phrase is the one asked for, and none starting with VAL has a selected value.
+            Assert.Empty(SpeechHelper.GetPilotPhraseVariableOptions("VAL1 > GATE <", new PhraseOption { Phrase = "request <Foo>", phraseVariables = { new PhraseVariable("<Foo>") } }));
+            Assert.Empty(SpeechHelper.GetPilotPhraseVariableOptions("VAL1 > GATE <", new PhraseOption { Phrase = "request VAL1 > RUNWAY <", phraseVariables = { new PhraseVariable("VAL1 > RUNWAY <") } }));
         }
 
         [Fact]

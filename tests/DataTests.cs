@@ -135,6 +135,38 @@ namespace WelmeDor.Tests
         }
 
         [Fact]
+        public void VectorsOntoAnApproachAndBuildsATransitionWithoutItsApproach()
+        {
+            long id = data.AddApt(1061, "KVEC", 41.5, -72.0);
+            long rwy09 = data.Add(false, DataFixture.Rwy(id, "KVEC", "09", 90, 41.5, -72.01));
+            data.AddRnav09(false, id, rwy09, 41.5, -72.0, "VECIF", "VECFA", "VECMA");
+            DataMgr.LoadAirports();
+            P2ADataLinq.AircraftProfileMgr.CurrentAcftProfile = P2ADataLinq.AircraftProfileMgr.CurrentAcftProfile ?? new P2ADataLinq.AircraftProfile();
+            var vectors = typeof(Approach).GetMethod("ComputeVectorWpts", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            Approach Vectored(double lat, double lon, int iafTrack)
+            {
+                var appr = DataMgr.GetAirport("KVEC").GetApproach("R09", "");
+                vectors.Invoke(appr, new object[] { new GeoPoint(lat, lon), 3000, iafTrack, false });
+                return appr;
+            }
+
+            var near = Vectored(41.51, -72.39, 90);   // north-west of the IF: the fix is flown direct, no vector point
+            Assert.Equal("VECIF", near.FullWpts[0].Identifier);
+            Assert.Equal(near.FullWpts, near.NamedWpts);
+            Assert.Null(near.FullWpts[0].PreviousWaypoint);
+
+            var far = Vectored(41.6, -73.3, 180);   // far out, crossing the final: the outer vector point's track is flown
+            var outer = far.FullWpts.First(w => w.Identifier == "emldc1");
+            Assert.Equal(Geo.GetMagneticCourseDegrees(new GeoPoint(41.6, -73.3), outer.Position, 0), outer.Track);
+
+            var transition = new ApproachTransition { Id = 77051, Airport_Id = id, FINALApproach_Id = 987051, Name = "VECPT" };   // its approach is not found
+            data.Add(false, new TERPLeg { APPRTransitionId = transition.Id, Identifier = "VECIF", Latitude = 41.5, Longitude = -72.35, type = (long)ARINC424LegType.PI_ProcedureTurnFollowedByCourseToFix });
+            data.Add(false, new TERPLeg { APPRTransitionId = transition.Id, Identifier = "VECFA", Latitude = 41.5, Longitude = -72.18, type = (long)ARINC424LegType.TF_TrackToFix });
+            transition.Build(true);   // built with no approach type: no initial fix is put before the turn
+            Assert.Equal(new[] { "VECIF", "VECFA" }, transition.Legs.Select(l => l.Identifier));
+        }
+
+        [Fact]
         public void ImportsSavesLoadsAndClearsTaxiwaysAndFindsGates()
         {
             long apt = data.AddApt(1021, "KTXW", 40.0, -75.0);
@@ -174,10 +206,44 @@ namespace WelmeDor.Tests
             Assert.Equal(new[] { "KTXW" }, new TaxiwayDataMgr().GetAirportsWithTaxiRunwayMods().Select(a => a.IcaoCode));
             Assert.Null(new TaxiPoint().PushbkType);   // a null pushback column
             Assert.Null(new TaxiPoint { PushbkType = null }.pushbackType);
+            Assert.Equal(ParkingAreaType.None, TaxiPoint.CreateTaxiPoint(1, apt).ParkingType);   // a null park column
 
             Assert.Equal("A12", DataMgr.GetAirport("KTXW").FindGate("Gate A12").Name);
             Assert.Equal("A12", DataMgr.GetAirport("KTXW").FindGate("GATE A12")?.Name);   // the upper-case marker
             Assert.Null(DataMgr.GetAirport("KTXW").FindGate("Gate Z99"));
+        }
+
+        [Fact]
+        public void ImportsAllXPlaneTaxiwaysOfEveryFileIncludingOneWhoseFirstAirportIsFoundByPosition()
+        {
+            // One file's airport has a base airport of its code; the other's is known only by a state airport whose base
+            // airport, at the same place, has another code.
+            long direct = data.AddApt(1051, "KIAD", 38.5, -77.5);
+            data.Add(false, DataFixture.Apt("KIAP", 38.0, -77.0));
+            long byPosition = data.Add(true, DataFixture.Apt("KIAB", 38.0, -77.0));
+            DataMgr.LoadAirports();
+            var xp = Path.Combine(data.Folder, "xp-all");
+            foreach (var (folder, icao, lat) in new[] { ("direct", "KIAD", 38.5), ("position", "KIAP", 38.0) })
+            {
+                Directory.CreateDirectory(Path.Combine(xp, folder));
+                File.WriteAllLines(Path.Combine(xp, folder, "apt.dat"), new[]
+                {
+                    "I", "1100 Version", "",
+                    "1 100 0 0 " + icao + " Import All Field",
+                    FormattableString.Invariant($"1201 {lat:0.0000} -77.0000 both 0 n0"),
+                    FormattableString.Invariant($"1201 {lat + 0.001:0.0000} -77.0000 both 1 n1"),
+                    FormattableString.Invariant($"1201 {lat + 0.002:0.0000} -77.0010 both 2 n2"),
+                    "1202 0 1 twoway taxiway A",
+                    "1202 1 2 twoway taxiway B",
+                    "99"
+                });
+            }
+
+            Assert.True(TaxiwayDataMgr.ImportAllXPlaneTaxiways(xp, new BackgroundWorker { WorkerReportsProgress = true }, false));
+            using (var db = new P2ADataDB(DataMgr.P2ABaseDBConnString))
+                foreach (long aptId in new[] { direct, byPosition })
+                    Assert.Equal(new[] { "A", "B" }, db.TaxiPaths.Where(p => p.AirportId == aptId).Select(p => p.Name).ToList().OrderBy(n => n));
+            DataMgr.LoadAirports();
         }
 
         [Fact]
@@ -211,6 +277,8 @@ namespace WelmeDor.Tests
                 "<ArtccList><Artcc ICAO=\"ZBW\"><Pilot Lat=\"42.5\" Long=\"-71.5\" />" +
                 "<Center Freq=\"124.85\" Sector=\"1\" Name=\"Boston Center\" />" +
                 "<Bndry Lat=\"41.0\" Long=\"-73.0\" /><Bndry Lat=\"44.0\" Long=\"-73.0\" /><Bndry Lat=\"44.0\" Long=\"-70.0\" /><Bndry Lat=\"41.0\" Long=\"-70.0\" />" +
+                "</Artcc><Artcc ICAO=\"ZNY\"><Pilot Lat=\"39.5\" Long=\"-75.5\" />" +   // an airspace with no Center of its own
+                "<Bndry Lat=\"38.0\" Long=\"-77.0\" /><Bndry Lat=\"40.9\" Long=\"-77.0\" /><Bndry Lat=\"40.9\" Long=\"-74.0\" /><Bndry Lat=\"38.0\" Long=\"-74.0\" />" +
                 "</Artcc></ArtccList>");
 
             DataMgr.ImportARTCCControllers(xml);
@@ -218,9 +286,12 @@ namespace WelmeDor.Tests
             DataMgr.LoadAirspaces().Wait();
 
             var inside = new GeoPoint(42.4, -71.2);
+            var win = typeof(GeoPoint).GetProperty("ToWinPoint").GetValue(inside);   // an arc point, scaled as boundary points are
+            Assert.Equal(new[] { 42400d, -71200d }, new[] { "X", "Y" }.Select(n => (double)win.GetType().GetProperty(n).GetValue(win)));
             var ctlr = DataMgr.GetARTCCController(inside);
             Assert.Equal("Boston Center", ctlr.Name);
             Assert.Equal(124.85, ctlr.Frequency.Value, 3);
+            Assert.Equal(42.5, ctlr.Position.Latitude, 3);   // its own Pilot position, not the next Artcc's
             Assert.True(ctlr.Coverage.Contains(inside));
             Assert.False(ctlr.Coverage.Contains(new GeoPoint(35.0, -80.0)));
             DataMgr.ImportARTCCControllers(Path.Combine(data.Folder, "missing.xml"));

@@ -144,6 +144,7 @@ namespace WelmeDor.Tests
             Assert.True(fp.DisplayRoute.IndexOf(tod) > 1 && fp.TODDist > 0);
             fp.CalcDescent();   // run again when the plan changes: the old TOD goes
             Assert.Single(fp.DisplayRoute, w => w.Type == WptType.TOD);
+            Assert.Single(fp.FullRoute, w => w.Type == WptType.TOD);   // the full route gets it too
             Assert.Equal(100, fp.DisplayRoute.Last().TargetAltitude);
 
             fp.RemoveDisplayWptsAt(fp.DisplayRoute.FindIndex(w => w.Identifier == "BRAVO"));
@@ -246,6 +247,11 @@ namespace WelmeDor.Tests
             Assert.Equal("KFPB", msfs.DestinationAirportICAO);
             Assert.Equal(9000, msfs.CruiseAltitude);
             Assert.Equal(route, Idents(msfs.Route.Wpts));
+            // an NDB on an airway with no position and not in the data is left out; the points after it stay
+            File.WriteAllText(TempFile("msfsndb.pln"), File.ReadAllText(TempFile("msfs2020.pln")).Replace("<ATCWaypoint id=\"ALPHA\">",
+                "<ATCWaypoint id=\"FPNDB\"><ATCWaypointType>NDB</ATCWaypointType><InRouteAirway>V901</InRouteAirway><ICAO><ICAORegion>US</ICAORegion><ICAOIdent>FPNDB</ICAOIdent></ICAO></ATCWaypoint><ATCWaypoint id=\"ALPHA\">"));
+            msfs.ImportFromMSFSFile(TempFile("msfsndb.pln"));
+            Assert.Equal(route, Idents(msfs.Route.Wpts));
 
             File.WriteAllText(TempFile("p3d.pln"),
                 "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<SimBase.Document Type=\"AceXML\" version=\"1,0\"><FlightPlan.FlightPlan>" +
@@ -258,6 +264,18 @@ namespace WelmeDor.Tests
             p3d.ImportFromFS_P3D(TempFile("p3d.pln"));
             Assert.Equal("KFPB", p3d.DestinationAirportICAO);
             Assert.Equal(route, Idents(p3d.Route.Wpts));
+
+            var latLon = new[] { "<Lat>40.05</Lat><Lon>-74.6</Lon>", "<Lat>40.10</Lat><Lon>-74.0</Lon>", "<Lat>40.05</Lat><Lon>-73.4</Lon>" };   // Plan-G: each point's id, with its height, latitude and longitude
+            File.WriteAllText(TempFile("planG.pln"),
+                "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<SimBase.Document Type=\"AceXML\" version=\"1,0\"><FlightPlan.FlightPlan>" +
+                "<ATCWaypoint id=\"KFPA\"><ATCWaypointType>Airport</ATCWaypointType><WorldPosition>N40° 0' 0.00\",W75° 0' 0.00\",+000100.00</WorldPosition><DeltaHeight>100</DeltaHeight><Lat>40.0</Lat><Lon>-75.0</Lon></ATCWaypoint>" +
+                string.Concat(route.Select((r, i) => $"<ATCWaypoint id=\"{r}\"><ATCWaypointType>Intersection</ATCWaypointType><WorldPosition>{Pos[i]},+000000.00</WorldPosition><DeltaHeight>9000</DeltaHeight>{latLon[i]}</ATCWaypoint>")) +
+                "<ATCWaypoint id=\"KFPB\"><ATCWaypointType>Airport</ATCWaypointType><WorldPosition>N40° 0' 0.00\",W73° 0' 0.00\",+000100.00</WorldPosition><DeltaHeight>100</DeltaHeight><Lat>40.0</Lat><Lon>-73.0</Lon></ATCWaypoint>" +
+                "</FlightPlan.FlightPlan></SimBase.Document>");
+            var planG = new FltPlan();
+            planG.ImportFromPlanGFile(TempFile("planG.pln"));
+            Assert.Equal(new[] { "KFPA", "KFPB" }, new[] { planG.DepartureAirportICAO, planG.DestinationAirportICAO });
+            Assert.Equal(route, Idents(planG.Route.Wpts));
 
             var text = new FltPlan();   // pasted route text, tab-separated as the real-world route sites give it
             Assert.True(text.ImportRealWorldFltPlan("KFPA\tALPHA\tDCT\tBRAVO\tDCT\tCHAPS\tKFPB"));
@@ -329,6 +347,19 @@ namespace WelmeDor.Tests
             Assert.Equal(new[] { "KFPA", "KFPB" }, new[] { back.DepartureAirportICAO, back.DestinationAirportICAO });
             Assert.Equal(9000, back.CruiseAltitude);
             Assert.Equal(new[] { "ALPHA", "BRAVO", "CHAPS" }, Idents(back.Route.Wpts));
+
+            // a saved plan with the arrival runway the pilot chose, as SerializeToMS writes it
+            var ser = new System.Xml.Serialization.XmlSerializer(typeof(SerializedFltPlan));
+            SerializedFltPlan saved;
+            using (var r = File.OpenText(TempFile("plan.p2a"))) saved = (SerializedFltPlan)ser.Deserialize(r);
+            saved.UserSelArrRwyName = "27";
+            var withRwy = new StringWriter();
+            ser.Serialize(withRwy, saved);
+            back.DestinationAirport.UserSelectedArrRwy = null;
+            var arr = new FltPlan();
+            arr.RestoreFromXMLString(withRwy.ToString(), true);
+            Assert.Equal("27", arr.DestinationAirport.UserSelectedArrRwy?.Name);   // restored as the arrival runway
+            arr.DestinationAirport.UserSelectedArrRwy = null;
 
             // the decorated format the ground tools and IVAO hand over
             var v2 = new SerializableFltPlan

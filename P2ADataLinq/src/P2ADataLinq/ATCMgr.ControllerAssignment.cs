@@ -506,12 +506,17 @@ namespace P2ADataLinq
                 return false;
 
             // The fallback order is CTAF, then UNICOM, then flight service, then MULTICOM; the
-            // first role with any controller at the airport wins. Each step can also return false
-            // because the current controller already matches, which moves on to the next role.
+            // first role with any controller at the airport wins. A step that returns false
+            // although its role has controllers here found that role already assigned, so the
+            // current controller is kept and no later role replaces it.
             if (AssignController(P2AEnums.ATCCtlrType.CTAF, Apt))
                 return true;
+            if (Apt.CTAFControllers.Count > 0)
+                return false;
             if (AssignController(P2AEnums.ATCCtlrType.UNICOM, Apt))
                 return true;
+            if (Apt.UnicomControllers.Count > 0)
+                return false;
             if (AssignController(P2AEnums.ATCCtlrType.Info_FIS, Apt))
                 return true;
 

@@ -57,9 +57,9 @@ namespace P2ADataLinq
                         // and sent back to the tower rather than cleared.
                         if (DataMgr.userAcft.Position.DistanceTo(ATCMgr.AssignedRunway.Position) > 20.0)
                         {
-                            // AssignedApproach is read here without a null check, while the runway
-                            // fallback further down treats a null AssignedApproach as possible.
-                            if (ATCMgr.AssignedApproach.Type == P2AEnums.ApproachType.Visual)
+                            // With no approach assigned, the request goes on as for any approach
+                            // that is not visual.
+                            if (ATCMgr.AssignedApproach?.Type == P2AEnums.ApproachType.Visual)
                             {
                                 exchange.InitialPhrase += $"assigned arrival runway is {ATCMgr.AssignedRunway.SpokenName}.";
                                 exchange.ResponsePhrase = "call the tower and request the active runway";
@@ -74,19 +74,20 @@ namespace P2ADataLinq
                     {
                         // When no tower can be assigned, the reply falls back to an unicom-style
                         // self-introduction. A visual approach gets a runway of "unknown", and
-                        // other approaches name the approach's airport.
+                        // other approaches name the approach's airport (with none, the arrival
+                        // runway's).
                         if (ATCMgr.AssignTowerController(ATCMgr.AssignedArrivalRunway._Airport))
                         {
                             GenerateTowerControllerResponseToRadioCall(ATCMgr.AssignedController, ref exchange, prependWinds: false, overridePastTense: true);
                         } else
                         {
                             SpeechHelper.InitiateIntroductionOfOurselves(ref exchange, false);
-                            if (ATCMgr.AssignedApproach.Type == P2AEnums.ApproachType.Visual)
+                            if (ATCMgr.AssignedApproach?.Type == P2AEnums.ApproachType.Visual)
                             {
                                 SpeechHelper.GenerateUnicomAssignedArrivalRunwaySpecify(ref exchange, "unknown");                                
                             } else
                             {
-                                SpeechHelper.GenerateUnicomAssignedArrivalRunway(ref exchange, ATCMgr.AssignedApproach._Airport);
+                                SpeechHelper.GenerateUnicomAssignedArrivalRunway(ref exchange, ATCMgr.AssignedApproach?._Airport ?? ATCMgr.AssignedArrivalRunway._Airport);
                             }
 
                         }

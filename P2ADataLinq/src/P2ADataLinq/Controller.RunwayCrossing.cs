@@ -360,7 +360,7 @@ namespace P2ADataLinq
 
         /// <summary>
         /// Answers the pilot asking whether the runway is clear. Once the aircraft is cleared to
-        /// line up or take off, the question is ignored.
+        /// line up or take off, or while no runway is assigned, the question is ignored.
         /// </summary>
         private void AskIfRunwayCleared(ref SpeechExchange exch)
         {
@@ -368,12 +368,11 @@ namespace P2ADataLinq
             {
                 P2AEnums.FlightState.ClearedForTakeoff, P2AEnums.FlightState.TakeoffIFR, P2AEnums.FlightState.TakeoffVFR, P2AEnums.FlightState.ClearedToLineUpAndWait
             };
-            if (prev.Contains(DataMgr.FltStateMgr.State))
+            if (prev.Contains(DataMgr.FltStateMgr.State) || ATCMgr.AssignedRunway == null)
             {
                 return;
             }
             DataMgr.FltStateMgr.LongHandledTriggers.Add("IsRwyClear");
-            // AssignedRunway is used without a null check here.
             if (ATCMgr.AssignedRunway.IsFinalClear(1))
             {
                 DataMgr.FltStateMgr.State = P2AEnums.FlightState.ClearedToLineUpAndWait;

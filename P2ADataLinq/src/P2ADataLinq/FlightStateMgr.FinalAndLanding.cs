@@ -368,8 +368,9 @@ namespace P2ADataLinq
 							// This call is only given for VFR pattern and overhead approaches.
 							if (new[] { ApproachType.VFROverheadPattern, ApproachType.VFRPattern }.Contains(ATCMgr.AssignedApproach.Type))
 							{
-								if ((DataMgr.userAcft.Position.DistanceTo(ATCMgr.AssignedRunway.Position)) < 1f && Math.Abs(DataMgr.userAcft.MagHeading - ATCMgr.AssignedRunway.RwyHeading) < 20)
+								if ((DataMgr.userAcft.Position.DistanceTo(ATCMgr.AssignedRunway.Position)) < 1f && Math.Abs(Data.Geo.GetTurnToCourseDegrees(DataMgr.userAcft.MagHeading, ATCMgr.AssignedRunway.RwyHeading)) < 20)
 								{
+									HandledTriggers.Add(nameof(FlightTrigger.Reached1MileFinal));
 									ComChannelMgr.ActiveChannel.controller.RespondToFlightTrigger(FlightTrigger.Reached1MileFinal);
 								}
 							}

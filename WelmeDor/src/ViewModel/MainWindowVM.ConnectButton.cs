@@ -175,7 +175,8 @@ namespace WelmeDor.ViewModel
 
                 // StateChanged is subscribed before tracking starts and the state is set to AtGate
                 // on the ground, so the handler sees those changes. Then the channels take the
-                // radios and ATC is readied; the active channel exists from here on.
+                // radios and ATC is readied; the active channel may still be unset, so it is checked
+                // before use.
                 DataMgr.FltStateMgr.StateChanged -= onFltStateChanged;
                 DataMgr.FltStateMgr.StateChanged += onFltStateChanged;
                 DataMgr.FltStateMgr.Start();
@@ -194,10 +195,10 @@ namespace WelmeDor.ViewModel
                 {
                     ComChannelMgr.ActiveChannel.PropertyChanged -= onActiveComChannelPropertyChanged;
                     ComChannelMgr.ActiveChannel.PropertyChanged += onActiveComChannelPropertyChanged;
-                }
 
-                ComChannelMgr.ActiveChannel.controller.P2A_PropertyChanged -= onControllerPropertyChanged;
-                ComChannelMgr.ActiveChannel.controller.P2A_PropertyChanged += onControllerPropertyChanged;
+                    ComChannelMgr.ActiveChannel.controller.P2A_PropertyChanged -= onControllerPropertyChanged;
+                    ComChannelMgr.ActiveChannel.controller.P2A_PropertyChanged += onControllerPropertyChanged;
+                }
 
                 // The recognizer is initialised only when no user names are loaded yet.
                 if (ComChannelMgr.speechRecognizer.UserNames.Count == 0) ComChannelMgr.speechRecognizer.Init();

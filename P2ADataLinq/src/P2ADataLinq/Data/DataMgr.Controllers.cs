@@ -139,9 +139,9 @@ namespace P2ADataLinq.Data
                             }
                             i += 1;
                             // addControllers holds every Center from every Artcc so far. Last() is
-                            // therefore the most recent Center, which may belong to an earlier
-                            // Artcc if this one had none.
-                            if (addControllers.Count > 0)
+                            // this Artcc's Center only while the last link row points at this
+                            // airspace; an Artcc with no Center leaves the earlier ones as they are.
+                            if (addControllers.Count > 0 && newAirspaceControllers.Last().AirspaceId == curAirspaceId)
                             {
                                 var pos = newAirspace.CenterPoint;
                                 addControllers.Last().Position = pos;

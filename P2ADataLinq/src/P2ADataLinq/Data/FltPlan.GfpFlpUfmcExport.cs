@@ -117,7 +117,7 @@ namespace P2ADataLinq.Data
                                 // airway block begins.
                                 if (!string.IsNullOrEmpty(AdditionalWaypointInfo) & ExportLatLon)
                                 {
-                                    sb.Append(" " + ToGTN_GFPLatLonString(Wpt));
+                                    sb.Append(" " + ToGTN_GFPLatLonString(LastWaypoint));
                                 }
                                 sb.Append("\n" + Wpt.Via);
                                 sb.Append("\n" + Wpt.Identifier);
@@ -134,8 +134,8 @@ namespace P2ADataLinq.Data
             if (ExportLatLon)
             {
                 // After the loop, the coordinates of the last airway waypoint are appended to the
-                // final line.
-                AdditionalWaypointInfo = ToGTN_GFPLatLonString(LastWaypoint);
+                // final line when that line is its airway fix; a final direct line already has its own.
+                AdditionalWaypointInfo = !string.IsNullOrEmpty(LastPosition) ? ToGTN_GFPLatLonString(LastWaypoint) : "";
             }
             if (!string.IsNullOrEmpty(AdditionalWaypointInfo))
                 sb.Append(" " + AdditionalWaypointInfo);

@@ -78,10 +78,10 @@ public class GeoPoint
     }
 
     /// <summary>
-    /// The casts apply before the multiply, so the fraction is dropped: 47.9 gives 47000, not
-    /// 47900. X holds latitude and Y holds longitude.
+    /// Degrees scaled by 1000 and then truncated, as boundary points are: 47.9 gives 47900. X
+    /// holds latitude and Y holds longitude.
     /// </summary>
-    public System.Windows.Point ToWinPoint => new System.Windows.Point((int) m_lat * 1000, (int) m_lon * 1000);
+    public System.Windows.Point ToWinPoint => new System.Windows.Point((int) (m_lat * 1000), (int) (m_lon * 1000));
 
     public void Set(GeoPoint pos)
     {

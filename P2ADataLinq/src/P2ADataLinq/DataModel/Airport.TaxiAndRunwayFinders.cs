@@ -137,15 +137,15 @@ namespace P2ADataLinq.DataModel
         public Runway RunwayForWind(float wind_dir, float wind_vel, Func<Runway, bool> predicate = null, Func<Runway,bool> extraPredicate = null)
         {
             // Both limits scale with wind speed. For 20 kt the crosswind limit is 10 and the
-            // tailwind limit is 24. At 0 kt both limits are 0, so the strict comparisons exclude
-            // every runway whose factors are not negative.
+            // tailwind limit is 24. At 0 kt both limits are 0, and a runway's factors of 0 are
+            // within them.
             int MAX_CROSSWIND = (int)(wind_vel / 2.0f);
             int MAX_TAILWIND = (int)(wind_vel * 1.2f);
             // Ranking order: approach types in DataMgr.ApprTypePrecedence order (the first five
             // entries), then length of at least 5000, then headings within 90 degrees of the wind,
             // then the lowest tailwind and the lowest crosswind.
             var ret = (from r in Runways
-                        where ((r.TailwindFactor < MAX_TAILWIND && r.CrosswindFactor < MAX_CROSSWIND)) &&
+                        where ((r.TailwindFactor <= MAX_TAILWIND && r.CrosswindFactor <= MAX_CROSSWIND)) &&
                               (predicate == null || predicate(r)) && (extraPredicate == null || extraPredicate(r))
                         let rdiff = Geo.TurnToBearingDegrees(r.RwyHeading, wind_dir)
                         orderby r.Approaches.Any(appr => appr.TypeStr == DataMgr.ApprTypePrecedence[0]) descending, r.Approaches.Any(appr => appr.TypeStr == DataMgr.ApprTypePrecedence[1]) descending, r.Approaches.Any(appr => appr.TypeStr == DataMgr.ApprTypePrecedence[2]) descending, r.Approaches.Any(appr => appr.TypeStr == DataMgr.ApprTypePrecedence[3]) descending, r.Approaches.Any(appr => appr.TypeStr == DataMgr.ApprTypePrecedence[4]) descending, r.Length >= 5000 descending, rdiff < 90 && rdiff > -90 descending, (decimal)wind_vel * r.TailwindFactor ascending, 3 * r.CrosswindFactor ascending

@@ -103,11 +103,14 @@ public partial class Approach
         // This branch runs when the intercept would be more than 30° off the final track.
         if (Math.Abs(dltb) > 30f)
         {
-            // If the direct course to the first fix is already within 45° of final, the point just
-            // placed at index 0 of the full list is dropped and no vectors are added.
-            if (Math.Abs(Geo.TurnToBearingDegrees((float)Geo.GetMagneticCourseDegrees(currPos, FullWpts[0].Position, _Airport.MagVariation), tkl)) < 45f)
+            // If the direct course to the first fix (now behind the point just placed at index 0)
+            // is already within 45° of final, that point is dropped from both lists, the first fix
+            // again has no predecessor, and no vectors are added.
+            if (Math.Abs(Geo.TurnToBearingDegrees((float)Geo.GetMagneticCourseDegrees(currPos, FullWpts[1].Position, _Airport.MagVariation), tkl)) < 45f)
             {
                 FullWpts.RemoveAt(0);
+                NamedWpts.RemoveAt(0);
+                FullWpts[0].PreviousWaypoint = NamedWpts[0].PreviousWaypoint = null;
                 return;
             }
             // Between 30° and 40° off, the extended-final point alone is kept and no downwind
@@ -248,6 +251,7 @@ public partial class Approach
                     Owner = this
                 };
                 ldcNextWpt.Position = Geo.GetLatLonOfRadialDistanceNM(ldc.Position, pltCrExit, Math.Min(vectorLegDist, Math.Abs(distFromFinalCourse) / 2));
+                ldcNextWpt.Track = Geo.GetMagneticCourseDegrees(currPos, ldcNextWpt.Position, _Airport.MagVariation);
                 ldcNextWpt.TargetAltitude = Math.Max(ldc.TargetAltitude, Geo.GetMaxElevationAlongPath(currPos, ldcNextWpt.Track, currPos.DistanceTo(ldcNextWpt.Position), 0.5) + AppSettings.IFRPatternAGLFt);
                 // This rounds up to the next thousand, so 3200 becomes 4000 and an exact 3000
                 // becomes 4000.

@@ -198,7 +198,7 @@ namespace P2ADataLinq.DataModel
                 // list itself.
                 if (legs.First().Type == ARINC424LegType.PI_ProcedureTurnFollowedByCourseToFix)
                 {
-                    if (new[] { ApproachType.NDB, ApproachType.VOR, ApproachType.VORTAC, ApproachType.VOR_DME, ApproachType.NDB_DME, }.Contains(this.Approach.Type))
+                    if (this.Approach != null && new[] { ApproachType.NDB, ApproachType.VOR, ApproachType.VORTAC, ApproachType.VOR_DME, ApproachType.NDB_DME, }.Contains(this.Approach.Type))
                     {
                         var newLeg = new TERPLeg(ARINC424LegType.IF_InitialFix, legs.First().Position)
                         {

@@ -73,7 +73,7 @@ namespace P2ADataLinq.DataModel
 
        
           public PushbackType? PushbkType { get => (PushbackType?)pushbackType; set => pushbackType = (long?)value; }
-        public ParkingAreaType ParkingType { get => (ParkingAreaType)parkType.Value; set => parkType = (long)value; }
+        public ParkingAreaType ParkingType { get => (ParkingAreaType)(parkType ?? (long)ParkingAreaType.None); set => parkType = (long)value; }
         public double Score { get; set; }
         public double RoutingScore { get; set; }
 

@@ -220,10 +220,10 @@ namespace P2ADataLinq.Helpers
 
             List<string> airportsDone = new List<string>();
 
-            pathsToStore = new List<TaxiPath>();
-            pointsToStore = new List<TaxiPoint>();
+            taxiPaths = new List<TaxiPath>();
+            taxiPoints = new List<TaxiPoint>();
             currentAptPoints = new List<TaxiPoint>();
-            pathPointsToStore = new List<TaxiPathTaxiPoint>();
+            taxiPathPoints = new List<TaxiPathTaxiPoint>();
             Airport apt = null;
 
             taxiwaysDone = 0;
@@ -240,19 +240,19 @@ namespace P2ADataLinq.Helpers
             //Open connection to Database
             using (P2ADataDB db = new P2ADataDB(DataMgr.P2ABaseDBConnString))
             {
-                // Ids continue from the highest stored Id only on the first import without
-                // overwrite; TaxiPoint Ids are read only in that case.
-                if (lastTaxiPathId == 0 && OverwriteModifiedAirports == false)
+                // Without overwrite, ids continue from the highest stored Id; TaxiPoint Ids are
+                // read only in that case. ImportXPAptTaxiways numbers its rows from these counters.
+                if (OverwriteModifiedAirports == false)
                 {
                     // Query the id's already in the database.
-                    lastTaxiPathId = (db.TaxiPaths.ToList()).OrderBy(x => x.Id).Select(x => x.Id).LastOrDefault();
-                    lastTaxiPointId = (db.TaxiPoints.ToList()).OrderBy(x => x.Id).Select(x => x.Id).LastOrDefault();
+                    maxTaxiPathId = (db.TaxiPaths.ToList()).OrderBy(x => x.Id).Select(x => x.Id).LastOrDefault();
+                    maxTaxiPointId = (db.TaxiPoints.ToList()).OrderBy(x => x.Id).Select(x => x.Id).LastOrDefault();
                 }
                 else
                 {
                     // On overwrite the TaxiPath counter restarts at zero because all taxi data is
                     // removed below; the TaxiPoint counter is left as it was.
-                    lastTaxiPathId = 0;
+                    maxTaxiPathId = 0;
                 }
 
                 //Delete existing taxiways
@@ -273,9 +273,10 @@ namespace P2ADataLinq.Helpers
                     if (string.IsNullOrEmpty(icaoCode))
                         continue;
 
-                    // A file is skipped entirely when its first airport code has no base airport,
-                    // even if later entries would match.
-                    if (DataMgr.GetBaseAirport(icaoCode) == null)
+                    // A file is skipped entirely when its first airport code has no base airport
+                    // and no airport record for the position fallback below, even if later
+                    // entries would match.
+                    if (DataMgr.GetBaseAirport(icaoCode) == null && DataMgr.GetAirport(icaoCode) == null)
                         continue;
 
                     // importCnt is not a fixed batch of 100 airports: it is the entry count
@@ -306,16 +307,16 @@ namespace P2ADataLinq.Helpers
                             // TaxiPoints are copied first and the join rows last, so every
                             // TaxiPathTaxiPoint refers to a point and path already written in this
                             // transaction.
-                            db.BulkCopy<TaxiPoint>(options, pointsToStore);
+                            db.BulkCopy<TaxiPoint>(options, taxiPoints);
 
-                            db.BulkCopy<TaxiPath>(options, pathsToStore);
+                            db.BulkCopy<TaxiPath>(options, taxiPaths);
 
-                            db.BulkCopy<TaxiPathTaxiPoint>(options, pathPointsToStore);
+                            db.BulkCopy<TaxiPathTaxiPoint>(options, taxiPathPoints);
 
                             db.CommitTransaction();
-                            pointsToStore.Clear();
-                            pathsToStore.Clear();
-                            pathPointsToStore.Clear();
+                            taxiPoints.Clear();
+                            taxiPaths.Clear();
+                            taxiPathPoints.Clear();
                             // The reported value is cDone divided by importCnt, so it counts
                             // flushes across all files and is not a percentage of the current
                             // file.
@@ -368,19 +369,19 @@ namespace P2ADataLinq.Helpers
                     }
 
                     //Save data to DB in big chunks
-                    if (pointsToStore.Count > 0)
+                    if (taxiPoints.Count > 0)
                     {
                         db.BeginTransaction();
-                        db.BulkCopy<TaxiPoint>(options, pointsToStore);
+                        db.BulkCopy<TaxiPoint>(options, taxiPoints);
 
-                        db.BulkCopy<TaxiPath>(options, pathsToStore);
+                        db.BulkCopy<TaxiPath>(options, taxiPaths);
 
-                        db.BulkCopy<TaxiPathTaxiPoint>(options, pathPointsToStore);
+                        db.BulkCopy<TaxiPathTaxiPoint>(options, taxiPathPoints);
 
                         db.CommitTransaction();
-                        pointsToStore.Clear();
-                        pathsToStore.Clear();
-                        pathPointsToStore.Clear();
+                        taxiPoints.Clear();
+                        taxiPaths.Clear();
+                        taxiPathPoints.Clear();
                     }
                 }
 

@@ -115,8 +115,8 @@ namespace P2ADataLinq.Speech
                 var allStateOptions = MgrData.PilotInteractionOptions.Where(m => m.ValidFltStates.Contains(FlightState.All) && ComChannelMgr.ActiveChannel.ATC != null && (ComChannelMgr.ActiveChannel.ATC.ContainsEquivalentType(m.ValidControllerTypes, false) || m.ValidControllerTypes.Contains(ATCCtlrType.All))).Distinct().OrderBy(m => m.Name).ToList();
                 currentFltOptions.AddRange(allStateOptions);
             }
-            // With no valid GPS flight plan, only the "IFR Only" removal below applies. Each
-            // branch drops the "IFR Only" options.
+            // With no valid GPS flight plan, only the "IFR Only" removal below applies. An IFR
+            // plan drops the "VFR Only" options; every other case drops the "IFR Only" ones.
             if (DataMgr.GPSFltPlan != null && DataMgr.GPSFltPlan.isValid)
             {
                 // Calls that are added are inserted at index 0 so they head the list. "Ready for
@@ -124,8 +124,8 @@ namespace P2ADataLinq.Speech
                 // first.
                 if (DataMgr.GPSFltPlan.Type == FltPlanType.IFR && !ComChannelMgr.ActiveChannel.ATC.IsEquivalentType(ATCCtlrType.CTAF))
                 {
-                    //Remove IFR only options
-                    currentFltOptions.RemoveAll(m => m.Name.Contains("IFR Only"));
+                    //Remove VFR only options
+                    currentFltOptions.RemoveAll(m => m.Name.Contains("VFR Only"));
                     //Add special IFR options in place of VFR ones
                     if (DataMgr.userAcft.OnGround && currentFltOptions.Find(m => m.Name == "IFR Clearance") == null)
                         currentFltOptions.Insert(0, MgrData.PilotInteractionOptions.Find(m => m.Name == "IFR Clearance"));

@@ -33,11 +33,11 @@ namespace P2ADataLinq.Speech
             // When the requested title is not among the phrase's variables, a substitute variable
             // is built from the selected value of the first variable whose title starts with
             // "VAL". The switch below still branches on variableTitle, not on the substitute's
-            // title.
+            // title. With no such selected value there is no variable and the list is empty.
             if (variable == null)
             {
-                var title = option.phraseVariables.Where(p => p.Title.StartsWith("VAL")).Select(p => p.SelectedValue).FirstOrDefault().Value;
-                variable = new PhraseVariable(title);
+                var title = option.phraseVariables.Where(p => p.Title.StartsWith("VAL")).Select(p => p.SelectedValue).FirstOrDefault()?.Value;
+                variable = title == null ? null : new PhraseVariable(title);
             }
             if (variable == null)
                 return ret; 

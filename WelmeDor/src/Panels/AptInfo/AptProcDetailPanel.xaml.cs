@@ -164,6 +164,7 @@ namespace WelmeDor.Panels.AptInfo
         #region ChoiceList
         ControlFlyIn transitionChoiceFlyIn;
         TextChoiceListPanel ChoiceList;
+        bool choosingRunway;
         private void btnTransition_Click(object sender, RoutedEventArgs e)
         {
             // The list is built and added to the grid only on the first click, so the selection
@@ -181,21 +182,25 @@ namespace WelmeDor.Panels.AptInfo
                 transitionChoiceFlyIn = new ControlFlyIn();
             }
             // A zero height counts as closed, so the click opens the list; any other height closes
-            // it. Choices are reloaded on each open so they follow the current procedure.
+            // it. Choices are reloaded on each open so they follow the current procedure and the
+            // button clicked: runway names for the Runway button, transition names otherwise.
             if (ChoiceList.Height == 0)
             {
-                ChoiceList.Choices = TransitionNames;
+                choosingRunway = sender == btnRunway;
+                ChoiceList.Choices = choosingRunway ? RunwayNames : TransitionNames;
                 transitionChoiceFlyIn.FlyIn(this, ChoiceList, FlyInFromLocation.Bottom);
             }
             else transitionChoiceFlyIn.FlyOut();
         }
         /// <summary>
-        /// This redraws the approach when one is set and no STAR is shown, otherwise the STAR when
-        /// one is set.
+        /// The choice sets the runway when the Runway button opened the list, otherwise the
+        /// transition. This redraws the approach when one is set and no STAR is shown, otherwise
+        /// the STAR when one is set.
         /// </summary>
         private void onTransitionSelected(object sender, EventArgs e)
         {
-            SelectedTransitionName = ChoiceList.Choice;
+            if (choosingRunway) SelectedRunwayName = ChoiceList.Choice;
+            else SelectedTransitionName = ChoiceList.Choice;
             transitionChoiceFlyIn.FlyOut();
             // The overlay is cleared before the redraw so only the chosen transition's route
             // remains.
@@ -208,6 +213,7 @@ namespace WelmeDor.Panels.AptInfo
             else if (star != null)
             {
                 overlaySTAR.ClearOverlay();
+                star.ActiveRunwayName = SelectedRunwayName;
                 star.ActiveTransitionName = SelectedTransitionName;
                 map.DisplaySTAR(star, defaultTransColor, overlaySTAR, false);
             }

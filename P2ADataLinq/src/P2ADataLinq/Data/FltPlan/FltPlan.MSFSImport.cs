@@ -399,8 +399,8 @@ namespace P2ADataLinq.Data.FltPlan
                                 inroutendb = wptItem["InRouteAirway"];
 
                                 // When there was no position and no database match, w is still
-                                // null at this point.
-                                if (inroutendb is not null)
+                                // null at this point, and the waypoint is skipped.
+                                if (w is not null && inroutendb is not null)
                                 {
                                     w.ViaType = RouteVia.viaAirway;
                                 }
@@ -462,7 +462,7 @@ namespace P2ADataLinq.Data.FltPlan
                                 XmlNode airwaynode_wpt;
                                 airwaynode_wpt = wptItem["InRouteAirway"];
 
-                                if (airwaynode_wpt is not null)
+                                if (w is not null && airwaynode_wpt is not null)
                                 {
                                     w.ViaType = RouteVia.viaAirway;
                                 }

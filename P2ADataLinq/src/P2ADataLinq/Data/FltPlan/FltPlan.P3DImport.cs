@@ -192,11 +192,11 @@ namespace P2ADataLinq.Data.FltPlan
                     }
 
                     DestinationAirport = DataMgr.GetAirport(DestinationID);
-                    // Uses the first waypoint that has an AtcId attribute as the arrival runway
+                    // Uses the last waypoint that has an AtcId attribute as the arrival runway
                     // name. Nothing checks that this entry is a runway. DestinationAirport is not
                     // null-checked here or at 184 and 195, so an unknown destination throws into
                     // the catch block.
-                    XmlNode xmlDestinationLastFix = waypoints.Cast<XmlNode>().Where(n => n.Attributes["AtcId"] is not null).FirstOrDefault();
+                    XmlNode xmlDestinationLastFix = waypoints.Cast<XmlNode>().Where(n => n.Attributes["AtcId"] is not null).LastOrDefault();
                     if (xmlDestinationLastFix is object)
                     {
                         ArrivalRwyName = xmlDestinationLastFix.Attributes["AtcId"]?.Value;

@@ -347,9 +347,9 @@ namespace P2ADataLinq.Data.FltPlan
                 // arrival runways are either defined by the user-selected runway name,
                 // or the name of the STAR runway transition.
                 if (!String.IsNullOrEmpty(sFltPlan.UserSelArrRwyName))            // selected end runway
-                    DestinationAirport.UserSelectedDepRwy = DestinationAirport.GetRunway(sFltPlan.UserSelArrRwyName);
+                    DestinationAirport.UserSelectedArrRwy = DestinationAirport.GetRunway(sFltPlan.UserSelArrRwyName);
                 else if (!String.IsNullOrEmpty(sFltPlan.STARRwyTransName))
-                    DestinationAirport.UserSelectedDepRwy = DestinationAirport.GetRunway(sFltPlan.STARRwyTransName);
+                    DestinationAirport.UserSelectedArrRwy = DestinationAirport.GetRunway(sFltPlan.STARRwyTransName);
             }
             else
             {

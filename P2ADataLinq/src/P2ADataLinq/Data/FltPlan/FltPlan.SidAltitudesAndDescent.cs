@@ -347,11 +347,12 @@ namespace P2ADataLinq.Data.FltPlan
             };
             TODWaypoint = todWpt;
             DisplayRoute.InsertAndRepairWpts(todLegIndex, todWpt, true);
-            // Finds an existing TOD in FullRoute and inserts the new one after it. If none is
-            // present, FullRoute gets no TOD.
-            int todIndex = FullRoute.FindIndex(wpt => wpt.Identifier == todWpt.Identifier && wpt.Type == WptType.TOD);
+            // Finds the start fix of the TOD's leg in FullRoute and inserts the TOD after it. If
+            // that fix is not present, FullRoute gets no TOD. A plain insert, so the waypoints
+            // shared with DisplayRoute keep the links and tracks repaired above.
+            int todIndex = FullRoute.FindIndex(wpt => wpt.Matches(leg.StartWpt));
             if (todIndex > -1)
-                FullRoute.InsertAndRepairWpts(todIndex + 1, todWpt, true);
+                FullRoute.Insert(todIndex + 1, todWpt);
 
             // Forces fixes before the TOD up to cruise, stopping at the first one already below
             // it, such as the climb.
@@ -462,9 +463,9 @@ namespace P2ADataLinq.Data.FltPlan
             };
             TODWaypoint = todWpt;
             DisplayRoute.InsertAndRepairWpts(todLegIndex, todWpt, true);
-            int todIndex = FullRoute.FindIndex(wpt => wpt.Identifier == todWpt.Identifier && wpt.Type == WptType.TOD);
+            int todIndex = FullRoute.FindIndex(wpt => wpt.Matches(leg.StartWpt));
             if (todIndex > -1)
-                FullRoute.InsertAndRepairWpts(todIndex + 1, todWpt, true);
+                FullRoute.Insert(todIndex + 1, todWpt);
             for (int i = todLegIndex; i > 0; i--)
             {
                 if (DisplayRoute[i].TargetAltitude < CruiseAltitude)

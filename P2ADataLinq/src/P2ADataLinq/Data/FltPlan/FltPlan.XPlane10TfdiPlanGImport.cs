@@ -392,7 +392,7 @@ namespace P2ADataLinq.Data.FltPlan
             // method, unlike the DFT import.
             dftDoc.Load(filePath);
             XmlNodeList typeList = dftDoc.GetElementsByTagName("ATCWaypointType");
-            XmlNodeList idList = dftDoc.GetElementsByTagName("WorldPosition");
+            XmlNodeList idList = dftDoc.GetElementsByTagName("ATCWaypoint");
             XmlNodeList deltaHeightList = dftDoc.GetElementsByTagName("DeltaHeight");
             XmlNodeList latList = dftDoc.GetElementsByTagName("Lat");
             XmlNodeList lonList = dftDoc.GetElementsByTagName("Lon");
@@ -402,7 +402,7 @@ namespace P2ADataLinq.Data.FltPlan
             // mixed.
             for (int i = 0; i <= typeList.Count - 1; i++)
             {
-                string wptID = idList.Item(i).InnerText;
+                string wptID = idList.Item(i).Attributes["id"].Value;
                 // Conversion.Val reads the leading number and gives 0 for non-numeric text instead
                 // of throwing.
                 double targetHeight = Conversion.Val(deltaHeightList.Item(i).InnerText);

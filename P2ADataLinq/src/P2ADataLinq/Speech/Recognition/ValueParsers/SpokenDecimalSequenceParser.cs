@@ -97,9 +97,10 @@ namespace P2ADataLinq.Speech.Recognition.ValueParsers
                 }
             }
 
-            // The collected digits are parsed as an int, so the result is either a whole number or
-            // decimal.MinusOne. Any non-digit text in digits makes the parse fail.
-            if (int.TryParse(digits, out int parsed))
+            // The collected digits are parsed as a decimal in the invariant culture, like the
+            // phrase above, so a fractional part is kept. Any other text in digits makes the
+            // parse fail and gives decimal.MinusOne.
+            if (decimal.TryParse(digits, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal parsed))
             {
                 return parsed;
             }
