@@ -270,6 +270,32 @@ namespace WelmeDor.Tests
         }
 
         [Fact]
+        public void AltitudeInDescentOnAnApproachWithoutAltitudeConstraintsIsTheCurrentOne()
+        {
+            // In descent at 3,000 ft with nothing assigned, the altitude offered is the current one.
+            xplane[Pos + "elevation"] = 3000 * 0.3048f;
+            Until(() => DataMgr.userAcft.AltMSL > 2900);
+            ATCMgr.Clear();   // no altitude assigned
+            // The approach's only fix has no altitude constraint.
+            var airport = DataMgr.GetAirport("KATC");
+            ATCMgr.AssignedApproach = new Approach(airport) { Type = ApproachType.RNAV, NamedWpts = new List<Wpt> { new Wpt("ATCIF", airport.Position) } };
+            DataMgr.FltStateMgr.State = FlightState.TODDescent;
+            try
+            {
+                var alt = new PhraseVariable("VAL1 > ALT <");
+                var options = SpeechHelper.GetPilotPhraseVariableOptions("VAL1 > ALT <", new PhraseOption { Phrase = "request VAL1 > ALT <", phraseVariables = { alt }, resolvedPhraseVariables = { alt } });
+                Assert.Equal(3000, ATCMgr.AssignedAltitude);
+                Assert.Equal(SpeechGenerator.AltitudeSpoken(ATCMgr.AssignedAltitude), Assert.Single(options).Value);
+            }
+            finally
+            {
+                DataMgr.FltStateMgr.State = FlightState.Initialized;
+                ATCMgr.Clear();
+                xplane[Pos + "elevation"] = 0;
+            }
+        }
+
+        [Fact]
         public void ChatterPlaysTheFilesOfTheAirportsRegion()
         {
             // The program builds chatter paths with '\' separators; on this host each such path is one folder name.

@@ -103,6 +103,7 @@ namespace WelmeDor.Tests
             Assert.Null(DataMgr.GetNavFix("NOFIX"));
             Assert.Equal(new[] { "BOSOX", "GDM" }, DataMgr.GetAirwayWpts("V14").Select(w => w.Identifier));
             Assert.Null(DataMgr.GetAirway("J999"));
+            Assert.Equal("GDM", DataMgr.GetAirwaySegments("V14", "BOSOX", "GDM").Single().Fix2Identifier);   // the segment asked for
         }
 
         [Fact]
@@ -164,6 +165,58 @@ namespace WelmeDor.Tests
             data.Add(false, new TERPLeg { APPRTransitionId = transition.Id, Identifier = "VECFA", Latitude = 41.5, Longitude = -72.18, type = (long)ARINC424LegType.TF_TrackToFix });
             transition.Build(true);   // built with no approach type: no initial fix is put before the turn
             Assert.Equal(new[] { "VECIF", "VECFA" }, transition.Legs.Select(l => l.Identifier));
+        }
+
+        [Fact]
+        public void BuildsATransitionWithUnnamedPointsAndRebuildsItsCloneOntoItsApproach()
+        {
+            long id = data.AddApt(1401, "KTRC", 33.0, -112.0);
+            long rwy09 = data.Add(false, DataFixture.Rwy(id, "KTRC", "09", 90, 33.0, -112.01));
+            long appr = data.AddRnav09(false, id, rwy09, 33.0, -112.0, "TRCIF", "TRCFA", "TRCMA");
+            long trId = data.Add(false, new ApproachTransition { Airport_Id = id, FINALApproach_Id = appr, Name = "TRCTA", TransitionFixICAO = "TRCTA" });
+            foreach (var (ident, lat, lon) in new[] { ("TRCTA", 33.0, -112.7), ("", 33.0, -112.6), ("", 33.1, -112.6), ("TRCTB", 33.1, -112.45) })
+                data.Add(false, new TERPLeg { APPRTransitionId = trId, Identifier = ident, Latitude = lat, Longitude = lon, type = (long)(ident == "TRCTA" ? ARINC424LegType.IF_InitialFix : ARINC424LegType.TF_TrackToFix), FirstAltitude = 3000, AltitudeConstraint = (long)AltitudeConstraint.AtAltitude });
+            DataMgr.LoadAirports();
+
+            var transition = DataMgr.GetAirport("KTRC").GetApproach("R09", "TRCTA").ActiveTransition;
+            var full = transition.FullWpts;   // the second unnamed point lies due north of the first: its track is measured from it, as its distance is
+            Assert.Equal(new[] { "TRCTA", "", "", "TRCTB" }, full.Select(w => w.Identifier ?? ""));
+            Assert.Equal(full[1].Position.BearingToMag(full[2].Position, 0), full[2].Track);
+            Assert.Equal(full[1].Position.DistanceTo(full[2].Position), full[2].TrackDistance, 3);
+
+            var clone = DataMgr.GetAirport("KTRC").GetApproach("R09", "TRCTA").Clone().ActiveTransition;   // the approach's copy holds a copy of the transition
+            clone.Build(true);
+            Assert.All(clone.FullWpts, w => Assert.Equal(appr, (w.Owner as Approach)?.Id));
+        }
+
+        [Fact]
+        public void JoinsAnApproachFromTheArrivalRouteNoLowerThanTheGroundAroundItsFix()
+        {
+            long id = data.AddApt(1402, "KTRD", 33.5, -112.0);
+            long rwy09 = data.Add(false, DataFixture.Rwy(id, "KTRD", "09", 90, 33.5, -112.01));
+            data.AddRnav09(false, id, rwy09, 33.5, -112.0, "TRDIF", "TRDFA", "TRDMA");
+            data.AddApt(1403, "KTRH", 33.6, -111.8);
+            DataMgr.LoadAirports();
+            DataMgr.GetAirport("KTRH").Elevation = 3500;   // high ground at the arrival route's last fix
+            P2ADataLinq.AircraftProfileMgr.CurrentAcftProfile = P2ADataLinq.AircraftProfileMgr.CurrentAcftProfile ?? new P2ADataLinq.AircraftProfile();
+            var fix = new Wpt { Identifier = "TRDST", Position = new GeoPoint(33.6, -111.8), Track = 270, TargetAltitude = 5000 };
+            var star = new STAR { NamedWpts = new System.Collections.Generic.List<Wpt> { fix }, FullWpts = new System.Collections.Generic.List<Wpt> { fix } };
+            var assigned = P2ADataLinq.ATCMgr.AssignedAltitude;
+            P2ADataLinq.ATCMgr.AssignedAltitude = 2000;
+            try
+            {
+                var appr = DataMgr.GetAirport("KTRD").GetApproach("R09", "");
+                typeof(Approach).GetMethod("GenerateRoutePoints3", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(appr, new object[] { null, 0, star });   // no last fix given: the route joins from the arrival route's fix
+
+                var vectors = appr.NamedWpts.Where(w => w.ViaType == RouteVia.viaVector).ToList();
+                Assert.NotEmpty(vectors);
+                Assert.All(vectors, w => Assert.True(w.TargetAltitude > 2000, w.Identifier + " " + w.TargetAltitude));
+            }
+            finally
+            {
+                P2ADataLinq.ATCMgr.AssignedAltitude = assigned;
+            }
         }
 
         [Fact]
@@ -270,6 +323,31 @@ namespace WelmeDor.Tests
         }
 
         [Fact]
+        public void ReadsChartCornersFromAGeoTiffPageAndAGeoPdf()
+        {
+            var htm = Path.Combine(data.Folder, "chart.htm");   // corners in the degree-minute-second form, south and east
+            File.WriteAllText(htm, "<html><body><table><tr><td>33°56'38\".5S 151°10'38\".2E</td></tr><tr><td>33°58'38\".5S 151°12'38\".2E</td></tr></table></body></html>", System.Text.Encoding.UTF8);
+            var tif = new P2ADataLinq.GeoTagPDFInfo();
+            tif.ReadGeoTIF_HTM(htm);
+            Assert.Equal(-33.9439, tif.Polygon[0].X, 3);
+            Assert.Equal(151.1773, tif.Polygon[0].Y, 3);
+            Assert.Equal(-33.9606, tif.ImageLocation.Latitude, 3);
+
+            var pdf = Path.Combine(data.Folder, "chart.pdf");   // read where the decimal separator is a comma
+            File.WriteAllText(pdf, "%PDF-1.7 <</Type/Measure/Subtype/GEO/DataType/Polygon[51.5 -0.5 51.5 -1.5 52.5 -1.5 52.5 -0.5]>>");
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            var geoPdf = new P2ADataLinq.GeoTagPDFInfo();
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                geoPdf.ReadGeoPDF(pdf);
+            }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+            Assert.Equal(52.0, geoPdf.ImageLocation.Latitude, 3);
+            Assert.Equal(-1.0, geoPdf.ImageLocation.Longitude, 3);
+        }
+
+        [Fact]
         public void ImportsARTCCControllersAndFindsTheAirspaceOfAPosition()
         {
             var xml = Path.Combine(data.Folder, "artcc.xml");
@@ -295,6 +373,7 @@ namespace WelmeDor.Tests
             Assert.True(ctlr.Coverage.Contains(inside));
             Assert.False(ctlr.Coverage.Contains(new GeoPoint(35.0, -80.0)));
             DataMgr.ImportARTCCControllers(Path.Combine(data.Folder, "missing.xml"));
+            Assert.ThrowsAny<Exception>(() => DataMgr.DeleteControllersFromBaseDB(null));   // a delete that fails is not passed off as done
         }
     }
 }

@@ -58,6 +58,20 @@ namespace WelmeDor.Tests
             data.Add(false, DataFixture.Rwy(c, "KFPC", "09", 90, 41.5, -76.01));
             long sid = data.Add(false, new SIDSegment { AirportId = c, Name = "FPDEP1", TransitionName = "RW09", SidSegmentType = (long)SIDSegmentType.RunwayTransition });
             data.Add(false, new TERPLeg { SidId = sid, type = (long)ARINC424LegType.VA_HeadingToAltitude, MagCourse = 90, FirstAltitude = 4100 });
+            // KRFA to KRFB, north over J1200 RFAAA-RFBBB-RFCCC, its fixes 60 NM apart; the RNAV 36 at KRFB begins at RFCCC.
+            long ra = AddApt(1200, "KRFA", 20.0, -160.0), rb = AddApt(1201, "KRFB", 23.5, -160.0);
+            data.Add(false, DataFixture.Rwy(ra, "KRFA", "36", 360, 19.99, -160.0));
+            long r36 = data.Add(false, DataFixture.Rwy(rb, "KRFB", "36", 360, 23.49, -160.0));
+            long appr36 = data.Add(false, new Approach { AirportId = rb, RunwayId = r36, ApprName = "R36", apprType = (long)ApproachType.RNAV, RunwayName = "RW36", MissedApproachStartIndex = 3 });
+            foreach (var (id, lat, alt, type) in new[] { ("RFCCC", 22.9, 3000L, ARINC424LegType.IF_InitialFix), ("RFFAF", 23.3, 2000L, ARINC424LegType.TF_TrackToFix), ("RW36", 23.49, 100L, ARINC424LegType.TF_TrackToFix), ("RFMAP", 23.8, 3000L, ARINC424LegType.TF_TrackToFix) })
+                data.Add(false, new TERPLeg { FINALApproachId = appr36, Identifier = id, Latitude = lat, Longitude = -160.0, type = (long)type, FirstAltitude = alt, AltitudeConstraint = (long)AltitudeConstraint.AtAltitude, MagCourse = type == ARINC424LegType.TF_TrackToFix ? 360 : (double?)null });
+            long rf1 = Fix("RFAAA", 20.9, -160.0), rf2 = Fix("RFBBB", 21.9, -160.0), rf3 = Fix("RFCCC", 22.9, -160.0);
+            long j1200 = data.Add(true, new Airway { Identifier = "J1200" });
+            data.Add(true, Seg(j1200, "RFAAA", rf1, "RFBBB", rf2));
+            data.Add(true, Seg(j1200, "RFBBB", rf2, "RFCCC", rf3));
+            // KRFC and KRFD, 60 NM apart with no airway near them.
+            data.Add(false, DataFixture.Rwy(AddApt(1202, "KRFC", 20.0, -150.0), "KRFC", "36", 360, 19.99, -150.0));
+            data.Add(false, DataFixture.Rwy(AddApt(1203, "KRFD", 21.0, -150.0), "KRFD", "36", 360, 20.99, -150.0));
             DataMgr.LoadAirports();
             DataMgr.LoadAirways().Wait();
         }
@@ -280,6 +294,13 @@ namespace WelmeDor.Tests
             var text = new FltPlan();   // pasted route text, tab-separated as the real-world route sites give it
             Assert.True(text.ImportRealWorldFltPlan("KFPA\tALPHA\tDCT\tBRAVO\tDCT\tCHAPS\tKFPB"));
             Assert.Equal(route, Idents(text.Route.Wpts));
+            // the full format: the same route line, then the plan's other lines
+            var full = "KFPA\tALPHA\tDCT\tBRAVO\tDCT\tCHAPS\tKFPB\r\n1025 410 3535 MD82/L\r\nDocument=40\r\nRoute=KFPA ALPHA DCT BRAVO DCT CHAPS KFPB\r\nRealWorldOrigin=KFPA\r\nRealWorldDestination=KFPB";
+            Assert.True(text.ImportRealWorldFltPlan(full), string.Join("\n", text.ImportErrorMsgs));
+            Assert.Equal(route, Idents(text.Route.Wpts));
+            var flightAware = new FltPlan();
+            Assert.True(flightAware.ImportFlightAwareFltPlan(full), string.Join("\n", flightAware.ImportErrorMsgs));
+            Assert.Equal(route.Concat(new[] { "KFPB" }), Idents(flightAware.Route.Wpts));
 
             var fpdb = new FltPlan();   // pasted from the flight-plan database, one point a line
             Assert.True(fpdb.ImportFPDBFltPlan("KFPA\r\nALPHA\r\nBRAVO\r\nCHAPS\r\nKFPB"), string.Join("\n", fpdb.ImportErrorMsgs));
@@ -330,6 +351,13 @@ namespace WelmeDor.Tests
             Assert.Equal(new[] { "KFPA" }.Concat(route).Concat(new[] { "KFPB" }), File.ReadAllLines(TempFile("tfdi.txt")).Where(l => l.StartsWith("RTE ")).Select(l => l.Split(' ')[4]).Where(i => i != "TOD"));
             var newName = typeof(FltPlan).GetMethod("NewFltPlanName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
             Assert.Equal("KFPAKFPB02", newName.Invoke(fp, new object[] { "KFPAKFPB", new List<string> { "KFPAKFPB01" } }));   // 01 is taken
+            AddApt(1101, "RCKH", 22.58, 120.35);   // codes of the R region that hold an H are exported whole
+            AddApt(1102, "RJCH", 41.77, 140.82);
+            DataMgr.LoadAirports();
+            var east = new FltPlan { Type = FltPlanType.IFR, DepartureAirport = DataMgr.GetAirport("RCKH"), DestinationAirport = DataMgr.GetAirport("RJCH"), CruiseAltitude = 9000 };
+            east.BuildFullAndDisplayRoutes();
+            east.ExportToGTN_GFP(TempFile("east.gfp"));
+            Assert.Equal(new[] { "E RCKH", "D RJCH" }, File.ReadAllLines(TempFile("east.gfp")));
             fp.ExportToTextString(TempFile("route.txt"));   // airway legs as airway notation
             Assert.Equal("KFPA ALPHA V901 CHAPS DCT KFPB", File.ReadAllText(TempFile("route.txt")).Trim());
             var text = new FltPlan();
@@ -408,6 +436,24 @@ namespace WelmeDor.Tests
             RouteFinder.FindShortestRoute(conn, routes[0].Segs.Last());
             Assert.True(once > 20, once + " NM");
             Assert.Equal(once, conn.Distance);
+            // KRFA to KRFB: the approach's first fix (RFCCC_R36) is met at the airway fix RFCCC, with no fix within 50 NM before it.
+            var sparse = RouteFinder.FindRoutes("KRFA", "KRFB", "36", "36", AirwayType.Both);
+            Assert.NotEmpty(sparse);
+            Assert.Contains("RFBBB", sparse[0].RouteString.Split('/'));
+            var fixToFix = RouteFinder.FindShortestRoute(new RouteFix("RFAAA", DataMgr.GetNavFix("RFAAA").Position), new RouteFix("RFCCC", DataMgr.GetNavFix("RFCCC").Position));
+            Assert.Equal(new[] { "RFBBB", "RFCCC" }, fixToFix.Select(s => s.LastFix.Identifier));
+            // With SID, then STAR, assignment and no airway between KRFC and KRFD: no route, as for any pair no airway joins.
+            RouteFinder.AssignSID = true;
+            try
+            {
+                Assert.Empty(RouteFinder.FindRoutes("KRFC", "KRFD", "36", "36", AirwayType.Both));
+                RouteFinder.AssignSTAR = true;
+                Assert.Empty(RouteFinder.FindRoutes("KRFC", "KRFD", "36", "36", AirwayType.Both));
+            }
+            finally
+            {
+                RouteFinder.AssignSID = RouteFinder.AssignSTAR = false;
+            }
         }
 
         [Fact]

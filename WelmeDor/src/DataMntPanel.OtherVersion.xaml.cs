@@ -232,8 +232,8 @@ namespace WelmeDor
                 }
                 catch (Exception ex)
                 {
-                    // Failures are only logged; the user sees no message.
                     Log.Error("An error occurred: " + ex.Message);
+                    MessageBox.Show(this, "Navigraph DFD data download failed: " + ex.Message, "Navigraph Download Error", MessageBoxButton.OK);
                 }
             }
         }

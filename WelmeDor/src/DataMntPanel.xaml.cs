@@ -193,6 +193,7 @@ namespace WelmeDor
                 catch (Exception ex)
                 {
                     Log.Error("An error occurred: " + ex.Message);
+                    MessageBox.Show(this, "Navigraph DFD data download failed: " + ex.Message, "Navigraph Download Error", MessageBoxButton.OK);
                 }
             }
         }

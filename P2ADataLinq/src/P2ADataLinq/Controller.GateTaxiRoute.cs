@@ -352,10 +352,10 @@ namespace P2ADataLinq
                                         string aiSpokenTargetTaxiRoute = "";
                                         if (aiSpeechRecognitionResultTaxiPathSpokenTargetName.ToLower().Contains("runway"))
                                         {
-                                            // The text is taken from 10 characters past the start
-                                            // of "runway". For "runway 22 alpha bravo", that gives
-                                            // "alpha bravo".
-                                            aiSpokenTargetTaxiRoute = aiSpeechRecognitionResultTaxiPathSpokenTargetName.ToLower().Substring(aiSpeechRecognitionResultTaxiPathSpokenTargetName.ToLower().IndexOf("runway") + 10).Replace("cleared to", "").Replace("runway", "");
+                                            // The words after "runway" and its designator are kept.
+                                            // For "runway 22 alpha bravo" or "runway 4 alpha bravo",
+                                            // that gives "alpha bravo".
+                                            aiSpokenTargetTaxiRoute = string.Join(" ", aiSpeechRecognitionResultTaxiPathSpokenTargetName.ToLower().Substring(aiSpeechRecognitionResultTaxiPathSpokenTargetName.ToLower().IndexOf("runway") + "runway".Length).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Skip(1)).Replace("cleared to", "").Replace("runway", "");
                                         }
                                         aiSpeechRecognitionResultTaxiPathSpokenTargetName = aiSpeechRecognitionResultTaxiPathSpokenTargetName.Replace("runway", "", StringComparison.OrdinalIgnoreCase).Replace("cleared to", "", StringComparison.OrdinalIgnoreCase).Replace("runway", "", StringComparison.OrdinalIgnoreCase);
 

@@ -221,12 +221,13 @@ namespace P2ADataLinq
 							speechExchange.DisplayPhrase = speechExchange.DisplayPhrase + " please. " + arg;
 							speechExchange.DisplayResponsePhrase = "Hello. Pleasure to have you on frequency. " + SpeechGenerator.SpokenRandomGreeting();
 							FltStateMgr.State = FlightState.DepartureVFR;
+							return;
 						}
 					}
 				}
 				// The final state is set from the chosen controller. Flight following keeps its
 				// own VFR states; otherwise a center controller means en-route IFR, and anything
-				// else, including no controller, means departure IFR.
+				// else means departure IFR (with no controller, a non-departure tower keeps VFR).
 				if (nextCtlr != null)
 				{
 					if (userAcft.VFRFlightFollowingActivated)

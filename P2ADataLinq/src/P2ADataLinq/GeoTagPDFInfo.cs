@@ -105,11 +105,12 @@ namespace P2ADataLinq
 
             foreach (HtmlNode node in data)
             {
-                // Latitude is taken as the first 11 characters and longitude as everything after
-                // the 12th, so the cell must start with the coordinate pair.
-                var lat = Geo.DegLatToDecimal(node.InnerText.Substring(0,11),sep);
+                // Latitude is taken up to the first separator and longitude as everything after
+                // it, so the cell must start with the coordinate pair.
+                int sepIdx = node.InnerText.IndexOf(sep);
+                var lat = Geo.DegLatToDecimal(node.InnerText.Substring(0,sepIdx),sep);
                 latTot += lat;
-                var lon = Geo.DegLonToDecimal(node.InnerText.Substring(12), sep) ;
+                var lon = Geo.DegLonToDecimal(node.InnerText.Substring(sepIdx + 1), sep) ;
                 lonTot += lon;
                 Polygon.Add(new PointF((float)lat, (float)lon));
                 tot++;
@@ -152,8 +153,8 @@ namespace P2ADataLinq
             int i;
             for (i = 0; i < data.Count(); i += 2)
             {
-                var vlat = float.Parse(data[i]);
-                var vlon = float.Parse(data[i + 1]);
+                var vlat = float.Parse(data[i], System.Globalization.CultureInfo.InvariantCulture);
+                var vlon = float.Parse(data[i + 1], System.Globalization.CultureInfo.InvariantCulture);
 
                 this.Polygon.Add(new PointF(vlat, vlon));
                 lat += vlat;

@@ -377,6 +377,11 @@ namespace P2ADataLinq
                     .ThenBy(x => x.f.Position.DistanceOffTrackNM(depRunway.Position, destRunway.Position))
                     .Select(x => x.f)
                     .FirstOrDefault();
+                // With no such fix there is no departure connector, and so no route.
+                if (firstfix == null)
+                {
+                    return;
+                }
 
                 var newSeg = new Data.RouteSegment(depRunway.Name + "_" + firstfix.Identifier, depAirport,
                     new Data.RouteFix(depAirport.IcaoCode + "_" + depRunway.Name, depRunway.Position), firstfix,
@@ -451,6 +456,11 @@ namespace P2ADataLinq
                     .ThenBy(x => x.f.Position.DistanceOffTrackNM(depRunway.Position, destRunway.Position))
                     .Select(x => x.f)
                     .FirstOrDefault();
+                // With no such fix there is no arrival connector, and so no route.
+                if (StarStartPoint == null)
+                {
+                    return;
+                }
 
                 var newSeg = new Data.RouteSegment(StarStartPoint.Identifier + "_" + destRunway.Name, destAirport,
                     StarStartPoint, new Data.RouteFix(destAirport.IcaoCode + "_" + destRunway.Name, destRunway.Position),
@@ -701,6 +711,9 @@ namespace P2ADataLinq
                 if ((lastOfOpen == null) || (lastOfOpen.Identifier == endRouteFix.Identifier)
                     || (endRouteFix.Identifier.StartsWith(lastOfOpen.Identifier)))
                 {
+                    // A network fix reached in its place stands for the end fix, so the path is
+                    // read back from the fix reached.
+                    endRouteFix = lastOfOpen ?? endRouteFix;
                     break;
                 }
 
@@ -772,6 +785,8 @@ namespace P2ADataLinq
 
                 if (lastOfOpen.Identifier == EndFix.Identifier)
                 {
+                    // Another fix of the same identifier stands for the end fix.
+                    EndFix = lastOfOpen;
                     break;
                 }
 

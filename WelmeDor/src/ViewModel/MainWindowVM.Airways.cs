@@ -541,7 +541,7 @@ namespace WelmeDor.ViewModel
                                                         if (seg.BottomAltitudeFt > 0)
                                                                 bottomText = seg.BottomAltitudeFt.ToString();
                                                         if (seg.DistanceNM > 0)
-                                                                Math.Round(seg.DistanceNM, 0).ToString("###.#");
+                                                                awyName += " " + Math.Round(seg.DistanceNM, 0).ToString("###.#");
                                                 }
                                                 else
                                                 {
@@ -573,6 +573,10 @@ namespace WelmeDor.ViewModel
                                                 dlMarker.TextTop = bottomText;
                                                 dlMarker.TextFontSizeTop = 8;
                                                 dlMarker.ToolTip = bottomText;
+                                                // The airway name, with the distance when it is known,
+                                                // goes on the bottom line.
+                                                dlMarker.TextBtm = awyName;
+                                                dlMarker.TextFontSizeBtm = 8;
                                                 dlMarker.Bearing = bearing;
                                                 overlay.AddMarker(segLabelMarker);
                                         }

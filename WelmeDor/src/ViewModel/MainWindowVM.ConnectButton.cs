@@ -50,6 +50,8 @@ namespace WelmeDor.ViewModel
                 if (!ok) //Cannot connect to SIM
                 {
                     mnWindow.btnConnect.IsChecked = false;
+                    IsConnecting = false;
+                    ComChannelMgr.ConnectingToSIM = false;
                     return;
                 }
 
@@ -60,6 +62,7 @@ namespace WelmeDor.ViewModel
                     MessageBox.Show("Unable to connect to SIM.");
                     Log.Error("Unable to connect to SIM.  userAcft is null or position unknown.");
                     IsConnecting = false;
+                    ComChannelMgr.ConnectingToSIM = false;
                     return;
                 }
                 // Map and form objects belong to the UI thread. Invoke runs the work there and
@@ -289,7 +292,7 @@ namespace WelmeDor.ViewModel
                         // When the STAR's last fix identifier contains the destination ICAO code,
                         // the assigned altitude comes from the fix before it; otherwise it comes
                         // from the last fix. An empty STAR fix list makes Last() throw, which the
-                        // catch below only logs.
+                        // catch below logs; the connection is already complete by then.
                         if (activePlan.ActiveSTAR.NamedWpts.Last().Identifier.Contains(activePlan.DestinationAirportICAO))
                         {
                             ATCMgr.AssignedAltitude = activePlan.ActiveSTAR.NamedWpts.NextToLast().TargetAltitude;
@@ -313,9 +316,16 @@ namespace WelmeDor.ViewModel
             }
             catch (Exception ex)
             {
-                // Errors are logged only. The user gets no message, and the connection state stays
-                // wherever it had got to.
+                // Errors are logged. A failure after the connected flag is set but before the timer
+                // starts leaves the connection half set up, so it is undone through the disconnect
+                // path and the user is told. A failure after the timer start only leaves the
+                // default altitude unset, and the connection stays.
                 Log.Error("Error in MainWindow.ConnectToSIM: " + ex.ToString());
+                if (isConnectedToSIM && !secTimer.Enabled)
+                {
+                    DisconnectFromSIM();
+                    MessageBox.Show("Unable to connect to SIM.");
+                }
             }
             finally
             {

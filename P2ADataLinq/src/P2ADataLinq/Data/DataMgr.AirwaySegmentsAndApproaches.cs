@@ -63,7 +63,7 @@ namespace P2ADataLinq.Data
             var airway = GetAirway(AirwayIdent, fmFixIdent, toFixIdent);
             // An empty list, not null, when no matching airway is found.
             if (airway == null) return ret;
-            ret = airway.Segments.Where(a => !((a.Fix1Identifier == fmFixIdent && a.Fix2Identifier == toFixIdent) || (a.Fix1Identifier == toFixIdent && a.Fix2Identifier == fmFixIdent))).ToList();
+            ret = airway.Segments.Where(a => (a.Fix1Identifier == fmFixIdent && a.Fix2Identifier == toFixIdent) || (a.Fix1Identifier == toFixIdent && a.Fix2Identifier == fmFixIdent)).ToList();
             return ret;
         }
 

@@ -134,7 +134,7 @@ namespace P2ADataLinq.Data
                 try
                 {
                     // Ctlrs must not be null; a null list throws here, which is caught, rolled
-                    // back and swallowed like any other failure.
+                    // back and rethrown to the caller like any other failure.
                     List<long> Ids = Ctlrs.Select(x => x.Id).ToList();
                     int deletedCnt = db.ATCControllers.Where(x => Ids.Contains(x.Id)).Delete();
                 }
@@ -144,14 +144,14 @@ namespace P2ADataLinq.Data
 
                     db.Close();
                     db.Dispose();
-                    return;
+                    throw;
 
                 }
 
                 db.CommitTransaction();
 
                 // Refreshed only after a successful commit; when the delete fails and rolls back,
-                // the method returns early and this cached list keeps its old contents.
+                // the method throws and this cached list keeps its old contents.
                 CenterControllers = db.ATCControllers.Where(x => x.type == (long)P2AEnums.ATCCtlrType.Center).ToList();
 
                 db.Close();

@@ -171,7 +171,7 @@ namespace P2ADataLinq.Data
                             if (Information.IsNumeric(sb.ToString().Last()))
                                 sb.Append("A");
                             // A line break is only added here when a STAR runway line was written.
-                            // Otherwise "APP" follows straight after the destination line.
+                            // Otherwise the "APP" line below starts its own.
                             sb.AppendLine();
                         }
                 }
@@ -184,7 +184,7 @@ namespace P2ADataLinq.Data
                     // This writes "APP" followed by a three-letter type code and then the runway.
                     // An approach type not listed in the switch adds no code, and the runway
                     // follows "APP" directly.
-                    sb.Append("APP");
+                    sb.Append((sb[sb.Length - 1] == '\n' ? "" : "\n") + "APP");
                     switch (ActiveApproach.Type)
                     {
                         case P2AEnums.ApproachType.ILS:

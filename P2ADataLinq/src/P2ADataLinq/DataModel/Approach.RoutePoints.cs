@@ -288,7 +288,8 @@ namespace P2ADataLinq.DataModel
             int vectorlen = (int)AircraftProfileMgr.CurrentAcftProfile.VectorLegDistance;
             double intercept = AircraftProfileMgr.CurrentAcftProfile.ExtFinalDistance;
             alt = FullWpts.First().TargetAltitude;
-            // LastFixPos is used here before the null and empty checks below.
+            // LastFixPos is used here before the null and empty checks below; when it is taken
+            // from the arrival route, the terrain is looked up again around that fix.
             var maxelev = Geo.GetMaxElevationAroundPos(LastFixPos, 10, 1);
             if (ATCMgr.AssignedAltitude > 0)
             {
@@ -314,6 +315,8 @@ namespace P2ADataLinq.DataModel
                         if (fix != null)
                         {
                             LastFixPos = fix.Position;
+                            if (ATCMgr.AssignedAltitude > 0)
+                                alt = Math.Max(Geo.GetMaxElevationAroundPos(LastFixPos, 10, 1) + 1000, alt);
                             GenerateInboundInitialAproachLegs(LastFixPos, alt, customStart, Math.Abs(Geo.TurnToBearingDegrees(fix.Track, _Runway.RwyHeading)) > 110);
                             Wpt fg = NamedWpts[0];
                             if (fg.Identifier == "IF" && Math.Abs(Geo.TurnToBearingDegrees((float)fix.Track, (float)this.FinalCourse)) > 35)

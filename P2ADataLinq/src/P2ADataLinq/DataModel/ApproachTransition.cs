@@ -145,6 +145,7 @@ namespace P2ADataLinq.DataModel
             ApproachTransition ret = new ApproachTransition();
             ret.Id = this.Id;
             ret.m_Airport = this.m_Airport;
+            ret.FINALApproach_Id = this.FINALApproach_Id;
             // Reading Distance can compute and cache the sum on this instance before copying.
             ret.m_Distance = this.Distance;
             ret.Name = this.Name;
@@ -257,6 +258,7 @@ namespace P2ADataLinq.DataModel
 
                 // A track of 0 counts as unset. It is computed only when the track is not fixed,
                 // from the last named point, as a magnetic bearing using the airport's variation.
+                bool trackUnset = w.Track == 0;
                 if (!w.IsTrackFixed)
                 {
                     if (w.Track == 0)
@@ -274,11 +276,12 @@ namespace P2ADataLinq.DataModel
                     FullWpts.Add(w);
                     continue;
                 }
-                // For full-only points, track and distance are measured again from the last full
-                // point. This overrides the values measured from the last named point.
+                // For full-only points, track (when it was unset before the step above) and
+                // distance are measured again from the last full point. This overrides the values
+                // measured from the last named point.
                 if (!w.IsTrackFixed)
                 {
-                    if (w.Track == 0)
+                    if (trackUnset)
                     { 
                         w.Track = FullWpts.Last().Position.BearingToMag(w.Position, Airport.MagVariation);
                     }

@@ -440,14 +440,14 @@ namespace P2ADataLinq.Speech
                         }
                         // In departure and en-route phases the flight plan's cruise altitude is
                         // used; in descent phases with an assigned approach, the top altitude of
-                        // its first constrained waypoint is used.
+                        // its first constrained waypoint, or the current altitude when it has none.
                         if (flightPlan != null && new FlightState[] { FlightState.Initialized, FlightState.DepartureIFR, FlightState.EnRouteIFR, FlightState.EnRouteVFRFlightFollow, FlightState.DepartureVFRFlightFollowing }.Contains(DataMgr.FltStateMgr.State))
                         {
                             ATCMgr.AssignedAltitude = flightPlan.CruiseAltitude;
                         }
                         else if (new FlightState[] { FlightState.APPRDescent, FlightState.IFRDescent, FlightState.TODDescent }.Contains(DataMgr.FltStateMgr.State) && ATCMgr.AssignedApproach != null)
                         {
-                            ATCMgr.AssignedAltitude = ATCMgr.AssignedApproach.AltitudeConstrainedWpts.FirstOrDefault().TopAltitude;
+                            ATCMgr.AssignedAltitude = ATCMgr.AssignedApproach.AltitudeConstrainedWpts.FirstOrDefault()?.TopAltitude ?? DataMgr.userAcft.AltMSL;
                         }
                         else
                         {

@@ -344,16 +344,17 @@ namespace WelmeDor.Panels.AptInfo
         }
 
         /// <summary>
-        /// On the ground, the pick goes to each plan's departure airport. In the air, it goes to
-        /// the destination, but only when this airport is the GPS plan's destination. Otherwise
-        /// nothing is set.
+        /// On the ground at the GPS plan's departure airport, the pick goes to each plan's departure
+        /// airport. Otherwise it goes to the destination, but only when this airport is the GPS
+        /// plan's destination. Otherwise nothing is set.
         /// </summary>
         private void btnActivateRwy_Click(object sender, RoutedEventArgs e)
         {
             if (SelectedRwy == null) { return; }
 
             //  Test if 'userAcft' is on the ground...
-            if ((DataMgr.userAcft != null) && (DataMgr.userAcft.OnGround))
+            if ((DataMgr.userAcft != null) && (DataMgr.userAcft.OnGround) &&
+                (DataMgr.GPSFltPlan == null || airport.IcaoCode == DataMgr.GPSFltPlan.DepartureAirportICAO))
             {
                 //  Set Airport and ATC Runway...
                 if (AppSettings.ForceDepRwy || AppSettings.ForcePilotRunwaySelection)

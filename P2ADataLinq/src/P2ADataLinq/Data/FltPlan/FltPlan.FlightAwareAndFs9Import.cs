@@ -27,10 +27,8 @@ namespace P2ADataLinq.Data.FltPlan {
 
 				//next line is useraid stuff should be empty
 				line = reader.ReadLine();
-				// A non-empty second line means the full format; the route is left empty and the
-				// import still reports success.
-				if (line != null && !string.IsNullOrEmpty(line.Trim()))
-					return true;
+				// A non-empty second line means the full format, whose first line is the same
+				// route, so the route is read from it all the same.
 				_DepartureAirportICAO = rte[0].ToUpper();
 				DepartureAirport = DataMgr.GetAirport(_DepartureAirportICAO);
 				Wpt departure = new(DepartureAirport);
@@ -187,8 +185,8 @@ namespace P2ADataLinq.Data.FltPlan {
 		//LC17 KCSG MUGZI J155 ABI AKO MBL Y181 CMP VATUR8
 		//LC17 KCSG MUGZI J155 ABI AKO MBL Y181 CMP VATUR8\r\n1200 400 1600 C25B/L GLS N\r\nDocument=121\r\nRoute=LC17/03 KCSG MUGZI J155 ABI AKO MBL Y181 CMP VATUR8\r\nDepartureOffsetToUTC=-6\r\nRealWorldOrigin=KCSG\r\nRealWorldDestination=KGLS
 		public bool ImportRealWorldFltPlan(string Text) {
-			// Same layout as the FlightAware import; a non-empty second line also returns true
-			// with an empty route.
+			// Same layout as the FlightAware import; in the full format too the route is read
+			// from the first line.
 			Clear();
 			try {
                 StringReader reader = new(Text);
@@ -196,8 +194,6 @@ namespace P2ADataLinq.Data.FltPlan {
                 string[] rte = line.Split(new[] {"\t"}, StringSplitOptions.RemoveEmptyEntries);
                 Route.Clear();
 				line = reader.ReadLine();
-				if (line != null && !string.IsNullOrEmpty(line.Trim()))
-					return true;
 				_DepartureAirportICAO = rte[0];
 				DepartureAirport = DataMgr.GetAirport(_DepartureAirportICAO);
 				_DestinationAirportICAO = rte.Last();

@@ -33,7 +33,7 @@ namespace P2ADataLinq.Data.FltPlan
 
             // Runway or helipad style idents lose a leading "R", so "RW27" becomes "W27". Idents
             // not starting with "R" pass unchanged.
-            if (Helper.StringContainsOneOf(newDepIdent, new List<string>() { "RW", "RWY", "RUNWAY", "HELIPAD", "HELI", "VTOL", "VTOLAP", "H", "FATO", "HEL"}))
+            if (Helper.StringContainsOneOf(newDepIdent, new List<string>() { "RW", "RWY", "RUNWAY", "HELIPAD", "HELI", "VTOL", "VTOLAP", "FATO", "HEL"}))
             {
                 if (newDepIdent.StartsWith("R"))
                     newDepIdent = newDepIdent.Remove(0, 1);
@@ -191,7 +191,7 @@ namespace P2ADataLinq.Data.FltPlan
 
             string newDestIdent = DestinationAirportICAO;
 
-            if (Helper.StringContainsOneOf(newDestIdent, new List<string>() { "RW", "RWY", "RUNWAY", "HELIPAD", "HELI", "VTOL", "VTOLAP", "H", "FATO", "HEL" }))
+            if (Helper.StringContainsOneOf(newDestIdent, new List<string>() { "RW", "RWY", "RUNWAY", "HELIPAD", "HELI", "VTOL", "VTOLAP", "FATO", "HEL" }))
             {
                 if (newDestIdent.StartsWith("R"))
                     newDestIdent = newDestIdent.Remove(0, 1);
