@@ -36,8 +36,8 @@ namespace WelmeDor.ViewModel
             ComChannelMgr.ActiveComChannelChanged -= onActiveComChannelChanged;
             ComChannelMgr.ActiveComChannelChanged += onActiveComChannelChanged;
 
-            // Chatter is muted while connecting. The finally block puts the saved value back on
-            // every exit, including the early returns.
+            // Chatter is muted while connecting. The finally block puts the saved value back, and
+            // clears the connecting flag, on every exit, including the early returns.
             bool tmpChatterEnabled = AppSettings.ChatterEnabled;
             AppSettings.ChatterEnabled = false;
 
@@ -51,7 +51,6 @@ namespace WelmeDor.ViewModel
                 {
                     mnWindow.btnConnect.IsChecked = false;
                     IsConnecting = false;
-                    ComChannelMgr.ConnectingToSIM = false;
                     return;
                 }
 
@@ -62,7 +61,6 @@ namespace WelmeDor.ViewModel
                     MessageBox.Show("Unable to connect to SIM.");
                     Log.Error("Unable to connect to SIM.  userAcft is null or position unknown.");
                     IsConnecting = false;
-                    ComChannelMgr.ConnectingToSIM = false;
                     return;
                 }
                 // Map and form objects belong to the UI thread. Invoke runs the work there and
@@ -331,6 +329,7 @@ namespace WelmeDor.ViewModel
             {
                 Log.Info("ConnectToSIM complete.");
                 AppSettings.ChatterEnabled = tmpChatterEnabled;
+                ComChannelMgr.ConnectingToSIM = false;
             }
 
         }
