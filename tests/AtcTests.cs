@@ -150,6 +150,10 @@ namespace WelmeDor.Tests
             Assert.Contains("altimeter", atis);
             Assert.Contains("three zero zero one", atis);
             Assert.Equal("UNKNOWN", ComChannelMgr.ActiveChannel.atisController.GetATIS(DataFixture.Apt("KXXX", 0, 0)));
+            // A temperature below freezing is read, not said to be missing.
+            UseOpusWeather("KATC 131750Z 24012KT 10SM FEW040 M03/M08 A3001;");
+            Assert.Contains("Temperature -3 degrees centigrade, dew point -8.", SpeechGenerator.DisplayWeather(DataMgr.GetAirport("KATC")));
+            Assert.DoesNotContain("not reported", SpeechGenerator.SpokenWeatherReadback(DataMgr.GetAirport("KATC")));
         }
 
         [Fact]
@@ -259,6 +263,7 @@ namespace WelmeDor.Tests
             var decoding = System.Threading.Tasks.Task.Run(() => SpeechHelper.DecodePhrase(new PhraseOption { Phrase = "request [Foo] {Bar}" }));   // an unknown variable stays as it is
             Assert.True(decoding.Wait(5000));
             Assert.Equal("request [Foo] {Bar}," + cs, decoding.Result.Phrase);
+            Assert.Equal("REACH 01", CallSignMgr.InitCallSign(CallSignType.Military, "REACH", "01"));   // the number once, after the code
         }
 
         [Fact]
@@ -267,6 +272,16 @@ namespace WelmeDor.Tests
             // No variable of the phrase is the one asked for, and none starting with VAL has a selected value.
             Assert.Empty(SpeechHelper.GetPilotPhraseVariableOptions("VAL1 > GATE <", new PhraseOption { Phrase = "request <Foo>", phraseVariables = { new PhraseVariable("<Foo>") } }));
             Assert.Empty(SpeechHelper.GetPilotPhraseVariableOptions("VAL1 > GATE <", new PhraseOption { Phrase = "request VAL1 > RUNWAY <", phraseVariables = { new PhraseVariable("VAL1 > RUNWAY <") } }));
+        }
+
+        [Fact]
+        public void AirportOptionWithoutAPlannedDestinationIsTheNearestAirport()
+        {
+            // Neither the ATC plan nor the GPS plan has a destination airport.
+            DataMgr.CreateNewATCFltPlan();
+            DataMgr.CreateNewGPSFltPlan();
+            var apt = new PhraseVariable("VAL1 > AIRPORT <");
+            Assert.Equal("KATC", Assert.Single(SpeechHelper.GetPilotPhraseVariableOptions("VAL1 > AIRPORT <", new PhraseOption { Phrase = "request VAL1 > AIRPORT <", phraseVariables = { apt } })).DisplayValue);
         }
 
         [Fact]

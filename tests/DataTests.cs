@@ -246,6 +246,7 @@ namespace WelmeDor.Tests
             Directory.CreateDirectory(other);
             File.WriteAllLines(Path.Combine(other, "apt.dat"), new[] { "I", "1100 Version", "", "1 100 0 0 KOTH Other Field", "99" });
             Assert.False(TaxiwayDataMgr.ImportAptXPlaneTaxiways(other + "/", worker, "KTXW"));
+            Assert.False(TaxiwayDataMgr.ImportAptMakeRwysRunways(other, worker, "KQNB"));   // an airport not in the base database
             Assert.Equal(new[] { "A", "B" }, DataMgr.GetTaxiPaths("KTXW").Select(p => p.Name).OrderBy(n => n));
 
             var file = Path.Combine(data.Folder, "KTXW.xml");
@@ -360,6 +361,7 @@ namespace WelmeDor.Tests
                 "</Artcc></ArtccList>");
 
             DataMgr.ImportARTCCControllers(xml);
+            long del = data.Add(true, new ATCController { Name = "Kdel Delivery", _Type = ATCCtlrType.ClearanceDelivery, Frequency = 121.65, UserModified = false });
             DataMgr.LoadATCControllers();
             DataMgr.LoadAirspaces().Wait();
 
@@ -372,6 +374,13 @@ namespace WelmeDor.Tests
             Assert.Equal(42.5, ctlr.Position.Latitude, 3);   // its own Pilot position, not the next Artcc's
             Assert.True(ctlr.Coverage.Contains(inside));
             Assert.False(ctlr.Coverage.Contains(new GeoPoint(35.0, -80.0)));
+            DataMgr.ImportARTCCControllers(xml);   // again: the centers of the first run are replaced, other controllers kept
+            DataMgr.LoadATCControllers();
+            Assert.Single(DataMgr.CenterControllers, c => c.Name == "Boston Center");
+            Assert.Contains(DataMgr.ATCControllers, c => c.Id == del);
+            using (var db = new P2ADataDB(DataMgr.P2ABaseDBConnString))
+                Assert.All(db.AirspaceATCControllers.ToList(), l => Assert.Contains(DataMgr.ATCControllers, c => c.Id == l.ATCControllerId));   // no link to a replaced center
+            Assert.Equal("Boston Center", DataMgr.GetARTCCController(inside).Name);
             DataMgr.ImportARTCCControllers(Path.Combine(data.Folder, "missing.xml"));
             Assert.ThrowsAny<Exception>(() => DataMgr.DeleteControllersFromBaseDB(null));   // a delete that fails is not passed off as done
         }

@@ -72,6 +72,11 @@ namespace WelmeDor.Tests
             // KRFC and KRFD, 60 NM apart with no airway near them.
             data.Add(false, DataFixture.Rwy(AddApt(1202, "KRFC", 20.0, -150.0), "KRFC", "36", 360, 19.99, -150.0));
             data.Add(false, DataFixture.Rwy(AddApt(1203, "KRFD", 21.0, -150.0), "KRFD", "36", 360, 20.99, -150.0));
+            // KRGA to KRGB, 60 NM north; J1500 joins RGAAA, abeam between them, to RGZZZ behind KRGA.
+            data.Add(false, DataFixture.Rwy(AddApt(1500, "KRGA", 10.0, -140.0), "KRGA", "36", 360, 9.99, -140.0));
+            data.Add(false, DataFixture.Rwy(AddApt(1501, "KRGB", 11.0, -140.0), "KRGB", "36", 360, 10.99, -140.0));
+            long j1500 = data.Add(true, new Airway { Identifier = "J1500" });
+            data.Add(true, Seg(j1500, "RGZZZ", Fix("RGZZZ", 9.5, -140.0), "RGAAA", Fix("RGAAA", 10.5, -140.0)));
             DataMgr.LoadAirports();
             DataMgr.LoadAirways().Wait();
         }
@@ -266,6 +271,15 @@ namespace WelmeDor.Tests
                 "<ATCWaypoint id=\"FPNDB\"><ATCWaypointType>NDB</ATCWaypointType><InRouteAirway>V901</InRouteAirway><ICAO><ICAORegion>US</ICAORegion><ICAOIdent>FPNDB</ICAOIdent></ICAO></ATCWaypoint><ATCWaypoint id=\"ALPHA\">"));
             msfs.ImportFromMSFSFile(TempFile("msfsndb.pln"));
             Assert.Equal(route, Idents(msfs.Route.Wpts));
+            File.WriteAllText(TempFile("msfsalt.pln"), File.ReadAllText(TempFile("msfs2020.pln")).Replace(">9000<", ">9000.000<"));
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                msfs.ImportFromMSFSFile(TempFile("msfsalt.pln"));   // read where the decimal separator is a comma
+            }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+            Assert.Equal(9000, msfs.CruiseAltitude);
 
             File.WriteAllText(TempFile("p3d.pln"),
                 "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<SimBase.Document Type=\"AceXML\" version=\"1,0\"><FlightPlan.FlightPlan>" +
@@ -306,6 +320,9 @@ namespace WelmeDor.Tests
             Assert.True(fpdb.ImportFPDBFltPlan("KFPA\r\nALPHA\r\nBRAVO\r\nCHAPS\r\nKFPB"), string.Join("\n", fpdb.ImportErrorMsgs));
             Assert.Equal(new[] { "KFPA", "KFPB" }, new[] { fpdb.DepartureAirportICAO, fpdb.DestinationAirportICAO });
             Assert.Equal(route, Idents(fpdb.Route.Wpts));
+            var pfpx = new FltPlan();   // a route point on the equator
+            Assert.True(pfpx.ImportPFPXFltPlan("KFPA/ALPHA/00N074W/KFPB"), string.Join("\n", pfpx.ImportErrorMsgs));
+            Assert.Equal(new[] { 0.0, -74.0 }, new[] { pfpx.Route.Wpts.Last().Position.Latitude, pfpx.Route.Wpts.Last().Position.Longitude });
 
             File.WriteAllText(TempFile("simbrief.xml"), "<OFP><origin><icao_code>KFPA</icao_code></origin><destination><icao_code>KFPB</icao_code></destination>" +
                 "<general><route>ALPHA DCT BRAVO DCT CHAPS</route></general></OFP>");
@@ -363,6 +380,20 @@ namespace WelmeDor.Tests
             var text = new FltPlan();
             Assert.True(text.ImportSimBriefFltPlan(File.ReadAllText(TempFile("route.txt")).Trim()));
             Assert.Equal(route, Idents(text.Route.Wpts));
+
+            var twice = RoutePlan();   // CHAPS given twice running: written once, the route's own links left as they were
+            twice.AddWpt(new Wpt(DataMgr.GetNavFix("CHAPS")), AirwayType.Direct);
+            var wpts = twice.Route.Wpts;
+            var links = new[] { wpts[1].NextWaypoint, wpts[3].PreviousWaypoint };
+            twice.ExportToXPlane11FMSFile(TempFile("twice.fms"));
+            Assert.Equal(links, new[] { wpts[1].NextWaypoint, wpts[3].PreviousWaypoint });
+            var sw = new StringWriter();   // a plan handed over in the decorated format, its points with no airway given
+            new System.Xml.Serialization.XmlSerializer(typeof(SerializableFltPlan)).Serialize(sw, new SerializableFltPlan { Name = "V2", DepartureAirportICAOCode = "KFPA", DestinationAirportICAOCode = "KFPB",
+                ActiveRouteWpts = fp.Route.Wpts.Select(w => new FPWpt { Identifier = w.Identifier, Position = w.Position, Type = w.Type }).ToList() });
+            var handed = new FltPlan();
+            handed.RestoreFromP2Av2XMLString("#" + sw);
+            handed.ExportToFlightFactor_FLP(TempFile("ff.flp"));
+            Assert.Contains(" [N2] CHAPS", File.ReadAllLines(TempFile("ff.flp")));
         }
 
         [Fact]
@@ -449,6 +480,8 @@ namespace WelmeDor.Tests
                 Assert.Empty(RouteFinder.FindRoutes("KRFC", "KRFD", "36", "36", AirwayType.Both));
                 RouteFinder.AssignSTAR = true;
                 Assert.Empty(RouteFinder.FindRoutes("KRFC", "KRFD", "36", "36", AirwayType.Both));
+                // KRGA to KRGB: the arrival starts at RGAAA, the one fix abeam the track, so no other fix leads into it.
+                Assert.NotEmpty(RouteFinder.FindRoutes("KRGA", "KRGB", "36", "36", AirwayType.Both));
             }
             finally
             {
@@ -470,6 +503,10 @@ namespace WelmeDor.Tests
             Assert.Equal("09", fp.ArrivalRwy.Name);
             var ids = Idents(fp.DisplayRoute).Where(i => i.StartsWith("FPST")).ToArray();
             Assert.Equal(new[] { "FPSTA", "FPSTB" }, ids);
+            double? elevation = fp.DestinationAirport.Elevation;
+            fp.DestinationAirport.Elevation = -1300;   // an airfield by the Dead Sea: its MSA is below zero
+            try { fp.CalcSTARDescentOriginal(); }   // and the plan has no approach
+            finally { fp.DestinationAirport.Elevation = elevation; }
         }
 
         [Fact]

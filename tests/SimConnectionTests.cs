@@ -87,6 +87,7 @@ public class SimConnectionTests : IDisposable
         Assert.Equal(270, xplane[apHeading]);
         Assert.Equal(270, P2ASIM.xpConnect.GetDataRef(apHeading).Value);
         await Until(() => { lock (obs) return obs.Count == 2 && obs[0] == 90 && obs[1] == 270; });
+        Assert.Equal("Wind shear failure", DataRefs.OperationFailuresRelWindShear.Description);
     }
 
     [Fact]

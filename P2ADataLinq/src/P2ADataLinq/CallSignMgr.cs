@@ -126,9 +126,9 @@ namespace P2ADataLinq
                 }
                 else if (callSignType == CallSignType.Military)
                 {
-                    // The military call sign is the code and the number joined with no space, for
-                    // example "REACH" and "01" give "REACH01".
-                    currentProfile.MilitaryCallSign = airlineCode + FltNum;
+                    // The military call sign is the code alone; the number is the flight number, for
+                    // example "REACH" and "01" give "REACH 01".
+                    currentProfile.MilitaryCallSign = airlineCode;
                     currentProfile.TailNumber = FltNum;
                     currentProfile.FlightNumber = FltNum;
                 }
@@ -190,8 +190,7 @@ namespace P2ADataLinq
                     }
                     break;
                 case CallSignType.Military:
-                    // The flight number follows the joined military call sign, so the number is
-                    // written twice in the result.
+                    // The flight number follows the military call sign.
                     _CallSign = Xlate.FirstUpper(profile.MilitaryCallSign) + " " + profile.FlightNumber;
                     if (profile.IsHeavy)
                     {

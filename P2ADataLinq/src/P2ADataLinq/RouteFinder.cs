@@ -478,7 +478,8 @@ namespace P2ADataLinq
 
             // Each STAR entry is linked by a direct leg from the nearest abeam network fix with a
             // different identifier, so the search can enter the procedure.
-            foreach (var conn in STARProcConns.Where(x => RouteFixes.Any(f => !x.FirstFix.Identifier.StartsWith(f.Identifier))).ToList())
+            foreach (var conn in STARProcConns.Where(x => RouteFixes.Any(f => !x.FirstFix.Identifier.StartsWith(f.Identifier)
+                && f.Position.IsAbeamSegment(depRunway.Position, destRunway.Position))).ToList())
             {
                 Data.RouteFix nearFix = RouteFixes
                     .Where(f => !conn.FirstFix.Identifier.StartsWith(f.Identifier)

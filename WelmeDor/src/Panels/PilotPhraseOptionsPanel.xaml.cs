@@ -454,8 +454,9 @@ namespace WelmeDor.Panels
                 // becomes 12000. Values of 600 and above are used as feet, and 0 stays 0.
                 if (activeNumericValue > 0 && activeNumericValue < 600) activeNumericValue = activeNumericValue * 100;
                 // The entered altitude replaces "<Altitude>" in both the spoken and the displayed
-                // phrase, with the aircraft's transition altitude passed to both formatters.
-                PhraseOption dphrase = SpeechHelper.DecodePhrase(new PhraseOption { Phrase = PilotOption.ActivePhraseOption.Phrase.Replace("<Altitude>", SpeechGenerator.GenerateAltitudePhonetic((int)activeNumericValue, DataMgr.userAcft.CurrentTransitionAltitude, null, false)), DisplayPhrase = PilotOption.ActivePhraseOption.DisplayPhrase.Replace("<Altitude>", Helper.CreateAltitudeString((int)activeNumericValue, DataMgr.userAcft.CurrentTransitionAltitude)) }, false);
+                // phrase, with the aircraft's transition altitude (18000 when no aircraft is loaded)
+                // passed to both formatters.
+                PhraseOption dphrase = SpeechHelper.DecodePhrase(new PhraseOption { Phrase = PilotOption.ActivePhraseOption.Phrase.Replace("<Altitude>", SpeechGenerator.GenerateAltitudePhonetic((int)activeNumericValue, DataMgr.userAcft?.CurrentTransitionAltitude ?? 18000, null, false)), DisplayPhrase = PilotOption.ActivePhraseOption.DisplayPhrase.Replace("<Altitude>", Helper.CreateAltitudeString((int)activeNumericValue, DataMgr.userAcft?.CurrentTransitionAltitude ?? 18000)) }, false);
                 if (dphrase != null)
                 {
                     PilotOption.ActivePhraseOption.Phrase = dphrase.Phrase;

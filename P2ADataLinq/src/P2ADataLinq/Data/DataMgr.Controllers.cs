@@ -101,7 +101,7 @@ namespace P2ADataLinq.Data
                                             Frequency = System.Convert.ToSingle(Microsoft.VisualBasic.Conversion.Val(attributes.Item(0).Value)),
                                             _Type = ATCCtlrType.Center,
                                             Name = attributes.Item(2).Value,
-                                            UserModified = true
+                                            UserModified = false
                                         };
                                         // The link row uses the current airspace id. It may be
                                         // repointed after the Artcc element is finished.
@@ -170,8 +170,9 @@ namespace P2ADataLinq.Data
                             {
                                 if (sLiteconn.State != System.Data.ConnectionState.Open)
                                     sLiteconn.Open();
+                                Utils.LiteDBUtils.Execute(sLiteconn, @"DELETE FROM AirspaceATCController WHERE ATCController_Id IN (SELECT Id FROM ATCController WHERE Type=10 AND UserModified=0)");
                                 // The count returned here is the number of deleted rows.
-                                int recsInserted = Utils.LiteDBUtils.Execute(sLiteconn, @"DELETE FROM ATCController WHERE Type=7 AND UserModified=0");
+                                int recsInserted = Utils.LiteDBUtils.Execute(sLiteconn, @"DELETE FROM ATCController WHERE Type=10 AND UserModified=0");
                                 Utils.LiteDBUtils.Execute(sLiteconn, @"DELETE FROM BoundaryPoint");
                                 recsInserted = Utils.LiteDBUtils.Execute(sLiteconn, @"DELETE FROM Airspace where AirspaceTypeId=13");
                                 sLiteconn.Close();

@@ -19,8 +19,8 @@ namespace P2ADataLinq.Data
         /// </summary>
         public bool ImportFlightAwareFltPlan(string Text)
         {
-            // The route and import state are reset before parsing, so a failed or skipped import
-            // leaves an empty plan.
+            // The route and import state are reset before parsing, so a failed import leaves an
+            // empty plan.
             Clear();
 
             try
@@ -29,14 +29,10 @@ namespace P2ADataLinq.Data
 
                 string line = reader.ReadLine();
                 var parts = line.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries).ToList();
-                // Only the first line is a route. If any other non-blank line follows, the method
-                // returns true without parsing, so the route stays empty.
+                // Only the first line is a route. A non-blank line after it means the full
+                // format, whose first line is the same route, so the route is read from it all
+                // the same.
                 line = reader.ReadLine();
-
-                if (!string.IsNullOrEmpty(line?.Trim()))
-                {
-                    return true;
-                }
 
                 DepAptstr = parts[0].ToUpper();
                 DepartureAirport = DataMgr.GetAirport(DepAptstr);
@@ -257,12 +253,8 @@ namespace P2ADataLinq.Data
                 route.Clear();
 
                 line = reader.ReadLine();
-                // As in ImportFlightAwareFltPlan, text with more than one non-blank line returns
-                // true with nothing parsed.
-                if (!string.IsNullOrEmpty(line?.Trim()))
-                {
-                    return true;
-                }
+                // As in ImportFlightAwareFltPlan, in the full format too the route is read from
+                // the first line.
 
                 DepAptstr = parts[0];
                 DepartureAirport = DataMgr.GetAirport(DepAptstr);

@@ -376,7 +376,7 @@ namespace P2ADataLinq.Data
                             {
                                 // Missed-approach and hold legs are exported as direct legs, the
                                 // same as DIRECT.
-                                if (wpt.Via == "DIRECT" | wpt.Via.Contains("MISS") | wpt.Via.Contains("HOLD"))
+                                if (wpt.Via == "DIRECT" | (wpt.Via ?? "").Contains("MISS") | (wpt.Via ?? "").Contains("HOLD"))
                                 {
                                     sb.AppendLine("ROUTE" + " " + i.ToString() + " " + "DCT");
                                 }

@@ -60,7 +60,7 @@ namespace P2ADataLinq.Data
                 {
                     // The text is parsed as a double and truncated toward zero, so "35000.7"
                     // becomes 35000.
-                    cruiseAltitude = (int)double.Parse(sFL);
+                    cruiseAltitude = (int)double.Parse(sFL, System.Globalization.CultureInfo.InvariantCulture);
                 }
                 else
                     cruiseAltitude = 0;

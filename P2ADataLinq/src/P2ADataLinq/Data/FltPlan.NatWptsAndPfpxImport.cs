@@ -173,11 +173,6 @@ namespace P2ADataLinq.Data
 
             Int32.TryParse(LatLon.Substring(0, slashIndex), out wptLat);
 
-            // A zero that comes from a failed parse or from "00" becomes 1, so a position of
-            // exactly 0 is never produced.
-            if (wptLat == 0)
-                wptLat = 1;
-
             if (LatLon[slashIndex] == 'S')
                 wptLat *= -1;
 
@@ -186,9 +181,6 @@ namespace P2ADataLinq.Data
             LonStr = LonStr.Substring(0, LonStr.Length - 1);
 
             Int32.TryParse(LonStr, out wptLon);
-
-            if (wptLon == 0)
-                wptLon = 1;
 
             if (LatLon.Last() == 'W')
                 wptLon *= -1;

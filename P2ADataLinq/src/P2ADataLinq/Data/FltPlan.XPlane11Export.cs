@@ -20,9 +20,9 @@ namespace P2ADataLinq.Data
             StringBuilder l3 = sb.AppendLine("ADEP " + DepartureAirportICAO);
             string departureAirportID;
             List<Wpt> Wpts = new List<Wpt>();
-            // The waypoints go into a separate list, so the loop below works on a fixed snapshot
-            // of the route's order.
-            Wpts.AddRange(route.Wpts);
+            // Copies of the waypoints go into a separate list, so the loop below works on a fixed
+            // snapshot of the route's order and leaves the route's own waypoints as they are.
+            Wpts.AddRange(route.Wpts.Select(w => w.Clone()));
             if (Helper.StringContainsOneOf(DepartureAirportICAO, new[] { "K", "C", "P", "TJ", "MX", "M", "TI", "N", "O", "PA", "PAQ", "TX" }.ToList()))
             {
                 // A leading K is stripped, so KJFK is written as JFK. Every other code keeps its
@@ -135,8 +135,8 @@ namespace P2ADataLinq.Data
                 if (i > 1 && Wpt.Identifier == Wpts[i - 1].Identifier)
                 {
                     var prevWaypoint = Wpts[i - 2];
-                    // The copy happens on the shared Wpt objects, so the route's own waypoints are
-                    // changed as well as the export.
+                    // The copy happens on the export's own Wpt copies, so the route's own waypoints
+                    // are not changed.
                     Wpt.Track = Wpts[i - 1].Track;
                     Wpt.TrackDistance = Wpts[i - 1].TrackDistance;
                     Wpt.TrackETE = Wpts[i - 1].TrackETE;
@@ -197,7 +197,7 @@ namespace P2ADataLinq.Data
                                 // Otherwise it is treated as a lat/long point.
                                 if (DataMgr.GetNearestNavFix(Wpt.Identifier, Wpt.Position) is object)
                                 {
-                                    StringBuilder l22 = sb.AppendLine("3 " + Wpt.Identifier + " " + Via + " " + Wpt.TargetAltitude.ToString() + " " + Wpt.Position.Latitude.ToString() + " " + Wpt.Position.Longitude.ToString());
+                                    StringBuilder l22 = sb.AppendLine("11 " + Wpt.Identifier + " " + Via + " " + Wpt.TargetAltitude.ToString() + " " + Wpt.Position.Latitude.ToString() + " " + Wpt.Position.Longitude.ToString());
                                 }
                                 else
                                 {

@@ -285,9 +285,9 @@ namespace P2ADataLinq.Data
                 sb.Append(" NO ALTIMETER!!");
             }
 
-            // Only a positive temperature is read out. Zero and below fall to "not reported", and
-            // the dew point is read only alongside the temperature.
-            if (Wx.Temperature > 0)
+            // A report with neither temperature nor dew point holds both at zero, so only a zero
+            // pair falls to "not reported"; the dew point is read only alongside the temperature.
+            if (Wx.Temperature != 0 || Wx.DewPoint != 0)
             {
                 sb.Append(" Temperature " + GenerateSmallNumberPhonetic(Wx.Temperature) + " degrees centigrade, dew point " + GenerateSmallNumberPhonetic(Wx.DewPoint) + ".");
             }
@@ -372,7 +372,7 @@ namespace P2ADataLinq.Data
                 sb.Append(" NO ALTIMETER!!");
             }
 
-            if (Wx.Temperature > 0)
+            if (Wx.Temperature != 0 || Wx.DewPoint != 0)
             {
                 sb.Append(" Temperature " + Wx.Temperature.ToString() + " degrees centigrade, dew point " + Wx.DewPoint.ToString() + ".");
             }

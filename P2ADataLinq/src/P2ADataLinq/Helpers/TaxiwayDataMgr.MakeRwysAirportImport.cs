@@ -31,8 +31,8 @@ namespace P2ADataLinq.Helpers
 
             var thisAirport = DataMgr.GetBaseAirport(sICAO);
 
-            //if Airport was manually edited previously (ie user modified = true), return without updating Runways:
-            if (AppSettings.OverwriteModifiedAirports == false && thisAirport.UserModified == true) return false;
+            //if Airport is not in the DB, or was manually edited previously (ie user modified = true), return without updating Runways:
+            if (thisAirport == null || (AppSettings.OverwriteModifiedAirports == false && thisAirport.UserModified == true)) return false;
             // The file name is fixed. Only folderPath\TaxiPaths.rwys is read.
             string fileDir = folderPath + "\\" + "TaxiPaths" + ".rwys";
             if (!System.IO.File.Exists(fileDir))

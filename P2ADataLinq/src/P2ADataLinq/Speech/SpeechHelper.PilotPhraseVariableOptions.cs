@@ -128,8 +128,8 @@ namespace P2ADataLinq.Speech
                     break;
                 case "VAL1 > AIRPORT <":
                     // The destination from the chosen plan is offered; the nearest airport is used
-                    // only when no plan exists at all.
-                    if (flightPlan != null)
+                    // when neither plan has a destination airport.
+                    if (flightPlan != null && flightPlan.DestinationAirport != null)
                     {
                         variable.PossibleValueOptions.Add(new PhraseVariableOption(variable, flightPlan.DestinationAirport, "VAL1 > AIRPORT <"));
                     }
@@ -140,8 +140,8 @@ namespace P2ADataLinq.Speech
                     break;
                 
                 case "VAL2 > AIRPORT <":
-                    // Unlike the VAL1 airport case, each plan is checked for a destination
-                    // separately, falling back to the GPS plan and then to the nearest airport.
+                    // As in the VAL1 airport case, each plan is checked for a destination in
+                    // turn, falling back to the GPS plan and then to the nearest airport.
                     if (DataMgr.ATCFltPlan != null && DataMgr.ATCFltPlan.DestinationAirport != null)
                     {
                         variable.PossibleValueOptions.Add(new PhraseVariableOption(variable, DataMgr.ATCFltPlan.DestinationAirport, ""));

@@ -441,7 +441,7 @@ namespace P2ADataLinq.Data.FltPlan
                         {
                             // Direct and point or position legs are written as the via "POINT".
                             // Airway legs keep the airway name.
-                            if (aWpt.Via == "DCT" || aWpt.Via.Contains("POINT") || aWpt.Via.Contains("POS"))
+                            if (aWpt.Via == "DCT" || (aWpt.Via ?? "").Contains("POINT") || (aWpt.Via ?? "").Contains("POS"))
                             {
                                 flpExport.AppendLine(" [N" + N1.ToString() + "] " + "POINT");
                             }

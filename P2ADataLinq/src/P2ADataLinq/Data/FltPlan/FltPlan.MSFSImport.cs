@@ -60,7 +60,7 @@ namespace P2ADataLinq.Data.FltPlan
                 string? s = doc.GetElementsByTagName("CruisingAlt")[0]?.InnerText;                      //Expected Cruising Altitude
                 if (s != null)
                 {
-                    cruiseAltitude = (int)double.Parse(s);
+                    cruiseAltitude = (int)double.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
                 }
                 else
                 {

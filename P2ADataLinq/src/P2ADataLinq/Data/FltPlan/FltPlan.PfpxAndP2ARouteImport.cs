@@ -20,11 +20,6 @@ namespace P2ADataLinq.Data.FltPlan
 				hemiIndex = LatLon.IndexOf('S');
 			}
 			int.TryParse(LatLon.Substring(0, hemiIndex), out int lat);
-			// A parse that fails or reads zero becomes 1, so the lookup never uses 0.
-			if (lat == 0)
-			{
-				lat = 1;
-			}
 			if (LatLon[hemiIndex] == 'S')
 			{
 				lat *= -1;
@@ -32,10 +27,6 @@ namespace P2ADataLinq.Data.FltPlan
 			string lonText = LatLon.Substring(hemiIndex + 1);
 			lonText = lonText.Substring(0, lonText.Length - 1);
 			int.TryParse(lonText, out int lon);
-			if (lon == 0)
-			{
-				lon = 1;
-			}
 			if (LatLon.Last() == 'W')
 			{
 				lon *= -1;

@@ -373,7 +373,7 @@ namespace P2ADataLinq.Data.FltPlan
             else if (ActiveSTAR.Airport.MSA > 0)
                 last_wpt_alt = ActiveSTAR.Airport.MSA;
             else
-                last_wpt_alt = (ActiveApproach.NamedWpts.First().TargetAltitude > 0) ? ActiveApproach.NamedWpts.First().TargetAltitude + 1000 : ActiveApproach.MSA;
+                last_wpt_alt = (ActiveApproach?.NamedWpts.First().TargetAltitude > 0) ? ActiveApproach.NamedWpts.First().TargetAltitude + 1000 : ActiveApproach?.MSA ?? 3000;
 
             // add virtual going down from star to airport when it's more than 40 nm
             if (excludeOriginatingWaypoints.Last().Position.DistanceTo(DestinationAirport.Position) > 40)

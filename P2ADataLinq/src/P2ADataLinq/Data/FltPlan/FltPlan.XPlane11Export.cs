@@ -23,7 +23,7 @@ namespace P2ADataLinq.Data.FltPlan
             // The data cycle comes from the application settings, not from the plan.
             stringBuilder.AppendLine("CYCLE " + AppSettings.AIRACCycle);
             List<Wpt> wpts = new List<Wpt>();
-            wpts.AddRange(this.Route.Wpts);
+            wpts.AddRange(this.Route.Wpts.Select(w => w.Clone()));
             string[] items = new string[] { "LEMD", "LFPG", "LEBL", "LPPT", "LIMC", "LFMT", "LFSB", "LFLL", "LFMN", "LFML" };
             // The "K" prefix is removed only when the code contains one of the listed codes; none
             // of these starts with "K", so in practice the ICAO code is written as it stands.
@@ -116,8 +116,8 @@ namespace P2ADataLinq.Data.FltPlan
                 // position is written twice.
                 if (i > 1 && wpt.Identifier == wpts[i - 1].Identifier)
                 {
-                    // These assignments change the shared route waypoints, not a copy, so the
-                    // merged links remain in the plan after the export.
+                    // These assignments change the export's copies, not the route waypoints, so
+                    // the plan's own links and tracks stay as they were.
                     Wpt previousWpt = wpts[i - 2];
                     wpt.Track = wpts[i - 1].Track;
                     wpt.TrackDistance = wpts[i - 1].TrackDistance;

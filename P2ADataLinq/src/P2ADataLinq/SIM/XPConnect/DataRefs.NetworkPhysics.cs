@@ -841,10 +841,6 @@ namespace P2ADataLinq.SIM.XPConnect
 			}
 		}
 
-		/// <summary>
-		/// The description names a gust lock while the property name names wind shear; the path
-		/// follows the property name, and the description is only the readable label shown for it.
-		/// </summary>
 		public static DataRefElement OperationFailuresRelWindShear
 		{
 			get
@@ -853,7 +849,7 @@ namespace P2ADataLinq.SIM.XPConnect
 				{
 					DataRef = "operation/failures/rel_wind_shear",
 					Units = "fail",
-					Description = "Gust lock failure",
+					Description = "Wind shear failure",
 					Frequency = DataRefs.DefaultFrequency
 				};
 			}
