@@ -477,9 +477,9 @@ namespace P2ADataLinq
             }
 
             // Each STAR entry is linked by a direct leg from the nearest abeam network fix with a
-            // different identifier, so the search can enter the procedure.
-            foreach (var conn in STARProcConns.Where(x => RouteFixes.Any(f => !x.FirstFix.Identifier.StartsWith(f.Identifier)
-                && f.Position.IsAbeamSegment(depRunway.Position, destRunway.Position))).ToList())
+            // different identifier, so the search can enter the procedure; an entry with no such
+            // fix gets no leg.
+            foreach (var conn in STARProcConns.Where(x => RouteFixes.Any(f => !x.FirstFix.Identifier.StartsWith(f.Identifier))).ToList())
             {
                 Data.RouteFix nearFix = RouteFixes
                     .Where(f => !conn.FirstFix.Identifier.StartsWith(f.Identifier)
@@ -487,6 +487,10 @@ namespace P2ADataLinq
                     .OrderBy(f => f.Position.DistanceTo(conn.FirstFix.Position))
                     .ThenBy(f => f.Position.DistanceOffTrackNM(depRunway.Position, destRunway.Position))
                     .FirstOrDefault();
+                if (nearFix == null)
+                {
+                    continue;
+                }
 
                 var connSeg = new Data.RouteSegment(conn.FirstFix.Identifier + "_" + nearFix.Identifier, conn.Owner,
                     nearFix, conn.FirstFix, conn.FirstFix.Position.DistanceTo(nearFix.Position),

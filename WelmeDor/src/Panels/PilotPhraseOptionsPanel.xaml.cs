@@ -456,7 +456,8 @@ namespace WelmeDor.Panels
                 // The entered altitude replaces "<Altitude>" in both the spoken and the displayed
                 // phrase, with the aircraft's transition altitude (18000 when no aircraft is loaded)
                 // passed to both formatters.
-                PhraseOption dphrase = SpeechHelper.DecodePhrase(new PhraseOption { Phrase = PilotOption.ActivePhraseOption.Phrase.Replace("<Altitude>", SpeechGenerator.GenerateAltitudePhonetic((int)activeNumericValue, DataMgr.userAcft?.CurrentTransitionAltitude ?? 18000, null, false)), DisplayPhrase = PilotOption.ActivePhraseOption.DisplayPhrase.Replace("<Altitude>", Helper.CreateAltitudeString((int)activeNumericValue, DataMgr.userAcft?.CurrentTransitionAltitude ?? 18000)) }, false);
+                int transitionAltitude = DataMgr.userAcft?.CurrentTransitionAltitude ?? 18000;
+                PhraseOption dphrase = SpeechHelper.DecodePhrase(new PhraseOption { Phrase = PilotOption.ActivePhraseOption.Phrase.Replace("<Altitude>", SpeechGenerator.GenerateAltitudePhonetic((int)activeNumericValue, transitionAltitude, null, false)), DisplayPhrase = PilotOption.ActivePhraseOption.DisplayPhrase.Replace("<Altitude>", Helper.CreateAltitudeString((int)activeNumericValue, transitionAltitude)) }, false);
                 if (dphrase != null)
                 {
                     PilotOption.ActivePhraseOption.Phrase = dphrase.Phrase;

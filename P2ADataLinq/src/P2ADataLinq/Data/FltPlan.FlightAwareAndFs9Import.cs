@@ -32,7 +32,6 @@ namespace P2ADataLinq.Data
                 // Only the first line is a route. A non-blank line after it means the full
                 // format, whose first line is the same route, so the route is read from it all
                 // the same.
-                line = reader.ReadLine();
 
                 DepAptstr = parts[0].ToUpper();
                 DepartureAirport = DataMgr.GetAirport(DepAptstr);
@@ -252,7 +251,6 @@ namespace P2ADataLinq.Data
                 String[] parts = line.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries);
                 route.Clear();
 
-                line = reader.ReadLine();
                 // As in ImportFlightAwareFltPlan, in the full format too the route is read from
                 // the first line.
 

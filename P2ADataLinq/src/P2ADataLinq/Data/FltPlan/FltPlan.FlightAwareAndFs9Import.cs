@@ -25,8 +25,6 @@ namespace P2ADataLinq.Data.FltPlan {
 				// element.
 				var rte = line.Split(new[] {"\t"}, StringSplitOptions.RemoveEmptyEntries).ToList();
 
-				//next line is useraid stuff should be empty
-				line = reader.ReadLine();
 				// A non-empty second line means the full format, whose first line is the same
 				// route, so the route is read from it all the same.
 				_DepartureAirportICAO = rte[0].ToUpper();
@@ -193,7 +191,6 @@ namespace P2ADataLinq.Data.FltPlan {
                 var line = reader.ReadLine();
                 string[] rte = line.Split(new[] {"\t"}, StringSplitOptions.RemoveEmptyEntries);
                 Route.Clear();
-				line = reader.ReadLine();
 				_DepartureAirportICAO = rte[0];
 				DepartureAirport = DataMgr.GetAirport(_DepartureAirportICAO);
 				_DestinationAirportICAO = rte.Last();
